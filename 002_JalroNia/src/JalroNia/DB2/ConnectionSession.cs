@@ -1,0 +1,402 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Security.Cryptography.X509Certificates;
+using System.Threading;
+
+using Database.Common;
+using JalroNia.DB2.DRDA;
+
+namespace JalroNia.DB2
+{
+internal sealed partial class ConnectionSession : Enlistment
+{
+    internal const int StatementCacheSize = 512;
+
+    internal DrdaSession drdaConnection;
+    private WeakReference target;
+    private bool dead;
+    private CommandCache commandCache;
+    private DB2XAResource xaResource;
+    private bool enlisted;
+    private bool released;
+    private int requestCount;
+    private bool connected;
+    private bool contextual;
+    private ServerEndpoint server;
+    private byte[] token;
+    private string hostName;
+    private int port;
+    private string productVersion;
+    private string serverVersion;
+    private string databaseName;
+    private string usr;
+    private string cuser;
+    private string cfunctionpath;
+    private string cschema;
+    private Hashtable ep;
+    internal Dictionary<Db2Parameter[], int> parameterCache;
+    private InterruptCheckedRequest payloadRequest;
+    private string lastStatement;
+    internal bool isClosing;
+    internal bool isReadOnly;
+    internal TransactionEnlistment stateFlags;
+    private ReaderWriterLock spareLock;
+    private ReaderWriterLock rwl1;
+    internal ValueBufferPool statementCache;
+    private List<DB2InfoMessageEventArgs> pendingMessages;
+    private X509Store certificateStore;
+    internal string serverDescription;
+    private TimeSpan closeSessionTimeout;
+    private List<WeakReference> infoEvents;
+    private string lastMessage;
+    internal Hashtable attributes;
+    private bool closePending;
+    internal PackageManager eventSource;
+
+    internal bool LockReleased
+    {
+        get
+        {
+            return rwl1 == null ||
+                   rwl1.IsWriterLockHeld;
+        }
+        set
+        {
+            if (value)
+            {
+                if (rwl1 != null)
+                {
+                    rwl1.ReleaseLock();
+                    spareLock = rwl1;
+                    rwl1 = null;
+                }
+            }
+            else
+            {
+                if (rwl1 == null)
+                {
+                    rwl1 = spareLock;
+                }
+                rwl1.AcquireWriterLock(-1);
+            }
+        }
+    }
+
+    internal TimeSpan SessionCloseTimeout
+    {
+        get { return closeSessionTimeout; }
+        set { closeSessionTimeout = value ; }
+    }
+
+    internal  void NotifyHandlers(ReplyPhase arg)
+    {
+        if (infoEvents != null)
+        {
+            for (int i = 0 ; i < infoEvents.Count ; ++i)
+            {
+                if (infoEvents[i].IsAlive)
+                {
+                    SessionEventHandler c =
+                        (SessionEventHandler) infoEvents[i].Target;
+                    if (c != null)
+                        c(this, arg);
+                }
+                else
+                {
+                    infoEvents.RemoveAt(i);
+                    --i;
+                }
+            }
+        }
+    }
+
+    internal void AddEventHandler(SessionEventHandler c)
+    {
+        if (infoEvents == null)
+        {
+            infoEvents = new List<WeakReference>();
+        }
+        infoEvents.Add(new WeakReference(c));
+    }
+
+    internal void RemoveEventHandler(SessionEventHandler c)
+    {
+        if (infoEvents != null)
+        {
+            for (int i = 0; i < infoEvents.Count; ++i)
+            {
+                if (infoEvents[i].IsAlive == false  ||
+                    Object.ReferenceEquals(infoEvents[i].Target, c))
+                {
+                    infoEvents.RemoveAt(i);
+                    --i;
+                }
+            }
+        }
+    }
+
+    internal  int ExecuteStatement(string value)
+    {
+        return this.a(value, (ErrorContext)null);
+    }
+
+    internal bool ConsumePendingClose()
+    {
+        this.xaResource = null;
+        return enlisted;
+    }
+
+    internal ServerEndpoint Server
+    {
+        get { return server; }
+    }
+
+    internal string HostName
+    {
+        get { return hostName; }
+    }
+
+    internal int Port
+    {
+        get { return port; }
+    }
+
+    internal byte[] Token
+    {
+        get { return token; }
+    }
+
+    internal override string ServerProduct
+    {
+        get
+        {
+            if (productVersion == null)
+            {
+                productVersion = "DB2 " + drdaConnection.a9.ToString() + " " +
+                    drdaConnection.bb.ToString(CultureInfo.InvariantCulture) + "." +
+                    drdaConnection.bc.ToString(CultureInfo.InvariantCulture) + "." +
+                    drdaConnection.bd.ToString(CultureInfo.InvariantCulture);
+            }
+            return productVersion;
+        }
+    }
+
+    internal override string ServerVersion
+    {
+        get
+        {
+            if (serverVersion == null)
+            {
+                serverVersion = String.Format(CultureInfo.InvariantCulture,
+                    "{0:D2}.{1:D2}.{2:D2}.{3:D2}.{4:D2}",
+                    drdaConnection.bb, drdaConnection.bc, drdaConnection.bd, 0, 0);
+            }
+            return serverVersion;
+        }
+    }
+
+    internal DB2Transaction Transaction
+    {
+        get
+        {
+            if (dead)
+            {
+                return null;
+            }
+            return (DB2Transaction) target.Target;
+        }
+        set
+        {
+            if (value == null)
+            {
+                dead = true;
+                return;
+            }
+            dead = false;
+            target.Target = value;
+        }
+    }
+
+    internal InterruptCheckedRequest PayloadRequest
+    {
+        get
+        {
+            if (payloadRequest == null)
+            {
+                this.ba();
+            }
+            return payloadRequest;
+        }
+        set
+        {
+            if (payloadRequest != null)
+            {
+                ((ReplyProcessor)payloadRequest).a((ConnectionSession)null);
+            }
+            payloadRequest = value;
+        }
+    }
+
+    private bool checkForNewAuth (DB2Connection p_connection)
+    {
+        bool contextChanged = false;
+        //
+        // Switching the context is only supported for servers other than
+        // mvs or as/400 with a release version of 8 or above.
+        //
+
+        if (drdaConnection.a9 == DRDAPlatform.MVS ||
+             drdaConnection.a9 == DRDAPlatform.AS400 ||
+             drdaConnection.bb < 8)
+        {
+            throw ExceptionFactory.CreateReauthFailedException();
+        }
+
+        try
+        {
+            string cu;
+            string cs;
+            string cfp;
+
+            if (p_connection != null)
+            {
+                cu = p_connection.CurrentUser;
+                cs = p_connection.CurrentSchema;
+                cfp = p_connection.CurrentFunctionPath;
+            }
+            else
+            {
+                cu = String.Empty;
+                cs = DB2Connection.UserPlaceholder;
+                cfp = DB2Connection.UserPlaceholder;
+            }
+
+            // Special cases
+            // User not specified, revert to user name from connection;
+            if (cu.Length == 0)
+                cu = usr;
+
+            // Special current schema string "#user#" always means user id
+            if (cs.Equals(DB2Connection.UserPlaceholder, StringComparison.InvariantCultureIgnoreCase))
+                cs = cu;
+
+            // Special current path string "#user#" means the current path
+            // with the current user replaced by the new one.
+            if (cfp.Equals(DB2Connection.UserPlaceholder, StringComparison.InvariantCultureIgnoreCase))
+            {
+                if (cfunctionpath == null)
+                    this.a3();
+
+                    cfp = (cfunctionpath.Replace("\"" + cuser + "\"", "\"" + cu + "\""));
+            }
+
+
+            if (cu != cuser)
+            {
+                    ExecuteStatement ("SET SESSION AUTHORIZATION " + cu);
+                    cuser = cu;
+                    contextChanged = true;
+            }
+
+
+            if (cs.Length != 0 && cs != cschema)
+            {
+                    ExecuteStatement ("SET CURRENT SCHEMA " + cs);
+                    cschema = cs;
+                    contextChanged = true;
+            }
+
+            // empty means do not set current path
+            if (cfp.Length != 0 && cfp != cfunctionpath)
+            {
+                ExecuteStatement ("SET CURRENT PATH = " + cfp);
+                cfunctionpath = cfp;
+                contextChanged = true;
+            }
+        }
+        catch (DB2Exception value1)
+        {
+            throw ExceptionFactory.CreateReauthFailedWithCause(value1);
+        }
+
+        return contextChanged;
+    }
+
+    protected override void Disconnect()
+    {
+        if (xaResource != null)
+        {
+            enlisted = true;
+            return;
+        }
+
+        base.m.a(true);
+
+        try
+        {
+            if( drdaConnection != null )
+            {
+                drdaConnection.e();
+            }
+        }
+        catch (Exception e)
+        {
+            TraceLogger.TraceSwallowed(e);
+        }
+
+        connected = false;
+        drdaConnection = null;
+        server = null;
+        if (payloadRequest != null)
+        {
+            ((ReplyProcessor)payloadRequest).a((ConnectionSession)null);
+        }
+        payloadRequest = null;
+        ep = null;
+        lastStatement = null;
+        cuser = null;
+        cfunctionpath = null;
+
+        if (commandCache != null)
+        {
+            ((ReplyProcessor)commandCache).a((ConnectionSession)null);
+        }
+        commandCache = null;
+    }
+
+
+    internal void Enlist(System.Transactions.Transaction value)
+    {
+        this.ah();
+        this.a(value);
+    }
+
+    //--------------------
+    // InfoMessage
+    //--------------------
+
+    internal override void OnMessage (string value)
+    {
+        this.a(new DB2InfoMessageEventArgs(value));
+    }
+
+    internal Db2ConnectionSettings ConnectionOptions
+    {
+        get
+        {
+            return azp as Db2ConnectionSettings;
+        }
+    }
+
+    internal override ConnectionHandler CreateAdapter()
+    {
+        return new SessionAdapter(this);
+    }
+
+    // Callback for the handlers registered on a session.
+    internal delegate void SessionEventHandler(ConnectionSession p, ReplyPhase args);
+}
+
+}// namespace JalroNia.DB2

@@ -1,0 +1,50 @@
+using JalroNia.DB2;
+using JalroNia.DB2.Common;
+using jalronia.smartdriver.exceptions;
+using System;
+using System.Collections;
+namespace JalroNia.DB2.DRDA {
+    internal partial class CodecUtil : DrdaConstants {
+        internal const string RevisionTag = "$Revision:   1.35.4.0  $";
+        private const int LevelTwo = 2;
+        private const int LevelOne = 1;
+        private const int LevelZero = 0;
+        /// <summary>
+        /// Non-generic Hashtable: keys and values are object, so callers must cast what they get
+        /// back, and a missing key reads as null rather than throwing.
+        /// </summary>
+        private static Hashtable CodePointNames;
+        private static Hashtable TypeByName;
+        /// <summary>
+        /// Only this table is internal. Every other table here is private to CodecUtil.
+        /// </summary>
+        internal static DescriptorType[] Descriptors;
+        /// <summary>
+        /// These arrays have no initializers, so each stays null until it is assigned.
+        /// </summary>
+        private static char[] Separators;
+        private static int[] IndexLengths;
+        private static int[] IntTableJ;
+        private static int[] IntTableK;
+        private static int[] Flags;
+        private static int[] IntTableM;
+        private static int[] IntTableN;
+        private static int[] IntTableO;
+        private static long[] LongTableP;
+        private static long[] LongTableQ;
+        private static long[] LongTableR;
+        private static long[] Counters;
+        private static long[] Identifiers;
+        private static double[] DoubleTableU;
+        private static double[] DoubleTableV;
+        private static byte[] ByteTableW;
+        private static int[] Codes;
+        private static byte[] ByteTableY;
+        private static byte[] ByteTableZ;
+        private static byte[] ByteTableAa;
+        private static uint[] UIntTableAb;
+        private static string[] Labels;
+        internal CodecUtil() {
+        }
+    }
+}

@@ -1,0 +1,818 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.CompilerServices;
+using System.Text;
+using Database.Common;
+using MiviTra.Utility;
+using JalroNia.DB2;
+namespace JalroNia.DB2.DRDA
+{
+	internal partial class DrdaRequest : ReplyProcessor
+	{
+		private const string RevisionId = "$Revision:   1.124.1.2  $";
+		internal MiviTra.Utility.DrdaBuffer ResultBuffer;
+		internal Db2Parameter[] ColumnDescriptors;
+		internal DB2Parameter[] Parameters;
+		internal int DescribeCount;
+		internal int SectionOffset;
+		internal int ResultCode;
+		internal Exception PendingError;
+		internal bool IsComplete;
+		private int descriptorLength;
+		private byte[] descriptorBuffer;
+		private byte[] byteBuffer;
+		private byte[] byteBuffer2;
+		private char[] charBuffer;
+		private bool isNullIndicator;
+		internal Dictionary<int, int[]> DescriptorsById;
+		internal bool HasDescriptors;
+		internal int ColumnCount;
+		internal List<ErrorContext> Sections;
+		internal DrdaResultSet[] Rows;
+		internal bool HasRows;
+		internal int[] ParameterIndexes;
+		internal int ParameterIndexCount;
+		internal ParamTypeInfo CurrentPackage;
+		internal bool IsExecuting;
+		internal List<ParamTypeInfo> DrdaEncodings;
+		internal bool IsSuspended;
+		internal bool IsDescribed;
+		internal bool IsExecutePending;
+		internal bool ConnectionReady;
+		internal short ReturnCode;
+		internal int RowCount;
+		internal byte[] Token;
+		internal int ExpectedLength;
+		internal int ColumnIndex;
+		internal bool IsLastBatch;
+		internal int Position2;
+		internal bool IsDrained;
+		internal bool IsClosed2;
+		internal string CurrencyDecimalSeparator = global::System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator;
+		/// <summary>
+		/// Held weakly so this request never keeps its command alive; Target reads null once the
+		/// command is collected.
+		/// </summary>
+		private WeakReference commandReference = new WeakReference((object)null);
+		internal bool HasInputParameters
+		{
+			get
+			{
+				// A lone parameter counts as input only when it is not the return-value parameter;
+				// a.() yields -1 when no return parameter exists.
+				return Parameters != null && (Parameters.Length > 1 || (Parameters.Length == 1 && DB2ParameterCollection.a(Parameters) == -1));
+			}
+		}
+		internal DB2Command Command
+		{
+			get
+			{
+				return (DB2Command)commandReference.Target;
+			}
+			set
+			{
+				// A null value replaces the reference object rather than setting Target to null.
+				if (commandReference == null || value == null)
+				{
+					commandReference = new WeakReference((object)value);
+				}
+				else
+				{
+					commandReference.Target = (object)value;
+				}
+			}
+		}
+		internal DrdaRequest(DB2Link session, ErrorContext context)
+			: base(session)
+		{
+			// Room for 84 large-object parameter indexes, matching the 84-descriptor group size
+			// used when building packages.
+			ParameterIndexes = new int[84];
+			ParameterIndexCount = 0;
+			Context = context;
+			ConnectionReady = true;
+			IsExecuting = false;
+			RowCount = 0;
+			DescribeCount = 0;
+			SectionOffset = 0;
+			ResultCode = 0;
+			PendingError = null;
+			PendingException = null;
+		}
+		/// <summary>
+		/// Passing false keeps request state and only clears IsDrained, so the request can be
+		/// reused for another exchange.
+		/// </summary>
+		internal void Finish(bool reset)
+		{
+			if (Context != null)
+			{
+				Context.c();
+			}
+			if (reset)
+			{
+				ResetState();
+			}
+			else
+			{
+				IsDrained = false;
+			}
+		}
+		internal override void ResetState()
+		{
+			base.ResetState();
+			if (ResultBuffer != null)
+			{
+				ResultBuffer.bw();
+			}
+			ColumnDescriptors = null;
+			Parameters = null;
+			DescribeCount = 0;
+			SectionOffset = 0;
+			ResultCode = 0;
+			PendingError = null;
+			IsComplete = false;
+			if (DescriptorsById != null)
+			{
+				DescriptorsById.Clear();
+			}
+			HasDescriptors = false;
+			ColumnCount = 0;
+			Sections = null;
+			Rows = null;
+			HasRows = false;
+			// A fresh array rather than clearing, so an array handed out earlier is not changed
+			// under its holder.
+			ParameterIndexes = new int[84];
+			ParameterIndexCount = 0;
+			CurrentPackage = null;
+			IsExecuting = false;
+			if (DrdaEncodings != null)
+			{
+				DrdaEncodings.Clear();
+			}
+			IsSuspended = false;
+			IsDescribed = false;
+			IsExecutePending = false;
+			ConnectionReady = true;
+			ReturnCode = 0;
+			RowCount = 0;
+			Token = null;
+			ExpectedLength = 0;
+			ColumnIndex = 0;
+			IsLastBatch = false;
+			IsDrained = false;
+			Position2 = 0;
+			ColumnCount = 0;
+		}
+		internal void BindParameter(DB2Parameter parameter, bool isBatch, bool isOutput)
+		{
+		}
+		/// <summary>
+		/// Builds the descriptor package into a local byte array, then copies it to the binder in
+		/// one write.
+		/// </summary>
+		internal void BuildBatchPackage(bool isBatch, int rowIndex)
+		{
+			int count = Parameters.Length;
+			int returnIndex = DB2ParameterCollection.a(Parameters);
+			int inGroup = 0;
+			int position = 1;
+			int groupStart = 0;
+			// The return-value parameter is never described, so it is left out of the count.
+			int described = count - ((returnIndex == -1) ? 0 : 1);
+			int fullGroups = described / 84;
+			int partialGroups = (described % 84 != 0) ? 1 : 0;
+			// Three bytes per parameter, three bytes of group header per group, plus six trailing
+			// bytes. For example, 90 parameters give 270 + 3 + 3 + 6 = 282 bytes.
+			descriptorLength = described * 3 + fullGroups * 3 + partialGroups * 3 + 6;
+			if (descriptorBuffer == null || descriptorBuffer.Length < descriptorLength)
+			{
+				descriptorBuffer = new byte[descriptorLength];
+			}
+			// Writing starts at 1 because byte 0 is the first group's length, filled in once that
+			// group is closed.
+			descriptorBuffer[position++] = 118;
+			descriptorBuffer[position++] = 208;
+			for (int index = 0; index < count; index++)
+			{
+				if (index == returnIndex)
+				{
+					continue;
+				}
+				// Each group holds at most 84 descriptors; the finished group's length is written
+				// back at its start and a new group header is opened.
+				if (inGroup == 84)
+				{
+					descriptorBuffer[groupStart] = (byte)(position - groupStart);
+					groupStart = position++;
+					descriptorBuffer[position++] = 127;
+					descriptorBuffer[position++] = 0;
+					inGroup = 0;
+				}
+				DB2Parameter parameter = Parameters[index];
+				if (parameter.ble == null)
+				{
+					parameter.ble = ValueHandler.GetHandlerForParameter(parameter);
+				}
+				if (rowIndex < 0)
+				{
+					// A negative rowIndex means a single-row bind; otherwise the value is taken
+					// from this row of the bound array, or is DBNull when the row's status is
+					// Null.
+					parameter.u = parameter.bla;
+				}
+				else
+				{
+					parameter.s.a = aa.a;
+					if (parameter.ArrayBindStatus != null && parameter.ArrayBindStatus[rowIndex] == DB2ParameterStatus.Null)
+					{
+						parameter.u = DBNull.Value;
+					}
+					else
+					{
+						parameter.u = ((Array)parameter.bla).GetValue(rowIndex);
+					}
+				}
+				// The handler must run before the descriptor bytes are written, because the type,
+				// precision and scale read below come from the handler.
+				parameter.ble.WriteParameter(parameter, this);
+				switch (parameter.t.q)
+				{
+				case DB2DbType.Clob:
+				case DB2DbType.DbClob:
+				case DB2DbType.Blob:
+				case DB2DbType.Xml:
+					if (parameter.t.buq != 0)
+					{
+						// Large-object parameters with a nonzero t.buq are recorded so their data
+						// can be sent later; this throws once more than 84 are recorded.
+						ParameterIndexes[ParameterIndexCount++] = DB2ParameterCollection.a(Parameters, parameter);
+					}
+					break;
+				}
+				descriptorBuffer[position++] = (byte)(short)parameter.t.buo;
+				// Types flagged t.n carry one big-endian 16-bit length instead of two single
+				// bytes.
+				if (parameter.t.n)
+				{
+					descriptorBuffer[position++] = (byte)((parameter.t.bup & 0xFF00) >> 8);
+					descriptorBuffer[position++] = (byte)((uint)parameter.t.bup & 0xFFu);
+				}
+				else if (parameter.t.buo == DescriptorType.n || parameter.t.buo == DescriptorType.o)
+				{
+					descriptorBuffer[position++] = (byte)parameter.t.bup;
+					descriptorBuffer[position++] = (byte)parameter.t.e;
+				}
+				else
+				{
+					descriptorBuffer[position++] = (byte)parameter.t.e;
+					descriptorBuffer[position++] = (byte)parameter.t.bup;
+				}
+				inGroup++;
+			}
+			// Closes the last group; with no described parameters nothing is back-filled.
+			if (inGroup > 0)
+			{
+				descriptorBuffer[groupStart] = (byte)(position - groupStart);
+			}
+			descriptorBuffer[position++] = 6;
+			descriptorBuffer[position++] = 113;
+			descriptorBuffer[position++] = 228;
+			descriptorBuffer[position++] = 208;
+			descriptorBuffer[position++] = 0;
+			descriptorBuffer[position++] = 1;
+			Binder.WriteBytesRange(descriptorBuffer, 0, descriptorLength);
+		}
+		/// <summary>
+		/// Streams the same package as BuildBatchPackage straight into the binder. Descriptors are
+		/// always big-endian in the session's bsd encoding, and the binder's settings are put back
+		/// afterwards.
+		/// </summary>
+		internal void WriteBatchPackage(bool isBatch, int rowIndex)
+		{
+			int count = Parameters.Length;
+			int returnIndex = DB2ParameterCollection.a(Parameters);
+			int inGroup = 0;
+			Encoding savedEncoding = Binder.Encoding;
+			bool savedBigEndian = Binder.BigEndian;
+			Binder.BigEndian = true;
+			Binder.Encoding = Session.bsd;
+			int groupStart = Binder.BeginLengthPlaceholder();
+			Binder.WriteTruncatedByte(118);
+			Binder.WriteTruncatedByte(208);
+			for (int index = 0; index < count; index++)
+			{
+				if (index == returnIndex)
+				{
+					continue;
+				}
+				if (inGroup == 84)
+				{
+					Binder.EndLengthPlaceholder(groupStart);
+					inGroup = 0;
+					groupStart = Binder.BeginLengthPlaceholder();
+					Binder.WriteTruncatedByte(127);
+					Binder.WriteTruncatedByte(0);
+				}
+				DB2Parameter parameter = Parameters[index];
+				if (parameter.ble == null)
+				{
+					parameter.ble = ValueHandler.GetHandlerForParameter(parameter);
+				}
+				if (rowIndex < 0)
+				{
+					parameter.u = parameter.bla;
+				}
+				else
+				{
+					parameter.s.a = aa.a;
+					if (parameter.ArrayBindStatus != null && parameter.ArrayBindStatus[rowIndex] == DB2ParameterStatus.Null)
+					{
+						parameter.u = DBNull.Value;
+					}
+					else
+					{
+						parameter.u = ((Array)parameter.bla).GetValue(rowIndex);
+					}
+				}
+				parameter.ble.WriteParameter(parameter, this);
+				switch (parameter.t.q)
+				{
+				case DB2DbType.Clob:
+				case DB2DbType.DbClob:
+				case DB2DbType.Blob:
+				case DB2DbType.Xml:
+					if (parameter.t.buq != 0)
+					{
+						ParameterIndexes[ParameterIndexCount++] = DB2ParameterCollection.a(Parameters, parameter);
+					}
+					break;
+				}
+				Binder.WriteTruncatedByte((byte)(short)parameter.t.buo);
+				if (parameter.t.n)
+				{
+					Binder.WriteUInt16BigEndian((ushort)parameter.t.bup);
+				}
+				else if (parameter.t.buo == DescriptorType.n || parameter.t.buo == DescriptorType.o)
+				{
+					Binder.WriteTruncatedByte(parameter.t.bup);
+					Binder.WriteTruncatedByte(parameter.t.e);
+				}
+				else
+				{
+					Binder.WriteTruncatedByte(parameter.t.e);
+					Binder.WriteTruncatedByte(parameter.t.bup);
+				}
+				inGroup++;
+			}
+			if (inGroup > 0)
+			{
+				Binder.EndLengthPlaceholder(groupStart);
+			}
+			Binder.WriteTruncatedByte(6);
+			Binder.WriteTruncatedByte(113);
+			Binder.WriteTruncatedByte(228);
+			Binder.WriteTruncatedByte(208);
+			Binder.WriteTruncatedByte(0);
+			Binder.WriteTruncatedByte(1);
+			Binder.Encoding = savedEncoding;
+			Binder.BigEndian = savedBigEndian;
+		}
+		/// <summary>
+		/// Writes values little-endian in the session's bsf encoding after a leading zero byte. A
+		/// null or DBNull value sends only 0xFF as a null indicator; any other value gets a 0
+		/// indicator, except that a package whose buo is even sends no indicator.
+		/// </summary>
+		internal void WriteParameterValues()
+		{
+			int count = Parameters.Length;
+			int returnIndex = DB2ParameterCollection.a(Parameters);
+			Encoding savedEncoding = Binder.Encoding;
+			Binder.Encoding = Session.bsf;
+			bool savedBigEndian = Binder.BigEndian;
+			Binder.BigEndian = false;
+			try
+			{
+				Binder.WriteTruncatedByte(0);
+				for (int index = 0; index < count; index++)
+				{
+					if (index == returnIndex)
+					{
+						continue;
+					}
+					DB2Parameter parameter = Parameters[index];
+					if (parameter == null)
+					{
+						continue;
+					}
+					if (parameter.u is DBNull || parameter.u == null)
+					{
+						Binder.WriteTruncatedByte(byte.MaxValue);
+						continue;
+					}
+					if (CurrentPackage != null)
+					{
+						if ((short)CurrentPackage.buo % 2 != 0)
+						{
+							Binder.WriteTruncatedByte(0);
+						}
+					}
+					else
+					{
+						Binder.WriteTruncatedByte(0);
+					}
+					parameter.ble.ReadParameter(parameter, this);
+				}
+			}
+			finally
+			{
+				Binder.Encoding = savedEncoding;
+				Binder.BigEndian = savedBigEndian;
+			}
+		}
+		/// <summary>
+		/// Always throws. It reads the server's error reply to name the parameter whose type was
+		/// rejected, then fails with that detail.
+		/// </summary>
+		internal void ParseDataDescriptor(short length)
+		{
+			short remaining = length;
+			DescriptorType[] types = null;
+			int[] offsets = null;
+			int errorOffset = -1;
+			string diagnostics = null;
+			for (; remaining > 0; remaining -= length)
+			{
+				length = Buffer.ReadInt16BigEndian();
+				short codePoint = Buffer.ReadInt16BigEndian();
+				remaining -= 4;
+				length -= 4;
+				switch (codePoint)
+				{
+				case 16:
+				{
+					// Each entry in the descriptor list is three bytes: a type byte and two bytes
+					// that are skipped. Offsets record where each entry starts, so the server's
+					// error offset can be matched to a parameter.
+					int count = length / 3;
+					offsets = new int[count];
+					types = new DescriptorType[count];
+					int left = length;
+					for (int index = 0; index < count; index++)
+					{
+						offsets[index] = length - left;
+						types[index] = (DescriptorType)Buffer.ReadUnsignedByte();
+						left--;
+						Buffer.Skip(2);
+						left -= 2;
+					}
+					break;
+				}
+				case 4435:
+					diagnostics = Buffer.ReadString(length);
+					break;
+				case 8449:
+					Buffer.ReadUnsignedByte();
+					break;
+				case 8472:
+					Buffer.ReadInt32();
+					break;
+				case 8490:
+					errorOffset = Buffer.ReadInt32();
+					break;
+				case 8491:
+					Buffer.ReadInt16();
+					break;
+				default:
+					Buffer.Skip(length);
+					break;
+				}
+			}
+			string details = string.Empty;
+			if (offsets != null)
+			{
+				for (int index = 0; index < offsets.Length; index++)
+				{
+					// Only an exact match to an entry's start names a parameter; any other offset
+					// leaves the message without parameter detail.
+					if (errorOffset == offsets[index])
+					{
+						DB2DbType dataType = CodecUtil.g(types[index]);
+						details = details + "The data type of parameter number " + (index + 1) + ", " + dataType + ", may not be supported by the DRDA listener. ";
+						break;
+					}
+				}
+			}
+			if (diagnostics != null)
+			{
+				details = details + "Server Diagnostics: " + diagnostics;
+			}
+			throw DB2Exception.CreateInternalException("Invalid data descriptor. " + details);
+		}
+		private int ReadIndicator(int length)
+		{
+			// Sets the null flag as a side effect and always reports one consumed byte, whatever
+			// length is passed.
+			isNullIndicator = Buffer.ReadUnsignedByte() == 241;
+			return 1;
+		}
+		protected void SendPackage(ParamTypeInfo section, bool flag)
+		{
+			a(section, flag, 0, 0);
+		}
+		/// <summary>
+		/// Walks type-tagged blocks until exactly length bytes are consumed. A miscount skips past
+		/// zero and the loop keeps reading.
+		/// </summary>
+		internal void ReadResultData(int length, bool isDescribe)
+		{
+			int offset = 0;
+			int remaining = length;
+			string typeText = string.Empty;
+			while (true)
+			{
+				int blockLength = Buffer.ReadUnsignedByte();
+				int blockType = Buffer.ReadByte();
+				blockLength -= 2;
+				remaining -= 2;
+				switch (blockType)
+				{
+				case 118:
+				{
+					Buffer.Skip(1);
+					blockLength--;
+					remaining--;
+					if (isDescribe)
+					{
+						if (DrdaEncodings != null)
+						{
+							DrdaEncodings.Clear();
+						}
+						// A block that reaches past the buffered data is copied out first;
+						// otherwise it is parsed in place and the buffer is advanced by what the
+						// parser used.
+						if (Buffer.AvailableBytes() < blockLength)
+						{
+							byte[] block = new byte[blockLength];
+							Buffer.ReadBytes(block, 0, blockLength);
+							remaining -= ck(block, 0, blockLength, ref offset);
+						}
+						else
+						{
+							int consumed = ck(Buffer.GetActiveBuffer(), Buffer.GetActivePosition(), blockLength, ref offset);
+							Buffer.Advance(consumed);
+							remaining -= consumed;
+						}
+					}
+					else
+					{
+						ColumnIndex = 0;
+						if (Buffer.AvailableBytes() < blockLength)
+						{
+							byte[] block = new byte[blockLength];
+							Buffer.ReadBytes(block, 0, blockLength);
+							remaining -= a(block, 0, blockLength, ref offset);
+						}
+						else
+						{
+							int consumed = a(Buffer.GetActiveBuffer(), Buffer.GetActivePosition(), blockLength, ref offset);
+							Buffer.Advance(consumed);
+							remaining -= consumed;
+						}
+					}
+					break;
+				}
+				case 127:
+				{
+					Buffer.Skip(1);
+					blockLength--;
+					remaining--;
+					if (isDescribe)
+					{
+						if (Buffer.AvailableBytes() < blockLength)
+						{
+							byte[] block = new byte[blockLength];
+							Buffer.ReadBytes(block, 0, blockLength);
+							remaining -= ck(block, 0, blockLength, ref offset);
+						}
+						else
+						{
+							int consumed = ck(Buffer.GetActiveBuffer(), Buffer.GetActivePosition(), blockLength, ref offset);
+							Buffer.Advance(consumed);
+							remaining -= consumed;
+						}
+					}
+					else if (Buffer.AvailableBytes() < blockLength)
+					{
+						byte[] block = new byte[blockLength];
+						Buffer.ReadBytes(block, 0, blockLength);
+						remaining -= a(block, 0, blockLength, ref offset);
+					}
+					else
+					{
+						int consumed = a(Buffer.GetActiveBuffer(), Buffer.GetActivePosition(), blockLength, ref offset);
+						Buffer.Advance(consumed);
+						remaining -= consumed;
+					}
+					break;
+				}
+				case 120:
+				{
+					Buffer.ReadInt16();
+					remaining -= 2;
+					byte[] header = new byte[2];
+					Buffer.ReadBytes(header, 0, header.Length);
+					remaining -= header.Length;
+					if (header[0] != 1)
+					{
+						Buffer.ReadByte();
+						remaining--;
+						break;
+					}
+					int secondValue = Buffer.ReadUnsignedByte();
+					Buffer.ReadByte();
+					Buffer.ReadByte();
+					// The seven fields are stored in wire order, except the byte read first goes
+					// in slot 1; slot 0, the key, comes from a later byte.
+					int[] descriptor = new int[7];
+					descriptor[0] = Buffer.ReadUnsignedByte();
+					descriptor[1] = secondValue;
+					descriptor[2] = Buffer.ReadUnsignedByte();
+					descriptor[3] = Buffer.ReadInt32();
+					descriptor[4] = Buffer.ReadByte();
+					descriptor[5] = Buffer.ReadByte();
+					descriptor[6] = Buffer.ReadUInt16();
+					if (DescriptorsById == null)
+					{
+						DescriptorsById = new Dictionary<int, int[]>();
+						DescriptorsById.Add(descriptor[0], descriptor);
+					}
+					else if (DescriptorsById.ContainsKey(descriptor[0]))
+					{
+						DescriptorsById[descriptor[0]] = descriptor;
+					}
+					else
+					{
+						DescriptorsById.Add(descriptor[0], descriptor);
+					}
+					HasDescriptors = true;
+					// Thirteen bytes, counting the skipped bytes, from the second value to the
+					// end.
+					remaining -= 13;
+					break;
+				}
+				case 112:
+				case 113:
+				{
+					Buffer.Skip(blockLength);
+					remaining -= blockLength;
+					break;
+				}
+				default:
+					Buffer.Skip(blockLength);
+					remaining -= blockLength;
+					typeText = Convert.ToString(blockType, 16);
+					// Unknown block types are skipped first and then still fail the whole reply.
+					throw DB2Exception.CreateReasonException((DB2ExceptionReason)73, new string[] { typeText });
+				}
+				if (remaining == 0)
+				{
+					break;
+				}
+			}
+		}
+		internal void CopyColumnInfo(Db2Parameter column, DB2Parameter parameter)
+		{
+			parameter.t.q = column.DbType;
+			parameter.t.bup = column.Precision;
+			parameter.t.e = column.Scale;
+		}
+		internal void ProcessResponse()
+		{
+			bool savedBigEndian = Buffer.IsBigEndian;
+			Buffer.IsBigEndian = Session.bm;
+			ExecuteNoFlush();
+			// Servers at level 7 or higher send an extra section before the code point.
+			if (Session.btq >= 7)
+			{
+				n();
+			}
+			int codePoint = Buffer.ReadInt16();
+			d(codePoint);
+			Buffer.IsBigEndian = savedBigEndian;
+		}
+		public void SkipColumnDescriptor(Db2Parameter column)
+		{
+			// 0xFF marks an absent descriptor with no further bytes.
+			if (Buffer.ReadUnsignedByte() != byte.MaxValue)
+			{
+				if (Session.btq >= 7)
+				{
+					Buffer.Skip(4);
+					Buffer.Skip(Buffer.ReadInt16());
+					Buffer.Skip(Buffer.ReadInt16());
+					Buffer.Skip(Buffer.ReadInt16());
+					Buffer.Skip(Buffer.ReadInt16());
+					Buffer.Skip(Buffer.ReadInt16());
+				}
+				else
+				{
+					Buffer.Skip(Buffer.ReadInt16());
+					Buffer.Skip(Buffer.ReadInt16());
+				}
+			}
+		}
+		public void ReadColumnDescription(Db2Parameter column)
+		{
+			if (Buffer.ReadUnsignedByte() != byte.MaxValue)
+			{
+				if (Buffer.ReadInt16() != 0)
+				{
+					column.InputMode = DrdaOptionValues.c;
+				}
+				else
+				{
+					column.InputMode = DrdaOptionValues.b;
+				}
+				if (Buffer.ReadInt16() != 0)
+				{
+					column.ReturnMode = DrdaOptionValues.b;
+				}
+				column.IsUnsigned = false;
+				switch (Buffer.ReadInt16())
+				{
+				case 2:
+					column.IsUnsigned = true;
+					column.NullMode = DrdaOptionValues.c;
+					break;
+				case 3:
+					column.NullMode = DrdaOptionValues.c;
+					break;
+				case 4:
+					column.IsUnsigned = true;
+					column.NullMode = DrdaOptionValues.c;
+					column.IsNullable = true;
+					break;
+				case 5:
+					column.NullMode = DrdaOptionValues.c;
+					break;
+				}
+				Buffer.Skip(2);
+				// The names are always read big-endian whatever the session order; the previous
+				// order is put back after.
+				bool savedBigEndian = Buffer.IsBigEndian;
+				Buffer.IsBigEndian = true;
+				Buffer.Skip(Buffer.ReadInt16());
+				Buffer.ReadStringBigEndian(string.Empty);
+				column.TypeName = Buffer.ReadStringBigEndian(null);
+				if (column.TypeName != null)
+				{
+					column.TypeName = column.TypeName.Trim();
+				}
+				column.ColumnName = Buffer.ReadStringBigEndian(null);
+				if (column.ColumnName != null)
+				{
+					column.ColumnName = column.ColumnName.Trim();
+				}
+				column.SourceName = Buffer.ReadStringBigEndian(null);
+				if (column.SourceName != null)
+				{
+					column.SourceName = column.SourceName.Trim();
+				}
+				Buffer.IsBigEndian = savedBigEndian;
+			}
+		}
+		internal override void ProcessReplyStream()
+		{
+			base.ProcessReplyStream();
+			if (!MoreReplies && !IsDescribed && (!ReplyPending || CurrentState != DataFormat.Temporal))
+			{
+				CurrentState = DataFormat.Text;
+			}
+		}
+		protected void ReadSections(int length)
+		{
+			Sections = new List<ErrorContext>();
+			ColumnCount = 0;
+			int remaining = length;
+			while (remaining > 0)
+			{
+				short sectionLength = Buffer.ReadInt16BigEndian();
+				short codePoint = Buffer.ReadInt16BigEndian();
+				if (codePoint != 8467)
+				{
+					// The exception is created but not thrown, so parsing goes on with the
+					// unexpected section.
+					ExceptionFactory.CreateUnknownCodePointException(codePoint);
+				}
+				sectionLength -= 4;
+				remaining -= 4;
+				Sections.Add(Buffer.ReadServerInfo(sectionLength, Session));
+				remaining -= sectionLength;
+				ColumnCount++;
+			}
+		}
+	}
+}

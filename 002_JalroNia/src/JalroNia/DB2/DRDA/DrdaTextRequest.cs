@@ -1,0 +1,131 @@
+using System;
+using Database.Common;
+using MiviTra.Utility;
+using JalroNia.DB2;
+using JalroNia.DB2.DRDA;
+namespace JalroNia.DB2.DRDA
+{
+	internal partial class DrdaTextRequest : DrdaRequest
+	{
+		private const string RevisionId = "$Revision:   1.53.4.0  $";
+		private string cursorName;
+		internal string CursorName
+		{
+			get
+			{
+				// Outer double or single quotes are stripped on read, and the stripped form is
+				// stored.
+				if (cursorName != null && cursorName.StartsWith("\""))
+				{
+					cursorName = cursorName.Trim(DrdaConstants.QuoteChars);
+				}
+				else if (cursorName != null && cursorName.StartsWith("'"))
+				{
+					cursorName = cursorName.Trim(DrdaConstants.SingleQuoteChars);
+				}
+				return cursorName;
+			}
+			set
+			{
+				cursorName = value;
+			}
+		}
+		internal override void ResetState()
+		{
+			base.ResetState();
+			CursorName = "";
+		}
+		internal void SendStatement(string statement)
+		{
+			a(statement, false);
+		}
+		internal override bool HandleCodepoint(short length, short codePoint)
+		{
+			switch (codePoint)
+			{
+			case 8709:
+				Session.am();
+				// Result-set rows are allocated only when sections were described; with none this
+				// reply is handled here.
+				if (ColumnCount >= 1)
+				{
+					Rows = new DrdaResultSet[ColumnCount];
+					a();
+				}
+				IsDescribed = true;
+				IsBound = true;
+				CurrentState = DataFormat.Numeric;
+				if (ColumnCount < 1)
+				{
+					break;
+				}
+				return false;
+			case 8505:
+				ReadSections(length);
+				break;
+			case 8539:
+				Sections[0].i = new byte[length];
+				Buffer.ReadBytes(Sections[0].i, 0, length);
+				break;
+			case 16:
+				ReadResultData(length, true);
+				break;
+			case 5242:
+			{
+				// A set high bit marks an extended length; only the value 4 means a four-byte
+				// value follows.
+				if (((ushort)length & 0x8000) == 0x8000)
+				{
+					int extraLength = (ushort)length & 0x7FFF;
+					if (extraLength == 4)
+					{
+						Buffer.ReadInt32();
+					}
+				}
+				AdvanceBatch();
+				cl();
+				if (ColumnCount > 0)
+				{
+					break;
+				}
+				// When no columns came back, packages that were flagged l but not m are sent now.
+				for (int index = 0; index < DrdaEncodings.Count; index++)
+				{
+					ParamTypeInfo section = DrdaEncodings[index];
+					if (section.l && !section.m)
+					{
+						SendPackage(section, false);
+					}
+				}
+				break;
+			}
+			case 8719:
+				Session.am();
+				Buffer.Skip(length);
+				IsDescribed = false;
+				IsBound = false;
+				break;
+			case 8728:
+				Session.am();
+				Buffer.Skip(length);
+				break;
+			case 9235:
+				if (((ushort)length & 0x8000) == 0x8000)
+				{
+					int skipLength = (ushort)length & 0x7FFF;
+					Buffer.Skip(skipLength);
+				}
+				break;
+			case 9230:
+				Buffer.Skip(length);
+				break;
+			case 8729:
+				Session.am();
+				break;
+			default:
+				return base.HandleCodepoint(length, codePoint);
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace JalroNia.DB2.DRDA
+{
+	/// <summary>
+	/// Disabled is zero and is the default.
+	/// </summary>
+	internal enum EnableFlag: short
+	{
+		Disabled = (short)0x0000,
+		Enabled = (short)0x0001
+	}
+}

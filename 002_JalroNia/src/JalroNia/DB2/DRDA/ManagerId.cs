@@ -1,0 +1,67 @@
+namespace JalroNia.DB2.DRDA
+{
+	/// <summary>
+	/// Most ids are paired: each high id is the low one with bit 0x80 set, so 0x81 is 0x01 | 0x80.
+	/// Clearing that bit gives the partner id, but Id00 has no 0x80 partner.
+	/// </summary>
+	internal enum ManagerId:byte
+	{
+		Id00 = 0x00,
+		Id01 = 0x01,
+		Id81 = 0x81,
+		Id02 = 0x02,
+		Id82 = 0x82,
+		Id03 = 0x03,
+		Id83 = 0x83,
+
+		Id07 = 0x07,
+		Id87 = 0x87,
+
+		Id10 = 0x10,
+		Id90 = 0x90,
+		Id11 = 0x11,
+		Id91 = 0x91,
+
+		Id14 = 0x14,
+		Id94 = 0x94,
+
+		Id19 = 0x19,
+		Id99 = 0x99,
+
+		Id22 = 0x22,
+		IdA2 = 0xA2,
+		Id23 = 0x23,
+		IdA3 = 0xA3,
+		Id24 = 0x24,
+		IdA4 = 0xA4,
+		
+		Id30 = 0x30,
+		IdB0 = 0xB0,
+		Id31 = 0x31,
+		IdB1 = 0xB1,
+		Id32 = 0x32,
+		IdB2 = 0xB2,
+		Id33 = 0x33,
+		IdB3 = 0xB3,
+		Id34 = 0x34,
+		IdB4 = 0xB4,
+		Id35 = 0x35,
+		IdB5 = 0xB5,
+
+		Id40 = 0x40,
+		IdC0 = 0xC0,
+
+		Id47 = 0x47,
+		IdC7 = 0xC7,
+
+		Id48 = 0x48,
+		IdC8 = 0xC8,
+		Id49 = 0x49,
+		IdC9 = 0xC9,
+
+		Id50 = 0x50,
+		IdD0 = 0xD0,
+		Id51 = 0x51,
+		IdD1 = 0xD1
+	}
+}

@@ -1,0 +1,151 @@
+namespace JalroNia.DB2.DRDA
+{
+    using JalroNia.DB2;
+    using System;
+
+    /// <summary>
+    /// Nullable 4-byte integer: indicator byte plus 4 data bytes, 5 in total, assembled into the
+    /// column's ValueUnion in the byte order the session uses.
+    /// </summary>
+    internal class NullableInt32Codec : ValueHandler
+    {
+        internal static ValueHandler Instance = new NullableInt32Codec();
+
+        private NullableInt32Codec()
+        {
+        }
+
+        internal override void ReadValue(Db2Parameter column, DrdaResultSet resultSet)
+        {
+            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            {
+                column.IsResolved = true;
+                resultSet.bvj--;
+                resultSet.bvk++;
+            }
+            else if (resultSet.bvj >= 5)
+            {
+                column.IsResolved = false;
+                byte[] source = resultSet.bvl;
+                int index = resultSet.bvk + 1;
+                ValueUnion value = column.Binder;
+                // Session flag bm selects the byte order: when it is false the bytes are stored as
+                // sent, and when it is true they are reversed. For example, 00 00 01 02 becomes 02
+                // 01 00 00 in storage.
+                if (!resultSet.Session.bm)
+                {
+                    value.RawByte = source[index];
+                    value.Byte1 = source[index + 1];
+                    value.Byte2 = source[index + 2];
+                    value.Byte3 = source[index + 3];
+                }
+                else
+                {
+                    value.RawByte = source[index + 3];
+                    value.Byte1 = source[index + 2];
+                    value.Byte2 = source[index + 1];
+                    value.Byte3 = source[index];
+                }
+                // ValueUnion is copied out, changed and written back, so the assignment back to
+                // column.Binder is needed for the change to stick.
+                column.Binder = value;
+                resultSet.bvj -= 5;
+                resultSet.bvk += 5;
+            }
+            else
+            {
+                resultSet.h();
+                if (resultSet.Buffer.t() < 1)
+                {
+                    resultSet.f(1);
+                }
+                if (CodecUtil.a(resultSet.Buffer.af()))
+                {
+                    column.IsResolved = true;
+                }
+                else
+                {
+                    column.IsResolved = false;
+                    if (resultSet.Buffer.t() < 4)
+                    {
+                        resultSet.f(4);
+                    }
+                    try
+                    {
+                        // The buffer's byte-order flag is set only for this one read, and finally
+                        // puts it back to true even if the read throws, so other readers of the
+                        // buffer see the default.
+                        resultSet.Buffer.bqn = resultSet.Session.bm;
+                        column.Binder.Int = resultSet.Buffer.j();
+                    }
+                    finally
+                    {
+                        resultSet.Buffer.bqn = true;
+                    }
+                }
+                resultSet.c();
+            }
+            // On MVS the decoded value goes through one more conversion with CodecUtil.a. This
+            // step also runs when the value is null.
+            if (resultSet.Session.a9 == DRDAPlatform.MVS)
+            {
+                column.Binder.Int = CodecUtil.a(column.Binder.Int);
+            }
+        }
+
+        internal override void WriteValue(Db2Parameter column, DrdaResultSet resultSet)
+        {
+            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            {
+                resultSet.bvj--;
+                resultSet.bvk++;
+            }
+            else if (resultSet.bvj >= 5)
+            {
+                resultSet.bvj -= 5;
+                resultSet.bvk += 5;
+            }
+            else
+            {
+                resultSet.h();
+                if (resultSet.Buffer.t() < 1)
+                {
+                    resultSet.f(1);
+                }
+                if (CodecUtil.a(resultSet.Buffer.af()))
+                {
+                    column.IsResolved = true;
+                }
+                else
+                {
+                    column.IsResolved = false;
+                    if (resultSet.Buffer.t() < 4)
+                    {
+                        resultSet.f(4);
+                    }
+                    resultSet.Buffer.a(4);
+                }
+                resultSet.c();
+            }
+        }
+
+        internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
+        {
+            ParamTypeInfo typeInfo = parameter.t;
+            if (typeInfo == null)
+            {
+                parameter.t = typeInfo = new ParamTypeInfo(parameter);
+            }
+            // Describes a 4-byte integer with scale 0 that is not marked nullable.
+            typeInfo.buo = DescriptorType.m;
+            typeInfo.bup = 4;
+            typeInfo.e = 0;
+            typeInfo.n = false;
+        }
+
+        internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
+        {
+            request.Binder.a(parameter.q());
+        }
+    }
+}

@@ -1,0 +1,156 @@
+namespace JalroNia.DB2.DRDA
+{
+    using JalroNia.DB2;
+    using System;
+
+    /// <summary>
+    /// Nullable 8-byte integer: indicator byte plus 8 data bytes, 9 in total, decoded like the
+    /// 32-bit version but with eight bytes.
+    /// </summary>
+    internal class NullableInt64Codec : ValueHandler
+    {
+        internal static ValueHandler Instance = new NullableInt64Codec();
+
+        private NullableInt64Codec()
+        {
+        }
+
+        internal override void ReadValue(Db2Parameter column, DrdaResultSet resultSet)
+        {
+            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            {
+                column.IsResolved = true;
+                resultSet.bvj--;
+                resultSet.bvk++;
+            }
+            else if (resultSet.bvj >= 9)
+            {
+                column.IsResolved = false;
+                byte[] source = resultSet.bvl;
+                // The data starts one byte after the indicator. When bm is set, the byte order is
+                // fully reversed, so source[index + 7] goes into the lowest byte.
+                int index = resultSet.bvk + 1;
+                ValueUnion value = column.Binder;
+                if (!resultSet.Session.bm)
+                {
+                    value.RawByte = source[index];
+                    value.Byte1 = source[index + 1];
+                    value.Byte2 = source[index + 2];
+                    value.Byte3 = source[index + 3];
+                    value.Byte4 = source[index + 4];
+                    value.Byte5 = source[index + 5];
+                    value.Byte6 = source[index + 6];
+                    value.Byte7 = source[index + 7];
+                }
+                else
+                {
+                    value.RawByte = source[index + 7];
+                    value.Byte1 = source[index + 6];
+                    value.Byte2 = source[index + 5];
+                    value.Byte3 = source[index + 4];
+                    value.Byte4 = source[index + 3];
+                    value.Byte5 = source[index + 2];
+                    value.Byte6 = source[index + 1];
+                    value.Byte7 = source[index];
+                }
+                // The changed copy of the ValueUnion must be stored back into column.Binder for
+                // the result to take effect.
+                column.Binder = value;
+                resultSet.bvj -= 9;
+                resultSet.bvk += 9;
+            }
+            else
+            {
+                resultSet.h();
+                if (resultSet.Buffer.t() < 1)
+                {
+                    resultSet.f(1);
+                }
+                if (CodecUtil.a(resultSet.Buffer.af()))
+                {
+                    column.IsResolved = true;
+                }
+                else
+                {
+                    column.IsResolved = false;
+                    if (resultSet.Buffer.t() < 8)
+                    {
+                        resultSet.f(8);
+                    }
+                    try
+                    {
+                        // The buffer flag is set only for this read and goes back to true in
+                        // finally, even if the read throws.
+                        resultSet.Buffer.bqn = resultSet.Session.bm;
+                        column.Binder.Long = resultSet.Buffer.k();
+                    }
+                    finally
+                    {
+                        resultSet.Buffer.bqn = true;
+                    }
+                }
+                resultSet.c();
+            }
+            // The MVS conversion runs after every path, including a null value.
+            if (resultSet.Session.a9 == DRDAPlatform.MVS)
+            {
+                column.Binder.Long = CodecUtil.a(column.Binder.Long);
+            }
+        }
+
+        internal override void WriteValue(Db2Parameter column, DrdaResultSet resultSet)
+        {
+            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            {
+                resultSet.bvj--;
+                resultSet.bvk++;
+            }
+            else if (resultSet.bvj >= 9)
+            {
+                resultSet.bvj -= 9;
+                resultSet.bvk += 9;
+            }
+            else
+            {
+                resultSet.h();
+                if (resultSet.Buffer.t() < 1)
+                {
+                    resultSet.f(1);
+                }
+                if (CodecUtil.a(resultSet.Buffer.af()))
+                {
+                    column.IsResolved = true;
+                }
+                else
+                {
+                    column.IsResolved = false;
+                    if (resultSet.Buffer.t() < 8)
+                    {
+                        resultSet.f(8);
+                    }
+                    resultSet.Buffer.a(8);
+                }
+                resultSet.c();
+            }
+        }
+
+        internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
+        {
+            ParamTypeInfo typeInfo = parameter.t;
+            if (typeInfo == null)
+            {
+                parameter.t = typeInfo = new ParamTypeInfo(parameter);
+            }
+            // Describes an 8-byte integer with scale 0 that is not marked nullable.
+            typeInfo.buo = DescriptorType.k;
+            typeInfo.bup = 8;
+            typeInfo.e = 0;
+            typeInfo.n = false;
+        }
+
+        internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
+        {
+            request.Binder.a(parameter.e());
+        }
+    }
+}

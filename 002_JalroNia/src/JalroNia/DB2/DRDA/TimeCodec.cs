@@ -1,0 +1,141 @@
+namespace JalroNia.DB2.DRDA
+{
+    using JalroNia.DB2;
+    using System;
+
+    /// <summary>
+    /// Nullable 8-byte time value: one leading indicator byte, then 8 data bytes when the value is
+    /// present, so a non-null value takes 9 bytes.
+    /// </summary>
+    internal class TimeCodec : ValueHandler
+    {
+        internal static ValueHandler Instance = new TimeCodec();
+
+        private TimeCodec()
+        {
+        }
+
+        internal override void ReadValue(Db2Parameter column, DrdaResultSet resultSet)
+        {
+            column.ByteCount = 8;
+            // A null indicator uses only the single byte, so one available byte is enough to
+            // recognise it and skip it.
+            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            {
+                column.IsResolved = true;
+                resultSet.bvj--;
+                resultSet.bvk++;
+            }
+            else if (resultSet.bvj >= 9)
+            {
+                column.IsResolved = false;
+                byte[] target = column.RawData = resultSet.ah;
+                int targetIndex = column.ByteOffset = resultSet.ai;
+                byte[] source = resultSet.bvl;
+                int sourceIndex = resultSet.bvk + 1;
+                resultSet.ai += 8;
+                target[targetIndex] = source[sourceIndex];
+                target[targetIndex + 1] = source[sourceIndex + 1];
+                target[targetIndex + 2] = source[sourceIndex + 2];
+                target[targetIndex + 3] = source[sourceIndex + 3];
+                target[targetIndex + 4] = source[sourceIndex + 4];
+                target[targetIndex + 5] = source[sourceIndex + 5];
+                target[targetIndex + 6] = source[sourceIndex + 6];
+                target[targetIndex + 7] = source[sourceIndex + 7];
+                resultSet.bvj -= 9;
+                resultSet.bvk += 9;
+            }
+            else
+            {
+                // Slow path: reads the indicator first and asks for the 8 data bytes only when the
+                // value is not null, so a null never waits on data that is not there.
+                resultSet.h();
+                if (resultSet.Buffer.t() < 1)
+                {
+                    resultSet.f(1);
+                }
+                if (CodecUtil.a(resultSet.Buffer.af()))
+                {
+                    column.IsResolved = true;
+                }
+                else
+                {
+                    column.IsResolved = false;
+                    if (resultSet.Buffer.t() < 8)
+                    {
+                        resultSet.f(8);
+                    }
+                    column.RawData = resultSet.ah;
+                    column.ByteOffset = resultSet.ai;
+                    resultSet.ai += resultSet.Buffer.a(column.RawData, column.ByteOffset, 8, true);
+                }
+                resultSet.c();
+            }
+        }
+
+        internal override void WriteValue(Db2Parameter column, DrdaResultSet resultSet)
+        {
+            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            {
+                resultSet.bvj--;
+                resultSet.bvk++;
+            }
+            else if (resultSet.bvj >= 9)
+            {
+                resultSet.bvj -= 9;
+                resultSet.bvk += 9;
+            }
+            else
+            {
+                resultSet.h();
+                if (resultSet.Buffer.t() < 1)
+                {
+                    resultSet.f(1);
+                }
+                if (CodecUtil.a(resultSet.Buffer.af()))
+                {
+                    column.IsResolved = true;
+                }
+                else
+                {
+                    column.IsResolved = false;
+                    if (resultSet.Buffer.t() < 8)
+                    {
+                        resultSet.f(8);
+                    }
+                    resultSet.Buffer.a(8);
+                }
+                resultSet.c();
+            }
+        }
+
+        internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
+        {
+            ParamTypeInfo typeInfo = parameter.t;
+            if (typeInfo == null)
+            {
+                parameter.t = typeInfo = new ParamTypeInfo(parameter);
+            }
+            // Describes the parameter as 8 bytes with scale 0; n = false matches the other
+            // fixed-width descriptors here.
+            typeInfo.buo = DescriptorType.ai;
+            typeInfo.bup = 8;
+            typeInfo.e = 0;
+            typeInfo.n = false;
+        }
+
+        internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
+        {
+            // Values that are not exactly 8 characters are cut to the eight characters beginning
+            // two before the first colon and re-parsed, e.g. "1.10:20:30" yields "10:20:30". With
+            // no colon, IndexOf returns -1 and Substring throws.
+            string str = parameter.o().ToString();
+            if (str.Length != 8)
+            {
+                TimeSpan span = TimeSpan.Parse(str.Substring(str.IndexOf(":") - 2, 8));
+                str = span.ToString();
+            }
+            request.Binder.a(str);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+namespace JalroNia.DB2.DRDA
+{
+    using JalroNia.DB2;
+
+    /// <summary>
+    /// Reads as length-prefixed; for parameters it forces VarBinary and hands all later work to
+    /// BinaryParamCodec.
+    /// </summary>
+    internal class VarBinaryCodec : ValueHandler
+    {
+        internal static ValueHandler Instance = new VarBinaryCodec();
+
+        private VarBinaryCodec()
+        {
+        }
+
+        internal override void ReadValue(Db2Parameter column, DrdaResultSet resultSet)
+        {
+            LengthPrefixedCodec.Instance.ReadValue(column, resultSet);
+        }
+
+        internal override void WriteValue(Db2Parameter column, DrdaResultSet resultSet)
+        {
+            LengthPrefixedCodec.Instance.WriteValue(column, resultSet);
+        }
+
+        internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
+        {
+            if (parameter.t == null)
+            {
+                parameter.t = new ParamTypeInfo(parameter);
+            }
+            parameter.t.q = DB2DbType.VarBinary;
+            parameter.ble = BinaryParamCodec.Instance;
+            parameter.ble.WriteParameter(parameter, request);
+        }
+
+        internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
+        {
+            request.Binder.a(parameter.m());
+        }
+    }
+}

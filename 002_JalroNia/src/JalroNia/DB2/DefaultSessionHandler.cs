@@ -1,0 +1,12 @@
+namespace JalroNia.DB2
+{
+    using System.Transactions;
+
+    /// <summary>
+    /// Adds no behaviour of its own to SessionHandler.
+    /// </summary>
+    internal sealed class DefaultSessionHandler : Database.Common.SessionHandler
+    {
+        internal DefaultSessionHandler() { }
+    }
+}

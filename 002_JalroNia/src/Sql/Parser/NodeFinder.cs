@@ -1,0 +1,25 @@
+namespace Sql.Parser
+{
+	/// <version> 1.6.5.0 </version>
+	internal class NodeFinder : ParserBase
+	{
+		internal const string RevisionTag = "$Revision:   1.6.5.0  $";
+
+		internal int targetKind;
+
+		internal ParseNode found;
+
+		/// <summary>
+		/// Resets the result before each walk, so a search with no match returns null.
+		/// </summary>
+		internal ParseNode FindNode( ParseNode root, int kind )
+		{
+			NodeVisitor walker = new NodeVisitor();
+			found = null;
+			targetKind = kind;
+			walker.Attach( this );
+			walker.walk( root );
+			return found;
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using System.Collections;
+
+namespace Sql.Parser
+{
+	/// <version> 1.4.5.0 </version>
+	internal class ResultCodeChooser : ParserBase
+	{
+		internal const string RevisionTag = "$Revision:   1.4.5.0  $";
+		private int _TypeName;
+		private ArrayList _Items = new ArrayList();
+
+		/// <summary>
+		/// The options are tested in order, so when both checks would pass the first one wins;
+		/// anything else falls back to Code1018.
+		/// </summary>
+		internal ResultCodeChooser( DialectOptions options )
+		{
+			if( ParseListener.b( options ) )
+			{
+				_TypeName = ParseNode.Code1049;
+			}
+			else if( ParseListener.bze( options ) )
+			{
+				_TypeName = ParseNode.Code1050;
+			}
+			else
+			{
+				_TypeName = ParseNode.Code1018;
+			}
+		}
+
+	}
+}

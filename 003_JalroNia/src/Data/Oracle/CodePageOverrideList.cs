@@ -1,0 +1,14 @@
+using MiviTra.Common;
+
+namespace Data.Oracle
+{
+    /// <summary>
+    /// Offers the names of OracleCodePageOverride as choices.
+    /// </summary>
+    internal sealed class CodePageOverrideList : EnumNameTypeConverter
+    {
+        public CodePageOverrideList() : base(typeof(OracleCodePageOverride))
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using MiviTra.Common;
+
+namespace Data.Oracle
+{
+    /// <summary>
+    /// Offers the names of OracleCommitBehavior as choices.
+    /// </summary>
+    internal sealed class CommitBehaviorList : EnumNameTypeConverter
+    {
+        public CommitBehaviorList() : base(typeof(OracleCommitBehavior))
+        {
+        }
+    }
+}

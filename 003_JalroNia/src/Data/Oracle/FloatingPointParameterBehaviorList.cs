@@ -1,0 +1,14 @@
+using MiviTra.Common;
+
+namespace Data.Oracle
+{
+    /// <summary>
+    /// Offers the names of OracleFloatingPointParameterBehavior as choices.
+    /// </summary>
+    internal sealed class FloatingPointParameterBehaviorList : EnumNameTypeConverter
+    {
+        public FloatingPointParameterBehaviorList() : base(typeof(OracleFloatingPointParameterBehavior))
+        {
+        }
+    }
+}

@@ -1,0 +1,32 @@
+namespace Data.Oracle;
+
+using MiviTra.Common;
+
+/// <summary>
+/// An XA transaction id: format id, global transaction id and branch qualifier. The arrays are
+/// stored as passed, without a copy.
+/// </summary>
+public sealed class OracleXid
+{
+    public int formatID;
+    public byte[] gtrid;
+    public byte[] bqual;
+
+    public OracleXid (int formatID, byte[] gtrid, byte[] bqual)
+    {
+        this.formatID = formatID;
+        this.gtrid = gtrid;
+        this.bqual = bqual;
+    }
+
+    /// <summary>
+    /// Throws when gtrid or bqual is null.
+    /// </summary>
+    public override string ToString ()
+    {
+        return string.Format ("fmtID:{0},gtrid:0x{1},bqual:0x{2}",
+            formatID,
+            SharedHelpers.BytesToHex (gtrid, gtrid.Length),
+            SharedHelpers.BytesToHex (bqual, bqual.Length));
+    }
+}

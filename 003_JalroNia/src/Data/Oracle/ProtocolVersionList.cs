@@ -1,0 +1,14 @@
+using MiviTra.Common;
+
+namespace Data.Oracle
+{
+    /// <summary>
+    /// Fixed list of wire protocol versions offered as choices, stored as strings.
+    /// </summary>
+    internal sealed class ProtocolVersionList : StringListTypeConverter
+    {
+        public ProtocolVersionList() : base(new string[] { "1", "2" })
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using MiviTra.Common;
+
+namespace Data.Oracle
+{
+    /// <summary>
+    /// Offers the names of OracleRefCursorMode as choices.
+    /// </summary>
+    internal sealed class RefCursorModeList : EnumNameTypeConverter
+    {
+        public RefCursorModeList() : base(typeof(OracleRefCursorMode))
+        {
+        }
+    }
+}

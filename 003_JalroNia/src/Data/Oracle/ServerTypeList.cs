@@ -1,0 +1,14 @@
+using MiviTra.Common;
+
+namespace Data.Oracle
+{
+    /// <summary>
+    /// The empty first entry lets the setting be left unset.
+    /// </summary>
+    internal sealed class ServerTypeList : StringListTypeConverter
+    {
+        public ServerTypeList() : base(new string[] { "", "Shared", "Dedicated" })
+        {
+        }
+    }
+}

@@ -1,0 +1,1269 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Data.Common;
+using System.Runtime.Serialization;
+using System.Security;
+using System.Security.Permissions;
+using System.Text;
+using MiviTra.Common;
+
+namespace JalroNia.SQLServer
+{
+	#region Error/ErrorCollection
+
+	/// <summary>Represents an error from the SQL server.</summary>
+	[Serializable]
+	public sealed class SQLServerError
+	{
+		internal const string footprint = "$Revision:   1.9.5.0  $";
+		private string m_message;
+		private int m_number;
+		private string m_sqlState;
+		private int m_class;
+		private int m_lineNumber;
+		private string m_procedure;
+
+		internal SQLServerError()
+		{
+		}
+		internal SQLServerError(int number, String message, int errorClass, int lineNum, String proc)
+		{
+			m_number = number;
+			m_message = message;
+			m_class = errorClass;
+			m_lineNumber = lineNum;
+			m_procedure = proc;
+		}
+
+		/// <summary>The error message.</summary>
+		public string Message
+		{
+			get
+			{
+				return m_message;
+			}
+		}
+		internal void SetMessage(string p)
+		{
+			m_message = p;
+		}
+
+		/// <summary>The error code.</summary>
+		public int Number
+		{
+			get
+			{
+				return m_number;
+			}
+		}
+		internal void SetNumber(int n)
+		{
+			m_number = n;
+		}
+
+		/// <summary>The error severity level.</summary>
+		public int Class
+		{
+			get
+			{
+				return m_class;
+			}
+		}
+
+		/// <summary>Gets the line number within the Transact-SQL command batch or stored procedure that contains the error.</summary>
+		public int LineNumber
+		{
+			get
+			{
+				return m_lineNumber;
+			}
+		}
+
+		/// <summary>Gets the name of the stored procedure or remote procedure call (RPC) that generated the error.</summary>
+		public string Procedure
+		{
+			get
+			{
+				return m_procedure;
+			}
+		}
+
+		/// <summary>The reference: industry specified 5 chars SQLState</summary>
+		public string SQLState
+		{
+			get
+			{
+				// An explicitly set state always wins. Otherwise the state is derived from Number
+				// on every read, and unlisted numbers fall back to "HY000". Number 0 maps to
+				// "01000", so an error built from a message alone reports "01000" unless
+				// SetSqlState is called.
+				if (null != m_sqlState)
+					return m_sqlState;
+
+				switch (m_number)
+				{
+					case 0:
+					case 919:
+					case 926:
+					case 3606:
+					case 3607:
+					case 3622:
+					case 5701:
+					case 5703:
+						return "01000"; // success with info
+
+					case 16934:
+					case 16947:
+						return "01001";
+
+					case 8153:
+						return "01003"; // Null value, aggregate eliminate null
+
+					case 120:
+					case 121:
+						return "07008";
+
+					case 911:
+					case 916:
+					case 2740:
+					case 4017:
+					case 4019:
+					case 17809:
+					case 18450:
+					case 18458:
+						return "08004";	// reject login
+
+					case 512:
+						return "21000";
+
+					case 109:
+					case 110:
+					case 213:
+						return "21S01"; // insert/update with incomplete columns
+
+					case 4409:
+					case 4501:
+					case 4502:
+						return "21S02";	// select with column's number not matching the view
+
+					case 8115:
+					case 8152:
+						return "22001";
+
+					case 168:
+					case 220:
+					case 232:
+					case 236:
+					case 237:
+					case 238:
+					case 240:
+					case 244:
+					case 246:
+					case 248:
+					case 535:
+					case 1007:
+						return "22003";
+
+					case 210:
+					case 211:
+					case 241:
+					case 242:
+					case 295:
+					case 296:
+					case 517:
+						return "22007";
+
+					case 8134:
+						return "22012"; // zero-divide
+
+					case 206:
+					case 235:
+					case 245:
+					case 247:
+					case 249:
+					case 256:
+					case 305:
+					case 409:
+					case 518:
+					case 529:
+						return "22018";
+
+					case 1010:
+						return "22019"; //character as the escape character is not valid.
+
+					case 310:
+						return "22025";
+
+					case 221:
+					case 233:
+					case 234:
+					case 272:
+					case 273:
+					case 515:
+					case 544:
+					case 547:
+					case 1505:
+					case 1508:
+					case 2601:
+					case 2615:
+					case 2627:
+					case 3604:
+					case 3605:
+					case 8101:
+						return "23000";
+
+					case 16930:
+					case 16931:
+						return "24000";
+
+					case 266:
+					case 628:
+					case 3902:
+					case 3903:
+					case 3906:
+					case 3908:
+					case 6401:
+						return "25000";
+
+					case 4002:
+					case 18456:
+					case 18459:
+						return "28000";
+
+					case 16916:
+						return "34000";
+
+					case 1205:
+					case 1211:
+					case 7112:
+						return "40001";
+
+					case 229:
+					case 230:
+						return "42000";
+
+					case 2714:
+						return "42S01";
+
+					case 208:
+					case 239:
+					case 267:
+					case 1906:
+					case 2501:
+					case 2706:
+					case 3701:
+					case 4401:
+					case 4701:
+					case 4902:
+					case 4924:
+						return "42S02";
+
+					case 1913:
+						return "42S11";
+
+					case 3718:
+						return "42S12";
+
+					case 2705:
+					case 2727:
+					case 4506:
+						return "42S21";
+
+					case 207:
+						return "42S22";
+
+					case 550:
+						return "44000";
+
+					case 16902:
+						return "HY109";
+					default:
+						return "HY000";
+				}
+			}
+		}
+		internal void SetSqlState(string p)
+		{
+			m_sqlState = p;
+		}
+	}
+
+	/// <summary>A collection of SQLServerError instances.</summary>
+	[Serializable]
+	public sealed class SQLServerErrorCollection : System.Collections.ICollection
+	{
+		internal const string footprint = "$Revision:   1.4.5.0  $";
+
+		ArrayList m_errorList = new ArrayList();
+
+		/// <summary>Basic implementation of the method CopyTo in the ICollection interface.</summary>
+		public void CopyTo(Array array, int index)
+		{
+			m_errorList.CopyTo(array, index);
+		}
+
+		/// <summary>Basic implementation of the property Count in the ICollection interface.</summary>
+		public int Count
+		{
+			get
+			{
+				return m_errorList.Count;
+			}
+		}
+
+		/// <summary>Basic implementation of the property IsSynchronized in the ICollection interface.</summary>
+		public bool IsSynchronized
+		{
+			get
+			{
+				return m_errorList.IsSynchronized;
+			}
+		}
+
+		/// <summary>Basic implementation of the property SyncRoot in the ICollection interface.</summary>
+		public object SyncRoot
+		{
+			get
+			{
+				return m_errorList.SyncRoot;
+			}
+		}
+
+		/// <summary>Basic implementation of the method GetEnumerator in the IEnumerable interface.</summary>
+		public System.Collections.IEnumerator GetEnumerator()
+		{
+			return m_errorList.GetEnumerator();
+		}
+
+		/// <summary>Gets the error at the specified index.</summary>
+		public SQLServerError this[int index]
+		{
+			get
+			{
+				return (SQLServerError)m_errorList[index];
+			}
+			set
+			{
+				m_errorList[index] = value;
+			}
+		}
+
+		/// <summary>Add a SQLServerError to the end of the collection.</summary>
+		internal int Add(SQLServerError c)
+		{
+			return m_errorList.Add(c);
+		}
+	}
+	#endregion // Error/ErrorCollection
+
+	sealed class ExceptionFactory : MiviTra.Common.ExceptionFactory
+	{
+		/// <summary>
+		/// Every SQLServerException made here is passed to ExceptionTracer before it is returned,
+		/// so callers receive an already reported exception.
+		/// </summary>
+		static SQLServerException _NewCantestablishException(String message)
+		{
+			SQLServerException exp = new SQLServerException(message, null);
+			ExceptionTracer.NotifyException(exp);
+			return exp;
+		}
+
+		static SQLServerException _NewCantestablishException(String message, System.Exception innerException)
+		{
+			SQLServerException exp = new SQLServerException(message, innerException);
+			ExceptionTracer.NotifyException(exp);
+			return exp;
+		}
+
+		/// <summary>
+		/// Relies on the message constructor having created exactly one error. Its number and state
+		/// are then overwritten, so SQLState no longer comes from the number mapping.
+		/// </summary>
+		static SQLServerException _NewCantestablishException(String message, int number, String sqlState, System.Exception innerException)
+		{
+			SQLServerException exp = new SQLServerException(message, innerException);
+			exp.Errors[0].SetNumber(number);
+			exp.Errors[0].SetSqlState(sqlState);
+			ExceptionTracer.NotifyException(exp);
+			return exp;
+		}
+
+		#region exceptions to throw InvalidOperaionException
+		internal static new System.InvalidOperationException CreateEmptyDatabaseNameException()
+		{
+			return CreateInvalidOperationExceptionWithMessage(SQLServerStrings.NEED_USER_ID);
+		}
+
+		internal static new System.InvalidOperationException CreateBadFieldOffsetException()
+		{
+			return CreateInvalidOperationExceptionWithMessage(SQLServerStrings.NO_SERVER_INSTANCE);
+		}
+
+		internal static System.InvalidOperationException SspiInstallationFailure(Exception inner)
+		{
+			return FormatInvalidOperationExceptionWithInner(SQLServerStrings.NO_SSPI_INSTALLATION, null, inner);
+		}
+
+		internal static new System.InvalidOperationException CreateUnsupportedParameterModeException()
+		{
+			return CreateInvalidOperationExceptionWithMessage(SQLServerStrings.NO_SSPI_INSTALLATION);
+		}
+
+		internal static new System.InvalidOperationException CreateCannotChangeCurrentUserException()
+		{
+			return CreateInvalidOperationExceptionWithMessage(SQLServerStrings.BAD_ISOLATION_LEVEL);
+		}
+
+		internal static new System.InvalidOperationException CreatePrepareRequiresParamSizeException()
+		{
+			return CreateInvalidOperationExceptionWithMessage(SQLServerStrings.PARAMETERS_NOT_ENOUGH);
+		}
+
+		internal static System.InvalidOperationException UnsupportedBlobType()
+		{
+			return CreateInvalidOperationExceptionWithMessage(SQLServerStrings.UNSUPPORTED_TYPE_FOR_BLOB);
+		}
+
+		internal static new System.InvalidOperationException CreateBulkCopyNonUniformMappingException()
+		{
+			return CreateInvalidOperationExceptionWithMessage(SQLServerStrings.CONFLICT_ADDRESS);
+		}
+		#endregion
+
+		#region exceptions to throw SQLServerException
+		internal static SQLServerException ConnectionEstablishFailure(System.Exception e)
+		{
+			return _NewCantestablishException(SQLServerStrings.CANNOT_ESTABLISH_CONNECTION, e);
+		}
+
+		internal static new SQLServerException CreateBulkCopyUndefinedMappingException()
+		{
+			return _NewCantestablishException(SQLServerStrings.CONNECTION_BUSY);
+		}
+
+		internal static new SQLServerException CreateBulkCopyInProgressException()
+		{
+			return _NewCantestablishException(SQLServerStrings.USER_CANCEL_OPERATION, 0, "HY008", null);
+		}
+
+		internal static new SQLServerException IsRecoverable(System.Exception e)
+		{
+			return _NewCantestablishException(SQLServerStrings.TIME_OUT, SQLServerException.SocketTimeout, "HYT00", e);
+		}
+
+		internal static SQLServerException UnhandledTokenType(byte type)
+		{
+			// The token type is shown as "0x" followed by its hex text in the message. The state
+			// is fixed to "08006" with number 0.
+			return _NewCantestablishException(String.Format(SQLServerStrings.UNHANDLED_TOKEN_TYPE, "0x" + HexConverter.ByteToHexString(type)),
+				0, "08006", null);
+		}
+
+		internal static new SQLServerException CreateInvalidOffsetException(int type)
+		{
+			return _NewCantestablishException(String.Format(SQLServerStrings.UNHANDLED_DATA_TYPE, "0x" + HexConverter.ByteToHexString((byte)type)),
+				0, "08006", null);
+		}
+
+		internal static new SQLServerException CreateNoDtcInstallationExceptionWithCause(System.Exception e)
+		{
+			return _NewCantestablishException(SQLServerStrings.COMMUNICATION_LINK_FAILURE, SQLServerException.CommLinkFailureNumber, "08S01", e);
+		}
+
+		internal static new SQLServerException CreateBulkCopyConflictingTransactionException()
+		{
+			return _NewCantestablishException(SQLServerStrings.COMPUTE_BY_NOT_SUPPORTED);
+		}
+
+		internal static new System.InvalidOperationException CreateBulkCopyAbortedException()
+		{
+			return CreateInvalidOperationExceptionWithMessage(SQLServerStrings.CANT_CLONE_WITH_ACTIVE_TRANSACTION);
+		}
+
+		internal static new SQLServerException CreateReaderAlreadyActiveException()
+		{
+			return _NewCantestablishException(SQLServerStrings.CANT_ESTABLISH_SSL_CONNECTION);
+		}
+
+		internal static new System.ArgumentException CreateCrossProviderBulkUnsupportedException()
+		{
+			return CreateArgumentExceptionWithMessage(SQLServerStrings.UNSUPPORTED_ENCRYPTION_METHOD);
+		}
+
+		internal static new System.ArgumentException CreateFormatException()
+		{
+			return CreateArgumentExceptionWithMessage(SQLServerStrings.UNSUPPORTED_AUTHENTICATION_METHOD);
+		}
+
+		internal static new SQLServerException CreateBulkCopyConversionFailedException(System.Exception e)
+		{
+			return _NewCantestablishException(SQLServerStrings.INVALID_OR_INACTIVE_INSTANCE, 0, "08001", e);
+		}
+
+		internal static new System.InvalidOperationException CreateArithmeticException()
+		{
+			return CreateInvalidOperationExceptionWithMessage(SQLServerStrings.IMPERSONATION_NOT_ALLOWED);
+		}
+
+		internal static new System.InvalidOperationException CreateBulkCopyRowLimitExceededException()
+		{
+			return CreateInvalidOperationExceptionWithMessage(SQLServerStrings.CANT_CLONE_AND_IMPERSONATE);
+		}
+
+		internal static new SQLServerException CreateBulkCopyAbortedExceptionWithInner(System.Exception e)
+		{
+			return _NewCantestablishException(SQLServerStrings.SSL_HANDSHAKE_FAILED, 0, "08001", e);
+		}
+		#endregion
+	}
+
+	class DateTimeEscapeFormatter : MiviTra.Common.WhereClauseBuilder
+	{
+		internal const string Revision = "$Revision:   1.6.5.0  $";
+		internal DateTimeEscapeFormatter(SQLServerSession session)
+		{
+		}
+
+		/// <summary>
+		/// Unlisted types return 0, the same as 8194 and 8208.
+		/// </summary>
+		internal override int GetMaxRestrictions(int t)
+		{
+			switch (t)
+			{
+				case 8212:
+					{
+						return 1;
+					}
+				case 8193:
+				case 8196:
+				case 8200:
+				case 8209:
+				case 8210:
+					{
+						return 2;
+					}
+				case 8194:
+				case 8208:
+					{
+						return 0;
+					}
+				default:
+					{
+						return 0;
+					}
+			}
+		}
+
+		/// <summary>
+		/// Only data types 8193 and 8196 produce a literal, and only when the fraction text is
+		/// longer than 4 characters. Every other input returns null. The first 4 fraction
+		/// characters are appended straight after the seconds, so the fraction text must carry its
+		/// own separator. For example, ".1234567" contributes ".123".
+		/// </summary>
+		internal override string BuildIndexClause(MiviTra.Common.WholeTimestamp value)
+		{
+			string date = null;
+			switch (value.DataType)
+			{
+				case 8193:
+				case 8196:
+					{
+						string dt = value.GetFraction();
+						if (dt != null && dt.Length > 4)
+						{
+							date = string.Empty;
+							// 8196 builds a full "{ts 'y-m-d h:m:s.fff'}" escape and 8193 builds a
+							// time-only "{t 'h:m:s.fff'}" escape. Parts are concatenated as
+							// returned, with no padding added here.
+							if (value.DataType == 8196)
+							{
+								date = date + "{ts '" + value.GetYear() + "-" + value.GetMonth() + "-" + value.GetDay() + " ";
+							}
+							else
+								date += "{t '";
+							date = date + value.GetHour() + ":" + value.GetMinute() + ":" + value.GetSecond() + dt.Substring(0, 4) + "'}";
+						}
+						break;
+					}
+			}
+			return date;
+		}
+	}
+
+	/// <summary>The exception thrown when the SQL server returns an error or the connection fails.</summary>
+	[Serializable]
+	public sealed class SQLServerException : DbException
+	{
+		internal const string footprint = "$Revision:   1.15.5.0  $";
+		private SQLServerErrorCollection m_errors;
+
+		/// <summary>
+		/// The collection must hold at least one error. AddDataEntries and the first-error
+		/// properties index m_errors[0] and would throw on an empty collection.
+		/// </summary>
+		internal SQLServerException(SQLServerErrorCollection errors)
+		{
+			m_errors = errors;
+			AddDataEntries();
+		}
+
+		/// <summary>
+		/// Always seeds the collection with one error numbered 0 carrying the message. This
+		/// guarantees that Errors[0] exists for the first-error properties and for callers that
+		/// overwrite its number and state.
+		/// </summary>
+		internal SQLServerException(string message, System.Exception innerException)
+			: base(message, innerException)
+		{
+			m_errors = new SQLServerErrorCollection();
+			SQLServerError error = new SQLServerError();
+			error.SetMessage(message);
+			error.SetNumber(0);
+			m_errors.Add(error);
+			// Must run after m_errors is assigned, because every Data value is read through
+			// m_errors[0].
+			AddDataEntries();
+		}
+
+		/// <summary>
+		/// The "Errors" key must match the name written in GetObjectData, or deserialization fails
+		/// to find the collection.
+		/// </summary>
+		private SQLServerException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+			m_errors = (SQLServerErrorCollection)info.GetValue("Errors", typeof(SQLServerErrorCollection));
+		}
+
+		/// <summary>Stores the error collection with the serialized exception.</summary>
+		public override void GetObjectData(SerializationInfo serializationInfo, StreamingContext context)
+		{
+			if (serializationInfo == null)
+				throw CreateArgumentNullExceptionNamed("serializationInfo");
+			// The error collection is stored before the base class writes its own state. Both
+			// halves are needed to rebuild the exception.
+			serializationInfo.AddValue("Errors", m_errors, typeof(SQLServerErrorCollection));
+			base.GetObjectData(serializationInfo, context);
+		}
+
+		private static ArgumentNullException CreateArgumentNullExceptionNamed(string name)
+		{
+			return MiviTra.Common.ExceptionFactory.CreateArgumentNullExceptionNamed(name);
+		}
+
+		/// <summary>The errors returned by the server.</summary>
+		public SQLServerErrorCollection Errors
+		{
+			get
+			{
+				return m_errors;
+			}
+		}
+
+		/// <summary>The error code of the first error.</summary>
+		public int Number
+		{
+			get
+			{
+				return m_errors[0].Number;
+			}
+		}
+
+		/// <summary>The severity level of the first error.</summary>
+		public int Class
+		{
+			get
+			{
+				return m_errors[0].Class;
+			}
+		}
+
+		/// <summary>The line number of the first error.</summary>
+		public int LineNumber
+		{
+			get
+			{
+				return m_errors[0].LineNumber;
+			}
+		}
+
+		/// <summary>The procedure that raised the first error.</summary>
+		public string Procedure
+		{
+			get
+			{
+				return m_errors[0].Procedure;
+			}
+		}
+
+		/// <summary>The SQLState of the first error.</summary>
+		public string SQLState
+		{
+			get
+			{
+				return m_errors[0].SQLState;
+			}
+		}
+
+		/// <summary>The messages of all errors, one per line.</summary>
+		public override string Message
+		{
+			get
+			{
+				// A single error returns its message unchanged. Several errors are joined with
+				// CRLF, and an empty collection yields an empty string.
+				if (m_errors.Count == 1)
+					return m_errors[0].Message;
+
+				bool first = true;
+				StringBuilder builder = new StringBuilder();
+				foreach (SQLServerError error in m_errors)
+				{
+					if (!first)
+						builder.Append("\r\n");
+					builder.Append(error.Message);
+					first = false;
+				}
+				return builder.ToString();
+			}
+		}
+
+		/// <summary>
+		/// Data.Add throws on a duplicate key, so this may run only once per instance. The
+		/// deserializing constructor does not call it again.
+		/// </summary>
+		private void AddDataEntries()
+		{
+			Data.Add("JalroNia.SQLState", SQLState);
+			Data.Add("JalroNia.Number", Number);
+			Data.Add("JalroNia.LineNumber", LineNumber);
+			Data.Add("JalroNia.Class", Class);
+			Data.Add("JalroNia.Procedure", Procedure);
+		}
+
+		/// <summary>
+		/// Negative numbers keep client-side failures apart from server error numbers. The factory
+		/// uses them for timeouts and link failures.
+		/// </summary>
+		internal static readonly int CommLinkFailureNumber = -1;
+		internal static readonly int SocketTimeout = -2;
+	}
+
+	/// <summary>Creates the provider's data access objects.</summary>
+	public sealed class SQLServerFactory : DbProviderFactory
+	{
+		/// <summary>The single factory instance.</summary>
+		public static SQLServerFactory Instance;
+
+		/// <summary>
+		/// The static constructor creates the only instance, and the private constructor keeps
+		/// other code from creating more.
+		/// </summary>
+		static SQLServerFactory()
+		{
+			Instance = new SQLServerFactory();
+		}
+
+		private SQLServerFactory()
+		{
+		}
+
+		/// <summary>Creates a command.</summary>
+		public override DbCommand CreateCommand()
+		{
+			return new SQLServerCommand();
+		}
+
+		/// <summary>Creates a code access permission.</summary>
+		public override CodeAccessPermission CreatePermission(PermissionState state)
+		{
+			return new SQLServerPermission(state);
+		}
+
+		/// <summary>Creates a command builder.</summary>
+		public override DbCommandBuilder CreateCommandBuilder()
+		{
+			return new SQLServerCommandBuilder();
+		}
+
+		/// <summary>Creates a connection.</summary>
+		public override DbConnection CreateConnection()
+		{
+			return new SQLServerConnection();
+		}
+
+		/// <summary>Creates a data adapter.</summary>
+		public override DbDataAdapter CreateDataAdapter()
+		{
+			return new SQLServerDataAdapter();
+		}
+
+		/// <summary>Creates a connection string builder.</summary>
+		public override DbConnectionStringBuilder CreateConnectionStringBuilder()
+		{
+			return new SQLServerConnectionStringBuilder();
+		}
+
+		/// <summary>Creates a parameter.</summary>
+		public override DbParameter CreateParameter()
+		{
+			return new SQLServerParameter();
+		}
+	}
+
+	/// <summary>Provides the data of an informational message event.</summary>
+	public sealed class SQLServerInfoMessageEventArgs : EventArgs
+	{
+		internal const string Revision = "$Revision:   1.7.5.0  $";
+		private SQLServerErrorCollection m_errors;
+		private string m_message;
+		private string m_source;
+
+		/// <summary>
+		/// Takes the message from the first error, so the collection must not be empty.
+		/// </summary>
+		internal SQLServerInfoMessageEventArgs(SQLServerErrorCollection errors)
+		{
+			SetErrors(errors);
+			SetMessage(errors[0].Message);
+			SetSource(SQLServerStrings.SOURCE_NAME);
+		}
+
+		/// <summary>
+		/// Wraps a plain message in a one-error collection, so Errors[0] always exists for
+		/// handlers.
+		/// </summary>
+		internal SQLServerInfoMessageEventArgs(string message)
+		{
+			SQLServerErrorCollection errors = new SQLServerErrorCollection();
+			SQLServerError error = new SQLServerError();
+			error.SetMessage(message);
+			errors.Add(error);
+			SetErrors(errors);
+			SetMessage(error.Message);
+			SetSource(SQLServerStrings.SOURCE_NAME);
+		}
+
+		/// <summary>The messages sent by the server.</summary>
+		public SQLServerErrorCollection Errors
+		{
+			get
+			{
+				return m_errors;
+			}
+		}
+
+		/// <summary>The text of the message.</summary>
+		public string Message
+		{
+			get
+			{
+				return m_message;
+			}
+		}
+
+		/// <summary>The source of the message.</summary>
+		public string Source
+		{
+			get
+			{
+				return m_source;
+			}
+		}
+
+		internal void SetSource(string source)
+		{
+			m_source = source;
+		}
+
+		internal void SetMessage(string message)
+		{
+			m_message = message;
+		}
+
+		internal void SetErrors(SQLServerErrorCollection errors)
+		{
+			m_errors = errors;
+		}
+	}
+
+	#region Server Parameters Determination
+	internal abstract class SchemaCommandBase : SchemaTableBuilder
+	{
+		internal const string Revision = "$Revision:   1.17.3.0  $";
+
+		/// <summary>
+		/// Returns null when options is not a SQLServerSession.
+		/// </summary>
+		protected SQLServerSession Session
+		{
+			get
+			{
+				return options as SQLServerSession;
+			}
+		}
+
+		/// <summary>
+		/// A null value becomes the bare keyword null, unquoted. Single quotes are doubled. When
+		/// escapeWildcards is set, % and _ are bracketed so LIKE treats them literally. Example:
+		/// a_b'c with escaping gives 'a[_]b''c'.
+		/// </summary>
+		protected static string QuoteLiteral(string value, bool escapeWildcards)
+		{
+			if (value == null)
+				return "null";
+
+			string escaped = "";
+			for (int length = value.Length, i = 0; i < length; i++)
+			{
+				char c = value[i];
+				if (escapeWildcards && (c == '%' || c == '_'))
+				{
+					escaped = escaped + "[" + c + "]";
+					continue;
+				}
+				if (c == '\'')
+					escaped += "''";
+				else
+					escaped += c;
+			}
+			return "'" + escaped + "'";
+		}
+
+		/// <summary>
+		/// Restrictions get quote doubling but no wildcard bracketing. The default is returned
+		/// verbatim, so callers must pass ready-to-use SQL text.
+		/// </summary>
+		protected string QuoteOrDefault(int index, string defaultValue)
+		{
+			string restriction = GetRestriction(index);
+			if (restriction != null)
+				return "'" + restriction.Replace("'", "''") + "'";
+			return defaultValue;
+		}
+
+		/// <summary>
+		/// Strips a "()" suffix, or else everything from "IDENTITY" on, including the character
+		/// just before it. Example: "int identity" finds IDENTITY at 4, so end becomes 3 and the
+		/// result is "int". A marker at position 0 leaves the name untouched because end must be
+		/// positive.
+		/// </summary>
+		internal static void ParseTypeName(out SQLServerDbType dbType, ref string typeName, object maxLength)
+		{
+			int end = typeName.IndexOf("()");
+			if (end == -1)
+			{
+				end = typeName.IndexOf("IDENTITY", StringComparison.InvariantCultureIgnoreCase);
+				end--;
+			}
+			if (end > 0)
+				typeName = typeName.Substring(0, end);
+
+			// Parsing ignores case. Unknown names fall back to VarChar, except sysname, which maps
+			// to NVarChar.
+			try
+			{
+				dbType = (SQLServerDbType)Enum.Parse(typeof(SQLServerDbType), typeName, true);
+			}
+			catch (ArgumentException)
+			{
+				if (StringComparer.InvariantCultureIgnoreCase.Equals(typeName, "sysname"))
+					dbType = SQLServerDbType.NVarChar;
+				else
+					dbType = SQLServerDbType.VarChar;
+			}
+
+			// maxLength must be DBNull or a boxed int, since unboxing any other type throws. A
+			// length of -1 marks a max type, and only the three variable-length types are
+			// promoted, with "(max)" appended to the name.
+			if (maxLength != DBNull.Value && (int)maxLength == -1)
+			{
+				if (dbType == SQLServerDbType.VarChar)
+				{
+					dbType = SQLServerDbType.VarCharMax;
+					typeName = typeName + "(max)";
+					return;
+				}
+				if (dbType == SQLServerDbType.NVarChar)
+				{
+					dbType = SQLServerDbType.NVarCharMax;
+					typeName = typeName + "(max)";
+					return;
+				}
+				if (dbType == SQLServerDbType.VarBinary)
+				{
+					dbType = SQLServerDbType.VarBinaryMax;
+					typeName = typeName + "(max)";
+				}
+			}
+		}
+
+		/// <summary>
+		/// Types not listed, including UniqueIdentifier, map to object.
+		/// </summary>
+		internal static Type GetClrType(SQLServerDbType dbType)
+		{
+			switch (dbType)
+			{
+				case SQLServerDbType.Bit:
+					return typeof(bool);
+				case SQLServerDbType.Binary:
+				case SQLServerDbType.Image:
+				case SQLServerDbType.Timestamp:
+				case SQLServerDbType.VarBinary:
+				case SQLServerDbType.VarBinaryMax:
+					return typeof(byte[]);
+				case SQLServerDbType.Char:
+				case SQLServerDbType.NChar:
+				case SQLServerDbType.NText:
+				case SQLServerDbType.NVarChar:
+				case SQLServerDbType.Text:
+				case SQLServerDbType.VarChar:
+				case SQLServerDbType.VarCharMax:
+				case SQLServerDbType.NVarCharMax:
+				case SQLServerDbType.Xml:
+					return typeof(string);
+				case SQLServerDbType.DateTime:
+				case SQLServerDbType.SmallDateTime:
+					return typeof(DateTime);
+				case SQLServerDbType.Decimal:
+				case SQLServerDbType.Money:
+				case SQLServerDbType.Numeric:
+				case SQLServerDbType.SmallMoney:
+					return typeof(decimal);
+				case SQLServerDbType.Float:
+					return typeof(double);
+				case SQLServerDbType.Real:
+					return typeof(float);
+				case SQLServerDbType.BigInt:
+					return typeof(long);
+				case SQLServerDbType.Int:
+					return typeof(int);
+				case SQLServerDbType.SmallInt:
+					return typeof(short);
+				case SQLServerDbType.TinyInt:
+					return typeof(byte);
+				default:
+					return typeof(object);
+			}
+		}
+
+		/// <summary>
+		/// NVarCharMax and Xml use 1073741823 bytes, which is int.MaxValue / 2 rounded down
+		/// (2147483647 / 2), matching two-byte characters. Their column size is int.MaxValue. Other
+		/// types leave both values unchanged.
+		/// </summary>
+		protected static void ApplyMaxLengths(SQLServerDbType dbType, ref object columnSize, ref object octetLength)
+		{
+			switch (dbType)
+			{
+				case SQLServerDbType.VarCharMax:
+				case SQLServerDbType.VarBinaryMax:
+					columnSize = int.MaxValue;
+					octetLength = int.MaxValue;
+					return;
+				case SQLServerDbType.NVarCharMax:
+				case SQLServerDbType.Xml:
+					columnSize = int.MaxValue;
+					octetLength = 1073741823;
+					return;
+				default:
+					return;
+			}
+		}
+
+		/// <summary>
+		/// Types not listed keep the size passed in. Fixed-width types get their storage size in
+		/// bytes, for example 8 for BigInt and 16 for UniqueIdentifier. Decimal and Numeric always
+		/// report 17, regardless of precision.
+		/// </summary>
+		protected static object GetSizeForType(SQLServerDbType dbType, object size)
+		{
+			switch (dbType)
+			{
+				case SQLServerDbType.VarCharMax:
+				case SQLServerDbType.VarBinaryMax:
+					size = int.MaxValue;
+					break;
+				case SQLServerDbType.NVarCharMax:
+				case SQLServerDbType.Xml:
+					size = 1073741823;
+					break;
+				case SQLServerDbType.Decimal:
+				case SQLServerDbType.Numeric:
+					size = 17;
+					break;
+				case SQLServerDbType.Float:
+					size = 8;
+					break;
+				case SQLServerDbType.Real:
+					size = 4;
+					break;
+				case SQLServerDbType.BigInt:
+					size = 8;
+					break;
+				case SQLServerDbType.Int:
+					size = 4;
+					break;
+				case SQLServerDbType.SmallInt:
+					size = 2;
+					break;
+				case SQLServerDbType.TinyInt:
+					size = 1;
+					break;
+				case SQLServerDbType.Bit:
+					size = 1;
+					break;
+				case SQLServerDbType.DateTime:
+					size = 8;
+					break;
+				case SQLServerDbType.SmallDateTime:
+					size = 4;
+					break;
+				case SQLServerDbType.Money:
+					size = 8;
+					break;
+				case SQLServerDbType.SmallMoney:
+					size = 4;
+					break;
+				case SQLServerDbType.Timestamp:
+					size = 8;
+					break;
+				case SQLServerDbType.UniqueIdentifier:
+					size = 16;
+					break;
+			}
+			return size;
+		}
+
+		/// <summary>
+		/// Direction codes 4 and 5 both report RETURNVALUE. Any other code gives UNKNOWN.
+		/// </summary>
+		protected string GetDirectionName(short direction)
+		{
+			switch (direction)
+			{
+				case 1:
+					return "INPUT";
+				case 2:
+					return "INPUTOUTPUT";
+				case 4:
+				case 5:
+					return "RETURNVALUE";
+				default:
+					return "UNKNOWN";
+			}
+		}
+	}
+
+	internal sealed class TablePrivilegesCommand : SchemaCommandBase
+	{
+		/// <summary>
+		/// The placeholders are filled with already quoted SQL text. The third argument is passed
+		/// as a literal NULL.
+		/// </summary>
+		private const string SP_TABLE_PRIVILEGES_STMT = "sp_table_privileges {0}, {1}, NULL";
+	}
+
+	internal sealed class ProcedureParamsCommand : SchemaCommandBase
+	{
+		/// <summary>
+		/// Arguments are passed by name, so the order of the placeholders does not have to follow
+		/// the procedure's parameter order.
+		/// </summary>
+		private const string SYS_PROCEDURE_PARAMETERS_STMT = "sp_procedure_params_managed @procedure_name={0}, @procedure_schema={1}, @parameter_name={2}";
+		/// <summary>
+		/// These are column ordinals in the procedure's result set, not in the schema table. They
+		/// are not sequential and must match the server's result layout.
+		/// </summary>
+		private const int PORDER__SPECIFIC_NAME = 0;
+		private const int PORDER__SPECIFIC_CATALOG = 1;
+		private const int PORDER__SPECIFIC_SCHEMA = 2;
+		private const int PORDER__PROCEDURE = 3;
+		private const int PORDER__DATATYPE = 4;
+		private const int PORDER__SPECIFIC_NAME_2 = 5;
+		private const int PORDER__PARAMETER_MODE = 8;
+		private const int PORDER__PARAMETER_NAME = 10;
+		private const int PORDER__IS_RESULT = 11;
+
+		private const int PORDER__BASE_DATETIME_PRECISION = 15;
+		private const int PORDER__CHARACTER_MAXIMUM_LENGTH = 12;
+		private const int PORDER__NUMERIC_PRECISION = 13;
+
+		/// <summary>
+		/// The order of these Add calls fixes the column order of the returned schema table.
+		/// Consumers reading by position depend on it.
+		/// </summary>
+		protected override void AddColumnSet()
+		{
+			DataTable schemaTable = table;
+			schemaTable.Columns.Add(ColumnNames.SpecificCatalog, typeof(string));
+			schemaTable.Columns.Add(ColumnNames.SpecificSchema, typeof(string));
+			schemaTable.Columns.Add(ColumnNames.SpecificName, typeof(string));
+			schemaTable.Columns.Add(ColumnNames.ParameterMode, typeof(string));
+			schemaTable.Columns.Add(ColumnNames.OrdinalPosition, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.ParameterName, typeof(string));
+			schemaTable.Columns.Add(ColumnNames.IsResult, typeof(bool));
+			schemaTable.Columns.Add(ColumnNames.CharacterMaximumLength, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.NumericPrecision, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.NumericScale, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.DateTimePrecision, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.NativeDataType, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.ParameterDefault, typeof(object));
+			schemaTable.Columns.Add(ColumnNames.MinimumRequiredDataType, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.BaseDateTimePrecision, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.SpecificName2, typeof(string));
+		}
+	}
+
+	internal sealed class ProcedureColumnsCommand : SchemaCommandBase
+	{
+		private const string SP_SPROC_COLUMNS_STMT =
+			"sp_sproc_columns {0}, {1}, NULL, {2}";
+
+		/// <summary>
+		/// Ordinals refer to the result of sp_sproc_columns, whose layout differs from
+		/// sp_procedure_params_managed. The two sets must not be mixed.
+		/// </summary>
+		private const int PORDER__SPECIFIC_NAME = 0;
+		private const int PORDER__SPECIFIC_CATALOG = 1;
+		private const int PORDER__SPECIFIC_SCHEMA = 2;
+		private const int PORDER__PROCEDURE = 3;
+		private const int PORDER__DATATYPE = 4;
+		private const int PORDER__BUFLEN = 17;
+		private const int PORDER__COLUMN_TYPE = 6;
+		private const int PORDER__IS_RESULT = 7;
+
+		private const int PORDER__CHARACTER_OCTET_LENGTH = 18;
+		private const int PORDER__PRECISION = 16;
+		private const int PORDER__SCALE = 9;
+
+		/// <summary>
+		/// Same layout as the parameter command minus CharacterMaximumLength, so positions after
+		/// IsResult shift by one between the two tables.
+		/// </summary>
+		protected override void AddColumnSet()
+		{
+			DataTable schemaTable = table;
+			schemaTable.Columns.Add(ColumnNames.SpecificCatalog, typeof(string));
+			schemaTable.Columns.Add(ColumnNames.SpecificSchema, typeof(string));
+			schemaTable.Columns.Add(ColumnNames.SpecificName, typeof(string));
+			schemaTable.Columns.Add(ColumnNames.ParameterMode, typeof(string));
+			schemaTable.Columns.Add(ColumnNames.OrdinalPosition, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.ParameterName, typeof(string));
+			schemaTable.Columns.Add(ColumnNames.IsResult, typeof(bool));
+			schemaTable.Columns.Add(ColumnNames.NumericPrecision, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.NumericScale, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.DateTimePrecision, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.NativeDataType, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.ParameterDefault, typeof(object));
+			schemaTable.Columns.Add(ColumnNames.MinimumRequiredDataType, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.BaseDateTimePrecision, typeof(int));
+			schemaTable.Columns.Add(ColumnNames.SpecificName2, typeof(string));
+		}
+	}
+	#endregion
+}

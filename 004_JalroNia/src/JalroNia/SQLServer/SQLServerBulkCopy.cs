@@ -1,0 +1,1078 @@
+namespace JalroNia.SQLServer
+{
+    using MiviTra.Common;
+    using JalroNia.SQLServer.Tds;
+    using System;
+    using System.Data;
+    using System.Data.SqlTypes;
+    using System.IO;
+    using System.Runtime.InteropServices;
+    using System.Text;
+
+    public sealed partial class SQLServerBulkCopy : IDisposable
+    {
+        internal const string RevisionString = "$Revision:   1.10.2.1  $";
+        private SQLServerConnection connection;
+        private SQLServerBulkCopyColumnMappingCollection columnMappings;
+        private SQLServerBulkCopyOptions copyOptions;
+        private int batchSize;
+        private SQLServerTransaction externalTransaction;
+        private string destinationTableName;
+        private int notifyAfter;
+        private bool ownsConnection;
+        private SQLServerRowsCopiedEventHandler rowsCopiedHandler;
+        /// <summary>
+        /// rowValues is indexed by destination column and reused for every row.
+        /// </summary>
+        private object[] rowValues;
+        private int copiedRowCount;
+        /// <summary>
+        /// The timeout is in seconds, with 0 allowed. It applies to both the copy and
+        /// DeleteAllRows.
+        /// </summary>
+        private int bulkCopyTimeout = 60;
+
+        public SQLServerBulkCopy(SQLServerConnection connection)
+        {
+            if (connection == null)
+            {
+                throw MiviTra.Common.ExceptionFactory.CreateArgumentNullExceptionNamed("connection");
+            }
+            this.connection = connection;
+            this.columnMappings = new SQLServerBulkCopyColumnMappingCollection();
+        }
+
+        /// <summary>
+        /// This constructor creates a connection through the chained constructor and then replaces
+        /// it with a second connection. The object owns only the second one.
+        /// </summary>
+        public SQLServerBulkCopy(string connectionString) : this(new SQLServerConnection(connectionString))
+        {
+            if (connectionString == null)
+            {
+                throw MiviTra.Common.ExceptionFactory.CreateArgumentNullExceptionNamed("connectionString");
+            }
+            this.connection = new SQLServerConnection(connectionString);
+            this.ownsConnection = true;
+            this.columnMappings = new SQLServerBulkCopyColumnMappingCollection();
+        }
+
+        public SQLServerBulkCopy(string connectionString, SQLServerBulkCopyOptions copyOptions) : this(connectionString)
+        {
+            this.copyOptions = copyOptions;
+        }
+
+        public SQLServerBulkCopy(SQLServerConnection connection, SQLServerBulkCopyOptions copyOptions, SQLServerTransaction externalTransaction) : this(connection)
+        {
+            this.copyOptions = copyOptions;
+            // An external transaction cannot be combined with UseInternalTransaction. Without that
+            // option the transaction is stored, and it may be null.
+            if ((externalTransaction != null) && this.HasOption(SQLServerBulkCopyOptions.UseInternalTransaction))
+            {
+                throw MiviTra.Common.ExceptionFactory.CreateBulkCopyConflictingTransactionException();
+            }
+            if (!this.HasOption(SQLServerBulkCopyOptions.UseInternalTransaction))
+            {
+                this.externalTransaction = externalTransaction;
+            }
+        }
+
+        private void Dispose(bool disposing)
+        {
+            if (disposing && (this.connection != null))
+            {
+                // Only a connection this object created is disposed, and only when it is open. A
+                // connection passed in by the caller is released but never closed. The reference
+                // is set to null in both cases, so any later copy throws a bad-connection error.
+                if (this.ownsConnection && (this.connection.State == ConnectionState.Open))
+                {
+                    this.connection.Dispose();
+                }
+                this.connection = null;
+            }
+        }
+
+        void IDisposable.Dispose()
+        {
+            this.Dispose(true);
+        }
+
+        public void Close()
+        {
+            this.Dispose(true);
+        }
+
+        private bool OnRowsCopied(long rowsCopied)
+        {
+            bool flag = false;
+            // The handler is copied to a local before invocation, so removing it at the same
+            // moment cannot cause a null call. Any subscriber can stop the copy by setting Abort.
+            SQLServerRowsCopiedEventHandler sQLServerRowsCopied = this.rowsCopiedHandler;
+            if (sQLServerRowsCopied != null)
+            {
+                SQLServerRowsCopiedEventArgs e = new SQLServerRowsCopiedEventArgs(rowsCopied);
+                sQLServerRowsCopied(this, e);
+                flag = e.Abort;
+            }
+            return flag;
+        }
+
+        private bool HasOption(SQLServerBulkCopyOptions option)
+        {
+            // The check is true only when every bit of the option is set.
+            return (option == (option & this.copyOptions));
+        }
+
+        private void SendDone(TdsConnection tds, TdsReader reader, TdsWriter writer)
+        {
+            // 0xfd followed by two zero int32 values ends the bulk data stream. The server's reply
+            // is then processed.
+            writer.WriteByte(0xfd);
+            writer.WriteInt32(0);
+            writer.WriteInt32(0);
+            TokenParser parser = this.ExecuteRequest(tds, reader, writer);
+            parser.ProcessTokens();
+        }
+
+        private string BuildInsertBulkCommand(ColumnMetadata metadata)
+        {
+            StringBuilder builder = new StringBuilder();
+            builder.Append("INSERT BULK ");
+            // The destination table name is inserted into the command text exactly as given, with
+            // no quoting.
+            builder.Append(this.destinationTableName);
+            builder.Append('(');
+            bool flag = true;
+            for (int i = 0; i < metadata.ColumnCount; i++)
+            {
+                // Columns with ordinal -1 have no source column. They are left out of the column
+                // list and, in the same way, out of every row in WriteRow, so the declared list
+                // and the row data stay aligned.
+                if (metadata.GetOrdinal(i) != -1)
+                {
+                    if (!flag)
+                    {
+                        builder.Append(", ");
+                    }
+                    builder.Append('[');
+                    string columnName = metadata.GetColumnName(i);
+                    // A closing bracket inside a name is doubled so it can't end the bracketed
+                    // identifier, so the column a]b is written as [a]]b].
+                    builder.Append(columnName != null ? columnName.Replace("]", "]]") : null);
+                    builder.Append(']');
+                    builder.Append(' ');
+                    builder.Append(metadata.GetTypeName(i));
+                    switch (metadata.GetDbType(i))
+                    {
+                        case SQLServerDbType.Binary:
+                        case SQLServerDbType.Char:
+                        case SQLServerDbType.VarChar:
+                        case SQLServerDbType.VarBinary:
+                        case SQLServerDbType.NChar:
+                        // Binary, character and Unicode types get their maximum length in
+                        // parentheses. For NChar and NVarChar this is the character count from the
+                        // metadata, not the doubled byte count that WriteColumnType sends.
+                        case SQLServerDbType.NVarChar:
+                            builder.Append('(');
+                            builder.Append(metadata.GetMaxLength(i));
+                            builder.Append(')');
+                            break;
+
+                        // Decimal and Numeric are declared with precision and scale, so the
+                        // declaration has the form "decimal(18,4)".
+                        case SQLServerDbType.Decimal:
+                        case SQLServerDbType.Numeric:
+                            builder.Append('(');
+                            builder.Append(metadata.GetPrecision(i));
+                            builder.Append(',');
+                            builder.Append(metadata.GetScale(i));
+                            builder.Append(')');
+                            break;
+                    }
+                    if (metadata.GetCollationName(i) != null)
+                    {
+                        builder.Append(" COLLATE ");
+                        builder.Append(metadata.GetCollationName(i));
+                    }
+                    flag = false;
+                }
+            }
+            builder.Append(')');
+            // The WITH clause is added only when at least one hint option is set. Each later hint
+            // is preceded by a comma only when an earlier hint has already been written.
+            if ((this.HasOption(SQLServerBulkCopyOptions.CheckConstraints) || this.HasOption(SQLServerBulkCopyOptions.TableLock)) || (this.HasOption(SQLServerBulkCopyOptions.KeepNulls) || this.HasOption(SQLServerBulkCopyOptions.FireTriggers)))
+            {
+                bool flag2 = false;
+                builder.Append(" with (");
+                if (this.HasOption(SQLServerBulkCopyOptions.CheckConstraints))
+                {
+                    builder.Append("CHECK_CONSTRAINTS");
+                    flag2 = true;
+                }
+                if (this.HasOption(SQLServerBulkCopyOptions.TableLock))
+                {
+                    if (flag2)
+                    {
+                        builder.Append(", ");
+                    }
+                    builder.Append("TABLOCK");
+                    flag2 = true;
+                }
+                if (this.HasOption(SQLServerBulkCopyOptions.KeepNulls))
+                {
+                    if (flag2)
+                    {
+                        builder.Append(", ");
+                    }
+                    builder.Append("KEEP_NULLS");
+                    flag2 = true;
+                }
+                if (this.HasOption(SQLServerBulkCopyOptions.FireTriggers))
+                {
+                    if (flag2)
+                    {
+                        builder.Append(", ");
+                    }
+                    builder.Append("FIRE_TRIGGERS");
+                }
+                builder.Append(")");
+            }
+            return builder.ToString();
+        }
+
+        private void WriteRow(TdsWriter writer, MiviTra.Common.BulkSource source, ColumnMetadata metadata)
+        {
+            for (int i = 0; i < metadata.ColumnCount; i++)
+            {
+                if (metadata.GetOrdinal(i) != -1)
+                {
+                    SQLServerDbType type = metadata.GetDbType(i);
+                    // All values in a row are converted first, then written after the 0xd1 row
+                    // token. A conversion failure is therefore thrown before any part of that row
+                    // reaches the writer.
+                    this.rowValues[i] = this.ConvertValue(source.GetValue(metadata.GetOrdinal(i)), DbTypeMap.GetClrType(type));
+                }
+            }
+            writer.WriteByte(0xd1);
+            for (int j = 0; j < metadata.ColumnCount; j++)
+            {
+                if (metadata.GetOrdinal(j) != -1)
+                {
+                    this.WriteColumnValue(writer, metadata, this.rowValues[j], j);
+                }
+            }
+        }
+
+        public event SQLServerRowsCopiedEventHandler SQLServerRowsCopied
+        {
+            add
+            {
+                this.rowsCopiedHandler = (SQLServerRowsCopiedEventHandler) Delegate.Combine(this.rowsCopiedHandler, value);
+            }
+            remove
+            {
+                this.rowsCopiedHandler = (SQLServerRowsCopiedEventHandler) Delegate.Remove(this.rowsCopiedHandler, value);
+            }
+        }
+
+        private void ValidateConnection()
+        {
+            if (this.connection == null)
+            {
+                throw MiviTra.Common.ExceptionFactory.CreateBadConnectionException();
+            }
+            // A connection passed in by the caller must already be open; only an owned connection
+            // is opened here.
+            if (this.ownsConnection && (this.connection.State != ConnectionState.Open))
+            {
+                this.connection.Open();
+            }
+            // The transaction must belong to this exact connection object.
+            if ((this.externalTransaction != null) && (this.connection != this.externalTransaction.Connection))
+            {
+                throw MiviTra.Common.ExceptionFactory.CreateTransactionConnectionMismatchException();
+            }
+        }
+
+        private decimal ScaleUp(decimal value, int digits)
+        {
+            if (digits == 0)
+            {
+                return value;
+            }
+            // Used only with digits of 0 or more. Math.Pow returns a double before the conversion
+            // to decimal, so a large digit count can lose precision.
+            return decimal.Multiply(value, new decimal(Math.Pow(10.0, (double) digits)));
+        }
+
+        private void WriteColumnType(TdsWriter writer, ColumnMetadata metadata, int column)
+        {
+            int num = metadata.GetMaxLength(column);
+            switch (metadata.GetDbType(column))
+            {
+                case SQLServerDbType.BigInt:
+                    writer.WriteByte(0x26);
+                    writer.WriteByte(8);
+                    break;
+
+                case SQLServerDbType.Int:
+                    writer.WriteByte(0x26);
+                    writer.WriteByte(4);
+                    break;
+
+                case SQLServerDbType.SmallInt:
+                    writer.WriteByte(0x26);
+                    writer.WriteByte(2);
+                    break;
+
+                case SQLServerDbType.TinyInt:
+                    writer.WriteByte(0x26);
+                    writer.WriteByte(1);
+                    break;
+
+                case SQLServerDbType.Bit:
+                    writer.WriteByte(0x68);
+                    writer.WriteUInt8(num);
+                    break;
+
+                case SQLServerDbType.Decimal:
+                case SQLServerDbType.Numeric:
+                    writer.WriteByte(0x6c);
+                    writer.WriteUInt8(num);
+                    writer.WriteUInt8(metadata.GetPrecision(column));
+                    writer.WriteUInt8(metadata.GetScale(column));
+                    break;
+
+                case SQLServerDbType.Char:
+                    writer.WriteByte(0xaf);
+                    writer.WriteInt16(num);
+                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    break;
+
+                case SQLServerDbType.VarChar:
+                    writer.WriteByte(0xa7);
+                    writer.WriteInt16(num);
+                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    break;
+
+                case SQLServerDbType.NChar:
+                    writer.WriteByte(0xef);
+                    // For NChar and NVarChar the metadata length is in characters. The wire length
+                    // is in bytes, two per character, so 50 characters become 100.
+                    writer.WriteInt16(num * 2);
+                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    break;
+
+                case SQLServerDbType.NVarChar:
+                    writer.WriteByte(0xe7);
+                    writer.WriteInt16(num * 2);
+                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    break;
+
+                case SQLServerDbType.Real:
+                case SQLServerDbType.Float:
+                    writer.WriteByte(0x6d);
+                    writer.WriteUInt8(num);
+                    break;
+
+                case SQLServerDbType.Money:
+                case SQLServerDbType.SmallMoney:
+                    writer.WriteByte(110);
+                    writer.WriteUInt8(num);
+                    break;
+
+                case SQLServerDbType.SmallDateTime:
+                case SQLServerDbType.DateTime:
+                    writer.WriteByte(0x6f);
+                    writer.WriteUInt8(num);
+                    break;
+
+                case SQLServerDbType.Image:
+                    writer.WriteByte(0x22);
+                    writer.WriteInt32(num);
+                    // Image, Text and NText types carry the table name. The length written is the
+                    // name's character count.
+                    writer.WriteInt16(this.destinationTableName.Length);
+                    writer.WriteString(this.destinationTableName);
+                    break;
+
+                case SQLServerDbType.Text:
+                    writer.WriteByte(0x23);
+                    writer.WriteInt32(num);
+                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    writer.WriteInt16(this.destinationTableName.Length);
+                    writer.WriteString(this.destinationTableName);
+                    break;
+
+                case SQLServerDbType.Binary:
+                    writer.WriteByte(0xad);
+                    writer.WriteInt16(num);
+                    break;
+
+                case SQLServerDbType.VarBinary:
+                    writer.WriteByte(0xa5);
+                    writer.WriteInt16(num);
+                    break;
+
+                // Timestamp and Variant write no type information.
+                case SQLServerDbType.Timestamp:
+                case SQLServerDbType.Variant:
+                    break;
+
+                case SQLServerDbType.UniqueIdentifier:
+                    writer.WriteUInt8(0x10);
+                    break;
+
+                case SQLServerDbType.NText:
+                    writer.WriteByte(0x63);
+                    writer.WriteInt32(num);
+                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    writer.WriteInt16(this.destinationTableName.Length);
+                    writer.WriteString(this.destinationTableName);
+                    break;
+
+                case SQLServerDbType.Xml:
+                    // Xml uses the NVarChar token with a length of -1 (MAX). It sends a zero int32
+                    // and a zero byte in place of collation bytes.
+                    writer.WriteByte(0xe7);
+                    writer.WriteInt16(-1);
+                    writer.WriteInt32(0);
+                    writer.WriteByte(0);
+                    break;
+
+                case SQLServerDbType.NVarCharMax:
+                    writer.WriteByte(0xe7);
+                    writer.WriteInt16(-1);
+                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    break;
+
+                case SQLServerDbType.VarCharMax:
+                    writer.WriteByte(0xa7);
+                    writer.WriteInt16(-1);
+                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    break;
+
+                case SQLServerDbType.VarBinaryMax:
+                    writer.WriteByte(0xa5);
+                    writer.WriteInt16(-1);
+                    break;
+            }
+        }
+
+        private void WriteColumnValue(TdsWriter writer, ColumnMetadata metadata, object value, int column)
+        {
+            int length = metadata.GetMaxLength(column);
+            switch (metadata.GetDbType(column))
+            {
+                case SQLServerDbType.BigInt:
+                case SQLServerDbType.Int:
+                case SQLServerDbType.SmallInt:
+                case SQLServerDbType.TinyInt:
+                    // Fixed-size numeric types mark null with a zero length byte. After a non-null
+                    // length, the unboxing cast must match the width exactly: a byte for 1, a
+                    // short for 2, and so on. A boxed value of another type throws.
+                    if (value == DBNull.Value)
+                    {
+                        writer.WriteUInt8(0);
+                        break;
+                    }
+                    writer.WriteUInt8(length);
+                    // Values are unboxed according to the metadata length, not according to the
+                    // type name.
+                    switch (length)
+                    {
+                        case 1:
+                            writer.WriteUInt8((byte) value);
+                            break;
+
+                        case 2:
+                            writer.WriteInt16((short) value);
+                            break;
+
+                        case 4:
+                            writer.WriteInt32((int) value);
+                            break;
+
+                        case 8:
+                            writer.WriteInt64((long) value);
+                            break;
+                    }
+                    break;
+
+                case SQLServerDbType.Bit:
+                    if (value == DBNull.Value)
+                    {
+                        writer.WriteUInt8(0);
+                        break;
+                    }
+                    writer.WriteUInt8(length);
+                    writer.WriteUInt8(((bool) value) ? 1 : 0);
+                    break;
+
+                case SQLServerDbType.Decimal:
+                case SQLServerDbType.Numeric:
+                {
+                    if (value == DBNull.Value)
+                    {
+                        writer.WriteUInt8(0);
+                        break;
+                    }
+                    decimal d = (decimal) value;
+                    int[] bits = decimal.GetBits(d);
+                    // Bits 16 to 23 of the fourth element of decimal.GetBits hold the scale. The
+                    // mask 0x7f keeps the scale value and drops the sign bit.
+                    int num2 = (bits[3] >> 0x10) & 0x7f;
+                    int num3 = metadata.GetScale(column);
+                    // 0x11 (17) is the length that follows: one sign byte plus four 32-bit words.
+                    writer.WriteUInt8(0x11);
+                    // The sign byte is 0 for negative values and 1 otherwise. A negative zero is
+                    // sent as positive.
+                    if (((bits[3] & 0x80000000L) != 0) && (((decimal) value) != new decimal(0)))
+                    {
+                        writer.WriteUInt8(0);
+                    }
+                    else
+                    {
+                        writer.WriteUInt8(1);
+                    }
+                    // The value is brought to the column's scale. For a column scale of 2, 1.234
+                    // rounds to 1.23, with midpoint values rounded away from zero. The value 1.2
+                    // is multiplied by 10^1 to give 12.0, and GetBits is taken again on the
+                    // result.
+                    if (num2 > num3)
+                    {
+                        d = decimal.Round(d, num3, MidpointRounding.AwayFromZero);
+                    }
+                    else
+                    {
+                        d = this.ScaleUp(d, num3 - num2);
+                    }
+                    // Only the 96-bit integer part is sent, followed by a fourth zero word. The
+                    // scale itself is not sent again because the column type already declares it.
+                    bits = decimal.GetBits(d);
+                    writer.WriteInt32(bits[0]);
+                    writer.WriteInt32(bits[1]);
+                    writer.WriteInt32(bits[2]);
+                    writer.WriteInt32(0);
+                    break;
+                }
+                case SQLServerDbType.Char:
+                case SQLServerDbType.VarChar:
+                    if (value == DBNull.Value)
+                    {
+                        // For short character and binary types, -1 as a 16-bit length marks null.
+                        // The strings are written with a 2-byte length prefix.
+                        writer.WriteInt16(-1);
+                        return;
+                    }
+                    if (value is string)
+                    {
+                        writer.WriteString((string) value, metadata.GetEncoding(column), 2);
+                        return;
+                    }
+                    // A TextReader value writes nothing here, and neither does a value that is
+                    // neither a string nor a TextReader.
+                    if (value is TextReader)
+                    {
+                        break;
+                    }
+                    break;
+
+                case SQLServerDbType.NChar:
+                case SQLServerDbType.NVarChar:
+                    if (value == DBNull.Value)
+                    {
+                        writer.WriteInt16(-1);
+                        return;
+                    }
+                    if (value is string)
+                    {
+                        writer.WriteString((string) value, Encoding.Unicode, 2);
+                        return;
+                    }
+                    if (value is TextReader)
+                    {
+                        break;
+                    }
+                    break;
+
+                case SQLServerDbType.Binary:
+                case SQLServerDbType.VarBinary:
+                    if (value != DBNull.Value)
+                    {
+                        if (value is byte[])
+                        {
+                            writer.WriteInt16(((byte[]) value).Length);
+                            writer.WriteBytes((byte[]) value);
+                            return;
+                        }
+                        break;
+                    }
+                    writer.WriteInt16(-1);
+                    return;
+
+                case SQLServerDbType.Real:
+                case SQLServerDbType.Float:
+                    if (value == DBNull.Value)
+                    {
+                        writer.WriteUInt8(0);
+                        break;
+                    }
+                    writer.WriteUInt8(length);
+                    switch (length)
+                    {
+
+                        case 4:
+                            writer.WriteSingle((float) value);
+                            break;
+
+                        case 8:
+                            writer.WriteDouble((double) value);
+                            break;
+                    }
+                    break;
+
+                case SQLServerDbType.SmallMoney:
+                {
+                    if (value == DBNull.Value)
+                    {
+                        writer.WriteUInt8(0);
+                        return;
+                    }
+                    // SmallMoney is sent as a scaled int32, with 0x2710 equal to 10000. For
+                    // example, 12.3456 becomes 123456. decimal.ToInt32 throws if the scaled value
+                    // does not fit in an int32.
+                    int smallMoney = decimal.ToInt32(decimal.Multiply((decimal) value, new decimal(0x2710)));
+                    writer.WriteUInt8(length);
+                    writer.WriteInt32(smallMoney);
+                    return;
+                }
+                case SQLServerDbType.Money:
+                {
+                    if (value == DBNull.Value)
+                    {
+                        writer.WriteUInt8(0);
+                        return;
+                    }
+                    decimal num = (decimal) value;
+                    decimal num4 = decimal.Multiply(num, new decimal(0x2710));
+                    long num5 = decimal.ToInt64(num4);
+                    writer.WriteUInt8(length);
+                    // Money is a scaled int64, for example 1.5 becomes 15000. The high four bytes
+                    // are written first and the low four second. This relies on BitConverter
+                    // giving little-endian order.
+                    byte[] buffer = BitConverter.GetBytes(num5);
+                    writer.WriteBytes(buffer, 4, 4);
+                    writer.WriteBytes(buffer, 0, 4);
+                    return;
+                }
+                case SQLServerDbType.UniqueIdentifier:
+                    if (value == DBNull.Value)
+                    {
+                        writer.WriteUInt8(0);
+                        return;
+                    }
+                    writer.WriteUInt8(0x10);
+                    writer.WriteBytes(((Guid) value).ToByteArray(), 0, 0x10);
+                    return;
+
+                case SQLServerDbType.SmallDateTime:
+                {
+                    if (value == DBNull.Value)
+                    {
+                        writer.WriteUInt8(0);
+                        return;
+                    }
+                    writer.WriteUInt8(4);
+                    ushort num6;
+                    ushort num7;
+                    TdsValueReader.ToSmallDateTime((DateTime) value, out num6, out num7);
+                    writer.WriteInt16(num6);
+                    writer.WriteInt16(num7);
+                    return;
+                }
+                case SQLServerDbType.DateTime:
+                {
+                    if (value == DBNull.Value)
+                    {
+                        writer.WriteUInt8(0);
+                        return;
+                    }
+                    writer.WriteUInt8(8);
+                    int num8;
+                    int num9;
+                    TdsValueReader.ToSqlDateTime((DateTime) value, out num8, out num9);
+                    writer.WriteInt32(num8);
+                    writer.WriteInt32(num9);
+                    return;
+                }
+                case SQLServerDbType.Image:
+                case SQLServerDbType.Text:
+                case SQLServerDbType.NText:
+                {
+                    // Image, Text and NText values begin with a 16-byte pointer field, written as
+                    // zeros, followed by 0x18 (24) bytes of zeros. This prefix is written even
+                    // when the value is null.
+                    writer.WriteByte(0x10);
+                    for (int i = 0; i < 0x18; i++)
+                    {
+                        writer.WriteByte(0);
+                    }
+                    if (value == DBNull.Value)
+                    {
+                        writer.WriteInt32(-1);
+                        return;
+                    }
+                    if (metadata.GetDbType(column) == SQLServerDbType.Text)
+                    {
+                        writer.WriteString((string) value, metadata.GetEncoding(column), 4);
+                        return;
+                    }
+                    if (metadata.GetDbType(column) == SQLServerDbType.NText)
+                    {
+                        writer.WriteString((string) value, Encoding.Unicode, 4);
+                        return;
+                    }
+                    // Any Image value that is not null must be a byte array; other types fail this
+                    // cast.
+                    byte[] buffer2 = (byte[]) value;
+                    writer.WriteInt32(buffer2.Length);
+                    writer.WriteBytes(buffer2);
+                    return;
+                }
+                case SQLServerDbType.Timestamp:
+                case SQLServerDbType.Variant:
+                    return;
+
+                case SQLServerDbType.NVarCharMax:
+                case SQLServerDbType.Xml:
+                    // For MAX and Xml types, a 64-bit -1 marks null; other values are written as
+                    // partially length-prefixed data.
+                    if (value == DBNull.Value)
+                    {
+                        writer.WriteInt64(-1L);
+                        return;
+                    }
+                    writer.WritePlp(value, Encoding.Unicode);
+                    return;
+
+                case SQLServerDbType.VarCharMax:
+                case SQLServerDbType.VarBinaryMax:
+                    if (value == DBNull.Value)
+                    {
+                        writer.WriteInt64(-1L);
+                        return;
+                    }
+                    writer.WritePlp(value, metadata.GetEncoding(column));
+                    return;
+
+                default:
+                    return;
+            }
+        }
+
+        private TokenParser ExecuteRequest(TdsConnection tds, TdsReader reader, TdsWriter writer)
+        {
+            // The receive timeout is set after the request has been sent, so it applies only to
+            // waiting for the response.
+            tds.BeginRequest(reader);
+            writer.EndMessage();
+            tds.SetReceiveTimeout(this.bulkCopyTimeout);
+            try
+            {
+                reader.ReadResponse();
+                return new TokenParser(tds, reader);
+            }
+            catch (SQLServerException exception)
+            {
+                // After a socket timeout, an attention signal is sent before the exception is
+                // rethrown, to cancel the request still running on the server.
+                if (exception.Number == SQLServerException.SocketTimeout)
+                {
+                    tds.SendAttention(null, false);
+                }
+                throw;
+            }
+        }
+
+        internal void DeleteAllRows()
+        {
+            using (SQLServerCommand command = this.connection.CreateCommand())
+            {
+                command.Transaction = this.externalTransaction;
+                command.CommandTimeout = this.bulkCopyTimeout;
+                // Every row is deleted inside the external transaction, if there is one. Any
+                // failure is reported as an invalid destination table.
+                command.CommandText = "DELETE FROM " + this.destinationTableName;
+                try
+                {
+                    command.ExecuteNonQuery();
+                }
+                catch (SQLServerException exception)
+                {
+                    throw MiviTra.Common.ExceptionFactory.CreateBulkCopyInvalidDestinationTableExceptionWithInner(this.destinationTableName, exception);
+                }
+            }
+        }
+
+        public void WriteToServer(IDataReader reader)
+        {
+            int num = 0;
+            if (MiviTra.Common.ExceptionTracer.Level > 0)
+            {
+                num = MiviTra.Common.ExceptionTracer.Enter("BulkCopy::WriteToServer", this, new object[] { reader });
+            }
+            try
+            {
+                if (reader == null)
+                {
+                    throw MiviTra.Common.ExceptionFactory.CreateArgumentNullExceptionNamed("reader");
+                }
+                this.ValidateConnection();
+                MiviTra.Common.SourceMetadata meta = MiviTra.Common.HexConverter.GetMetadata(reader);
+                // WritingToServer stays true during the copy and is always reset in the outer
+                // finally block, even when validation or the copy throws.
+                this.columnMappings.WritingToServer = true;
+                MiviTra.Common.BulkSource source = new MiviTra.Common.DataReaderSource(reader, meta);
+                SQLServerSession session = this.connection.Session;
+                // The copy holds the session lock for its whole duration. After a failure it is
+                // retried once, but only when the connection reports a successful reconnect. The
+                // second attempt reuses the same source, which may already be partly read.
+                lock (session)
+                {
+                    try
+                    {
+                        this.CopyToServer(source);
+                    }
+                    catch (SQLServerException exception)
+                    {
+                        if (!this.connection.TryReconnect(exception))
+                        {
+                            throw;
+                        }
+                        try
+                        {
+                            this.CopyToServer(source);
+                        }
+                        catch (SQLServerException exception2)
+                        {
+                            this.connection.HandleReconnectFailure(exception2);
+                            throw;
+                        }
+                    }
+                    finally
+                    {
+                        source.Close();
+                    }
+                }
+            }
+            finally
+            {
+                this.columnMappings.WritingToServer = false;
+                if (num != 0)
+                {
+                    MiviTra.Common.ExceptionTracer.Exit("BulkCopy::WriteToServer", this, null, num);
+                }
+            }
+        }
+
+        public void WriteToServer(DataRow[] rows)
+        {
+            int num2 = 0;
+            if (MiviTra.Common.ExceptionTracer.Level > 0)
+            {
+                num2 = MiviTra.Common.ExceptionTracer.Enter("BulkCopy::WriteToServer", this, rows);
+            }
+            try
+            {
+                if (rows == null)
+                {
+                    throw MiviTra.Common.ExceptionFactory.CreateArgumentNullExceptionNamed("rows");
+                }
+                // An empty row array returns without validating or opening the connection.
+                if (rows.Length > 0)
+                {
+                    this.ValidateConnection();
+                    this.columnMappings.WritingToServer = true;
+                    MiviTra.Common.BulkSource source = new MiviTra.Common.DataRowSource(rows);
+                    SQLServerSession session = this.connection.Session;
+                    lock (session)
+                    {
+                        try
+                        {
+                            this.CopyToServer(source);
+                        }
+                        catch (SQLServerException exception)
+                        {
+                            if (!this.connection.TryReconnect(exception))
+                            {
+                                throw;
+                            }
+                            try
+                            {
+                                this.CopyToServer(source);
+                            }
+                            catch (SQLServerException exception2)
+                            {
+                                this.connection.HandleReconnectFailure(exception2);
+                                throw;
+                            }
+                        }
+                        finally
+                        {
+                            source.Close();
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                this.columnMappings.WritingToServer = false;
+                if (num2 != 0)
+                {
+                    MiviTra.Common.ExceptionTracer.Exit("BulkCopy::WriteToServer", this, null, num2);
+                }
+            }
+        }
+
+        public void WriteToServer(DataTable table)
+        {
+            // default(DataRowState) is 0, which matches none of the defined row states. How it
+            // filters is up to DataTableSource.
+            this.WriteToServer(table, default(DataRowState));
+        }
+
+        public void WriteToServer(DataTable table, DataRowState rowState)
+        {
+            int num = 0;
+            if (MiviTra.Common.ExceptionTracer.Level > 0)
+            {
+                num = MiviTra.Common.ExceptionTracer.Enter("BulkCopy::WriteToServer", this, new object[] { table });
+            }
+            try
+            {
+                if (table == null)
+                {
+                    throw MiviTra.Common.ExceptionFactory.CreateArgumentNullExceptionNamed("table");
+                }
+                this.ValidateConnection();
+                this.columnMappings.WritingToServer = true;
+                MiviTra.Common.BulkSource source = new MiviTra.Common.DataTableSource(table, rowState);
+                SQLServerSession session = this.connection.Session;
+                lock (session)
+                {
+                    try
+                    {
+                        this.CopyToServer(source);
+                    }
+                    catch (SQLServerException exception)
+                    {
+                        if (!this.connection.TryReconnect(exception))
+                        {
+                            throw;
+                        }
+                        try
+                        {
+                            this.CopyToServer(source);
+                        }
+                        catch (SQLServerException exception2)
+                        {
+                            this.connection.HandleReconnectFailure(exception2);
+                            throw;
+                        }
+                    }
+                    finally
+                    {
+                        source.Close();
+                    }
+                }
+            }
+            finally
+            {
+                this.columnMappings.WritingToServer = false;
+                if (num != 0)
+                {
+                    MiviTra.Common.ExceptionTracer.Exit("BulkCopy::WriteToServer", this, null, num);
+                }
+            }
+        }
+
+        public int BatchSize
+        {
+            get
+            {
+                return this.batchSize;
+            }
+            set
+            {
+                // Zero is allowed; negative values throw.
+                if (value < 0)
+                {
+                    throw MiviTra.Common.ExceptionFactory.CreateArgumentOutOfRangeExceptionNamed("BatchSize");
+                }
+                this.batchSize = value;
+            }
+        }
+
+        public int BulkCopyTimeout
+        {
+            get
+            {
+                return this.bulkCopyTimeout;
+            }
+            set
+            {
+                if (value < 0)
+                {
+                    throw MiviTra.Common.ExceptionFactory.CreateArgumentOutOfRangeExceptionNamed("BulkCopyTimeout");
+                }
+                this.bulkCopyTimeout = value;
+            }
+        }
+
+        public SQLServerBulkCopyColumnMappingCollection ColumnMappings
+        {
+            get
+            {
+                return this.columnMappings;
+            }
+        }
+
+        public string DestinationTableName
+        {
+            get
+            {
+                return this.destinationTableName;
+            }
+            set
+            {
+                if (value == null)
+                {
+                    throw MiviTra.Common.ExceptionFactory.CreateArgumentNullExceptionNamed("DestinationTableName");
+                }
+                // Empty names are rejected, but the name is not validated any further.
+                if (value.Length == 0)
+                {
+                    throw MiviTra.Common.ExceptionFactory.CreateArgumentOutOfRangeExceptionNamed("DestinationTableName");
+                }
+                this.destinationTableName = value;
+            }
+        }
+
+        public int NotifyAfter
+        {
+            get
+            {
+                return this.notifyAfter;
+            }
+            set
+            {
+                if (value < 0)
+                {
+                    throw MiviTra.Common.ExceptionFactory.CreateArgumentOutOfRangeExceptionNamed("NotifyAfter");
+                }
+                this.notifyAfter = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,46 @@
+//
+// BaseSQLTreePostOrderTraverser - post-order traversal visitor
+//
+using System;
+using System.Data.SqlTypes;
+
+namespace MiviTra.Parser
+{
+	/// <summary>Visitor for traversing the n-ary tree.
+	/// </summary>
+	/// <version>	1.0 </version>
+	internal class BaseSQLTreePostOrderTraverser : BaseSQLTreeTraverser
+	{
+        internal const String footprint = "$Revision:   1.2  $";
+	    internal BaseSQLTreePostOrderTraverser ()
+		{
+		}
+
+		/// <summary>method for starting post-order traversal on subtree
+		/// (root = subtree's root).
+		/// </summary>
+		internal bool traverse(BaseSQLTreeNode root)
+		{
+			bool keepTraversing = true;
+			// The root itself is never visited; only its descendants, each after its own children.
+			level++;
+			if (root != null)
+			{
+				if (keepTraversing)
+				{
+					root = root.leftMostChild();
+					while (root != null && keepTraversing != false)
+					{
+						keepTraversing = traverse(root);
+						// The result of the recursive call is overwritten, so a stop request from
+						// inside a subtree is lost unless the visit also returns false.
+						keepTraversing = visit(root, level);
+						root = root.getRightSibling();
+					}
+				}
+			}
+			level--;
+			return keepTraversing;
+		}
+	}
+}

@@ -1,0 +1,22 @@
+namespace Ordering.Common
+{
+    #region Enumeration Types
+
+    /// <summary>
+    /// These enums give each member an explicit value equal to its suffix, so reordering does not
+    /// renumber them.
+    /// </summary>
+    internal enum ConfigLevel { Option0 = 0, Option1 = 1, Option2 = 2, Option3 = 3, Option4 = 4, Option5 = 5 }
+
+    internal enum ParameterStyle { Option0 = 0, Option1 = 1, Option2 = 2 }
+
+    internal enum OptionGroup { Option0 = 0, Option1 = 1, Option2 = 2, Option3 = 3 }
+
+    internal enum StepKind { Option0 = 0, Option1 = 1, Option2 = 2 }
+
+    internal enum IndexSlot { Option0 = 0, Option1 = 1, Option2 = 2, Option3 = 3, Option4 = 4, Option5 = 5, Option6 = 6, Option7 = 7, Option8 = 8, Option9 = 9, Option10 = 10, Option11 = 11, Option12 = 12, Option13 = 13, Option14 = 14, Option15 = 15, Option16 = 16, Option17 = 17 }
+
+    internal enum ToggleMode { Option0 = 0, Option1 = 1, Option2 = 2, Option3 = 3 }
+
+    #endregion
+}

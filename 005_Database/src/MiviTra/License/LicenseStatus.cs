@@ -1,0 +1,12 @@
+namespace MiviTra.License
+{
+	/// <summary>
+	/// Values are 0, 1 and 2 in declaration order; zero is the default for an unset field.
+	/// </summary>
+	internal enum LicenseStatus
+	{
+		Status0 = 0,
+		Status1,
+		Status2
+	}
+}

@@ -1,0 +1,538 @@
+using System;
+using System.Security;
+
+namespace Sybase.Client
+{
+	using Database.Common;
+
+	/// <summary>
+	/// Summary description for TablesMetaData.
+	/// </summary>
+	internal sealed class TablesMetaData : MetaDataCommandBase
+	{
+		/// <summary>
+		/// The double-quoted "'VIEW'" sends a table-type list containing one quoted element.
+		/// </summary>
+		private const string ProcedureStatement = "sp_tables {0}, {1}, NULL, \"'VIEW'\"";
+		private const string JdbcMetadataStatement = "sp_jdbc_tables {0}, {1}, NULL, \"'VIEW'\"";
+
+		private bool _boolRestricted;
+		private bool _strRestricted;
+		private String _strUname;
+		private String _tableVname;
+
+		/// <summary>
+		/// Rows are also matched client-side against the owner (column 1) and the name (column 2).
+		/// The matching ignores case.
+		/// </summary>
+		protected override bool FilterRow(object[] values, CommandHolder index)
+		{
+			if (this._strRestricted)
+			{
+				if (String.Compare((String)values[1], _strUname, StringComparison.InvariantCultureIgnoreCase) != 0)
+					return false;
+			}
+			if (this._boolRestricted)
+			{
+				if (String.Compare((String)values[2], _tableVname, StringComparison.InvariantCultureIgnoreCase) != 0)
+					return false;
+			}
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// Summary description for TablePrivilegesMetaData.
+	/// </summary>
+	internal sealed class TablePrivilegesMetaData : MetaDataCommandBase
+	{
+		private const string ProcedureStatement = "sp_table_privileges {0}, {1}, NULL";
+	}
+
+	/// <summary>
+	/// Summary description for ProcedureColumnsMetaData.
+	/// </summary>
+	internal sealed class ProcedureColumnsMetaData : MetaDataCommandBase
+	{
+#pragma warning disable 1591
+		private const string ProcedureStatement = "sp_sproc_columns {0}, {1}, NULL, {2}";
+        private const int MinQualifierIndex = 0;
+        private const int MinSchemaIndex = 1;
+        private const int MinTableIndex = 2;
+        private const int MinColumnIndex = 3;
+        private const int MaxQualifierIndex = 14;
+        private const int MaxSchemaIndex = 4;
+		private const int MaxTableIndex = 11;
+        private const int SqlTypeIndex = 6;
+		private const int TypeNameIndex = 7;
+		private const int IdentityIndex = 9;
+		protected override void DefineColumns()
+		{
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProcedureCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProcedureSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProcedureName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ParameterName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.OrdinalPosition, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ParameterType, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.IsNullable, typeof(System.Boolean));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NumericPrecision, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NumericPrecisionRadix, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NumericScale, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.DataType, typeof(System.Object));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProviderGenericType, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProviderDefinedType, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NativeDataTypeName, typeof(String));
+		}
+
+		protected override bool FilterRow(object[] values, CommandHolder index)
+		{
+			// The procedure output includes a RETURN_VALUE row that is not a declared parameter,
+			// so that row is dropped.
+			if (String.Compare((String)values[3], "RETURN_VALUE", StringComparison.InvariantCultureIgnoreCase) == 0)
+				// filter out extra RETURN_VALUE column
+			{
+				return false;
+			}
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// Summary description for ProceduresMetaData.
+	/// </summary>
+	internal sealed class ProceduresMetaData : MetaDataCommandBase
+	{
+		private const string ProcedureStatement = "sp_stored_procedures {0}, {1}, NULL";
+		private bool _boolRestricted;
+		private bool _strRestricted;
+		private String _strUname;
+		private String _procVname;
+		protected override bool FilterRow(object[] values, CommandHolder index)
+		{
+			if (this._strRestricted)
+			{
+				if (String.Compare((String)values[1], _strUname, StringComparison.InvariantCultureIgnoreCase) != 0)
+					return false;
+			}
+			String curProcName = (String)values[2];
+			// Catalog names carry a ";n" group-number suffix. It is stripped so that grouped
+			// procedures compare by base name.
+			curProcName = curProcName.Remove(curProcName.IndexOf(';')); // the procedure name inside the catalog may be terminated with ';1' etc. which we need to ignore
+			if (this._boolRestricted)
+			{
+				if (String.Compare(curProcName, _procVname, StringComparison.InvariantCultureIgnoreCase) != 0)
+					return false;
+			}
+
+			// Only consecutive duplicates are removed, so this relies on rows for one procedure
+			// arriving next to each other. lastProcName carries state across calls, which means
+			// one instance serves only one fill.
+			if (String.Compare(curProcName, this.lastProcName, StringComparison.InvariantCultureIgnoreCase) == 0)
+				return false;
+
+			this.lastProcName = curProcName;
+			return true;
+		}
+
+		private String lastProcName = "";
+	}
+
+	/// <summary>
+	/// Summary description for PrimaryKeysMetaData.
+	/// </summary>
+	internal sealed class PrimaryKeysMetaData : MetaDataCommandBase
+	{
+		private const string ProcedureStatement = "sp_pkeys {0}, {1}, NULL";
+		private const string JdbcMetadataStatement = "sp_jdbc_primarykey NULL, {1}, {0}";
+		protected override void DefineColumns()
+		{
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ColumnName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Ordinal, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.PkName, typeof(String));
+		}
+
+		protected override void FillRow(object[] values, object[] row, CommandHolder index)
+		{
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.TableCatalog)] = values[0];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.TableSchema)] = values[1];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.TableName)] = values[2];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.ColumnName)] = values[3];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Ordinal)] = ValueConverter.ToNullableInt32(values[4]);
+			// The key name is copied only when Flag2 is set. Otherwise that column stays empty.
+			if (this.IsOptionSet(SybaseFlagOptions.Flag2))
+				row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkName)] = values[5];
+		}
+	}
+
+	/// <summary>
+	/// Summary description for IndexInfoMetaData.
+	/// </summary>
+	internal class IndexInfoMetaData : MetaDataCommandBase
+	{
+		/// <summary>
+		/// ANSINULL is switched off only around this call and is switched back on in the same
+		/// batch.
+		/// </summary>
+		private const string ProcedureStatement = "set ANSINULL off execute sp_statistics {0}, {1}, NULL, {2} set ANSINULL on";
+
+		protected override void DefineColumns()
+		{
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.IndexSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.IndexName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Unique, typeof(System.Boolean));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Clustered, typeof(System.Boolean));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Type, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.OrdinalPosition, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ColumnName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Collation, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Cardinality, typeof(System.Int64));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Pages, typeof(System.Int32));
+		}
+
+		/// <summary>
+		/// Statistics on index, do NOT accept ones without index.
+		/// </summary>
+		protected override bool FilterRow(object[] values, CommandHolder index)
+		{
+			// Rows with a null index name are table-level statistics, not index entries.
+			if (values[5] == DBNull.Value)
+				// there is no index, ignore it.
+				return false;
+			return true;
+		}
+
+		protected override void FillRow(object[] values, object[] row, CommandHolder index)
+		{
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.TableCatalog)] = values[0];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.TableSchema)] = values[1];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.TableName)] = values[2];
+			// The index schema is taken to be the same as the table owner.
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.IndexSchema)] = values[1];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.IndexName)] = values[5];
+			// Column 3 is the non-unique flag, so 0 means unique. For example, 0 becomes true. A
+			// null value stays DBNull.
+			Object obj = ValueConverter.ToNullableInt32(values[3]);
+			if (obj != DBNull.Value)
+			{
+				if ((Int32)obj == 0)
+				{
+					obj = true;
+				}
+				else
+				{
+					obj = false;
+				}
+			}
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Unique)] = obj;
+			obj = ValueConverter.ToNullableInt32(values[6]);
+			if (obj != DBNull.Value)
+			{
+				// Index type 2 means hashed. Every other non-null type, including clustered, is
+				// reported as OTHER.
+				if ((Int32)obj == 2)
+				{
+					obj = "HASH";
+				}
+				else
+				{
+					obj = "OTHER";
+				}
+			}
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Type)] = obj;
+			obj = ValueConverter.ToNullableInt32(values[6]);
+			if (obj != DBNull.Value)
+			{
+				// type 1 is clustered index
+				if ((Int32)obj == 1)
+				{
+					obj = true;
+				}
+				else
+				{
+					obj = false;
+				}
+			}
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Clustered)] = obj;
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.OrdinalPosition)] = ValueConverter.ToNullableInt32(values[7]);
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.ColumnName)] = values[8];
+			// The sort order A or D is expanded to ASC or DESC. Any other value passes through
+			// unchanged.
+			obj = values[9];
+			if (obj != DBNull.Value)
+			{
+				string iobj = obj as string;
+				if (iobj != null)
+				{
+					if (StringComparer.InvariantCultureIgnoreCase.Equals(iobj, "A"))
+					{
+						obj = "ASC";
+					}
+					else if (StringComparer.InvariantCultureIgnoreCase.Equals(iobj, "D"))
+					{
+						obj = "DESC";
+					}
+				}
+			}
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Collation)] = obj;
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Cardinality)] = ValueConverter.ToNullableInt64(values[10]);
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Pages)] = ValueConverter.ToNullableInt32(values[11]);
+		}
+	}
+
+
+	/// <summary>
+	/// Summary description for ForeignKeysMetaData.
+	/// </summary>
+	internal class ForeignKeysMetaData : MetaDataCommandBase
+	{
+		private const string ProcedureStatement = "sp_fkeys {0}, {1}, NULL, {2}, {3}, NULL";
+		private const string JdbcMetadataStatement = "sp_jdbc_fkeys {0}, {1}, NULL, {2}, {3}, NULL";
+		protected override void DefineColumns()
+		{
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.PkTableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.PkTableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.PkTableName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.PkColumnName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.FkTableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.FkTableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.FkTableName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.FkColumnName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Ordinal, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.UpdateRule, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.DeleteRule, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.PkName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.FkName, typeof(String));
+		}
+
+		protected override void FillRow(object[] values, object[] row, CommandHolder index)
+		{
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkTableCatalog)] = values[0];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkTableSchema)] = values[1];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkTableName)] = values[2];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkColumnName)] = values[3];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.FkTableCatalog)] = values[4];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.FkTableSchema)] = values[5];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.FkTableName)] = values[6];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.FkColumnName)] = values[7];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Ordinal)] = ValueConverter.ToNullableInt32(values[8]);
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.UpdateRule)] = values[9];
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.DeleteRule)] = values[10];
+			// Columns 11 and 12 are read in that order as the foreign-key name and then the
+			// primary-key name. When the flag is false, both names are DBNull.
+			if (this._use12CatSchema)
+			{
+				row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkName)] = values[12];
+				row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.FkName)] = values[11];
+			}
+			else
+			{
+				row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkName)] = DBNull.Value;
+				row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.FkName)] = DBNull.Value;
+			}
+		}
+
+		private bool _use12CatSchema = true;
+	}
+
+	/// <summary>
+	/// Summary description for TablesByTypeMetaData.
+	/// </summary>
+	internal class TablesByTypeMetaData : MetaDataCommandBase
+	{
+		private const string ProcedureStatement = "sp_tables {0}, {1}, NULL, {2}";
+		private const string JdbcMetadataStatement = "sp_jdbc_tables {0}, {1}, NULL, {2}";
+
+		private bool _boolRestricted;
+		private bool _strRestricted;
+		private String _strUname;
+		private String _tableVname;
+
+		protected override void DefineColumns()
+		{
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableType, typeof(String));
+		}
+
+		protected override bool FilterRow(object[] values, CommandHolder index)
+		{
+			if (this._strRestricted)
+			{
+				if (String.Compare((String)values[1], _strUname, StringComparison.InvariantCultureIgnoreCase) != 0)
+					return false;
+			}
+			if (this._boolRestricted)
+			{
+				if (String.Compare((String)values[2], _tableVname, StringComparison.InvariantCultureIgnoreCase) != 0)
+					return false;
+			}
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// Summary description for SchemaNamesMetaData.
+	/// </summary>
+	internal class SchemaNamesMetaData : MetaDataCommandBase
+	{
+		/// <summary>
+		/// This lists all tables for every owner. Each row yields its owner, so the same schema
+		/// name can appear many times.
+		/// </summary>
+		private const string ProcedureStatement = "sp_tables '', '%', '', null";
+
+		protected override void DefineColumns()
+		{
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.SchemaName, typeof(String));
+		}
+
+		protected override bool FilterRow(object[] values, CommandHolder index)
+		{
+			// A null restriction accepts every row. Otherwise the owner must match without regard
+			// to case.
+			if ((String)GetRestriction(0) == null ||
+				String.Compare((String)values[1], (String)GetRestriction(0), StringComparison.OrdinalIgnoreCase) == 0)
+				return true;
+			return false;
+		}
+
+		protected override void FillRow(object[] values, object[] row, CommandHolder index)
+		{
+			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.SchemaName)] = values[1];
+		}
+	}
+
+
+	/// <summary>
+	/// Summary description for ColumnsMetaData.
+	/// </summary>
+	internal class ColumnsMetaData : MetaDataCommandBase
+	{
+		private const string ProcedureStatement = "sp_columns {0}, {1}, NULL, {2}";
+        private const int MinQualifierIndex = 0;
+        private const int MinSchemaIndex = 1;
+        private const int MinTableIndex = 2;
+        private const int MinColumnIndex = 3;
+        private const int MaxColumnIndex = 18;
+		/// <summary>
+		/// Some positions are named twice, for example 8 as both column size and octet length, and
+		/// 17 as both nullable flags. These pairs must stay in step with the sp_columns result
+		/// layout.
+		/// </summary>
+		private const int CharMaxLengthIdx = 14;
+		private const int IdentityIndex			= 19;
+        private const int SqlTypeIndex = 5;
+		private const int NullableIndex = 17;
+		private const int IsNullableIndex = 17;
+		private const int TypeNameIndex = 6;
+		private const int ColsizeIndex = 8;
+		private const int CharOctetLengthIdx = 8;
+		private bool _boolRestricted;
+		private bool _strRestricted;
+		private String _strUname;
+		private String _tableVname;
+
+		protected override void DefineColumns()
+		{
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ColumnName, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.OrdinalPosition, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ColumnDefault, typeof(String));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.IsNullable, typeof(System.Boolean));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.CharacterMaximumLength, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.CharacterOctetLength, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NumericPrecision, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NumericPrecisionRadix, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NumericScale, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.DatetimePrecision, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.DataType, typeof(System.Object));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProviderGenericType, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProviderDefinedType, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NativeDataTypeName, typeof(String));
+		}
+
+		protected override bool FilterRow(object[] values, CommandHolder index)
+		{
+			// The restriction flags decide which of columns 1 and 2 is compared against which
+			// stored value.
+			if (this._strRestricted)
+			{
+				if (String.Compare((String)values[1], _tableVname, StringComparison.InvariantCultureIgnoreCase) != 0)
+					return false;
+			}
+			if (this._boolRestricted)
+			{
+				if (String.Compare((String)values[2], _strUname, StringComparison.InvariantCultureIgnoreCase) != 0)
+					return false;
+			}
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// Summary description for ColumnsSchemaMetaData.
+	/// </summary>
+	internal class ColumnsSchemaMetaData : MetaDataCommandBase
+	{
+		private const string ProcedureStatement = "sp_columns {0}, {1}, NULL, {2}";
+		private const int MinQualifierIndex = 0;
+		private const int MinSchemaIndex = 1;
+		private const int MinTableIndex = 2;
+		private const int MinColumnIndex = 3;
+		private const int MaxColumnIndex = 18;
+		private const int IdentityIndex = 19;
+		private const int SqlTypeIndex = 5;
+		private const int ColsizeIndex = 7;
+		private const int TypeNameIndex = 6;
+		private const int ScaleIndex = 8;
+		private bool _boolRestricted;
+		private bool _strRestricted;
+		private String _tableVname;
+		private String _strUname;
+
+		protected override void DefineColumns()
+		{
+			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(String));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(String));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Table, typeof(String));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Name, typeof(String));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Ordinal, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Nullable, typeof(System.Boolean));
+			this._MetaDataTable.Columns.Add(MetaDataNames.NativeDataType, typeof(String));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Length, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Precision, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Scale, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(MetaDataNames.UserDataType, typeof(String));
+			this._MetaDataTable.Columns.Add(MetaDataNames.ProviderDataType, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(MetaDataNames.ProviderDbType, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(MetaDataNames.FrameworkDataType, typeof(String));
+		}
+
+		/// <summary>
+		/// The owner is in column 1 and the table in column 2, compared without regard to case.
+		/// </summary>
+		protected override bool FilterRow(object[] values, CommandHolder index)
+		{
+			if (this._strRestricted)
+			{
+				if (String.Compare((String)values[1], _strUname, StringComparison.InvariantCultureIgnoreCase) != 0)
+					return false;
+			}
+			if (this._boolRestricted)
+			{
+				if (String.Compare((String)values[2], _tableVname, StringComparison.InvariantCultureIgnoreCase) != 0)
+					return false;
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,104 @@
+using JalroNia.Sybase.TdsSecurity;
+using Database.Common;
+
+namespace Sybase.Client
+{
+	/// <exclude/> 
+	internal sealed class ColumnMetadata 
+	{
+		internal void LoadMetadata(
+			SybaseTransaction tx, 
+			SybaseConnection cn, 
+			int timeout, 
+			string sql)
+		{
+			using (SybaseCommand cmd = cn.CreateCommand()) 
+			{
+				cmd.CommandTimeout = timeout;
+				cmd.Transaction = tx;
+				cmd.CommandText = sql;
+
+				SybaseDataReader reader;
+				
+				try 
+				{
+					reader = cmd.ExecuteReader();
+				} 
+				catch (SybaseException ex) 
+				{
+					// Any server error while reading the destination's metadata is reported as an
+					// invalid destination.
+					throw ExceptionFactory.CreateBulkCopyInvalidDestinationWithInner("", ex);
+				}
+				// Reads one row per expected column, in order, from fixed result positions: type
+				// code 5, length 6, size 8, precision 10, scale 11.
+				for (int idx = 0; idx < typeCodes.Length; idx++) 
+				{
+					reader.Read();
+					typeCodes[idx] = reader.GetByte(5);
+					lengths[idx] = reader.GetInt32(6);
+					sizes[idx] = reader.GetInt16(8);
+					precisions[idx] = reader.GetByte(10);
+					scales[idx] = reader.GetByte(11);
+				}
+				reader.Close();
+			}
+		}	
+		internal int Columns
+		{
+			get 
+			{
+				return columns;
+			}
+		}
+
+		/// <summary>
+		/// Returns the source ordinal mapped to this destination column, or -1 when nothing maps to
+		/// it and a null is sent.
+		/// </summary>
+		internal int GetOrdinal(int ordinal) 
+		{
+			return ordinals[ordinal];
+		}
+
+		internal SybaseDbType GetDbType(int ordinal) 
+		{
+			return types[ordinal];
+		}
+
+		internal byte GetTypeCode(int ordinal) 
+		{
+			return typeCodes[ordinal];
+		}
+
+
+		internal int GetLength(int ordinal) 
+		{
+			return lengths[ordinal];
+		}
+
+		internal int GetSize(int ordinal) 
+		{
+			return sizes[ordinal];
+		}
+
+		internal int GetPrecision(int ordinal) 
+		{
+			return precisions[ordinal];
+		}	
+
+		internal int GetScale(int ordinal) 
+		{
+			return scales[ordinal];
+		}	
+	
+		private SybaseDbType[] types;
+		private byte[] typeCodes;
+		private int[] lengths;
+		private int[] sizes;
+		private int[] precisions;
+		private int[] scales;
+		private int columns;
+		private int[] ordinals;
+	}
+}

@@ -1,0 +1,8 @@
+namespace JalroNia.VisualStudio.DataTools.WizardFramework {
+	/// <summary>
+	/// Handler for an event fired when the wizard framework
+	/// shows a new WizardFrame (option page in VS speak)
+	/// </summary>
+	internal delegate void ShowStepEventHandler(object sender, ShowStepEventArgs e);
+
+} // end of JalroNia.VisualStudio.DataTools.WizardFramework
