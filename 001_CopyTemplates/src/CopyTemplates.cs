@@ -157,15 +157,15 @@ namespace CopyTemplates
 								String strFile=fileArray[i];
 								if (String.Compare(strItemType,"Project")==0)
 								{
-									strFolderName=strOutputDir + "\\" + strProductName + "\\1033\\" + strFile.Substring(strFile.LastIndexOf("\\")+1);
+									strFolderName=strOutputDir + "\\" + strProductName + "\\1033\\" + System.IO.Path.GetFileName(strFile);
 								}
 								else
 								{
-									strFolderName=strOutputDir + "\\1033\\" + strFile.Substring(strFile.LastIndexOf("\\")+1);
+									strFolderName=strOutputDir + "\\1033\\" + System.IO.Path.GetFileName(strFile);
 								}
 								// The main Templateindex.vstdir belongs one level above 1033, in
 								// both the template and cache product folders, not inside 1033.
-								if (!strFile.Equals(strVstOutputFile))	//If we're not looking at the main Templateindex.vstdir file
+								if (!System.IO.Path.GetFileName(strFile).Equals("Templateindex.vstdir"))	//If we're not looking at the main Templateindex.vstdir file
 								{
 									System.IO.File.Copy(strFile,strFolderName,true);
 								}

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 
 namespace BackEnd.Tests.Programs
 {
@@ -12,7 +14,8 @@ namespace BackEnd.Tests.Programs
 			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe);
 		}
 
-		public static string Run(string exe, string arguments, string workingDirectory = null)
+		/// <summary>Runs exe with the given extra environment (a null value removes the variable); DISPLAY is removed.</summary>
+		public static string Run(string exe, string arguments, string workingDirectory = null, IDictionary<string, string> environment = null)
 		{
 			var start = new ProcessStartInfo(Bin(exe), arguments)
 			{
@@ -21,6 +24,13 @@ namespace BackEnd.Tests.Programs
 				WorkingDirectory = workingDirectory ?? AppDomain.CurrentDomain.BaseDirectory,
 			};
 			start.EnvironmentVariables["MONO_IOMAP"] = "all";
+			start.EnvironmentVariables.Remove("DISPLAY");
+			foreach (var pair in environment ?? new Dictionary<string, string>())
+			{
+				start.EnvironmentVariables.Remove(pair.Key);
+				if (pair.Value != null)
+					start.EnvironmentVariables[pair.Key] = pair.Value;
+			}
 			using (var process = Process.Start(start))
 			{
 				string output = process.StandardOutput.ReadToEnd();
@@ -35,6 +45,29 @@ namespace BackEnd.Tests.Programs
 			string path = Path.Combine(Path.GetTempPath(), "backend-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(path);
 			return path;
+		}
+
+		/// <summary>Copies built programs (of the solution or of stubs/) into folder.</summary>
+		public static void Place(string folder, params string[] exes)
+		{
+			Directory.CreateDirectory(folder);
+			foreach (string exe in exes)
+				File.Copy(Bin(exe), Path.Combine(folder, exe), true);
+		}
+
+		/// <summary>The lines that the stand-ins placed in folder wrote to started.txt.</summary>
+		public static string[] Started(string folder)
+		{
+			string log = Path.Combine(folder, "started.txt");
+			return File.Exists(log) ? File.ReadAllLines(log) : new string[0];
+		}
+
+		/// <summary>Waits for what programs started without being awaited do.</summary>
+		public static bool WaitFor(Func<bool> done)
+		{
+			for (int i = 0; i < 200 && !done(); i++)
+				Thread.Sleep(100);
+			return done();
 		}
 	}
 }

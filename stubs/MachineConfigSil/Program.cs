@@ -1,0 +1,18 @@
+// Stand-in for MachineConfigSil.exe, the outside tool that IntegrationTool (009) starts from <licence folder>tools\ to install the provider list.
+// It does none of that work: it only reports how it was started, by printing its
+// arguments and appending a line "MachineConfigSil.exe <arguments>" to started.txt beside itself.
+using System;
+using System.IO;
+
+namespace Stubs.MachineConfigSil
+{
+	static class Program
+	{
+		static void Main(string[] args)
+		{
+			string line = "MachineConfigSil.exe " + string.Join(" ", args);
+			Console.WriteLine(line);
+			File.AppendAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "started.txt"), line + Environment.NewLine);
+		}
+	}
+}

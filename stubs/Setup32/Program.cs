@@ -1,0 +1,18 @@
+// Stand-in for setup32.exe, the native 32-bit setup bootstrapper that ADONETInstaller (008) starts from support\.
+// It does none of that work: it only reports how it was started, by printing its
+// arguments and appending a line "setup32.exe <arguments>" to started.txt beside itself.
+using System;
+using System.IO;
+
+namespace Stubs.Setup32
+{
+	static class Program
+	{
+		static void Main(string[] args)
+		{
+			string line = "setup32.exe " + string.Join(" ", args);
+			Console.WriteLine(line);
+			File.AppendAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "started.txt"), line + Environment.NewLine);
+		}
+	}
+}
