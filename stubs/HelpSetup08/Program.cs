@@ -12,7 +12,9 @@ namespace Stubs.HelpSetup08
 		{
 			string line = "HelpSetup08.exe " + string.Join(" ", args);
 			Console.WriteLine(line);
-			File.AppendAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "started.txt"), line + Environment.NewLine);
+			// Under Mono the path may keep the caller's backslashes (e.g. "/x/support\setup32.exe").
+			string self = typeof(Program).Assembly.Location.Replace('\\', '/');
+			File.AppendAllText(Path.Combine(Path.GetDirectoryName(self), "started.txt"), line + Environment.NewLine);
 		}
 	}
 }
