@@ -5,6 +5,7 @@ namespace Database.Common
     using System;
     using System.Diagnostics;
     using System.Reflection;
+    using MiviTra.Common;
 
     #endregion
 
@@ -56,7 +57,7 @@ namespace Database.Common
 				try {
                         // An empty category or instance name leaves the counter null, and every
                         // method then does nothing.
-                        if (!ExceptionFactory.IsEmpty(categoryName) && !ExceptionFactory.IsEmpty(instanceName)) {
+                        if (!ExceptionFactory.IsNullOrEmptyString(categoryName) && !ExceptionFactory.IsNullOrEmptyString(instanceName)) {
 						    counter = new PerformanceCounter();				
                             counter.CategoryName = categoryName;
                             counter.CounterName = counterName;
@@ -71,7 +72,7 @@ namespace Database.Common
                         }
 			    } catch (InvalidOperationException ex) {
                     // This environment cannot access the category - trace and ignore it.
-                    TraceLogger.TraceSwallowed(ex);
+                    CommonTrace.TraceExceptionWithoutRethrow(ex);
                 }
             }
 
@@ -212,7 +213,7 @@ namespace Database.Common
 			if (currAssembly != null) {
 				sName = currAssembly.GetName().Name;
 			}
-			if (ExceptionFactory.IsEmpty(sName)) {
+			if (ExceptionFactory.IsNullOrEmptyString(sName)) {
 				// If assembly cannot be derived, use friendly name
 				AppDomain appDom = AppDomain.CurrentDomain;
 				if (appDom != null) {

@@ -13,53 +13,53 @@ namespace Database.Common {
 	//     包含通用静态函数  
 	internal static class DataUtilities {
 
-		internal static ReaderKind DetectReaderKind(IDataReader reader) {
+		internal static CommonColumnCode DetectReaderKind(IDataReader reader) {
 			string text = reader.ToString();
-			ReaderKind result;
+			CommonColumnCode result;
 
 			if (text == "JalroNia.Data.Common.CsvDataReader") {
-				result = ReaderKind.b;
+				result = CommonColumnCode.Code1;
 			} else {
 				if (text == "JalroNia.Oracle.OracleDataReader" || text == "JalroNia.Oracle.OracleSynchronizedDataReader") {
-					result = ReaderKind.d;
+					result = CommonColumnCode.Code3;
 				} else {
 					if (text == "JalroNia.DB2.DB2DataReader") {
-						result = ReaderKind.c;
+						result = CommonColumnCode.Code2;
 					} else {
 						if (text == "JalroNia.Sybase.SybaseDataReader") {
-							result = ReaderKind.f;
+							result = CommonColumnCode.Code5;
 						} else {
 							if (text == "JalroNia.SQLServer.SQLServerDataReader") {
-								result = ReaderKind.e;
+								result = CommonColumnCode.Code4;
 							} else {
 								if (text == "IBM.Data.DB2.DB2DataReader") {
-									result = ReaderKind.o;
+									result = CommonColumnCode.Code14;
 								} else {
 									if (text == "System.Data.SqlClient.SqlDataReader") {
-										result = ReaderKind.j;
+										result = CommonColumnCode.Code9;
 									} else {
 										if (text == "Oracle.DataAccess.OracleDataReader" || text == "Oracle.DataAccess.Client.OracleDataReader") {
-											result = ReaderKind.n;
+											result = CommonColumnCode.Code13;
 										} else {
 											if (text == "CoreLab.Oracle.OracleDataReader" || text == "CoreLab.Data.Oracle.OracleDataReader" || text == "Devart.Data.Oracle.OracleDataReader" || text == "Devart.Data.Oracle.OracleArrayDataReader") {
-												result = ReaderKind.m;
+												result = CommonColumnCode.Code12;
 											} else {
 												if (text == "Sybase.AdoNet2.AseClient.AseDataReader") {
-													result = ReaderKind.p;
+													result = CommonColumnCode.Code15;
 												}else {
 													if (text == "System.Data.OdbcDataReader") {
-														result = ReaderKind.l;
+														result = CommonColumnCode.Code11;
 													} else {
 														if (text == "System.Data.OleDbDataReader") {
-															result = ReaderKind.k;
+															result = CommonColumnCode.Code10;
 														} else {
 															if (text == "System.Data.OracleClient.OracleDataReader") {
-																result = ReaderKind.i;
+																result = CommonColumnCode.Code8;
 															} else {
 																if (text == "Pervasive.Data.SqlClient.PsqlDataReader") {
-																	result = ReaderKind.h;
+																	result = CommonColumnCode.Code7;
 																} else {
-																	result = text == "JalroNia.Shadow.ShadowDataReader" ? ReaderKind.g : ReaderKind.a;
+																	result = text == "JalroNia.Shadow.ShadowDataReader" ? CommonColumnCode.Code6 : CommonColumnCode.Code0;
 																}
 															}
 														}
@@ -78,8 +78,8 @@ namespace Database.Common {
 			return result;
 		}
 
-		internal static void CheckReaderKind(ReaderKind expected, ReaderKind actual) {
-			if (actual != ReaderKind.a && actual != ReaderKind.b && actual != ReaderKind.r && actual != ReaderKind.q && actual != expected) {
+		internal static void CheckReaderKind(CommonColumnCode expected, CommonColumnCode actual) {
+			if (actual != CommonColumnCode.Code0 && actual != CommonColumnCode.Code1 && actual != CommonColumnCode.Code17 && actual != CommonColumnCode.Code16 && actual != expected) {
 				throw ExceptionFactory.d();
 			}
 		}

@@ -176,7 +176,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                         // Validation comes after the argument and session checks, so it may open
                         // an owned connection only for a call that can proceed.
                         ValidateState();
-                        ReaderKind kind = DataUtilities.DetectReaderKind(reader);
+                        CommonColumnCode kind = DataUtilities.DetectReaderKind(reader);
                         // The mapping collection is flagged while a copy runs; the finally block
                         // always clears it, even when validation or the copy throws.
                         columnMappings.WritingToServer = true;

@@ -77,7 +77,7 @@ namespace JalroNia.DB2
 		{
 			// Reading a NULL column as a string is an invalid cast, not an empty string.
 			if (dataObj == null || dataObj == System.DBNull.Value)
-			   throw CEM.createGeneric(typeof(System.InvalidCastException));	
+			   throw CEM.CreateExceptionByType(typeof(System.InvalidCastException));	
 
 			String oData;
 

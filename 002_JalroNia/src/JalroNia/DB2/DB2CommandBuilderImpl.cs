@@ -81,7 +81,7 @@ namespace JalroNia.DB2
 		internal static void OnRowUpdating(object sender, DB2RowUpdatingEventArgs args) 
 		{
             if (null == args)
-                throw CEM.createGeneric(typeof(System.ArgumentNullException));
+                throw CEM.CreateExceptionByType(typeof(System.ArgumentNullException));
 
 			// The sender must be the DB2DataAdapter whose CommandBuilder was set by
 			// addEventHandlers.

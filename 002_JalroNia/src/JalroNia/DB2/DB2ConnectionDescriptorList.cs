@@ -203,11 +203,11 @@ namespace JalroNia.DB2
             }
             catch(FormatException e)
             {
-                throw CEM.InvalidConnectionOptionValue("alternate servers",e);
+                throw CEM.CreateInvalidConnectionOptionWithInner("alternate servers",e);
             }
             catch(OverflowException e)
             {
-                throw CEM.InvalidConnectionOptionValue("alternate servers", e);
+                throw CEM.CreateInvalidConnectionOptionWithInner("alternate servers", e);
             }
 
         }

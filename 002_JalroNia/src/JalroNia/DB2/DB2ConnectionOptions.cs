@@ -444,7 +444,7 @@ namespace JalroNia.DB2
 			// If both flags were set, the invalid-value error would win. In the cases above,
 			// though, each case sets at most one flag.
 			if (throwInvalidValue)
-				throw CEM.InvalidConnectionOptionValue(key);
+				throw CEM.CreateInvalidConnectionOption(key);
 			if (throwRequired)
 				throw DB2Exception.create(DB2ExceptionReason.CONNECTION_PROP_REQUIRED, key);
 		}
@@ -496,11 +496,11 @@ namespace JalroNia.DB2
 					}
 					catch (FormatException e)
 					{
-						throw CEM.InvalidConnectionOptionValue(DB2ConnectionOptions.KeyName.Server, e);
+						throw CEM.CreateInvalidConnectionOptionWithInner(DB2ConnectionOptions.KeyName.Server, e);
 					}
 					catch (OverflowException e)
 					{
-						throw CEM.InvalidConnectionOptionValue(DB2ConnectionOptions.KeyName.Server, e);
+						throw CEM.CreateInvalidConnectionOptionWithInner(DB2ConnectionOptions.KeyName.Server, e);
 					}
 					this.m_port = srvport;
 				}

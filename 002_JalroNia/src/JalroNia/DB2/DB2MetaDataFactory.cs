@@ -251,7 +251,7 @@ namespace JalroNia.DB2
 
             }
             else
-                throw CEM.UndefinedCollection(collectionName);
+                throw CEM.CreateUndefinedCollection(collectionName);
 
             // The collection is disposed even when initialization or the query throws, and any
             // exception still propagates.

@@ -268,7 +268,7 @@ namespace JalroNia.DB2
         {
             if ((int)dbType < 0 || (int)dbType >= m_dbTypeMetaType.Length)
             {
-                throw MiviTra.Common.CEM.InvalidParameterDbType();
+                throw MiviTra.Common.CEM.CreateInvalidParameterDbType();
             }
             return m_dbTypeMetaType[(int)dbType];
         }
@@ -443,7 +443,7 @@ namespace JalroNia.DB2
 
             }
 
-            throw MiviTra.Common.CEM.Argument();
+            throw MiviTra.Common.CEM.CreateArgument();
         }
     }
 }

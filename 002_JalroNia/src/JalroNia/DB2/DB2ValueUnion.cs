@@ -42,7 +42,7 @@ namespace JalroNia.DB2
             {
                 if (ValueType == DB2ValueType.Boolean)
                     return m_booleanValue;
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             }
             set
             {
@@ -64,7 +64,7 @@ namespace JalroNia.DB2
                         // of -1 reads back as 255.
                         return (byte)m_sByteValue;
                     default:
-                        throw CEM.InvalidCast();
+                        throw CEM.CreateInvalidCast();
                 }
             }
             set
@@ -80,7 +80,7 @@ namespace JalroNia.DB2
             {
                 if (ValueType == DB2ValueType.ByteArray)
                     return m_byteArrayValue;
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             }
             set
             {
@@ -106,7 +106,7 @@ namespace JalroNia.DB2
                     case DB2ValueType.UInt16:
                         return (char)m_uInt16Value;
                     default:
-                        throw CEM.InvalidCast();
+                        throw CEM.CreateInvalidCast();
                 }
             }
             set
@@ -133,7 +133,7 @@ namespace JalroNia.DB2
                         return (new DateTime(now.Year, now.Month,
                              now.Day).Add(m_timeSpanValue));
                     default:
-                        throw CEM.InvalidCast();
+                        throw CEM.CreateInvalidCast();
                 }
             }
             set
@@ -149,7 +149,7 @@ namespace JalroNia.DB2
             {
                 if (ValueType == DB2ValueType.DBNull)
                     return m_dbNullValue;
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             }
             set
             {
@@ -164,7 +164,7 @@ namespace JalroNia.DB2
             {
                 if (ValueType == DB2ValueType.Decimal)
                     return m_decimalValue;
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             }
             set
             {
@@ -179,7 +179,7 @@ namespace JalroNia.DB2
             {
                 if (ValueType == DB2ValueType.Double)
                     return m_doubleValue;
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             }
             set
             {
@@ -207,7 +207,7 @@ namespace JalroNia.DB2
                     case DB2ValueType.UInt16:
                         return (short)m_uInt16Value;
                     default:
-                        throw CEM.InvalidCast();
+                        throw CEM.CreateInvalidCast();
                 }
             }
             set
@@ -240,7 +240,7 @@ namespace JalroNia.DB2
                     case DB2ValueType.UInt32:
                         return (int)m_uInt32Value;
                     default:
-                        throw CEM.InvalidCast();
+                        throw CEM.CreateInvalidCast();
                 }
             }
             set
@@ -277,7 +277,7 @@ namespace JalroNia.DB2
                     case DB2ValueType.UInt64:
                         return (long)m_uInt64Value;
                     default:
-                        throw CEM.InvalidCast();
+                        throw CEM.CreateInvalidCast();
                 }
             }
             set
@@ -299,7 +299,7 @@ namespace JalroNia.DB2
                     case DB2ValueType.SByte:
                         return m_sByteValue;
                     default:
-                        throw CEM.InvalidCast();
+                        throw CEM.CreateInvalidCast();
                 }
             }
             set
@@ -315,7 +315,7 @@ namespace JalroNia.DB2
             {
                 if (ValueType == DB2ValueType.Single)
                     return m_singleValue;
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             }
             set
             {
@@ -373,7 +373,7 @@ namespace JalroNia.DB2
                     case DB2ValueType.UInt64:
                         return m_uInt64Value.ToString(CultureInfo.InvariantCulture);
                     default:
-                        throw CEM.InvalidCast();
+                        throw CEM.CreateInvalidCast();
                 }
             }
             set
@@ -395,7 +395,7 @@ namespace JalroNia.DB2
                     case DB2ValueType.TimeSpan:
                         return m_timeSpanValue;
                     default:
-                        throw CEM.InvalidCast();
+                        throw CEM.CreateInvalidCast();
                 }
             }
             set
@@ -423,7 +423,7 @@ namespace JalroNia.DB2
                     case DB2ValueType.UInt16:
                         return m_uInt16Value;
                     default:
-                        throw CEM.InvalidCast();
+                        throw CEM.CreateInvalidCast();
                 }
             }
             set
@@ -456,7 +456,7 @@ namespace JalroNia.DB2
                     case DB2ValueType.UInt32:
                         return m_uInt32Value;
                     default:
-                        throw CEM.InvalidCast();
+                        throw CEM.CreateInvalidCast();
                 }
             }
             set
@@ -493,7 +493,7 @@ namespace JalroNia.DB2
                     case DB2ValueType.UInt64:
                         return m_uInt64Value;
                     default:
-                        throw CEM.InvalidCast();
+                        throw CEM.CreateInvalidCast();
                 }
             }
             set

@@ -51,13 +51,13 @@ namespace MiviTra.Common
                 }
                 catch (Exception exception)
                 {
-                    throw CEM.HelperNotFound(AssemblyName, productVersion, exception);
+                    throw CEM.CreateHelperNotFoundWithInner(AssemblyName, productVersion, exception);
                 }
 
                 // This is a guard in case Load returns null instead of throwing.
                 if (s_helperAssembly == null)
                 {
-                    throw CEM.HelperNotFound(AssemblyName, productVersion);
+                    throw CEM.CreateHelperNotFound(AssemblyName, productVersion);
                 }
 
                 // The empty second line sets the trace entry apart.

@@ -67,7 +67,7 @@ namespace MiviTra.Common
             }
             catch (InvalidCastException)
             {
-                throw CEM.Argument();
+                throw CEM.CreateArgument();
             }
         }
 
@@ -79,7 +79,7 @@ namespace MiviTra.Common
             }
             catch (InvalidCastException)
             {
-                throw CEM.Argument();
+                throw CEM.CreateArgument();
             }
         }
 
@@ -91,7 +91,7 @@ namespace MiviTra.Common
             }
             catch (InvalidCastException)
             {
-                throw CEM.Argument();
+                throw CEM.CreateArgument();
             }
         }
 

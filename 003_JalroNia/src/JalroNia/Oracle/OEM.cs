@@ -58,30 +58,30 @@ namespace JalroNia.Oracle
 		}
 		internal static InvalidOperationException BadIsolationLevel()
 		{
-			return InvalidOperation( OracleStrings.ORACLE_BAD_ISOLATION_LEVEL );
+			return CreateInvalidOperationWithMessage(OracleStrings.ORACLE_BAD_ISOLATION_LEVEL);
 		}
 		internal static InvalidOperationException ParameterCountMismatch()
 		{
-			return InvalidOperation( OracleStrings.ORACLE_PARAMETER_COUNT_MISMATCH );
+			return CreateInvalidOperationWithMessage(OracleStrings.ORACLE_PARAMETER_COUNT_MISMATCH);
 		}
 		internal static InvalidOperationException ProcedureParameterCountMismatch()
 		{
-			return InvalidOperation( OracleStrings.ORACLE_SP_PARAMETER_COUNT_MISMATCH );
+			return CreateInvalidOperationWithMessage(OracleStrings.ORACLE_SP_PARAMETER_COUNT_MISMATCH);
 		}
 		internal static InvalidOperationException BadParameterDirection() {
-			return InvalidOperation( OracleStrings.ORACLE_BAD_PARAMETER_DIRECTION );
+			return CreateInvalidOperationWithMessage(OracleStrings.ORACLE_BAD_PARAMETER_DIRECTION);
 		}
 		internal static InvalidOperationException LiteralForInputOnly() {
-			return InvalidOperation( OracleStrings.ORACLE_LITERAL_FOR_INPUT_ONLY );
+			return CreateInvalidOperationWithMessage(OracleStrings.ORACLE_LITERAL_FOR_INPUT_ONLY);
 		}
 		internal static InvalidOperationException CommandTextNotProcedure() {
-			return InvalidOperation( OracleStrings.ORACLE_COMMAND_TEXT_NOT_SP );
+			return CreateInvalidOperationWithMessage(OracleStrings.ORACLE_COMMAND_TEXT_NOT_SP);
 		}
 		internal static InvalidOperationException CommandTypeNotProcedure() {
-			return InvalidOperation( OracleStrings.ORACLE_COMMAND_TYPE_NOT_SP );
+			return CreateInvalidOperationWithMessage(OracleStrings.ORACLE_COMMAND_TYPE_NOT_SP);
 		}
 		internal static ArgumentOutOfRangeException BadDataType() {
-			return ArgumentOutOfRange( "OracleDbType", OracleStrings.ORACLE_BAD_DATA_TYPE );
+			return CreateArgumentOutOfRangeFormat("OracleDbType", OracleStrings.ORACLE_BAD_DATA_TYPE);
 		}
 		internal static OracleException UserCanceledOperation() {
 			// Uses the server's number for a cancelled operation, so callers can check
@@ -95,64 +95,64 @@ namespace JalroNia.Oracle
 			return NativeFake( OracleStrings.COMMUNICATION_LINK_FAILURE, CommunicationLinkFailureNumber, innerException );
 		}
 		internal static InvalidOperationException TnsNamesAccessError( string tnsNames, Exception innerException ) {
-			return InvalidOperation( OracleStrings.TNS_NAMES_ACCESS_ERROR, tnsNames, innerException );
+			return CreateInvalidOperationWithInner(OracleStrings.TNS_NAMES_ACCESS_ERROR, tnsNames, innerException);
 		}
 		internal static ArgumentException ServerNameNotFound( string serverName ) {
-			return Argument( OracleStrings.SERVER_NAME_NOT_FOUND, serverName );
+			return CreateArgumentFormat(OracleStrings.SERVER_NAME_NOT_FOUND, serverName);
 		}
 		internal static InvalidOperationException UnableToParseTnsNamesFile( Exception innerException ) {
-			return InvalidOperation( OracleStrings.UNABLE_TO_PARSE_TNSNAMES_FILE, null, innerException );
+			return CreateInvalidOperationWithInner(OracleStrings.UNABLE_TO_PARSE_TNSNAMES_FILE, null, innerException);
 		}
 		internal static ArgumentException ConflictAddress() {
-			return Argument( OracleStrings.CONFLICT_ADDRESS );
+			return CreateArgumentWithMessage(OracleStrings.CONFLICT_ADDRESS);
 		}
 		internal static InvalidOperationException NoTcpAddressFound( string netServiceName ) {
-			return InvalidOperation( OracleStrings.NO_TCP_ADDRESS_FOUND, netServiceName );
+			return CreateInvalidOperationFormat(OracleStrings.NO_TCP_ADDRESS_FOUND, netServiceName);
 		}
 		internal static InvalidOperationException CannotUseLongWithArrayBind() {
-			return InvalidOperation( OracleStrings.CANNOT_USE_LONG_WITH_ARRAY_BIND );
+			return CreateInvalidOperationWithMessage(OracleStrings.CANNOT_USE_LONG_WITH_ARRAY_BIND);
 		}
 		internal static InvalidOperationException CannotUseLongWithProcedure() {
-			return InvalidOperation( OracleStrings.CANNOT_USE_LONG_WITH_SP );
+			return CreateInvalidOperationWithMessage(OracleStrings.CANNOT_USE_LONG_WITH_SP);
 		}
 		internal static InvalidOperationException CannotUseOutParamsWithArrayBind() {
-			return InvalidOperation( OracleStrings.CANNOT_USE_OUT_PARMS_WITH_ARRAY_BIND );
+			return CreateInvalidOperationWithMessage(OracleStrings.CANNOT_USE_OUT_PARMS_WITH_ARRAY_BIND);
 		}
 		internal static InvalidOperationException PlsqlBooleanTypeNotSupported() {
-			return InvalidOperation( OracleStrings.PLSQL_BOOLEAN_TYPE_NOT_SUPPORTED );
+			return CreateInvalidOperationWithMessage(OracleStrings.PLSQL_BOOLEAN_TYPE_NOT_SUPPORTED);
 		}
 		internal static InvalidOperationException PlsqlRecordTypeNotSupported() {
-			return InvalidOperation( OracleStrings.PLSQL_RECORD_TYPE_NOT_SUPPORTED );
+			return CreateInvalidOperationWithMessage(OracleStrings.PLSQL_RECORD_TYPE_NOT_SUPPORTED);
 		}
 		internal static InvalidOperationException ProcedureNotFound() {
-			return InvalidOperation( OracleStrings.PROCEDURE_NOT_FOUND );
+			return CreateInvalidOperationWithMessage(OracleStrings.PROCEDURE_NOT_FOUND);
 		}
 		internal static InvalidOperationException OutputArrayBindOnlyForProcedure() {
-			return InvalidOperation( OracleStrings.OUTPUT_ARRAY_BIND_ONLY_FOR_SP );
+			return CreateInvalidOperationWithMessage(OracleStrings.OUTPUT_ARRAY_BIND_ONLY_FOR_SP);
 		}
 		internal static ArgumentException ConflictSID() {
-			return Argument( OracleStrings.CONFLICT_SID );
+			return CreateArgumentWithMessage(OracleStrings.CONFLICT_SID);
 		}
 		internal static ArgumentException BadServerType() {
-			return Argument( OracleStrings.BAD_SERVER_TYPE );
+			return CreateArgumentWithMessage(OracleStrings.BAD_SERVER_TYPE);
 		}
 		internal static InvalidOperationException MaxOutputArrayCountMisuse() {
-			return InvalidOperation( OracleStrings.MAX_OUTPUT_ARRAY_COUNT_MISUSE );
+			return CreateInvalidOperationWithMessage(OracleStrings.MAX_OUTPUT_ARRAY_COUNT_MISUSE);
 		}
 		internal static InvalidOperationException OSAuthenticationNotSupported() {
-			return InvalidOperation( OracleStrings.OS_AUTH_NOT_SUPPORTED );
+			return CreateInvalidOperationWithMessage(OracleStrings.OS_AUTH_NOT_SUPPORTED);
 		}
 		internal static InvalidOperationException OverloadNotFound() {
-			return InvalidOperation( OracleStrings.OVERLOAD_NOT_FOUND );
+			return CreateInvalidOperationWithMessage(OracleStrings.OVERLOAD_NOT_FOUND);
 		}
 		internal static InvalidOperationException OverloadAmbigous() {
-			return InvalidOperation( OracleStrings.OVERLOAD_AMBIGOUS );
+			return CreateInvalidOperationWithMessage(OracleStrings.OVERLOAD_AMBIGOUS);
 		}
 		internal static InvalidOperationException OverloadRequiresBindByName() {
-			return InvalidOperation( OracleStrings.OVERLOAD_REQUIRES_BIND_BY_NAME );
+			return CreateInvalidOperationWithMessage(OracleStrings.OVERLOAD_REQUIRES_BIND_BY_NAME);
 		}		
 		internal static InvalidOperationException OverloadNoLiterals() {
-			return InvalidOperation( OracleStrings.OVERLOAD_NO_LITERALS );
+			return CreateInvalidOperationWithMessage(OracleStrings.OVERLOAD_NO_LITERALS);
 		}
 
 		//

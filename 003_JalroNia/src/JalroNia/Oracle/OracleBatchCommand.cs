@@ -207,7 +207,7 @@ namespace JalroNia.Oracle
         int index =
           NGOraParameterCollection.IndexOfInternal(Parameters, parameterName);
         if (index == -1)
-          throw CEM.NamedParameterMarkerMismatch(parameterName);
+          throw CEM.CreateNamedParameterMarkerMismatch(parameterName);
         return index;
       }
     }

@@ -733,7 +733,7 @@ internal sealed class OracleColumn {
                         }
                         else {
                             if (fieldOffset > s.Length)
-                                throw CEM.BadFieldOffset();
+                                throw CEM.CreateBadFieldOffset();
                             if (length > (s.Length - fieldOffset))
                                 length = (int) (s.Length - fieldOffset);
                             s.CopyTo((int) fieldOffset, buffer, bufferOffset, length);
@@ -765,7 +765,7 @@ internal sealed class OracleColumn {
                         return data.Length;
                     }
                     if (fieldOffset > data.Length)
-                        throw CEM.BadFieldOffset();
+                        throw CEM.CreateBadFieldOffset();
                     if (length > (data.Length - fieldOffset))
                         length = (int) (data.Length - fieldOffset);
                     Array.Copy(data, (int)fieldOffset, buffer, bufferOffset, length);
@@ -802,13 +802,13 @@ internal sealed class OracleColumn {
         internal decimal getDecimal(){           
             if ((m_defineType != OracleUtility.NATIVE2_VNU) ||
                 (NativeDataLength == Int32.MaxValue)) 
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             return OracleVNU.convertVNUToDecimal(NativeData, NativeDataOffset, 
                 NativeDataLength);
         }
         internal double getDouble() {
             if (NativeDataLength == Int32.MaxValue){
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             }
             double t;
             if (m_defineType == OracleUtility.NATIVE2_IBDOUBLE) {
@@ -822,13 +822,13 @@ internal sealed class OracleColumn {
                 t = OracleUtility.ConvertBytesToSingle(NativeData, NativeDataOffset);
             }
             else {
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             }
             return t;
         }
         internal float getFloat() {
             if (NativeDataLength == Int32.MaxValue){
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             }
             float t;
             if (m_defineType == OracleUtility.NATIVE2_IBFLOAT) {
@@ -842,14 +842,14 @@ internal sealed class OracleColumn {
                     NativeDataLength);
             }
             else {
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             }
             return t;
         }
         internal long getInt64() {
             if ((m_defineType != OracleUtility.NATIVE2_VNU) ||
                 (NativeDataLength == Int32.MaxValue)) 
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             return OracleVNU.convertVNUToInt64(NativeData, NativeDataOffset, 
                 NativeDataLength);
         }
@@ -857,7 +857,7 @@ internal sealed class OracleColumn {
         internal Int32 getInt32() {
             if ((m_defineType != OracleUtility.NATIVE2_VNU) ||
                 (NativeDataLength == Int32.MaxValue)) 
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             // Checked conversion, so a value outside the Int32 range throws OverflowException
             // instead of wrapping.
             return checked ((Int32) OracleVNU.convertVNUToInt64(NativeData, NativeDataOffset, 
@@ -866,14 +866,14 @@ internal sealed class OracleColumn {
         internal Int16 getInt16() {
             if ((m_defineType != OracleUtility.NATIVE2_VNU) ||
                 (NativeDataLength == Int32.MaxValue)) 
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             // Checked conversion, so a value outside the Int16 range throws.
             return checked ((Int16) OracleVNU.convertVNUToInt64(NativeData, NativeDataOffset, 
                 NativeDataLength));
         }
         internal string getString() {
             if (NativeDataLength == Int32.MaxValue)
-                throw CEM.InvalidCast();
+                throw CEM.CreateInvalidCast();
             string cs;
             OracleCLOB clob;
             int charCount;

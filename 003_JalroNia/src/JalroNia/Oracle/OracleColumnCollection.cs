@@ -62,7 +62,7 @@ namespace JalroNia.Oracle
 			get
 			{
 				if ( ( index < 0 ) || ( m_columnArray == null ) || ( index >= m_columnArray.Length ) )
-					throw CEM.InvalidColumnIndex();
+					throw CEM.CreateInvalidColumnIndex();
 				return m_columnArray[ index ];
 			}
 			// Unlike the getter, the setter does no range check, so a bad index throws the

@@ -86,7 +86,7 @@ namespace JalroNia.Oracle
         internal static void OnRowUpdating(object sender, OracleRowUpdatingEventArgs args)
         {
             if (null == args)
-                throw CEM.createGeneric(typeof(ArgumentNullException));
+                throw CEM.CreateExceptionByType(typeof(ArgumentNullException));
 
             OracleDataAdapter adapter = (OracleDataAdapter) sender;
             // The sender must be an OracleDataAdapter whose CommandBuilder is set, otherwise this
@@ -98,7 +98,7 @@ namespace JalroNia.Oracle
         internal static void OnRowUpdated(object sender, OracleRowUpdatedEventArgs args)
         {
             if (null == args)
-                throw CEM.createGeneric(typeof(ArgumentNullException));
+                throw CEM.CreateExceptionByType(typeof(ArgumentNullException));
 
             OracleDataAdapter adapter = (OracleDataAdapter) sender;
             OracleCommandBuilderImpl builder = adapter.CommandBuilder;

@@ -96,13 +96,13 @@ namespace JalroNia.Oracle
 			// Only the Thin and OCI values are accepted. Any other integer, including a valid
 			// number that is out of range, is rejected.
 			if ( m_wireProtocolMode != (int)JalroNia.Oracle.WireProtocolMode.Thin && m_wireProtocolMode != (int)JalroNia.Oracle.WireProtocolMode.OCI )
-				throw CEM.InvalidConnectionOptionValue(KeyName.WireProtocolMode);
+				throw CEM.CreateInvalidConnectionOption(KeyName.WireProtocolMode);
 
 			// Crosscheck ConnectionOptions.
 			if ( m_fetchArraySize < 0)
-				throw CEM.InvalidConnectionOptionValue(KeyName.FetchArraySize);
+				throw CEM.CreateInvalidConnectionOption(KeyName.FetchArraySize);
 			if ( m_packetBufferSize < 0)
-				throw CEM.InvalidConnectionOptionValue(KeyName.PacketBufferSize);
+				throw CEM.CreateInvalidConnectionOption(KeyName.PacketBufferSize);
 
 			// Create TnsConnectDescriptors
 			if ( dataSourceKeyword != null )

@@ -136,7 +136,7 @@ namespace JalroNia.Oracle
             }
             else
             {
-                throw CEM.UndefinedCollection(collectionName);
+                throw CEM.CreateUndefinedCollection(collectionName);
             }
 
             DataTable resultTable = null;

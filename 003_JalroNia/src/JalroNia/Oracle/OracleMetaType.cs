@@ -324,7 +324,7 @@ namespace JalroNia.Oracle
 			// The range check covers only the size of the table, 0 to 25; values inside it are
 			// used as given.
 			if(dbTypeInt < 0 || dbTypeInt >= m_dbTypeMetaType.Length ) 
-				throw CEM.InvalidParameterDbType();
+				throw CEM.CreateInvalidParameterDbType();
 			return m_dbTypeMetaType[(int)dbType];
 		}
 
@@ -488,7 +488,7 @@ namespace JalroNia.Oracle
 			}
 
 			// fell through the list of supported types without finding a match
-			throw CEM.Argument();		// throw unsupported type exception
+			throw CEM.CreateArgument();		// throw unsupported type exception
 		}
 		#endregion
     }

@@ -447,7 +447,7 @@ using JalroNia.Oracle.TNS;
         {
             // Only one transaction at a time, whether local or distributed.
             if (m_transactionState == OracleTransactionState.LocalStarted || HasEnlistedTransaction)
-                throw CEM.NoParallelTransactions();
+                throw CEM.CreateNoParallelTransactions();
 
             // this is correct, since the user is explicitly creating the transaction, we shouldn't "RollbackDeadTransaction"
             OracleTransaction transaction;
@@ -481,7 +481,7 @@ using JalroNia.Oracle.TNS;
         private void Enlist(System.Transactions.Transaction transaction)
         {
             if (HasTransaction)
-                throw CEM.TransactionPresent();
+                throw CEM.CreateTransactionPresent();
             m_xaResource = new OracleXAResource(this);
             IDtcTransaction dtcTransaction = TransactionInterop.GetDtcTransaction(transaction);
             int result = 0;
@@ -494,16 +494,16 @@ using JalroNia.Oracle.TNS;
             }
             catch (FileNotFoundException)
             {
-                throw CEM.NoDtcInstallation();
+                throw CEM.CreateNoDtcInstallation();
             }
 
             if (result == -1)
             {
-                throw CEM.NoDtcInstallation();
+                throw CEM.CreateNoDtcInstallation();
             }
             if (result == -2)
             {
-                throw CEM.EnlistFailed();
+                throw CEM.CreateEnlistFailed();
             }
 
             // Set only after the enlist succeeded, so a failed enlist leaves the session without a

@@ -63,7 +63,7 @@ namespace JalroNia.Oracle
                 s_dtcAssembly = Assembly.Load(unqAssembly);		  
                 if(s_dtcAssembly == null) 
                 {
-                    throw CEM.NoDtcInstallation();
+                    throw CEM.CreateNoDtcInstallation();
                 }
                 CommonTrace.WriteLine("Oracle DTC: Loaded " + s_dtcAssembly.FullName + "\r\n");
                 s_dtcType = s_dtcAssembly.GetType("JalroNia.OracleNativeHelper.OracleDTCResourceManaged");

@@ -221,7 +221,7 @@ internal abstract class CommonColumn
            rc = "0x" + (UtilDataConversions.bytesToString(bytes, bytes.Length));
         }
         else if (t == typeof(DBNull))
-           throw CEM.createGeneric(typeof(InvalidCastException));
+           throw CEM.CreateExceptionByType(typeof(InvalidCastException));
         else
            rc = o.ToString();
 

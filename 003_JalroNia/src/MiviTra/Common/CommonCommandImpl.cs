@@ -157,7 +157,7 @@ internal abstract class CommonCommandImpl
             checkDisposed () ;
 
             if (value < 0)
-                throw CEM.createGeneric(typeof(ArgumentException)) ;
+                throw CEM.CreateExceptionByType(typeof(ArgumentException)) ;
 
             doCommandTimeout = value ;
         }
@@ -183,7 +183,7 @@ internal abstract class CommonCommandImpl
                  m_commandType = value ;
                  break ;
               default:
-                 throw CEM.createGeneric(typeof(NotSupportedException));
+                 throw CEM.CreateExceptionByType(typeof(NotSupportedException));
             }
         }
     }
@@ -209,7 +209,7 @@ internal abstract class CommonCommandImpl
                  m_updatedRowSource = value ;
                  break ;
               default:
-                 throw CEM.createGeneric(typeof(ArgumentException));
+                 throw CEM.CreateExceptionByType(typeof(ArgumentException));
             }
         }
     }
@@ -243,7 +243,7 @@ internal abstract class CommonCommandImpl
             checkDisposed () ;
             // Zero turns array binding off; negative values are rejected.
             if (value < 0) 
-                throw CEM.createGeneric(typeof(ArgumentOutOfRangeException));
+                throw CEM.CreateExceptionByType(typeof(ArgumentOutOfRangeException));
             m_arrayBindCount = value; 
         }
     }

@@ -173,7 +173,7 @@ namespace MiviTra.Common
                     if (null == realkeyname)
                     {
                         // Unknown keywords throw at once, before any later pair is read.
-                        throw CEM.KeywordNotSupported(keyname);
+                        throw CEM.CreateKeywordNotSupported(keyname);
                     }
                     useValue = IsSecurityOption(realkeyname);
                     string value = parser.CurrentValue;
@@ -231,29 +231,29 @@ namespace MiviTra.Common
 
             if (m_connectionTimeout < 0)
             {
-                throw CEM.InvalidConnectionOptionValue(KeyName.ConnectionTimeout);
+                throw CEM.CreateInvalidConnectionOption(KeyName.ConnectionTimeout);
             }
             if (m_schemaCollectionTimeout < 0)
             {
-                throw CEM.InvalidConnectionOptionValue(KeyName.SchemaCollectionTimeout);
+                throw CEM.CreateInvalidConnectionOption(KeyName.SchemaCollectionTimeout);
             }
             if (m_loadBalanceTimeout < 0)
             {
-                throw CEM.InvalidConnectionOptionValue(KeyName.LoadBalanceTimeout);
+                throw CEM.CreateInvalidConnectionOption(KeyName.LoadBalanceTimeout);
             }
             // A maximum pool size of 0 is rejected, while 0 is a valid minimum.
             if (m_maxPoolSize < 1)
             {
-                throw CEM.InvalidConnectionOptionValue(KeyName.MaxPoolSize);
+                throw CEM.CreateInvalidConnectionOption(KeyName.MaxPoolSize);
             }
             if (m_minPoolSize < 0)
             {
-                throw CEM.InvalidConnectionOptionValue(KeyName.MinPoolSize);
+                throw CEM.CreateInvalidConnectionOption(KeyName.MinPoolSize);
             }
             // Equal minimum and maximum is allowed; only min greater than max fails.
             if (m_maxPoolSize < m_minPoolSize)
             {
-                throw CEM.InvalidMinMaxPoolSizeValues();
+                throw CEM.CreateInvalidMinMaxPoolSize();
             }
         }
 
@@ -309,7 +309,7 @@ namespace MiviTra.Common
             {
                 return false;
             }
-            throw CEM.InvalidConnectionOptionValue(keyName);
+            throw CEM.CreateInvalidConnectionOption(keyName);
         }
 
         /// <summary>
@@ -325,11 +325,11 @@ namespace MiviTra.Common
             }
             catch (FormatException e)
             {
-                throw CEM.InvalidConnectionOptionValue(keyName, e);
+                throw CEM.CreateInvalidConnectionOptionWithInner(keyName, e);
             }
             catch (OverflowException e)
             {
-                throw CEM.InvalidConnectionOptionValue(keyName, e);
+                throw CEM.CreateInvalidConnectionOptionWithInner(keyName, e);
             }
         }
 

@@ -133,7 +133,7 @@ namespace MiviTra.Common
                 }
                 if (currentChar == '=')
                 {
-                    throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                    throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
                 }
                 // The key begins here, and the equal sign that ends it is found by KeyState.
                 parser.CurrentKeyStart = parser.CurrentPosition;
@@ -160,7 +160,7 @@ namespace MiviTra.Common
             /// </summary>
             internal override void ProcessEndOfString(CommonConnectionOptionsParser parser)
             {
-                throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
             }
         }
     
@@ -186,7 +186,7 @@ namespace MiviTra.Common
                 }
                 if (currentChar == '=')
                 {
-                    throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                    throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
                 }
                 // "key=;" ends the pair with an empty value, which is then ignored.
                 if (currentChar == ';')
@@ -243,7 +243,7 @@ namespace MiviTra.Common
                 {
                     // ValueState.ProcessNextChar() hits any single = and changes the state to EqualEscapeValueState 
                     // Therefore, = = indicates that we have received an escaped = in the value.
-                    throw CEM.ConnectionStringSyntax(parser.CurrentPosition - 1);
+                    throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition - 1);
                 }
                 parser.AppendToValue(currentChar);
                 parser.CurrentState = ValueState.SingletonInstance;
@@ -253,7 +253,7 @@ namespace MiviTra.Common
             {
                 // ValueState.ProcessNextChar() hits any single = and changes the state to EqualEscapeValueState 
                 // Therefore, = at the end of the string is illegal.
-                throw CEM.ConnectionStringSyntax(parser.CurrentPosition - 1);
+                throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition - 1);
             }
         }
 
@@ -277,7 +277,7 @@ namespace MiviTra.Common
             
             internal override void ProcessEndOfString(CommonConnectionOptionsParser parser)
             {
-                throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
             }
         }
         
@@ -305,7 +305,7 @@ namespace MiviTra.Common
                 }
                 else
                 {
-                    throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                    throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
                 }
             }
         }
@@ -329,7 +329,7 @@ namespace MiviTra.Common
 
             internal override void ProcessEndOfString(CommonConnectionOptionsParser parser)
             {//Final " was missing from the connectionstring.
-                throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
             }
         }
 
@@ -354,7 +354,7 @@ namespace MiviTra.Common
                 }
                 else
                 {
-                    throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                    throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
                 }
             }
         }
@@ -378,7 +378,7 @@ namespace MiviTra.Common
                 }
                 else
                 {
-                    throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                    throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
                 }
             }
         }

@@ -375,7 +375,7 @@ namespace MiviTra.Common
       {
  	//187420
         if (!m_fOpen)
-	  throw CEM.createGeneric(typeof(System.NotSupportedException));
+	  throw CEM.CreateExceptionByType(typeof(System.NotSupportedException));
 	// An open reader with no result set reports 0 columns instead of throwing.
 	if (m_columns == null)
 	  return 0;
@@ -404,7 +404,7 @@ namespace MiviTra.Common
     {
       //187420
       if (!m_fOpen)
-        throw CEM.createGeneric(typeof(System.NotSupportedException));
+        throw CEM.CreateExceptionByType(typeof(System.NotSupportedException));
       CommonColumn column = m_columns[i];
       return column.NativeTypeName;
     }
@@ -413,7 +413,7 @@ namespace MiviTra.Common
     { 
       //187420
       if (!m_fOpen || m_columns == null)	//182481 
-        throw CEM.createGeneric(typeof(System.NotSupportedException));
+        throw CEM.CreateExceptionByType(typeof(System.NotSupportedException));
       CommonColumn column = m_columns[i];
       return column.ExposedType;
     }
@@ -472,7 +472,7 @@ namespace MiviTra.Common
     { 
       //187420
       if (!m_rowValid)
-        throw CEM.createGeneric(typeof(System.NullReferenceException)); 
+        throw CEM.CreateExceptionByType(typeof(System.NullReferenceException)); 
       int ret = m_columns.IndexOf(name);
       if (ret == -1)
         throw CEM.create(CEMR.COLUMN_INDEX_OUT_OF_RANGE); // UIO Prefast Fix
@@ -526,7 +526,7 @@ namespace MiviTra.Common
 			buffer, bufferOffset, length);
 
       if (!m_rowValid)
-        throw CEM.createGeneric(typeof(System.NullReferenceException));
+        throw CEM.CreateExceptionByType(typeof(System.NullReferenceException));
 
       CommonColumn column = m_columns[i]; 
       // Only byte-array columns can be streamed. A null value is refused as a cast error, not
@@ -535,12 +535,12 @@ namespace MiviTra.Common
         throw new InvalidCastException();
 
       if ((length < 0) || (fieldOffset < 0) || (bufferOffset < 0)) 
-        throw CEM.createGeneric(typeof(System.ArgumentOutOfRangeException));
+        throw CEM.CreateExceptionByType(typeof(System.ArgumentOutOfRangeException));
 
       // bufferOffset may equal the buffer length only when length is 0. For example, with a
       // 10-byte buffer, offset 10 is allowed for 0 bytes and refused for 1 or more.
       if (buffer != null && (buffer.Length < bufferOffset || (buffer.Length == bufferOffset && length > 0))) 
-        throw CEM.createGeneric(typeof(System.ArgumentOutOfRangeException));
+        throw CEM.CreateExceptionByType(typeof(System.ArgumentOutOfRangeException));
 
       long ret;
       lock(m_connectionImpl)						//181403
@@ -573,7 +573,7 @@ namespace MiviTra.Common
 
       if (!m_rowValid)
       {
-        throw CEM.createGeneric(typeof(System.NullReferenceException));
+        throw CEM.CreateExceptionByType(typeof(System.NullReferenceException));
       }
 
       CommonColumn column = m_columns[i];
@@ -582,14 +582,14 @@ namespace MiviTra.Common
       
       if ((length < 0) || (fieldOffset < 0) || (bufferOffset < 0))
       {
-        throw CEM.createGeneric(typeof(System.ArgumentOutOfRangeException));
+        throw CEM.CreateExceptionByType(typeof(System.ArgumentOutOfRangeException));
       }
 
       // This is stricter than GetBytes: bufferOffset must be inside the buffer even when length is
       // 0.
       if (buffer != null && (buffer.Length <= bufferOffset))
       {
-        throw CEM.createGeneric(typeof(System.ArgumentOutOfRangeException));
+        throw CEM.CreateExceptionByType(typeof(System.ArgumentOutOfRangeException));
       }
       
       long ret;
@@ -625,7 +625,7 @@ namespace MiviTra.Common
         entryID = CommonTrace.writeEnter("DataReader::GetInt16", this, i);
 
       if (!m_rowValid)
-        throw CEM.createGeneric(typeof(System.NullReferenceException));
+        throw CEM.CreateExceptionByType(typeof(System.NullReferenceException));
 
       Int16 ret = m_columns[i].getInt16();
 
@@ -641,7 +641,7 @@ namespace MiviTra.Common
         entryID = CommonTrace.writeEnter("DataReader::GetInt32", this, i);
 
       if (!m_rowValid)
-        throw CEM.createGeneric(typeof(System.NullReferenceException));
+        throw CEM.CreateExceptionByType(typeof(System.NullReferenceException));
 
       int ret = m_columns[i].getInt32();
 
@@ -657,7 +657,7 @@ namespace MiviTra.Common
         entryID = CommonTrace.writeEnter("DataReader::GetInt64", this, i);
 
       if (!m_rowValid)
-        throw CEM.createGeneric(typeof(System.NullReferenceException));
+        throw CEM.CreateExceptionByType(typeof(System.NullReferenceException));
 
       long ret = m_columns[i].getInt64();
 
@@ -673,7 +673,7 @@ namespace MiviTra.Common
         entryID = CommonTrace.writeEnter("DataReader::GetFloat", this, i);
 
       if (!m_rowValid)
-        throw CEM.createGeneric(typeof(System.NullReferenceException));
+        throw CEM.CreateExceptionByType(typeof(System.NullReferenceException));
 
       float fltValue = m_columns[i].getFloat();
 
@@ -689,7 +689,7 @@ namespace MiviTra.Common
         entryID = CommonTrace.writeEnter("DataReader::GetDouble", this, i);
 
       if (!m_rowValid)
-        throw CEM.createGeneric(typeof(System.NullReferenceException));
+        throw CEM.CreateExceptionByType(typeof(System.NullReferenceException));
 
       double dValue = m_columns[i].getDouble();
 
@@ -705,7 +705,7 @@ namespace MiviTra.Common
         entryID = CommonTrace.writeEnter("DataReader::GetString", this, i);
 
       if (!m_rowValid)
-        throw CEM.createGeneric(typeof(System.NullReferenceException));
+        throw CEM.CreateExceptionByType(typeof(System.NullReferenceException));
 
       string ret = m_columns[i].getString();
 
@@ -721,7 +721,7 @@ namespace MiviTra.Common
         entryID = CommonTrace.writeEnter("DataReader::GetDecimal", this, i);
 
       if (!m_rowValid)
-        throw CEM.createGeneric(typeof(System.NullReferenceException));
+        throw CEM.CreateExceptionByType(typeof(System.NullReferenceException));
 
       decimal decValue = m_columns[i].getDecimal();
 
@@ -751,7 +751,7 @@ namespace MiviTra.Common
     { 
       //187420
       if (!m_rowValid)
-        throw CEM.createGeneric(typeof(System.NullReferenceException));
+        throw CEM.CreateExceptionByType(typeof(System.NullReferenceException));
 
       CommonColumn column = m_columns[i];
       bool ret = column.isNull();
@@ -762,7 +762,7 @@ namespace MiviTra.Common
     {
       //187420
       if (!m_rowValid)
-        throw CEM.createGeneric(typeof(System.NullReferenceException));
+        throw CEM.CreateExceptionByType(typeof(System.NullReferenceException));
 
       object tmp;
       CommonColumn column;
@@ -809,7 +809,7 @@ namespace MiviTra.Common
     protected void checkState()
     {
       if (!m_fOpen)        //182842
-        throw CEM.createGeneric(typeof(System.NullReferenceException));
+        throw CEM.CreateExceptionByType(typeof(System.NullReferenceException));
     }
 
     /// <summary>

@@ -59,11 +59,11 @@ internal static class CommonSSPIWrapper {
       catch(Exception e) {
         // Any load failure is wrapped so callers see one error type carrying the name and version
         // that were tried.
-        throw CEM.HelperNotFound(AssemblyName, publicKey, e);
+        throw CEM.CreateHelperNotFoundWithInner(AssemblyName, publicKey, e);
       }
 
       if (s_helperAssembly == null) {
-        throw CEM.HelperNotFound(AssemblyName, publicKey);
+        throw CEM.CreateHelperNotFound(AssemblyName, publicKey);
       }
 
       // The trace lines are written only on the first successful load, because later calls return

@@ -175,24 +175,24 @@ namespace JalroNia.SQLServer
 			if (!StringComparer.InvariantCultureIgnoreCase.Equals(m_selectMethod, "direct")
 				&& !StringComparer.InvariantCultureIgnoreCase.Equals(m_selectMethod, "cursor"))
 			{
-				throw CEM.InvalidConnectionOptionValue(KeyName.SelectMethod);
+				throw CEM.CreateInvalidConnectionOption(KeyName.SelectMethod);
 			}
 			if (m_textSize < SQLServerConnectionOptions.Minimum.TextSize)
 			{
-				throw CEM.InvalidConnectionOptionValue(KeyName.TextSize);
+				throw CEM.CreateInvalidConnectionOption(KeyName.TextSize);
 			}
 			if (m_readerCloseBehavior != 0 && m_readerCloseBehavior != 1)
 			{
-				throw CEM.InvalidConnectionOptionValue(KeyName.ReaderCloseBehavior);
+				throw CEM.CreateInvalidConnectionOption(KeyName.ReaderCloseBehavior);
 			}
 			// The accepted range is -1 through 64 inclusive. The default of 0 lies inside it.
 			if (m_packetSize < SQLServerConnectionOptions.Minimum.PacketSize || m_packetSize > SQLServerConnectionOptions.Maximum.PacketSize)
 			{
-				throw CEM.InvalidConnectionOptionValue(KeyName.PacketSize);
+				throw CEM.CreateInvalidConnectionOption(KeyName.PacketSize);
 			}
 			if (m_fetchBufferSize < SQLServerConnectionOptions.Minimum.FetchBufferSize)
 			{
-				throw CEM.InvalidConnectionOptionValue(KeyName.FetchBufferSize);
+				throw CEM.CreateInvalidConnectionOption(KeyName.FetchBufferSize);
 			}
 			int n = 0;
 			string[] alternateStrings = null;
@@ -634,42 +634,42 @@ namespace JalroNia.SQLServer
 
         internal static InvalidOperationException NeedUserID()
         {
-            return InvalidOperation(SQLServerStrings.NEED_USER_ID);
+            return CreateInvalidOperationWithMessage(SQLServerStrings.NEED_USER_ID);
         }
         
         internal static InvalidOperationException NoServiceInstance()
         {
-            return InvalidOperation(SQLServerStrings.NO_SERVER_INSTANCE);
+            return CreateInvalidOperationWithMessage(SQLServerStrings.NO_SERVER_INSTANCE);
         }
 
         internal static InvalidOperationException NoSspiInstallation(Exception innerException)
         {
-            return InvalidOperation(SQLServerStrings.NO_SSPI_INSTALLATION, null, innerException);
+            return CreateInvalidOperationWithInner(SQLServerStrings.NO_SSPI_INSTALLATION, null, innerException);
         }
 
         internal static InvalidOperationException NoSspiInstallation()
         {
-            return InvalidOperation(SQLServerStrings.NO_SSPI_INSTALLATION);
+            return CreateInvalidOperationWithMessage(SQLServerStrings.NO_SSPI_INSTALLATION);
         }
 
         internal static InvalidOperationException BadIsolationLevel()
         {
-            return InvalidOperation(SQLServerStrings.BAD_ISOLATION_LEVEL);
+            return CreateInvalidOperationWithMessage(SQLServerStrings.BAD_ISOLATION_LEVEL);
         }
 
         internal static InvalidOperationException ParametersNotEnough()
         {
-            return InvalidOperation(SQLServerStrings.PARAMETERS_NOT_ENOUGH);
+            return CreateInvalidOperationWithMessage(SQLServerStrings.PARAMETERS_NOT_ENOUGH);
         }
 
         internal static InvalidOperationException UnsupportedTypeForBlob()
         {
-            return InvalidOperation(SQLServerStrings.UNSUPPORTED_TYPE_FOR_BLOB);
+            return CreateInvalidOperationWithMessage(SQLServerStrings.UNSUPPORTED_TYPE_FOR_BLOB);
         }
 
 		internal static InvalidOperationException ConflictAddress()
 		{
-			return InvalidOperation(SQLServerStrings.CONFLICT_ADDRESS);
+			return CreateInvalidOperationWithMessage(SQLServerStrings.CONFLICT_ADDRESS);
 		}
 
 		internal static SQLServerException CannotEstablishConnection(Exception innerException)
@@ -717,7 +717,7 @@ namespace JalroNia.SQLServer
 
         internal static InvalidOperationException CantCloneWithActiveTransaction()
         {
-            return InvalidOperation(SQLServerStrings.CANT_CLONE_WITH_ACTIVE_TRANSACTION);
+            return CreateInvalidOperationWithMessage(SQLServerStrings.CANT_CLONE_WITH_ACTIVE_TRANSACTION);
         }
 
 		internal static SQLServerException CantEstablishSSLConnection()
@@ -727,12 +727,12 @@ namespace JalroNia.SQLServer
 
 		internal static ArgumentException UnsupportedEncryptionMethod()
 		{
-			return Argument(SQLServerStrings.UNSUPPORTED_ENCRYPTION_METHOD);
+			return CreateArgumentWithMessage(SQLServerStrings.UNSUPPORTED_ENCRYPTION_METHOD);
 		}
 
 		internal static ArgumentException UnsupportedAuthenticationMethod()
 		{
-			return Argument(SQLServerStrings.UNSUPPORTED_AUTHENTICATION_METHOD);
+			return CreateArgumentWithMessage(SQLServerStrings.UNSUPPORTED_AUTHENTICATION_METHOD);
 		}
 
 		internal static SQLServerException InvalidOrInactiveInstance(Exception innerException)
@@ -742,12 +742,12 @@ namespace JalroNia.SQLServer
 
 		internal static InvalidOperationException ImpersonationNotAllowed()
 		{
-			return InvalidOperation(SQLServerStrings.IMPERSONATION_NOT_ALLOWED);
+			return CreateInvalidOperationWithMessage(SQLServerStrings.IMPERSONATION_NOT_ALLOWED);
 		}
 
 		internal static InvalidOperationException CantCloneWithImpersonation()
 		{
-			return InvalidOperation(SQLServerStrings.CANT_CLONE_AND_IMPERSONATE);
+			return CreateInvalidOperationWithMessage(SQLServerStrings.CANT_CLONE_AND_IMPERSONATE);
 		}
 
 		internal static SQLServerException SslHandshakeFailed(Exception innerException)

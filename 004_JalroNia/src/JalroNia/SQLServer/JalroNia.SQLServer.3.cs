@@ -560,7 +560,7 @@ namespace JalroNia.SQLServer
 			{
 				// A null value cannot become a string and is reported as an invalid cast instead
 				// of being returned as text.
-				throw CEM.InvalidCast();
+				throw CEM.CreateInvalidCast();
 			}
 			else
 			{
@@ -598,7 +598,7 @@ namespace JalroNia.SQLServer
 				// if offset is out of range...
 				if (fieldOffset > sqlString.Length)
 				{
-					throw CEM.BadFieldOffset();
+					throw CEM.CreateBadFieldOffset();
 				}
 				
 				// if no room in data buffer..., take only available amount
@@ -638,7 +638,7 @@ namespace JalroNia.SQLServer
 			// if offset is out of range...
 			if (fieldOffset > bytes.Length)
 			{
-				throw CEM.BadFieldOffset();
+				throw CEM.CreateBadFieldOffset();
 			}
 			
 			// if no room in data buffer..., take only available amount

@@ -85,7 +85,7 @@ namespace JalroNia.SQLServer
 			{
 				// Unknown names fail here, so the try block below always has a collection to
 				// release.
-				throw CEM.UndefinedCollection(collectionName);
+				throw CEM.CreateUndefinedCollection(collectionName);
 			}
 
 			// Dispose runs even when Initialize or GetSchemaTable throws. In that case the

@@ -296,7 +296,7 @@ namespace JalroNia.SQLServer
 			int index = (int)dbType;
 
 			if (index < 0 || index >= s_dbTypeMetaType.Length)
-				throw CEM.InvalidParameterDbType();
+				throw CEM.CreateInvalidParameterDbType();
 
 			return s_dbTypeMetaType[index];
 		}
@@ -306,7 +306,7 @@ namespace JalroNia.SQLServer
 			int sqlserverDbTypeAsInt = (int)sqlserverDbType;
 
 			if (sqlserverDbTypeAsInt < 0 || sqlserverDbTypeAsInt >= s_sqlserverDbTypeMetaType.Length)
-				throw CEM.ArgumentOutOfRange("sqlserverDbTypeAsInt");
+				throw CEM.CreateArgumentOutOfRangeWithMessage("sqlserverDbTypeAsInt");
 
 			return s_sqlserverDbTypeMetaType[sqlserverDbTypeAsInt];
 		}
@@ -413,7 +413,7 @@ namespace JalroNia.SQLServer
 
 			// Reached for any unmatched type, including char[] and Guid arrays when array binding
 			// is used.
-			throw CEM.Argument();
+			throw CEM.CreateArgument();
 		}
 
 		/// <summary>

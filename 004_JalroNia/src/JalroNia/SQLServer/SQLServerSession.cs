@@ -296,7 +296,7 @@ namespace JalroNia.SQLServer {
 				// Reauthentication is not enabled, so the current user cannot be changed
 
 				if (conn.CurrentUser.Length != 0) {
-					throw CEM.CannotChangeCurrentUser();
+					throw CEM.CreateCannotChangeCurrentUser();
 				}
 
 				if (m_options.ConnectionReset || m_newConnection) {
@@ -590,7 +590,7 @@ namespace JalroNia.SQLServer {
 				// Server doesn't accept nested transactions. Though
 				// technically illegal, we get here if user attempts to
 				// begin a local transaction after enlisting in a distributed transaction.
-				throw CEM.NoParallelTransactions();
+				throw CEM.CreateNoParallelTransactions();
 			}
 			SQLServerTransaction t;
 			try {
@@ -637,7 +637,7 @@ namespace JalroNia.SQLServer {
 		private void Enlist(Transaction transaction) {
 			// Enlisting fails while any local or distributed transaction is still present.
 			if (HasTransaction) {
-				throw CEM.TransactionPresent();
+				throw CEM.CreateTransactionPresent();
 			}
 			SQLServerTDSDTCRequest dtcReq = new SQLServerTDSDTCRequest(m_comm);
 			dtcReq.Transaction = transaction;
@@ -646,10 +646,10 @@ namespace JalroNia.SQLServer {
 			// Status -1 and -2 are turned into distinct errors; any other status is taken as
 			// success.
 			if (status == -1) {
-				throw CEM.NoDtcInstallation();
+				throw CEM.CreateNoDtcInstallation();
 			}
 			else if (status == -2) {
-				throw CEM.EnlistFailed();
+				throw CEM.CreateEnlistFailed();
 			}
 
 			// Set flag to indicate success, and store the transaction
@@ -801,7 +801,7 @@ namespace JalroNia.SQLServer {
 				m_defaultSchema = null;
 			} 
 			else {
-				throw CEM.EmptyDatabaseName();
+				throw CEM.CreateEmptyDatabaseName();
 			}		
 		}
 

@@ -213,7 +213,7 @@ namespace MiviTra.Common {
 			} else if (StringComparer.InvariantCulture.Equals(mode, "bindbyordinal") || StringComparer.InvariantCulture.Equals(mode, "nativebyordinal")) {
 				result = CommonParameterMode.NativeByOrdinal;
 			} else {
-				throw CEM.UnsupportedParameterMode();
+				throw CEM.CreateUnsupportedParameterMode();
 			}
 			return result;
 		}
@@ -251,7 +251,7 @@ namespace MiviTra.Common {
                         string syvalue = (string)s_validKeys[key];
                         if (null == syvalue) {
                             // Unknown keys are rejected rather than ignored.
-                            throw CEM.KeywordNotSupported(key);
+                            throw CEM.CreateKeywordNotSupported(key);
                         }
                         // This calls a virtual method during construction, so an override runs
                         // before the derived constructor body and must not rely on fields that
@@ -267,7 +267,7 @@ namespace MiviTra.Common {
                                 // This key may not be repeated, whatever s_useFirstOccurrence
                                 // says.
                                 if (syvalue == "authentication method") {
-                                    throw CEM.CannotSpecifyOptionAgain(MakeMixedCase(syvalue));
+                                    throw CEM.CreateCannotSpecifyOptionAgain(MakeMixedCase(syvalue));
                                 }
                                 if (!s_useFirstOccurrence) {
                                     m_values.Remove(syvalue);
@@ -320,28 +320,28 @@ namespace MiviTra.Common {
 
 			// validate values
 			if (m_connectionTimeout < 0) {
-				throw CEM.InvalidConnectionOptionValue(KeyName.ConnectionTimeout);
+				throw CEM.CreateInvalidConnectionOption(KeyName.ConnectionTimeout);
 			}
 			if (m_schemaCollectionTimeout < 0) {
-				throw CEM.InvalidConnectionOptionValue(KeyName.SchemaCollectionTimeout);
+				throw CEM.CreateInvalidConnectionOption(KeyName.SchemaCollectionTimeout);
 			}
 			if (m_loadBalanceTimeout < 0 || m_loadBalanceTimeout > Maximum.LoadBalanceTimeout) {
-				throw CEM.InvalidConnectionOptionValue(KeyName.LoadBalanceTimeout);
+				throw CEM.CreateInvalidConnectionOption(KeyName.LoadBalanceTimeout);
 			}
 			if (m_maxPoolSize < 1) {
-				throw CEM.InvalidConnectionOptionValue(KeyName.MaxPoolSize);
+				throw CEM.CreateInvalidConnectionOption(KeyName.MaxPoolSize);
 			}
 			if (m_minPoolSize < 0) {
-				throw CEM.InvalidConnectionOptionValue(KeyName.MinPoolSize);
+				throw CEM.CreateInvalidConnectionOption(KeyName.MinPoolSize);
 			}
 			// This runs after the single-value checks, so each bad value is reported under its own
 			// key first. For example, min 10 with max 5 throws here, while min 0 with max 1
 			// passes.
 			if (m_maxPoolSize < m_minPoolSize) {
-				throw CEM.InvalidMinMaxPoolSizeValues();
+				throw CEM.CreateInvalidMinMaxPoolSize();
 			}
 			if (m_connectionRetryCount < 0) {
-				throw CEM.InvalidConnectionOptionValue(KeyName.ConnectionRetryCount);
+				throw CEM.CreateInvalidConnectionOption(KeyName.ConnectionRetryCount);
 			}
 		}
 
@@ -379,7 +379,7 @@ namespace MiviTra.Common {
 				if (comparer.Equals(value, "false") || comparer.Equals(value, "no")) {
 					return false;
 				}
-				throw CEM.InvalidConnectionOptionValue(keyName);
+				throw CEM.CreateInvalidConnectionOption(keyName);
 			}
 			return defaultValue;
 		}
@@ -396,10 +396,10 @@ namespace MiviTra.Common {
 					return int.Parse(value, NumberStyles.Integer, CultureInfo.InvariantCulture);
 				}
 				catch (FormatException e) { // int.Parse
-					throw CEM.InvalidConnectionOptionValue(keyName, e);
+					throw CEM.CreateInvalidConnectionOptionWithInner(keyName, e);
 				}
 				catch (OverflowException e) { // int.Parse
-					throw CEM.InvalidConnectionOptionValue(keyName, e);
+					throw CEM.CreateInvalidConnectionOptionWithInner(keyName, e);
 				}
 			}
 			return defaultValue;

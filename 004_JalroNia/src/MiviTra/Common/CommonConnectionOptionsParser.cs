@@ -153,7 +153,7 @@ namespace MiviTra.Common
                     return;
                 // A pair must have a non-empty key, so a leading '=' is a syntax error.
                 if (currentChar == '=')
-                    throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                    throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
                 parser.CurrentKeyStart = parser.CurrentPosition;
                 parser.CurrentState = KeyState.SingletonInstance;
 
@@ -180,7 +180,7 @@ namespace MiviTra.Common
             {
                 // A key with no '=' before the end of the string is a syntax error at the end
                 // position.
-                throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
             }
         }
 
@@ -205,7 +205,7 @@ namespace MiviTra.Common
                 // "==" is an escape only after a value has begun. A value starting with '=' is
                 // rejected.
                 if (currentChar == '=')
-                    throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                    throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
                 if (currentChar == ';')
                 {
                     // "key=;" yields an empty value. A bare "key=" at the end of the string does
@@ -256,7 +256,7 @@ namespace MiviTra.Common
                 // The reported position is the first '=' of the pair, one before the current
                 // character.
                 if (currentChar != '=')
-                    throw CEM.ConnectionStringSyntax(parser.CurrentPosition - 1);
+                    throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition - 1);
                 parser.AppendToValue(currentChar);
                 parser.CurrentState = ValueState.SingletonInstance;
             }
@@ -264,7 +264,7 @@ namespace MiviTra.Common
             internal override void ProcessEndOfString(CommonConnectionOptionsParser parser)
             {
                 // A single '=' at the very end of the string is reported at that '='.
-                throw CEM.ConnectionStringSyntax(parser.CurrentPosition - 1);
+                throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition - 1);
             }
         }
 
@@ -287,7 +287,7 @@ namespace MiviTra.Common
             internal override void ProcessEndOfString(CommonConnectionOptionsParser parser)
             {
                 // An unterminated quoted value is reported at the string length.
-                throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
             }
         }
 
@@ -318,7 +318,7 @@ namespace MiviTra.Common
                     parser.CurrentState = PostValueState.SingletonInstance;
                     return;
                 }
-                throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
             }
         }
 
@@ -340,7 +340,7 @@ namespace MiviTra.Common
 
             internal override void ProcessEndOfString(CommonConnectionOptionsParser parser)
             {
-                throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
             }
         }
 
@@ -369,7 +369,7 @@ namespace MiviTra.Common
                     parser.CurrentState = PostValueState.SingletonInstance;
                     return;
                 }
-                throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
             }
         }
 
@@ -386,7 +386,7 @@ namespace MiviTra.Common
                 else if (char.IsWhiteSpace(currentChar))
                     parser.CurrentState = PostValueState.SingletonInstance;
                 else
-                    throw CEM.ConnectionStringSyntax(parser.CurrentPosition);
+                    throw CEM.CreateConnectionStringSyntax(parser.CurrentPosition);
             }
         }
 

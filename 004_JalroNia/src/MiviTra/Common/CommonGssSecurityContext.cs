@@ -143,7 +143,7 @@ namespace MiviTra.Common {
       if (majorCodeErrorMessage != string.Empty || minorCodeErrorMessage != string.Empty) {
         // Passing the original exception as the inner exception keeps the wrapper's details and
         // the raw status codes reachable.
-        throw CEM.GssError(majorCodeErrorMessage + " " + minorCodeErrorMessage, exception);
+        throw CEM.CreateGssError(majorCodeErrorMessage + " " + minorCodeErrorMessage, exception);
       }
     }
 

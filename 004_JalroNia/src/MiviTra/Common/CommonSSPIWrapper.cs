@@ -58,12 +58,12 @@ namespace MiviTra.Common
 				{
 					// Any load failure is rethrown as a helper-not-found error carrying the name
 					// and version.
-					throw CEM.HelperNotFound(AssemblyName, versionString, e);
+					throw CEM.CreateHelperNotFoundWithInner(AssemblyName, versionString, e);
 				}
 
 				if (s_helperAssembly == null)
 				{
-					throw CEM.HelperNotFound(AssemblyName, versionString);
+					throw CEM.CreateHelperNotFound(AssemblyName, versionString);
 				}
 
 				if (CommonTrace.EnableTrace > 0)

@@ -232,7 +232,7 @@ namespace MiviTra.Common
         /// </summary>
         internal void Close()
         {
-            m_sessionFactory.Counters.CurrentNumberOfConnections.Decrement();
+            m_sessionFactory.Counters.AllConnectionsCounter.Decrement();
             Disconnect();
         }
 
@@ -251,7 +251,7 @@ namespace MiviTra.Common
             {
                 m_connecting = false;
             }
-            m_sessionFactory.Counters.CurrentNumberOfConnections.Increment();
+            m_sessionFactory.Counters.AllConnectionsCounter.Increment();
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ namespace MiviTra.Common
     using System.Transactions;
 
     using MiviTra.License;
+    using Database.Common;
 
     /// <summary>
     /// CommonSessionFactory contains generic methods that
@@ -183,7 +184,7 @@ namespace MiviTra.Common
                 switch (action)
                 {
                     case LicCpuViolationAction.Error:
-                        throw CEM.CpuCountViolation(
+                        throw CEM.CreateCpuCountViolation(
                             LicFile.LicensedCpuCount,
                             LicFile.ActualCpuCount);
                     case LicCpuViolationAction.Warn:
@@ -350,7 +351,7 @@ namespace MiviTra.Common
                 // we didn't find a session pool that matched so we need to create a new one
                 CommonSessionPool pool = new CommonSessionPool(connectionOptions, identity, this);
                 m_sessionPools.Add(pool);
-                m_counters.CurrentNumberOfConnectionPools.Increment();
+                m_counters.PoolsCounter.Increment();
 
                 // fill this pool with the connections to the minimum minPoolSize
                 pool.Fill();

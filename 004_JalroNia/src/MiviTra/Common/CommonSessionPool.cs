@@ -1,6 +1,7 @@
 namespace MiviTra.Common
 {
     using System.Threading;
+    using Database.Common;
     using System.Transactions;
     using System.Collections.Generic;
 
@@ -88,7 +89,7 @@ namespace MiviTra.Common
                     // close the session and remove from the pool
                     m_sessionList.Remove(curSession);
                     m_sessionsCreated--;     // reduce the session count
-                    m_counters.CurrentNumberOfPooledConnections.Decrement();
+                    m_counters.PooledConnectionsCounter.Decrement();
 
                     // Close runs while the pool lock is held.
                     curSession.Close();
@@ -141,7 +142,7 @@ namespace MiviTra.Common
                         session = m_transactedSessionPool.GetTransactedSession(transaction);
                         if (session != null)
                         {
-                            m_counters.CurrentNumberOfPooledConnections.Decrement();
+                            m_counters.PooledConnectionsCounter.Decrement();
                         }
                     }
 
@@ -169,7 +170,7 @@ namespace MiviTra.Common
                             if ((connectionTimeout > 0) &&
                                 (totalMilliSecondsElapsed >= connectionTimeout))
                             {
-                                throw CEM.ConnectionPoolTimeout();
+                                throw CEM.CreateConnectionPoolTimeout();
                             }
                             else
                             {
@@ -211,8 +212,8 @@ namespace MiviTra.Common
             }
             if (result)
             {
-                m_counters.CurrentNumberOfPooledConnections.Increment();
-                m_counters.PeakNumberOfPooledConnections.SetPeak(m_counters.CurrentNumberOfPooledConnections);
+                m_counters.PooledConnectionsCounter.Increment();
+                m_counters.PeakPooledCounter.TakeMaxValueFrom(m_counters.PooledConnectionsCounter);
             }
             return result;
         }
@@ -227,8 +228,8 @@ namespace MiviTra.Common
             }
             if (result)
             {
-                m_counters.CurrentNumberOfPooledConnections.Increment();
-                m_counters.PeakNumberOfPooledConnections.SetPeak(m_counters.CurrentNumberOfPooledConnections);
+                m_counters.PooledConnectionsCounter.Increment();
+                m_counters.PeakPooledCounter.TakeMaxValueFrom(m_counters.PooledConnectionsCounter);
             }
         }
 
@@ -256,7 +257,7 @@ namespace MiviTra.Common
                 foreach (CommonSession session in m_sessionList)
                 {
                     m_sessionsCreated--;
-                    m_counters.CurrentNumberOfPooledConnections.Decrement();
+                    m_counters.PooledConnectionsCounter.Decrement();
                     clearSessions.Add(session);
                 }
                 m_sessionList.Clear();
@@ -399,7 +400,7 @@ namespace MiviTra.Common
                 // doomed sessions are closed and skipped
                 session = m_sessionList[0];
                 m_sessionList.Remove(session);
-                m_counters.CurrentNumberOfPooledConnections.Decrement();
+                m_counters.PooledConnectionsCounter.Decrement();
 
                 if (!session.IsDoomed)
                 {

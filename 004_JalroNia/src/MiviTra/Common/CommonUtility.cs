@@ -59,7 +59,7 @@ namespace MiviTra.Common
             }
             catch (InvalidCastException ice)
             {
-                throw CEM.Argument();
+                throw CEM.CreateArgument();
             }
 
 
@@ -77,7 +77,7 @@ namespace MiviTra.Common
             }
             catch (InvalidCastException ice)
             {
-                throw CEM.Argument();
+                throw CEM.CreateArgument();
             }
 
             return returnValue;
@@ -94,7 +94,7 @@ namespace MiviTra.Common
             }
             catch (InvalidCastException ice)
             {
-                throw CEM.Argument();
+                throw CEM.CreateArgument();
             }
 
             return returnValue;

@@ -1,4 +1,3 @@
-using CEM = MiviTra.Utils.CommonExceptionMessages;
 using System;
 using System.Data;
 using System.Data.Common;
@@ -215,7 +214,7 @@ namespace MiviTra.Common {
             // Exceptions that CEM does not class as catchable are rethrown unchanged. All others
             // are wrapped as a failure of this named collection. The finally block below still
             // closes any reader that was opened.
-            if (false == CEM.IsCatchableExceptionType(e)) {
+            if (false == CEM.IsNotFatal(e)) {
               throw;
             }
             

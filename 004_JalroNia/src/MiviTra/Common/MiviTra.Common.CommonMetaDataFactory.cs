@@ -160,7 +160,7 @@ namespace MiviTra.Common {
                     if (restrictions[i] != null &&
                             restrictions[i].Length > m_maxRestrictionLength)
                     {
-                        throw CEM.NotSupported();
+                        throw CEM.CreateNotSupported();
                     }
                 }
             }
@@ -177,7 +177,7 @@ namespace MiviTra.Common {
             if (restrictions != null &&
                     restrictions.Length > restrictionCount)
             {
-                throw CEM.TooManyRestrictions(actualCollectionName);
+                throw CEM.CreateTooManyRestrictions(actualCollectionName);
             }
 
             // Check whether the required restrictions are specified.
@@ -215,7 +215,7 @@ namespace MiviTra.Common {
                     {
 						// Embedded tables are returned whole and cannot be filtered, so any
 						// restriction at all is treated as one too many.
-						throw CEM.TooManyRestrictions(actualCollectionName);
+						throw CEM.CreateTooManyRestrictions(actualCollectionName);
                     }
 
 					implementationDataTable = CloneAndFilterEmbeddedTable
@@ -296,9 +296,9 @@ namespace MiviTra.Common {
             {
                 // The exception created here is not thrown, so a name that exists but fits no
                 // version range ends in the same UndefinedCollection error as an unknown name.
-                CEM.UnsupportedVersion(collectionName);
+                CEM.CreateUnsupportedVersion(collectionName);
             }
-            throw CEM.UndefinedCollection(collectionName);
+            throw CEM.CreateUndefinedCollection(collectionName);
         }
         
         /// <summary>
@@ -337,7 +337,7 @@ namespace MiviTra.Common {
                         (restrictions == null || requiredColumnPosition >= restrictions.Length || restrictions[requiredColumnPosition] == null))
                     {
                         string      requiredRestrictionName = row[m_restrictionsRestrictionNameColumn, DataRowVersion.Current] as string;
-                        throw CEM.RequiredRestrictionNotSpecified(requiredRestrictionName);
+                        throw CEM.CreateRequiredRestrictionNotSpecified(requiredRestrictionName);
                     }
 
                     // Advanced for every row of the collection, required or not, so that positions
@@ -363,7 +363,7 @@ namespace MiviTra.Common {
         {
             // Collections whose mechanism is neither DataTable nor SQLCommand fail here unless a
             // subclass overrides this method.
-            throw CEM.NotSupported();
+            throw CEM.CreateNotSupported();
         }
 
         //----------------------------------------------------------------------
@@ -571,7 +571,7 @@ namespace MiviTra.Common {
                 {
                     // Exception types that are not catchable are rethrown unchanged; any other
                     // failure is wrapped with the collection name.
-                    if (!CEM.IsCatchableExceptionType(e)) throw;
+                    if (!CEM.IsNotFatal(e)) throw;
                     throw CEM.QueryFailed(collectionName, e);
                 }
 
@@ -719,7 +719,7 @@ namespace MiviTra.Common {
             {
                 // A restriction position with neither a supplied value nor a default for this
                 // server version cannot be substituted into the command, so the request fails.
-                throw CEM.MissingRestrictionDefault();
+                throw CEM.CreateMissingRestrictionDefault();
             }
 
             return restrictionDefault;

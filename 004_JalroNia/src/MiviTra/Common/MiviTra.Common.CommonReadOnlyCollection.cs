@@ -41,12 +41,12 @@ internal sealed class CommonReadOnlyCollection <T> :  ICollection, ICollection<T
 	//......................................................................
     void ICollection<T>.Add (T value)
     {
-        throw CEM.NotSupported();
+        throw CEM.CreateNotSupported();
     }
 
     void ICollection<T>.Clear()
     {
-        throw CEM.NotSupported();
+        throw CEM.CreateNotSupported();
     }
 
     bool ICollection<T>.Contains (T value)
@@ -57,7 +57,7 @@ internal sealed class CommonReadOnlyCollection <T> :  ICollection, ICollection<T
 
     bool ICollection<T>.Remove (T value)
     {
-        throw CEM.NotSupported();
+        throw CEM.CreateNotSupported();
     }
 
     //......................................................................

@@ -480,7 +480,7 @@ Internet: www.provider-support.example
 
         internal static LicCpuViolationAction GetCpuViolationAction(LicProviderType providerType)
         {
-            if (s_firstWarnState == LicFirstWarnDateState.NotInitialized)
+            if (s_firstWarnState == LicFirstWarnDateState.Unknown)
             {
                 try
                 {

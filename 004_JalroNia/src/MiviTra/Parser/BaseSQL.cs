@@ -778,7 +778,7 @@ namespace MiviTra.Parser
     /// </summary>
     internal int getFirstTopLevelParenExpListCount(BaseSQLTreeNode root, ArrayList list)
     {
-      BaseSQLListManipulator  manipulator = new BaseSQLParenExpListManipulator(m_dialect);
+      BaseSQLParenExpListManipulator manipulator = new BaseSQLParenExpListManipulator(m_dialect);
       list.Add(manipulator);
       return manipulator.countElements(root);
     }

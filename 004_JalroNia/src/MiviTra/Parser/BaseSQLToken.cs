@@ -10,6 +10,32 @@ namespace MiviTra.Parser
 	internal class BaseSQLToken
 	{
         internal const String footprint = "$Revision:   1.7  $";
+
+		// Token types that BaseSQLScanner gives (see SQLTokenTypes for the parser's names).
+		internal const int COMMA = 1;
+		internal const int COMMENT = 2;
+		// a comparison operator other than '=': < > <= >= <> !=
+		internal const int OPERATOR = 3;
+		// a name in the quoted-identifier delimiters, e.g. "my table"
+		internal const int QUOTED_NAME = 4;
+		internal const int DOT = 5;
+		internal const int EOF = 6;
+		internal const int EQUAL = 7;
+		internal const int QUESTION_MARK = 8;
+		// a word: name, keyword or number
+		internal const int NAME = 9;
+		internal const int LEFT_BRACE = 10;
+		internal const int LEFT_PAREN = 11;
+		internal const int RIGHT_BRACE = 12;
+		internal const int RIGHT_PAREN = 13;
+		internal const int STRING_LITERAL = 14;
+		internal const int SEMICOLON = 15;
+		internal const int UNKNOWN = 16;
+		internal const int WHITESPACE = 17;
+		// @name, in the dialects that mark parameters with '@'
+		internal const int PARAMETER = 19;
+		// :name, in the dialects that mark parameters with ':'
+		internal const int COLON_PARAMETER = 20;
 	    /// <summary>token type
 	    /// </summary>
 		internal int Type

@@ -83,6 +83,27 @@ namespace MiviTra.Parser
 		internal const int NODE_AT_PARAM = 1049;
 		internal const int NODE_COLON_PARAM = 1050;
 
+		// The same node types under the names that BaseSQL and BaseSQLEscapeProcessor use.
+		internal const int SQL_START_7P0 = NODE_ROOT;
+		internal const int SQL_STMT_7P0 = NODE_STATEMENT_ROOT;
+		// the statement type that may return generated keys (an insert)
+		internal const int SQL_SELECT_7P0 = NODE_INSERT_STATEMENT;
+		internal const int SQL_ESCAPED_STATEMENT_7P0 = NODE_UNKNOWN_STATEMENT;
+		internal const int SQL_ESCAPE_CALL_SET_7P0 = NODE_CALL_PROCEDURE_ESCAPE;
+		internal const int SQL_ESCAPE_CALL_7P0 = NODE_CALL_FUNCTION_ESCAPE;
+		internal const int SQL_WHERE_EXP_7P0 = NODE_WHERE_CLAUSE;
+		internal const int SQL_GROUP_EXP_7P0 = NODE_GROUPBY_CLAUSE;
+		internal const int SQL_SET_OP_7P0 = NODE_SETOP_ROOT;
+		internal const int SQL_ORDER_EXP_7P0 = NODE_ORDERBY_CLAUSE;
+		internal const int SQL_HAVING_EXP_7P0 = NODE_HAVING_CLAUSE;
+		internal const int SQL_PARAMETER_MARKER_7P0 = NODE_ANSI_PARAM;
+		internal const int SQL_WHITESPACE_7P0 = NODE_WHITESPACE;
+		internal const int SQL_OPERATOR_7P0 = NODE_UNKNOWN;
+		// bit shared by every escape node type
+		internal const int SQL_GENERIC_ESCAPE_7P0 = NODE_ESCAPE_ROOT;
+		// the escape whose WHERE clause goes to the translator
+		internal const int SQL_ODBC_ESCAPE_7P0 = NODE_OUTER_JOIN_ESCAPE;
+
 		/// <summary>type of the tree node
 		/// </summary>
 		private int m_type;

@@ -19,7 +19,7 @@ namespace MiviTra.Parser
 		/// <summary>method for starting post-order traversal on subtree
 		/// (root = subtree's root).
 		/// </summary>
-		internal bool traverse(BaseSQLTreeNode root)
+		internal override bool traverse(BaseSQLTreeNode root)
 		{
 			bool keepTraversing = true;
 			// The root itself is never visited; only its descendants, each after its own children.

@@ -19,7 +19,7 @@ namespace MiviTra.Parser
 		/// <summary>method for starting pre-order traversal on subtree
 		/// (root = subtree's root).
 		/// </summary>
-		internal bool traverse(BaseSQLTreeNode root)
+		internal override bool traverse(BaseSQLTreeNode root)
 		{
 			// Returns false in every case, so callers cannot tell completion from a stop request.
 			if (root == null)

@@ -5,7 +5,7 @@ namespace MiviTra.Parser
 	/// <summary>Interface for n-ary trees, currently calls @see visit on each node of the tree.
 	/// </summary>
 	/// <version>	2.21 </version>
-	internal class BaseSQLTreeTraverser
+	internal abstract class BaseSQLTreeTraverser
 	{
         internal const string footprint = "$Revision:   1.13  $";
 	    /// <summary>level of recursion, used for indentation in debug output
@@ -16,6 +16,11 @@ namespace MiviTra.Parser
 		internal BaseSQLTreeTraverser()
 		{
 		}
+
+		/// <summary>Visits the nodes below root in the subclass's order; false when a visit
+		/// stopped the walk.
+		/// </summary>
+		internal abstract bool traverse(BaseSQLTreeNode root);
 
 		internal void setVisitor(BaseSQLTreeTraversalVisitor visitor)
 		{

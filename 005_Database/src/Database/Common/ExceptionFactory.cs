@@ -9,6 +9,7 @@ using System.Threading;
 using System.Security.Permissions;
 using System.Security;
 using CommonStrings = JalroNia.Common.CommonStrings;
+using MiviTra.Common;
 
 namespace Database.Common {
 	using System.Diagnostics.CodeAnalysis;
@@ -17,7 +18,7 @@ namespace Database.Common {
 
 	/// <summary>
 	/// Central factory for the exceptions this driver raises. Every helper builds the exception,
-	/// hands it to Tracer.TraceException and returns it without throwing, so callers write "throw
+	/// hands it to CommonTrace.TraceException and returns it without throwing, so callers write "throw
 	/// ExceptionFactory.CreateX()" and the stack trace starts at the caller.
 	/// </summary>
 	internal class ExceptionFactory {
@@ -34,6 +35,12 @@ namespace Database.Common {
 		/// </summary>
 		internal static readonly bool IsWindows2000OrLater = (IsWindowsNt &&
 															(5 <= Environment.OSVersion.Version.Major));
+
+		/// <summary>
+		/// Read by CommonCounters before it makes a counter: performance counters are used unless
+		/// this is turned off.
+		/// </summary>
+		internal static bool CountersEnabled = true;
 
 		/// <summary>
 		/// These four types are compared by exact type in IsNotFatal, so a subclass of any of them
@@ -81,7 +88,7 @@ namespace Database.Common {
 			}
 			// Traced before returning so the exception is recorded even when the caller does not
 			// throw it.
-			Tracer.TraceException(exception);
+			CommonTrace.TraceException(exception);
 			return exception;
 		}
 
@@ -180,13 +187,13 @@ namespace Database.Common {
 
 		internal static NotSupportedException CreateNotSupported() {
 			NotSupportedException e = new NotSupportedException();
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
 		protected static NotSupportedException CreateNotSupportedWithMessage(string message) {
 			NotSupportedException e = new NotSupportedException(message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
@@ -196,7 +203,7 @@ namespace Database.Common {
 			// re_args; that exception is thrown here and is not traced.
 			string message = string.Format(re_errorMessage, re_args);
 			NotSupportedException e = new NotSupportedException(message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 		#endregion
@@ -205,13 +212,13 @@ namespace Database.Common {
 
 		internal static ArgumentException CreateArgument() {
 			ArgumentException e = new ArgumentException();
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
 		protected static ArgumentException CreateArgumentWithMessage(string message) {
 			ArgumentException e = new ArgumentException(message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
@@ -220,7 +227,7 @@ namespace Database.Common {
 			string message = string.Format(re_errorMessage, re_args);
 
 			ArgumentException e = new ArgumentException(message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
@@ -231,7 +238,7 @@ namespace Database.Common {
 			string message = string.Format(re_errorMessage, value);
 
 			ArgumentException e = new ArgumentException(message, inner);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 
 		}
@@ -241,7 +248,7 @@ namespace Database.Common {
 
 		internal static NullReferenceException CreateNullReference() {
 			NullReferenceException e = new NullReferenceException();
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 		#endregion
@@ -250,7 +257,7 @@ namespace Database.Common {
 
 		internal static OverflowException CreateOverflow() {
 			OverflowException e = new OverflowException();
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 		#endregion
@@ -259,7 +266,7 @@ namespace Database.Common {
 
 		internal static ArgumentNullException CreateArgumentNull() {
 			ArgumentNullException e = new ArgumentNullException();
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
@@ -267,14 +274,14 @@ namespace Database.Common {
 			// This single-string constructor treats the text as the parameter name, not as a
 			// message.
 			ArgumentNullException e = new ArgumentNullException(parameterName);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
 		protected static ArgumentNullException CreateArgumentNullWithParam(string parameterName,
 															string message) {
 			ArgumentNullException e = new ArgumentNullException(parameterName, message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
@@ -283,7 +290,7 @@ namespace Database.Common {
 															params object[] re_args) {
 			string message = string.Format(re_errorMessage, re_args);
 			ArgumentNullException e = new ArgumentNullException(parameterName, message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 		#endregion
@@ -292,7 +299,7 @@ namespace Database.Common {
 
 		internal static InvalidCastException CreateInvalidCast() {
 			InvalidCastException e = new InvalidCastException();
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
@@ -300,7 +307,7 @@ namespace Database.Common {
 																		 params object[] re_args) {
 			string message = string.Format(re_errorMessage, re_args);
 			InvalidCastException e = new InvalidCastException(message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 		#endregion
@@ -309,13 +316,13 @@ namespace Database.Common {
 
 		internal static InvalidOperationException CreateInvalidOperation() {
 			InvalidOperationException e = new InvalidOperationException();
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
 		protected static InvalidOperationException CreateInvalidOperationWithMessage(string message) {
 			InvalidOperationException e = new InvalidOperationException(message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
@@ -324,7 +331,7 @@ namespace Database.Common {
 			string message = string.Format(re_errorMessage, re_args);
 
 			InvalidOperationException e = new InvalidOperationException(message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
@@ -334,7 +341,7 @@ namespace Database.Common {
 			string message = string.Format(re_errorMessage, value);
 
 			InvalidOperationException e = new InvalidOperationException(message, inner);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
@@ -346,7 +353,7 @@ namespace Database.Common {
 			string message = string.Format(re_errorMessage, value1, value2);
 
 			InvalidOperationException e = new InvalidOperationException(message, inner);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 		#endregion
@@ -355,13 +362,13 @@ namespace Database.Common {
 
 		internal static IndexOutOfRangeException CreateIndexOutOfRange() {
 			IndexOutOfRangeException e = new IndexOutOfRangeException();
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
 		protected static IndexOutOfRangeException CreateIndexOutOfRangeWithMessage(string message) {
 			IndexOutOfRangeException e = new IndexOutOfRangeException(message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
@@ -370,7 +377,7 @@ namespace Database.Common {
 			string message = string.Format(re_errorMessage, re_args);
 
 			IndexOutOfRangeException e = new IndexOutOfRangeException(message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 		#endregion
@@ -380,14 +387,14 @@ namespace Database.Common {
 		[Obsolete("Use other overload with name of parameter", false)]
 		internal static ArgumentOutOfRangeException CreateArgumentOutOfRange() {
 			ArgumentOutOfRangeException e = new ArgumentOutOfRangeException();
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
 		internal static ArgumentOutOfRangeException CreateArgumentOutOfRangeWithMessage(string parameterName) {
 			// The string becomes ParamName, not the message text.
 			ArgumentOutOfRangeException e = new ArgumentOutOfRangeException(parameterName);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
@@ -398,7 +405,7 @@ namespace Database.Common {
 
 			// The parameter name and the formatted message are kept separately on the exception.
 			ArgumentOutOfRangeException e = new ArgumentOutOfRangeException(parameterName, message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 		#endregion
@@ -407,7 +414,7 @@ namespace Database.Common {
 		#region NoNullAllowedException
 		protected static NoNullAllowedException CreateNoNullAllowed(string message) {
 			NoNullAllowedException e = new NoNullAllowedException(message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 		#endregion
@@ -416,13 +423,13 @@ namespace Database.Common {
 
 		protected static OperationCanceledException CreateOperationCanceled(string message) {
 			OperationCanceledException e = new OperationCanceledException(message);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
 		protected static OperationCanceledException CreateOperationCanceledWithInner(string message, Exception innerException) {
 			OperationCanceledException e = new OperationCanceledException(message, innerException);
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 		#endregion
@@ -773,20 +780,20 @@ namespace Database.Common {
 		#region Missing generic exceptions
 		internal static FormatException CreateFormatException() {
 			FormatException e = new FormatException();
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 
 		internal static ArithmeticException CreateArithmeticException() {
 			ArithmeticException e = new ArithmeticException();
-			Tracer.TraceException(e);
+			CommonTrace.TraceException(e);
 			return e;
 		}
 		#endregion
 
 		internal static InvalidOperationException CreateBulkCopyRowLimitExceeded() {
 			// Unlike the other helpers, this exception is created without being passed to
-			// Tracer.TraceException.
+			// TraceLogger.TraceError.
 			return new InvalidOperationException(CommonStrings.BULK_COPY_ROW_LIMIT_EXCEEDED);
 		}
 

@@ -249,7 +249,7 @@ namespace JalroNia.SQLServer.Tds
 
 					try
 					{
-						if (CEM.IsEmpty(m_session.Options.HostNameInCertificate))
+						if (CEM.IsNullOrEmptyString(m_session.Options.HostNameInCertificate))
 							sslStream.AuthenticateAsClient(host);
 						else
 							sslStream.AuthenticateAsClient(m_session.Options.HostNameInCertificate);

@@ -1,0 +1,13 @@
+namespace MiviTra.Parser
+{
+	/// <summary>
+	/// What CommonEscapeTranslator.getTranslationNeeded answers for an escape type: NONE, the
+	/// escape is parsed in full; BACKDOOR, its braces and keyword are blanked out and the rest
+	/// is kept as SQL; any other value (0), the escape is kept as one block for the translator.
+	/// </summary>
+	internal sealed class SQLEscapeTranslationTypes
+	{
+		internal const int CX_ESCAPETRANSLATIONTYPE_BACKDOOR = 1;
+		internal const int CX_ESCAPETRANSLATIONTYPE_NONE = 2;
+	}
+}
