@@ -15,7 +15,6 @@ using System.Drawing.Design;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
-using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.Data.AdoDotNet;
 
 using JalroNia.VisualStudio.DataTools.SQLServer;

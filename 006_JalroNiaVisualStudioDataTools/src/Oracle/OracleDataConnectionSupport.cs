@@ -5,7 +5,6 @@ namespace JalroNia.VisualStudio.DataTools.Oracle
   using System.Security;
   using System.Security.Permissions;
   using JalroNia.VisualStudio.DataTools.Common;
-  using JalroNia.VisualStudio.DataTools.Design;
   
   
   public class OracleDataConnectionSupport : Microsoft.VisualStudio.Data.AdoDotNet.AdoDotNetConnectionSupport

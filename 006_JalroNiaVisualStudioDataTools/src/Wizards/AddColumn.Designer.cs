@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Microsoft.VisualStudio.Shell.Design;
 using Microsoft.VisualStudio.Data;
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.Win32;

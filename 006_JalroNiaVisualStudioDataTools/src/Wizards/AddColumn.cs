@@ -112,7 +112,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
                         //check datatype for fresh columns
                         else
                         {
-                            if (column.State == StateOfObject.Fresh)
+                            if (column.State == StateOfObject.New)
                             {
                                 MessageBox.Show(String.Format(CultureInfo.InvariantCulture, Resources.UnknownDataTypeError_Text, column.ColumnName, "Unknown"), Resources.Error_title, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 messageValue = true;
@@ -129,7 +129,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
                         for (int counter = 0; counter < listBoxColumn.Items.Count; counter++)
                         {
                             Column column = (Column)listBoxColumn.Items[counter];
-                            if (column.State == StateOfObject.Fresh)
+                            if (column.State == StateOfObject.New)
                             {
                                 if ((!column.IsAllowNull) && (column.DefaultValue.Length == 0) && (!column.ColumnDataType.DefaultNotRequired))
                                 {
@@ -375,7 +375,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
         {
             if (this.wizState == WizardState.Edit && selectedColumn != null)
             {
-                if ((selectedColumn.State == StateOfObject.Fresh) && (((DataType)comboDataType.SelectedItem).NotNullNotAllowed == true))
+                if ((selectedColumn.State == StateOfObject.New) && (((DataType)comboDataType.SelectedItem).NotNullNotAllowed == true))
                 {
                     this.checkBoxAllowNull.Checked = true;
                     this.checkBoxAllowNull.Enabled = false;
@@ -644,7 +644,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 
                 // This mirrors the OnNext rule: only a fresh NOT NULL column in Edit mode gets an
                 // editable default.
-                if ((wizState == WizardState.Edit) && (column.State == StateOfObject.Fresh) && (column.IsAllowNull == false))
+                if ((wizState == WizardState.Edit) && (column.State == StateOfObject.New) && (column.IsAllowNull == false))
                 {
                     this.textBoxDefault.ReadOnly = false;
                 }
@@ -741,7 +741,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
                 {
                     // The default box opens only for a fresh NOT NULL column whose type requires a
                     // default. Otherwise any typed default is cleared.
-                    if ((!checkBoxAllowNull.Checked) && (column.State == StateOfObject.Fresh) && (((DataType)comboDataType.SelectedItem).DefaultNotRequired == false))
+                    if ((!checkBoxAllowNull.Checked) && (column.State == StateOfObject.New) && (((DataType)comboDataType.SelectedItem).DefaultNotRequired == false))
                     {
                         textBoxDefault.ReadOnly = false;
                     }

@@ -63,7 +63,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
             // The default branch covers Open mode, which gets its own title and description.
             switch (this.wizState)
             {
-                case WizardState.Add:
+                case WizardState.Create:
                     this.StepTitle = Resources.PrimaryStepTitle_Text;
                     this.StepDescription = Resources.PrimaryKey_StepDescription;
                     break;
@@ -248,7 +248,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
             // Only Add mode disables the name box and lists outright. In other modes they stay
             // enabled, and locking comes from ReadOnly, single selection and the disabled move
             // buttons.
-            if (this.wizState == WizardState.Add)
+            if (this.wizState == WizardState.Create)
              {
                 this.textBoxPrimaryKeyName.Enabled = isEnabled;
                 this.listBoxAvailableColumn.Enabled = isEnabled;

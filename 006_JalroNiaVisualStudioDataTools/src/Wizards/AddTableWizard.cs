@@ -44,10 +44,10 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
             this.FirstStepName = "WelcomeStep";
             InitializeComponent();
 
-            // Any state other than Add or Edit, which is Open, gets the Open title.
+            // Any state other than Create or Edit, which is Open, gets the Open title.
             switch (this.wizardState)
             {
-                case WizardState.Add:
+                case WizardState.Create:
                     this.Text = Resources.AddTableWizard_Title;
                     break;
 

@@ -48,7 +48,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 
 		protected override void OnLoad(EventArgs e)
 		{
-			if (wizState == WizardState.Add)
+			if (wizState == WizardState.Create)
 			{
 				this.StepTitle = Resources.UniqueStepTitle_Text;
 				this.StepDescription = Resources.UniqueKey_StepDescription;
@@ -232,7 +232,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 				listBoxSelectedColumnsUK.SelectionMode = SelectionMode.One;
 			}
 
-			if( wizState == WizardState.Add)
+			if( wizState == WizardState.Create)
 			{
 				this.textBoxUniqueKeyName.Enabled = isEnabled;
 				listBoxAvailableColumnsUK.Enabled = isEnabled;

@@ -35,7 +35,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards {
 				FirstStepName = "Welcome";
 				connectionStringOptions = new Hashtable();
 				InitializeComponent();
-				Text = JalroNia.VisualStudio_Common.Resources.Performance_Wizard_Title;
+				Text = JalroNia.VisualStudio.DataTools.Resources.Performance_Wizard_Title;
 			}
 
 		#endregion

@@ -7,7 +7,6 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
     using System.Data.Design;
     using System.Drawing;
     using System.Windows.Forms;
-    using Microsoft.VisualStudio.Data.Services;
     using Microsoft.VisualStudio.Data;
     using JalroNia.VisualStudio.DataTools.WizardFramework;
 

@@ -78,7 +78,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 				string fileName = Path.GetFileName(textBoxProjectLocation.Text);
 
 				if (String.IsNullOrEmpty(fileName)) {
-					throw new System.ApplicationException(JalroNia.VisualStudio_Common.Resources.File_Name_Empty);
+					throw new System.ApplicationException(JalroNia.VisualStudio.DataTools.Resources.File_Name_Empty);
 				}
 
 				string fullPath = Path.GetFullPath(textBoxProjectLocation.Text);
@@ -155,7 +155,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 	/// created.
 	/// </summary>
 	private void showExceptionMessage(ref DTE2 applicationObject, string message) {
-		MessageBox.Show(Wizard, message, JalroNia.VisualStudio_Common.Resources.Error_title,
+		MessageBox.Show(Wizard, message, JalroNia.VisualStudio.DataTools.Resources.Error_title,
 		MessageBoxButtons.OK, MessageBoxIcon.Error);
 		applicationObject.Solution.Close(false);
 	}
@@ -171,14 +171,14 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 
 		if (((PerformanceTuningWizard)Wizard).ContainsKey("UpdateBatchSize")) {
 			modifications.AppendFormat(Environment.NewLine);
-			modifications.AppendFormat("{0} {1} to {2}.", JalroNia.VisualStudio_Common.Resources.ShowResult_DataAdapterMessage, JalroNia.VisualStudio.DataTools.Common.Constants.DataAdapterName[(int)Wizard.DataProviderType], ((PerformanceTuningWizard)Wizard).GetValue("UpdateBatchSize"));
+			modifications.AppendFormat("{0} {1} to {2}.", JalroNia.VisualStudio.DataTools.Resources.ShowResult_DataAdapterMessage, JalroNia.VisualStudio.DataTools.Common.Constants.DataAdapterName[(int)Wizard.DataProviderType], ((PerformanceTuningWizard)Wizard).GetValue("UpdateBatchSize"));
 		}
 
 		// "Encryption" must have been added as a bool before this step is shown. Unboxing a
 		// missing value throws.
 		if ((bool)((PerformanceTuningWizard)Wizard).GetValue("Encryption")) {
 			modifications.AppendFormat(Environment.NewLine);
-			modifications.AppendFormat(JalroNia.VisualStudio_Common.Resources.ShowResult_EncryptionMessage);
+			modifications.AppendFormat(JalroNia.VisualStudio.DataTools.Resources.ShowResult_EncryptionMessage);
 		}
 
 		// The string is cleared on every show so that moving Back and Next does not append the
@@ -199,9 +199,9 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 		// A null accessor means the wizard was opened from the Tools menu, where reconfiguring
 		// adds a new connection instead of changing one.
 		if (Wizard.DataViewHierarchyAccessor != null) {
-			radioButtonReconfigConn.Text = JalroNia.VisualStudio_Common.Resources.Show_Result_Option2TextFromServerExplorer;
+			radioButtonReconfigConn.Text = JalroNia.VisualStudio.DataTools.Resources.Show_Result_Option2TextFromServerExplorer;
 		} else {
-			radioButtonReconfigConn.Text = JalroNia.VisualStudio_Common.Resources.Show_Result_Option2TextFromToolsMenu;
+			radioButtonReconfigConn.Text = JalroNia.VisualStudio.DataTools.Resources.Show_Result_Option2TextFromToolsMenu;
 		}
 	}
 
@@ -357,7 +357,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 			radioButtonCSharp.Size = new System.Drawing.Size(39, 17);
 			radioButtonCSharp.TabIndex = 8;
 			radioButtonCSharp.TabStop = true;
-			radioButtonCSharp.Text = JalroNia.VisualStudio_Common.Resources.Show_Result_radioButtonCSharp_Text;
+			radioButtonCSharp.Text = JalroNia.VisualStudio.DataTools.Resources.Show_Result_radioButtonCSharp_Text;
 			radioButtonCSharp.UseVisualStyleBackColor = true;
 			// 
 			// radioButtonVisualBasic
@@ -368,7 +368,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 			radioButtonVisualBasic.Name = "radioButtonVisualBasic";
 			radioButtonVisualBasic.Size = new System.Drawing.Size(82, 17);
 			radioButtonVisualBasic.TabIndex = 9;
-			radioButtonVisualBasic.Text = JalroNia.VisualStudio_Common.Resources.Show_Result_radioButtonVisualBasic_Text;
+			radioButtonVisualBasic.Text = JalroNia.VisualStudio.DataTools.Resources.Show_Result_radioButtonVisualBasic_Text;
 			radioButtonVisualBasic.UseVisualStyleBackColor = true;
 			// 
 			// radioButtonGeneric
@@ -380,7 +380,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 			radioButtonGeneric.Size = new System.Drawing.Size(276, 17);
 			radioButtonGeneric.TabIndex = 5;
 			radioButtonGeneric.TabStop = true;
-			radioButtonGeneric.Text = JalroNia.VisualStudio_Common.Resources.Show_Result_radioButtonGeneric_Text;
+			radioButtonGeneric.Text = JalroNia.VisualStudio.DataTools.Resources.Show_Result_radioButtonGeneric_Text;
 			radioButtonGeneric.UseVisualStyleBackColor = true;
 			// 
 			// radioButtonProviderSpecific
@@ -390,7 +390,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 			radioButtonProviderSpecific.Name = "radioButtonProviderSpecific";
 			radioButtonProviderSpecific.Size = new System.Drawing.Size(250, 17);
 			radioButtonProviderSpecific.TabIndex = 4;
-			radioButtonProviderSpecific.Text = JalroNia.VisualStudio_Common.Resources.Show_Result_radioButtonProviderSpecific_Text;
+			radioButtonProviderSpecific.Text = JalroNia.VisualStudio.DataTools.Resources.Show_Result_radioButtonProviderSpecific_Text;
 			radioButtonProviderSpecific.UseVisualStyleBackColor = true;
 			// 
 			// buttonBrowse
@@ -400,7 +400,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 			buttonBrowse.Name = "buttonBrowse";
 			buttonBrowse.Size = new System.Drawing.Size(75, 23);
 			buttonBrowse.TabIndex = 7;
-			buttonBrowse.Text = JalroNia.VisualStudio_Common.Resources.Show_Result_buttonBrowse_Text;
+			buttonBrowse.Text = JalroNia.VisualStudio.DataTools.Resources.Show_Result_buttonBrowse_Text;
 			buttonBrowse.UseVisualStyleBackColor = true;
 			buttonBrowse.Click += new EventHandler(buttonBrowse_Click);
 			// 
@@ -442,7 +442,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 			radioButtonCopyConnStr.Size = new System.Drawing.Size(209, 17);
 			radioButtonCopyConnStr.TabIndex = 1;
 			radioButtonCopyConnStr.TabStop = true;
-			radioButtonCopyConnStr.Text = JalroNia.VisualStudio_Common.Resources.Show_Result_Option1Text;
+			radioButtonCopyConnStr.Text = JalroNia.VisualStudio.DataTools.Resources.Show_Result_Option1Text;
 			radioButtonCopyConnStr.UseVisualStyleBackColor = true;
 			// 
 			// radioButtonReconfigConn
@@ -453,7 +453,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 			radioButtonReconfigConn.Name = "radioButtonReconfigConn";
 			radioButtonReconfigConn.Size = new System.Drawing.Size(504, 17);
 			radioButtonReconfigConn.TabIndex = 2;
-			radioButtonReconfigConn.Text = JalroNia.VisualStudio_Common.Resources.Show_Result_Option2TextFromServerExplorer;
+			radioButtonReconfigConn.Text = JalroNia.VisualStudio.DataTools.Resources.Show_Result_Option2TextFromServerExplorer;
 			radioButtonReconfigConn.UseVisualStyleBackColor = true;
 			// 
 			// radioButtonNewProject
@@ -464,7 +464,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 			radioButtonNewProject.Name = "radioButtonNewProject";
 			radioButtonNewProject.Size = new System.Drawing.Size(372, 17);
 			radioButtonNewProject.TabIndex = 3;
-			radioButtonNewProject.Text = JalroNia.VisualStudio_Common.Resources.Show_Result_Option3Text;
+			radioButtonNewProject.Text = JalroNia.VisualStudio.DataTools.Resources.Show_Result_Option3Text;
 			radioButtonNewProject.UseVisualStyleBackColor = true;
 			radioButtonNewProject.CheckedChanged += new EventHandler(radioButtonOption3_CheckedChanged);
 			// 
@@ -513,7 +513,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 			// 
 			dialogSaveFile.CheckPathExists = false;
 			dialogSaveFile.RestoreDirectory = true;
-			dialogSaveFile.Title = JalroNia.VisualStudio_Common.Resources.Show_Result_labelProjectPath_Text;
+			dialogSaveFile.Title = JalroNia.VisualStudio.DataTools.Resources.Show_Result_labelProjectPath_Text;
 			// 
 			// ShowResult
 			// 
@@ -525,7 +525,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 			NextStep = FinishStep;
 			Size = new System.Drawing.Size(620, 340);
 			StepDescription = "Result";
-			StepTitle = JalroNia.VisualStudio_Common.Resources.Performance_Wizard_Title;
+			StepTitle = JalroNia.VisualStudio.DataTools.Resources.Performance_Wizard_Title;
 			ShowStep += new ShowStepEventHandler(ShowResult_ShowStep);
 			Controls.SetChildIndex(groupBoxOptions, 0);
 			Controls.SetChildIndex(textBoxResult, 0);

@@ -68,7 +68,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 		this.Description.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
 		this.Description.Location = new System.Drawing.Point(257, 37);
 		this.Description.Size = new System.Drawing.Size(358, 23);
-		this.Description.Text = JalroNia.VisualStudio_Common.Resources.PTW_Title;
+		this.Description.Text = JalroNia.VisualStudio.DataTools.Resources.PTW_Title;
 		// 
 		// labelClickNext
 		// 
@@ -79,7 +79,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 		this.labelClickNext.Name = "labelClickNext";
 		this.labelClickNext.Size = new System.Drawing.Size(158, 14);
 		this.labelClickNext.TabIndex = 0;
-		this.labelClickNext.Text = JalroNia.VisualStudio_Common.Resources.WelcomeNext_Text;
+		this.labelClickNext.Text = JalroNia.VisualStudio.DataTools.Resources.WelcomeNext_Text;
 		// 
 		// labelWelcomeMsg
 		// 
@@ -90,7 +90,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 		this.labelWelcomeMsg.Name = "labelWelcomeMsg";
 		this.labelWelcomeMsg.Size = new System.Drawing.Size(300, 156);
 		this.labelWelcomeMsg.TabIndex = 2;
-		this.labelWelcomeMsg.Text = JalroNia.VisualStudio_Common.Resources.PTW_Welcome_Message;
+		this.labelWelcomeMsg.Text = JalroNia.VisualStudio.DataTools.Resources.PTW_Welcome_Message;
 		// 
 		// Welcome
 		// 

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Microsoft.VisualStudio.Data;
-using Microsoft.VisualStudio.Data.Services;
 
 using JalroNia.VisualStudio.DataTools.WizardFramework;
 

@@ -1,0 +1,26 @@
+// Stand-in for Visual Studio's data-designer type Microsoft.VisualStudio.Data.DataObjectIdentifierResolver.
+namespace Microsoft.VisualStudio.Data
+{
+	public class DataObjectIdentifierResolver
+	{
+		public object[] ExpandIdentifier(string typeName, object[] partialIdentifier)
+		{
+			return QuickExpandIdentifier(typeName, partialIdentifier);
+		}
+
+		public object[] ContractIdentifier(string typeName, object[] fullIdentifier)
+		{
+			return QuickContractIdentifier(typeName, fullIdentifier);
+		}
+
+		protected virtual object[] QuickExpandIdentifier(string typeName, object[] partialIdentifier)
+		{
+			return partialIdentifier;
+		}
+
+		protected virtual object[] QuickContractIdentifier(string typeName, object[] fullIdentifier)
+		{
+			return fullIdentifier;
+		}
+	}
+}

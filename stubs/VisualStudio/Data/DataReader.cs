@@ -1,0 +1,25 @@
+// Stand-in for Visual Studio's data-designer type Microsoft.VisualStudio.Data.DataReader.
+using System;
+
+namespace Microsoft.VisualStudio.Data
+{
+	public abstract class DataReader : IDisposable
+	{
+		public abstract bool Read();
+
+		public abstract int ItemCount { get; }
+
+		public abstract string GetName(int index);
+
+		public abstract object GetItem(int index);
+
+		public abstract object GetItem(string name);
+
+		public abstract void Close();
+
+		public void Dispose()
+		{
+			Close();
+		}
+	}
+}
