@@ -1,0 +1,714 @@
+// Stand-in for a SQL Server, serving TDS to the project's clients over SQLite.
+// Runs the T-SQL of one session on its SQLite database: splits batches into statements, keeps
+// variables, transactions and stored procedures (kept in the table __procedures), and hands
+// every other statement, translated, to SQLite.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Mono.Data.Sqlite;
+
+namespace Stubs.SqlServer
+{
+	sealed class SqlEngine : IDisposable
+	{
+		static readonly string[] Starters = { "DECLARE", "IF", "ELSE", "BEGIN", "END", "RETURN", "EXEC", "EXECUTE", "CREATE", "DROP", "ALTER", "USE",
+			"WHILE", "PRINT", "COMMIT", "ROLLBACK", "TRUNCATE", "GRANT", "DENY", "REVOKE", "SAVE", "RAISERROR" };
+
+		readonly string dataFolder;
+		SqliteConnection db;
+		TdsResponse response;
+		int transactionCount;
+		long transactionId;
+		Dictionary<string, object> vars = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+		Dictionary<string, string> types = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		bool returning;
+		int returnStatus;
+
+		public SqlEngine(string dataFolder)
+		{
+			this.dataFolder = dataFolder;
+		}
+
+		public string Database { get; private set; }
+
+		public bool InTransaction
+		{
+			get { return transactionCount > 0; }
+		}
+
+		// An error that goes to the client as an ERROR token with this number.
+		public static Exception Fail(int number, string message)
+		{
+			var ex = new InvalidOperationException(message);
+			ex.Data["Number"] = number;
+			return ex;
+		}
+
+		// Opens (and on first use creates) the SQLite file of database name.
+		public void Use(string name, TdsResponse r)
+		{
+			if (!Regex.IsMatch(name, @"^[A-Za-z0-9_]+$"))
+				throw Fail(4060, "Cannot open database \"" + name + "\" requested by the login. The login failed.");
+			if (db != null)
+				db.Dispose();
+			Directory.CreateDirectory(dataFolder);
+			db = new SqliteConnection("Data Source=" + Path.Combine(dataFolder, name + ".db") + ";Version=3;Default Timeout=30");
+			db.Open();
+			transactionCount = 0;
+			using (var cmd = db.CreateCommand())
+			{
+				cmd.CommandText = "CREATE TABLE IF NOT EXISTS __procedures (name TEXT PRIMARY KEY COLLATE NOCASE, definition TEXT)";
+				cmd.ExecuteNonQuery();
+			}
+			string old = Database ?? "master";
+			Database = name;
+			if (r != null)
+				r.EnvChange(1, name, old);
+		}
+
+		public void RunBatch(string sql, TdsResponse r)
+		{
+			response = r;
+			NewScope();
+			foreach (string part in Regex.Split(sql, @"^\s*GO\s*;?\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
+				Run(Statements(SqlTokenizer.Tokenize(part)));
+		}
+
+		// An RPC request: sp_executesql, or a stored procedure by name.
+		public void RunRpc(string name, List<RpcParameter> parameters, TdsResponse r)
+		{
+			response = r;
+			NewScope();
+			string shortName = name.Substring(name.LastIndexOf('.') + 1).Trim('[', ']');
+			Dictionary<string, object> outputs;
+			if (shortName.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
+			{
+				var definitions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+				if (parameters.Count > 1 && parameters[1].Value is string)
+				{
+					var tokens = SqlTokenizer.Tokenize((string)parameters[1].Value);
+					foreach (int[] p in SqlTranslator.Split(tokens, 0, tokens.Count))
+						definitions[tokens[p[0]].Text] = string.Join(" ", tokens.Skip(p[0] + 1).Take(p[1] - p[0] - 1).Where(x => !x.Is("OUTPUT") && !x.Is("OUT")).Select(x => x.Text)).Replace(" (", "(");
+				}
+				foreach (RpcParameter p in parameters.Skip(2))
+				{
+					string declared;
+					vars[p.Name] = p.Value;
+					types[p.Name] = definitions.TryGetValue(p.Name, out declared) ? declared : p.Declared;
+				}
+				response.ProcedureDepth++;
+				Run(Statements(SqlTokenizer.Tokenize((string)parameters[0].Value)));
+				response.ProcedureDepth--;
+				outputs = vars;
+				r.ReturnStatus(0);
+			}
+			else
+			{
+				var args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+				foreach (RpcParameter p in parameters)
+					args[p.Name] = p.Value;
+				int status = Call(shortName, args, parameters.Where(p => p.Output).Select(p => p.Name), out outputs);
+				r.ReturnStatus(status);
+			}
+			for (int i = 0; i < parameters.Count; i++)
+			{
+				RpcParameter p = parameters[i];
+				if (!p.Output)
+					continue;
+				object value;
+				outputs.TryGetValue(p.Name, out value);
+				r.ReturnValue(i, p.Name, TdsColumn.For(p.Name, p.Declared, new[] { value }), Coerce(p.Declared, value));
+			}
+			r.ProcedureDone(-1, InTransaction);
+		}
+
+		void NewScope()
+		{
+			vars = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+			types = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			returning = false;
+			returnStatus = 0;
+		}
+
+		// Splits a batch into statements: at ';' and at the words that begin a T-SQL statement.
+		static List<List<SqlToken>> Statements(List<SqlToken> tokens)
+		{
+			var list = new List<List<SqlToken>>();
+			var cur = new List<SqlToken>();
+			int depth = 0, caseDepth = 0;
+			bool insertPending = false, updatePending = false, withPending = false, whole = false;
+			for (int i = 0; i < tokens.Count; i++)
+			{
+				SqlToken tok = tokens[i];
+				SqlToken prev = cur.Count > 0 ? cur[cur.Count - 1] : null;
+				SqlToken next = i + 1 < tokens.Count ? tokens[i + 1] : null;
+				if (!whole && depth == 0 && caseDepth == 0)
+				{
+					if (tok.Is(";"))
+					{
+						Flush(list, ref cur);
+						continue;
+					}
+					bool start = false;
+					string word = tok.Kind == SqlToken.Kinds.Word ? tok.Text.ToUpperInvariant() : "";
+					if (word == "SELECT")
+					{
+						start = !(prev != null && (prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT") || prev.Is("AS") || prev.Is("FOR")))
+							&& !insertPending && !withPending;
+						insertPending = withPending = false;
+					}
+					else if (word == "INSERT" || word == "UPDATE" || word == "DELETE")
+						start = !withPending && !(prev != null && (prev.Is("ON") || prev.Is("FOR") || prev.Is("AFTER") || prev.Is(",") || prev.Is("OF")));
+					else if (word == "VALUES")
+						insertPending = false;
+					else if (word == "SET")
+					{
+						start = !updatePending && !(prev != null && (prev.Is("DELETE") || prev.Is("UPDATE")));
+						updatePending = false;
+					}
+					else if (word == "WITH")
+						start = next != null && next.IsName && !next.Is("CHECK") && !next.Is("NOCHECK") && !next.Is("TIES") && i + 2 < tokens.Count && (tokens[i + 2].Is("AS") || tokens[i + 2].Is("("));
+					else if (Starters.Contains(word))
+						start = !(word == "EXEC" || word == "EXECUTE") || !insertPending;
+					if (start)
+					{
+						Flush(list, ref cur);
+						insertPending = word == "INSERT";
+						updatePending = word == "UPDATE";
+						withPending = word == "WITH";
+						whole = (word == "CREATE" || word == "ALTER") && next != null
+							&& (next.Is("PROC") || next.Is("PROCEDURE") || next.Is("FUNCTION") || next.Is("TRIGGER") || next.Is("VIEW") || next.Is("OR"));
+					}
+				}
+				if (tok.Is("("))
+					depth++;
+				else if (tok.Is(")"))
+					depth--;
+				else if (tok.Is("CASE"))
+					caseDepth++;
+				else if (tok.Is("END") && caseDepth > 0)
+				{
+					caseDepth--;
+					cur.Add(tok);
+					continue;
+				}
+				cur.Add(tok);
+				if (!whole && depth == 0 && caseDepth == 0 && cur.Count == 1
+					&& ((tok.Is("BEGIN") && !(next != null && (next.Is("TRAN") || next.Is("TRANSACTION") || next.Is("DISTRIBUTED") || next.Is("TRY") || next.Is("CATCH"))))
+						|| (tok.Is("END") && !(next != null && (next.Is("TRY") || next.Is("CATCH")))) || tok.Is("ELSE")))
+					Flush(list, ref cur);
+			}
+			Flush(list, ref cur);
+			return list;
+		}
+
+		static void Flush(List<List<SqlToken>> list, ref List<SqlToken> cur)
+		{
+			if (cur.Count > 0)
+				list.Add(cur);
+			cur = new List<SqlToken>();
+		}
+
+		void Run(List<List<SqlToken>> statements)
+		{
+			for (int i = 0; i < statements.Count && !returning; )
+				i = Step(statements, i);
+		}
+
+		// Runs statement i (with the block or branches it heads) and returns the index after it.
+		int Step(List<List<SqlToken>> s, int i)
+		{
+			List<SqlToken> st = s[i];
+			if (IsBlock(st))
+			{
+				int end = Skip(s, i) - 1;
+				for (int j = i + 1; j < end && !returning; )
+					j = Step(s, j);
+				return end + 1;
+			}
+			if (st[0].Is("IF"))
+			{
+				int thenEnd = Skip(s, i + 1);
+				bool hasElse = thenEnd < s.Count && s[thenEnd][0].Is("ELSE");
+				if (Condition(st))
+					Step(s, i + 1);
+				else if (hasElse)
+					Step(s, thenEnd + 1);
+				return hasElse ? Skip(s, thenEnd + 1) : thenEnd;
+			}
+			if (st[0].Is("WHILE"))
+			{
+				while (!returning && Condition(st))
+					Step(s, i + 1);
+				return Skip(s, i + 1);
+			}
+			Simple(st);
+			return i + 1;
+		}
+
+		static bool IsBlock(List<SqlToken> st)
+		{
+			return st.Count == 1 && st[0].Is("BEGIN");
+		}
+
+		// The index after statement i together with the block or branches it heads.
+		static int Skip(List<List<SqlToken>> s, int i)
+		{
+			if (i >= s.Count)
+				throw Fail(102, "Incorrect syntax near the end of the batch.");
+			if (IsBlock(s[i]))
+			{
+				int depth = 0;
+				for (int j = i; j < s.Count; j++)
+				{
+					if (IsBlock(s[j]))
+						depth++;
+					else if (s[j][0].Is("END") && --depth == 0)
+						return j + 1;
+				}
+				throw Fail(102, "Incorrect syntax: BEGIN without END.");
+			}
+			if (s[i][0].Is("IF"))
+			{
+				int j = Skip(s, i + 1);
+				return j < s.Count && s[j][0].Is("ELSE") ? Skip(s, j + 1) : j;
+			}
+			if (s[i][0].Is("WHILE"))
+				return Skip(s, i + 1);
+			return i + 1;
+		}
+
+		bool Condition(List<SqlToken> st)
+		{
+			var tokens = new List<SqlToken>();
+			tokens.Add(new SqlToken(SqlToken.Kinds.Word, "CASE"));
+			tokens.Add(new SqlToken(SqlToken.Kinds.Word, "WHEN"));
+			tokens.AddRange(st.Skip(1));
+			tokens.AddRange(SqlTokenizer.Tokenize("THEN 1 ELSE 0 END"));
+			return Convert.ToInt64(Evaluate(tokens)) == 1;
+		}
+
+		void Simple(List<SqlToken> st)
+		{
+			string first = st[0].Text.ToUpperInvariant();
+			SqlToken second = st.Count > 1 ? st[1] : null;
+			if (first == "SET" && second != null && second.Kind == SqlToken.Kinds.Variable)
+			{
+				Assign(second.Text, Evaluate(st.GetRange(3, st.Count - 3)));
+			}
+			else if (first == "SET" || first == "GRANT" || first == "DENY" || first == "REVOKE" || first == "SAVE"
+				|| (first == "ALTER" && st.Any(x => x.Is("CONSTRAINT"))))
+			{
+				response.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
+			}
+			else if (first == "DECLARE")
+			{
+				foreach (int[] p in SqlTranslator.Split(st, 1, st.Count))
+				{
+					int eq = st.FindIndex(p[0], p[1] - p[0], x => x.Is("="));
+					var typeTokens = st.Skip(p[0] + 1).Take((eq < 0 ? p[1] : eq) - p[0] - 1).Where(x => !x.Is("AS"));
+					string name = st[p[0]].Text;
+					types[name] = string.Join(" ", typeTokens.Select(x => x.Text)).Replace(" (", "(").Replace("( ", "(").Replace(" )", ")").ToLowerInvariant();
+					vars[name] = null;
+					if (eq >= 0)
+						Assign(name, Evaluate(st.GetRange(eq + 1, p[1] - eq - 1)));
+				}
+			}
+			else if (first == "SELECT" && second != null && second.Kind == SqlToken.Kinds.Variable && st.Count > 2 && st[2].Is("="))
+			{
+				SelectAssign(st);
+			}
+			else if (first == "USE")
+			{
+				Use(second.Text, response);
+				response.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
+			}
+			else if (first == "BEGIN")
+				Begin(response);
+			else if (first == "COMMIT")
+				Commit(response);
+			else if (first == "ROLLBACK")
+				Rollback(response);
+			else if ((first == "CREATE" || first == "ALTER") && st.Any(x => x.Is("PROC") || x.Is("PROCEDURE")) && (st[1].Is("PROC") || st[1].Is("PROCEDURE") || st[1].Is("OR")))
+				CreateProcedure(st);
+			else if (first == "DROP" && (second.Is("PROC") || second.Is("PROCEDURE")))
+			{
+				SqlToken name = st.Last(x => x.IsName);
+				NonQuery("DELETE FROM __procedures WHERE name = @name", name.Text);
+				response.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
+			}
+			else if (first == "EXEC" || first == "EXECUTE")
+				Exec(st);
+			else if (first == "RETURN")
+			{
+				returnStatus = st.Count > 1 ? Convert.ToInt32(Evaluate(st.GetRange(1, st.Count - 1))) : 0;
+				returning = true;
+			}
+			else if (first == "PRINT")
+				response.Info(Convert.ToString(Evaluate(st.GetRange(1, st.Count - 1)), CultureInfo.InvariantCulture));
+			else if (first == "RAISERROR")
+			{
+				int close = SqlTranslator.Match(st, 1);
+				var args = SqlTranslator.Split(st, 2, close);
+				object message = Evaluate(st.GetRange(args[0][0], args[0][1] - args[0][0]));
+				throw Fail(50000, Convert.ToString(message, CultureInfo.InvariantCulture));
+			}
+			else if (first == "TRUNCATE")
+				Execute(SqlTokenizer.Tokenize("DELETE FROM").Concat(st.Skip(2)).ToList());
+			else
+				Execute(st);
+		}
+
+		void Assign(string name, object value)
+		{
+			if (!vars.ContainsKey(name))
+				throw Fail(137, "Must declare the scalar variable \"" + name + "\".");
+			string type;
+			types.TryGetValue(name, out type);
+			vars[name] = Coerce(type, value);
+		}
+
+		// A value as a variable of the given SQL Server type holds it.
+		static object Coerce(string type, object value)
+		{
+			if (value == null || value is DBNull || string.IsNullOrEmpty(type))
+				return value is DBNull ? null : value;
+			switch (SqlTranslator.Affinity(type.Split('(')[0]))
+			{
+				case "INTEGER":
+					return value is bool ? ((bool)value ? 1L : 0L) : Convert.ToInt64(value, CultureInfo.InvariantCulture);
+				case "REAL":
+					return Convert.ToDouble(value, CultureInfo.InvariantCulture);
+				case "NUMERIC":
+					return Convert.ToDecimal(value, CultureInfo.InvariantCulture);
+				case "BLOB":
+					return value;
+			}
+			if (type.StartsWith("date") || type.StartsWith("smalldate"))
+				return value is DateTime ? value : DateTime.Parse(value.ToString(), CultureInfo.InvariantCulture);
+			if (type == "uniqueidentifier")
+				return value is Guid ? value : new Guid(value.ToString());
+			return value is DateTime ? ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture);
+		}
+
+		bool IsStringVariable(string name)
+		{
+			object value;
+			string type;
+			if (types.TryGetValue(name, out type) && type != null && type.Contains("char"))
+				return true;
+			return vars.TryGetValue(name, out value) && value is string;
+		}
+
+		// SELECT @a = x, @b = y FROM ...: the values of the last row go to the variables.
+		void SelectAssign(List<SqlToken> st)
+		{
+			int from = st.FindIndex(x => x.Is("FROM"));
+			int end = from < 0 ? st.Count : from;
+			var targets = new List<string>();
+			var query = new List<SqlToken> { st[0] };
+			foreach (int[] p in SqlTranslator.Split(st, 1, end))
+			{
+				if (query.Count > 1)
+					query.Add(new SqlToken(SqlToken.Kinds.Symbol, ","));
+				targets.Add(st[p[0]].Text);
+				query.AddRange(st.GetRange(p[0] + 2, p[1] - p[0] - 2));
+			}
+			query.AddRange(st.Skip(end));
+			using (var cmd = Command(query))
+			using (var reader = cmd.ExecuteReader())
+				while (reader.Read())
+					for (int i = 0; i < targets.Count; i++)
+						Assign(targets[i], reader.GetValue(i));
+			response.StatementDone(TdsResponse.CmdSelect, -1, InTransaction);
+		}
+
+		// The value of an expression (the first column of its first row).
+		object Evaluate(List<SqlToken> expression)
+		{
+			var query = new List<SqlToken> { new SqlToken(SqlToken.Kinds.Word, "SELECT") };
+			query.AddRange(expression);
+			using (var cmd = Command(query))
+			{
+				object value = cmd.ExecuteScalar();
+				return value is DBNull ? null : value;
+			}
+		}
+
+		SqliteCommand Command(List<SqlToken> st)
+		{
+			var cmd = db.CreateCommand();
+			cmd.CommandText = SqlTranslator.Translate(st, IsStringVariable);
+			foreach (SqlToken tok in st)
+			{
+				if (tok.Kind != SqlToken.Kinds.Variable || tok.Text.StartsWith("@@") || cmd.Parameters.Contains(tok.Text))
+					continue;
+				object value;
+				if (!vars.TryGetValue(tok.Text, out value))
+					throw Fail(137, "Must declare the scalar variable \"" + tok.Text + "\".");
+				cmd.Parameters.Add(new SqliteParameter(tok.Text, ToSqlite(value)));
+			}
+			return cmd;
+		}
+
+		static object ToSqlite(object value)
+		{
+			if (value == null)
+				return DBNull.Value;
+			if (value is DateTime)
+				return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
+			if (value is Guid || value is TimeSpan)
+				return value.ToString();
+			if (value is bool)
+				return (bool)value ? 1L : 0L;
+			return value;
+		}
+
+		void NonQuery(string sql, params object[] values)
+		{
+			using (var cmd = db.CreateCommand())
+			{
+				cmd.CommandText = sql;
+				for (int i = 0; i < values.Length; i++)
+					cmd.Parameters.Add(new SqliteParameter(new[] { "@name", "@definition" }[i], values[i]));
+				cmd.ExecuteNonQuery();
+			}
+		}
+
+		// Runs a statement in SQLite: a result set, or a row count for INSERT, UPDATE and DELETE.
+		void Execute(List<SqlToken> st)
+		{
+			using (var cmd = Command(st))
+			using (var reader = cmd.ExecuteReader())
+			{
+				if (reader.FieldCount > 0)
+				{
+					var rows = new List<object[]>();
+					while (reader.Read())
+					{
+						var row = new object[reader.FieldCount];
+						for (int i = 0; i < row.Length; i++)
+							row[i] = reader.GetValue(i);
+						rows.Add(row);
+					}
+					var columns = new List<TdsColumn>();
+					for (int i = 0; i < reader.FieldCount; i++)
+						columns.Add(TdsColumn.For(reader.GetName(i), reader.GetDataTypeName(i), rows.Select(x => x[i])));
+					response.ResultSet(columns, rows);
+					response.StatementDone(TdsResponse.CmdSelect, rows.Count, InTransaction);
+					return;
+				}
+				ushort command = st[0].Is("INSERT") ? TdsResponse.CmdInsert : st[0].Is("UPDATE") ? TdsResponse.CmdUpdate : st[0].Is("DELETE") ? TdsResponse.CmdDelete : TdsResponse.CmdOther;
+				response.StatementDone(command, command == TdsResponse.CmdOther ? -1 : reader.RecordsAffected, InTransaction);
+			}
+		}
+
+		public void Begin(TdsResponse r)
+		{
+			if (transactionCount++ == 0)
+			{
+				NonQuery("BEGIN");
+				transactionId++;
+				if (r.Tds72)
+					r.EnvChange(8, BitConverter.GetBytes(transactionId), new byte[0]);
+			}
+			r.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
+		}
+
+		public void Commit(TdsResponse r)
+		{
+			if (transactionCount == 0)
+				throw Fail(3902, "The COMMIT TRANSACTION request has no corresponding BEGIN TRANSACTION.");
+			if (--transactionCount == 0)
+			{
+				NonQuery("COMMIT");
+				if (r.Tds72)
+					r.EnvChange(9, new byte[0], BitConverter.GetBytes(transactionId));
+			}
+			r.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
+		}
+
+		public void Rollback(TdsResponse r)
+		{
+			if (transactionCount == 0)
+				throw Fail(3903, "The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.");
+			transactionCount = 0;
+			NonQuery("ROLLBACK");
+			if (r.Tds72)
+				r.EnvChange(10, new byte[0], BitConverter.GetBytes(transactionId));
+			r.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
+		}
+
+		// CREATE [OR ALTER] PROCEDURE / ALTER PROCEDURE: the definition is kept as text.
+		void CreateProcedure(List<SqlToken> st)
+		{
+			int at = st.FindIndex(x => x.Is("PROC") || x.Is("PROCEDURE")) + 1;
+			var definition = st.Skip(at).ToList();
+			string name = ProcedureName(definition, out at);
+			bool replace = !st[0].Is("CREATE") || st[1].Is("OR");
+			using (var cmd = db.CreateCommand())
+			{
+				cmd.CommandText = "SELECT COUNT(*) FROM __procedures WHERE name = @name";
+				cmd.Parameters.Add(new SqliteParameter("@name", name));
+				if (!replace && Convert.ToInt64(cmd.ExecuteScalar()) > 0)
+					throw Fail(2714, "There is already an object named '" + name + "' in the database.");
+			}
+			NonQuery("INSERT OR REPLACE INTO __procedures (name, definition) VALUES (@name, @definition)", name, string.Join(" ", definition.Select(x => x.ToSql())));
+			response.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
+		}
+
+		// The procedure's name (without its schema); after is the index past it.
+		static string ProcedureName(List<SqlToken> definition, out int after)
+		{
+			int i = 0;
+			while (i + 2 < definition.Count && definition[i + 1].Is("."))
+				i += 2;
+			after = i + 1;
+			return definition[i].Text;
+		}
+
+		// Runs a stored procedure in a scope of its own; outputs are its parameters' values at the end.
+		int Call(string name, Dictionary<string, object> args, IEnumerable<string> outputNames, out Dictionary<string, object> outputs)
+		{
+			string text;
+			using (var cmd = db.CreateCommand())
+			{
+				cmd.CommandText = "SELECT definition FROM __procedures WHERE name = @name";
+				cmd.Parameters.Add(new SqliteParameter("@name", name));
+				text = cmd.ExecuteScalar() as string;
+			}
+			if (text == null)
+				throw Fail(2812, "Could not find stored procedure '" + name + "'.");
+			var definition = SqlTokenizer.Tokenize(text);
+			int at;
+			ProcedureName(definition, out at);
+			int asAt = at;
+			while (asAt < definition.Count && !definition[asAt].Is("AS"))
+				asAt = definition[asAt].Is("(") ? SqlTranslator.Match(definition, asAt) + 1 : asAt + 1;
+			int from = at, to = asAt;
+			if (from < to && definition[from].Is("("))
+			{
+				to = SqlTranslator.Match(definition, from);
+				from++;
+			}
+			var callerVars = vars;
+			var callerTypes = types;
+			NewScope();
+			foreach (int[] p in SqlTranslator.Split(definition, from, to))
+			{
+				string param = definition[p[0]].Text;
+				int eq = definition.FindIndex(p[0], p[1] - p[0], x => x.Is("="));
+				var typeTokens = definition.Skip(p[0] + 1).Take((eq < 0 ? p[1] : eq) - p[0] - 1)
+					.Where(x => !x.Is("AS") && !x.Is("OUTPUT") && !x.Is("OUT") && !x.Is("READONLY") && !x.Is("WITH"));
+				types[param] = string.Join("", typeTokens.Select(x => x.Text)).ToLowerInvariant();
+				vars[param] = null;
+				object value;
+				if (args.TryGetValue(param, out value))
+					Assign(param, value);
+				else if (eq >= 0)
+					Assign(param, Evaluate(definition.GetRange(eq + 1, p[1] - eq - 1).Where(x => !x.Is("OUTPUT") && !x.Is("OUT") && !x.Is("READONLY")).ToList()));
+				else
+					throw Fail(201, "Procedure or function '" + name + "' expects parameter '" + param + "', which was not supplied.");
+			}
+			response.ProcedureDepth++;
+			try
+			{
+				Run(Statements(definition.GetRange(asAt + 1, definition.Count - asAt - 1)));
+			}
+			finally
+			{
+				response.ProcedureDepth--;
+			}
+			int status = returnStatus;
+			outputs = vars;
+			vars = callerVars;
+			types = callerTypes;
+			returning = false;
+			returnStatus = 0;
+			return status;
+		}
+
+		// EXEC [@status =] name [@param =] value [OUTPUT], ...
+		void Exec(List<SqlToken> st)
+		{
+			int i = 1;
+			string statusVariable = null;
+			if (st[i].Kind == SqlToken.Kinds.Variable && i + 1 < st.Count && st[i + 1].Is("="))
+			{
+				statusVariable = st[i].Text;
+				i += 2;
+			}
+			var nameTokens = new List<SqlToken> { st[i] };
+			while (i + 2 < st.Count && st[i + 1].Is("."))
+			{
+				i += 2;
+				nameTokens.Add(st[i]);
+			}
+			string name = st[i].Text;
+			i++;
+			var definitionText = ParameterNames(name);
+			var args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+			var outputs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			int position = 0;
+			foreach (int[] p in SqlTranslator.Split(st, i, st.Count))
+			{
+				int from = p[0], to = p[1];
+				string param = position < definitionText.Count ? definitionText[position] : "@" + position;
+				if (st[from].Kind == SqlToken.Kinds.Variable && from + 1 < to && st[from + 1].Is("="))
+				{
+					param = st[from].Text;
+					from += 2;
+				}
+				position++;
+				if (st[to - 1].Is("OUTPUT") || st[to - 1].Is("OUT"))
+				{
+					to--;
+					outputs[param] = st[from].Text;
+				}
+				if (!(to - from == 1 && st[from].Is("DEFAULT")))
+					args[param] = Evaluate(st.GetRange(from, to - from));
+			}
+			Dictionary<string, object> results;
+			int status = Call(name, args, outputs.Keys, out results);
+			foreach (var o in outputs)
+				Assign(o.Value, results[o.Key]);
+			if (statusVariable != null)
+				Assign(statusVariable, (long)status);
+			response.ReturnStatus(status);
+			response.ProcedureDone(-1, InTransaction);
+		}
+
+		// The parameter names of a stored procedure, in order (for positional EXEC arguments).
+		List<string> ParameterNames(string name)
+		{
+			using (var cmd = db.CreateCommand())
+			{
+				cmd.CommandText = "SELECT definition FROM __procedures WHERE name = @name";
+				cmd.Parameters.Add(new SqliteParameter("@name", name));
+				string text = cmd.ExecuteScalar() as string;
+				if (text == null)
+					throw Fail(2812, "Could not find stored procedure '" + name + "'.");
+				var tokens = SqlTokenizer.Tokenize(text);
+				var names = new List<string>();
+				foreach (SqlToken tok in tokens)
+				{
+					if (tok.Is("AS"))
+						break;
+					if (tok.Kind == SqlToken.Kinds.Variable && !names.Contains(tok.Text))
+						names.Add(tok.Text);
+				}
+				return names;
+			}
+		}
+
+		public void Dispose()
+		{
+			if (db != null)
+				db.Dispose();
+			db = null;
+		}
+	}
+}
