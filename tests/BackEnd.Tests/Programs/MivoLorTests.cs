@@ -62,23 +62,26 @@ namespace BackEnd.Tests.Programs
 				form.Show();
 
 				Assert.Equal("Current User: " + Environment.UserDomainName + "\\" + Environment.UserName, Text(form, "labelCurrentUser"));
-				Assert.Equal("DB2 counters are not installed.", Text(form, "labelDB2CounterStatus"));
-				Assert.Equal("Install DB2 Counters", Text(form, "linkLabelDB2CountersInstall"));
-				Assert.Equal("SQL Server counters are not installed.", Text(form, "labelSQLServerCounterStatus"));
+				// Provider tests in this process may have made a category already (categories live per process);
+				// the Sybase provider makes none, so its links are the ones clicked.
+				foreach (string[] provider in new[] { new[] { "DB2", "DB2" }, new[] { "Oracle", "Oracle" }, new[] { "SQLServer", "SQL Server" }, new[] { "Sybase", "Sybase" } })
+				{
+					string not = PerformanceCounterCategory.Exists("JalroNia." + provider[0]) ? "" : "not ";
+					Assert.Equal(provider[1] + " counters are " + not + "installed.", Text(form, "label" + provider[0] + "CounterStatus"));
+				}
 
-				Click(form, "linkLabelDB2CountersInstall");
+				Click(form, "linkLabelSybaseCountersInstall");
 
-				Assert.Equal("DB2 counters are installed.", Text(form, "labelDB2CounterStatus"));
-				Assert.Equal("Re-Install DB2 Counters", Text(form, "linkLabelDB2CountersInstall"));
+				Assert.Equal("Sybase counters are installed.", Text(form, "labelSybaseCounterStatus"));
+				Assert.Equal("Re-Install Sybase Counters", Text(form, "linkLabelSybaseCountersInstall"));
 				var counters = typeof(MivoLorForm).Assembly.GetType("JalroNia.Data.Common.Utilities.CreationData").GetFields(BindingFlags.Static | BindingFlags.NonPublic)
 					.Select(field => field.GetValue(null)).OfType<CounterCreationData>().ToList();
 				Assert.Equal(6, counters.Count);
-				Assert.All(counters, counter => Assert.True(PerformanceCounterCategory.CounterExists(counter.CounterName, "JalroNia.DB2")));
+				Assert.All(counters, counter => Assert.True(PerformanceCounterCategory.CounterExists(counter.CounterName, "JalroNia.Sybase")));
 
-				Click(form, "linkLabelDB2CountersInstall");
+				Click(form, "linkLabelSybaseCountersInstall");
 
-				Assert.Equal("DB2 counters are installed.", Text(form, "labelDB2CounterStatus"));
-				Assert.Equal("Oracle counters are not installed.", Text(form, "labelOracleCounterStatus"));
+				Assert.Equal("Sybase counters are installed.", Text(form, "labelSybaseCounterStatus"));
 			}
 		}
 
