@@ -162,7 +162,7 @@ namespace Stubs.SqlServer
 					}
 					else if (word == "INSERT" || word == "UPDATE" || word == "DELETE")
 						start = !withPending && !(prev != null && (prev.Is("ON") || prev.Is("FOR") || prev.Is("AFTER") || prev.Is(",") || prev.Is("OF")));
-					else if (word == "VALUES")
+					else if (word == "VALUES" || word == "DEFAULT")
 						insertPending = false;
 					else if (word == "SET")
 					{

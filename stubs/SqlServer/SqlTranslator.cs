@@ -372,6 +372,7 @@ namespace Stubs.SqlServer
 			var defs = Split(t, open + 1, close);
 			string identity = null;
 			var columns = new List<string>();
+			var dates = new List<string>();
 			foreach (int[] d in defs)
 			{
 				if (t[d[0]].Is("CONSTRAINT") || t[d[0]].Is("PRIMARY") || t[d[0]].Is("FOREIGN") || t[d[0]].Is("UNIQUE") || t[d[0]].Is("CHECK"))
@@ -393,8 +394,19 @@ namespace Stubs.SqlServer
 					continue;
 				}
 				columns.Add(Column(d[0], d[1], identity));
+				string type = t[d[0] + 1].Text.ToLowerInvariant();
+				if (type.Contains("date"))
+					dates.Add(Token(new SqlToken(SqlToken.Kinds.Quoted, t[d[0]].Text)) + " = ifnull(strftime('" + (type == "date" ? "%Y-%m-%d" : "%Y-%m-%d %H:%M:%f") + "', "
+						+ Token(new SqlToken(SqlToken.Kinds.Quoted, t[d[0]].Text)) + "), " + Token(new SqlToken(SqlToken.Kinds.Quoted, t[d[0]].Text)) + ")");
 			}
-			return "CREATE TABLE " + Range(2, open) + " (" + string.Join(", ", columns) + ")";
+			string table = Range(2, open);
+			string sql = "CREATE TABLE " + table + " (" + string.Join(", ", columns) + ")";
+			// Dates are kept in one text form (as SQL Server keeps them as dates), so that they compare rightly.
+			if (dates.Count > 0)
+				foreach (string e in new[] { "INSERT", "UPDATE" })
+					sql += "; CREATE TRIGGER \"__" + e + "_" + table.Trim('"') + "\" AFTER " + e + " ON " + table + " BEGIN UPDATE " + table + " SET "
+						+ string.Join(", ", dates) + " WHERE rowid = NEW.rowid; END";
+			return sql;
 		}
 
 		string Column(int from, int to, string identity)
@@ -437,7 +449,7 @@ namespace Stubs.SqlServer
 			Append(rest, Range(start, to));
 			if (t[from].Text == identity)
 				return name + " INTEGER PRIMARY KEY AUTOINCREMENT " + rest;
-			if (Affinity(type) == "TEXT" && !type.Contains("date") && type != "uniqueidentifier")
+			if (Affinity(type) == "TEXT" && !type.Contains("date"))
 				rest.Append(" COLLATE NOCASE");
 			return name + " " + type + " " + rest;
 		}

@@ -203,7 +203,7 @@ namespace Stubs.SqlServer
 			{
 				int number = ex.Data.Contains("Number") ? (int)ex.Data["Number"] : Number(ex);
 				response.ProcedureDepth = 0;
-				response.Error(number, 16, ex is SqliteException ? ex.Message.Replace("SQLite error\r\n", "") : ex.Message);
+				response.Error(number, 16, ex is SqliteException ? ex.Message.Substring(ex.Message.IndexOf('\n') + 1) : ex.Message);
 				response.ErrorDone(type == Rpc);
 			}
 			response.Finish();
