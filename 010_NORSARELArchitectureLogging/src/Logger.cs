@@ -10,7 +10,7 @@ namespace NORSAREL.Architecture.Logging
 {
     public class Logger : IDisposable
     {
-        public enum DebugLevel { Invalid = 0, NoDetail = 1, MinorDetail =2, MajorDetail = 3, RidiculousDetail = 4 };
+        public enum DebugLevel { Invalid = 0, NoDetail = 1, MinorDetail =2, MajorDetail = 3, RidiculousDetail = 4, Info = NoDetail };
         public enum Severity { Invalid = 0, Information = 1, Warning = 2, Error = 3, Critical = 4  };
 
         /// <summary>

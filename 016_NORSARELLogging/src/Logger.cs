@@ -132,7 +132,8 @@ namespace NORSAREL.Logging
             Other = 0,
             KcArchitecture = 1,
             Meta = 2,
-            MV = 3
+            MV = 3,
+            Business = 4
         }
 
         public enum ErrorLevel

@@ -89,7 +89,7 @@ namespace NORSAREL.Business.Web
                         " referrer not like '%sitemap.html' and " + System.Environment.NewLine +
                         " referrer not like '%localhost%' and  referrer not like '%blogmirror2016.example%' and ";
             // Referrers from the site's own domains are excluded.
-            foreach (var z in Domains.MyDomains)
+            foreach (var z in GlobalConstants.MyDomains)
                 query += " referrer not like '%" + z + "%' and " + System.Environment.NewLine;
             // A referrer is dropped if it contains any non-empty blacklisted domain or any banned
             // word.

@@ -137,7 +137,7 @@ namespace NORSAREL.DataAccess.MV
  referrer not like '%localhost%' and ";
             // Each of the site's own domains adds one more exclusion clause. Every clause ends in
             // "and", so the fixed conditions that follow complete the WHERE.
-            foreach (var s in Constants.Domains.MyDomains)
+            foreach (var s in Constants.GlobalConstants.MyDomains)
                 query += " referrer not like '%" + s + "%' and \r\n";
             // A referrer is dropped if it contains any blacklisted domain or any banned word,
             // matched as substrings.
