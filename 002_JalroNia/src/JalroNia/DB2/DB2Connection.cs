@@ -117,7 +117,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
     /// <seealso cref="ArgumentNullException"/>
     public static void SetOEMLicenseInfo(string licFileName, string licFilePassword)
     {
-            MiviTra.License.LicenseManager.a(licFileName, licFilePassword, System.Reflection.Assembly.GetCallingAssembly());
+            MiviTra.License.LicenseManager.SetOemLicenseInfo(licFileName, licFilePassword, System.Reflection.Assembly.GetCallingAssembly());
     }
 
     /// <include file='Connection.xdoc' path='//event[@name="InfoMessage"]/main/*' />

@@ -621,7 +621,7 @@ namespace Data.Oracle
 
 				// The license check runs only when no license is verified yet, the settings give
 				// no license path, and no license info is already loaded.
-				if (!MiviTra.License.LicenseManager.IsLicenseVerified() && _stringConnection.GetLicensePath().Equals(string.Empty) &&
+				if (!MiviTra.License.LicenseManager.IsLicenseValidated() && _stringConnection.GetLicensePath().Equals(string.Empty) &&
                     MiviTra.License.LicenseManager.GetLicenseInfo() == null)
 				{
 					try
@@ -692,7 +692,7 @@ namespace Data.Oracle
 				if (_connection != null)
 					throw ExceptionFactory.CreateConnectionAlreadyOpen();
 
-				if (!MiviTra.License.LicenseManager.IsLicenseVerified() && _stringConnection.GetLicensePath().Equals(string.Empty) &&
+				if (!MiviTra.License.LicenseManager.IsLicenseValidated() && _stringConnection.GetLicensePath().Equals(string.Empty) &&
                     MiviTra.License.LicenseManager.GetLicenseInfo() == null)
 				{
 					try

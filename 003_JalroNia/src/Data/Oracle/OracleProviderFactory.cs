@@ -31,9 +31,9 @@ namespace Data.Oracle
             return new OracleConnectionSettings();
         }
 
-        protected override LicenseLevel GetLicenseType()
+        protected override LicProviderType GetLicenseType()
         {
-            return LicenseLevel.Standard;
+            return LicProviderType.Oracle;
         }
 
         internal override SchemaReader CreateSchemaProvider(PooledConnection connection)

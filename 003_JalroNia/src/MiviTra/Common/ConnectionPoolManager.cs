@@ -28,7 +28,7 @@ namespace MiviTra.Common
 
         internal abstract SchemaReader CreateSchemaProvider(PooledConnection connection);
 
-        protected abstract MiviTra.License.LicenseLevel GetLicenseType();
+        protected abstract MiviTra.License.LicProviderType GetLicenseType();
 
         protected ConnectionPoolManager(CommonCounters counters)
         {
@@ -238,9 +238,9 @@ namespace MiviTra.Common
             {
                 switch (License.LicenseManager.CheckCpuCount(this.GetLicenseType()))
                 {
-                    case License.LicenseStatus.CpuCountExceeded:
+                    case License.LicCpuViolationAction.Error:
                         throw ExceptionFactory.CreateCpuCountViolation(License.LicenseManager.GetCpuCount(), License.LicenseManager.GetLicensedCpuCount());
-                    case License.LicenseStatus.CpuCountWarning:
+                    case License.LicCpuViolationAction.Warn:
                         text = string.Format(CultureInfo.InvariantCulture, JalroNia.Common.CommonStrings.CPU_COUNT_WARN, new object[]
                         {
                             License.LicenseManager.GetCpuCount(),

@@ -2,8 +2,9 @@ namespace MiviTra.Parser
 {
 	/// <summary>
 	/// What CommonEscapeTranslator.getTranslationNeeded answers for an escape type: NONE, the
-	/// escape is parsed in full; BACKDOOR, its braces and keyword are blanked out and the rest
-	/// is kept as SQL; any other value (0), the escape is kept as one block for the translator.
+	/// escape is parsed in full and the translator rewrites it; BACKDOOR, its braces and keyword
+	/// are blanked out and the rest is kept as SQL; any other value (0), the escape is kept as
+	/// written for the server.
 	/// </summary>
 	internal sealed class SQLEscapeTranslationTypes
 	{
