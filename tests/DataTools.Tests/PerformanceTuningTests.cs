@@ -1,0 +1,40 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using JalroNia.VisualStudio.DataTools.Wizards;
+using Xunit;
+
+namespace DataTools.Tests
+{
+	[Collection("Display")]
+	public class PerformanceTuningTests
+	{
+		/// <summary>
+		/// Walking the DB2 Performance Tuning wizard with its first answers ends on the result page
+		/// with the connection-string options those answers give.
+		/// </summary>
+		[Fact]
+		public void AnswersBecomeConnectionStringOptions()
+		{
+			using (PerformanceTuningWizard wizard = new PerformanceTuningWizard("DB2", null))
+			{
+				wizard.Show();
+				Button next = (Button)wizard.Controls.Find("next", true).Single();
+				for (int page = 0; page < 60 && wizard.CurrentStep.Name != "ShowResult"; page++)
+				{
+					next.PerformClick();
+					Application.DoEvents();
+				}
+				Assert.Equal("ShowResult", wizard.CurrentStep.Name);
+				// The options come from a Hashtable, so in no set order; the DB2 data adapter message
+				// follows them on the next line.
+				string options = wizard.CurrentStep.Controls.Find("labelConnectionString", true).Single().Text;
+				string[] pairs = options.Split(new[] { Environment.NewLine }, StringSplitOptions.None)[0].TrimEnd(';').Split(';');
+				Assert.Equal(new[] { "Connection Reset=False", "Cursor Description Cache=True", "Cursors With Hold=False",
+					"Defer Prepare=True", "Enlist=False", "Load Balance Timeout=0", "Max Pool Size=100", "Pooling=True" },
+					pairs.OrderBy(pair => pair, StringComparer.Ordinal));
+				Assert.Contains("DB2DataAdapter to 0.", options);
+			}
+		}
+	}
+}
