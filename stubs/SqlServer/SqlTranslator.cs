@@ -12,6 +12,11 @@ namespace Stubs.SqlServer
 		const string Now = "strftime('%Y-%m-%d %H:%M:%f','now','localtime')";
 		const string NowUtc = "strftime('%Y-%m-%d %H:%M:%f','now')";
 
+		// The T-SQL functions that SQLite knows under another name or form.
+		static readonly HashSet<string> Mapped = new HashSet<string> { "getdate", "sysdatetime", "getutcdate", "sysutcdatetime", "scope_identity",
+			"isnull", "len", "datalength", "charindex", "substring", "left", "right", "count_big", "newid", "year", "month", "day",
+			"datepart", "datename", "dateadd", "datediff", "convert", "object_id" };
+
 		readonly List<SqlToken> t;
 		readonly Func<string, bool> isStringVariable;
 		bool concat;
@@ -84,8 +89,10 @@ namespace Stubs.SqlServer
 				else if (tok.Kind == SqlToken.Kinds.Word && next != null && next.Is("("))
 				{
 					int close = Match(t, i + 1);
+					bool chain = concat;
 					if (!tok.Is("WITH") || close == i + 2 || !IsHint(t[i + 2], t[i + 3]))
 						Append(sb, Function(tok.Text.ToLowerInvariant(), i + 2, close));
+					concat = chain;
 					i = close;
 				}
 				else if (tok.IsName && next != null && next.Is(".") && i + 2 < to && t[i + 2].IsName
@@ -198,6 +205,8 @@ namespace Stubs.SqlServer
 					asAt--;
 				return Cast(Range(from, asAt), asAt + 1, to);
 			}
+			if (!Mapped.Contains(name))
+				return Token(t[from - 2]) + "(" + Range(from, to) + ")";
 			var parts = Split(t, from, to);
 			var a = new List<string>();
 			foreach (int[] p in parts)
@@ -249,7 +258,7 @@ namespace Stubs.SqlServer
 					return "(SELECT 1 FROM sqlite_master WHERE lower(name) = replace(replace(replace(lower(" + a[0] + "), 'dbo.', ''), '[', ''), ']', '')"
 						+ " UNION SELECT 1 FROM __procedures WHERE lower(name) = replace(replace(replace(lower(" + a[0] + "), 'dbo.', ''), '[', ''), ']', ''))";
 			}
-			return Token(t[from - 2]) + "(" + string.Join(", ", a) + ")";
+			throw new InvalidOperationException(name);
 		}
 
 		// CAST(expr AS type) for the type written in tokens [from, to).

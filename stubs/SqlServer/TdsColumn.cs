@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Stubs.SqlServer
 {
@@ -15,6 +16,7 @@ namespace Stubs.SqlServer
 		const byte NVarChar = 0xE7, NText = 0x63, VarBinary = 0xA5, Image = 0x22;
 		static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
 		static readonly DateTime Epoch = new DateTime(1900, 1, 1);
+		static readonly Regex DateText = new Regex(@"^\d{4}-\d\d-\d\d( \d\d:\d\d(:\d\d(\.\d+)?)?)?$");
 
 		public readonly string Name;
 		readonly byte type;
@@ -92,12 +94,13 @@ namespace Stubs.SqlServer
 					return new TdsColumn(name, Image, 0, 0, 0);
 			}
 			object sample = null;
-			bool small = true;
+			bool small = true, dates = true;
 			foreach (object v in values)
 			{
 				if (v == null || v is DBNull)
 					continue;
 				sample = sample ?? v;
+				dates &= v is string && DateText.IsMatch((string)v);
 				if ((v is long && ((long)v > int.MaxValue || (long)v < int.MinValue)) || (v is string && ((string)v).Length > 4000) || (v is byte[] && ((byte[])v).Length > 8000))
 					small = false;
 			}
@@ -109,7 +112,8 @@ namespace Stubs.SqlServer
 				return new TdsColumn(name, DecimalN, 17, 38, 10);
 			if (sample is bool)
 				return new TdsColumn(name, BitN, 1, 0, 0);
-			if (sample is DateTime)
+			// The date functions give text in SQLite: text that is all dates is a date.
+			if (sample is DateTime || (sample != null && dates))
 				return new TdsColumn(name, DateTimeN, 8, 0, 0);
 			if (sample is Guid)
 				return new TdsColumn(name, GuidN, 16, 0, 0);

@@ -51,25 +51,24 @@ namespace Stubs.SqlServer
 		// ENVCHANGE with text values (1 database, 2 language, 4 packet size).
 		public void EnvChange(byte kind, string newValue, string oldValue)
 		{
-			byte[] n = Encoding.Unicode.GetBytes(newValue), o = Encoding.Unicode.GetBytes(oldValue);
-			w.Write((byte)0xE3);
-			w.Write((ushort)(1 + 1 + n.Length + 1 + o.Length));
-			w.Write(kind);
-			w.Write((byte)newValue.Length);
-			w.Write(n);
-			w.Write((byte)oldValue.Length);
-			w.Write(o);
+			EnvChange(kind, Encoding.Unicode.GetBytes(newValue), Encoding.Unicode.GetBytes(oldValue), 2);
 		}
 
 		// ENVCHANGE with binary values (7 collation, 8 begin, 9 commit, 10 rollback transaction).
 		public void EnvChange(byte kind, byte[] newValue, byte[] oldValue)
 		{
+			EnvChange(kind, newValue, oldValue, 1);
+		}
+
+		// The values' lengths count units of unit bytes.
+		void EnvChange(byte kind, byte[] newValue, byte[] oldValue, int unit)
+		{
 			w.Write((byte)0xE3);
 			w.Write((ushort)(1 + 1 + newValue.Length + 1 + oldValue.Length));
 			w.Write(kind);
-			w.Write((byte)newValue.Length);
+			w.Write((byte)(newValue.Length / unit));
 			w.Write(newValue);
-			w.Write((byte)oldValue.Length);
+			w.Write((byte)(oldValue.Length / unit));
 			w.Write(oldValue);
 		}
 

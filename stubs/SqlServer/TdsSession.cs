@@ -148,21 +148,15 @@ namespace Stubs.SqlServer
 			}
 			string database = r.ReadUnicodeAt(68);
 			var response = new TdsResponse(version >= 0x72000000);
-			if (!server.CheckLogin(user, Encoding.Unicode.GetString(password)))
-			{
-				response.Error(18456, 14, "Login failed for user '" + user + "'.");
-				response.ErrorDone(false);
-				response.Finish();
-				Send(response.ToArray());
-				return false;
-			}
 			try
 			{
+				if (!server.CheckLogin(user, Encoding.Unicode.GetString(password)))
+					throw SqlEngine.Fail(18456, "Login failed for user '" + user + "'.");
 				engine.Use(database.Length > 0 ? database : "master", response);
 			}
 			catch (Exception ex)
 			{
-				response.Error(4060, 11, ex.Message);
+				response.Error(ex.Data.Contains("Number") ? (int)ex.Data["Number"] : 4060, 14, ex.Message);
 				response.ErrorDone(false);
 				response.Finish();
 				Send(response.ToArray());
