@@ -83,7 +83,7 @@ namespace JalroNia.DB2
             m_parser = null;
             m_spInfo = null;
             m_translator = new DB2EscapeTranslator();
-            m_translator.CommandImpl = this;
+            m_translator.Command = this;
             m_commandTimeout = 0;
         }
 
@@ -1079,7 +1079,7 @@ namespace JalroNia.DB2
 			m_spInfo = null;
             m_parser = null;
             m_translator = new DB2EscapeTranslator();
-            m_translator.CommandImpl = this;
+            m_translator.Command = this;
 
 			// cast because we need the internal method getParameter(index)
 			DB2ParameterCollection parms = (DB2ParameterCollection)m_parameters;
@@ -1331,7 +1331,7 @@ namespace JalroNia.DB2
                 return;
 
             m_translator = new DB2EscapeTranslator();
-            m_translator.CommandImpl = this;
+            m_translator.Command = this;
             BaseSQL parser;
             parser = new BaseSQL(this.NativeCommandText, XLAT_CATALOG, '"', m_translator);
             

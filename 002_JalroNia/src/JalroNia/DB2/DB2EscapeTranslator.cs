@@ -16,7 +16,7 @@ namespace JalroNia.DB2
         {
             get
             {
-                return ((DB2CommandImpl)(this.CommandImpl)).ConnectionImpl;
+                return ((DB2CommandImpl)(this.Command)).ConnectionImpl;
             }
         }
         #endregion

@@ -279,7 +279,7 @@ namespace JalroNia.Oracle
                         // parse the sql string
                         string sql;
                         OracleEscapeTranslator translator = new OracleEscapeTranslator();
-                        translator.CommandImpl = this;
+                        translator.Command = this;
 
                         //Check if command type is Table Name, if so select the 
                         //whole table
