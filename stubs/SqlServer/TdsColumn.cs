@@ -15,6 +15,8 @@ namespace Stubs.SqlServer
 		const byte IntN = 0x26, BitN = 0x68, FltN = 0x6D, DecimalN = 0x6A, DateTimeN = 0x6F, GuidN = 0x24;
 		const byte NVarChar = 0xE7, NText = 0x63, VarBinary = 0xA5, Image = 0x22;
 		static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+		// The code page of the collation the server announces (Latin1_General, 1252) for char and varchar.
+		static readonly Encoding Latin1 = Encoding.GetEncoding(1252);
 		static readonly DateTime Epoch = new DateTime(1900, 1, 1);
 		static readonly Regex DateText = new Regex(@"^\d{4}-\d\d-\d\d( \d\d:\d\d(:\d\d(\.\d+)?)?)?$");
 
@@ -363,7 +365,7 @@ namespace Stubs.SqlServer
 						return null;
 					bytes = r.ReadBytes(len);
 				}
-				return binary ? (object)bytes : unicode ? Encoding.Unicode.GetString(bytes) : Encoding.Default.GetString(bytes);
+				return binary ? (object)bytes : unicode ? Encoding.Unicode.GetString(bytes) : Latin1.GetString(bytes);
 			}
 			if (t == NText || t == 0x23 || t == Image)
 			{
@@ -375,7 +377,7 @@ namespace Stubs.SqlServer
 				if (len == -1)
 					return null;
 				byte[] bytes = r.ReadBytes(len);
-				return t == Image ? (object)bytes : t == NText ? Encoding.Unicode.GetString(bytes) : Encoding.Default.GetString(bytes);
+				return t == Image ? (object)bytes : t == NText ? Encoding.Unicode.GetString(bytes) : Latin1.GetString(bytes);
 			}
 			throw new NotSupportedException("TDS parameter type 0x" + t.ToString("X2") + " is not supported.");
 		}
