@@ -253,7 +253,7 @@ namespace Stubs.SqlServer
 				case "datediff":
 					return DateDiff(part, a[1], a[2]);
 				case "convert":
-					return Cast(a[1], parts[0][0], parts[0][1]);
+					return Cast(a.Count > 2 ? Style(a[1], a[2]) : a[1], parts[0][0], parts[0][1]);
 				case "object_id":
 					return "(SELECT 1 FROM sqlite_master WHERE lower(name) = replace(replace(replace(lower(" + a[0] + "), 'dbo.', ''), '[', ''), ']', '')"
 						+ " UNION SELECT 1 FROM __procedures WHERE lower(name) = replace(replace(replace(lower(" + a[0] + "), 'dbo.', ''), '[', ''), ']', ''))";
@@ -269,7 +269,32 @@ namespace Stubs.SqlServer
 				return "date(" + expr + ")";
 			if (type.Contains("date") || type == "time")
 				return "(" + expr + ")";
+			int length;
+			if (type.Contains("char") && to - from == 4 && int.TryParse(t[from + 2].Text, out length))
+				return "substr(CAST(" + expr + " AS TEXT), 1, " + length + ")";
 			return "CAST(" + expr + " AS " + Affinity(type) + ")";
+		}
+
+		// CONVERT(type, date, style): the date as text in that style.
+		static string Style(string date, string style)
+		{
+			string format;
+			switch (style.Trim())
+			{
+				case "101": format = "%m/%d/%Y"; break;
+				case "102": format = "%Y.%m.%d"; break;
+				case "103": format = "%d/%m/%Y"; break;
+				case "104": format = "%d.%m.%Y"; break;
+				case "108": format = "%H:%M:%S"; break;
+				case "110": format = "%m-%d-%Y"; break;
+				case "111": format = "%Y/%m/%d"; break;
+				case "112": format = "%Y%m%d"; break;
+				case "23": format = "%Y-%m-%d"; break;
+				case "120": format = "%Y-%m-%d %H:%M:%S"; break;
+				case "121": case "126": format = "%Y-%m-%d %H:%M:%f"; break;
+				default: return date;
+			}
+			return "ifnull(strftime('" + format + "', " + date + "), " + date + ")";
 		}
 
 		// The SQLite type a SQL Server type name converts to.
