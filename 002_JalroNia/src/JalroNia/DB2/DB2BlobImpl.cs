@@ -14,7 +14,7 @@ namespace JalroNia.DB2
 	{
 		internal DB2ConnectionImpl con; // database connection
 		private int length;             // length of the Blob data
-		private UtilPagedTempBuffer blobData; // holds the DB2 Blob contents
+		private PagedTempBuffer blobData; // holds the DB2 Blob contents
 
 		private byte[] locator; // DB2 BLOB locator
 		private bool isInitialized; // is this Blob object initialized to contain its contents
@@ -40,7 +40,7 @@ namespace JalroNia.DB2
 		//  len:  length of Blob data
 		//  buff: content for the Blob object
 		//---------------------------------------------------------------------------
-		internal DB2BlobImpl(DB2ConnectionImpl conImpl, int len, UtilPagedTempBuffer buff)
+		internal DB2BlobImpl(DB2ConnectionImpl conImpl, int len, PagedTempBuffer buff)
 		{
 			locator = null;
 			length = len;
@@ -67,7 +67,7 @@ namespace JalroNia.DB2
 			if (blobData == null)
 				return System.DBNull.Value;
 			else
-				return blobData.read(0, length);
+				return blobData.ReadBytes(0, length);
 		}
 
 		//---------------------------------------------------------------------------
@@ -120,7 +120,7 @@ namespace JalroNia.DB2
 
 				// Reads at most BlockSize bytes per pass from fieldOffset plus bytes already
 				// copied; fieldOffset is truncated to int.
-				data = blobData.read((int)fieldOffset+totDataCount, BlockSize);
+				data = blobData.ReadBytes((int)fieldOffset+totDataCount, BlockSize);
 				if (data != null && data.Length > 0)
 				{
 					// Completion is detected when a block exactly fills the remaining count; a

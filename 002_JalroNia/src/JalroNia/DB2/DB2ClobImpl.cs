@@ -15,7 +15,7 @@ namespace JalroNia.DB2
 	{
 		internal DB2ConnectionImpl con; // database connection
 		private int length;             // length of the Clob data
-        private UtilPagedTempBuffer clobData; // holds the DB2 Clob contents
+        private PagedTempBuffer clobData; // holds the DB2 Clob contents
 		
 		private byte[] locator; // DB2 CLOB locator
 		private bool isInitialized; // is this Clob object initialized to contain its contents
@@ -44,7 +44,7 @@ namespace JalroNia.DB2
 		//  buff: content for the Clob object
         //  enc: the encoding of the Clob data
 		//---------------------------------------------------------------------------
-        internal DB2ClobImpl(DB2ConnectionImpl conImpl, int len, UtilPagedTempBuffer buff, Encoding enc)
+        internal DB2ClobImpl(DB2ConnectionImpl conImpl, int len, PagedTempBuffer buff, Encoding enc)
 		{
 			locator = null;
 			length = len;
@@ -74,7 +74,7 @@ namespace JalroNia.DB2
 				// null.
 				if (this.clobEncoding == null)
 					this.clobEncoding = this.con.Communication.ServerEncoding;
-				byte[] dataBytes = clobData.read(0, length);
+				byte[] dataBytes = clobData.ReadBytes(0, length);
 				return this.clobEncoding.GetString(dataBytes, 0, dataBytes.Length);
 			}
 		}
@@ -114,7 +114,7 @@ namespace JalroNia.DB2
 					charCountBlock = restByteslCount;
 
 				
-				dataBytes = clobData.read((int)fieldOffset + totDataCount, charCountBlock);
+				dataBytes = clobData.ReadBytes((int)fieldOffset + totDataCount, charCountBlock);
 				if (dataBytes != null && dataBytes.Length > 0)
 				{
 					if (dataBytes.Length == restByteslCount)

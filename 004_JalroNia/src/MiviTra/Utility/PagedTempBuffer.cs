@@ -167,9 +167,9 @@ namespace MiviTra.Utility
       }
       
       /// <summary>
-      /// Fills pages from st starting at pos. A NO_MORE_DATA_TO_READ BufferException ends the read
+      /// Fills pages from st starting at pos. A NO_MORE_DATA_TO_READ UtilException ends the read
       /// early: the count so far is returned and maxValid covers the partial data. Other
-      /// BufferExceptions propagate. A negative result means a page could not be obtained.
+      /// UtilExceptions propagate. A negative result means a page could not be obtained.
       /// </summary>
       internal override int ReadFromSource(int pos, DataSource st, int noOfBytes)
       {
@@ -220,7 +220,7 @@ namespace MiviTra.Utility
                     pos_in_blk += nr;
                     total_filled += nr;
                 }
-                catch (BufferException ge)
+                catch (UtilException ge)
                 {
                     // end of stream: keep what was read so far
                     if (ge.Reason == UtilExceptionReason.NO_MORE_DATA_TO_READ)
@@ -275,7 +275,7 @@ namespace MiviTra.Utility
       {
           int actual_len = ReadRange(pos, tempbuf, 0, 1);
           if (actual_len != 1)
-              throw new BufferException(UtilExceptionReason.TEMP_BUF_READ_ERR);
+              throw new UtilException(UtilExceptionReason.TEMP_BUF_READ_ERR);
           return tempbuf[0];
       }
 
@@ -289,7 +289,7 @@ namespace MiviTra.Utility
          byte[] ba = new byte[len];
          int actual_len = ReadRange(pos,ba,0,len);
          if(actual_len != len)
-             throw new BufferException(UtilExceptionReason.TEMP_BUF_READ_ERR);
+             throw new UtilException(UtilExceptionReason.TEMP_BUF_READ_ERR);
          return ba;
       }
 
@@ -348,7 +348,7 @@ namespace MiviTra.Utility
       }
 
       /// <summary>
-      /// Not clamped to maxValid. Any failure is rethrown as BufferException TEMP_BUF_READ_ERR with
+      /// Not clamped to maxValid. Any failure is rethrown as UtilException TEMP_BUF_READ_ERR with
       /// the original message.
       /// </summary>
       public byte GetByte(int pos)
@@ -365,7 +365,7 @@ namespace MiviTra.Utility
          }
          catch(System.Exception e)
          {
-             throw new BufferException(UtilExceptionReason.TEMP_BUF_READ_ERR,e.Message);
+             throw new UtilException(UtilExceptionReason.TEMP_BUF_READ_ERR,e.Message);
          }
       }
 
@@ -452,7 +452,7 @@ namespace MiviTra.Utility
           
           catch (System.IO.IOException e)
           {
-              throw new BufferException(UtilExceptionReason.TEMP_FILE_TRUNCATE_ERR,e.Message);
+              throw new UtilException(UtilExceptionReason.TEMP_FILE_TRUNCATE_ERR,e.Message);
           }
       }
 
@@ -649,7 +649,7 @@ namespace MiviTra.Utility
               }
               catch (System.IO.IOException excp)
               {
-                  throw new BufferException(UtilExceptionReason.TEMP_FILE_CREATE_ERR,excp.Message);
+                  throw new UtilException(UtilExceptionReason.TEMP_FILE_CREATE_ERR,excp.Message);
               }
           }
 
@@ -671,7 +671,7 @@ namespace MiviTra.Utility
           }
           catch (System.IO.IOException e)
           {
-              throw new BufferException(UtilExceptionReason.TEMP_FILE_WRITE_ERR,e.Message);
+              throw new UtilException(UtilExceptionReason.TEMP_FILE_WRITE_ERR,e.Message);
           }
       }
 
@@ -692,7 +692,7 @@ namespace MiviTra.Utility
           }
           catch (System.IO.IOException e)
           {
-              throw new BufferException(UtilExceptionReason.TEMP_FILE_READ_ERR,e.Message);
+              throw new UtilException(UtilExceptionReason.TEMP_FILE_READ_ERR,e.Message);
           }       
       }
 

@@ -865,7 +865,7 @@ namespace JalroNia.DB2.DRDA
 								///////////////////////
 								// read all of the data into a list of buffers, each size EXTDTA_BUF_SIZE
 								///////////////////////
-								UtilPagedTempBuffer buf = new UtilPagedTempBuffer();
+								PagedTempBuffer buf = new PagedTempBuffer();
 								// readBytes may return fewer bytes than asked. bytesRead is both
 								// the running total and the write offset in the paged buffer.
 								while (remainingBytesInEXTDTA > 0)
@@ -874,7 +874,7 @@ namespace JalroNia.DB2.DRDA
 										Math.Min(EXTDTA_READ_SIZE, remainingBytesInEXTDTA));
 									
 									// copy the data into the buffer
-									buf.write(bytesRead, lobByteArray, 0, chunkLength);
+									buf.WriteRange(bytesRead, lobByteArray, 0, chunkLength);
 
 									bytesRead += chunkLength;
 									remainingBytesInEXTDTA -= chunkLength;
@@ -904,7 +904,7 @@ namespace JalroNia.DB2.DRDA
 								///////////////////////
 								// read all of the data into a list of buffers, each size EXTDTA_BUF_SIZE
 								///////////////////////
-								UtilPagedTempBuffer buf = new UtilPagedTempBuffer();
+								PagedTempBuffer buf = new PagedTempBuffer();
 
 								while (remainingBytesInEXTDTA > 0)
 								{
@@ -912,7 +912,7 @@ namespace JalroNia.DB2.DRDA
 										Math.Min(EXTDTA_READ_SIZE, remainingBytesInEXTDTA));
 									
 									// copy the data into the buffer
-									buf.write(bytesRead, lobByteArray, 0, chunkLength);
+									buf.WriteRange(bytesRead, lobByteArray, 0, chunkLength);
 									bytesRead += chunkLength;
 									remainingBytesInEXTDTA -= chunkLength;
 								}
@@ -927,7 +927,7 @@ namespace JalroNia.DB2.DRDA
 						{
 							// A null lob still gets a zero-length lob object, which replaces the
 							// DBNull set above.
-							UtilPagedTempBuffer buf = new UtilPagedTempBuffer();
+							PagedTempBuffer buf = new PagedTempBuffer();
 							switch (nativeColumn.ColumnDb2DbType)
 							{
 								case DB2DbType.Blob:
@@ -952,7 +952,7 @@ namespace JalroNia.DB2.DRDA
                 else
                 {
                     // length 0 is handled here - one 0 length column in the middle
-					UtilPagedTempBuffer buf = new UtilPagedTempBuffer();
+					PagedTempBuffer buf = new PagedTempBuffer();
 					switch (nativeColumn.ColumnDb2DbType)
 					{
 						case DB2DbType.Blob:
