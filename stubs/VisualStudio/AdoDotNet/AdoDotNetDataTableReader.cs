@@ -17,21 +17,6 @@ namespace Microsoft.VisualStudio.Data.AdoDotNet
 			return m_reader.Read();
 		}
 
-		public override int ItemCount
-		{
-			get { return m_reader.FieldCount; }
-		}
-
-		public override string GetName(int index)
-		{
-			return m_reader.GetName(index);
-		}
-
-		public override object GetItem(int index)
-		{
-			return m_reader.GetValue(index);
-		}
-
 		public override object GetItem(string name)
 		{
 			return m_reader[name];

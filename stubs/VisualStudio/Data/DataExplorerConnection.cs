@@ -1,25 +1,19 @@
-// Stand-in for Visual Studio's data-designer type DataExplorerConnection.
-using System;
+// Stand-in for Visual Studio's data-designer type DataExplorerConnection: a connection of the
+// host's Data (Server) Explorer.
 using Microsoft.VisualStudio.Shell.Interop;
 
 namespace Microsoft.VisualStudio.Data
 {
 	public class DataExplorerConnection
 	{
-		public DataExplorerConnection(string displayName, Guid provider, string connectionString)
+		public DataExplorerConnection(string connectionString)
 		{
-			DisplayName = displayName;
-			Provider = provider;
 			ConnectionString = connectionString;
 		}
 
-		public string DisplayName { get; private set; }
-
-		public Guid Provider { get; private set; }
-
 		public string ConnectionString { get; private set; }
 
-		/// <summary>The node's hierarchy; the host sets it.</summary>
+		/// <summary>The connection's node hierarchy; the host sets it.</summary>
 		public IVsUIHierarchy Hierarchy { get; set; }
 	}
 }

@@ -16,9 +16,10 @@ namespace Microsoft.VisualStudio.Data
 
 		public DataExplorerConnection SelectedConnection { get; private set; }
 
+		/// <summary>Adds a connection with the given string; name, provider and encryption are the shell's to show.</summary>
 		public DataExplorerConnection AddConnection(string connectionName, Guid provider, string connectionString, bool encryptedString)
 		{
-			DataExplorerConnection connection = new DataExplorerConnection(connectionName, provider, connectionString);
+			DataExplorerConnection connection = new DataExplorerConnection(connectionString);
 			m_connections.Add(connection);
 			return connection;
 		}

@@ -3,16 +3,6 @@ namespace Microsoft.VisualStudio.Data
 {
 	public class DataObjectIdentifierResolver
 	{
-		public object[] ExpandIdentifier(string typeName, object[] partialIdentifier)
-		{
-			return QuickExpandIdentifier(typeName, partialIdentifier);
-		}
-
-		public object[] ContractIdentifier(string typeName, object[] fullIdentifier)
-		{
-			return QuickContractIdentifier(typeName, fullIdentifier);
-		}
-
 		protected virtual object[] QuickExpandIdentifier(string typeName, object[] partialIdentifier)
 		{
 			return partialIdentifier;

@@ -28,20 +28,6 @@ namespace Microsoft.VisualStudio.Data
 			}
 		}
 
-		/// <summary>The names of the object types the XML defines.</summary>
-		public IList<string> TypeNames
-		{
-			get
-			{
-				List<string> names = new List<string>();
-				foreach (XmlElement type in m_document.SelectNodes("/DataObjectSupport/Types/Type"))
-				{
-					names.Add(type.GetAttribute("name"));
-				}
-				return names;
-			}
-		}
-
 		/// <summary>What the host does to fill a node: runs the type's enumerator ("" is the root).</summary>
 		public DataReader EnumerateObjects(DataConnection connection, string typeName, object[] restrictions)
 		{

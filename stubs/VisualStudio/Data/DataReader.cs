@@ -7,12 +7,6 @@ namespace Microsoft.VisualStudio.Data
 	{
 		public abstract bool Read();
 
-		public abstract int ItemCount { get; }
-
-		public abstract string GetName(int index);
-
-		public abstract object GetItem(int index);
-
 		public abstract object GetItem(string name);
 
 		public abstract void Close();

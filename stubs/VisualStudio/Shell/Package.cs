@@ -31,16 +31,6 @@ namespace Microsoft.VisualStudio.Shell
 		{
 		}
 
-		/// <summary>What the shell does when the toolbox is first set up (first) or must be refreshed.</summary>
-		public void RaiseToolboxEvent(bool first)
-		{
-			EventHandler handler = first ? ToolboxInitialized : ToolboxUpgraded;
-			if (handler != null)
-			{
-				handler(this, EventArgs.Empty);
-			}
-		}
-
 		public static object GetGlobalService(Type serviceType)
 		{
 			return s_globalProvider == null ? null : s_globalProvider.GetService(serviceType);
