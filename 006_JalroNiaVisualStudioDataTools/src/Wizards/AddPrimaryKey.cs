@@ -245,7 +245,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
                 this.listBoxSelectedColumn.SelectionMode = SelectionMode.One;
             }
 
-            // Only Add mode disables the name box and lists outright. In other modes they stay
+            // Only Create mode disables the name box and lists outright. In other modes they stay
             // enabled, and locking comes from ReadOnly, single selection and the disabled move
             // buttons.
             if (this.wizState == WizardState.Create)

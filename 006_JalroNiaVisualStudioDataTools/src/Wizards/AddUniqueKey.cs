@@ -211,7 +211,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 		
 		/// <summary>
 		/// Switches between editing and read-only. The list boxes and the name box are enabled or
-		/// disabled only in Add mode; in other modes they stay enabled and only the read-only and
+		/// disabled only in Create mode; in other modes they stay enabled and only the read-only and
 		/// selection settings change.
 		/// </summary>
 		private void  SetControls(bool isEnabled)

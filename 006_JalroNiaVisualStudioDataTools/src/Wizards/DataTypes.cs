@@ -375,7 +375,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards {
             dataType = new DataType("Unknown");
             dataType.Description = Resources.Unknown_Datatype;
             // A design that is being edited may hold a column whose type is not in the provider
-            // list, so Unknown gives that column an entry it can show. With New, the list is
+            // list, so Unknown gives that column an entry it can show. With Create, the list is
             // returned as built, and it is null for an unmatched provider.
             if (state != WizardState.Create) {
                 // The list is new on every call and no provider entry is named Unknown. Unknown is
