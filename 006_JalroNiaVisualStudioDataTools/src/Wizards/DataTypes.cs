@@ -371,7 +371,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards {
 
 
             // The Unknown entry is built on every call but added to the list only when the state
-            // is not New.
+            // is not Create.
             dataType = new DataType("Unknown");
             dataType.Description = Resources.Unknown_Datatype;
             // A design that is being edited may hold a column whose type is not in the provider
