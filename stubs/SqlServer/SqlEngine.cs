@@ -27,6 +27,11 @@ namespace Stubs.SqlServer
 		bool returning;
 		int returnStatus;
 
+		static SqlEngine()
+		{
+			SqliteFunction.RegisterFunction(typeof(SqlServerCollation));
+		}
+
 		public SqlEngine(string dataFolder)
 		{
 			this.dataFolder = dataFolder;

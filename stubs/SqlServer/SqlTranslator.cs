@@ -396,7 +396,7 @@ namespace Stubs.SqlServer
 		}
 
 		// CREATE TABLE name (columns and constraints): types kept as declared (the result
-		// sets are typed from them), IDENTITY as INTEGER PRIMARY KEY AUTOINCREMENT, text case-insensitive.
+		// sets are typed from them), IDENTITY as INTEGER PRIMARY KEY AUTOINCREMENT, text compared as SQL Server compares it.
 		string CreateTable()
 		{
 			int open = 2;
@@ -484,7 +484,7 @@ namespace Stubs.SqlServer
 			if (t[from].Text == identity)
 				return name + " INTEGER PRIMARY KEY AUTOINCREMENT " + rest;
 			if (Affinity(type) == "TEXT" && !type.Contains("date"))
-				rest.Append(" COLLATE NOCASE");
+				rest.Append(" COLLATE SQL_Latin1_General_CP1_CI_AS");
 			return name + " " + type + " " + rest;
 		}
 	}
