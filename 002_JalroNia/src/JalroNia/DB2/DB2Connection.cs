@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Database.Common;
+using MiviTra.Common;
 using CommonExceptionFactory = Database.Common.ExceptionFactory;
 
 namespace JalroNia.DB2

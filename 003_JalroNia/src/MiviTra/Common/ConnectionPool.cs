@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Transactions;
+using Database.Common;
 
 namespace MiviTra.Common
 {
@@ -168,7 +169,7 @@ namespace MiviTra.Common
                         connection = this.TakeIdleConnection( stateRecord );
                     }
                     if (connection == null && (this.totalConnections < this.GetMaxPoolSize() ||
-                                               this.GetMaxPoolSizeBehavior() != CommonMaxPoolSizeBehavior.Enforced))
+                                               this.GetMaxPoolSizeBehavior() != CommonMaxPoolSizeBehavior.HardCap))
                     {
                         connection = this.AddNewConnection();
                     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using System.Transactions;
+using Database.Common;
 
 namespace MiviTra.Common
 {

@@ -12,6 +12,7 @@ using System.Security;
 using System.Security.Permissions;
 using System.Text;
 using MiviTra.Common;
+using Database.Common;
 
 
 namespace MiviTra.Common

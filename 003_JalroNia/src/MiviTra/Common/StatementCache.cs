@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Formula.Parser;
+using Database.Common;
 
 namespace MiviTra.Common
 {

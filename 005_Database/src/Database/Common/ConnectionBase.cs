@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Transactions;
+using MiviTra.Common;
 
 namespace Database.Common {
     internal abstract partial class ConnectionBase {

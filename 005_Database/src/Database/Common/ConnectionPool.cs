@@ -17,6 +17,8 @@ namespace Database.Common
 		MostRecentlyUsed,
 		MostFrequentlyUsed,
 		LeastFrequentlyUsed,
+		// not given: the options use their default behaviour
+		Unspecified,
 	}
 
 	/// <summary>
