@@ -1129,7 +1129,9 @@ namespace JalroNia.DB2
 				m_parser = new BaseSQL(buff.ToString().TrimStart(),
 										parseFlags,
 										'"',
-									    m_translator);
+										false,
+									    m_translator,
+										SQLDialect.DB2);
                 int expectedParameterCount = m_parser.getParameterCount();
 
                 // When deriving parameters for a CALL, the collection was just cleared, so the
@@ -1333,7 +1335,7 @@ namespace JalroNia.DB2
             m_translator = new DB2EscapeTranslator();
             m_translator.Command = this;
             BaseSQL parser;
-            parser = new BaseSQL(this.NativeCommandText, XLAT_CATALOG, '"', m_translator);
+            parser = new BaseSQL(this.NativeCommandText, XLAT_CATALOG, '"', false, m_translator, SQLDialect.DB2);
             
             // Handle regular queries
             if (parser.getType() == SQL_TYPE_SELECT)
@@ -1413,7 +1415,7 @@ namespace JalroNia.DB2
 
                 // The rewritten SELECT replaces m_parser, so NativeCommandText returns the new
                 // text on the redo pass.
-                m_parser = new BaseSQL(newsql.ToString(), XLAT_CATALOG, '"', m_translator);
+                m_parser = new BaseSQL(newsql.ToString(), XLAT_CATALOG, '"', false, m_translator, SQLDialect.DB2);
             }
         }
         #endregion User defined functions

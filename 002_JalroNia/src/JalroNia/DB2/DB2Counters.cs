@@ -6,7 +6,7 @@ namespace JalroNia.DB2
     //
     // PACKAGE: JalroNia.DB2 (jalronia.db2.jar)
     //
-    internal sealed class DB2Counters : MiviTra.Common.CommonCounters
+    internal sealed class DB2Counters : Database.Common.CommonCounters
     {
         internal const string footprint = "$Revision:   1.2  $";
 

@@ -1,4 +1,5 @@
 using MiviTra.Common;
+using Database.Common;
 using System.Diagnostics;
 using System.Security.Permissions;
 

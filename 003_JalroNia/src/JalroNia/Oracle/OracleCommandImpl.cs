@@ -298,7 +298,7 @@ namespace JalroNia.Oracle
                         int flags = forUpdate ? 8 : 6;
 
                         // parse the SQL.
-                        parser = new BaseSQL(sql, flags, '"', translator);
+                        parser = new BaseSQL(sql, flags, '"', false, translator, SQLDialect.Oracle);
                       
                         int paramCount = parser.getParameterCount();
                         // Extra user parameters beyond the placeholders are allowed; too few is an

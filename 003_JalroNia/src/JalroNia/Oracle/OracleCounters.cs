@@ -1,6 +1,7 @@
 using System.ComponentModel;
 
 using MiviTra.Common;
+using Database.Common;
 
 namespace JalroNia.Oracle
 {

@@ -101,7 +101,7 @@ namespace MiviTra.Common
                     }
                     this.RemoveConnection( expired );
                     this.totalConnections--;
-                    this.counters.PooledConnections.Decrement();
+                    this.counters.PooledConnectionsCounter.Decrement();
                     try
                     {
                         expired.Destroy();
@@ -161,7 +161,7 @@ namespace MiviTra.Common
                         connection = this.transactionConnections.TakeConnection( transaction );
                         if (connection != null)
                         {
-                            this.counters.PooledConnections.Decrement();
+                            this.counters.PooledConnectionsCounter.Decrement();
                         }
                     }
                     if (connection == null)
@@ -210,8 +210,8 @@ namespace MiviTra.Common
             }
             if (stored)
             {
-                this.counters.PooledConnections.Increment();
-                this.counters.PeakPooledConnections.UpdatePeak( this.counters.PooledConnections );
+                this.counters.PooledConnectionsCounter.Increment();
+                this.counters.PeakPooledCounter.TakeMaxValueFrom( this.counters.PooledConnectionsCounter );
             }
             return stored;
         }
@@ -229,8 +229,8 @@ namespace MiviTra.Common
             }
             if (stored)
             {
-                this.counters.PooledConnections.Increment();
-                this.counters.PeakPooledConnections.UpdatePeak( this.counters.PooledConnections );
+                this.counters.PooledConnectionsCounter.Increment();
+                this.counters.PeakPooledCounter.TakeMaxValueFrom( this.counters.PooledConnectionsCounter );
             }
         }
 
@@ -258,7 +258,7 @@ namespace MiviTra.Common
             for (int i = 0; i < num; i++)
             {
                 this.totalConnections--;
-                this.counters.PooledConnections.Decrement();
+                this.counters.PooledConnectionsCounter.Decrement();
                 this.snapshot[i].Destroy();
             }
             this.ReclaimAbandonedConnections();
@@ -414,7 +414,7 @@ namespace MiviTra.Common
         /// </summary>
         protected bool ValidateConnection(PooledConnection connection)
         {
-            this.counters.PooledConnections.Decrement();
+            this.counters.PooledConnectionsCounter.Decrement();
             if (connection.IsPendingRemoval())
             {
                 connection.Destroy();

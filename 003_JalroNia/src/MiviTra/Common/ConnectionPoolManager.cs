@@ -393,7 +393,7 @@ namespace MiviTra.Common
                 }
                 ConnectionPool newPool = this.CreatePool(options, userKey);
                 this.pools.Add(newPool);
-                this.counters.PoolCount.Increment();
+                this.counters.PoolsCounter.Increment();
                 newPool.PreCreateConnections();
                 return newPool;
             }

@@ -2,6 +2,7 @@ using System;
 using System.Data.Common;
 using System.Transactions;
 using MiviTra.Common;
+using Database.Common;
 using System.ComponentModel;
 using System.Security;
 using System.Security.Permissions;

@@ -310,7 +310,7 @@ namespace Database.Common {
                 }
                 PoolBase pool = this.c(options, userId);
                 this.pools.Add(pool);
-                this.counters.ub.b();
+                this.counters.PoolsCounter.Increment();
                 pool.c();
                 return pool;
             }

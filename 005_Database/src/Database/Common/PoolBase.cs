@@ -86,8 +86,8 @@ namespace Database.Common
             {
                 // Counters are updated after the lock is dropped so that updating them never holds
                 // up other threads waiting on this pool.
-                Counters.c.b();
-                Counters.e.a(Counters.c);
+                Counters.PooledConnectionsCounter.Increment();
+                Counters.PeakPooledCounter.TakeMaxValueFrom(Counters.PooledConnectionsCounter);
             }
             return released;
         }
@@ -104,8 +104,8 @@ namespace Database.Common
             }
             if (released)
             {
-                Counters.c.b();
-                Counters.e.a(Counters.c);
+                Counters.PooledConnectionsCounter.Increment();
+                Counters.PeakPooledCounter.TakeMaxValueFrom(Counters.PooledConnectionsCounter);
             }
         }
 
