@@ -113,9 +113,14 @@ namespace Stubs.SqlServer
 			else
 			{
 				var args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-				foreach (RpcParameter p in parameters)
-					args[p.Name] = p.Value;
-				int status = Call(shortName, args, parameters.Where(p => p.Output).Select(p => p.Name), out outputs);
+				List<string> names = null;
+				for (int i = 0; i < parameters.Count; i++)
+				{
+					if (parameters[i].Name.Length == 0)
+						parameters[i].Name = (names = names ?? ParameterNames(shortName)).ElementAtOrDefault(i) ?? "@" + i;
+					args[parameters[i].Name] = parameters[i].Value;
+				}
+				int status = Call(shortName, args, out outputs);
 				r.ReturnStatus(status);
 			}
 			for (int i = 0; i < parameters.Count; i++)
@@ -576,7 +581,7 @@ namespace Stubs.SqlServer
 		}
 
 		// Runs a stored procedure in a scope of its own; outputs are its parameters' values at the end.
-		int Call(string name, Dictionary<string, object> args, IEnumerable<string> outputNames, out Dictionary<string, object> outputs)
+		int Call(string name, Dictionary<string, object> args, out Dictionary<string, object> outputs)
 		{
 			string text;
 			using (var cmd = db.CreateCommand())
@@ -618,6 +623,9 @@ namespace Stubs.SqlServer
 				else
 					throw Fail(201, "Procedure or function '" + name + "' expects parameter '" + param + "', which was not supplied.");
 			}
+			foreach (string arg in args.Keys)
+				if (!vars.ContainsKey(arg))
+					throw Fail(8145, arg + " is not a parameter for procedure " + name + ".");
 			response.ProcedureDepth++;
 			try
 			{
@@ -677,7 +685,7 @@ namespace Stubs.SqlServer
 					args[param] = Evaluate(st.GetRange(from, to - from));
 			}
 			Dictionary<string, object> results;
-			int status = Call(name, args, outputs.Keys, out results);
+			int status = Call(name, args, out results);
 			foreach (var o in outputs)
 				Assign(o.Value, results[o.Key]);
 			if (statusVariable != null)
