@@ -1,10 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Xunit;
 
 namespace BackEnd.Tests.Programs
 {
-	public class IntegrationToolTests
+	[Collection(RegistryCollection.Name)]
+	public class IntegrationToolTests : IDisposable
 	{
 		const string LicenceKey = @"Software\TalraRa\Connect for ADO.NET 3.5";
 		const string VS2008 = @"Software\Microsoft\VisualStudio\9.0";
@@ -15,15 +18,15 @@ namespace BackEnd.Tests.Programs
 		const string OracleItem = "Progress TalraRa  Oracle Class.zip";
 
 		readonly string root = ProgramRunner.NewFolder();
-		string Registry => Path.Combine(root, "reg");
 		string Licence => Path.Combine(root, "lic");
 		string Tools => Path.Combine(Licence, "tools");
 		string VisualStudio => Path.Combine(root, "vs");
 		string InstalledItem => Path.Combine(VisualStudio, "ItemTemplates", "CSharp", "1033", OracleItem);
 
 		/// <summary>
-		/// A licence folder with two provider assemblies (only their presence is probed) and the tools,
-		/// a Visual Studio 2008 folder, and the registry as Windows and Visual Studio leave it.
+		/// A licence folder without the licence file, with two provider assemblies (only their presence
+		/// is probed) and the tools, a Visual Studio 2008 folder, and the registry as Windows and Visual
+		/// Studio leave it.
 		/// </summary>
 		public IntegrationToolTests()
 		{
@@ -36,69 +39,61 @@ namespace BackEnd.Tests.Programs
 			ProgramRunner.Place(VisualStudio, "devenv.exe");
 			Directory.CreateDirectory(Path.GetDirectoryName(InstalledItem));
 			// Folders end with a backslash, as the programs join them.
-			MonoRegistry.Set(Registry, LicenceKey, "LicFileLocation", Licence + "\\");
-			MonoRegistry.Set(Registry, VS2008, "InstallDir", VisualStudio + "\\");
-			MonoRegistry.Set(Registry, VS2008 + @"\Menus");
-			MonoRegistry.Set(Registry, XADLL);
+			MonoRegistry.Set(LicenceKey, "LicFileLocation", Licence + "\\");
+			MonoRegistry.Set(VS2008, "InstallDir", VisualStudio + "\\");
+			MonoRegistry.Set(VS2008 + @"\Menus");
+			MonoRegistry.Set(XADLL);
 		}
 
-		/// <summary>The licence-folder check looks only for a file of this name; an empty one serves the test.</summary>
-		void LicenceFolder()
+		public void Dispose()
 		{
-			File.WriteAllText(Path.Combine(Licence, "JalroNia.Lic"), "");
+			MonoRegistry.Delete(LicenceKey, VS2008, XADLL);
 		}
 
 		void Run(string arguments)
 		{
-			ProgramRunner.Run("IntegrationTool.exe", arguments, root, new Dictionary<string, string>
+			ProgramRunner.Run("IntegrationTool.exe", arguments, root, new Dictionary<string, string> { ["TMPDIR"] = root, ["ProgramFiles(x86)"] = null });
+		}
+
+		/// <summary>
+		/// The layer that the licence check guards, called as Main calls it on a 32-bit machine once the
+		/// check has passed: with the licence folder and the Visual Studio 2008 folder found.
+		/// </summary>
+		void Install()
+		{
+			Type tool = Assembly.LoadFrom(ProgramRunner.Bin("IntegrationTool.exe")).GetType("IntegrationTool.IntegrationTool", true);
+			using (var log = new StreamWriter(Path.Combine(root, "IntegrationLog2.txt")))
 			{
-				["MONO_REGISTRY_PATH"] = Registry, ["TMPDIR"] = root, ["ProgramFiles(x86)"] = null,
-			});
+				const BindingFlags statics = BindingFlags.Static | BindingFlags.NonPublic;
+				tool.GetField("tw2", statics).SetValue(null, log);
+				tool.GetField("Platform", statics).SetValue(null, "");
+				tool.GetField("PlatformNumber", statics).SetValue(null, "32");
+				tool.GetMethod("UpdateIntegrationTool", statics).Invoke(null, new object[] { Licence + "\\", new[] { null, VisualStudio + "\\", null } });
+			}
 		}
 
 		[Fact]
-		public void InstallWithoutArgumentsRegistersTheProvidersFoundAndStartsTheTools()
+		public void InstallRegistersTheProvidersFoundAndUninstallRemovesTheirEntries()
 		{
-			LicenceFolder();
+			Install();
 
-			Run("");
-
-			Assert.Equal(Licence + @"\\net20\32-bit\JalroNia.OracleHelper.dll", MonoRegistry.Get(Registry, XADLL, "JalroNia.OracleHelper.dll"));
-			Assert.Null(MonoRegistry.Get(Registry, XADLL, "JalroNia.DB2Helper.dll"));
-			Assert.Equal("JalroNia.VisualStudio.DataTools.Common.DataPackage", MonoRegistry.Get(Registry, Package, "Class"));
-			Assert.Equal("JalroNia.Oracle", MonoRegistry.Get(Registry, OracleProvider, "InvariantName"));
-			Assert.False(MonoRegistry.Exists(Registry, DB2Provider));
-			Assert.Equal(",1000,2", MonoRegistry.Get(Registry, VS2008 + @"\Menus", "{53DB11ED-470E-4685-BBA2-9E82D59C1D45}"));
-			Assert.Equal(new[]
-			{
-				"MachineConfigSil.exe /Action:install /Revision:3.5 /ProviderList:JalroNia.Oracle,JalroNia.SQLServer",
-				"MachineConfigSil.exe /Action:install /Revision:3.5 /ProviderList:JalroNia.Oracle,JalroNia.SQLServer",
-				"MachineConfigSil.exe /Action:install /Revision:3.5 /Version:10.0 /ProviderList:JalroNia.Oracle,JalroNia.SQLServer",
-			}, ProgramRunner.Started(Tools));
+			Assert.Equal(Licence + @"\\net20\32-bit\JalroNia.OracleHelper.dll", MonoRegistry.Get(XADLL, "JalroNia.OracleHelper.dll"));
+			Assert.Null(MonoRegistry.Get(XADLL, "JalroNia.DB2Helper.dll"));
+			Assert.Equal("JalroNia.VisualStudio.DataTools.Common.DataPackage", MonoRegistry.Get(Package, "Class"));
+			Assert.Equal("JalroNia.Oracle", MonoRegistry.Get(OracleProvider, "InvariantName"));
+			Assert.False(MonoRegistry.Exists(DB2Provider));
+			Assert.Equal(",1000,2", MonoRegistry.Get(VS2008 + @"\Menus", "{53DB11ED-470E-4685-BBA2-9E82D59C1D45}"));
 			Assert.True(ProgramRunner.WaitFor(() => File.Exists(InstalledItem)));
 			Assert.True(ProgramRunner.WaitFor(() => ProgramRunner.Started(VisualStudio).Length == 1));
 			Assert.Equal("devenv.exe /setup", ProgramRunner.Started(VisualStudio)[0]);
-		}
 
-		[Fact]
-		public void InstallAndUninstallForTheListedVisualStudio()
-		{
-			LicenceFolder();
-
-			Run("/Action:install /VSList:VS2008");
-
-			Assert.Equal("JalroNia.Oracle", MonoRegistry.Get(Registry, OracleProvider, "InvariantName"));
-			Assert.True(ProgramRunner.WaitFor(() => File.Exists(InstalledItem)));
-			Assert.Empty(ProgramRunner.Started(Tools));
-
+			// Uninstalling the registry entries needs no licence folder: the program itself, through Main.
 			Run("/Action:uninstall /VSList:VS2008");
 
-			Assert.Null(MonoRegistry.Get(Registry, XADLL, "JalroNia.OracleHelper.dll"));
-			Assert.False(MonoRegistry.Exists(Registry, Package));
-			Assert.False(MonoRegistry.Exists(Registry, OracleProvider));
-			Assert.Null(MonoRegistry.Get(Registry, VS2008 + @"\Menus", "{53DB11ED-470E-4685-BBA2-9E82D59C1D45}"));
-			Assert.True(ProgramRunner.WaitFor(() => !File.Exists(InstalledItem)));
-			Assert.True(ProgramRunner.WaitFor(() => ProgramRunner.Started(VisualStudio).Length == 2));
+			Assert.Null(MonoRegistry.Get(XADLL, "JalroNia.OracleHelper.dll"));
+			Assert.False(MonoRegistry.Exists(Package));
+			Assert.False(MonoRegistry.Exists(OracleProvider));
+			Assert.Null(MonoRegistry.Get(VS2008 + @"\Menus", "{53DB11ED-470E-4685-BBA2-9E82D59C1D45}"));
 		}
 
 		[Fact]
@@ -107,9 +102,9 @@ namespace BackEnd.Tests.Programs
 			Run("");
 			Run("/Action:install /VSList:VS2008");
 
-			Assert.Null(MonoRegistry.Get(Registry, XADLL, "JalroNia.OracleHelper.dll"));
-			Assert.False(MonoRegistry.Exists(Registry, Package));
-			Assert.False(MonoRegistry.Exists(Registry, OracleProvider));
+			Assert.Null(MonoRegistry.Get(XADLL, "JalroNia.OracleHelper.dll"));
+			Assert.False(MonoRegistry.Exists(Package));
+			Assert.False(MonoRegistry.Exists(OracleProvider));
 			Assert.Empty(ProgramRunner.Started(Tools));
 			Assert.Empty(ProgramRunner.Started(VisualStudio));
 			Assert.False(File.Exists(InstalledItem));

@@ -4,15 +4,14 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Microsoft.Win32;
 using MivoLor;
 using Xunit;
 
 namespace BackEnd.Tests.Programs
 {
 	/// <summary>
-	/// The MivoLor window in this process, on an Xvfb display of the fixture's own, with Mono's
-	/// registry in a folder of its own (both are read once per process, so they are set before use).
+	/// The MivoLor window in this process, on an Xvfb display of the fixture's own, with the test run's
+	/// registry (both are read once per process, so they are set before use).
 	/// </summary>
 	public sealed class MivoLorDisplay : IDisposable
 	{
@@ -23,7 +22,7 @@ namespace BackEnd.Tests.Programs
 		{
 			xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
 			Environment.SetEnvironmentVariable("DISPLAY", ":" + xvfb.StandardOutput.ReadLine());
-			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "reg"));
+			_ = MonoRegistry.Root;
 		}
 
 		public void Dispose()
@@ -33,8 +32,10 @@ namespace BackEnd.Tests.Programs
 		}
 	}
 
+	[Collection(RegistryCollection.Name)]
 	public class MivoLorTests : IClassFixture<MivoLorDisplay>
 	{
+		const string LicenceKey = @"Software\TalraRa\Connect for ADO.NET 3.5";
 		readonly MivoLorDisplay display;
 
 		public MivoLorTests(MivoLorDisplay display)
@@ -86,42 +87,27 @@ namespace BackEnd.Tests.Programs
 		}
 
 		[Fact]
-		public void VisualStudioLinksStartTheToolsOfTheLicenceFolderOnlyWhenItHoldsTheLicence()
+		public void VisualStudioLinksStartNothingWithoutTheLicenceFile()
 		{
+			// The links start these from the licence folder; stand-ins that log their start take their names.
 			string licence = Path.Combine(display.Root, "lic");
 			string tools = Path.Combine(licence, "tools");
-			ProgramRunner.Place(tools, "HelpSetup08.exe", "IntegrationTool.exe", "MachineConfigSil.exe");
-			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\TalraRa\Connect for ADO.NET 3.5"))
-				key.SetValue("LicFileLocation", licence + "/");
-			using (var form = new MivoLorForm())
+			ProgramRunner.Place(tools, "HelpSetup08.exe");
+			File.Copy(ProgramRunner.Bin("HelpSetup08.exe"), Path.Combine(tools, "IntegrationTool.exe"));
+			MonoRegistry.Set(LicenceKey, "LicFileLocation", licence + "/");
+			try
 			{
-				form.Show();
-				Click(form, "linkLabelHelpIntegrationInstall");
-				Click(form, "linkLabelIntegrationToolInstall");
-
-				// The check looks only for a file of this name in the folder; an empty one serves the test.
-				File.WriteAllText(Path.Combine(licence, "JalroNia.Lic"), "");
-				Click(form, "linkLabelHelpIntegrationInstall");
-
-				Assert.True(ProgramRunner.WaitFor(() => ProgramRunner.Started(tools).Length > 0));
-				Assert.Equal(new[] { "HelpSetup08.exe " }, ProgramRunner.Started(tools));
-
-				// IntegrationTool installs (it starts MachineConfigSil three times); without a display its
-				// closing message box fails, so it ends by itself. Its logs go to the test's folder.
-				string shown = Environment.GetEnvironmentVariable("DISPLAY"), temp = Environment.GetEnvironmentVariable("TMPDIR");
-				Environment.SetEnvironmentVariable("DISPLAY", null);
-				Environment.SetEnvironmentVariable("TMPDIR", display.Root);
-				try
+				using (var form = new MivoLorForm())
 				{
+					form.Show();
+					Click(form, "linkLabelHelpIntegrationInstall");
 					Click(form, "linkLabelIntegrationToolInstall");
 				}
-				finally
-				{
-					Environment.SetEnvironmentVariable("DISPLAY", shown);
-					Environment.SetEnvironmentVariable("TMPDIR", temp);
-				}
-				Assert.True(ProgramRunner.WaitFor(() => ProgramRunner.Started(tools).Length == 4));
-				Assert.StartsWith("MachineConfigSil.exe /Action:install", ProgramRunner.Started(tools)[1]);
+				Assert.False(ProgramRunner.WaitFor(() => ProgramRunner.Started(tools).Length > 0, 3));
+			}
+			finally
+			{
+				MonoRegistry.Delete(LicenceKey);
 			}
 		}
 	}

@@ -14,7 +14,10 @@ namespace BackEnd.Tests.Programs
 			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe);
 		}
 
-		/// <summary>Runs exe with the given extra environment (a null value removes the variable); DISPLAY is removed.</summary>
+		/// <summary>
+		/// Runs exe with the given extra environment (a null value removes the variable) and the test
+		/// run's registry; DISPLAY is removed.
+		/// </summary>
 		public static string Run(string exe, string arguments, string workingDirectory = null, IDictionary<string, string> environment = null)
 		{
 			var start = new ProcessStartInfo(Bin(exe), arguments)
@@ -24,6 +27,7 @@ namespace BackEnd.Tests.Programs
 				WorkingDirectory = workingDirectory ?? AppDomain.CurrentDomain.BaseDirectory,
 			};
 			start.EnvironmentVariables["MONO_IOMAP"] = "all";
+			start.EnvironmentVariables["MONO_REGISTRY_PATH"] = MonoRegistry.Root;
 			start.EnvironmentVariables.Remove("DISPLAY");
 			foreach (var pair in environment ?? new Dictionary<string, string>())
 			{
@@ -63,9 +67,9 @@ namespace BackEnd.Tests.Programs
 		}
 
 		/// <summary>Waits for what programs started without being awaited do.</summary>
-		public static bool WaitFor(Func<bool> done)
+		public static bool WaitFor(Func<bool> done, int seconds = 20)
 		{
-			for (int i = 0; i < 200 && !done(); i++)
+			for (int i = 0; i < seconds * 10 && !done(); i++)
 				Thread.Sleep(100);
 			return done();
 		}
