@@ -36,158 +36,158 @@ namespace MiviTra.Common {
 	/// </summary>
 	internal static class CommonMetaDataColumnNames {
 //{{{ ODBC metadata column names
-		internal static readonly string CatalogName = "CATALOG_NAME";
-		internal static readonly string Description = "DESCRIPTION";
+		internal const string CatalogName = "CATALOG_NAME";
+		internal const string Description = "DESCRIPTION";
 		/// <summary>
 		/// Constraint, privilege and referential-constraint columns each carry a catalog, schema
 		/// and name triple. Keep the three consistent when adding a constraint-related column.
 		/// </summary>
-		internal static readonly string ConstraintCatalog = "CONSTRAINT_CATALOG";
-		internal static readonly string ConstraintSchema = "CONSTRAINT_SCHEMA";
-		internal static readonly string ConstraintName = "CONSTRAINT_NAME";
-		internal static readonly string CheckClause = "CHECK_CLAUSE";
-		internal static readonly string Grantor = "GRANTOR";
-		internal static readonly string Grantee = "GRANTEE";
-		internal static readonly string ColumnName = "COLUMN_NAME";
-		internal static readonly string PrivilegeType = "PRIVILEGE_TYPE";
-		internal static readonly string IsGrantable = "IS_GRANTABLE";
-		internal static readonly string OrdinalPosition = "ORDINAL_POSITION";
+		internal const string ConstraintCatalog = "CONSTRAINT_CATALOG";
+		internal const string ConstraintSchema = "CONSTRAINT_SCHEMA";
+		internal const string ConstraintName = "CONSTRAINT_NAME";
+		internal const string CheckClause = "CHECK_CLAUSE";
+		internal const string Grantor = "GRANTOR";
+		internal const string Grantee = "GRANTEE";
+		internal const string ColumnName = "COLUMN_NAME";
+		internal const string PrivilegeType = "PRIVILEGE_TYPE";
+		internal const string IsGrantable = "IS_GRANTABLE";
+		internal const string OrdinalPosition = "ORDINAL_POSITION";
 		/// <summary>
 		/// COLUMN_HASDEFAULT is a flag, while COLUMN_DEFAULT holds the default text.
 		/// PARAMETER_HASDEFAULT and PARAMETER_DEFAULT follow the same split.
 		/// </summary>
-		internal static readonly string ColumnHasDefault = "COLUMN_HASDEFAULT";
-		internal static readonly string ColumnDefault = "COLUMN_DEFAULT";
-		internal static readonly string IsNullable = "IS_NULLABLE";
-		internal static readonly string DataType = "DATA_TYPE";
-		internal static readonly string CharacterMaximumLength = "CHARACTER_MAXIMUM_LENGTH";
-		internal static readonly string CharacterOctetLength = "CHARACTER_OCTET_LENGTH";
-		internal static readonly string NumericPrecision = "NUMERIC_PRECISION";
-		internal static readonly string NumericPrecisionRadix = "NUMERIC_PRECISION_RADIX";
-		internal static readonly string NumericScale = "NUMERIC_SCALE";
-		internal static readonly string DatetimePrecision = "DATETIME_PRECISION";
-		internal static readonly string CharacterSetCatalog = "CHARACTER_SET_CATALOG";
-		internal static readonly string CharacterSetSchema = "CHARACTER_SET_SCHEMA";
-		internal static readonly string CharacterSetName = "CHARACTER_SET_NAME";
-		internal static readonly string CollationCatalog = "COLLATION_CATALOG";
-		internal static readonly string CollationSchema = "COLLATION_SCHEMA";
-		internal static readonly string CollationName = "COLLATION_NAME";
-		internal static readonly string SpecificCatalog = "SPECIFIC_CATALOG";
-		internal static readonly string SpecificSchema = "SPECIFIC_SCHEMA";
-		internal static readonly string SpecificName = "SPECIFIC_NAME";
-		internal static readonly string ParameterMode = "PARAMETER_MODE";
-		internal static readonly string IsResult = "IS_RESULT";
-		internal static readonly string AsLocator = "AS_LOCATOR";
-		internal static readonly string ParameterName = "PARAMETER_NAME";
+		internal const string ColumnHasDefault = "COLUMN_HASDEFAULT";
+		internal const string ColumnDefault = "COLUMN_DEFAULT";
+		internal const string IsNullable = "IS_NULLABLE";
+		internal const string DataType = "DATA_TYPE";
+		internal const string CharacterMaximumLength = "CHARACTER_MAXIMUM_LENGTH";
+		internal const string CharacterOctetLength = "CHARACTER_OCTET_LENGTH";
+		internal const string NumericPrecision = "NUMERIC_PRECISION";
+		internal const string NumericPrecisionRadix = "NUMERIC_PRECISION_RADIX";
+		internal const string NumericScale = "NUMERIC_SCALE";
+		internal const string DatetimePrecision = "DATETIME_PRECISION";
+		internal const string CharacterSetCatalog = "CHARACTER_SET_CATALOG";
+		internal const string CharacterSetSchema = "CHARACTER_SET_SCHEMA";
+		internal const string CharacterSetName = "CHARACTER_SET_NAME";
+		internal const string CollationCatalog = "COLLATION_CATALOG";
+		internal const string CollationSchema = "COLLATION_SCHEMA";
+		internal const string CollationName = "COLLATION_NAME";
+		internal const string SpecificCatalog = "SPECIFIC_CATALOG";
+		internal const string SpecificSchema = "SPECIFIC_SCHEMA";
+		internal const string SpecificName = "SPECIFIC_NAME";
+		internal const string ParameterMode = "PARAMETER_MODE";
+		internal const string IsResult = "IS_RESULT";
+		internal const string AsLocator = "AS_LOCATOR";
+		internal const string ParameterName = "PARAMETER_NAME";
 		/// <summary>
 		/// UNIQUE_CONSTRAINT_* columns name the constraint a referential constraint points at, as
 		/// distinct from its own CONSTRAINT_* names.
 		/// </summary>
-		internal static readonly string UniqueConstraintCatalog = "UNIQUE_CONSTRAINT_CATALOG"; 
-		internal static readonly string UniqueConstraintSchema = "UNIQUE_CONSTRAINT_SCHEMA";
-		internal static readonly string UniqueConstraintName = "UNIQUE_CONSTRAINT_NAME";
-		internal static readonly string MatchOption = "MATCH_OPTION";
-		internal static readonly string UpdateRule = "UPDATE_RULE";
-		internal static readonly string DeleteRule = "DELETE_RULE";
-		internal static readonly string RoutineCatalog = "ROUTINE_CATALOG";
-		internal static readonly string RoutineSchema = "ROUTINE_SCHEMA";
-		internal static readonly string RoutineName = "ROUTINE_NAME";
-		internal static readonly string RoutineType = "ROUTINE_TYPE";
-		internal static readonly string RoutineBody = "ROUTINE_BODY";
-		internal static readonly string RoutineDefinition = "ROUTINE_DEFINITION";
-		internal static readonly string IsDeterministic = "IS_DETERMINISTIC";
-		internal static readonly string SqlDataAccess = "SQL_DATA_ACCESS";
-		internal static readonly string IsNullCall = "IS_NULL_CALL";
-		internal static readonly string SchemaLevelRoutine = "SCHEMA_LEVEL_ROUTINE";
-		internal static readonly string MaxDynamicResultSets = "MAX_DYNAMIC_RESULT_SETS";
-		internal static readonly string IsUserDefinedCast = "IS_USER_DEFINED_CAST";
-		internal static readonly string IsImplicitlyInvocable = "IS_IMPLICITLY_INVOCABLE";
+		internal const string UniqueConstraintCatalog = "UNIQUE_CONSTRAINT_CATALOG"; 
+		internal const string UniqueConstraintSchema = "UNIQUE_CONSTRAINT_SCHEMA";
+		internal const string UniqueConstraintName = "UNIQUE_CONSTRAINT_NAME";
+		internal const string MatchOption = "MATCH_OPTION";
+		internal const string UpdateRule = "UPDATE_RULE";
+		internal const string DeleteRule = "DELETE_RULE";
+		internal const string RoutineCatalog = "ROUTINE_CATALOG";
+		internal const string RoutineSchema = "ROUTINE_SCHEMA";
+		internal const string RoutineName = "ROUTINE_NAME";
+		internal const string RoutineType = "ROUTINE_TYPE";
+		internal const string RoutineBody = "ROUTINE_BODY";
+		internal const string RoutineDefinition = "ROUTINE_DEFINITION";
+		internal const string IsDeterministic = "IS_DETERMINISTIC";
+		internal const string SqlDataAccess = "SQL_DATA_ACCESS";
+		internal const string IsNullCall = "IS_NULL_CALL";
+		internal const string SchemaLevelRoutine = "SCHEMA_LEVEL_ROUTINE";
+		internal const string MaxDynamicResultSets = "MAX_DYNAMIC_RESULT_SETS";
+		internal const string IsUserDefinedCast = "IS_USER_DEFINED_CAST";
+		internal const string IsImplicitlyInvocable = "IS_IMPLICITLY_INVOCABLE";
 		/// <summary>
 		/// CREATED/LAST_ALTERED and DATE_CREATED/DATE_MODIFIED are separate column names that
 		/// cannot be swapped for each other.
 		/// </summary>
-		internal static readonly string Created = "CREATED";
-		internal static readonly string LastAltered = "LAST_ALTERED";
-		internal static readonly string DefaultCharacterSetCatalog = "DEFAULT_CHARACTER_SET_CATALOG";
-		internal static readonly string DefaultCharacterSetSchema = "DEFAULT_CHARACTER_SET_SCHEMA";
-		internal static readonly string DefaultCharacterSetName = "DEFAULT_CHARACTER_SET_NAME";
-		internal static readonly string ConstraintType = "CONSTRAINT_TYPE";
-		internal static readonly string IsDeferrable = "IS_DEFERRABLE";
-		internal static readonly string InitiallyDeferred = "INITIALLY_DEFERRED";
-		internal static readonly string ViewDefinition = "VIEW_DEFINITION";
-		internal static readonly string CheckOption = "CHECK_OPTION";
+		internal const string Created = "CREATED";
+		internal const string LastAltered = "LAST_ALTERED";
+		internal const string DefaultCharacterSetCatalog = "DEFAULT_CHARACTER_SET_CATALOG";
+		internal const string DefaultCharacterSetSchema = "DEFAULT_CHARACTER_SET_SCHEMA";
+		internal const string DefaultCharacterSetName = "DEFAULT_CHARACTER_SET_NAME";
+		internal const string ConstraintType = "CONSTRAINT_TYPE";
+		internal const string IsDeferrable = "IS_DEFERRABLE";
+		internal const string InitiallyDeferred = "INITIALLY_DEFERRED";
+		internal const string ViewDefinition = "VIEW_DEFINITION";
+		internal const string CheckOption = "CHECK_OPTION";
 		/// <summary>
 		/// Same member name as CommonVSMetaDataColumnNames.IsUpdatable, but the text differs
 		/// ("IS_UPDATABLE" against "IsUpdatable").
 		/// </summary>
-		internal static readonly string IsUpdatable = "IS_UPDATABLE";
-		internal static readonly string TableCatalog = "TABLE_CATALOG";
-		internal static readonly string TableSchema = "TABLE_SCHEMA";
-		internal static readonly string TableName = "TABLE_NAME";
-		internal static readonly string TableType = "TABLE_TYPE";
+		internal const string IsUpdatable = "IS_UPDATABLE";
+		internal const string TableCatalog = "TABLE_CATALOG";
+		internal const string TableSchema = "TABLE_SCHEMA";
+		internal const string TableName = "TABLE_NAME";
+		internal const string TableType = "TABLE_TYPE";
 		/// <summary>
 		/// The PK_ and FK_ groups mirror each other: catalog, schema, table and column for each
 		/// side of a foreign key.
 		/// </summary>
-		internal static readonly string PkTableCatalog = "PK_TABLE_CATALOG";
-		internal static readonly string PkTableSchema = "PK_TABLE_SCHEMA";
-		internal static readonly string PkTableName = "PK_TABLE_NAME";
-		internal static readonly string PkColumnName = "PK_COLUMN_NAME";
-		internal static readonly string FkTableCatalog = "FK_TABLE_CATALOG";
-		internal static readonly string FkTableSchema = "FK_TABLE_SCHEMA";
-		internal static readonly string FkTableName = "FK_TABLE_NAME";
-		internal static readonly string FkColumnName = "FK_COLUMN_NAME";
+		internal const string PkTableCatalog = "PK_TABLE_CATALOG";
+		internal const string PkTableSchema = "PK_TABLE_SCHEMA";
+		internal const string PkTableName = "PK_TABLE_NAME";
+		internal const string PkColumnName = "PK_COLUMN_NAME";
+		internal const string FkTableCatalog = "FK_TABLE_CATALOG";
+		internal const string FkTableSchema = "FK_TABLE_SCHEMA";
+		internal const string FkTableName = "FK_TABLE_NAME";
+		internal const string FkColumnName = "FK_COLUMN_NAME";
 		/// <summary>
 		/// Differs from CommonVSMetaDataColumnNames.Ordinal only in case ("ORDINAL" against
 		/// "Ordinal"). Name lookups that ignore case could confuse the two.
 		/// </summary>
-		internal static readonly string Ordinal = "ORDINAL";
-		internal static readonly string PkName = "PK_NAME";
-		internal static readonly string FkName = "FK_NAME";
-		internal static readonly string Deferrability = "DEFERRABILITY";
-		internal static readonly string IndexCatalog = "INDEX_CATALOG";
-		internal static readonly string IndexSchema = "INDEX_SCHEMA";
-		internal static readonly string IndexName = "INDEX_NAME";
-		internal static readonly string PrimaryKey = "PRIMARY_KEY";
-		internal static readonly string Unique = "UNIQUE";
-		internal static readonly string Clustered = "CLUSTERED";
+		internal const string Ordinal = "ORDINAL";
+		internal const string PkName = "PK_NAME";
+		internal const string FkName = "FK_NAME";
+		internal const string Deferrability = "DEFERRABILITY";
+		internal const string IndexCatalog = "INDEX_CATALOG";
+		internal const string IndexSchema = "INDEX_SCHEMA";
+		internal const string IndexName = "INDEX_NAME";
+		internal const string PrimaryKey = "PRIMARY_KEY";
+		internal const string Unique = "UNIQUE";
+		internal const string Clustered = "CLUSTERED";
 		/// <summary>
 		/// Likewise differs from CommonVSMetaDataColumnNames.Type only in case.
 		/// </summary>
-		internal static readonly string Type = "TYPE";
-		internal static readonly string FillFactor = "FILL_FACTOR";
-		internal static readonly string InitialSize = "INITIAL_SIZE";
-		internal static readonly string Nulls = "NULLS";
-		internal static readonly string SortBookmarks = "SORT_BOOKMARKS";
-		internal static readonly string AutoUpdate = "AUTO_UPDATE";
-		internal static readonly string NullCollation = "NULL_COLLATION";
-		internal static readonly string Collation = "COLLATION";
-		internal static readonly string Cardinality = "CARDINALITY";
-		internal static readonly string Pages = "PAGES";
-		internal static readonly string FilterCondition = "FILTER_CONDITION";
-		internal static readonly string Integrated = "INTEGRATED";
+		internal const string Type = "TYPE";
+		internal const string FillFactor = "FILL_FACTOR";
+		internal const string InitialSize = "INITIAL_SIZE";
+		internal const string Nulls = "NULLS";
+		internal const string SortBookmarks = "SORT_BOOKMARKS";
+		internal const string AutoUpdate = "AUTO_UPDATE";
+		internal const string NullCollation = "NULL_COLLATION";
+		internal const string Collation = "COLLATION";
+		internal const string Cardinality = "CARDINALITY";
+		internal const string Pages = "PAGES";
+		internal const string FilterCondition = "FILTER_CONDITION";
+		internal const string Integrated = "INTEGRATED";
 		/// <summary>
 		/// PROCEDURE_* and ROUTINE_* are separate families. A value from one cannot be read through
 		/// a name from the other.
 		/// </summary>
-		internal static readonly string ProcedureCatalog = "PROCEDURE_CATALOG";
-		internal static readonly string ProcedureSchema = "PROCEDURE_SCHEMA";
-		internal static readonly string ProcedureName = "PROCEDURE_NAME";
-		internal static readonly string ParameterType = "PARAMETER_TYPE"; 
-		internal static readonly string ProcedureType = "PROCEDURE_TYPE";
-		internal static readonly string ProcedureDefinition = "PROCEDURE_DEFINITION";
-		internal static readonly string ParameterHasDefault = "PARAMETER_HASDEFAULT";
-		internal static readonly string ParameterDefault = "PARAMETER_DEFAULT";
-		internal static readonly string DateCreated = "DATE_CREATED";
-		internal static readonly string DateModified = "DATE_MODIFIED";
-		internal static readonly string SchemaName = "SCHEMA_NAME";
-		internal static readonly string SchemaOwner = "SCHEMA_OWNER";
+		internal const string ProcedureCatalog = "PROCEDURE_CATALOG";
+		internal const string ProcedureSchema = "PROCEDURE_SCHEMA";
+		internal const string ProcedureName = "PROCEDURE_NAME";
+		internal const string ParameterType = "PARAMETER_TYPE"; 
+		internal const string ProcedureType = "PROCEDURE_TYPE";
+		internal const string ProcedureDefinition = "PROCEDURE_DEFINITION";
+		internal const string ParameterHasDefault = "PARAMETER_HASDEFAULT";
+		internal const string ParameterDefault = "PARAMETER_DEFAULT";
+		internal const string DateCreated = "DATE_CREATED";
+		internal const string DateModified = "DATE_MODIFIED";
+		internal const string SchemaName = "SCHEMA_NAME";
+		internal const string SchemaOwner = "SCHEMA_OWNER";
 //}}}
 
 //{{{ ADO.NET metadata column names
-		internal static readonly string ProviderDefinedType = "PROVIDER_DEFINED_TYPE";
- 		internal static readonly string ProviderGenericType = "PROVIDER_GENERIC_TYPE";
- 		internal static readonly string NativeDataType = "NATIVE_DATA_TYPE";
+		internal const string ProviderDefinedType = "PROVIDER_DEFINED_TYPE";
+ 		internal const string ProviderGenericType = "PROVIDER_GENERIC_TYPE";
+ 		internal const string NativeDataType = "NATIVE_DATA_TYPE";
 //}}}
 	}
 
