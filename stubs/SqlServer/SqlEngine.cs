@@ -65,7 +65,8 @@ namespace Stubs.SqlServer
 			transactionCount = 0;
 			using (var cmd = db.CreateCommand())
 			{
-				cmd.CommandText = "CREATE TABLE IF NOT EXISTS __procedures (name TEXT PRIMARY KEY COLLATE NOCASE, definition TEXT)";
+				// Foreign keys hold, as in SQL Server.
+				cmd.CommandText = "PRAGMA foreign_keys = ON; CREATE TABLE IF NOT EXISTS __procedures (name TEXT PRIMARY KEY COLLATE NOCASE, definition TEXT)";
 				cmd.ExecuteNonQuery();
 			}
 			string old = Database ?? "master";
