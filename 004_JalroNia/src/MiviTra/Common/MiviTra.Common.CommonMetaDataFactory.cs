@@ -69,8 +69,9 @@ namespace MiviTra.Common {
             // whatever the thread culture of the calling application.
             m_metaDataCollectionsDataSet.Locale = CultureInfo.InvariantCulture;
 
-            // Read the string resource into the DataSet.
-            Stream  streamResource = Assembly.GetExecutingAssembly().GetManifestResourceStream(metaDataXmlResourceName);
+            // Read the string resource into the DataSet. It is embedded in the provider, the
+            // assembly of the derived factory.
+            Stream  streamResource = GetType().Assembly.GetManifestResourceStream(metaDataXmlResourceName);
             // The resource must hold the schema inline, since every table and column looked up
             // below is fetched by name and comes back null if the XML did not define it.
             m_metaDataCollectionsDataSet.ReadXml(streamResource);
