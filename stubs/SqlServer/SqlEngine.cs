@@ -308,7 +308,15 @@ namespace Stubs.SqlServer
 			SqlToken second = st.Count > 1 ? st[1] : null;
 			if (first == "SET" && second != null && second.Kind == SqlToken.Kinds.Variable)
 			{
-				Assign(second.Text, Evaluate(st.GetRange(3, st.Count - 3)));
+				var value = st.GetRange(3, st.Count - 3);
+				if (st[2].Text.Length == 2)
+				{
+					// SET @v += x: @v + (x)
+					value.Insert(0, new SqlToken(SqlToken.Kinds.Symbol, "("));
+					value.InsertRange(0, new[] { second, new SqlToken(SqlToken.Kinds.Symbol, st[2].Text.Substring(0, 1)) });
+					value.Add(new SqlToken(SqlToken.Kinds.Symbol, ")"));
+				}
+				Assign(second.Text, Evaluate(value));
 			}
 			else if (first == "SET" || first == "GRANT" || first == "DENY" || first == "REVOKE" || first == "SAVE"
 				|| (first == "ALTER" && st.Any(x => x.Is("CONSTRAINT"))))
