@@ -5,7 +5,6 @@ namespace Database.Common
     using System;
     using System.Diagnostics;
     using System.Reflection;
-    using MiviTra.Common;
 
     #endregion
 
@@ -72,7 +71,7 @@ namespace Database.Common
                         }
 			    } catch (InvalidOperationException ex) {
                     // This environment cannot access the category - trace and ignore it.
-                    CommonTrace.TraceExceptionWithoutRethrow(ex);
+                    TraceLogger.TraceSwallowed(ex);
                 }
             }
 

@@ -169,7 +169,7 @@ namespace Database.Common
 			if (obj is byte[])
 			{
 				byte[] array = (byte[])obj;
-				return "0x" + DataUtilities.ToHex(array, array.Length);
+				return "0x" + MiviTra.Utility.UtilDataConversions.bytesToString(array, array.Length);
 			}
 			if (obj is DateTime)
 			{

@@ -9,7 +9,6 @@ using System.Threading;
 using System.Security.Permissions;
 using System.Security;
 using CommonStrings = JalroNia.Common.CommonStrings;
-using MiviTra.Common;
 
 namespace Database.Common {
 	using System.Diagnostics.CodeAnalysis;
@@ -18,7 +17,7 @@ namespace Database.Common {
 
 	/// <summary>
 	/// Central factory for the exceptions this driver raises. Every helper builds the exception,
-	/// hands it to CommonTrace.TraceException and returns it without throwing, so callers write "throw
+	/// hands it to TraceLogger.TraceError and returns it without throwing, so callers write "throw
 	/// ExceptionFactory.CreateX()" and the stack trace starts at the caller.
 	/// </summary>
 	internal class ExceptionFactory {
@@ -88,7 +87,7 @@ namespace Database.Common {
 			}
 			// Traced before returning so the exception is recorded even when the caller does not
 			// throw it.
-			CommonTrace.TraceException(exception);
+			TraceLogger.TraceError(exception);
 			return exception;
 		}
 
@@ -187,13 +186,13 @@ namespace Database.Common {
 
 		internal static NotSupportedException CreateNotSupported() {
 			NotSupportedException e = new NotSupportedException();
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
 		protected static NotSupportedException CreateNotSupportedWithMessage(string message) {
 			NotSupportedException e = new NotSupportedException(message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
@@ -203,7 +202,7 @@ namespace Database.Common {
 			// re_args; that exception is thrown here and is not traced.
 			string message = string.Format(re_errorMessage, re_args);
 			NotSupportedException e = new NotSupportedException(message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 		#endregion
@@ -212,13 +211,13 @@ namespace Database.Common {
 
 		internal static ArgumentException CreateArgument() {
 			ArgumentException e = new ArgumentException();
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
 		protected static ArgumentException CreateArgumentWithMessage(string message) {
 			ArgumentException e = new ArgumentException(message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
@@ -227,7 +226,7 @@ namespace Database.Common {
 			string message = string.Format(re_errorMessage, re_args);
 
 			ArgumentException e = new ArgumentException(message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
@@ -238,7 +237,7 @@ namespace Database.Common {
 			string message = string.Format(re_errorMessage, value);
 
 			ArgumentException e = new ArgumentException(message, inner);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 
 		}
@@ -248,7 +247,7 @@ namespace Database.Common {
 
 		internal static NullReferenceException CreateNullReference() {
 			NullReferenceException e = new NullReferenceException();
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 		#endregion
@@ -257,7 +256,7 @@ namespace Database.Common {
 
 		internal static OverflowException CreateOverflow() {
 			OverflowException e = new OverflowException();
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 		#endregion
@@ -266,7 +265,7 @@ namespace Database.Common {
 
 		internal static ArgumentNullException CreateArgumentNull() {
 			ArgumentNullException e = new ArgumentNullException();
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
@@ -274,14 +273,14 @@ namespace Database.Common {
 			// This single-string constructor treats the text as the parameter name, not as a
 			// message.
 			ArgumentNullException e = new ArgumentNullException(parameterName);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
 		protected static ArgumentNullException CreateArgumentNullWithParam(string parameterName,
 															string message) {
 			ArgumentNullException e = new ArgumentNullException(parameterName, message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
@@ -290,7 +289,7 @@ namespace Database.Common {
 															params object[] re_args) {
 			string message = string.Format(re_errorMessage, re_args);
 			ArgumentNullException e = new ArgumentNullException(parameterName, message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 		#endregion
@@ -299,7 +298,7 @@ namespace Database.Common {
 
 		internal static InvalidCastException CreateInvalidCast() {
 			InvalidCastException e = new InvalidCastException();
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
@@ -307,7 +306,7 @@ namespace Database.Common {
 																		 params object[] re_args) {
 			string message = string.Format(re_errorMessage, re_args);
 			InvalidCastException e = new InvalidCastException(message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 		#endregion
@@ -316,13 +315,13 @@ namespace Database.Common {
 
 		internal static InvalidOperationException CreateInvalidOperation() {
 			InvalidOperationException e = new InvalidOperationException();
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
 		protected static InvalidOperationException CreateInvalidOperationWithMessage(string message) {
 			InvalidOperationException e = new InvalidOperationException(message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
@@ -331,7 +330,7 @@ namespace Database.Common {
 			string message = string.Format(re_errorMessage, re_args);
 
 			InvalidOperationException e = new InvalidOperationException(message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
@@ -341,7 +340,7 @@ namespace Database.Common {
 			string message = string.Format(re_errorMessage, value);
 
 			InvalidOperationException e = new InvalidOperationException(message, inner);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
@@ -353,7 +352,7 @@ namespace Database.Common {
 			string message = string.Format(re_errorMessage, value1, value2);
 
 			InvalidOperationException e = new InvalidOperationException(message, inner);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 		#endregion
@@ -362,13 +361,13 @@ namespace Database.Common {
 
 		internal static IndexOutOfRangeException CreateIndexOutOfRange() {
 			IndexOutOfRangeException e = new IndexOutOfRangeException();
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
 		protected static IndexOutOfRangeException CreateIndexOutOfRangeWithMessage(string message) {
 			IndexOutOfRangeException e = new IndexOutOfRangeException(message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
@@ -377,7 +376,7 @@ namespace Database.Common {
 			string message = string.Format(re_errorMessage, re_args);
 
 			IndexOutOfRangeException e = new IndexOutOfRangeException(message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 		#endregion
@@ -387,14 +386,14 @@ namespace Database.Common {
 		[Obsolete("Use other overload with name of parameter", false)]
 		internal static ArgumentOutOfRangeException CreateArgumentOutOfRange() {
 			ArgumentOutOfRangeException e = new ArgumentOutOfRangeException();
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
 		internal static ArgumentOutOfRangeException CreateArgumentOutOfRangeWithMessage(string parameterName) {
 			// The string becomes ParamName, not the message text.
 			ArgumentOutOfRangeException e = new ArgumentOutOfRangeException(parameterName);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
@@ -405,7 +404,7 @@ namespace Database.Common {
 
 			// The parameter name and the formatted message are kept separately on the exception.
 			ArgumentOutOfRangeException e = new ArgumentOutOfRangeException(parameterName, message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 		#endregion
@@ -414,7 +413,7 @@ namespace Database.Common {
 		#region NoNullAllowedException
 		protected static NoNullAllowedException CreateNoNullAllowed(string message) {
 			NoNullAllowedException e = new NoNullAllowedException(message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 		#endregion
@@ -423,13 +422,13 @@ namespace Database.Common {
 
 		protected static OperationCanceledException CreateOperationCanceled(string message) {
 			OperationCanceledException e = new OperationCanceledException(message);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
 		protected static OperationCanceledException CreateOperationCanceledWithInner(string message, Exception innerException) {
 			OperationCanceledException e = new OperationCanceledException(message, innerException);
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 		#endregion
@@ -780,13 +779,13 @@ namespace Database.Common {
 		#region Missing generic exceptions
 		internal static FormatException CreateFormatException() {
 			FormatException e = new FormatException();
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 
 		internal static ArithmeticException CreateArithmeticException() {
 			ArithmeticException e = new ArithmeticException();
-			CommonTrace.TraceException(e);
+			TraceLogger.TraceError(e);
 			return e;
 		}
 		#endregion
