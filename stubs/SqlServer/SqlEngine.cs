@@ -345,7 +345,7 @@ namespace Stubs.SqlServer
 				Use(second.Text, response);
 				response.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
 			}
-			else if (first == "BEGIN")
+			else if (first == "BEGIN" && (second.Is("TRAN") || second.Is("TRANSACTION")))
 				Begin(response);
 			else if (first == "COMMIT")
 				Commit(response);
