@@ -50,11 +50,9 @@ namespace Stubs.SqlServer
 						Send(Execute(type, message));
 				}
 			}
-			catch (IOException)
+			catch (Exception)
 			{
-			}
-			catch (ObjectDisposedException)
-			{
+				// A connection that breaks or sends what cannot be read is closed; the server goes on.
 			}
 			finally
 			{
