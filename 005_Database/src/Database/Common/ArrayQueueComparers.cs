@@ -1,10 +1,12 @@
+using MiviTra.Common;
+
 namespace Database.Common
 {
     // Class displays the minimum first.
     internal class AscendingInserter : ListPool
     {
         // Constructor
-        internal AscendingInserter(ConnectionStringOptions options, WindowsUserId userId, ConnectionPool pool)
+        internal AscendingInserter(ConnectionStringOptions options, CommonIdentity userId, ConnectionPool pool)
           : base(options, userId, pool)
         { }
 
@@ -32,7 +34,7 @@ namespace Database.Common
     internal class AppendInserter : ListPool
     {
         // Constructor
-        internal AppendInserter(ConnectionStringOptions options, WindowsUserId userId, ConnectionPool pool)
+        internal AppendInserter(ConnectionStringOptions options, CommonIdentity userId, ConnectionPool pool)
             : base(options, userId, pool)
         { }
 
@@ -48,7 +50,7 @@ namespace Database.Common
     internal class PrependInserter : ListPool
     {
         // Constructor
-        internal PrependInserter(ConnectionStringOptions options, WindowsUserId userId, ConnectionPool pool)
+        internal PrependInserter(ConnectionStringOptions options, CommonIdentity userId, ConnectionPool pool)
             : base(options, userId, pool)
         { }
 
@@ -64,7 +66,7 @@ namespace Database.Common
     internal class DescendingInserter : ListPool
     {
         // Constructor
-        internal DescendingInserter(ConnectionStringOptions options, WindowsUserId userId, ConnectionPool pool)
+        internal DescendingInserter(ConnectionStringOptions options, CommonIdentity userId, ConnectionPool pool)
             : base(options, userId, pool)
         { }
 

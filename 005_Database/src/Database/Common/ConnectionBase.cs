@@ -119,15 +119,15 @@ namespace Database.Common {
                     if (weakReference.IsAlive) {
                         try {
                             DbDataReader dbDataReader = (DbDataReader)weakReference.Target;
-                            if (Tracer.yf > 0) {
-                                Tracer.j();
+                            if (TraceLogger.Level > 0) {
+                                TraceLogger.BeginSuppress();
                             }
                             dbDataReader.Close();
-                            if (Tracer.yf > 0) {
-                                Tracer.i();
+                            if (TraceLogger.Level > 0) {
+                                TraceLogger.EndSuppress();
                             }
                         } catch (Exception exception) {
-                            Tracer.b(exception);
+                            TraceLogger.TraceError(exception);
                         }
                     }
                     // The entry is removed whether its reader was alive, dead or threw on Close,
@@ -236,7 +236,7 @@ namespace Database.Common {
         private StatusTracker statusTracker;
         private static volatile int connectionCounter;
 
-        protected abstract ConnectionBase CreateConnection(ConnectionStringOptions options, WindowsUserId userId, int connectionId);
+        protected abstract ConnectionBase CreateConnection(ConnectionStringOptions options, CommonIdentity userId, int connectionId);
 
         internal abstract ConnectionStringOptions GetSettings();
 
@@ -252,7 +252,7 @@ namespace Database.Common {
             this.pruneTimer = new System.Threading.Timer(new System.Threading.TimerCallback(this.OnPruneTimer), null, TimeSpan.FromSeconds(10.0), TimeSpan.FromSeconds(10.0));
         }
 
-        internal ConnectionBase AcquireConnection(ConnectionStringOptions connectionString, WindowsUserId userId) {
+        internal ConnectionBase AcquireConnection(ConnectionStringOptions connectionString, CommonIdentity userId) {
             // The increment is not atomic even though the field is volatile, so concurrent callers
             // can receive the same connection id.
             ConnectionBase result = this.CreateConnection(connectionString, userId, connectionCounter = connectionCounter + 1);
@@ -301,7 +301,7 @@ namespace Database.Common {
         /// Pool lookup and creation happen under one lock on the list, so two callers with matching
         /// options and user cannot both add a pool. The first pool that matches wins.
         /// </summary>
-        private PoolBase GetOrCreatePool(ConnectionStringOptions options, WindowsUserId userId) {
+        private PoolBase GetOrCreatePool(ConnectionStringOptions options, CommonIdentity userId) {
             lock (this.pools) {
                 foreach (PoolBase current in this.pools) {
                     if (current.MatchesOwnerAndKey(options, userId)) {

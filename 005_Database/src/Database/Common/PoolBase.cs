@@ -5,6 +5,7 @@ using System.Security.Principal;
 using System.Transactions;
 using System.Net.Sockets;
 using System.Data.SqlTypes;
+using MiviTra.Common;
 
 
 namespace Database.Common
@@ -18,7 +19,7 @@ namespace Database.Common
         protected bool IsClosed;
 
         protected readonly ConnectionStringOptions Owner;
-        protected readonly WindowsUserId Key;
+        protected readonly CommonIdentity Key;
         protected readonly ConnectionPool Connection;
 
         protected readonly CommonCounters Counters;
@@ -40,7 +41,7 @@ namespace Database.Common
         /// True only when this pool was built for the very same options object (reference identity,
         /// not equal values) and the key compares equal.
         /// </summary>
-        internal bool MatchesOwnerAndKey(ConnectionStringOptions options, WindowsUserId key)
+        internal bool MatchesOwnerAndKey(ConnectionStringOptions options, CommonIdentity key)
         {
             if (object.ReferenceEquals(Owner, options) && key.Equals(Key))
             {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
+using MiviTra.Common;
 
 namespace Database.Common
 {
@@ -38,8 +39,8 @@ namespace Database.Common
             if (securityAssembly == null)
             {
                 // The helper assembly is asked for at the same version as the assembly that
-                // defines WindowsUserId, so the two must ship at matching versions.
-                string version = WindowsUserId.Anonymous.GetType().Assembly.GetName().Version.ToString();
+                // defines CommonIdentity, so the two must ship at matching versions.
+                string version = CommonIdentity.NoIdentity.GetType().Assembly.GetName().Version.ToString();
                 string fullName = string.Format(CultureInfo.InvariantCulture,
                     "{0}, Version={1}, Culture=neutral, PublicKeyToken={2}",
                     AssemblyName, version, PublicKeyToken);
@@ -57,10 +58,10 @@ namespace Database.Common
                 {
                     throw ExceptionFactory.CreateHelperNotFound(AssemblyName, version);
                 }
-                if (Tracer.yf > 0)
+                if (TraceLogger.Level > 0)
                 {
-                    Tracer.b("Loaded: " + securityAssembly.FullName, new object[0]);
-                    Tracer.b("", new object[0]);
+                    TraceLogger.WriteTrace("Loaded: " + securityAssembly.FullName, new object[0]);
+                    TraceLogger.WriteTrace("", new object[0]);
                 }
             }
             return securityAssembly;
@@ -223,17 +224,17 @@ namespace Database.Common
         internal static object LoadInstance(string assemblyName, string publicKeyToken, string typeName)
         {
             Assembly assembly = null;
-            string version = WindowsUserId.Anonymous.GetType().Assembly.GetName().Version.ToString();
+            string version = CommonIdentity.NoIdentity.GetType().Assembly.GetName().Version.ToString();
             string fullName = string.Format(CultureInfo.InvariantCulture,
                 "{0}, Version={1}, Culture=neutral, PublicKeyToken={2}",
                 assemblyName, version, publicKeyToken);
             try
             {
                 assembly = Assembly.Load(fullName);
-                if (Tracer.yf > 0)
+                if (TraceLogger.Level > 0)
                 {
-                    Tracer.b("Loaded: " + assembly.FullName, new object[0]);
-                    Tracer.b("", new object[0]);
+                    TraceLogger.WriteTrace("Loaded: " + assembly.FullName, new object[0]);
+                    TraceLogger.WriteTrace("", new object[0]);
                 }
             }
             catch (Exception e)

@@ -6,6 +6,7 @@ namespace Data.Oracle.Wire
 	using global::System.Security.Cryptography;
 	using global::System.Text;
 	using global::MiviTra.Common;
+	using global::Database.Common;
 	using global::Data.Oracle;
 	using global::Data.Oracle.Wire;
 
