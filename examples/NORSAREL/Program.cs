@@ -37,31 +37,37 @@ static class Program
 		listener.Stop();
 		Process smtp = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:" + smtpPort + " -c aiosmtpd.handlers.Mailbox " + Path.Combine(work, "mail")) { UseShellExecute = false });
 		int exitCode;
-		using (var sql = new SqlServerStandIn(work))
+		try
 		{
-			int port = sql.Start();
-			string bugs = "Data Source=127.0.0.1," + port + ";Initial Catalog=BuggerAll;User ID=sa;Password=x";
-			string mv8 = "Data Source=127.0.0.1," + port + ";Initial Catalog=MV8;User ID=sa;Password=x";
-			CreateDatabase(bugs, "BuggerAll.sql");
-			CreateDatabase(mv8, "MV8.sql");
-
-			Configuration cfg = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-			var settings = (ClientSettingsSection)cfg.GetSection("applicationSettings/NORSAREL.Business.Bugs.Properties.Settings");
-			settings.Settings.Get("BuggerAllConnectionString").Value.ValueXml.InnerText = bugs;
-			settings.SectionInformation.ForceSave = true;
-			cfg.ConnectionStrings.ConnectionStrings["MV8"].ConnectionString = mv8;
-			((SmtpSection)cfg.GetSection("system.net/mailSettings/smtp")).Network.Port = smtpPort;
-			cfg.Save(ConfigurationSaveMode.Modified);
-
-			using (Process site = Process.Start(new ProcessStartInfo(Assembly.GetEntryAssembly().Location, "site " + work) { UseShellExecute = false }))
+			using (var sql = new SqlServerStandIn(work))
 			{
-				site.WaitForExit();
-				exitCode = site.ExitCode;
+				int port = sql.Start();
+				string bugs = "Data Source=127.0.0.1," + port + ";Initial Catalog=BuggerAll;User ID=sa;Password=x";
+				string mv8 = "Data Source=127.0.0.1," + port + ";Initial Catalog=MV8;User ID=sa;Password=x";
+				CreateDatabase(bugs, "BuggerAll.sql");
+				CreateDatabase(mv8, "MV8.sql");
+
+				Configuration cfg = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+				var settings = (ClientSettingsSection)cfg.GetSection("applicationSettings/NORSAREL.Business.Bugs.Properties.Settings");
+				settings.Settings.Get("BuggerAllConnectionString").Value.ValueXml.InnerText = bugs;
+				settings.SectionInformation.ForceSave = true;
+				cfg.ConnectionStrings.ConnectionStrings["MV8"].ConnectionString = mv8;
+				((SmtpSection)cfg.GetSection("system.net/mailSettings/smtp")).Network.Port = smtpPort;
+				cfg.Save(ConfigurationSaveMode.Modified);
+
+				using (Process site = Process.Start(new ProcessStartInfo(Assembly.GetEntryAssembly().Location, "site " + work) { UseShellExecute = false }))
+				{
+					site.WaitForExit();
+					exitCode = site.ExitCode;
+				}
 			}
 		}
-		smtp.Kill();
-		smtp.WaitForExit();
-		Directory.Delete(work, true);
+		finally
+		{
+			smtp.Kill();
+			smtp.WaitForExit();
+			Directory.Delete(work, true);
+		}
 		return exitCode;
 	}
 
