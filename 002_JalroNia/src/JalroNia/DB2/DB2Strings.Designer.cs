@@ -9,8 +9,6 @@ namespace JalroNia.DB2
 	// with the /str option, or rebuild your VS project.
 	internal partial class DB2Strings
 	{
-		private static global::System.Globalization.CultureInfo resourceCulture;
-
 		internal static string QASE00221
 		{
 			get

@@ -2,7 +2,6 @@ namespace JalroNia.DB2.DRDA
 {
 	internal partial class CodecUtil : DrdaConstants
 	{
-		private static int[] Codes;
 
 		/// <summary>
 		/// Names a standard SQL statement kind from its numeric function code, for diagnostics.

@@ -5,20 +5,6 @@ namespace JalroNia.DB2.DRDA
 
 	internal partial class CodecUtil : DrdaConstants
 	{
-		private static int[] IntTableJ;
-		private static int[] Flags;
-		private static int[] IntTableM;
-		private static int[] IntTableN;
-		private static int[] IntTableO;
-		private static long[] LongTableP;
-		private static long[] LongTableQ;
-		private static long[] LongTableR;
-		private static long[] Counters;
-		private static long[] Identifiers;
-		private static double[] DoubleTableU;
-		private static double[] DoubleTableV;
-		private static byte[] ByteTableW;
-		private static int[] Codes;
 
 		/// <summary>
 		/// Maps a two-byte code point to a fixed English name for diagnostics and error text. It

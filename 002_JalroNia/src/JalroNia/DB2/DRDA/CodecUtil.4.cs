@@ -7,26 +7,6 @@ namespace JalroNia.DB2.DRDA
 
 	internal partial class CodecUtil : DrdaConstants
 	{
-		private static int[]			IntTableJ;
-		private static int[]			IntTableK;
-		private static int[]			Flags;
-		private static int[]			IntTableM;
-		private static int[]			IntTableN;
-		private static int[]			IntTableO;
-		private static long[]			LongTableP;
-		private static long[]			LongTableQ;
-		private static long[]			LongTableR;
-		private static long[]			Counters;
-		private static long[]			Identifiers;
-		private static double[]			DoubleTableU;
-		private static double[]			DoubleTableV;
-		private static byte[]			ByteTableW;
-		private static int[]			Codes;
-		private static byte[]			ByteTableY;
-		private static byte[]			ByteTableZ;
-		private static byte[]			ByteTableAa;
-		private static uint[]			UIntTableAb;
-		private static string[]			Labels;
 
 		/// <summary>
 		/// Maps a code page number to a character set name. Several numbers share a name; for

@@ -10,30 +10,8 @@ namespace JalroNia.DB2.DRDA
 	internal partial class CodecUtil : DrdaConstants
 	{
 		// First, a table mapping each member of the DB2DbType enum to a string.
-		private static Hashtable CodePointNames = null;
 		// Second, a table mapping strings to members of the DB2DbType enum.
-		private static Hashtable TypeByName = null;
 
-		private static int[] IntTableJ;
-		private static int[] IntTableK;
-		private static int[] Flags;
-		private static int[] IntTableM;
-		private static int[] IntTableN;
-		private static int[] IntTableO;
-		private static long[] LongTableP;
-		private static long[] LongTableQ;
-		private static long[] LongTableR;
-		private static long[] Counters;
-		private static long[] Identifiers;
-		private static double[] DoubleTableU;
-		private static double[] DoubleTableV;
-		private static byte[] ByteTableW;
-		private static int[] Codes;
-		private static byte[] ByteTableY;
-		private static byte[] ByteTableZ;
-		private static byte[] ByteTableAa;
-		private static uint[] UIntTableAb;
-		private static string[] Labels;
 
 
 		// Returns the SQL name of a database type.

@@ -14,24 +14,6 @@ namespace JalroNia.DB2.DRDA
 		/// ByteTableZ, ByteTableAa, UIntTableAb and Labels are indexed by a 10-bit group (0..1023),
 		/// and the six int group tables by a group number (0..10).
 		/// </summary>
-		private static int[] IndexLengths;
-		private static int[] IntTableJ;
-		private static int[] IntTableK;
-		private static int[] Flags;
-		private static int[] IntTableM;
-		private static int[] IntTableN;
-		private static long[] LongTableP;
-		private static long[] LongTableQ;
-		private static long[] LongTableR;
-		private static double[] DoubleTableU;
-		private static double[] DoubleTableV;
-		private static byte[] ByteTableW;
-		private static int[] Codes;
-		private static byte[] ByteTableY;
-		private static byte[] ByteTableZ;
-		private static byte[] ByteTableAa;
-		private static uint[] UIntTableAb;
-		private static string[] Labels;
 
 		/// <summary>
 		/// Data Type Promotion Lengths based on MaxDataLength and DRDAPlatform

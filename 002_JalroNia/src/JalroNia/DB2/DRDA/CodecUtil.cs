@@ -1,6 +1,4 @@
 using JalroNia.DB2;
-using JalroNia.DB2.Common;
-using jalronia.smartdriver.exceptions;
 using System;
 using System.Collections;
 namespace JalroNia.DB2.DRDA {

@@ -1947,7 +1947,7 @@ namespace JalroNia.DB2.DRDA
 					null;
 				column.ColumnDb2DbType = DRDAUtil.DB2Type2DB2DbType(column.ColumnDb2Type, 
 					column.IsBinary, (int)len);
-				if(column.ColumnDb2DbType == DB2DbType.None) // bug 26337
+				if(column.ColumnDb2DbType == DB2DbType.Unknown) // bug 26337
 					column.ColumnDb2DbType = DB2DbType.VarChar;
 				column.NativeTypeName = DRDAUtil.DB2Type2SQLTypeName(column.ColumnDb2Type, 
 					column.IsBinary, (int)len);

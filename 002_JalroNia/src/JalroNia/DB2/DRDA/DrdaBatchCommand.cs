@@ -10,7 +10,7 @@ namespace JalroNia.DB2.DRDA
 		private int batchPosition;
 		internal bool isActive;
 		internal Dictionary<string, ErrorContext> NamedCursors;
-		internal DrdaBatchCommand(DB2Link session)
+		internal DrdaBatchCommand(ConnectionSession session)
 			: base(session, null, null)
 		{
 			Statements = new List<CommandSource>();

@@ -9,7 +9,7 @@ namespace JalroNia.DB2.DRDA
 		private const string revision = "$Revision:   1.24.4.0  $";
 
 		internal
-		DrdaCommandHandler(DB2Link link, ErrorContext errorContext)
+		DrdaCommandHandler(ConnectionSession link, ErrorContext errorContext)
 			: base (link, errorContext)
 		{
 		}

@@ -83,7 +83,7 @@ namespace JalroNia.DB2.DRDA
 				}
 			}
 		}
-		internal DrdaRequest(DB2Link session, ErrorContext context)
+		internal DrdaRequest(ConnectionSession session, ErrorContext context)
 			: base(session)
 		{
 			// Room for 84 large-object parameter indexes, matching the 84-descriptor group size

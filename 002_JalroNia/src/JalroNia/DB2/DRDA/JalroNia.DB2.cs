@@ -1476,7 +1476,7 @@ namespace JalroNia.DB2.DRDA
         private string serverClass;
 
         /// <summary> The security mechanism sent with the access security request. </summary>
-        private bh securityMechanism;
+        private DRDASecMec securityMechanism;
 
         internal byte[] Payload;
 
@@ -1561,12 +1561,12 @@ namespace JalroNia.DB2.DRDA
             // Only these mechanisms add a token section with the bytes from bl.c(). Other
             // mechanisms send just the mechanism and the name.
             switch (this.securityMechanism) {
-            case JalroNia.DB2.DRDA.bh.g:
-            case JalroNia.DB2.DRDA.bh.i:
-            case JalroNia.DB2.DRDA.bh.j:
-            case JalroNia.DB2.DRDA.bh.l:
-            case JalroNia.DB2.DRDA.bh.m:
-            case JalroNia.DB2.DRDA.bh.n:
+            case DRDASecMec.USRENCPWD:
+            case DRDASecMec.EUSRIDPWD:
+            case DRDASecMec.EUSRIDNWPWD:
+            case DRDASecMec.EUSRIDDTA:
+            case DRDASecMec.EUSRPWDDTA:
+            case DRDASecMec.EUSRNPWDDTA:
                 int tokenStart = this.Binder.BeginTypedSection((short)4572);
                 Binder.WriteBytes(this.Session.bl.c());
                 Binder.EndLongSection(tokenStart);
@@ -1630,7 +1630,7 @@ namespace JalroNia.DB2.DRDA
     {
         internal static string InterruptRevisionTag = "$Revision:   1.19.4.0  $";
 
-        internal InterruptCheckedRequest(DB2Link session)
+        internal InterruptCheckedRequest(ConnectionSession session)
             : base(session)
         {
         }
@@ -1680,7 +1680,7 @@ namespace JalroNia.DB2.DRDA
             // to Buffer.a. All other code points go to the base handler.
             if (code == 8720) {
                 this.Buffer.a((int)length);
-                throw DB2Exception.CreateReasonException(DB2ExceptionReason.InterruptTokenInvalid,
+                throw DB2Exception.CreateReasonException(DB2ExceptionReason.INTERRUPT_TOKEN_INVALID,
                     new string[] { DB2Strings.INTERRUPT_TOKEN_INVALID });
             }
 

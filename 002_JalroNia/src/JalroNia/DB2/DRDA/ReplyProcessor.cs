@@ -23,8 +23,8 @@ namespace JalroNia.DB2.DRDA
 		internal const short StateError = 4;
 
 		internal DrdaSession Session;
-		private DB2Link.ChangeHandler _stateChangeHandler;
-		internal DB2Link Owner;
+		private ConnectionSession.SessionEventHandler _stateChangeHandler;
+		internal ConnectionSession Owner;
 		private bool _isdeleted;
 		internal int ProtocolLevel;
 		internal bool HasResult;
@@ -73,7 +73,7 @@ namespace JalroNia.DB2.DRDA
 			Binder = null;
 		}
 
-		private DB2Link.ChangeHandler StateChangeHandler
+		private ConnectionSession.SessionEventHandler StateChangeHandler
 		{
 			get
 			{
@@ -81,7 +81,7 @@ namespace JalroNia.DB2.DRDA
 				// the same instance.
 				if (_stateChangeHandler == null)
 				{
-					_stateChangeHandler = new DB2Link.ChangeHandler(this.Dispatch);
+					_stateChangeHandler = new ConnectionSession.SessionEventHandler(this.Dispatch);
 				}
 				return _stateChangeHandler;
 			}
@@ -95,7 +95,7 @@ namespace JalroNia.DB2.DRDA
 			}
 		}
 
-		internal virtual void DispatchAction(DB2Link obj, ReplyPhase p_state)
+		internal virtual void DispatchAction(ConnectionSession obj, ReplyPhase p_state)
 		{			
 			switch(p_state)
 			{
@@ -109,7 +109,7 @@ namespace JalroNia.DB2.DRDA
 			}
 		}
 
-		protected void Dispatch(DB2Link obj, ReplyPhase p_state)
+		protected void Dispatch(ConnectionSession obj, ReplyPhase p_state)
 		{
 			DispatchAction(obj, p_state);
 		}
