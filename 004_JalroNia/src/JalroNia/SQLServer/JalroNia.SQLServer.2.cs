@@ -628,7 +628,7 @@ namespace JalroNia.SQLServer
 		{
 			SQLServerException e = new SQLServerException(resString, innerException);
 			e.Errors[0].SetNumber(number);
-			e.Errors[0].SetSQLState(sqlState);
+			e.Errors[0].SetSqlState(sqlState);
 			CommonTrace.TraceException(e);
 			return e;
 		}
@@ -759,6 +759,62 @@ namespace JalroNia.SQLServer
 
 	internal abstract class SQLServerMetaDataCollection : CommonMetaDataCollection
 	{
+		/// <summary>
+		/// Strips a "()" suffix, or else everything from "IDENTITY" on, including the character
+		/// just before it. Example: "int identity" finds IDENTITY at 4, so end becomes 3 and the
+		/// result is "int". A marker at position 0 leaves the name untouched because end must be
+		/// positive.
+		/// </summary>
+		internal static void ParseTypeName(out SQLServerDbType dbType, ref string typeName, object maxLength)
+		{
+			int end = typeName.IndexOf("()");
+			if (end == -1)
+			{
+				end = typeName.IndexOf("IDENTITY", StringComparison.InvariantCultureIgnoreCase);
+				end--;
+			}
+			if (end > 0)
+				typeName = typeName.Substring(0, end);
+
+			// Parsing ignores case. Unknown names fall back to VarChar, except sysname, which maps
+			// to NVarChar.
+			try
+			{
+				dbType = (SQLServerDbType)Enum.Parse(typeof(SQLServerDbType), typeName, true);
+			}
+			catch (ArgumentException)
+			{
+				if (StringComparer.InvariantCultureIgnoreCase.Equals(typeName, "sysname"))
+					dbType = SQLServerDbType.NVarChar;
+				else
+					dbType = SQLServerDbType.VarChar;
+			}
+
+			// maxLength must be DBNull or a boxed int, since unboxing any other type throws. A
+			// length of -1 marks a max type, and only the three variable-length types are
+			// promoted, with "(max)" appended to the name.
+			if (maxLength != DBNull.Value && (int)maxLength == -1)
+			{
+				if (dbType == SQLServerDbType.VarChar)
+				{
+					dbType = SQLServerDbType.VarCharMax;
+					typeName = typeName + "(max)";
+					return;
+				}
+				if (dbType == SQLServerDbType.NVarChar)
+				{
+					dbType = SQLServerDbType.NVarCharMax;
+					typeName = typeName + "(max)";
+					return;
+				}
+				if (dbType == SQLServerDbType.VarBinary)
+				{
+					dbType = SQLServerDbType.VarBinaryMax;
+					typeName = typeName + "(max)";
+				}
+			}
+		}
+
 		/// <summary>
 		/// Builds a quoted T-SQL literal. Single quotes are doubled and, when pattern matching is
 		/// allowed, % and _ are bracketed so they match literally. For example, "a_b'c" with

@@ -15,72 +15,6 @@ using MiviTra.Parser;
 
 namespace JalroNia.SQLServer
 {
-	internal sealed class BatchBuffer
-	{
-		internal const string RevisionTag = "$Revision:   1.10.4.0  $";
-		private System.Globalization.CompareInfo compareInfo;
-		private List<string> columnNames;
-		internal readonly ColumnValue[] items;
-		private Hashtable lookup;
-		private int itemCount;
-		private bool isDisposed;
-		/// <summary>
-		/// items is sized once, to capacity. SetItemCount must not exceed capacity, or DisposeItems
-		/// will index out of range.
-		/// </summary>
-		internal BatchBuffer(int capacity)
-		{
-			items = new ColumnValue[capacity];
-		}
-		internal bool IsDisposed
-		{
-			get
-			{
-				return this.isDisposed;
-			}
-		}
-
-		internal void SetItemCount(int count)
-		{
-			this.itemCount = count;
-		}
-
-		internal int ItemCount
-		{
-			get
-			{
-				return this.itemCount;
-			}
-		}
-
-		internal List<string> ColumnNames
-		{
-			get
-			{
-				return columnNames;
-			}
-			set
-			{
-				columnNames = value;
-			}
-		}
-
-		internal void DisposeItems()
-		{
-			if (!this.isDisposed)
-			{
-				// Only the first itemCount entries are disposed. isDisposed makes repeated calls
-				// do nothing.
-				for (int index = 0; index < this.itemCount; index++)
-				{
-					ColumnValue item = items[index];
-					item.ad();
-				}
-				this.isDisposed = true;
-			}
-		}
-	}
-
 	[DefaultEvent("RecordsAffected")]
 	public sealed partial class SQLServerCommand : DbCommand, ICloneable
 	{
@@ -101,16 +35,16 @@ namespace JalroNia.SQLServer
 		private int rowSetSize;
 		private int arrayBindCount;
 		private WeakReference openReaderReference;
-		private TdsConnection tdsConnection;
-		internal TdsRequest tdsResponse;
+		private SQLServerTDSCommunication tdsConnection;
+		internal SQLServerTDSRequest tdsResponse;
 		private int fetchBufferSize;
 		private bool bindFlag;
 		private bool describeFlag;
 		private string preparedStatementText;
 		private bool hasOutputFlag;
 		private bool hasReturnFlag;
-		internal volatile bool isCanceled;
-		internal volatile bool isExecuting;
+		internal volatile bool ThrowCancelException;
+		internal volatile bool AllowApplicationCancel;
 
 		public SQLServerCommand()
 		{
@@ -344,9 +278,9 @@ namespace JalroNia.SQLServer
 		public override void Cancel()
 		{
 			int traceId = 0;
-			if (MiviTra.Common.ExceptionTracer.tw > 0)
+			if (CommonTrace.EnableTrace > 0)
 			{
-				traceId = MiviTra.Common.ExceptionTracer.a("Command::Cancel", (object)this, new object[0]);
+				traceId = CommonTrace.writeEnter("Command::Cancel", (object)this, new object[0]);
 			}
 			try
 			{
@@ -356,19 +290,19 @@ namespace JalroNia.SQLServer
 					// Any exception is traced and swallowed, so Cancel never throws.
 					if (this.connection != null && this.connection.State == ConnectionState.Open && this.tdsResponse != null)
 					{
-						this.tdsConnection.SendAttention(this, true);
+						this.tdsConnection.cancel(this, true);
 					}
 				}
 				catch (Exception exception)
 				{
-					MiviTra.Common.ExceptionTracer.b(exception);
+					CommonTrace.TraceExceptionWithoutRethrow(exception);
 				}
 			}
 			finally
 			{
-				if (MiviTra.Common.ExceptionTracer.tw > 0)
+				if (CommonTrace.EnableTrace > 0)
 				{
-					MiviTra.Common.ExceptionTracer.a("Command::Cancel", (object)this, null, traceId, new object[0]);
+					CommonTrace.writeExit("Command::Cancel", (object)this, null, traceId, new object[0]);
 				}
 			}
 		}
@@ -376,14 +310,14 @@ namespace JalroNia.SQLServer
 		{
 			int result = -1;
 			int traceId = 0;
-			if (MiviTra.Common.ExceptionTracer.tw > 0)
+			if (CommonTrace.EnableTrace > 0)
 			{
-				traceId = MiviTra.Common.ExceptionTracer.a("Command::ExecuteNonQuery", (object)this, new object[0]);
-				MiviTra.Common.ExceptionTracer.a((DbCommand)this);
+				traceId = CommonTrace.writeEnter("Command::ExecuteNonQuery", (object)this, new object[0]);
+				CommonTrace.writeCommand((DbCommand)this);
 			}
 			try
 			{
-				this.isCanceled = false;
+				this.ThrowCancelException = false;
 				this.CheckConnection();
 				this.CheckTransaction();
 				this.CheckNoOpenReader();
@@ -403,7 +337,7 @@ namespace JalroNia.SQLServer
 					{
 						// Retries only when connection.b accepts the first error. If the retry
 						// also fails, its error is passed to connection.a before being rethrown.
-						if (!this.connection.b(firstError))
+						if (!this.connection.CheckCommunicationLinkWithRetry(firstError))
 						{
 							throw;
 						}
@@ -413,15 +347,15 @@ namespace JalroNia.SQLServer
 						}
 						catch (SQLServerException retryError)
 						{
-							this.connection.a(retryError);
+							this.connection.CheckCommunicationLink(retryError);
 							throw;
 						}
 					}
 					// The affected-row count is returned only when the response has no result set.
 					// Otherwise the result stays at -1.
-					if (this.tdsResponse.resultSet == null)
+					if (this.tdsResponse.columns == null)
 					{
-						result = this.tdsResponse.rowsAffected;
+						result = this.tdsResponse.numRowsAffected;
 					}
 				}
 				finally
@@ -431,23 +365,23 @@ namespace JalroNia.SQLServer
 			}
 			finally
 			{
-				this.isExecuting = false;
-				if (MiviTra.Common.ExceptionTracer.tw > 0)
+				this.AllowApplicationCancel = false;
+				if (CommonTrace.EnableTrace > 0)
 				{
-					MiviTra.Common.ExceptionTracer.a("Command::ExecuteNonQuery", (object)this, (object)result, traceId, new object[0]);
+					CommonTrace.writeExit("Command::ExecuteNonQuery", (object)this, (object)result, traceId, new object[0]);
 				}
 			}
 			return result;
 		}
 		public override object ExecuteScalar()
 		{
-			this.isCanceled = false;
+			this.ThrowCancelException = false;
 			object result = null;
 			int traceId = 0;
-			if (MiviTra.Common.ExceptionTracer.tw > 0)
+			if (CommonTrace.EnableTrace > 0)
 			{
-				traceId = MiviTra.Common.ExceptionTracer.a("Command::ExecuteScalar", (object)this, new object[0]);
-				MiviTra.Common.ExceptionTracer.a((DbCommand)this);
+				traceId = CommonTrace.writeEnter("Command::ExecuteScalar", (object)this, new object[0]);
+				CommonTrace.writeCommand((DbCommand)this);
 			}
 			try
 			{
@@ -467,7 +401,7 @@ namespace JalroNia.SQLServer
 					}
 					catch (SQLServerException firstError)
 					{
-						if (!this.connection.b(firstError))
+						if (!this.connection.CheckCommunicationLinkWithRetry(firstError))
 						{
 							throw;
 						}
@@ -477,7 +411,7 @@ namespace JalroNia.SQLServer
 						}
 						catch (SQLServerException retryError)
 						{
-							this.connection.a(retryError);
+							this.connection.CheckCommunicationLink(retryError);
 							throw;
 						}
 					}
@@ -509,9 +443,9 @@ namespace JalroNia.SQLServer
 			}
 			finally
 			{
-				if (MiviTra.Common.ExceptionTracer.tw > 0)
+				if (CommonTrace.EnableTrace > 0)
 				{
-					MiviTra.Common.ExceptionTracer.a("Command::ExecuteScalar", (object)this, result, traceId, new object[0]);
+					CommonTrace.writeExit("Command::ExecuteScalar", (object)this, result, traceId, new object[0]);
 				}
 			}
 			return result;
@@ -519,10 +453,10 @@ namespace JalroNia.SQLServer
 		public override void Prepare()
 		{
 			int traceId = 0;
-			if (MiviTra.Common.ExceptionTracer.tw > 0)
+			if (CommonTrace.EnableTrace > 0)
 			{
-				traceId = MiviTra.Common.ExceptionTracer.a("Command::Prepare", (object)this, new object[0]);
-				MiviTra.Common.ExceptionTracer.a((DbCommand)this);
+				traceId = CommonTrace.writeEnter("Command::Prepare", (object)this, new object[0]);
+				CommonTrace.writeCommand((DbCommand)this);
 			}
 			try
 			{
@@ -532,9 +466,9 @@ namespace JalroNia.SQLServer
 			}
 			finally
 			{
-				if (MiviTra.Common.ExceptionTracer.tw > 0)
+				if (CommonTrace.EnableTrace > 0)
 				{
-					MiviTra.Common.ExceptionTracer.a("Command::Prepare", (object)this, null, traceId, new object[0]);
+					CommonTrace.writeExit("Command::Prepare", (object)this, null, traceId, new object[0]);
 				}
 			}
 		}
@@ -548,18 +482,18 @@ namespace JalroNia.SQLServer
 		}
 		public SQLServerDataReader ExecuteReader(CommandBehavior behavior)
 		{
-			this.isCanceled = false;
+			this.ThrowCancelException = false;
 			SQLServerDataReader reader = null;
 			int traceId = 0;
 			SQLServerSession session;
-			if (MiviTra.Common.ExceptionTracer.tw > 0)
+			if (CommonTrace.EnableTrace > 0)
 			{
 				string traceName = "Command::ExecuteReader";
 				SQLServerCommand traceTarget = this;
 				object[] traceArguments = new object[1];
 				traceArguments[0] = string.Concat("CommandBehavior.", behavior);
-				traceId = MiviTra.Common.ExceptionTracer.a(traceName, (object)traceTarget, traceArguments);
-				MiviTra.Common.ExceptionTracer.a((DbCommand)this);
+				traceId = CommonTrace.writeEnter(traceName, (object)traceTarget, traceArguments);
+				CommonTrace.writeCommand((DbCommand)this);
 			}
 			try
 			{
@@ -578,10 +512,10 @@ namespace JalroNia.SQLServer
 					}
 					catch (SQLServerException firstError)
 					{
-						// isExecuting is cleared before the retry decision, so a failed first
+						// AllowApplicationCancel is cleared before the retry decision, so a failed first
 						// attempt does not leave the command marked as running.
-						this.isExecuting = false;
-						if (!this.connection.b(firstError))
+						this.AllowApplicationCancel = false;
+						if (!this.connection.CheckCommunicationLinkWithRetry(firstError))
 						{
 							throw;
 						}
@@ -591,7 +525,7 @@ namespace JalroNia.SQLServer
 						}
 						catch (SQLServerException retryError)
 						{
-							this.connection.a(retryError);
+							this.connection.CheckCommunicationLink(retryError);
 							throw;
 						}
 					}
@@ -606,10 +540,10 @@ namespace JalroNia.SQLServer
 			}
 			finally
 			{
-				if (MiviTra.Common.ExceptionTracer.tw > 0)
+				if (CommonTrace.EnableTrace > 0)
 				{
-					MiviTra.Common.ExceptionTracer.a("Command::ExecuteReader", (object)this, (object)reader, traceId, new object[0]);
-					MiviTra.Common.ExceptionTracer.a((DbDataReader)reader);
+					CommonTrace.writeExit("Command::ExecuteReader", (object)this, (object)reader, traceId, new object[0]);
+					CommonTrace.WriteReader((DbDataReader)reader);
 				}
 			}
 			return reader;
@@ -618,10 +552,10 @@ namespace JalroNia.SQLServer
 		{
 			SQLServerCommand clone = null;
 			int traceId = 0;
-			if (MiviTra.Common.ExceptionTracer.tw > 0)
+			if (CommonTrace.EnableTrace > 0)
 			{
-				traceId = MiviTra.Common.ExceptionTracer.a("Command::Clone", (object)this, new object[0]);
-				MiviTra.Common.ExceptionTracer.a((DbCommand)this);
+				traceId = CommonTrace.writeEnter("Command::Clone", (object)this, new object[0]);
+				CommonTrace.writeCommand((DbCommand)this);
 			}
 			try
 			{
@@ -629,9 +563,9 @@ namespace JalroNia.SQLServer
 			}
 			finally
 			{
-				if (MiviTra.Common.ExceptionTracer.tw > 0)
+				if (CommonTrace.EnableTrace > 0)
 				{
-					MiviTra.Common.ExceptionTracer.a("Command::Clone", (object)this, (object)clone, traceId, new object[0]);
+					CommonTrace.writeExit("Command::Clone", (object)this, (object)clone, traceId, new object[0]);
 				}
 			}
 			return clone;
@@ -746,7 +680,7 @@ namespace JalroNia.SQLServer
 			}
 		}
 
-		internal static void BindParameters(bool preserveText, SQLServerParameterCollection parameterCollection, bool assignOrdinals, StatementParser parser, int markerCount, MiviTra.Common.ParameterStyle style)
+		internal static void ProcessUserParameters(bool preserveText, SQLServerParameterCollection parameterCollection, bool assignOrdinals, BaseSQL parser, int markerCount, CommonParameterMode style)
 		{
 			SQLServerParameter parameter = null;
 			for (int count = parameterCollection.Count, index = 0; index < count; index++)
@@ -755,13 +689,13 @@ namespace JalroNia.SQLServer
 				// With named style, a parameter with a real name keeps that name as its marker
 				// text. Every other parameter starts with an empty marker name, which the second
 				// pass fills in.
-				if (style == MiviTra.Common.ParameterStyle.c && parameter.IsRealParameterName)
+				if (style == CommonParameterMode.NativeByName && parameter.IsRealParameterName)
 				{
-					parameter.adz = parameter.ParameterName;
+					parameter.m_tdsParameterName = parameter.ParameterName;
 				}
 				else
 				{
-					parameter.adz = string.Empty;
+					parameter.m_tdsParameterName = string.Empty;
 				}
 				if (assignOrdinals)
 				{
@@ -770,19 +704,19 @@ namespace JalroNia.SQLServer
 					// collection.
 					if (parameter.IsReturn || (parameter.Value == null && parameter.IsInput))
 					{
-						parameter.aeb = -1;
+						parameter.m_userParameterIndex = -1;
 					}
 					else
 					{
-						parameter.aeb = index;
+						parameter.m_userParameterIndex = index;
 					}
 				}
 				else
 				{
-					parameter.aeb = -1;
+					parameter.m_userParameterIndex = -1;
 					if (parameter.IsReturn)
 					{
-						parameter.aea = true;
+						parameter.m_tdsReturnMadeOutput = true;
 					}
 				}
 			}
@@ -791,9 +725,9 @@ namespace JalroNia.SQLServer
 				for (int marker = 0; marker < markerCount; marker++)
 				{
 					int position;
-					if (style == MiviTra.Common.ParameterStyle.c)
+					if (style == CommonParameterMode.NativeByName)
 					{
-						string name = parser.c(marker);
+						string name = parser.getParameterName(marker);
 						string markerName = name;
 						// Looks the marker up as written first. If that fails, it strips the first
 						// character, the prefix, and tries again. For example, marker "@id"
@@ -811,7 +745,7 @@ namespace JalroNia.SQLServer
 							throw MiviTra.Common.ExceptionFactory.CreateNamedParameterMarkerMismatchException(name);
 						}
 						parameter = parameterCollection[position];
-						parameter.adz = markerName;
+						parameter.m_tdsParameterName = markerName;
 					}
 					else
 					{
@@ -820,18 +754,18 @@ namespace JalroNia.SQLServer
 						// least markerCount parameters, or the indexer fails.
 						position = marker;
 						parameter = parameterCollection[marker];
-						parameter.adz = "@p" + marker;
+						parameter.m_tdsParameterName = "@p" + marker;
 						if (!preserveText)
 						{
-							parser.c(marker, parameter.adz);
+							parser.setParameter(marker, parameter.m_tdsParameterName);
 						}
 					}
-					parameter.aeb = position;
+					parameter.m_userParameterIndex = position;
 					// Unless the text is preserved, output parameters have " output" added after
 					// the marker in the rewritten text, for example "@p2 output".
 					if (!preserveText && parameter.IsOutput)
 					{
-						parser.c(marker, parameter.adz + " output");
+						parser.setParameter(marker, parameter.m_tdsParameterName + " output");
 					}
 				}
 			}
@@ -861,7 +795,7 @@ namespace JalroNia.SQLServer
 			if (value is byte[])
 			{
 				byte[] bytes = (byte[])value;
-				return "0x" + HexConverter.a(bytes, bytes.Length);
+				return "0x" + CommonUtility.BytesToString(bytes, bytes.Length);
 			}
 			if (value is TextReader)
 			{
@@ -912,7 +846,7 @@ namespace JalroNia.SQLServer
 						hexBuilder.Append("0x");
 						first = false;
 					}
-					hexBuilder.Append(MiviTra.Common.HexConverter.a(byteBuffer, bytesRead));
+					hexBuilder.Append(CommonUtility.BytesToString(byteBuffer, bytesRead));
 				}
 				return hexBuilder.ToString();
 			}
@@ -936,7 +870,7 @@ namespace JalroNia.SQLServer
 
 		internal void DrainResponse()
 		{
-			this.tdsResponse.SkipPacket();
+			this.tdsResponse.close();
 		}
 	}
 
@@ -1141,6 +1075,25 @@ namespace JalroNia.SQLServer
 		{
 			return (SQLServerCommand)base.GetUpdateCommand(useColumnsForParameterNames);
 		}
+		/// <summary>
+		/// A parameter made from a schema table row takes the column's server type, precision and
+		/// scale.
+		/// </summary>
+		protected override void ApplyParameterInfo(DbParameter parameter, DataRow row, StatementType statementType, bool whereClause)
+		{
+			SQLServerParameter serverParameter = (SQLServerParameter)parameter;
+			serverParameter.SQLServerDbType = (SQLServerDbType)row[SchemaTableColumn.ProviderType];
+			object precision = row[SchemaTableColumn.NumericPrecision];
+			if (precision != DBNull.Value)
+			{
+				serverParameter.Precision = (byte)(short)precision;
+			}
+			object scale = row[SchemaTableColumn.NumericScale];
+			if (scale != DBNull.Value)
+			{
+				serverParameter.Scale = (byte)(short)scale;
+			}
+		}
 		protected override string GetParameterName(int parameterOrdinal)
 		{
 			return "P" + parameterOrdinal.ToString(CultureInfo.CurrentCulture);
@@ -1155,7 +1108,7 @@ namespace JalroNia.SQLServer
 			// In positional mode every placeholder is "?". Otherwise it is "@P" plus the ordinal,
 			// for example "@P3". This requires DataAdapter and its SelectCommand connection to be
 			// set.
-			if (DataAdapter.SelectCommand.Connection.ParameterMode == SQLServerParameterMode.Positional)
+			if (DataAdapter.SelectCommand.Connection.ParameterMode == CommonParameterMode.ANSI)
 			{
 				placeholder = "?";
 			}
@@ -1202,7 +1155,7 @@ namespace JalroNia.SQLServer
 			SQLServerDbType dbType;
 			// ParseTypeName takes the type name by ref and resolves the driver type from it
 			// together with size, so size must be read before this call.
-			SchemaCommandBase.ParseTypeName(out dbType, ref typeName, size);
+			SQLServerMetaDataCollection.ParseTypeName(out dbType, ref typeName, size);
 			parameter.ParameterName = name;
 			parameter.Direction = ToParameterDirection(columnType);
 			parameter.SQLServerDbType = (SQLServerDbType)dbType;
@@ -1221,7 +1174,7 @@ namespace JalroNia.SQLServer
 			int size = ToInt32(reader.GetValue(11));
 			int precision = ToInt32(reader.GetValue(12));
 			int scale = ToInt32(reader.GetValue(13));
-			SchemaCommandBase.ParseTypeName(out dbType, ref typeName, size);
+			SQLServerMetaDataCollection.ParseTypeName(out dbType, ref typeName, size);
 			parameter.ParameterName = name;
 			parameter.Direction = ToParameterDirection(columnType);
 			parameter.SQLServerDbType = (SQLServerDbType)dbType;

@@ -107,11 +107,11 @@ namespace JalroNia.SQLServer
     /// </summary>
     internal enum ColumnMappingMode
     {
-        Option0,
-        Option1,
-        Option2,
-        Option3,
-        Option4
+        None,
+        OrdinalToOrdinal,
+        NameToOrdinal,
+        OrdinalToName,
+        NameToName
     }
     #endregion
 }

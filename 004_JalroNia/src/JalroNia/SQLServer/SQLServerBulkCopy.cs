@@ -818,9 +818,9 @@ namespace JalroNia.SQLServer
         public void WriteToServer(IDataReader reader)
         {
             int num = 0;
-            if (MiviTra.Common.ExceptionTracer.Level > 0)
+            if (CommonTrace.EnableTrace > 0)
             {
-                num = MiviTra.Common.ExceptionTracer.Enter("BulkCopy::WriteToServer", this, new object[] { reader });
+                num = CommonTrace.writeEnter("BulkCopy::WriteToServer", this, new object[] { reader });
             }
             try
             {
@@ -871,7 +871,7 @@ namespace JalroNia.SQLServer
                 this.columnMappings.WritingToServer = false;
                 if (num != 0)
                 {
-                    MiviTra.Common.ExceptionTracer.Exit("BulkCopy::WriteToServer", this, null, num);
+                    CommonTrace.writeExit("BulkCopy::WriteToServer", this, null, num);
                 }
             }
         }
@@ -879,9 +879,9 @@ namespace JalroNia.SQLServer
         public void WriteToServer(DataRow[] rows)
         {
             int num2 = 0;
-            if (MiviTra.Common.ExceptionTracer.Level > 0)
+            if (CommonTrace.EnableTrace > 0)
             {
-                num2 = MiviTra.Common.ExceptionTracer.Enter("BulkCopy::WriteToServer", this, rows);
+                num2 = CommonTrace.writeEnter("BulkCopy::WriteToServer", this, rows);
             }
             try
             {
@@ -930,7 +930,7 @@ namespace JalroNia.SQLServer
                 this.columnMappings.WritingToServer = false;
                 if (num2 != 0)
                 {
-                    MiviTra.Common.ExceptionTracer.Exit("BulkCopy::WriteToServer", this, null, num2);
+                    CommonTrace.writeExit("BulkCopy::WriteToServer", this, null, num2);
                 }
             }
         }
@@ -945,9 +945,9 @@ namespace JalroNia.SQLServer
         public void WriteToServer(DataTable table, DataRowState rowState)
         {
             int num = 0;
-            if (MiviTra.Common.ExceptionTracer.Level > 0)
+            if (CommonTrace.EnableTrace > 0)
             {
-                num = MiviTra.Common.ExceptionTracer.Enter("BulkCopy::WriteToServer", this, new object[] { table });
+                num = CommonTrace.writeEnter("BulkCopy::WriteToServer", this, new object[] { table });
             }
             try
             {
@@ -992,7 +992,7 @@ namespace JalroNia.SQLServer
                 this.columnMappings.WritingToServer = false;
                 if (num != 0)
                 {
-                    MiviTra.Common.ExceptionTracer.Exit("BulkCopy::WriteToServer", this, null, num);
+                    CommonTrace.writeExit("BulkCopy::WriteToServer", this, null, num);
                 }
             }
         }

@@ -38,7 +38,7 @@ namespace JalroNia.SQLServer {
             CheckModifications();
             base.Clear();
             // Clearing also drops the mode, so the next add may choose either kind.
-            MappingMode = ColumnMappingMode.Undefined;
+            MappingMode = ColumnMappingMode.None;
         }
 
         public SQLServerBulkCopyColumnMapping Add(int sourceOrdinal,
@@ -95,14 +95,14 @@ namespace JalroNia.SQLServer {
             InnerList.Remove(value);
             // Only an empty list forgets its mode, so a list that once held ordinal mappings
             // accepts name mappings only after every entry is gone.
-            if (InnerList.Count == 0) MappingMode = ColumnMappingMode.Undefined;
+            if (InnerList.Count == 0) MappingMode = ColumnMappingMode.None;
         }
 
         public void RemoveAt(int index) {
             CheckModifications();
             // base.RemoveAt throws on a bad index before the mode reset is reached.
             base.RemoveAt(index);
-            if (InnerList.Count == 0) MappingMode = ColumnMappingMode.Undefined;
+            if (InnerList.Count == 0) MappingMode = ColumnMappingMode.None;
         }
 
         void CheckModifications() {
@@ -115,9 +115,9 @@ namespace JalroNia.SQLServer {
         /// be reset to Undefined by an add.
         /// </summary>
         void DefineMappingType(ColumnMappingMode mappingType) {
-            if (mappingType == ColumnMappingMode.Undefined)
+            if (mappingType == ColumnMappingMode.None)
                 throw ExceptionFactory.CreateBulkCopyUndefinedMappingException();
-            if (MappingMode == ColumnMappingMode.Undefined)
+            if (MappingMode == ColumnMappingMode.None)
                 MappingMode = mappingType;
             else if (MappingMode != mappingType)
                 throw ExceptionFactory.CreateBulkCopyNonUniformMappingException();

@@ -65,19 +65,19 @@ namespace JalroNia.SQLServer
 			{
 				metaDataCollection = new SQLServerProceduresCollection();
 			}
-			else if (collectionName == SQLServerMetaDataCollectionNames.VsColumns)
+			else if (collectionName == SQLServerMetaDataCollectionNames.VsColumnsName)
 			{
 				metaDataCollection = new SQLServerVsColumnsCollection();
 			}
-			else if (collectionName == SQLServerMetaDataCollectionNames.VsParameters)
+			else if (collectionName == SQLServerMetaDataCollectionNames.VsParametersName)
 			{
 				metaDataCollection = new SQLServerVsParametersCollection();
 			}
-			else if (collectionName == SQLServerMetaDataCollectionNames.VsForeignKeyColumns)
+			else if (collectionName == SQLServerMetaDataCollectionNames.VsForeignKeyColumnsName)
 			{
 				metaDataCollection = new SQLServerVsForeignKeyColumnsCollection();
 			}
-			else if (collectionName == SQLServerMetaDataCollectionNames.VsIndexes)
+			else if (collectionName == SQLServerMetaDataCollectionNames.VsIndexesName)
 			{
 				metaDataCollection = new SQLServerVsIndexesCollection();
 			}

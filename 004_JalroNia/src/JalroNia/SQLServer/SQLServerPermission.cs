@@ -23,12 +23,11 @@ namespace JalroNia.SQLServer
 		/// The permission starts from PermissionState.None and grants only this connection string,
 		/// with no extra keys allowed beyond it.
 		/// </summary>
-		internal SQLServerPermission(CommandHolder o) : base(PermissionState.None)
+		internal SQLServerPermission(SQLServerConnectionOptions o) : base(PermissionState.None)
 		{
-			// Passing false asks for the connection string form without the password, by the look
-			// of the call; the key restriction AllowOnly with a null list means no additional
-			// keywords are permitted.
-			base.Add(((Common.ConnectionOptions) o).GetConnectionString(false), null, System.Data.KeyRestrictionBehavior.AllowOnly);
+			// The connection string is granted without its password; the key restriction AllowOnly
+			// with a null list means no additional keywords are permitted.
+			base.Add(o.UsersConnectionString(true), null, System.Data.KeyRestrictionBehavior.AllowOnly);
 		}
 
 		[ Obsolete("SQLServerPermission() constructor has been deprecated. " +

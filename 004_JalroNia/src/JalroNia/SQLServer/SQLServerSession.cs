@@ -1246,7 +1246,7 @@ namespace JalroNia.SQLServer {
 		/// <value>The SQL dialect</value>
 		internal SQLDialect ParserDialect {
 			get {
-				return m_options.ParameterMode == SQLServerParameterMode.NamedNotation ? 
+				return m_options.ParameterMode == CommonParameterMode.NativeByName ? 
 					SQLDialect.SQLServer : SQLDialect.Ansi;
 			}
 		}

@@ -17,8 +17,8 @@ namespace JalroNia.SQLServer
         /// </summary>
         public static int EnableTrace
         {
-            get { return ExceptionTracer.TraceLevel; }
-            set { ExceptionTracer.SetTraceLevel(value); }
+            get { return CommonTrace.EnableTrace; }
+            set { CommonTrace.SetEnableTrace(value); }
         }
 
         /// <summary>
@@ -77,8 +77,17 @@ namespace JalroNia.SQLServer
             Console.WriteLine("SQLServerTDSRPCRequest.cs " + "$Revision:   1.10.4.0  $");
             Console.WriteLine("SQLServerTDSWriter.cs " + "$Revision:   1.12.3.0  $");
 
-            ExceptionTracer.DumpFootprints();
+            CommonTrace.DumpFootprints();
         }
 
+
+        /// <summary>
+        /// Writes an error or message the server sent to the trace.
+        /// </summary>
+        internal static void writeError(SQLServerError error)
+        {
+            CommonTrace.WriteLine("SQL Server message {0}, class {1}, line {2}, procedure {3}: {4}\r\n",
+                error.Number, error.Class, error.LineNumber, error.Procedure, error.Message);
+        }
     }
 }

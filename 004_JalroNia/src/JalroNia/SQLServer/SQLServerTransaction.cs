@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.Common;
+using MiviTra.Common;
 using Common = MiviTra.Common;
 
 namespace JalroNia.SQLServer
@@ -62,7 +63,7 @@ namespace JalroNia.SQLServer
 			isolationLevel = level;
 			// The server transaction starts inside the constructor, so a failure here leaves no
 			// transaction object to roll back.
-			Session.BeginTransaction(iso);
+			Session.StartTransaction(iso);
 		}
 
 		protected override DbConnection DbConnection
@@ -101,8 +102,8 @@ namespace JalroNia.SQLServer
 		{
 			int traceIndent = 0;
 
-			if (Common.ExceptionTracer.TraceLevel > 0)
-				traceIndent = Common.ExceptionTracer.Enter("Transaction::Commit", this);
+			if (CommonTrace.EnableTrace > 0)
+				traceIndent = CommonTrace.writeEnter("Transaction::Commit", this);
 
 			try
 			{
@@ -126,8 +127,8 @@ namespace JalroNia.SQLServer
 			}
 			finally
 			{
-				if (Common.ExceptionTracer.TraceLevel > 0)
-					Common.ExceptionTracer.Exit("Transaction::Commit", this, null, traceIndent);
+				if (CommonTrace.EnableTrace > 0)
+					CommonTrace.writeExit("Transaction::Commit", this, null, traceIndent);
 			}
 		}
 
@@ -140,8 +141,8 @@ namespace JalroNia.SQLServer
 		{
 			int traceIndent = 0;
 
-			if (Common.ExceptionTracer.TraceLevel > 0)
-				traceIndent = Common.ExceptionTracer.Enter("Transaction::Rollback", this);
+			if (CommonTrace.EnableTrace > 0)
+				traceIndent = CommonTrace.writeEnter("Transaction::Rollback", this);
 
 			try
 			{
@@ -152,8 +153,8 @@ namespace JalroNia.SQLServer
 			}
 			finally
 			{
-				if (Common.ExceptionTracer.TraceLevel > 0)
-					Common.ExceptionTracer.Exit("Transaction::Rollback", this, null, traceIndent);
+				if (CommonTrace.EnableTrace > 0)
+					CommonTrace.writeExit("Transaction::Rollback", this, null, traceIndent);
 			}
 		}
 
@@ -189,7 +190,7 @@ namespace JalroNia.SQLServer
 			// A transaction is inactive once disposed or once its connection has been closed since
 			// it began.
 			if (connection == null || closeCount != connection.CloseCount)
-				throw Common.ExceptionFactory.CreateTransactionNotActiveException();
+				throw global::MiviTra.Common.ExceptionFactory.CreateTransactionNotActiveException();
 		}
 	}
 

@@ -157,7 +157,7 @@ namespace JalroNia.SQLServer.Tds
 
 			SQLServerEncryptionMethod encryptionMethod = m_session.Options.EncryptionMethod;
 
-			if (encryptionMethod == SQLServerEncryptionMethod.None)
+			if (encryptionMethod == SQLServerEncryptionMethod.NoEncryption)
 			{
 				m_netStream = m_tcpClient.GetStream();
 			}
