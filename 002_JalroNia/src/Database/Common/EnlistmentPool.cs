@@ -1,20 +1,20 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Transactions;
-using Database.Common;
+using MiviTra.Common;
 
 namespace Database.Common {
     internal class EnlistmentPool : Hashtable {
 
 		internal const string PoolRevisionTag = "$Revision:   1.3.4.0  $";
 
-		internal EnlistmentPool(EnlistmentManager enlistmentManager) {
+		internal EnlistmentPool(ConnectionPool enlistmentManager) {
 			manager = enlistmentManager;
 		}
 
-        internal Enlistment TakeEnlistment(Transaction transaction) {
-            Enlistment result = null;
-            List<Enlistment> list = (List<Enlistment>)this[transaction];
+        internal PooledConnection TakeEnlistment(Transaction transaction) {
+            PooledConnection result = null;
+            List<PooledConnection> list = (List<PooledConnection>)this[transaction];
 
             if (list != null) {
                 lock (list) {
@@ -30,8 +30,8 @@ namespace Database.Common {
             return result;
         }
 
-        internal void AddEnlistment(Transaction transaction, Enlistment enlistment) {
-            List<Enlistment> list = (List<Enlistment>)this[transaction];
+        internal void AddEnlistment(Transaction transaction, PooledConnection enlistment) {
+            List<PooledConnection> list = (List<PooledConnection>)this[transaction];
             if (list != null) {
                 lock (list) {
                     list.Add(enlistment);
@@ -40,15 +40,15 @@ namespace Database.Common {
         }
 
         internal void CreateSlot(Transaction transaction) {
-            List<Enlistment> list = (List<Enlistment>)this[transaction];
+            List<PooledConnection> list = (List<PooledConnection>)this[transaction];
             if (list == null) {
                 Transaction clone = null;
-                list = new List<Enlistment>(2);
+                list = new List<PooledConnection>(2);
                 try {
                     clone = transaction.Clone();
 
                     lock (this) {
-                        if ((List<Enlistment>)this[transaction] == null) {
+                        if ((List<PooledConnection>)this[transaction] == null) {
                             Add(clone, list);
                             clone = null;
                         }
@@ -61,8 +61,8 @@ namespace Database.Common {
             }
         }
 
-        internal void ReleaseEnlistment(Transaction transaction, Enlistment enlistment) {
-            List<Enlistment> list = (List<Enlistment>)this[transaction];
+        internal void ReleaseEnlistment(Transaction transaction, PooledConnection enlistment) {
+            List<PooledConnection> list = (List<PooledConnection>)this[transaction];
             int num = -1;
             if (list != null) {
                 lock (list) {
@@ -82,14 +82,14 @@ namespace Database.Common {
 
             if (num >= 0) {
                 if (manager != null) {
-                    manager.d(enlistment);
+                    manager.RestoreConnection(enlistment);
                     return;
                 }
 
-                enlistment.cl();
+                enlistment.Destroy();
             }
         }
 
-        private EnlistmentManager manager = null;
+        private ConnectionPool manager = null;
     }
 }

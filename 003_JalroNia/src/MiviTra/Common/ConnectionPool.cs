@@ -16,10 +16,10 @@ namespace MiviTra.Common
         protected int totalConnections;
         protected bool isExhausted;
         protected readonly ConnectionStringOptions options;
-        protected readonly UserKey identity;
+        protected readonly CommonIdentity identity;
         protected readonly ConnectionPoolManager manager;
         protected readonly CommonCounters counters;
-        private readonly TransactionConnectionMap transactionConnections;
+        private readonly EnlistmentPool transactionConnections;
         private readonly List<PooledConnection> activeConnections;
         private PooledConnection[] snapshot;
         internal object poolTag;
@@ -36,13 +36,13 @@ namespace MiviTra.Common
 
         protected abstract int CopyConnections(PooledConnection[] target);
         
-        internal ConnectionPool(ConnectionStringOptions options, UserKey identity, ConnectionPoolManager manager)
+        internal ConnectionPool(ConnectionStringOptions options, CommonIdentity identity, ConnectionPoolManager manager)
         {
             this.options = options;
             this.identity = identity;
             this.manager = manager;
             this.counters = manager.GetCounters();
-            this.transactionConnections = new TransactionConnectionMap(this);
+            this.transactionConnections = new EnlistmentPool(this);
             this.activeConnections = new List<PooledConnection>( this.GetMaxPoolSize() );
             // The snapshot is sized to the maximum pool size. CopyConnections writes into it, so
             // the idle count must stay at or below that maximum.
@@ -117,7 +117,7 @@ namespace MiviTra.Common
             }
         }
 
-        internal bool Matches(ConnectionStringOptions options, UserKey identity)
+        internal bool Matches(ConnectionStringOptions options, CommonIdentity identity)
         {
             if (this.options == options && identity.Equals( this.identity ))
             {
@@ -144,7 +144,7 @@ namespace MiviTra.Common
         /// Tries a connection already enlisted in the transaction, then an idle one, then a new
         /// one. When none is available it reclaims abandoned connections or waits 500 ms and loops.
         /// </summary>
-        internal PooledConnection AcquireConnection(Transaction transaction, StateRecord stateRecord)
+        internal PooledConnection AcquireConnection(Transaction transaction, CloneableRecord stateRecord)
         {
             PooledConnection connection = null;
             int waited = 0;
@@ -158,7 +158,7 @@ namespace MiviTra.Common
                     this.isExhausted = false;
                     if (transaction != null)
                     {
-                        connection = this.transactionConnections.TakeConnection( transaction );
+                        connection = this.transactionConnections.TakeEnlistment( transaction );
                         if (connection != null)
                         {
                             this.counters.PooledConnectionsCounter.Decrement();
@@ -234,7 +234,7 @@ namespace MiviTra.Common
             }
         }
 
-        internal TransactionConnectionMap GetTransactionConnections()
+        internal EnlistmentPool GetTransactionConnections()
         {
             return this.transactionConnections;
         }
@@ -337,7 +337,7 @@ namespace MiviTra.Common
         {
             if (connection.GetTransaction() != null)
             {
-                this.transactionConnections.PutConnection( connection.GetTransaction(), connection );
+                this.transactionConnections.AddEnlistment( connection.GetTransaction(), connection );
             }
             else
             {

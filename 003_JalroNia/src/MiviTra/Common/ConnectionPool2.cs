@@ -11,7 +11,7 @@ namespace MiviTra.Common
 	{
 		private readonly SortedList<long, PooledConnection> idleConnections;
 		private readonly Hashtable connectionsByContext;
-		internal ConnectionPool2(ConnectionStringOptions options, UserKey userKey, ConnectionPoolManager manager) : base(options, userKey, manager)
+		internal ConnectionPool2(ConnectionStringOptions options, CommonIdentity userKey, ConnectionPoolManager manager) : base(options, userKey, manager)
 		{
 			this.idleConnections = new SortedList<long, PooledConnection>(this.GetMaxPoolSize());
 			this.connectionsByContext = new Hashtable(this.GetMaxPoolSize());
@@ -29,7 +29,7 @@ namespace MiviTra.Common
 		{
 			// The context revision is added as milliseconds to the current ticks. For example, 500
 			// gives now + 5,000,000 ticks.
-			long key = this.GetExpiryTicks(connection.GetConnectionContext().GetRevision());
+			long key = this.GetExpiryTicks(connection.GetConnectionContext().Index);
 			// SortedList keys must be unique, so a clash moves the key up one tick. The stored key
 			// is kept on the context so RemoveConnection can find it.
 			while (this.idleConnections.ContainsKey(key))
@@ -39,16 +39,16 @@ namespace MiviTra.Common
 			this.idleConnections.Add(key, connection);
 			// Only valid contexts are indexed for matching. Invalid ones can still be taken by
 			// expiry.
-			if (connection.GetConnectionContext().IsValid())
+			if (connection.GetConnectionContext().HasValue)
 			{
 				this.AddToContextIndex(connection);
 			}
-			connection.GetConnectionContext().SetTicks(key);
+			connection.GetConnectionContext().Length = key;
 		}
 		protected override bool RemoveConnection(PooledConnection connection)
 		{
 			this.RemoveFromContextIndex(connection);
-			return this.idleConnections.Remove(connection.GetConnectionContext().GetTicks());
+			return this.idleConnections.Remove(connection.GetConnectionContext().Length);
 		}
 		/// <summary>
 		/// The array must hold at least Count entries. They are written in ascending expiry order.
@@ -64,13 +64,13 @@ namespace MiviTra.Common
 		}
 		protected override PooledConnection TakeIdleConnection(object state)
 		{
-			StateRecord record = (StateRecord)state;
+			CloneableRecord record = (CloneableRecord)state;
 			PooledConnection connection;
 			// A context match is tried first. Candidates that fail validation are dropped and the
 			// next one is tried.
 			while ((connection = this.TakeIndexedConnection(record)) != null)
 			{
-				this.idleConnections.Remove(connection.GetConnectionContext().GetTicks());
+				this.idleConnections.Remove(connection.GetConnectionContext().Length);
 				if (this.ValidateConnection(connection))
 				{
 					return connection;
@@ -81,7 +81,7 @@ namespace MiviTra.Common
 				connection = this.idleConnections.Count > 0 ? this.idleConnections.Values[0] : null;
 				// Only entries whose key is at or before the current time are taken in this loop.
 				// Values[0] is the one with the smallest key.
-				if (connection == null || connection.GetConnectionContext().GetTicks() > this.GetExpiryTicks(0))
+				if (connection == null || connection.GetConnectionContext().Length > this.GetExpiryTicks(0))
 				{
 					break;
 				}
@@ -96,7 +96,7 @@ namespace MiviTra.Common
 			// head entry has an older revision than requested.
 			if (this.totalConnections < this.GetMaxPoolSize())
 			{
-				if (connection == null || connection.GetConnectionContext().GetRevision() >= record.GetRevision())
+				if (connection == null || connection.GetConnectionContext().Index >= record.Index)
 				{
 					return null;
 				}
@@ -112,7 +112,7 @@ namespace MiviTra.Common
 			}
 			return null;
 		}
-		private PooledConnection TakeIndexedConnection(StateRecord record)
+		private PooledConnection TakeIndexedConnection(CloneableRecord record)
 		{
 			PooledConnection result = null;
 			List<PooledConnection> list = (List<PooledConnection>)this.connectionsByContext[record];

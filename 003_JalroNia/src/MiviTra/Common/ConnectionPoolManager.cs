@@ -20,10 +20,10 @@ namespace MiviTra.Common
         private CommonCounters counters;
         private bool isLicensed;
         private SchemaReader schemaReader;
-        private TransactionConnectionMap transactionConnections;
+        private EnlistmentPool transactionConnections;
         private static volatile int connectionCounter;
 
-        protected abstract PooledConnection CreateConnection(ConnectionStringOptions options, UserKey userKey, int connectionId);
+        protected abstract PooledConnection CreateConnection(ConnectionStringOptions options, CommonIdentity userKey, int connectionId);
 
         internal abstract ConnectionStringOptions CreateOptions();
 
@@ -36,13 +36,13 @@ namespace MiviTra.Common
             this.counters = counters;
             this.optionsCache = new Dictionary<string, ConnectionStringOptions>();
             this.pools = new List<ConnectionPool>();
-            this.transactionConnections = new TransactionConnectionMap(null);
+            this.transactionConnections = new EnlistmentPool(null);
             // The first prune runs 10 seconds after construction and then every 10 seconds on a
             // thread-pool thread, so PrunePools can overlap calls from any other thread.
             this.pruneTimer = new Timer(new TimerCallback(this.PrunePools), null, TimeSpan.FromSeconds(10.0), TimeSpan.FromSeconds(10.0));
         }
 
-        internal PooledConnection OpenNewConnection(ConnectionStringOptions options, UserKey userKey)
+        internal PooledConnection OpenNewConnection(ConnectionStringOptions options, CommonIdentity userKey)
         {
             // The counter gives each new physical connection an id. The read and the increment are
             // separate steps, so two threads opening at once can get the same id.
@@ -51,7 +51,7 @@ namespace MiviTra.Common
             return connection;
         }
 
-        internal virtual ConnectionPool CreatePool(ConnectionStringOptions options, UserKey userKey)
+        internal virtual ConnectionPool CreatePool(ConnectionStringOptions options, CommonIdentity userKey)
         {
             ConnectionPool result;
             // A pool ordered by the configured behavior is used when workaround value 1 is set or
@@ -63,17 +63,17 @@ namespace MiviTra.Common
                 {
                     case CommonConnectionPoolBehavior.Fifo:
                     case CommonConnectionPoolBehavior.LeastRecentlyUsed:
-                        result = new FifoConnectionPool(options, userKey, this);
+                        result = new AppendInsertion(options, userKey, this);
                         break;
                     case CommonConnectionPoolBehavior.Lifo:
                     case CommonConnectionPoolBehavior.MostRecentlyUsed:
-                        result = new LifoConnectionPool(options, userKey, this);
+                        result = new PrependInsertion(options, userKey, this);
                         break;
                     case CommonConnectionPoolBehavior.MostFrequentlyUsed:
-                        result = new MostFrequentlyUsedConnectionPool(options, userKey, this);
+                        result = new DescendingInsertion(options, userKey, this);
                         break;
                     case CommonConnectionPoolBehavior.LeastFrequentlyUsed:
-                        result = new LeastFrequentlyUsedConnectionPool(options, userKey, this);
+                        result = new AscendingInsertion(options, userKey, this);
                         break;
                     default:
                         // An unrecognised behavior leaves result null, so setting poolTag below
@@ -107,10 +107,10 @@ namespace MiviTra.Common
                     pool.ClearPool();
                 }
             }
-            if (Tracer.TraceLevel > 0)
+            if (TraceLogger.Level > 0)
             {
-                Tracer.Write( "POOL: ClearAllPools invoked\r\n", new object[0] );
-                Tracer.Write( "POOL: Current status: " + this.pools.Count + " pools, " + this.CountAllConnections() + " connections\r\n", new object[0] );
+                TraceLogger.WriteTrace( "POOL: ClearAllPools invoked\r\n", new object[0] );
+                TraceLogger.WriteTrace( "POOL: Current status: " + this.pools.Count + " pools, " + this.CountAllConnections() + " connections\r\n", new object[0] );
             }
         }
 
@@ -126,13 +126,13 @@ namespace MiviTra.Common
                     }
                 }
             }
-            if (Tracer.TraceLevel > 0)
+            if (TraceLogger.Level > 0)
             {
-                Tracer.Write( "POOL: ClearPool invoked for {0}\r\n", new object[]
+                TraceLogger.WriteTrace( "POOL: ClearPool invoked for {0}\r\n", new object[]
                 {
                     options.GetConnectionString(true)
                 } );
-                Tracer.Write( "POOL: Current status: " + this.pools.Count + " pools, " + this.CountAllConnections() + " connections\r\n", new object[0] );
+                TraceLogger.WriteTrace( "POOL: Current status: " + this.pools.Count + " pools, " + this.CountAllConnections() + " connections\r\n", new object[0] );
             }
         }
 
@@ -146,7 +146,7 @@ namespace MiviTra.Common
             return this.isLicensed;
         }
 
-        internal TransactionConnectionMap GetTransactionConnections()
+        internal EnlistmentPool GetTransactionConnections()
         {
             return this.transactionConnections;
         }
@@ -226,7 +226,7 @@ namespace MiviTra.Common
         /// the ambient transaction. If enlisting fails, the connection is handed back to its pool
         /// or destroyed, and the original exception is rethrown.
         /// </summary>
-        internal PooledConnection GetConnectionForOwner(object owner, ConnectionStringOptions options, bool isInternal, StateRecord stateRecord)
+        internal PooledConnection GetConnectionForOwner(object owner, ConnectionStringOptions options, bool isInternal, CloneableRecord stateRecord)
         {
             // Internal requests skip licence validation. Once validated, the licence is not
             // checked again, and isLicensed keeps its last value.
@@ -256,7 +256,7 @@ namespace MiviTra.Common
                         }
                         catch (Exception e)
                         {
-                            if (!ExceptionFactory.IsRecoverable(e))
+                            if (!ExceptionFactory.IsNotFatal(e))
                             {
                                 throw;
                             }
@@ -274,16 +274,16 @@ namespace MiviTra.Common
             }
             // When this flag is set, pools are also split by the calling user. Otherwise every
             // caller shares the anonymous key.
-            UserKey userKey = options.GetLegacyMaxNumberOfPools() ? UserKey.CurrentUser() : UserKey.Anonymous;
+            CommonIdentity userKey = options.GetLegacyMaxNumberOfPools() ? CommonIdentity.GetCurrentIdentity() : CommonIdentity.NoIdentity;
             PooledConnection connection;
             if (options.GetPooling())
             {
                 ConnectionPool pool = this.FindOrCreatePool(options, userKey);
                 connection = pool.AcquireConnection(transaction, stateRecord);
-                if (Tracer.TraceLevel > 0)
+                if (TraceLogger.Level > 0)
                 {
-                    Tracer.Write( "POOL: Found a pooled connection\r\n", new object[0] );
-                    Tracer.Write( "POOL: Current status: " + this.pools.Count + " pools, " + this.CountAllConnections() + " connections\r\n", new object[0] );
+                    TraceLogger.WriteTrace( "POOL: Found a pooled connection\r\n", new object[0] );
+                    TraceLogger.WriteTrace( "POOL: Current status: " + this.pools.Count + " pools, " + this.CountAllConnections() + " connections\r\n", new object[0] );
                 }
             }
             else
@@ -318,11 +318,11 @@ namespace MiviTra.Common
                     }
                     catch (Exception e2)
                     {
-                        if (!ExceptionFactory.IsRecoverable(e2))
+                        if (!ExceptionFactory.IsNotFatal(e2))
                         {
                             throw;
                         }
-                        Tracer.TraceException(e2);
+                        TraceLogger.TraceError(e2);
                     }
                     throw;
                 }
@@ -351,10 +351,10 @@ namespace MiviTra.Common
             ConnectionPool pool = connection.GetPool();
             if (pool != null)
             {
-                if (pool.ReturnConnection(connection) && Tracer.TraceLevel > 0)
+                if (pool.ReturnConnection(connection) && TraceLogger.Level > 0)
                 {
-                    Tracer.Write( "POOL: Added one connection\r\n", new object[0] );
-                    Tracer.Write( "POOL: Current status: " + this.pools.Count + " pools, " + this.CountAllConnections() + " connections\r\n", new object[0] );
+                    TraceLogger.WriteTrace( "POOL: Added one connection\r\n", new object[0] );
+                    TraceLogger.WriteTrace( "POOL: Current status: " + this.pools.Count + " pools, " + this.CountAllConnections() + " connections\r\n", new object[0] );
                 }
             }
             else
@@ -365,7 +365,7 @@ namespace MiviTra.Common
                     // transaction map. This lets a later request in the same transaction reuse it.
                     if (connection.GetTransaction() != null)
                     {
-                        this.transactionConnections.PutConnection(connection.GetTransaction(), connection);
+                        this.transactionConnections.AddEnlistment(connection.GetTransaction(), connection);
                     }
                     else
                     {
@@ -380,7 +380,7 @@ namespace MiviTra.Common
         /// same options cannot both create a pool. The pool also opens its minimum connections
         /// while that lock is held.
         /// </summary>
-        private ConnectionPool FindOrCreatePool(ConnectionStringOptions options, UserKey userKey)
+        private ConnectionPool FindOrCreatePool(ConnectionStringOptions options, CommonIdentity userKey)
         {
             lock (this.pools)
             {

@@ -1,5 +1,5 @@
 using System.Data;
-using Formula.Parser;
+using MiviTra.Parser;
 using System.Collections;
 using System.Diagnostics;
 
@@ -135,7 +135,7 @@ namespace MiviTra.Common
 			disposingUnread = false;
 		}
 
-		internal void CountCommand(CommandType commandType, SqlStatement statement)
+		internal void CountCommand(CommandType commandType, BaseSQL statement)
 		{
 			if (commandType == CommandType.TableDirect)
 			{
@@ -147,18 +147,18 @@ namespace MiviTra.Common
 				StoredProcedureCount++;
 				return;
 			}
-			switch (statement.GetStatementKind())
+			switch (statement.getType())
 			{
-			case StatementType.Insert:
-			case StatementType.Update:
-			case StatementType.Delete:
+			case BaseSQL.SQL_DML_INSERT_TABLE:
+			case BaseSQL.SQL_DML_UPDATE_TABLE:
+			case BaseSQL.SQL_DML_DELETE_TABLE:
 				IduCount++;
 				break;
-			case StatementType.Select:
+			case BaseSQL.SQL_DML_SELECT:
 				SelectCount++;
 				break;
-			case StatementType.Create:
-			case StatementType.Drop:
+			case BaseSQL.SQL_DDL_CREATE_TABLE:
+			case BaseSQL.SQL_DDL_UNKNOWN_CREATE_STMT:
 				DdlCount++;
 				break;
 			}

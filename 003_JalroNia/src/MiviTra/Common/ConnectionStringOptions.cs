@@ -349,7 +349,7 @@ namespace MiviTra.Common
                 {
                     // The sanitized copy cannot be longer than the original, so its length is a
                     // fitting starting capacity.
-                    SettingLineParser parser = new SettingLineParser(connectionString);
+                    CommonConnectionOptionsParser parser = new CommonConnectionOptionsParser(connectionString);
                     StringBuilder builder = new StringBuilder(connectionString.Length);
                     int position = 0;
                     while (position < connectionString.Length)
@@ -358,9 +358,9 @@ namespace MiviTra.Common
                         // Parse returns how many characters the current segment spans, so the loop
                         // moves forward by that amount; sensitive segments are skipped from the
                         // sanitized copy by leaving out exactly that span.
-                        int length = parser.Parse(position);
+                        int length = parser.ParseNextKeyValuePair(position);
                         string name;
-                        if ((name = parser.Name).Length != 0)
+                        if ((name = parser.CurrentKey).Length != 0)
                         {
                             // Names are looked up in the shared keyword map, so a synonym resolves
                             // to its canonical keyword here and values are always stored under the
@@ -379,7 +379,7 @@ namespace MiviTra.Common
                             }
                             isSensitive = IsSensitiveKey(keyword);
                             string value;
-                            if ((value = parser.Value).Length != 0)
+                            if ((value = parser.CurrentValue).Length != 0)
                             {
                                 // An empty value is not stored, so "pooling=" behaves as if the
                                 // option were absent and its default applies later.
@@ -420,7 +420,7 @@ namespace MiviTra.Common
             // so on conflict no field is changed.
             if (schemaOptionsValue != null && throttleCollectionsData != null)
             {
-                throw ExceptionFactory.CreateSupersededOptions("throttle collections data", "schema options");
+                throw ExceptionFactory.CreateSupersededOptionsConflict("throttle collections data", "schema options");
             }
             object useCurrentSchemaValue = GetValue("use current schema");
             object defaultSchemaRestrictionValue = GetValue("default schema restriction");
@@ -569,7 +569,7 @@ namespace MiviTra.Common
             }
             if (keyword == "authentication method")
             {
-                throw ExceptionFactory.CreateOptionAlreadySpecified(CapitalizeKeyword(keyword));
+                throw ExceptionFactory.CreateCannotSpecifyOptionAgain(CapitalizeKeyword(keyword));
             }
             if (!overridesAllowed)
             {
@@ -625,11 +625,11 @@ namespace MiviTra.Common
             }
             catch (FormatException innerException)
             {
-                throw ExceptionFactory.CreateInvalidConnectionOptionValue(keyword, innerException);
+                throw ExceptionFactory.CreateInvalidConnectionOptionWithInner(keyword, innerException);
             }
             catch (OverflowException innerException2)
             {
-                throw ExceptionFactory.CreateInvalidConnectionOptionValue(keyword, innerException2);
+                throw ExceptionFactory.CreateInvalidConnectionOptionWithInner(keyword, innerException2);
             }
             return result;
         }
@@ -825,7 +825,7 @@ namespace MiviTra.Common
         }
 
         [SpecialName]
-        internal ParameterModeKind GetParameterMode()
+        internal CommonSslMode GetParameterMode()
         {
             return parameterMode;
         }
@@ -989,30 +989,30 @@ namespace MiviTra.Common
         }
 
         [Obsolete("Use correct spelled ValidateParameterMode", false)]
-        internal static ParameterModeKind ValidateParameterModeObsolete(string mode)
+        internal static CommonSslMode ValidateParameterModeObsolete(string mode)
         {
             return ConnectionStringOptions.ValidateParameterMode(mode);
         }
 
-        internal static ParameterModeKind ValidateParameterMode(string mode)
+        internal static CommonSslMode ValidateParameterMode(string mode)
         {
             // Lower-cased first so the comparisons below ignore case; "ANSI", "Ansi" and "ansi"
             // all match.
             mode = mode.ToLower(CultureInfo.InvariantCulture);
             if (StringComparer.InvariantCulture.Equals(mode, "ansi"))
             {
-                return ParameterModeKind.Default2;
+                return CommonSslMode.Mode0;
             }
             // The native forms are accepted as aliases for the bind forms.
             if (StringComparer.InvariantCulture.Equals(mode, "bindbyname") || StringComparer.InvariantCulture.Equals(mode, "nativebyname"))
             {
-                return ParameterModeKind.BindByName;
+                return CommonSslMode.Mode2;
             }
             if (!StringComparer.InvariantCulture.Equals(mode, "bindbyordinal") && !StringComparer.InvariantCulture.Equals(mode, "nativebyordinal"))
             {
                 throw ExceptionFactory.CreateUnsupportedParameterMode();
             }
-            return ParameterModeKind.BindByOrdinal;
+            return CommonSslMode.Mode1;
         }
 
         internal static CommonStatementCacheMode ParseStatementCacheMode(string value)
@@ -1201,7 +1201,7 @@ namespace MiviTra.Common
 
         private int minPoolSize;
 
-        private ParameterModeKind parameterMode;
+        private CommonSslMode parameterMode;
 
         private string password;
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Transactions;
+using Database.Common;
 
 namespace MiviTra.Common
 {
@@ -31,7 +32,7 @@ namespace MiviTra.Common
         private WeakReference owner;
         internal static readonly StateChangeEventArgs OpenToClosedArgs = new StateChangeEventArgs( ConnectionState.Open, ConnectionState.Closed );
         internal static readonly StateChangeEventArgs ClosedToOpenArgs = new StateChangeEventArgs( ConnectionState.Closed, ConnectionState.Open );
-        private StateRecord connectionContext;
+        private CloneableRecord connectionContext;
 
         protected abstract void OpenCore();
 
@@ -138,19 +139,19 @@ namespace MiviTra.Common
                         try
                         {
                             DbDataReader dbDataReader = (DbDataReader)weakReference.Target;
-                            if (Tracer.TraceLevel > 0)
+                            if (TraceLogger.Level > 0)
                             {
-                                Tracer.BeginNestedCall();
+                                TraceLogger.BeginSuppress();
                             }
                             dbDataReader.Close();
-                            if (Tracer.TraceLevel > 0)
+                            if (TraceLogger.Level > 0)
                             {
-                                Tracer.EndNestedCall();
+                                TraceLogger.EndSuppress();
                             }
                         }
                         catch (Exception e)
                         {
-                            Tracer.TraceException( e );
+                            TraceLogger.TraceError( e );
                         }
                     }
                     this.readers.RemoveAt( 0 );
@@ -219,7 +220,7 @@ namespace MiviTra.Common
         {
             // The counter is lowered before CloseCore, so it drops even if closing the connection
             // throws.
-            this.manager.GetCounters().PhysicalConnections.Decrement();
+            this.manager.GetCounters().AllConnectionsCounter.Decrement();
             this.CloseCore();
         }
 
@@ -236,7 +237,7 @@ namespace MiviTra.Common
             {
                 this.opening = false;
             }
-            this.manager.GetCounters().PhysicalConnections.Increment();
+            this.manager.GetCounters().AllConnectionsCounter.Increment();
         }
 
         internal DataTable GetSchema(DbConnection connection, string collectionName, string[] restrictions)
@@ -297,7 +298,7 @@ namespace MiviTra.Common
                 }
                 if (transaction != null)
                 {
-                    this.GetTransactionConnectionMap().AddTransaction( transaction );
+                    this.GetEnlistmentPool().CreateSlot( transaction );
                     // The handler is added after the swap, so the completed event always clears
                     // the clone that is current now.
                     transaction.TransactionCompleted += this.OnTransactionCompleted;
@@ -309,16 +310,16 @@ namespace MiviTra.Common
         {
             lock (this)
             {
-                if (Tracer.TraceLevel > 0)
+                if (TraceLogger.Level > 0)
                 {
-                    Tracer.Write( "Recieved transaction completed event", new object[0] );
+                    TraceLogger.WriteTrace( "Recieved transaction completed event", new object[0] );
                 }
                 // On completion the connection leaves its transaction and is taken out of the map,
                 // under the same lock that SetTransaction uses.
                 Transaction transaction = this.currentTransaction;
                 this.currentTransaction = null;
                 this.OnTransactionEnded( transaction );
-                this.GetTransactionConnectionMap().RemoveConnection( transaction, this );
+                this.GetEnlistmentPool().ReleaseEnlistment( transaction, this );
             }
         }
 
@@ -327,7 +328,7 @@ namespace MiviTra.Common
         /// shared map. This must match the map that ReturnConnection and StoreConnection put it
         /// into.
         /// </summary>
-        private TransactionConnectionMap GetTransactionConnectionMap()
+        private EnlistmentPool GetEnlistmentPool()
         {
             if (this.pool != null)
             {
@@ -356,12 +357,12 @@ namespace MiviTra.Common
             this.wrapper.Statistics = settings;
         }
 
-        internal StateRecord GetConnectionContext()
+        internal CloneableRecord GetConnectionContext()
         {
             return this.connectionContext;
         }
 
-        internal void SetConnectionContext(StateRecord connectionContext)
+        internal void SetConnectionContext(CloneableRecord connectionContext)
         {
             this.connectionContext = connectionContext;
         }

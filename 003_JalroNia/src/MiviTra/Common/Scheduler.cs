@@ -3,7 +3,7 @@ namespace MiviTra.Common
 {
     internal class AscendingInsertion : OrderedConnectionPool
     {
-        internal AscendingInsertion(ConnectionStringOptions options, UserKey userKey, ConnectionPoolManager poolManager)
+        internal AscendingInsertion(ConnectionStringOptions options, CommonIdentity userKey, ConnectionPoolManager poolManager)
             : base(options, userKey, poolManager)
         {
         }
@@ -23,7 +23,7 @@ namespace MiviTra.Common
     }
     internal class AppendInsertion : OrderedConnectionPool
     {
-        internal AppendInsertion(ConnectionStringOptions options, UserKey userKey, ConnectionPoolManager poolManager)
+        internal AppendInsertion(ConnectionStringOptions options, CommonIdentity userKey, ConnectionPoolManager poolManager)
             : base(options, userKey, poolManager)
         {
         }
@@ -36,7 +36,7 @@ namespace MiviTra.Common
     }
     internal class DescendingInsertion : OrderedConnectionPool
     {
-        internal DescendingInsertion(ConnectionStringOptions options, UserKey userKey, ConnectionPoolManager poolManager)
+        internal DescendingInsertion(ConnectionStringOptions options, CommonIdentity userKey, ConnectionPoolManager poolManager)
             : base(options, userKey, poolManager)
         {
         }
@@ -56,7 +56,7 @@ namespace MiviTra.Common
     }
     internal class PrependInsertion : OrderedConnectionPool
     {
-        internal PrependInsertion(ConnectionStringOptions options, UserKey userKey, ConnectionPoolManager poolManager)
+        internal PrependInsertion(ConnectionStringOptions options, CommonIdentity userKey, ConnectionPoolManager poolManager)
             : base(options, userKey, poolManager)
         {
         }

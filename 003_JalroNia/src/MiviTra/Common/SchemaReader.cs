@@ -4,6 +4,7 @@ using System.Data.Common;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using Database.Common;
 namespace MiviTra.Common
 {
 	/// <summary>
@@ -201,7 +202,7 @@ namespace MiviTra.Common
 						if (restrictions == null || index >= restrictions.Length || restrictions[index] == null)
 						{
 							string restrictionName = dataRow[this.restrictionNameColumn, DataRowVersion.Current] as string;
-							throw ExceptionFactory.CreateRequiredRestrictionMissing(restrictionName);
+							throw ExceptionFactory.CreateRequiredRestrictionNotSpecified(restrictionName);
 						}
 					}
 					index++;
@@ -216,7 +217,7 @@ namespace MiviTra.Common
 		{
 			if (collectionName != null)
 			{
-				if (collectionName == "DataSourceInformation" || collectionName == "DataTypes" || collectionName == "MetaDataCollections" || collectionName == "ReservedWords" || collectionName == "Restrictions" || collectionName == CollectionNames.string_0)
+				if (collectionName == "DataSourceInformation" || collectionName == "DataTypes" || collectionName == "MetaDataCollections" || collectionName == "ReservedWords" || collectionName == "Restrictions" || collectionName == SchemaCollectionNames.Catalogs)
 				{
 					return -1;
 				}
@@ -457,7 +458,7 @@ namespace MiviTra.Common
 		/// </summary>
 		private string[] ApplyDefaultSchema(string collectionName, string[] restrictions, PooledConnection pooledConnection, string defaultSchema)
 		{
-			if (collectionName == CollectionNames.string_15)
+			if (collectionName == SchemaCollectionNames.Schemata)
 			{
 				return restrictions;
 			}

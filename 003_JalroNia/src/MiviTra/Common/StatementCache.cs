@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Formula.Parser;
 using Database.Common;
 
 namespace MiviTra.Common
@@ -21,7 +20,7 @@ namespace MiviTra.Common
 
 		private readonly CommonStatementCacheMode cacheMode;
 
-		internal readonly StatementSize SizeLimit;
+		internal readonly CommonCursorKind SizeLimit;
 
 		private StatementCacheEntry spareEntry;
 
@@ -35,30 +34,30 @@ namespace MiviTra.Common
 		{
 			connection = pooledConnection;
 			Statistics = connection.GetConnectionSettings();
-			maxEntries = pooledConnection.GetOptions().GetStatementCacheSize();
+			maxEntries = pooledConnection.GetOptions().GetMaxStatementCacheSize();
 			cacheMode = pooledConnection.GetOptions().GetStatementCacheMode();
 			// A cache size of 0 makes every statement size greater than or equal to None, so
 			// nothing is ever cached. In Auto mode only sizes below Medium are cached.
 			if (maxEntries == 0)
 			{
-				SizeLimit = StatementSize.None;
+				SizeLimit = CommonCursorKind.Kind0;
 			}
 			else if (cacheMode == CommonStatementCacheMode.Auto)
 			{
-				SizeLimit = StatementSize.Medium;
+				SizeLimit = CommonCursorKind.Kind2;
 			}
 			else
 			{
-				SizeLimit = StatementSize.Maximum;
+				SizeLimit = CommonCursorKind.Kind5;
 			}
 			entries = new Hashtable();
 			bucketCounts = new int[(int)SizeLimit];
 		}
 
-		internal StatementCacheEntry AcquireEntry(string key, StatementSize size)
+		internal StatementCacheEntry AcquireEntry(string key, CommonCursorKind size)
 		{
 			StatementCacheEntry entry;
-			AcquireSource source;
+			CommonTraceLevel source;
 			// Statements too large to cache never touch the table. They take the spare entry, or a
 			// new one if there is no spare.
 			if (size >= SizeLimit)
@@ -67,12 +66,12 @@ namespace MiviTra.Common
 				if (entry == null)
 				{
 					entry = connection.GetTransactionInfo();
-					source = AcquireSource.Created;
+					source = CommonTraceLevel.Level0;
 				}
 				else
 				{
 					spareEntry = null;
-					source = AcquireSource.Spare;
+					source = CommonTraceLevel.Level1;
 				}
 			}
 			else
@@ -88,12 +87,12 @@ namespace MiviTra.Common
 					{
 						entry = spareEntry;
 						spareEntry = null;
-						source = AcquireSource.Spare;
+						source = CommonTraceLevel.Level1;
 					}
 					else if (entries.Count < maxEntries)
 					{
 						entry = connection.GetTransactionInfo();
-						source = AcquireSource.Created;
+						source = CommonTraceLevel.Level0;
 					}
 					else
 					{
@@ -101,7 +100,7 @@ namespace MiviTra.Common
 						if (entry == null)
 						{
 							entry = connection.GetTransactionInfo();
-							source = AcquireSource.Created;
+							source = CommonTraceLevel.Level0;
 						}
 						else
 						{
@@ -109,7 +108,7 @@ namespace MiviTra.Common
 							{
 								Statistics.StatementCacheReplaces++;
 							}
-							source = AcquireSource.Replaced;
+							source = CommonTraceLevel.Level2;
 						}
 					}
 				}
@@ -124,7 +123,7 @@ namespace MiviTra.Common
 					// ReleaseEntry adds it back.
 					entries.Remove(key);
 					bucketCounts[(int)entry.Bucket()]--;
-					source = AcquireSource.CacheHit;
+					source = CommonTraceLevel.Level3;
 				}
 			}
 			// The bucket is set after the hit bookkeeping, because the hit path decrements the
@@ -138,18 +137,18 @@ namespace MiviTra.Common
 		{
 			if (entry.IsDisposed())
 			{
-				entry.OnRelease(ReleaseReason.Disposed);
+				entry.OnRelease(CommonIsolationMode.Mode0);
 			}
 			else if (entry.Bucket() >= SizeLimit || entry.IsStale() || entries.ContainsKey(entry.Key()))
 			{
 				if (spareEntry == null)
 				{
-					entry.OnRelease(ReleaseReason.Spare);
+					entry.OnRelease(CommonIsolationMode.Mode1);
 					spareEntry = entry;
 				}
 				else
 				{
-					entry.OnRelease(ReleaseReason.Discarded);
+					entry.OnRelease(CommonIsolationMode.Mode3);
 				}
 			}
 			else
@@ -159,7 +158,7 @@ namespace MiviTra.Common
 				entry.Sequence(++sequence);
 				if (entries.Count < maxEntries)
 				{
-					entry.OnRelease(ReleaseReason.Cached);
+					entry.OnRelease(CommonIsolationMode.Mode2);
 					entries.Add(entry.Key(), entry);
 					bucketCounts[(int)entry.Bucket()]++;
 					return;
@@ -169,11 +168,11 @@ namespace MiviTra.Common
 				{
 					if (spareEntry == null)
 					{
-						entry.OnRelease(ReleaseReason.Spare);
+						entry.OnRelease(CommonIsolationMode.Mode1);
 						spareEntry = entry;
 						return;
 					}
-					entry.OnRelease(ReleaseReason.Discarded);
+					entry.OnRelease(CommonIsolationMode.Mode3);
 				}
 				else
 				{
@@ -185,9 +184,9 @@ namespace MiviTra.Common
 					}
 					else
 					{
-						evicted.OnRelease(ReleaseReason.Discarded);
+						evicted.OnRelease(CommonIsolationMode.Mode3);
 					}
-					entry.OnRelease(ReleaseReason.Cached);
+					entry.OnRelease(CommonIsolationMode.Mode2);
 					entries.Add(entry.Key(), entry);
 					bucketCounts[(int)entry.Bucket()]++;
 				}
@@ -206,12 +205,12 @@ namespace MiviTra.Common
 				{
 					if (spareEntry != null)
 					{
-						spareEntry.OnRelease(ReleaseReason.Discarded);
+						spareEntry.OnRelease(CommonIsolationMode.Mode3);
 					}
 					foreach (DictionaryEntry item in entries)
 					{
 						StatementCacheEntry entry = (StatementCacheEntry)item.Value;
-						entry.OnRelease(ReleaseReason.Discarded);
+						entry.OnRelease(CommonIsolationMode.Mode3);
 					}
 				}
 			}
@@ -230,7 +229,7 @@ namespace MiviTra.Common
 		/// Once the cache is full there is room only if some cached entry is in the same bucket or
 		/// a larger one, because only those can be evicted.
 		/// </summary>
-		internal bool HasRoomFor(StatementSize size)
+		internal bool HasRoomFor(CommonCursorKind size)
 		{
 			if (size >= SizeLimit)
 			{
@@ -256,7 +255,7 @@ namespace MiviTra.Common
 		/// oldest sequence. For example, buckets {1, seq 5}, {2, seq 9} and {2, seq 3} give the one
 		/// with bucket 2 and seq 3.
 		/// </summary>
-		private StatementCacheEntry EvictEntry(StatementSize size)
+		private StatementCacheEntry EvictEntry(CommonCursorKind size)
 		{
 			bool flag = false;
 			int num = (int)size;

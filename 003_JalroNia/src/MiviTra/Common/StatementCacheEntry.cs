@@ -1,3 +1,5 @@
+using Database.Common;
+
 namespace MiviTra.Common
 {
 	/// <summary>
@@ -6,7 +8,7 @@ namespace MiviTra.Common
 	/// </summary>
 	internal abstract class StatementCacheEntry
 	{
-		private StatementSize bucket;
+		private CommonCursorKind bucket;
 
 		private readonly StatementCache cache;
 
@@ -18,7 +20,7 @@ namespace MiviTra.Common
 
 		internal int HitCount;
 
-		internal abstract void OnRelease(ReleaseReason reason);
+		internal abstract void OnRelease(CommonIsolationMode reason);
 
 		internal StatementCacheEntry(PooledConnection connection)
 		{
@@ -52,13 +54,13 @@ namespace MiviTra.Common
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal StatementSize Bucket()
+		internal CommonCursorKind Bucket()
 		{
 			return bucket;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal void Bucket(StatementSize value)
+		internal void Bucket(CommonCursorKind value)
 		{
 			bucket = value;
 		}
@@ -75,7 +77,7 @@ namespace MiviTra.Common
 			sequence = value;
 		}
 
-		internal virtual void OnAcquire(AcquireSource source)
+		internal virtual void OnAcquire(CommonTraceLevel source)
 		{
 		}
 

@@ -12,6 +12,11 @@ namespace MiviTra.Common
 
 		public abstract object Clone();
 
+		/// <summary>
+		/// True when the record holds a value that the pool can match connections by.
+		/// </summary>
+		internal abstract bool HasValue { get; }
+
 		internal int Index
 		{
 			get { return _index;}
