@@ -1,0 +1,79 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using JalroNia.SQLServer;
+using Xunit;
+
+namespace SQLServer.Tests
+{
+	[Collection("server")]
+	public class CommandTests
+	{
+		private readonly ServerFixture server;
+
+		public CommandTests(ServerFixture server)
+		{
+			this.server = server;
+		}
+
+		[Fact]
+		public void RunsStatementsQueriesAndParameters()
+		{
+			using (SQLServerConnection connection = server.Open("commands"))
+			{
+				SQLServerCommand command = connection.CreateCommand();
+				command.CommandText = "CREATE TABLE items (id int PRIMARY KEY, price decimal(10,2), name varchar(40), made datetime, data varbinary(16), note varchar(10) NULL)";
+				command.ExecuteNonQuery();
+				command.CommandText = "INSERT INTO items VALUES (1, 2.50, 'one', '2020-01-02 03:04:05', 0x0102, NULL)";
+				Assert.Equal(1, command.ExecuteNonQuery());
+				command.CommandText = "INSERT INTO items (id, price, name) VALUES (?, ?, ?)";
+				command.Parameters.Add(new SQLServerParameter("id", 2));
+				command.Parameters.Add(new SQLServerParameter("price", 10.25m));
+				command.Parameters.Add(new SQLServerParameter("name", "two"));
+				Assert.Equal(1, command.ExecuteNonQuery());
+				command.Parameters.Clear();
+				command.CommandText = "UPDATE items SET name = name + 'x'";
+				Assert.Equal(2, command.ExecuteNonQuery());
+				command.CommandText = "SELECT COUNT(*) FROM items";
+				Assert.Equal(2, Convert.ToInt32(command.ExecuteScalar()));
+
+				command.CommandText = "SELECT id, price, name, made, data, note FROM items ORDER BY id; SELECT name FROM items WHERE id = 2";
+				using (SQLServerDataReader reader = command.ExecuteReader())
+				{
+					DataTable schema = reader.GetSchemaTable();
+					Assert.Equal("price", schema.Rows[1][SchemaTableColumn.ColumnName]);
+					Assert.Equal(typeof(decimal), reader.GetFieldType(1));
+					Assert.True(reader.Read());
+					Assert.Equal(1, reader.GetInt32(0));
+					Assert.Equal(2.50m, reader.GetDecimal(1));
+					Assert.Equal("onex", reader.GetString(2));
+					Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5), reader.GetDateTime(3));
+					Assert.Equal(new byte[] { 1, 2 }, (byte[])reader.GetValue(4));
+					Assert.True(reader.IsDBNull(5));
+					Assert.True(reader.Read());
+					Assert.Equal(10.25m, reader.GetDecimal(1));
+					Assert.False(reader.Read());
+					Assert.True(reader.NextResult());
+					Assert.True(reader.Read());
+					Assert.Equal("twox", reader.GetString(0));
+					Assert.False(reader.NextResult());
+				}
+
+				command.CommandText = "DELETE FROM items WHERE id = ?";
+				command.Parameters.Add(new SQLServerParameter("id", 1));
+				Assert.Equal(1, command.ExecuteNonQuery());
+
+				command.Parameters.Clear();
+				command.CommandText = "CREATE PROCEDURE item_count @min int, @n int OUTPUT AS SET @n = (SELECT COUNT(*) FROM items WHERE id >= @min)";
+				command.ExecuteNonQuery();
+				// the output marker is sent as "@p1 output"
+				command.CommandText = "EXEC item_count ?, ?";
+				command.Parameters.Add(new SQLServerParameter("min", 2));
+				SQLServerParameter count = command.Parameters.Add("n", SQLServerDbType.Int);
+				count.Direction = ParameterDirection.Output;
+				command.ExecuteNonQuery();
+				Assert.Equal(1, count.Value);
+			}
+		}
+	}
+}
