@@ -21,9 +21,9 @@ namespace JalroNia.Common.Tests
 		[Fact]
 		public void RefusesUnknownKeywordsAndBadValues()
 		{
-			Assert.ThrowsAny<ArgumentException>(() => new TestOptions("Server=x;Bogus Key=1"));
-			Assert.ThrowsAny<ArgumentException>(() => new TestOptions("Min Pool Size=5;Max Pool Size=2"));
-			Assert.ThrowsAny<ArgumentException>(() => new TestOptions("Connection Timeout=-1"));
+			Assert.Throws<ArgumentException>(() => new TestOptions("Server=x;Bogus Key=1"));
+			Assert.Throws<ArgumentException>(() => new TestOptions("Min Pool Size=5;Max Pool Size=2"));
+			Assert.Throws<ArgumentException>(() => new TestOptions("Connection Timeout=-1"));
 		}
 	}
 }

@@ -31,7 +31,8 @@ namespace MiviTra.Common
 		{
 			this.schemaSet = new DataSet();
 			this.schemaSet.Locale = System.Globalization.CultureInfo.InvariantCulture;
-			Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
+			// The resource is embedded in the provider, the assembly of the derived reader.
+			Stream manifestResourceStream = this.GetType().Assembly.GetManifestResourceStream(resourceName);
 			this.schemaSet.ReadXml(manifestResourceStream);
 			this.collectionsTable = this.schemaSet.Tables["MetaDataCollections"];
 			this.collectionNameColumn = this.collectionsTable.Columns["CollectionName"];
