@@ -8,7 +8,7 @@ namespace JalroNia.DB2
 	{
 		private int position;
 
-		private MiviTra.Utility.DrdaBuffer buffer;
+		private MiviTra.Utility.PagedTempBuffer buffer;
 		private byte[] data;
 		private bool isDone;
 		private System.Text.Encoding encoding;

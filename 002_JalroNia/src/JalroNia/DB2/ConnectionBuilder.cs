@@ -243,11 +243,11 @@ internal class ServerPool
             }
             catch (FormatException fe)
             {
-                throw CommonExceptionFactory.f("alternate servers", fe);
+                throw CommonExceptionFactory.CreateInvalidConnectionOptionWithInner("alternate servers", fe);
             }
             catch (OverflowException oe)
             {
-                throw CommonExceptionFactory.f("alternate servers", oe);
+                throw CommonExceptionFactory.CreateInvalidConnectionOptionWithInner("alternate servers", oe);
             }
         }
 

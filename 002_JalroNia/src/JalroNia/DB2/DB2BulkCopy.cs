@@ -84,7 +84,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
         //****************
         public DB2BulkCopy(DB2Connection connection) {
                 if (connection == null) {
-                        throw ExceptionFactory.ArgumentNull("connection");
+                        throw ExceptionFactory.CreateArgumentNullWithMessage("connection");
                 }
                 this.connection = connection;
                 columnMappings = new DB2BulkCopyColumnMappingCollection();
@@ -94,7 +94,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
         }
         public DB2BulkCopy(string connectionString) {
                 if (connectionString == null) {
-                        throw ExceptionFactory.ArgumentNull("connectionString");
+                        throw ExceptionFactory.CreateArgumentNullWithMessage("connectionString");
                 }
                 connection = new DB2Connection(connectionString);
                 // This instance created the connection, so it may open it on demand and must close
@@ -116,7 +116,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                 // than silently preferring one of them.
                 if (externalTransaction != null &&
                     HasOption(DB2BulkCopyOptions.UseInternalTransaction)) {
-                        throw ExceptionFactory.ConflictingTransactionOptions();
+                        throw ExceptionFactory.CreateBulkCopyConflictingTransaction();
                 }
                 // With UseInternalTransaction set, externalTransaction is necessarily null here,
                 // so the field stays null.
@@ -162,7 +162,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                 }
                 try {
                         if (reader == null) {
-                                throw ExceptionFactory.ArgumentNull("reader");
+                                throw ExceptionFactory.CreateArgumentNullWithMessage("reader");
                         }
                         DB2DataReader db2Reader = reader as DB2DataReader;
                         if (db2Reader != null) {
@@ -170,7 +170,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                                 // the copy would have to send inserts on the same session the
                                 // reader is still reading from.
                                 if (object.ReferenceEquals(db2Reader.Session, Session)) {
-                                        throw ExceptionFactory.InvalidOperation();
+                                        throw ExceptionFactory.CreateInvalidOperation();
                                 }
                         }
                         // Validation comes after the argument and session checks, so it may open
@@ -201,7 +201,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                 }
                 try {
                         if (rows == null) {
-                                throw ExceptionFactory.ArgumentNull("rows");
+                                throw ExceptionFactory.CreateArgumentNullWithMessage("rows");
                         }
                         ValidateState();
                         columnMappings.WritingToServer = true;
@@ -231,7 +231,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                 }
                 try {
                         if (table == null) {
-                                throw ExceptionFactory.ArgumentNull("table");
+                                throw ExceptionFactory.CreateArgumentNullWithMessage("table");
                         }
                         ValidateState();
                         columnMappings.WritingToServer = true;
@@ -256,7 +256,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                 get { return batchSize; }
                 set {
                         // Zero is accepted; only negative values are rejected.
-                        if (value < 0) throw ExceptionFactory.ArgumentOutOfRange("BatchSize");
+                        if (value < 0) throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("BatchSize");
                         batchSize = value;
                 }
         }
@@ -264,7 +264,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                 get { return bulkCopyTimeout; }
                 set {
                         // Zero is accepted as a value; only negative timeouts are rejected.
-                        if (value < 0) throw ExceptionFactory.ArgumentOutOfRange("BulkCopyTimeout");
+                        if (value < 0) throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("BulkCopyTimeout");
                         bulkCopyTimeout = value;
                 }
         }
@@ -274,17 +274,17 @@ public sealed partial class DB2BulkCopy : IDisposable {
         public string DestinationTableName {
                 get { return destinationTableName; }
                 set {
-                        if (value == null) throw ExceptionFactory.ArgumentNull("DestinationTableName");
+                        if (value == null) throw ExceptionFactory.CreateArgumentNullWithMessage("DestinationTableName");
                         // Both null and empty are rejected, so the name always holds text once
                         // set; the initial value is empty until assigned.
-                        if (value.Length == 0) throw ExceptionFactory.ArgumentOutOfRange("DestinationTableName");
+                        if (value.Length == 0) throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("DestinationTableName");
                         destinationTableName = value;
                 }
         }
         public int NotifyAfter {
                 get { return notifyAfter; }
                 set {
-                        if (value < 0) throw ExceptionFactory.ArgumentOutOfRange("NotifyAfter");
+                        if (value < 0) throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("NotifyAfter");
                         notifyAfter = value;
                 }
         }
@@ -300,10 +300,10 @@ public sealed partial class DB2BulkCopy : IDisposable {
         }
         private void ValidateState() {
                 if (closed) {
-                        throw ExceptionFactory.InvalidOperation();
+                        throw ExceptionFactory.CreateInvalidOperation();
                 }
                 if (connection == null) {
-                        throw ExceptionFactory.ConnectionNotOpen();
+                        throw ExceptionFactory.CreateBadConnection();
                 }
                 // An owned connection is opened lazily on first use; a caller-supplied connection
                 // must already be open.
@@ -311,13 +311,13 @@ public sealed partial class DB2BulkCopy : IDisposable {
                         connection.Open();
                 }
                 if (connection.State != ConnectionState.Open) {
-                        throw ExceptionFactory.ConnectionNotOpen();
+                        throw ExceptionFactory.CreateBadConnection();
                 }
                 // The external transaction must belong to this connection; the references are
                 // compared, not connection strings.
                 if (externalTransaction != null &&
                     (object) connection != (object) externalTransaction.Connection) {
-                        throw ExceptionFactory.TransactionConnectionMismatch();
+                        throw ExceptionFactory.CreateTransactionConnectionMismatch();
                 }
         }
 
@@ -923,26 +923,26 @@ public sealed partial class DB2BulkCopy : IDisposable {
                                 // Some types are rewritten to the type sent on the wire. Types not
                                 // listed keep their odd code.
                                 switch (current) {
-                                case DescriptorType.TypeQ:
-                                        type = DescriptorType.TypeO;
+                                case DescriptorType.Type11:
+                                        type = DescriptorType.Type0F;
                                         break;
 
-                                case DescriptorType.TypeAm:
-                                case DescriptorType.TypeB2:
-                                case DescriptorType.TypeB4:
-                                        type = DescriptorType.TypeAo;
+                                case DescriptorType.Type27:
+                                case DescriptorType.TypeC1:
+                                case DescriptorType.TypeC3:
+                                        type = DescriptorType.Type29;
                                         break;
 
-                                case DescriptorType.TypeAw:
-                                        type = DescriptorType.TypeAy;
+                                case DescriptorType.Type31:
+                                        type = DescriptorType.Type33;
                                         break;
 
-                                case DescriptorType.TypeA2:
-                                        type = DescriptorType.TypeA4;
+                                case DescriptorType.Type37:
+                                        type = DescriptorType.Type39;
                                         break;
 
-                                case DescriptorType.TypeA8:
-                                        type = DescriptorType.TypeBa;
+                                case DescriptorType.Type3D:
+                                        type = DescriptorType.Type3F;
                                         break;
                                 }
 
@@ -954,60 +954,60 @@ public sealed partial class DB2BulkCopy : IDisposable {
                         DescriptorType current=type;
                         switch (current) {
                         // Non-overridable types
-                        case DescriptorType.TypeB:
-                        case DescriptorType.TypeC:
-                        case DescriptorType.TypeD:
-                        case DescriptorType.TypeE:
-                        case DescriptorType.TypeF:
-                        case DescriptorType.TypeG:
-                        case DescriptorType.TypeH:
-                        case DescriptorType.TypeI:
-                        case DescriptorType.TypeJ:
-                        case DescriptorType.TypeK:
-                        case DescriptorType.TypeL:
-                        case DescriptorType.TypeM:
-                        case DescriptorType.TypeV:
-                        case DescriptorType.TypeW:
-                        case DescriptorType.TypeAf:
-                        case DescriptorType.TypeAg:
-                        case DescriptorType.TypeAh:
-                        case DescriptorType.TypeAi:
-                        case DescriptorType.TypeAj:
-                        case DescriptorType.TypeAk:
-                        case DescriptorType.TypeAn:
-                        case DescriptorType.TypeAo:
-                        case DescriptorType.TypeAp:
-                        case DescriptorType.TypeAq:
-                        case DescriptorType.TypeAx:
-                        case DescriptorType.TypeAy:
-                        case DescriptorType.TypeAz:
-                        case DescriptorType.TypeA0:
-                        case DescriptorType.TypeA3:
-                        case DescriptorType.TypeA4:
-                        case DescriptorType.TypeA5:
-                        case DescriptorType.TypeA6:
-                        case DescriptorType.TypeA9:
-                        case DescriptorType.TypeBa:
-                        case DescriptorType.TypeBb:
-                        case DescriptorType.TypeBc:
-                        case DescriptorType.TypeBx:
-                        case DescriptorType.TypeBy:
-                        case DescriptorType.TypeBz:
-                        case DescriptorType.TypeB0:
-                        case DescriptorType.TypeB3:
-                        case DescriptorType.TypeB4:
-                        case DescriptorType.TypeB5:
-                        case DescriptorType.TypeB6:
-                        case DescriptorType.TypeB7:
-                        case DescriptorType.TypeB8:
-                        case DescriptorType.TypeBp:
-                        case DescriptorType.TypeBq:
-                        case DescriptorType.TypeBr:
-                        case DescriptorType.TypeBs:
-                        case DescriptorType.TypeBt:
-                        case DescriptorType.TypeBu:
-                        case DescriptorType.TypeBv:
-                        case DescriptorType.TypeBw:
+                        case DescriptorType.Type02:
+                        case DescriptorType.Type03:
+                        case DescriptorType.Type04:
+                        case DescriptorType.Type05:
+                        case DescriptorType.Type06:
+                        case DescriptorType.Type07:
+                        case DescriptorType.Type08:
+                        case DescriptorType.Type09:
+                        case DescriptorType.Type0A:
+                        case DescriptorType.Type0B:
+                        case DescriptorType.Type0C:
+                        case DescriptorType.Type0D:
+                        case DescriptorType.Type16:
+                        case DescriptorType.Type17:
+                        case DescriptorType.Type20:
+                        case DescriptorType.Type21:
+                        case DescriptorType.Type22:
+                        case DescriptorType.Type23:
+                        case DescriptorType.Type24:
+                        case DescriptorType.Type25:
+                        case DescriptorType.Type28:
+                        case DescriptorType.Type29:
+                        case DescriptorType.Type2A:
+                        case DescriptorType.Type2B:
+                        case DescriptorType.Type32:
+                        case DescriptorType.Type33:
+                        case DescriptorType.Type34:
+                        case DescriptorType.Type35:
+                        case DescriptorType.Type38:
+                        case DescriptorType.Type39:
+                        case DescriptorType.Type3A:
+                        case DescriptorType.Type3B:
+                        case DescriptorType.Type3E:
+                        case DescriptorType.Type3F:
+                        case DescriptorType.Type40:
+                        case DescriptorType.Type41:
+                        case DescriptorType.TypeBA:
+                        case DescriptorType.TypeBB:
+                        case DescriptorType.TypeBE:
+                        case DescriptorType.TypeBF:
+                        case DescriptorType.TypeC2:
+                        case DescriptorType.TypeC3:
+                        case DescriptorType.TypeC4:
+                        case DescriptorType.TypeC5:
+                        case DescriptorType.TypeC6:
+                        case DescriptorType.TypeC7:
+                        case DescriptorType.TypeC8:
+                        case DescriptorType.TypeC9:
+                        case DescriptorType.TypeCA:
+                        case DescriptorType.TypeCB:
+                        case DescriptorType.TypeCC:
+                        case DescriptorType.TypeCD:
+                        case DescriptorType.TypeCE:
+                        case DescriptorType.TypeCF:
                                 // Fixed-length types ignore the column size; their length is
                                 // scaled by the session's encoding factor.
                                 return CodecUtil.ScaleLength(CodecUtil.GetFixedLength(type), session.EncodingFactor);

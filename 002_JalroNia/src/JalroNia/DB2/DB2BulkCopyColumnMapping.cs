@@ -60,7 +60,7 @@ public sealed class DB2BulkCopyColumnMapping {
                 set {
                         // Negative ordinals are rejected, so -1 can only come from the constructor
                         // or from assigning a name.
-                        if (value < 0) throw ExceptionFactory.InvalidOrdinal();
+                        if (value < 0) throw ExceptionFactory.CreateArgumentOutOfRange();
                         destinationColumn = null; destinationOrdinal = value;
                 }
         }
@@ -71,7 +71,7 @@ public sealed class DB2BulkCopyColumnMapping {
         public int SourceOrdinal  {
                 get { return sourceOrdinal; }
                 set {
-                        if (value < 0) throw ExceptionFactory.InvalidOrdinal();
+                        if (value < 0) throw ExceptionFactory.CreateArgumentOutOfRange();
                         sourceColumn = null; sourceOrdinal = value;
                 }
         }
@@ -85,13 +85,13 @@ public sealed class DB2BulkCopyColumnMapping {
                                 if (sourceOrdinal != -1) {
                                         if (destinationOrdinal != -1) {
                                                 mappingType = ProcessStage.Stage1;
-                                        } else if (! ExceptionFactory.IsNullOrEmpty(DestinationColumn)) {
+                                        } else if (! ExceptionFactory.IsNullOrEmptyString(DestinationColumn)) {
                                                 mappingType = ProcessStage.Stage3;
                                         }
-                                } else if (! ExceptionFactory.IsNullOrEmpty(SourceColumn)) {
+                                } else if (! ExceptionFactory.IsNullOrEmptyString(SourceColumn)) {
                                         if (destinationOrdinal != -1) {
                                                 mappingType = ProcessStage.Stage2;
-                                        } else if (! ExceptionFactory.IsNullOrEmpty(DestinationColumn)) {
+                                        } else if (! ExceptionFactory.IsNullOrEmptyString(DestinationColumn)) {
                                                 mappingType = ProcessStage.Stage4;
                                         }
                                 }

@@ -114,7 +114,7 @@ namespace JalroNia.DB2
     private void CheckWritingToServer()
     {
       if (writeLocked)
-        throw ExceptionFactory.ColumnMappingCannotBeChanged();
+        throw ExceptionFactory.CreateBulkCopyInProgressChangesProhibited();
     }
 
     /// <summary>
@@ -124,12 +124,12 @@ namespace JalroNia.DB2
     private void VerifyValidMapping(ProcessStage dataType)
     {
       if (dataType == ProcessStage.Stage0)
-        throw ExceptionFactory.ColumnMappingNotDefined();
+        throw ExceptionFactory.CreateBulkCopyUndefinedColumnMapping();
 
       if (mappingType == ProcessStage.Stage0)
         mappingType = dataType;
       else if (mappingType != dataType)
-        throw ExceptionFactory.CannotMixMappingTypes();
+        throw ExceptionFactory.CreateBulkCopyNonUniformColumnMapping();
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ namespace JalroNia.DB2
 	using System.Data.Common;
 
 	using MiviTra.Common;
-	using MiviTra.OleDb;
 
 	// -- Columns
 	internal class DB2ColumnsCollection : DB2MetaDataCollection {

@@ -254,7 +254,7 @@ namespace JalroNia.DB2
         private void GuardOnNoConnection()
         {
             if (db2Connection == null || db2Connection.State == ConnectionState.Closed)
-                throw Database.Common.ExceptionFactory.ConnectionNotOpen();
+                throw Database.Common.ExceptionFactory.CreateBadConnection();
         }
 
         /// <summary>Validate that a Transaction can be present on the command being executed.</summary>
@@ -270,11 +270,11 @@ namespace JalroNia.DB2
 
             // When the connection has a transaction, the command must take part in it.
             if (transaction == null && db2Connection.Transaction != null)
-                throw Database.Common.ExceptionFactory.TransactionRequired();
+                throw Database.Common.ExceptionFactory.CreateTransactionRequired();
 
             // A transaction whose Connection is null passes this check.
             if (transaction != null && transaction.Connection != null && !object.ReferenceEquals(transaction.Connection, db2Connection))
-                throw Database.Common.ExceptionFactory.TransactionConnectionMismatch();
+                throw Database.Common.ExceptionFactory.CreateTransactionConnectionMismatch();
         }
 
         /// <summary>
@@ -283,7 +283,7 @@ namespace JalroNia.DB2
         private void GuardOnOpenReader()
         {
             if (OpenReader != null)
-                throw Database.Common.ExceptionFactory.OpenReaderExists();
+                throw Database.Common.ExceptionFactory.CreateReaderOpen();
         }
 
         /// <summary>Validate that text was set in Command text.</summary>
@@ -293,7 +293,7 @@ namespace JalroNia.DB2
             // commandText is never null, because the CommandText setter turns null into an empty
             // string.
             if (commandText.Length == 0)
-                throw Database.Common.ExceptionFactory.CommandTextRequired();
+                throw Database.Common.ExceptionFactory.CreateCommandTextNotInitialized();
         }
 
         /// <summary>
@@ -1100,7 +1100,7 @@ namespace JalroNia.DB2
                         statementCacheBehavior = value;
                         break;
                     default:
-                        throw Database.Common.ExceptionFactory.InvalidPropertyValue("CommandCache");
+                        throw Database.Common.ExceptionFactory.CreateArgumentOutOfRangeWithMessage("CommandCache");
                 }
             }
         }
@@ -1135,7 +1135,7 @@ namespace JalroNia.DB2
             {
                 // Zero is accepted; only negative values are rejected.
                 if (value < 0)
-                    throw Database.Common.ExceptionFactory.InvalidCommandTimeout();
+                    throw Database.Common.ExceptionFactory.CreateArgumentOutOfRange();
                 commandTimeout = value;
                 commandTimeoutSet = true;
             }
@@ -1160,7 +1160,7 @@ namespace JalroNia.DB2
                         this.commandType = value;
                         break;
                     default:
-                        throw Database.Common.ExceptionFactory.InvalidEnumValue(value);
+                        throw Database.Common.ExceptionFactory.CreateInvalidCommandType(value);
                 }
             }
         }
@@ -1254,7 +1254,7 @@ namespace JalroNia.DB2
                         updatedRowSource = value;
                         break;
                     default:
-                        throw Database.Common.ExceptionFactory.InvalidEnumValue(value);
+                        throw Database.Common.ExceptionFactory.CreateInvalidUpdateRowSource(value);
                 }
             }
         }

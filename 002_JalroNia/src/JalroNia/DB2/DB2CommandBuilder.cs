@@ -202,7 +202,7 @@ public sealed class DB2CommandBuilder: DbCommandBuilder
         {
             if (value != CatalogLocation.Start)
             {
-                throw CommonExceptionFactory.ar();
+                throw CommonExceptionFactory.CreateNotSupported();
             }
         }
         get
@@ -218,7 +218,7 @@ public sealed class DB2CommandBuilder: DbCommandBuilder
         {
             if (value != ".")
             {
-                throw CommonExceptionFactory.ar();
+                throw CommonExceptionFactory.CreateNotSupported();
             }
         }
         get
@@ -260,7 +260,7 @@ public sealed class DB2CommandBuilder: DbCommandBuilder
         {
             if (value != ".")
             {
-                throw CommonExceptionFactory.ar();
+                throw CommonExceptionFactory.CreateNotSupported();
             }
         }
         get
@@ -306,13 +306,13 @@ public sealed class DB2CommandBuilder: DbCommandBuilder
     {
         if (command == null)
         {
-            throw CommonExceptionFactory.ao();
+            throw CommonExceptionFactory.CreateArgumentNull();
         }
 
         if (command.Connection == null ||
             command.Connection.State != ConnectionState.Open)
         {
-            throw CommonExceptionFactory.ag();
+            throw CommonExceptionFactory.CreateConnectionRequiredForDeriveParams();
         }
 
         command.parameterCollection.Clear();
@@ -385,7 +385,7 @@ public sealed class DB2CommandBuilder: DbCommandBuilder
             }
             else if ("\"" != value && String.Empty != value)
             {
-                throw CommonExceptionFactory.ar();
+                throw CommonExceptionFactory.CreateNotSupported();
             }
             else
             {
@@ -409,7 +409,7 @@ public sealed class DB2CommandBuilder: DbCommandBuilder
             }
             else if ("\"" != value && String.Empty != value)
             {
-                throw CommonExceptionFactory.ar();
+                throw CommonExceptionFactory.CreateNotSupported();
             }
             else
             {
@@ -426,7 +426,7 @@ public sealed class DB2CommandBuilder: DbCommandBuilder
     {
         if(unquotedIdentifier == null)
         {
-            throw CommonExceptionFactory.ao();
+            throw CommonExceptionFactory.CreateArgumentNull();
         }
 
         StringBuilder builder = new StringBuilder();
@@ -452,13 +452,13 @@ public sealed class DB2CommandBuilder: DbCommandBuilder
     {
         if (quotedIdentifier == null)
         {
-            throw CommonExceptionFactory.ao();
+            throw CommonExceptionFactory.CreateArgumentNull();
         }
         if (quotedIdentifier.Length < 2 ||
               quotedIdentifier[0] != '"' ||
               quotedIdentifier[quotedIdentifier.Length - 1] != '"')
         {
-            throw CommonExceptionFactory.ar();
+            throw CommonExceptionFactory.CreateNotSupported();
         }
 
         // Strip the delimiters

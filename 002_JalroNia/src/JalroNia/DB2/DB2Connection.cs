@@ -37,7 +37,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
         {
             if (session == null)
             {
-                throw CommonExceptionFactory.aj();
+                throw CommonExceptionFactory.CreateBadConnection();
             }
             return session;
         }
@@ -139,10 +139,10 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
         set {
             if (session != null)
             {
-                throw CommonExceptionFactory.a("ConnectionString", ConnectionState.Open);
+                throw CommonExceptionFactory.CreateOpenConnectionPropertySet("ConnectionString", ConnectionState.Open);
             }
 
-            if (CommonExceptionFactory.t(value))
+            if (CommonExceptionFactory.IsNullOrEmptyString(value))
             {
                 settings = null;
             }
@@ -201,11 +201,11 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
         {
             if (null != this.session)
             {
-                throw CommonExceptionFactory.a("CurrentUserAffinityTimeout", ConnectionState.Open);
+                throw CommonExceptionFactory.CreateOpenConnectionPropertySet("CurrentUserAffinityTimeout", ConnectionState.Open);
             }
             else if (value < 0)
             {
-                throw CommonExceptionFactory.n("CurrentUserAffinityTimeout");
+                throw CommonExceptionFactory.CreateArgumentOutOfRangeWithMessage("CurrentUserAffinityTimeout");
             }
             else
             {
@@ -308,7 +308,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
     /// <include file='DB2Connection.xdoc' path='//method[@name="ChangeDatabase(string)"]/main/*' />
     public override void ChangeDatabase (string databaseName)
     {
-        throw CommonExceptionFactory.@as();
+        throw CommonExceptionFactory.CreateNotSupported();
     }
 
     object ICloneable.Clone()

@@ -196,7 +196,7 @@ public sealed class DB2DataAdapter : DbDataAdapter, IDbDataAdapter, IDataAdapter
 		set {
 			// Under DbDataAdapter rules, zero is accepted and means the largest batch the server
 			// can handle. Only negative values are rejected.
-			if (value < 0) throw  ExceptionFactory.ArgumentOutOfRange("UpdateBatchSize");
+			if (value < 0) throw  ExceptionFactory.CreateArgumentOutOfRangeWithMessage("UpdateBatchSize");
 			m_updateBatchSize	=	value;
 		}
 	}

@@ -177,12 +177,12 @@ namespace JalroNia.DB2
 
 			if( this.IsClosed )
 			{
-				throw ExceptionFactory.ADP_DataReaderClosed();
+				throw ExceptionFactory.CreateDataReaderClosed(null);
 			}
 		
 			if( conn==null || conn.State != ConnectionState.Open )
 			{
-				throw ExceptionFactory.ADP_ConnectionBroken();
+				throw ExceptionFactory.CreateBadConnection();
 			}
 		}
 
@@ -195,7 +195,7 @@ namespace JalroNia.DB2
 			CheckDataReader();
 			if( Columns == null || Columns.Length==0 )
 			{ 
-				throw ExceptionFactory.ADP_NoData();
+				throw ExceptionFactory.CreateDataReaderNoData();
 			}
 
 			schemaTable.Columns.Add(SchemaTableOptionalColumn.IsAutoIncrement, typeof(bool));
@@ -527,10 +527,10 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 // No column type maps to Boolean, so on a row this always throws InvalidCast.
-                throw ExceptionFactory.ADP_InvalidCast();
+                throw ExceptionFactory.CreateInvalidCast();
             }
             finally
             {
@@ -560,11 +560,11 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 // No column type maps to Byte, so on a row this always throws InvalidCast; use
                 // GetBytes for binary columns.
-                throw ExceptionFactory.ADP_InvalidCast();
+                throw ExceptionFactory.CreateInvalidCast();
             }
             finally
             {
@@ -598,28 +598,28 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 Db2Parameter columnInfo = this.Columns[i];
                 if (columnInfo.IsResolved)
                 {
-                    throw ExceptionFactory.ADP_InvalidCast();
+                    throw ExceptionFactory.CreateInvalidCast();
                 }
                 else if (length < 0)
                 {
-                    throw ExceptionFactory.ADP_InvalidArgument("length");
+                    throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("length");
                 }
                 else if (fieldOffset < 0)
                 {
-                    throw ExceptionFactory.ADP_InvalidArgument("fieldOffset");
+                    throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("fieldOffset");
                 }
                 else if (bufferoffset < 0)
                 {
-                    throw ExceptionFactory.ADP_InvalidArgument("bufferOffset");
+                    throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("bufferOffset");
                 }
                 else if (buffer != null && buffer.Length > 0 && buffer.Length <= bufferoffset)
                 {
-                    throw ExceptionFactory.ADP_InvalidArgument("bufferOffset");
+                    throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("bufferOffset");
                 }
                 switch (columnInfo.DbType)
                 {
@@ -633,7 +633,7 @@ namespace JalroNia.DB2
                         returnValue = ResultSet.GetBytes(columnInfo, fieldOffset, buffer, bufferoffset, length);
                         break;
                     default:
-                        throw ExceptionFactory.ADP_InvalidCast();
+                        throw ExceptionFactory.CreateInvalidCast();
                 }
             }
             finally
@@ -666,11 +666,11 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 // No column type maps to a single char, so on a row this always throws
                 // InvalidCast; use GetChars or GetString.
-                throw ExceptionFactory.ADP_InvalidCast();
+                throw ExceptionFactory.CreateInvalidCast();
             }
             finally
             {
@@ -705,28 +705,28 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 Db2Parameter columnInfo = this.Columns[i];
                 if (columnInfo.IsResolved)
                 {
-                    throw ExceptionFactory.ADP_InvalidCast();
+                    throw ExceptionFactory.CreateInvalidCast();
                 }
                 else if (length < 0)
                 {
-                    throw ExceptionFactory.ADP_InvalidArgument("length");
+                    throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("length");
                 }
                 else if (fieldoffset < 0)
                 {
-                    throw ExceptionFactory.ADP_InvalidArgument("fieldOffset");
+                    throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("fieldOffset");
                 }
                 else if (bufferoffset < 0)
                 {
-                    throw ExceptionFactory.ADP_InvalidArgument("bufferOffset");
+                    throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("bufferOffset");
                 }
                 else if (buffer != null && buffer.Length > 0 && buffer.Length <= bufferoffset)
                 {
-                    throw ExceptionFactory.ADP_InvalidArgument("bufferOffset");
+                    throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("bufferOffset");
                 }
                 switch (columnInfo.DbType)
                 {
@@ -737,7 +737,7 @@ namespace JalroNia.DB2
                         // encoding.
                         if (columnInfo.Encoding == null)
                         {
-                            throw ExceptionFactory.ADP_InvalidCast();
+                            throw ExceptionFactory.CreateInvalidCast();
                         }
                         returnValue = ResultSet.GetChars(columnInfo, fieldoffset, buffer, bufferoffset, length);
                         break;
@@ -753,7 +753,7 @@ namespace JalroNia.DB2
                         returnValue = ResultSet.GetChars(columnInfo, fieldoffset, buffer, bufferoffset, length);
                         break;
                     default:
-                        throw ExceptionFactory.ADP_InvalidCast();
+                        throw ExceptionFactory.CreateInvalidCast();
                 }
             }
             finally
@@ -777,7 +777,7 @@ namespace JalroNia.DB2
             CheckDataReader();
             if (Columns == null)
             {
-                throw ExceptionFactory.ADP_DataReaderClosed();
+                throw ExceptionFactory.CreateDataReaderClosed(null);
             }
             return Columns[i].Comment;
         }
@@ -801,12 +801,12 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 Db2Parameter columnInfo = this.Columns[i];
                 if (columnInfo.IsResolved)
                 {
-                    throw ExceptionFactory.ADP_InvalidCast();
+                    throw ExceptionFactory.CreateInvalidCast();
                 }
                 switch (columnInfo.DbType)
                 {
@@ -827,7 +827,7 @@ namespace JalroNia.DB2
                         }
                     default:
                         {
-                            throw ExceptionFactory.ADP_InvalidCast();
+                            throw ExceptionFactory.CreateInvalidCast();
                         }
                 }
             }
@@ -861,12 +861,12 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 Db2Parameter columnInfo = this.Columns[i];
                 if (columnInfo.IsResolved)
                 {
-                    throw ExceptionFactory.ADP_InvalidCast();
+                    throw ExceptionFactory.CreateInvalidCast();
                 }
                 switch (columnInfo.DbType)
                 {
@@ -882,7 +882,7 @@ namespace JalroNia.DB2
                         }
                     default:
                         {
-                            throw ExceptionFactory.ADP_InvalidCast();
+                            throw ExceptionFactory.CreateInvalidCast();
                         }
                 }
             }
@@ -916,12 +916,12 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 Db2Parameter columnInfo = this.Columns[i];
                 if (columnInfo.IsResolved)
                 {
-                    throw ExceptionFactory.ADP_InvalidCast();
+                    throw ExceptionFactory.CreateInvalidCast();
                 }
                 switch (columnInfo.DbType)
                 {
@@ -937,7 +937,7 @@ namespace JalroNia.DB2
                         }
                     default:
                         {
-                            throw ExceptionFactory.ADP_InvalidCast();
+                            throw ExceptionFactory.CreateInvalidCast();
                         }
                 }
             }
@@ -971,7 +971,7 @@ namespace JalroNia.DB2
             CheckDataReader();
             if (Columns == null)
             {
-                throw ExceptionFactory.ADP_DataReaderClosed();
+                throw ExceptionFactory.CreateDataReaderClosed(null);
             }
             return Columns[i].ValueType;
         }
@@ -995,12 +995,12 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 Db2Parameter columnInfo = this.Columns[i];
                 if (columnInfo.IsResolved)
                 {
-                    throw ExceptionFactory.ADP_InvalidCast();
+                    throw ExceptionFactory.CreateInvalidCast();
                 }
                 switch (columnInfo.DbType)
                 {
@@ -1011,7 +1011,7 @@ namespace JalroNia.DB2
                         }
                     default:
                         {
-                            throw ExceptionFactory.ADP_InvalidCast();
+                            throw ExceptionFactory.CreateInvalidCast();
                         }
                 }
             }
@@ -1045,12 +1045,12 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 Db2Parameter columnInfo = this.Columns[i];
                 if (columnInfo.IsResolved)
                 {
-                    throw ExceptionFactory.ADP_InvalidCast();
+                    throw ExceptionFactory.CreateInvalidCast();
                 }
                 switch (columnInfo.DbType)
                 {
@@ -1087,7 +1087,7 @@ namespace JalroNia.DB2
                         }
                     default:
                         {
-                            throw ExceptionFactory.ADP_InvalidCast();
+                            throw ExceptionFactory.CreateInvalidCast();
                         }
                 }
             }
@@ -1121,12 +1121,12 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 Db2Parameter columnInfo = this.Columns[i];
                 if (columnInfo.IsResolved)
                 {
-                    throw ExceptionFactory.ADP_InvalidCast();
+                    throw ExceptionFactory.CreateInvalidCast();
                 }
                 switch (columnInfo.DbType)
                 {
@@ -1137,7 +1137,7 @@ namespace JalroNia.DB2
                         }
                     default:
                         {
-                            throw ExceptionFactory.ADP_InvalidCast();
+                            throw ExceptionFactory.CreateInvalidCast();
                         }
                 }
             }
@@ -1171,12 +1171,12 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 Db2Parameter columnInfo = this.Columns[i];
                 if (columnInfo.IsResolved)
                 {
-                    throw ExceptionFactory.ADP_InvalidCast();
+                    throw ExceptionFactory.CreateInvalidCast();
                 }
                 switch (columnInfo.DbType)
                 {
@@ -1194,7 +1194,7 @@ namespace JalroNia.DB2
                         }
                     default:
                         {
-                            throw ExceptionFactory.ADP_InvalidCast();
+                            throw ExceptionFactory.CreateInvalidCast();
                         }
                 }
             }
@@ -1228,12 +1228,12 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 Db2Parameter columnInfo = this.Columns[i];
                 if (columnInfo.IsResolved)
                 {
-                    throw ExceptionFactory.ADP_InvalidCast();
+                    throw ExceptionFactory.CreateInvalidCast();
                 }
                 switch (columnInfo.DbType)
                 {
@@ -1254,7 +1254,7 @@ namespace JalroNia.DB2
                         }
                     default:
                         {
-                            throw ExceptionFactory.ADP_InvalidCast();
+                            throw ExceptionFactory.CreateInvalidCast();
                         }
                 }
             }
@@ -1288,7 +1288,7 @@ namespace JalroNia.DB2
                 CheckDataReader();
                 if (Columns == null || Columns.Length == 0)
                 {
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 returnValue = Columns[i].ParameterName;
             }
@@ -1313,7 +1313,7 @@ namespace JalroNia.DB2
             CheckDataReader();
             if (Columns == null || Columns.Length == 0)
             {
-                throw ExceptionFactory.ADP_NoData();
+                throw ExceptionFactory.CreateDataReaderNoData();
             }
 
             int returnValue = -1;
@@ -1356,7 +1356,7 @@ namespace JalroNia.DB2
             if (returnValue == -1)
             {
                 // A null name or a name matching no column throws IndexOutOfRange.
-                throw ExceptionFactory.ADP_IndexOutOfRange();
+                throw ExceptionFactory.CreateColumnIndexOutOfRange();
             }
             return returnValue;
         }
@@ -1419,12 +1419,12 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 Db2Parameter columnInfo = this.Columns[i];
                 if (columnInfo.IsResolved)
                 {
-                    throw ExceptionFactory.ADP_InvalidCast();
+                    throw ExceptionFactory.CreateInvalidCast();
                 }
                 switch (columnInfo.DbType)
                 {
@@ -1496,7 +1496,7 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 Db2Parameter columnInfo = this.Columns[i];
                 returnValue = ResultSet.GetValue(columnInfo);
@@ -1531,11 +1531,11 @@ namespace JalroNia.DB2
                 if (!hasRead)
                 {
                     CheckDataReader();
-                    throw ExceptionFactory.ADP_NoData();
+                    throw ExceptionFactory.CreateDataReaderNoData();
                 }
                 if (values == null)
                 {
-                    throw ExceptionFactory.ADP_ArgumentNull();
+                    throw ExceptionFactory.CreateArgumentNull();
                 }
                 // Copies no more than the smaller of the array length and the column count; extra
                 // array slots are left untouched.
@@ -1570,16 +1570,16 @@ namespace JalroNia.DB2
 			if (!hasRead)
 			{
 				CheckDataReader();
-				throw ExceptionFactory.ADP_NoData();
+				throw ExceptionFactory.CreateDataReaderNoData();
 			}
 			Db2Parameter columnInfo = this.Columns[index];
 			if (columnInfo.IsResolved)
 			{
-				throw ExceptionFactory.ADP_InvalidCast();
+				throw ExceptionFactory.CreateInvalidCast();
 			}
 			if (columnInfo.DbType != DB2DbType.Xml)
 			{
-				throw ExceptionFactory.ADP_InvalidCast();
+				throw ExceptionFactory.CreateInvalidCast();
 			}
 			// Size probe with a null buffer, then a full read; the cast to int means values over
 			// int.MaxValue bytes cannot be loaded.
@@ -1690,7 +1690,7 @@ namespace JalroNia.DB2
 			if (!hasRead)
 			{
 				CheckDataReader();
-				throw ExceptionFactory.ADP_NoData();
+				throw ExceptionFactory.CreateDataReaderNoData();
 			}
 			// A column that has been set but not yet frozen is decoded first, so IsResolved
 			// reflects this row's value.

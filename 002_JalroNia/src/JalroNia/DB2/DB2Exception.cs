@@ -105,7 +105,7 @@ namespace JalroNia.DB2
         {
             if (serializationInfo == null)
             {
-                throw Database.Common.ExceptionFactory.NullSerializationInfo();
+                throw Database.Common.ExceptionFactory.CreateArgumentNull();
             }
 
             serializationInfo.AddValue("Errors", m_errors, typeof(DB2ErrorCollection));

@@ -1,6 +1,5 @@
 using System.Data.Common;
 using MiviTra.Utility;
-using JalroNia.DB2.Properties;
 using JalroNia.DB2.DRDA;
 namespace JalroNia.DB2
 {	

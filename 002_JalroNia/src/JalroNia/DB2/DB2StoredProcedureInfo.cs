@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Specialized;
 using MiviTra.Utility;
 using JalroNia.DB2;
-using JalroNia.DB2.Properties;
 using JalroNia.DB2.DRDA;
 namespace JalroNia.DB2
 {

@@ -1,7 +1,5 @@
 using System;
 using MiviTra.Common;
-using MiviTra.Common.ClrTypeCollections;
-using MiviTra.Common.NativeTypeCollections;
 
 namespace JalroNia.DB2
 {

@@ -37,7 +37,7 @@ public sealed class DB2Transaction : DbTransaction
     void CheckValid()
     {
         if (connection == null || connectionCloseCount != connection.closeCount)
-            throw ExceptionFactory.InvalidTransaction();
+            throw ExceptionFactory.CreateTransactionNotActive();
     }
 
     internal ConnectionSession Session 

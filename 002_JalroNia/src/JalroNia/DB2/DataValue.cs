@@ -87,7 +87,7 @@ class DataValue
             if (ValueKind.Boolean == current)
                 return boolValue;
 
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -109,7 +109,7 @@ class DataValue
                 // -1 becomes 255.
                 return (byte)sbyteValue;
             default:
-                throw ExceptionFactory.InvalidCast();
+                throw ExceptionFactory.CreateInvalidCast();
             }
         }
         set 
@@ -127,7 +127,7 @@ class DataValue
             if (ValueKind.Bytes == current)
                 return bytesValue;
 
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -155,7 +155,7 @@ class DataValue
             case ValueKind.UInt16:
                 return (char)uint16Value;
             }
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -178,7 +178,7 @@ class DataValue
                 // of 25 hours gives tomorrow at 01:00. The result's Kind is Unspecified.
                 return new DateTime(now.Year, DateTime.Now.Month, DateTime.Now.Day).Add(timeSpanValue);
             }
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -195,7 +195,7 @@ class DataValue
             if (ValueKind.DBNull == current)
                 return dbNullValue;
 
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -214,7 +214,7 @@ class DataValue
             if (ValueKind.Decimal == current)
                 return decimalValue;
 
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -231,7 +231,7 @@ class DataValue
             if (ValueKind.Double == current)
                 return doubleValue;
 
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -260,7 +260,7 @@ class DataValue
             case ValueKind.SByte:
                 return sbyteValue;
             }
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -292,7 +292,7 @@ class DataValue
             case ValueKind.SByte:
                 return sbyteValue;
             }
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -327,7 +327,7 @@ class DataValue
                 // Values above long.MaxValue wrap, so ulong.MaxValue reads back as -1.
                 return (long)uint64Value;
             }
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -346,7 +346,7 @@ class DataValue
             if (ValueKind.SByte == current)
                 return sbyteValue;
 
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -363,7 +363,7 @@ class DataValue
             if (ValueKind.Single == current)
                 return singleValue;
 
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -424,7 +424,7 @@ class DataValue
             case ValueKind.UInt64:
                 return uint64Value.ToString(CultureInfo.InvariantCulture);
             }
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -443,7 +443,7 @@ class DataValue
             if (ValueKind.TimeSpan == current)
                 return timeSpanValue;
 
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -468,7 +468,7 @@ class DataValue
             if (ValueKind.UInt16 == current)
                 return uint16Value;
 
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -499,7 +499,7 @@ class DataValue
                 // SByte and Int16 are sign-extended first, so -1 reads back as 4294967295.
                 return (uint)sbyteValue;
             }
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  
@@ -535,7 +535,7 @@ class DataValue
             case ValueKind.UInt64:
                 return uint64Value;
             }
-            throw ExceptionFactory.InvalidCast();
+            throw ExceptionFactory.CreateInvalidCast();
         }
         set 
         {  

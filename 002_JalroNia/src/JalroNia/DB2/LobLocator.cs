@@ -10,7 +10,7 @@ namespace JalroNia.DB2
     {
         internal ConnectionSession Connection;
         private int length;
-        private DrdaBuffer data;
+        private MiviTra.Utility.PagedTempBuffer data;
         private byte[] locator;
         private bool described;
         private Encoding encoding;
@@ -43,7 +43,7 @@ namespace JalroNia.DB2
                 parameter.Value = locator;
                 parameters[0] = parameter;
 
-                ParamTypeInfo typeInfo = new ParamTypeInfo(parameter, DescriptorType.LobLocator, 4, 0, false, null);
+                ParamTypeInfo typeInfo = new ParamTypeInfo(parameter, DescriptorType.Type18, 4, 0, false, null);
                 typeInfo.IsLocator = true;
                 parameter.TypeInfo = typeInfo;
 

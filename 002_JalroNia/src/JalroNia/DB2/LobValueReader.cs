@@ -10,7 +10,7 @@ namespace JalroNia.DB2
         //Lob stream's length.
         private int len;
         // Lob Stream,if expected length is smaller than read length.
-        private DrdaBuffer lobStream;	//Lob readed so far.
+        private MiviTra.Utility.PagedTempBuffer lobStream;	//Lob readed so far.
 
         // data bytes.
         private byte[] lobBytes;
@@ -40,7 +40,7 @@ namespace JalroNia.DB2
             }
             else
             {
-                objData = lobStream.GetFrom(0, len);
+                objData = lobStream.ReadBytes(0, len);
             }
             return objData;
         }
@@ -85,7 +85,7 @@ namespace JalroNia.DB2
             {
                 int realRemain = len - allRead;
                 if (realRemain <= remain) remain = realRemain;
-                byteData = lobStream.GetFrom((int)(startIndex + allRead), remain);
+                byteData = lobStream.ReadBytes((int)(startIndex + allRead), remain);
 
                 if (byteData != null && byteData.Length > 0)
                 {

@@ -51,7 +51,7 @@ namespace JalroNia.DB2
                 }
                 // A fresh buffer here is stream-backed with length zero, unlike the one made by
                 // Acquire.
-                return new PooledValueBuffer(this, new MiviTra.Utility.DrdaBuffer(), 0, encoding);
+                return new PooledValueBuffer(this, new MiviTra.Utility.PagedTempBuffer(), 0, encoding);
             }
         }
 
@@ -61,7 +61,7 @@ namespace JalroNia.DB2
             return new PooledValueBuffer(this, data, len, encoding);
         }
 
-        internal PooledValueBuffer CreateFromStream(MiviTra.Utility.DrdaBuffer stream, int len, Encoding encoding)
+        internal PooledValueBuffer CreateFromStream(MiviTra.Utility.PagedTempBuffer stream, int len, Encoding encoding)
         {
             return new PooledValueBuffer(this, stream, len, encoding);
         }
@@ -74,7 +74,7 @@ namespace JalroNia.DB2
         private bool del = false;
 
         //Byte stream of message.
-        private MiviTra.Utility.DrdaBuffer fileStream = null;
+        private MiviTra.Utility.PagedTempBuffer fileStream = null;
         //Byte array of message.
         private byte[] byteArray = null;
         //Length of message.
@@ -87,7 +87,7 @@ namespace JalroNia.DB2
         ValueBufferPool pool;
 
         /// <summary>
-        /// True only when the bytes live in a DrdaBuffer rather than a byte array.
+        /// True only when the bytes live in a PagedTempBuffer rather than a byte array.
         /// </summary>
         internal bool IsStreamBacked { get { return del; } }
 
@@ -115,7 +115,7 @@ namespace JalroNia.DB2
         }
 
         //Create a message and initlize its value through a file stream.
-        internal PooledValueBuffer(ValueBufferPool owner, MiviTra.Utility.DrdaBuffer stream, int offset, Encoding encoding)
+        internal PooledValueBuffer(ValueBufferPool owner, MiviTra.Utility.PagedTempBuffer stream, int offset, Encoding encoding)
         {
             pool = owner;
             del = true;
@@ -153,7 +153,7 @@ namespace JalroNia.DB2
                 if (remain < len) len = remain;
                 if (del)
                 {
-                    return fileStream.Read(startIndex, bytes, offset, len);
+                    return fileStream.ReadRange(startIndex, bytes, offset, len);
                 }
 
                 Array.Copy(byteArray, startIndex, bytes, offset, len);
@@ -206,7 +206,7 @@ namespace JalroNia.DB2
                     do
                     {
                         if (toRead <= numPer) numPer = toRead;
-                        readNum = fileStream.Read(startIndex + readed, bytes, 0, numPer);
+                        readNum = fileStream.ReadRange(startIndex + readed, bytes, 0, numPer);
                         readed += readNum;
                         toRead -= readNum;
                         if (readNum > 0)
@@ -245,7 +245,7 @@ namespace JalroNia.DB2
             }
         }
 
-        internal MiviTra.Utility.DrdaBuffer GetStream { get { return fileStream; } }
+        internal MiviTra.Utility.PagedTempBuffer GetStream { get { return fileStream; } }
         internal byte[] GetArray { get { return byteArray; } }
         //Return message to the pool
         internal void Release()

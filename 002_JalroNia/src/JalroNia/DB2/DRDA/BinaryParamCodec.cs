@@ -66,7 +66,7 @@ namespace JalroNia.DB2.DRDA
                 }
                 else
                 {
-                    throw Database.Common.ExceptionFactory.an();
+                    throw Database.Common.ExceptionFactory.CreateInvalidCast();
                 }
                 parameter.u = value;
             }

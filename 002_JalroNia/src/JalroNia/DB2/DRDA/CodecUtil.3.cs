@@ -388,34 +388,34 @@ namespace JalroNia.DB2.DRDA
 			// of ResultCode ever share a value, their labels here collide and the build fails.
 			switch (bf)
 			{
-				case ResultCode.HeuristicCommit: return "The transaction branch has been heuristically committed.";
-				case ResultCode.HeuristicHazard: return "The transaction branch may have been heuristically completed.";
-				case ResultCode.HeuristicMixed: return "The transaction branch has been heuristically committed and rolled back.";
-				case ResultCode.HeuristicRollback: return "The transaction branch has been heuristically rolled back.";
-				case ResultCode.CannotSuspend: return "Resources associated with this transaction branch cannot be suspended, therefore no dissociation occurred.";
-				case ResultCode.ResumeMustMatch: return "Resumption must occur where suspension occurred.";
+				case ResultCode.Code7: return "The transaction branch has been heuristically committed.";
+				case ResultCode.Code8: return "The transaction branch may have been heuristically completed.";
+				case ResultCode.Code5: return "The transaction branch has been heuristically committed and rolled back.";
+				case ResultCode.Code6: return "The transaction branch has been heuristically rolled back.";
+				case ResultCode.Code108: return "Resources associated with this transaction branch cannot be suspended, therefore no dissociation occurred.";
+				case ResultCode.Code9: return "Resumption must occur where suspension occurred.";
 				// Ok also has a message, so this can be called on every result without first
 				// testing for success.
-				case ResultCode.Ok: return "Normal execution.";
-				case ResultCode.RollbackCommFailure: return "Rollback caused by a communication failure.";
-				case ResultCode.RollbackDeadlock: return "Rollback caused by a deadlock detection.";
-				case ResultCode.RollbackIntegrity: return "Rollback caused by an integrity violation.";
-				case ResultCode.RollbackUnspecified: return "The Resource Manager rolled back the transaction for an unspecified reason.";
-				case ResultCode.RollbackTimeout: return "The work represented by this transaction branch took too long, rollback performed.";
-				case ResultCode.ReadOnly: return "The transaction branch was read-only and has been committed.";
+				case ResultCode.Code0: return "Normal execution.";
+				case ResultCode.Code101: return "Rollback caused by a communication failure.";
+				case ResultCode.Code102: return "Rollback caused by a deadlock detection.";
+				case ResultCode.Code103: return "Rollback caused by an integrity violation.";
+				case ResultCode.Code100: return "The Resource Manager rolled back the transaction for an unspecified reason.";
+				case ResultCode.Code106: return "The work represented by this transaction branch took too long, rollback performed.";
+				case ResultCode.Code3: return "The transaction branch was read-only and has been committed.";
 				// The heuristic texts above report an outcome already reached on the branch. Among
 				// the results listed here, only this one says the call had no effect and may be
 				// issued again.
-				case ResultCode.Retry: return "The function returned with no effect and may be re-issued.";
-				case ResultCode.CommitCommFailure: return "XA_Commit could not be completed due to a communication failure.";
-				case ResultCode.TwoPhaseRequired: return "Use two-phase commit.";
-				case ResultCode.UnknownXid: return "The specified XID is not known to the Resource Manager.";
-				case ResultCode.DuplicateXid: return "The specified XID already exists within the Resource Manager.";
-				case ResultCode.InvalidArguments: return "Invalid arguments were specified.";
-				case ResultCode.NoGlobalTransaction: return "Resource Manager is doing work outside any global transaction.";
-				case ResultCode.InvalidContext: return "Function was invoked in an improper context.";
-				case ResultCode.ResourceManagerError: return "A Resource Manager error occurred in the transaction branch.";
-				case ResultCode.ResourceManagerUnavailable: return "An error occurred that makes the Resource Manager unavailable.";
+				case ResultCode.Code4: return "The function returned with no effect and may be re-issued.";
+				case ResultCode.Code10: return "XA_Commit could not be completed due to a communication failure.";
+				case ResultCode.Code13: return "Use two-phase commit.";
+				case ResultCode.CodeMinus4: return "The specified XID is not known to the Resource Manager.";
+				case ResultCode.CodeMinus8: return "The specified XID already exists within the Resource Manager.";
+				case ResultCode.CodeMinus5: return "Invalid arguments were specified.";
+				case ResultCode.CodeMinus9: return "Resource Manager is doing work outside any global transaction.";
+				case ResultCode.CodeMinus6: return "Function was invoked in an improper context.";
+				case ResultCode.CodeMinus3: return "A Resource Manager error occurred in the transaction branch.";
+				case ResultCode.CodeMinus7: return "An error occurred that makes the Resource Manager unavailable.";
 			}
 			// Fallback for values with no case. Unlike the texts above, it is not a plain sentence
 			// and does not include the numeric value. Log the value next to it when the exact code

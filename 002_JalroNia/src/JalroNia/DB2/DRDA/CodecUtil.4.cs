@@ -835,95 +835,95 @@ namespace JalroNia.DB2.DRDA
 
       switch (descriptorType)
       {
-        // Both spellings of the locator name map to "CLOB".
-        case DescriptorType.ClobLocator:
-        case DescriptorType.CLOBLocator:
+        // The CLOB locator and its Null variant map to "CLOB".
+        case DescriptorType.Type1A:
+        case DescriptorType.Type1B:
           name = "CLOB";
           break;
-        case DescriptorType.SmallInt:
-        case DescriptorType.SmallIntNull:
+        case DescriptorType.Type04:
+        case DescriptorType.Type05:
           name = "SMALLINT";
           break;
-        case DescriptorType.Integer:
-        case DescriptorType.IntegerNull:
+        case DescriptorType.Type02:
+        case DescriptorType.Type03:
           name = "INTEGER";
           break;
-        case DescriptorType.Float:
-        case DescriptorType.FloatNull:
+        case DescriptorType.Type0A:
+        case DescriptorType.Type0B:
           name = "FLOAT";
           break;
-        case DescriptorType.Real:
-        case DescriptorType.RealNull:
+        case DescriptorType.Type0C:
+        case DescriptorType.Type0D:
           name = "REAL";
           break;
-        case DescriptorType.Decimal:
-        case DescriptorType.DecimalNull:
-        case DescriptorType.PackedDecimal:
-        case DescriptorType.PackedDecimalNull:
+        case DescriptorType.Type10:
+        case DescriptorType.Type11:
+        case DescriptorType.Type0E:
+        case DescriptorType.Type0F:
           name = "DECIMAL";
           break;
-        case DescriptorType.DateLocation:
-        case DescriptorType.DateLocationNull:
+        case DescriptorType.Type20:
+        case DescriptorType.Type21:
           name = "DATE";
           break;
-        case DescriptorType.TimeLocation:
-        case DescriptorType.TimeLocationNull:
+        case DescriptorType.Type22:
+        case DescriptorType.Type23:
           name = "TIME";
           break;
-        case DescriptorType.TimestampLocation:
-        case DescriptorType.TimestampLocationNull:
+        case DescriptorType.Type24:
+        case DescriptorType.Type25:
           name = "TIMESTAMP";
           break;
-        case DescriptorType.ByteString:
-        case DescriptorType.ByteStringNull:
+        case DescriptorType.Type26:
+        case DescriptorType.Type27:
           name = "CHAR FOR BIT DATA";
           break;
-        case DescriptorType.FixedChar:
-        case DescriptorType.FixedCharNull:
+        case DescriptorType.Type30:
+        case DescriptorType.Type31:
           name = "CHAR";
           break;
-        case DescriptorType.MixedString:
-        case DescriptorType.MixedStringNull:
+        case DescriptorType.Type3C:
+        case DescriptorType.Type3D:
           name = "CHAR FOR MIXED DATA";
           break;
-        case DescriptorType.VarByteString:
-        case DescriptorType.VarByteStringNull:
+        case DescriptorType.Type28:
+        case DescriptorType.Type29:
           name = "VARCHAR FOR BIT DATA";
           break;
-        case DescriptorType.String:
-        case DescriptorType.StringNull:
+        case DescriptorType.Type32:
+        case DescriptorType.Type33:
           name = "VARCHAR";
           break;
-        case DescriptorType.VarMixedString:
-        case DescriptorType.VarMixedStringNull:
+        case DescriptorType.Type3E:
+        case DescriptorType.Type3F:
           name = "VARCHAR FOR MIXED DATA";
           break;
-        case DescriptorType.LongByteString:
-        case DescriptorType.LongByteStringNull:
+        case DescriptorType.Type2A:
+        case DescriptorType.Type2B:
           name = "LONG VARCHAR FOR BIT DATA";
           break;
-        case DescriptorType.LongString:
-        case DescriptorType.LongStringNull:
+        case DescriptorType.Type34:
+        case DescriptorType.Type35:
           name = "LONG VARCHAR";
           break;
-        case DescriptorType.LongMixedString:
-        case DescriptorType.LongMixedStringNull:
+        case DescriptorType.Type40:
+        case DescriptorType.Type41:
           name = "LONG VARCHAR FOR MIXED DATA";
           break;
-        case DescriptorType.GraphicString:
-        case DescriptorType.GraphicStringNull:
+        case DescriptorType.Type36:
+        case DescriptorType.Type37:
           name = "GRAPHIC";
           break;
-        case DescriptorType.VarGraphic:
-        case DescriptorType.VarGraphicNull:
+        case DescriptorType.Type38:
+        case DescriptorType.Type39:
           name = "VARGRAPHIC";
           break;
-        case DescriptorType.LongVarGraphic:
-        case DescriptorType.LongVarGraphicNull:
+        case DescriptorType.Type3A:
+        case DescriptorType.Type3B:
           name = "LONG VARGRAPHIC";
           break;
-        case DescriptorType.Decfloat:
-        case DescriptorType.DecfloatNull:
+        case DescriptorType.TypeBA:
+        case DescriptorType.TypeBB:
           name = "DECFLOAT";
           break;
         default:

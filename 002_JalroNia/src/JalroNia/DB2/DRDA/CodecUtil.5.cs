@@ -220,155 +220,155 @@ namespace JalroNia.DB2.DRDA
 
 			switch (typeCode)
 			{
-				case DescriptorType.v:
-				case DescriptorType.w:
+				case DescriptorType.Type16:
+				case DescriptorType.Type17:
 					type = DB2DbType.BigInt;
 					break;
 
-				case DescriptorType.b:
-				case DescriptorType.c:
+				case DescriptorType.Type02:
+				case DescriptorType.Type03:
 					type = DB2DbType.Integer;
 					break;
 
-				case DescriptorType.d:
-				case DescriptorType.e:
+				case DescriptorType.Type04:
+				case DescriptorType.Type05:
 					type = DB2DbType.SmallInt;
 					break;
 
-				case DescriptorType.j:
-				case DescriptorType.k:
+				case DescriptorType.Type0A:
+				case DescriptorType.Type0B:
 					type = DB2DbType.Double;
 					break;
 
-				case DescriptorType.bx:
-				case DescriptorType.by:
+				case DescriptorType.TypeBA:
+				case DescriptorType.TypeBB:
 					type = DB2DbType.DecimalFloat;
 					break;
 
-				case DescriptorType.l:
-				case DescriptorType.m:
+				case DescriptorType.Type0C:
+				case DescriptorType.Type0D:
 					type = DB2DbType.Real;
 					break;
 
-				case DescriptorType.n:
-				case DescriptorType.o:
-				case DescriptorType.p:
-				case DescriptorType.q:
-				case DescriptorType.r:
-				case DescriptorType.s:
+				case DescriptorType.Type0E:
+				case DescriptorType.Type0F:
+				case DescriptorType.Type10:
+				case DescriptorType.Type11:
+				case DescriptorType.Type12:
+				case DescriptorType.Type13:
 					type = DB2DbType.Decimal;
 					break;
 
-				case DescriptorType.af:
-				case DescriptorType.ag:
+				case DescriptorType.Type20:
+				case DescriptorType.Type21:
 					type = DB2DbType.Date;
 					break;
 
-				case DescriptorType.ah:
-				case DescriptorType.ai:
+				case DescriptorType.Type22:
+				case DescriptorType.Type23:
 					type = DB2DbType.Time;
 					break;
 
-				case DescriptorType.aj:
-				case DescriptorType.ak:
+				case DescriptorType.Type24:
+				case DescriptorType.Type25:
 					type = DB2DbType.Timestamp;
 					break;
 
-				case DescriptorType.al:
-				case DescriptorType.am:
-				case DescriptorType.b1:
-				case DescriptorType.b2:
+				case DescriptorType.Type26:
+				case DescriptorType.Type27:
+				case DescriptorType.TypeC0:
+				case DescriptorType.TypeC1:
 					type = DB2DbType.Binary;
 					break;
 
-				case DescriptorType.av:
-				case DescriptorType.aw:
-				case DescriptorType.a7:
-				case DescriptorType.a8:
+				case DescriptorType.Type30:
+				case DescriptorType.Type31:
+				case DescriptorType.Type3C:
+				case DescriptorType.Type3D:
 					type = DB2DbType.Char;
 					break;
 
-				case DescriptorType.an:
-				case DescriptorType.ao:
-				case DescriptorType.ar:
-				case DescriptorType.@as:
-				case DescriptorType.bf:
-				case DescriptorType.bg:
-				case DescriptorType.b3:
-				case DescriptorType.b4:
+				case DescriptorType.Type28:
+				case DescriptorType.Type29:
+				case DescriptorType.Type2C:
+				case DescriptorType.Type2D:
+				case DescriptorType.Type44:
+				case DescriptorType.Type45:
+				case DescriptorType.TypeC2:
+				case DescriptorType.TypeC3:
 					type = DB2DbType.VarBinary;
 					break;
 
-				case DescriptorType.at:
-				case DescriptorType.au:
-				case DescriptorType.ax:
-				case DescriptorType.ay:
-				case DescriptorType.a9:
-				case DescriptorType.ba:
-				case DescriptorType.bd:
-				case DescriptorType.be:
-				case DescriptorType.bh:
-				case DescriptorType.bi:
-				case DescriptorType.bj:
-				case DescriptorType.bk:
+				case DescriptorType.Type2E:
+				case DescriptorType.Type2F:
+				case DescriptorType.Type32:
+				case DescriptorType.Type33:
+				case DescriptorType.Type3E:
+				case DescriptorType.Type3F:
+				case DescriptorType.Type42:
+				case DescriptorType.Type43:
+				case DescriptorType.Type46:
+				case DescriptorType.Type47:
+				case DescriptorType.Type48:
+				case DescriptorType.Type49:
 					type = DB2DbType.VarChar;
 					break;
 
-				case DescriptorType.ap:
-				case DescriptorType.aq:
+				case DescriptorType.Type2A:
+				case DescriptorType.Type2B:
 					type = DB2DbType.LongVarBinary;
 					break;
 
-				case DescriptorType.az:
-				case DescriptorType.a0:
-				case DescriptorType.bb:
-				case DescriptorType.bc:
+				case DescriptorType.Type34:
+				case DescriptorType.Type35:
+				case DescriptorType.Type40:
+				case DescriptorType.Type41:
 					type = DB2DbType.LongVarChar;
 					break;
 
-				case DescriptorType.a1:
-				case DescriptorType.a2:
+				case DescriptorType.Type36:
+				case DescriptorType.Type37:
 					type = DB2DbType.Graphic;
 					break;
 
-				case DescriptorType.a3:
-				case DescriptorType.a4:
+				case DescriptorType.Type38:
+				case DescriptorType.Type39:
 					type = DB2DbType.VarGraphic;
 					break;
 
-				case DescriptorType.a5:
-				case DescriptorType.a6:
+				case DescriptorType.Type3A:
+				case DescriptorType.Type3B:
 					type = DB2DbType.LongVarGraphic;
 					break;
 
-				case DescriptorType.bp:
-				case DescriptorType.bq:
+				case DescriptorType.TypeC8:
+				case DescriptorType.TypeC9:
 					type = DB2DbType.Blob;
 					break;
-				case DescriptorType.br:
-				case DescriptorType.bs:
-				case DescriptorType.bv:
-				case DescriptorType.bw:
+				case DescriptorType.TypeCA:
+				case DescriptorType.TypeCB:
+				case DescriptorType.TypeCE:
+				case DescriptorType.TypeCF:
 					type = DB2DbType.Clob;
 					break;
-				case DescriptorType.bt:
-				case DescriptorType.bu:
+				case DescriptorType.TypeCC:
+				case DescriptorType.TypeCD:
 					type = DB2DbType.DbClob;
 					break;
-				case DescriptorType.ad:
-				case DescriptorType.ae:
+				case DescriptorType.Type1E:
+				case DescriptorType.Type1F:
 					type = DB2DbType.RowID;
 					break;
-				case DescriptorType.bl:
-				case DescriptorType.bm:
-				case DescriptorType.bn:
-				case DescriptorType.bo:
+				case DescriptorType.Type4C:
+				case DescriptorType.Type4D:
+				case DescriptorType.Type4E:
+				case DescriptorType.Type4F:
 					type = DB2DbType.DataLink;
 					break;
-				case DescriptorType.b5:
-				case DescriptorType.b6:
-				case DescriptorType.b7:
-				case DescriptorType.b8:
+				case DescriptorType.TypeC4:
+				case DescriptorType.TypeC5:
+				case DescriptorType.TypeC6:
+				case DescriptorType.TypeC7:
 					type = DB2DbType.Xml;
 					break;
 				default:
@@ -396,20 +396,20 @@ namespace JalroNia.DB2.DRDA
 			// Clob. None of the graphic codes a1 to a6 are in it.
 			switch (typeCode)
 			{
-				case DescriptorType.a7:
-				case DescriptorType.a8:
-				case DescriptorType.a9:
-				case DescriptorType.ba:
-				case DescriptorType.bb:
-				case DescriptorType.bc:
-				case DescriptorType.bd:
-				case DescriptorType.be:
-				case DescriptorType.bj:
-				case DescriptorType.bk:
-				case DescriptorType.bn:
-				case DescriptorType.bo:
-				case DescriptorType.bv:
-				case DescriptorType.bw:
+				case DescriptorType.Type3C:
+				case DescriptorType.Type3D:
+				case DescriptorType.Type3E:
+				case DescriptorType.Type3F:
+				case DescriptorType.Type40:
+				case DescriptorType.Type41:
+				case DescriptorType.Type42:
+				case DescriptorType.Type43:
+				case DescriptorType.Type48:
+				case DescriptorType.Type49:
+				case DescriptorType.Type4E:
+				case DescriptorType.Type4F:
+				case DescriptorType.TypeCE:
+				case DescriptorType.TypeCF:
 					return true;
 				default:
 					return false;
@@ -424,14 +424,14 @@ namespace JalroNia.DB2.DRDA
 			// to a6, the Graphic, VarGraphic and LongVarGraphic codes.
 			switch (typeCode)
 			{
-				case DescriptorType.a1:
-				case DescriptorType.a2:
-				case DescriptorType.a3:
-				case DescriptorType.a4:
-				case DescriptorType.a5:
-				case DescriptorType.a6:
-				case DescriptorType.bt:
-				case DescriptorType.bu:
+				case DescriptorType.Type36:
+				case DescriptorType.Type37:
+				case DescriptorType.Type38:
+				case DescriptorType.Type39:
+				case DescriptorType.Type3A:
+				case DescriptorType.Type3B:
+				case DescriptorType.TypeCC:
+				case DescriptorType.TypeCD:
 					return true;
 				default:
 					return false;
@@ -505,275 +505,275 @@ namespace JalroNia.DB2.DRDA
 
 			switch (typeCode)
 			{
-				case DescriptorType.b:
+				case DescriptorType.Type02:
 					t = ProtocolCode.Code496;
 					break;
 
-				case DescriptorType.c:
+				case DescriptorType.Type03:
 					t = ProtocolCode.Code497;
 					break;
 
-				case DescriptorType.d:
+				case DescriptorType.Type04:
 					t = ProtocolCode.Code500;
 					break;
 
-				case DescriptorType.e:
+				case DescriptorType.Type05:
 					t = ProtocolCode.Code501;
 					break;
 
-				case DescriptorType.j:
-				case DescriptorType.l:
+				case DescriptorType.Type0A:
+				case DescriptorType.Type0C:
 					t = ProtocolCode.Code480;
 					break;
 
-				case DescriptorType.k:
-				case DescriptorType.m:
+				case DescriptorType.Type0B:
+				case DescriptorType.Type0D:
 					t = ProtocolCode.Code481;
 					break;
 
-				case DescriptorType.n:
+				case DescriptorType.Type0E:
 					t = ProtocolCode.Code484;
 					break;
 
-				case DescriptorType.o:
+				case DescriptorType.Type0F:
 					t = ProtocolCode.Code485;
 					break;
 
-				case DescriptorType.p:
+				case DescriptorType.Type10:
 					t = ProtocolCode.Code488;
 					break;
 
-				case DescriptorType.q:
+				case DescriptorType.Type11:
 					t = ProtocolCode.Code489;
 					break;
 
-				case DescriptorType.af:
+				case DescriptorType.Type20:
 					t = ProtocolCode.Code384;
 					break;
 
-				case DescriptorType.ag:
+				case DescriptorType.Type21:
 					t = ProtocolCode.Code385;
 					break;
 
-				case DescriptorType.ah:
+				case DescriptorType.Type22:
 					t = ProtocolCode.Code388;
 					break;
 
-				case DescriptorType.ai:
+				case DescriptorType.Type23:
 					t = ProtocolCode.Code389;
 					break;
 
-				case DescriptorType.aj:
+				case DescriptorType.Type24:
 					t = ProtocolCode.Code392;
 					break;
 
-				case DescriptorType.ak:
+				case DescriptorType.Type25:
 					t = ProtocolCode.Code393;
 					break;
 
-				case DescriptorType.al:
-				case DescriptorType.av:
-				case DescriptorType.a7:
+				case DescriptorType.Type26:
+				case DescriptorType.Type30:
+				case DescriptorType.Type3C:
 					t = ProtocolCode.Code452;
 					break;
 
-				case DescriptorType.am:
-				case DescriptorType.aw:
-				case DescriptorType.a8:
+				case DescriptorType.Type27:
+				case DescriptorType.Type31:
+				case DescriptorType.Type3D:
 					t = ProtocolCode.Code453;
 					break;
 
-				case DescriptorType.an:
-				case DescriptorType.ax:
-				case DescriptorType.a9:
+				case DescriptorType.Type28:
+				case DescriptorType.Type32:
+				case DescriptorType.Type3E:
 					t = ProtocolCode.Code448;
 					break;
 
-				case DescriptorType.ao:
-				case DescriptorType.ay:
-				case DescriptorType.ba:
+				case DescriptorType.Type29:
+				case DescriptorType.Type33:
+				case DescriptorType.Type3F:
 					t = ProtocolCode.Code449;
 					break;
 
-				case DescriptorType.ap:
-				case DescriptorType.az:
-				case DescriptorType.bb:
+				case DescriptorType.Type2A:
+				case DescriptorType.Type34:
+				case DescriptorType.Type40:
 					t = ProtocolCode.Code456;
 					break;
 
-				case DescriptorType.aq:
-				case DescriptorType.a0:
-				case DescriptorType.bc:
+				case DescriptorType.Type2B:
+				case DescriptorType.Type35:
+				case DescriptorType.Type41:
 					t = ProtocolCode.Code457;
 					break;
 
-				case DescriptorType.a1:
+				case DescriptorType.Type36:
 					t = ProtocolCode.Code468;
 					break;
 
-				case DescriptorType.a2:
+				case DescriptorType.Type37:
 					t = ProtocolCode.Code469;
 					break;
 
-				case DescriptorType.a3:
+				case DescriptorType.Type38:
 					t = ProtocolCode.Code464;
 					break;
 
-				case DescriptorType.a4:
+				case DescriptorType.Type39:
 					t = ProtocolCode.Code465;
 					break;
 
-				case DescriptorType.a5:
+				case DescriptorType.Type3A:
 					t = ProtocolCode.Code472;
 					break;
 
-				case DescriptorType.a6:
+				case DescriptorType.Type3B:
 					t = ProtocolCode.Code473;
 					break;
 
-				case DescriptorType.bp:
+				case DescriptorType.TypeC8:
 					t = ProtocolCode.Code404;
 					break;
 
-				case DescriptorType.bq:
+				case DescriptorType.TypeC9:
 					t = ProtocolCode.Code405;
 					break;
 
-				case DescriptorType.br:
-				case DescriptorType.bv:
+				case DescriptorType.TypeCA:
+				case DescriptorType.TypeCE:
 					t = ProtocolCode.Code408;
 					break;
 
-				case DescriptorType.bs:
-				case DescriptorType.bw:
+				case DescriptorType.TypeCB:
+				case DescriptorType.TypeCF:
 					t = ProtocolCode.Code409;
 					break;
 
-				case DescriptorType.bt:
+				case DescriptorType.TypeCC:
 					t = ProtocolCode.Code412;
 					break;
 
-				case DescriptorType.bu:
+				case DescriptorType.TypeCD:
 					t = ProtocolCode.Code413;
 					break;
 
-				case DescriptorType.ar:
-				case DescriptorType.at:
+				case DescriptorType.Type2C:
+				case DescriptorType.Type2E:
 					t = ProtocolCode.Code460;
 					break;
 
-				case DescriptorType.@as:
-				case DescriptorType.au:
+				case DescriptorType.Type2D:
+				case DescriptorType.Type2F:
 					t = ProtocolCode.Code461;
 					break;
 
-				case DescriptorType.bf:
-				case DescriptorType.bh:
-				case DescriptorType.bj:
+				case DescriptorType.Type44:
+				case DescriptorType.Type46:
+				case DescriptorType.Type48:
 					t = ProtocolCode.Code476;
 					break;
 
-				case DescriptorType.bg:
-				case DescriptorType.bi:
-				case DescriptorType.bk:
+				case DescriptorType.Type45:
+				case DescriptorType.Type47:
+				case DescriptorType.Type49:
 					t = ProtocolCode.Code477;
 					break;
 
-				case DescriptorType.r:
+				case DescriptorType.Type12:
 					t = ProtocolCode.Code504;
 					break;
 
-				case DescriptorType.s:
+				case DescriptorType.Type13:
 					t = ProtocolCode.Code505;
 					break;
 
-				case DescriptorType.t:
+				case DescriptorType.Type14:
 					t = ProtocolCode.Code972;
 					break;
 
-				case DescriptorType.u:
+				case DescriptorType.Type15:
 					t = ProtocolCode.Code973;
 					break;
 
-				case DescriptorType.v:
+				case DescriptorType.Type16:
 					t = ProtocolCode.Code492;
 					break;
 
-				case DescriptorType.w:
+				case DescriptorType.Type17:
 					t = ProtocolCode.Code493;
 					break;
 
-				case DescriptorType.x:
+				case DescriptorType.Type18:
 					t = ProtocolCode.Code960;
 					break;
 
-				case DescriptorType.y:
+				case DescriptorType.Type19:
 					t = ProtocolCode.Code961;
 					break;
 
-				case DescriptorType.z:
+				case DescriptorType.Type1A:
 					t = ProtocolCode.Code964;
 					break;
 
-				case DescriptorType.aa:
+				case DescriptorType.Type1B:
 					t = ProtocolCode.Code965;
 					break;
 
-				case DescriptorType.ab:
+				case DescriptorType.Type1C:
 					t = ProtocolCode.Code968;
 					break;
 
-				case DescriptorType.ac:
+				case DescriptorType.Type1D:
 					t = ProtocolCode.Code969;
 					break;
 
-				case DescriptorType.ad:
+				case DescriptorType.Type1E:
 					t = ProtocolCode.Code904;
 					break;
 
-				case DescriptorType.ae:
+				case DescriptorType.Type1F:
 					t = ProtocolCode.Code905;
 					break;
 
-				case DescriptorType.b7:
+				case DescriptorType.TypeC6:
 					t = ProtocolCode.Code988;
 					break;
 
-				case DescriptorType.b8:
+				case DescriptorType.TypeC7:
 					t = ProtocolCode.Code989;
 					break;
 
 				// b5 and b7 both map to Code988, and b6 and b8 both map to Code989. This matches
 				// ToDbType, which treats all four as Xml.
-				case DescriptorType.b5:
+				case DescriptorType.TypeC4:
 					t = ProtocolCode.Code988;
 					break;
 
-				case DescriptorType.b6:
+				case DescriptorType.TypeC5:
 					t = ProtocolCode.Code989;
 					break;
 
-				case DescriptorType.bx:
+				case DescriptorType.TypeBA:
 					t = ProtocolCode.Code996;
 					break;
 
-				case DescriptorType.by:
+				case DescriptorType.TypeBB:
 					t = ProtocolCode.Code997;
 					break;
 
-				case DescriptorType.b1:
+				case DescriptorType.TypeC0:
 					t = ProtocolCode.Code912;
 					break;
 
-				case DescriptorType.b2:
+				case DescriptorType.TypeC1:
 					t = ProtocolCode.Code913;
 					break;
 
-				case DescriptorType.b3:
+				case DescriptorType.TypeC2:
 					t = ProtocolCode.Code908;
 					break;
 
-				case DescriptorType.b4:
+				case DescriptorType.TypeC3:
 					t = ProtocolCode.Code909;
 					break;
 
@@ -804,36 +804,36 @@ namespace JalroNia.DB2.DRDA
 
 			switch (typeCode)
 			{
-				case DescriptorType.al:
-					a = DescriptorType.an;
+				case DescriptorType.Type26:
+					a = DescriptorType.Type28;
 					break;
 
-				case DescriptorType.am:
-					a = DescriptorType.ao;
+				case DescriptorType.Type27:
+					a = DescriptorType.Type29;
 					break;
 
-				case DescriptorType.av:
-					a = DescriptorType.ax;
+				case DescriptorType.Type30:
+					a = DescriptorType.Type32;
 					break;
 
-				case DescriptorType.aw:
-					a = DescriptorType.ay;
+				case DescriptorType.Type31:
+					a = DescriptorType.Type33;
 					break;
 
-				case DescriptorType.a7:
-					a = DescriptorType.a9;
+				case DescriptorType.Type3C:
+					a = DescriptorType.Type3E;
 					break;
 
-				case DescriptorType.a1:
-					a = DescriptorType.a3;
+				case DescriptorType.Type36:
+					a = DescriptorType.Type38;
 					break;
 
-				case DescriptorType.a8:
-					a = DescriptorType.ba;
+				case DescriptorType.Type3D:
+					a = DescriptorType.Type3F;
 					break;
 
-				case DescriptorType.a2:
-					a = DescriptorType.a4;
+				case DescriptorType.Type37:
+					a = DescriptorType.Type39;
 					break;
 			}
 			return a;

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Net.Sockets;
-using MiviTra.Data;
 using MiviTra.Utility;
 
 namespace JalroNia.DB2.DRDA

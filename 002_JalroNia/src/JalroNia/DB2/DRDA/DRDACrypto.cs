@@ -11,7 +11,6 @@ using System.Security.Permissions;
 using System.Security.Principal;
 
 using MiviTra.Utility;
-using MiviTra.Resources;
 using JalroNia.DB2.DRDA;
 
 namespace JalroNia.DB2.DRDA

@@ -49,7 +49,7 @@ namespace JalroNia.DB2.DRDA
         /// </summary>
         internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            DescriptorType descriptor = DescriptorType.Unknown;
+            DescriptorType descriptor = DescriptorType.Type00;
             int length = -1;
             int scale = 0;
             bool isVariable = false;
@@ -807,7 +807,7 @@ namespace JalroNia.DB2.DRDA
             {
                 parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
             }
-            typeInfo.Descriptor = DescriptorType.SmallInt;
+            typeInfo.Descriptor = DescriptorType.Type04;
             typeInfo.Length = 2;
             typeInfo.IsVariableLength = false;
             typeInfo.Scale = 0;
@@ -1027,7 +1027,7 @@ namespace JalroNia.DB2.DRDA
             {
                 parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
             }
-            typeInfo.Descriptor = DescriptorType.Integer;
+            typeInfo.Descriptor = DescriptorType.Type02;
             typeInfo.Length = 4;
             typeInfo.IsVariableLength = false;
             typeInfo.Scale = 0;
@@ -1265,12 +1265,12 @@ namespace JalroNia.DB2.DRDA
             // use 8 bytes.
             if (request.Session.SupportsBigInt)
             {
-                typeInfo.Descriptor = DescriptorType.BigInt;
+                typeInfo.Descriptor = DescriptorType.Type16;
                 typeInfo.Length = 8;
             }
             else
             {
-                typeInfo.Descriptor = DescriptorType.Integer8;
+                typeInfo.Descriptor = DescriptorType.Type16;
                 typeInfo.Length = 8;
             }
             typeInfo.IsVariableLength = false;
@@ -1514,7 +1514,7 @@ namespace JalroNia.DB2.DRDA
             {
                 parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
             }
-            typeInfo.Descriptor = DescriptorType.Date;
+            typeInfo.Descriptor = DescriptorType.Type20;
             typeInfo.Length = 10;
             typeInfo.Scale = 0;
             typeInfo.IsVariableLength = false;

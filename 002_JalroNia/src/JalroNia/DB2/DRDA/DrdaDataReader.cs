@@ -1449,7 +1449,7 @@ namespace JalroNia.DB2.DRDA
 		/// code point written after the first header. Returns the offset just past the data
 		/// written, or 0 when there is nothing to copy.
 		/// </summary>
-		public int WriteChain(int offset, int objectLength, int codePoint, DrdaBuffer target)
+		public int WriteChain(int offset, int objectLength, int codePoint, MiviTra.Utility.PagedTempBuffer target)
 		{
 			if (!IsChained && SegmentLength == 0)
 			{
@@ -1498,13 +1498,13 @@ namespace JalroNia.DB2.DRDA
 					// with 3. This marks the copy as no longer encrypted.
 					header[3] = (byte)(headerBuffer[3] & 240 | 3);
 				}
-				offset += target.bo(offset, header, 0, headerLength);
+				offset += target.WriteRange(offset, header, 0, headerLength);
 				if (first)
 				{
-					target.bm(offset++, (byte)(objectLength >> 8 & 255));
-					target.bm(offset++, (byte)(objectLength & 255));
-					target.bm(offset++, (byte)(codePoint >> 8 & 255));
-					target.bm(offset++, (byte)(codePoint & 255));
+					target.WriteByte(offset++, (byte)(objectLength >> 8 & 255));
+					target.WriteByte(offset++, (byte)(objectLength & 255));
+					target.WriteByte(offset++, (byte)(codePoint >> 8 & 255));
+					target.WriteByte(offset++, (byte)(codePoint & 255));
 					first = false;
 				}
 				int remaining = SegmentLength - BytesConsumed;
@@ -1512,24 +1512,24 @@ namespace JalroNia.DB2.DRDA
 				{
 					// For encrypted segments the payload comes from bufferedData, where
 					// DecryptSegment put the plaintext.
-					offset += target.bo(offset, bufferedData, bufferedPosition, remaining);
+					offset += target.WriteRange(offset, bufferedData, bufferedPosition, remaining);
 					bufferedPosition += remaining;
 					BytesConsumed += remaining;
 				}
 				else if (streamBufferLength - streamBufferPosition >= remaining)
 				{
-					offset += target.bo(offset, streamBuffer, streamBufferPosition, remaining);
+					offset += target.WriteRange(offset, streamBuffer, streamBufferPosition, remaining);
 					streamBufferPosition += remaining;
 					BytesConsumed += remaining;
 				}
 				else
 				{
 					int inBuffer = streamBufferLength - streamBufferPosition;
-					offset += target.bo(offset, streamBuffer, streamBufferPosition, inBuffer);
+					offset += target.WriteRange(offset, streamBuffer, streamBufferPosition, inBuffer);
 					// Passing true makes the refill read from the network and skip the read-ahead
 					// buffer.
 					FillStreamBuffer(remaining - inBuffer, true);
-					offset += target.bo(offset, streamBuffer, streamBufferPosition, remaining - inBuffer);
+					offset += target.WriteRange(offset, streamBuffer, streamBufferPosition, remaining - inBuffer);
 					streamBufferPosition += remaining - inBuffer;
 					BytesConsumed += remaining;
 				}
@@ -1539,7 +1539,7 @@ namespace JalroNia.DB2.DRDA
 			return offset;
 		}
 
-		internal void CopyChainTo(DrdaBuffer target)
+		internal void CopyChainTo(MiviTra.Utility.PagedTempBuffer target)
 		{
 			bool first = true;
 			int offset = 0;
@@ -1560,7 +1560,7 @@ namespace JalroNia.DB2.DRDA
 				while (remaining > 0)
 				{
 					int read = ReadBytes(ScratchBuffer, 0, Math.Min(16384, remaining));
-					target.bo(offset, ScratchBuffer, 0, read);
+					target.WriteRange(offset, ScratchBuffer, 0, read);
 					offset += read;
 					remaining -= read;
 				}

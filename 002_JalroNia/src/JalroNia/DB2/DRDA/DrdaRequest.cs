@@ -11,7 +11,7 @@ namespace JalroNia.DB2.DRDA
 	internal partial class DrdaRequest : ReplyProcessor
 	{
 		private const string RevisionId = "$Revision:   1.124.1.2  $";
-		internal MiviTra.Utility.DrdaBuffer ResultBuffer;
+		internal MiviTra.Utility.PagedTempBuffer ResultBuffer;
 		internal Db2Parameter[] ColumnDescriptors;
 		internal DB2Parameter[] Parameters;
 		internal int DescribeCount;
@@ -124,7 +124,7 @@ namespace JalroNia.DB2.DRDA
 			base.ResetState();
 			if (ResultBuffer != null)
 			{
-				ResultBuffer.bw();
+				ResultBuffer.Clear();
 			}
 			ColumnDescriptors = null;
 			Parameters = null;
@@ -260,7 +260,7 @@ namespace JalroNia.DB2.DRDA
 					descriptorBuffer[position++] = (byte)((parameter.t.bup & 0xFF00) >> 8);
 					descriptorBuffer[position++] = (byte)((uint)parameter.t.bup & 0xFFu);
 				}
-				else if (parameter.t.buo == DescriptorType.n || parameter.t.buo == DescriptorType.o)
+				else if (parameter.t.buo == DescriptorType.Type0E || parameter.t.buo == DescriptorType.Type0F)
 				{
 					descriptorBuffer[position++] = (byte)parameter.t.bup;
 					descriptorBuffer[position++] = (byte)parameter.t.e;
@@ -355,7 +355,7 @@ namespace JalroNia.DB2.DRDA
 				{
 					Binder.WriteUInt16BigEndian((ushort)parameter.t.bup);
 				}
-				else if (parameter.t.buo == DescriptorType.n || parameter.t.buo == DescriptorType.o)
+				else if (parameter.t.buo == DescriptorType.Type0E || parameter.t.buo == DescriptorType.Type0F)
 				{
 					Binder.WriteTruncatedByte(parameter.t.bup);
 					Binder.WriteTruncatedByte(parameter.t.e);

@@ -137,7 +137,7 @@ namespace JalroNia.DB2.DRDA
                 parameter.t = typeInfo = new ParamTypeInfo(parameter);
             }
             // Describes a 4-byte integer with scale 0 that is not marked nullable.
-            typeInfo.buo = DescriptorType.m;
+            typeInfo.buo = DescriptorType.Type0D;
             typeInfo.bup = 4;
             typeInfo.e = 0;
             typeInfo.n = false;

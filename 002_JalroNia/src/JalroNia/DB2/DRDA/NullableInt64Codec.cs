@@ -142,7 +142,7 @@ namespace JalroNia.DB2.DRDA
                 parameter.t = typeInfo = new ParamTypeInfo(parameter);
             }
             // Describes an 8-byte integer with scale 0 that is not marked nullable.
-            typeInfo.buo = DescriptorType.k;
+            typeInfo.buo = DescriptorType.Type0B;
             typeInfo.bup = 8;
             typeInfo.e = 0;
             typeInfo.n = false;

@@ -118,7 +118,7 @@ namespace JalroNia.DB2.DRDA
             }
             // Describes the parameter as 8 bytes with scale 0; n = false matches the other
             // fixed-width descriptors here.
-            typeInfo.buo = DescriptorType.ai;
+            typeInfo.buo = DescriptorType.Type23;
             typeInfo.bup = 8;
             typeInfo.e = 0;
             typeInfo.n = false;
