@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using JalroNia.SQLServer;
+using Xunit;
+
+namespace SQLServer.Tests
+{
+	[Collection("server")]
+	public class ErrorTests
+	{
+		private readonly ServerFixture server;
+
+		public ErrorTests(ServerFixture server)
+		{
+			this.server = server;
+		}
+
+		[Fact]
+		public void ServerErrorsAndMessagesReachTheCaller()
+		{
+			using (SQLServerConnection connection = server.Open("errors"))
+			{
+				SQLServerCommand command = new SQLServerCommand("SELECT * FROM missing_table", connection);
+				SQLServerException e = Assert.Throws<SQLServerException>(() => command.ExecuteNonQuery());
+				Assert.Contains("missing_table", e.Message);
+				Assert.True(e.Errors.Count > 0);
+
+				List<string> messages = new List<string>();
+				connection.InfoMessage += (sender, args) => messages.Add(args.Message);
+				command.CommandText = "PRINT 'hello'";
+				command.ExecuteNonQuery();
+				Assert.Contains("hello", messages);
+
+				// the connection stays usable after both
+				command.CommandText = "SELECT 1";
+				Assert.Equal(1, Convert.ToInt32(command.ExecuteScalar()));
+			}
+		}
+	}
+}
