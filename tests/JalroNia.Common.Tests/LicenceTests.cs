@@ -18,6 +18,8 @@ namespace JalroNia.Common.Tests
 
 			TestSessionFactory factory = new TestSessionFactory();
 			Assert.Throws<InvalidOperationException>(() => factory.GetSession(new object(), factory.GetConnectionOptions(""), false));
+			TestPoolManager manager = new TestPoolManager();
+			Assert.Throws<InvalidOperationException>(() => manager.GetConnection(new object(), manager.GetPoolOptions(""), false));
 			Assert.Throws<InvalidOperationException>(() => LicenseManager.ValidateLicense("", LicenseManager.GetProductId(), LicProviderType.DB2));
 			Assert.False(LicenseManager.IsLicenseValidated());
 		}

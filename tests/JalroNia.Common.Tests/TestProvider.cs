@@ -93,4 +93,93 @@ namespace JalroNia.Common.Tests
 			return new TestSession(this, connectionOptions);
 		}
 	}
+
+	// The same for the pooled-connection framework (pool manager, pooled connection, options).
+	internal sealed class TestPoolOptions : ConnectionStringOptions
+	{
+		internal TestPoolOptions(string connectionString) : base(connectionString)
+		{
+			ApplyOptionValues();
+		}
+
+		internal override void ParseConnectionString(string connectionString)
+		{
+			base.ParseConnectionString(connectionString);
+			ApplyOptionValues();
+		}
+
+		protected internal override PermissionSet GetPermissionSet()
+		{
+			return new PermissionSet(PermissionState.None);
+		}
+	}
+
+	internal sealed class TestPooledConnection : PooledConnection
+	{
+		internal TestPooledConnection(ConnectionPoolManager manager, ConnectionStringOptions options, int id) : base(manager, options, id)
+		{
+		}
+
+		protected override void OpenCore()
+		{
+		}
+
+		internal override void EnlistTransaction(Transaction transaction)
+		{
+		}
+
+		internal override void ResetForReuse()
+		{
+		}
+
+		protected override void CloseCore()
+		{
+		}
+
+		internal override string GetDataSource()
+		{
+			return "test";
+		}
+
+		internal override string GetServerName()
+		{
+			return "test";
+		}
+
+		internal override void SwitchDatabase(string database)
+		{
+		}
+
+		internal override string GetServerVersion()
+		{
+			return "1.0";
+		}
+	}
+
+	internal sealed class TestPoolManager : ConnectionPoolManager
+	{
+		internal TestPoolManager() : base(new TestCounters())
+		{
+		}
+
+		protected override PooledConnection CreateConnection(ConnectionStringOptions options, CommonIdentity userKey, int connectionId)
+		{
+			return new TestPooledConnection(this, options, connectionId);
+		}
+
+		internal override ConnectionStringOptions CreateOptions()
+		{
+			return new TestPoolOptions("");
+		}
+
+		internal override SchemaReader CreateSchemaProvider(PooledConnection connection)
+		{
+			return null;
+		}
+
+		protected override LicProviderType GetLicenseType()
+		{
+			return LicProviderType.DB2;
+		}
+	}
 }

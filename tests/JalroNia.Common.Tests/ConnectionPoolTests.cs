@@ -1,0 +1,32 @@
+using System;
+using System.Diagnostics;
+using MiviTra.Common;
+using Xunit;
+
+namespace JalroNia.Common.Tests
+{
+	public class ConnectionPoolTests
+	{
+		[Fact]
+		public void ReusesReturnedConnectionsAndTimesOutAtMaxPoolSize()
+		{
+			TestPoolManager manager = new TestPoolManager();
+			ConnectionStringOptions options = manager.GetPoolOptions("Max Pool Size=1;Connection Timeout=1");
+			Assert.Same(options, manager.GetPoolOptions("Max Pool Size=1;Connection Timeout=1"));
+			object owner = new object();
+
+			PooledConnection first = manager.GetConnection(owner, options, true);
+			manager.ReturnConnection(first);
+			PooledConnection second = manager.GetConnection(owner, options, true);
+			Assert.Same(first, second);
+
+			Stopwatch watch = Stopwatch.StartNew();
+			Assert.Throws<InvalidOperationException>(() => manager.GetConnection(new object(), options, true));
+			Assert.InRange(watch.ElapsedMilliseconds, 900, 10000);
+
+			manager.ReturnConnection(second);
+			Assert.Same(first, manager.GetConnection(owner, options, true));
+			GC.KeepAlive(owner);
+		}
+	}
+}
