@@ -1133,6 +1133,48 @@ namespace JalroNia.SQLServer
 		{
 			RowUpdatingHandler((System.Data.Common.RowUpdatingEventArgs)args);
 		}
+		/// <summary>
+		/// Fills the command's parameters with those of its stored procedure, as the server's
+		/// catalog procedure lists them: sp_procedure_params_rowset from SQL Server 2005 on,
+		/// sp_sproc_columns before.
+		/// </summary>
+		public static void DeriveParameters(SQLServerCommand command)
+		{
+			if (command == null)
+			{
+				throw MiviTra.Common.ExceptionFactory.CreateArgumentNullException();
+			}
+			if (command.CommandType != CommandType.StoredProcedure)
+			{
+				throw MiviTra.Common.ExceptionFactory.CreateArgumentException();
+			}
+			SQLServerConnection connection = command.Connection;
+			if (connection == null || connection.State != ConnectionState.Open)
+			{
+				throw MiviTra.Common.ExceptionFactory.CreateBadConnectionException();
+			}
+			bool rowset = connection.ServerMajorVersion >= SQLServerMajorVersion.SQLServer2005;
+			SQLServerCommand catalog = new SQLServerCommand(rowset ? "sp_procedure_params_rowset" : "sp_sproc_columns", connection, command.Transaction);
+			catalog.CommandType = CommandType.StoredProcedure;
+			catalog.Parameters.Add(new SQLServerParameter("@procedure_name", command.CommandText));
+			command.Parameters.Clear();
+			using (SQLServerDataReader reader = catalog.ExecuteReader())
+			{
+				while (reader.Read())
+				{
+					SQLServerParameter parameter = new SQLServerParameter();
+					if (rowset)
+					{
+						ApplyProcedureParameter(parameter, reader);
+					}
+					else
+					{
+						ApplyProcedureColumn(parameter, reader);
+					}
+					command.Parameters.Add(parameter);
+				}
+			}
+		}
 		private static int ToInt32(object value)
 		{
 			if (value == null || value == DBNull.Value)
