@@ -13,6 +13,8 @@ namespace JalroNia.SQLServer
 	/// </summary>
 	public sealed partial class SQLServerCommand
 	{
+		private bool browseMode;
+
 		/// <summary>
 		/// Runs the command. For a reader the reply is left at the first result set; otherwise it
 		/// is read to its end and the request closed.
@@ -37,6 +39,13 @@ namespace JalroNia.SQLServer
 
 			SQLServerTDSCommunication comm = session.GetCommunication();
 			this.tdsConnection = comm;
+			// Key information (base tables and key columns: the TABNAME and COLINFO tokens) comes
+			// only in browse mode, which is on while the request runs.
+			this.browseMode = (behavior & CommandBehavior.KeyInfo) != 0;
+			if (this.browseMode)
+			{
+				comm.executeNonQuery("SET NO_BROWSETABLE ON");
+			}
 			SQLServerTDSRequest request;
 			if (isProcedure || numParamMarkers > 0)
 			{
@@ -83,6 +92,11 @@ namespace JalroNia.SQLServer
 			try
 			{
 				request.close();
+				if (this.browseMode)
+				{
+					this.browseMode = false;
+					request.comm.executeNonQuery("SET NO_BROWSETABLE OFF");
+				}
 			}
 			finally
 			{
