@@ -2,17 +2,8 @@
 // converters are built once from Database.Common (EnumTypeConverter, StringListConverter and
 // their subclasses), so this copy stays out of the build.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
-using System.Net.Security;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Security;
-using System.Security.Permissions;
-using System.Text;
-using MiviTra.Common;
 using Database.Common;
 
 namespace MiviTra.Common
