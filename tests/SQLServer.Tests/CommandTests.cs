@@ -59,6 +59,12 @@ namespace SQLServer.Tests
 					Assert.False(reader.NextResult());
 				}
 
+				// a reader closed before its end leaves the connection ready for the next command
+				command.CommandText = "SELECT id FROM items";
+				using (SQLServerDataReader reader = command.ExecuteReader())
+				{
+					Assert.True(reader.Read());
+				}
 				command.CommandText = "DELETE FROM items WHERE id = ?";
 				command.Parameters.Add(new SQLServerParameter("id", 1));
 				Assert.Equal(1, command.ExecuteNonQuery());
