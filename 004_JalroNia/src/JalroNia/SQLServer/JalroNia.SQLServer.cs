@@ -158,7 +158,7 @@ namespace JalroNia.SQLServer
 			{
 				if (value < 0)
 				{
-					throw MiviTra.Common.ExceptionFactory.CreateArgumentException();
+					throw CEM.CreateArgument();
 				}
 				commandTimeout = value;
 				commandTimeoutSet = true;
@@ -179,7 +179,7 @@ namespace JalroNia.SQLServer
 					case CommandType.StoredProcedure:
 						break;
 					default:
-						throw MiviTra.Common.ExceptionFactory.CreateCommandTypeOutOfRangeException(value);
+						throw CEM.CreateInvalidCommandType(value);
 				}
 				commandType = value;
 			}
@@ -253,7 +253,7 @@ namespace JalroNia.SQLServer
 						this.updatedRowSource = value;
 						return;
 					default:
-						throw MiviTra.Common.ExceptionFactory.CreateUpdateRowSourceOutOfRangeException(value);
+						throw CEM.CreateInvalidUpdateRowSource(value);
 				}
 			}
 		}
@@ -646,7 +646,7 @@ namespace JalroNia.SQLServer
 			// rejected.
 			if (this.connection == null || this.connection.State == ConnectionState.Closed)
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateBadConnectionException();
+				throw CEM.CreateBadConnection();
 			}
 		}
 
@@ -654,11 +654,11 @@ namespace JalroNia.SQLServer
 		{
 			if (this.transaction == null && this.connection.Transaction != null)
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateTransactionRequiredException();
+				throw CEM.CreateTransactionRequired();
 			}
 			if (this.transaction != null && this.transaction.Connection != null && (object)this.transaction.Connection != (object)this.connection)
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateTransactionConnectionMismatchException();
+				throw CEM.CreateTransactionConnectionMismatch();
 			}
 		}
 
@@ -666,7 +666,7 @@ namespace JalroNia.SQLServer
 		{
 			if (OpenReader != null)
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateReaderOpenException();
+				throw CEM.CreateReaderOpen();
 			}
 		}
 
@@ -676,7 +676,7 @@ namespace JalroNia.SQLServer
 			// this check also catches null.
 			if (CommandText.Length == 0)
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateCommandTextNotInitializedException();
+				throw CEM.CreateCommandTextNotInitialized();
 			}
 		}
 
@@ -742,7 +742,7 @@ namespace JalroNia.SQLServer
 						{
 							// The error reports the name with its prefix stripped, which is the
 							// last name tried.
-							throw MiviTra.Common.ExceptionFactory.CreateNamedParameterMarkerMismatchException(name);
+							throw CEM.CreateNamedParameterMarkerMismatch(name);
 						}
 						parameter = parameterCollection[position];
 						parameter.m_tdsParameterName = markerName;
@@ -907,7 +907,7 @@ namespace JalroNia.SQLServer
 					// "]".
 					if (value != "[" && value != "\"" && string.Empty != value)
 					{
-						throw MiviTra.Common.ExceptionFactory.CreateArgumentException();
+						throw CEM.CreateArgument();
 					}
 					base.QuotePrefix = value;
 				}
@@ -929,7 +929,7 @@ namespace JalroNia.SQLServer
 				{
 					if (value != "]" && value != "\"" && string.Empty != value)
 					{
-						throw MiviTra.Common.ExceptionFactory.CreateArgumentException();
+						throw CEM.CreateArgument();
 					}
 					base.QuoteSuffix = value;
 				}
@@ -939,7 +939,7 @@ namespace JalroNia.SQLServer
 		{
 			if (unquotedIdentifier == null)
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateArgumentNullException();
+				throw CEM.CreateArgumentNull();
 			}
 			// Empty prefix and suffix turn quoting off, and the identifier is returned as it is.
 			if (QuotePrefix.Length == 0 && QuoteSuffix.Length == 0)
@@ -950,7 +950,7 @@ namespace JalroNia.SQLServer
 			// characters are doubled, so a]b becomes [a]]b].
 			if ((QuotePrefix == "\"" && QuoteSuffix != "\"") || (QuotePrefix == "[" && QuoteSuffix != "]"))
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateArgumentException();
+				throw CEM.CreateArgument();
 			}
 			StringBuilder builder = new StringBuilder();
 			builder.Append(QuotePrefix);
@@ -962,7 +962,7 @@ namespace JalroNia.SQLServer
 		{
 			if (quotedIdentifier == null)
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateArgumentNullException();
+				throw CEM.CreateArgumentNull();
 			}
 			if (QuotePrefix.Length == 0 && QuoteSuffix.Length == 0)
 			{
@@ -970,19 +970,19 @@ namespace JalroNia.SQLServer
 			}
 			if ((QuotePrefix == "\"" && QuoteSuffix != "\"") || (QuotePrefix == "[" && QuoteSuffix != "]"))
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateArgumentException();
+				throw CEM.CreateArgument();
 			}
 			// Needs at least one character between the quotes. "[]" and anything shorter are
 			// rejected.
 			if (quotedIdentifier.Length <= 2)
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateArgumentException();
+				throw CEM.CreateArgument();
 			}
 			char first = quotedIdentifier[0];
 			char last = quotedIdentifier[quotedIdentifier.Length - 1];
 			if (first != QuotePrefix[0] || last != QuoteSuffix[0])
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateArgumentException();
+				throw CEM.CreateArgument();
 			}
 			return quotedIdentifier.Substring(1, quotedIdentifier.Length - 2).Replace(QuoteSuffix + QuoteSuffix, QuoteSuffix);
 		}
@@ -996,7 +996,7 @@ namespace JalroNia.SQLServer
 			{
 				if (value != CatalogLocation.Start)
 				{
-					throw MiviTra.Common.ExceptionFactory.CreateArgumentException();
+					throw CEM.CreateArgument();
 				}
 			}
 		}
@@ -1010,7 +1010,7 @@ namespace JalroNia.SQLServer
 			{
 				if (value != ".")
 				{
-					throw MiviTra.Common.ExceptionFactory.CreateArgumentException();
+					throw CEM.CreateArgument();
 				}
 			}
 		}
@@ -1024,7 +1024,7 @@ namespace JalroNia.SQLServer
 			{
 				if (value != ".")
 				{
-					throw MiviTra.Common.ExceptionFactory.CreateArgumentException();
+					throw CEM.CreateArgument();
 				}
 			}
 		}
@@ -1142,16 +1142,16 @@ namespace JalroNia.SQLServer
 		{
 			if (command == null)
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateArgumentNullException();
+				throw CEM.CreateArgumentNull();
 			}
 			if (command.CommandType != CommandType.StoredProcedure)
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateArgumentException();
+				throw CEM.CreateArgument();
 			}
 			SQLServerConnection connection = command.Connection;
 			if (connection == null || connection.State != ConnectionState.Open)
 			{
-				throw MiviTra.Common.ExceptionFactory.CreateBadConnectionException();
+				throw CEM.CreateBadConnection();
 			}
 			bool rowset = connection.ServerMajorVersion >= SQLServerMajorVersion.SQLServer2005;
 			SQLServerCommand catalog = new SQLServerCommand(rowset ? "sp_procedure_params_rowset" : "sp_sproc_columns", connection, command.Transaction);

@@ -81,7 +81,7 @@ namespace JalroNia.SQLServer
                 // marker.
                 if (value < 0)
                 {
-                    throw MiviTra.Common.ExceptionFactory.CreateIndexOutOfRangeException();
+                    throw CEM.CreateIndexOutOfRange();
                 }
                 this._DestinationColumn = null;
                 this._DestinationOrdinal = value;
@@ -103,18 +103,18 @@ namespace JalroNia.SQLServer
                         {
                             this._MappingType = ColumnMappingMode.OrdinalToOrdinal;
                         }
-                        else if (!ExceptionFactory.IsNullOrEmpty(this.DestinationColumn))
+                        else if (!CEM.IsNullOrEmptyString(this.DestinationColumn))
                         {
                             this._MappingType = ColumnMappingMode.OrdinalToName;
                         }
                     }
-                    else if (!ExceptionFactory.IsNullOrEmpty(this.SourceColumn))
+                    else if (!CEM.IsNullOrEmptyString(this.SourceColumn))
                     {
                         if (this._DestinationOrdinal != -1)
                         {
                             this._MappingType = ColumnMappingMode.NameToOrdinal;
                         }
-                        else if (!ExceptionFactory.IsNullOrEmpty(this.DestinationColumn))
+                        else if (!CEM.IsNullOrEmptyString(this.DestinationColumn))
                         {
                             this._MappingType = ColumnMappingMode.NameToName;
                         }
@@ -151,7 +151,7 @@ namespace JalroNia.SQLServer
             {
                 if (value < 0)
                 {
-                    throw MiviTra.Common.ExceptionFactory.CreateIndexOutOfRangeException();
+                    throw CEM.CreateIndexOutOfRange();
                 }
                 this._SourceColumn = null;
                 this._SourceOrdinal = value;

@@ -106,7 +106,7 @@ namespace JalroNia.SQLServer {
         }
 
         void CheckModifications() {
-            if (ServerWriteActive) throw ExceptionFactory.CreateBulkCopyInProgressException();
+            if (ServerWriteActive) throw CEM.CreateBulkCopyInProgressChangesProhibited();
         }
 
         /// <summary>
@@ -116,11 +116,11 @@ namespace JalroNia.SQLServer {
         /// </summary>
         void DefineMappingType(ColumnMappingMode mappingType) {
             if (mappingType == ColumnMappingMode.None)
-                throw ExceptionFactory.CreateBulkCopyUndefinedMappingException();
+                throw CEM.CreateBulkCopyUndefinedColumnMapping();
             if (MappingMode == ColumnMappingMode.None)
                 MappingMode = mappingType;
             else if (MappingMode != mappingType)
-                throw ExceptionFactory.CreateBulkCopyNonUniformMappingException();
+                throw CEM.CreateBulkCopyNonUniformColumnMapping();
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.Common;
 using MiviTra.Common;
-using Common = MiviTra.Common;
 
 namespace JalroNia.SQLServer
 {
@@ -57,7 +56,7 @@ namespace JalroNia.SQLServer
 					break;
 
 				default:
-					throw ExceptionFactory.CreateCannotChangeCurrentUserException();
+					throw SEM.BadIsolationLevel();
 			}
 
 			isolationLevel = level;
@@ -190,7 +189,7 @@ namespace JalroNia.SQLServer
 			// A transaction is inactive once disposed or once its connection has been closed since
 			// it began.
 			if (connection == null || closeCount != connection.CloseCount)
-				throw global::MiviTra.Common.ExceptionFactory.CreateTransactionNotActiveException();
+				throw CEM.CreateTransactionNotActive();
 		}
 	}
 

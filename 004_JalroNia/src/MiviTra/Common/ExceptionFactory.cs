@@ -77,7 +77,7 @@ namespace MiviTra.Common
             }
             // The exception is traced when it is created, not when it is thrown, so an exception
             // that is built but never thrown still appears in the trace.
-            CommonTrace.TraceException(ba);
+            ExceptionTracer.Trace(ba);
             return ba;
         }
 
@@ -172,14 +172,14 @@ namespace MiviTra.Common
         internal static NotSupportedException CreateNotSupportedException()
         {
             NotSupportedException ax = new NotSupportedException();
-            CommonTrace.TraceException(ax);
+            ExceptionTracer.Trace(ax);
             return ax;
         }
 
         protected static NotSupportedException CreateNotSupportedExceptionWithMessage(string ax)
         {
             NotSupportedException ba = new NotSupportedException(ax);
-            CommonTrace.TraceException(ba);
+            ExceptionTracer.Trace(ba);
             return ba;
         }
 
@@ -191,21 +191,21 @@ namespace MiviTra.Common
         {
             string bb = string.Format(ax, ba);
             NotSupportedException bc = new NotSupportedException(bb);
-            CommonTrace.TraceException(bc);
+            ExceptionTracer.Trace(bc);
             return bc;
         }
 
         internal static ArgumentException CreateArgumentException()
         {
             ArgumentException ax = new ArgumentException();
-            CommonTrace.TraceException(ax);
+            ExceptionTracer.Trace(ax);
             return ax;
         }
 
         protected static ArgumentException CreateArgumentExceptionWithMessage(string ax)
         {
             ArgumentException ba = new ArgumentException(ax);
-            CommonTrace.TraceException(ba);
+            ExceptionTracer.Trace(ba);
             return ba;
         }
 
@@ -213,7 +213,7 @@ namespace MiviTra.Common
         {
             string bb = string.Format(ax, ba);
             ArgumentException bc = new ArgumentException(bb);
-            CommonTrace.TraceException(bc);
+            ExceptionTracer.Trace(bc);
             return bc;
         }
 
@@ -225,42 +225,42 @@ namespace MiviTra.Common
         {
             string bc = string.Format(ax, ba);
             ArgumentException bd = new ArgumentException(bc, bb);
-            CommonTrace.TraceException(bd);
+            ExceptionTracer.Trace(bd);
             return bd;
         }
 
         internal static NullReferenceException CreateNullReferenceException()
         {
             NullReferenceException ax = new NullReferenceException();
-            CommonTrace.TraceException(ax);
+            ExceptionTracer.Trace(ax);
             return ax;
         }
 
         internal static OverflowException CreateOverflowException()
         {
             OverflowException ax = new OverflowException();
-            CommonTrace.TraceException(ax);
+            ExceptionTracer.Trace(ax);
             return ax;
         }
 
         internal static ArgumentNullException CreateArgumentNullException()
         {
             ArgumentNullException ax = new ArgumentNullException();
-            CommonTrace.TraceException(ax);
+            ExceptionTracer.Trace(ax);
             return ax;
         }
 
         internal static ArgumentNullException CreateArgumentNullExceptionNamed(string ax)
         {
             ArgumentNullException ba = new ArgumentNullException(ax);
-            CommonTrace.TraceException(ba);
+            ExceptionTracer.Trace(ba);
             return ba;
         }
 
         protected static ArgumentNullException CreateArgumentNullExceptionNamedWithMessage(string ax, string ba)
         {
             ArgumentNullException bb = new ArgumentNullException(ax, ba);
-            CommonTrace.TraceException(bb);
+            ExceptionTracer.Trace(bb);
             return bb;
         }
 
@@ -272,14 +272,14 @@ namespace MiviTra.Common
         {
             string bc = string.Format(ba, bb);
             ArgumentNullException bd = new ArgumentNullException(ax, bc);
-            CommonTrace.TraceException(bd);
+            ExceptionTracer.Trace(bd);
             return bd;
         }
 
         internal static InvalidCastException CreateInvalidCastException()
         {
             InvalidCastException ax = new InvalidCastException();
-            CommonTrace.TraceException(ax);
+            ExceptionTracer.Trace(ax);
             return ax;
         }
 
@@ -287,21 +287,21 @@ namespace MiviTra.Common
         {
             string bb = string.Format(ax, ba);
             InvalidCastException bc = new InvalidCastException(bb);
-            CommonTrace.TraceException(bc);
+            ExceptionTracer.Trace(bc);
             return bc;
         }
 
         internal static InvalidOperationException CreateInvalidOperationException()
         {
             InvalidOperationException ax = new InvalidOperationException();
-            CommonTrace.TraceException(ax);
+            ExceptionTracer.Trace(ax);
             return ax;
         }
 
         protected static InvalidOperationException CreateInvalidOperationExceptionWithMessage(string ax)
         {
             InvalidOperationException ba = new InvalidOperationException(ax);
-            CommonTrace.TraceException(ba);
+            ExceptionTracer.Trace(ba);
             return ba;
         }
 
@@ -309,7 +309,7 @@ namespace MiviTra.Common
         {
             string bb = string.Format(ax, ba);
             InvalidOperationException bc = new InvalidOperationException(bb);
-            CommonTrace.TraceException(bc);
+            ExceptionTracer.Trace(bc);
             return bc;
         }
 
@@ -317,7 +317,7 @@ namespace MiviTra.Common
         {
             string bc = string.Format(ax, ba);
             InvalidOperationException bd = new InvalidOperationException(bc, bb);
-            CommonTrace.TraceException(bd);
+            ExceptionTracer.Trace(bd);
             return bd;
         }
 
@@ -329,21 +329,21 @@ namespace MiviTra.Common
         {
             string bd = string.Format(ax, ba, bb);
             InvalidOperationException be = new InvalidOperationException(bd, bc);
-            CommonTrace.TraceException(be);
+            ExceptionTracer.Trace(be);
             return be;
         }
 
         internal static IndexOutOfRangeException CreateIndexOutOfRangeException()
         {
             IndexOutOfRangeException ax = new IndexOutOfRangeException();
-            CommonTrace.TraceException(ax);
+            ExceptionTracer.Trace(ax);
             return ax;
         }
 
         protected static IndexOutOfRangeException CreateIndexOutOfRangeExceptionWithMessage(string ax)
         {
             IndexOutOfRangeException ba = new IndexOutOfRangeException(ax);
-            CommonTrace.TraceException(ba);
+            ExceptionTracer.Trace(ba);
             return ba;
         }
 
@@ -351,7 +351,7 @@ namespace MiviTra.Common
         {
             string bb = string.Format(ax, ba);
             IndexOutOfRangeException bc = new IndexOutOfRangeException(bb);
-            CommonTrace.TraceException(bc);
+            ExceptionTracer.Trace(bc);
             return bc;
         }
 
@@ -359,14 +359,14 @@ namespace MiviTra.Common
         internal static ArgumentOutOfRangeException CreateArgumentOutOfRangeException()
         {
             ArgumentOutOfRangeException ax = new ArgumentOutOfRangeException();
-            CommonTrace.TraceException(ax);
+            ExceptionTracer.Trace(ax);
             return ax;
         }
 
         internal static ArgumentOutOfRangeException CreateArgumentOutOfRangeExceptionNamed(string ax)
         {
             ArgumentOutOfRangeException ba = new ArgumentOutOfRangeException(ax);
-            CommonTrace.TraceException(ba);
+            ExceptionTracer.Trace(ba);
             return ba;
         }
 
@@ -378,28 +378,28 @@ namespace MiviTra.Common
         {
             string bc = string.Format(ba, bb);
             ArgumentOutOfRangeException bd = new ArgumentOutOfRangeException(ax, bc);
-            CommonTrace.TraceException(bd);
+            ExceptionTracer.Trace(bd);
             return bd;
         }
 
         protected static NoNullAllowedException CreateNoNullAllowedException(string ax)
         {
             NoNullAllowedException ba = new NoNullAllowedException(ax);
-            CommonTrace.TraceException(ba);
+            ExceptionTracer.Trace(ba);
             return ba;
         }
 
         protected static OperationCanceledException CreateOperationCanceledException(string ax)
         {
             OperationCanceledException ba = new OperationCanceledException(ax);
-            CommonTrace.TraceException(ba);
+            ExceptionTracer.Trace(ba);
             return ba;
         }
 
         protected static OperationCanceledException CreateOperationCanceledExceptionWithInner(string ax, Exception ba)
         {
             OperationCanceledException bb = new OperationCanceledException(ax, ba);
-            CommonTrace.TraceException(bb);
+            ExceptionTracer.Trace(bb);
             return bb;
         }
 
@@ -815,14 +815,14 @@ namespace MiviTra.Common
         internal static FormatException CreateFormatException()
         {
             FormatException ax = new FormatException();
-            CommonTrace.TraceException(ax);
+            ExceptionTracer.Trace(ax);
             return ax;
         }
 
         internal static ArithmeticException CreateArithmeticException()
         {
             ArithmeticException ax = new ArithmeticException();
-            CommonTrace.TraceException(ax);
+            ExceptionTracer.Trace(ax);
             return ax;
         }
 
@@ -853,5 +853,156 @@ namespace MiviTra.Common
         static readonly Type NullReferenceType;
         internal static readonly bool IsWindows;
         internal static readonly bool IsWindows2000OrLater;
+    }
+
+    internal class RowSetSizeParser : ParserBase
+    {
+        internal const string RevisionTag = "$Revision:   1.1.4.0  $";
+
+        internal RowSetSizeParser(ParseContext ax)
+            : base(ax)
+        {
+        }
+
+        internal static bool IsRowSetSizeKeyword(string ax)
+        {
+            // The keyword is matched case-insensitively by string.Compare using the current
+            // culture. An exact match is required, so surrounding whitespace makes the match fail.
+            if (string.Compare(ax, "ROWSETSIZE", true) == 0)
+            {
+                return true;
+            }
+            return false;
+        }
+    }
+
+    internal class DefaultParser : ParserBase
+    {
+        internal const string RevisionTag = "$Revision:   1.2.4.0  $";
+
+        internal DefaultParser(ParseContext ax)
+            : base(ax)
+        {
+        }
+    }
+
+    internal class WhereClauseBuilder
+    {
+        internal const string RevisionTag = "$Revision:   1.10.4.0  $";
+        internal const int KindNone = 0;
+        internal const int KindSingle = 1;
+        internal const int KindMultiple = 2;
+
+        /// <summary>
+        /// Returns the builder to its initial state so that it can be reused for another request.
+        /// -1 marks that no row is selected.
+        /// </summary>
+        internal virtual void Reset()
+        {
+            schemaName = null;
+            this.restriction = null;
+            this.RowIndex = -1;
+        }
+
+        /// <summary>
+        /// The base builders return null, meaning no restriction text. Subclasses override the
+        /// kinds they support.
+        /// </summary>
+        internal virtual string BuildTableClause(TableSchemaRequest ax)
+        {
+            return null;
+        }
+
+        internal virtual string BuildViewClause(ViewSchemaRequest ax)
+        {
+            return null;
+        }
+
+        internal virtual string BuildIndexClause(IndexSchemaRequest ax)
+        {
+            return null;
+        }
+
+        internal virtual string BuildColumnClause(DefaultParser ax)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The argument is ignored in the base class, so every kind allows at most two
+        /// restrictions.
+        /// </summary>
+        internal virtual int GetMaxRestrictions(int ax)
+        {
+            return 2;
+        }
+
+        /// <summary>
+        /// Each entry is written as its name, followed by a space and the qualifier when the
+        /// qualifier is not null, and entries are joined with ", ". For example, entries (A, ASC)
+        /// and (B, null) give "A ASC, B". An empty list gives an empty string.
+        /// </summary>
+        internal virtual string FormatRestrictionList(RestrictionList ax)
+        {
+            bool bc = true;
+            bool bd;
+            System.Text.StringBuilder be = new System.Text.StringBuilder("");
+            while (true)
+            {
+                // MoveNext is called before each read, so the enumerator must be positioned before
+                // the first entry when it is passed in. The enumerator is consumed, not reset.
+                bd = ax.MoveNext();
+                if (!bd)
+                {
+                    break;
+                }
+                string ba = ax.GetName();
+                string bb = ax.GetQualifier();
+                // The first flag keeps a separator from being written before the first entry.
+                if (bc)
+                {
+                    bc = false;
+                }
+                else
+                {
+                    be.Append(", ");
+                }
+                be.Append(ba);
+                if (bb != null)
+                {
+                    be.Append(" ");
+                    be.Append(bb);
+                }
+            }
+            return be.ToString();
+        }
+
+        internal virtual void AppendRestrictionValue(System.Text.StringBuilder ax, int ba)
+        {
+        }
+
+        internal string SchemaName()
+        {
+            return schemaName;
+        }
+
+        internal string Restriction()
+        {
+            return this.restriction;
+        }
+
+        /// <summary>
+        /// This exposes the same value as RowIndex, so it reads -1 after Reset.
+        /// </summary>
+        internal int _Deleted
+        {
+            get
+            {
+                return this.RowIndex;
+            }
+        }
+        string schemaName;
+        string restriction;
+        internal int RowIndex = -1;
     }
 }
