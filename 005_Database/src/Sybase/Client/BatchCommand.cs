@@ -169,8 +169,8 @@ namespace Sybase.Client
 				cmdCt++)
 			{
 				BatchItem cmdInfo = Items[cmdCt];
-				CommandParser f  = cmdInfo.Parser;
-				int paramCt = f.GetNumberOfResultElements();
+				BaseSQL f  = cmdInfo.Parser;
+				int paramCt = f.getParameterCount();
 
 				for (int paramDx = 0; paramDx < paramCt; paramDx++)
 				{				
@@ -182,7 +182,7 @@ namespace Sybase.Client
 					// in any other kind the marker position is the parameter position.
 					if (cmdInfo.Kind == CommonSslMode.Mode2)
 					{
-						String name = f.GetResultElementInDestinationArray(paramDx);		
+						String name = f.getParameterName(paramDx);		
 						index = cmdInfo.FindParameterIndex(name);
 
 					}
@@ -206,13 +206,13 @@ namespace Sybase.Client
 						(paramDx + cmdParamCt).
 						ToString(CultureInfo.InvariantCulture);
 				
-					f.SetResultElementInDestinationArray(paramDx, spn);
+					f.setParameter(paramDx, spn);
 				}
 
 				// Offset for the next command, so parameter numbers never repeat within one group.
 				cmdParamCt += paramCt;
 
-                sb.Append(f.BuildSqlString());
+                sb.Append(f.getFormatted());
 				sb.Append("\n");
 			}
 			
@@ -257,9 +257,9 @@ namespace Sybase.Client
 			TdsConnection dbTds = conn.Session;
 			int recordsAffected = 0;
 
-			if(Tracer.Level > 0)
+			if(TraceLogger.Level > 0)
 			{
-				Tracer.TraceParameters(cmdIdx + ": " + batchSql, batchParams);
+				TraceLogger.WriteTrace("{0} {1}", cmdIdx + ": " + batchSql, batchParams);
 			}
 
 			// Parameters are bound before the request is configured and run, so every value is
@@ -332,7 +332,7 @@ namespace Sybase.Client
                                     CommandText;
             internal readonly bool
                                     IsBatch;
-            internal readonly CommandParser
+            internal readonly BaseSQL
                                     Parser;
             internal readonly int
                                     Position;
@@ -348,7 +348,7 @@ namespace Sybase.Client
                                     RowsAffected;
 
             internal BatchItem(SybaseCommand command, string sqlBatch, bool isSPBatch, 
-                            CommandParser formatter, int recordsAffect, 
+                            BaseSQL formatter, int recordsAffect, 
                             CommonSslMode mType, bool supportsNameOps)
             {	
                 SybaseParameter[] sqlParam = new SybaseParameter[command.Parameters.Count];

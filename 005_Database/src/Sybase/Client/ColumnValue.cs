@@ -44,6 +44,98 @@ namespace Sybase.Client
 		{
 		}
 
+		/// <summary>
+		/// Reads the column's format and picks the decoder for its wire type: the length picks the
+		/// width of the nullable types, and the user type tells nchar, nvarchar, sysname, unichar,
+		/// univarchar and timestamp from the plain types that carry them.
+		/// </summary>
+		internal new void ReadFormat(TdsReader reader, short format)
+		{
+			base.ReadFormat(reader, format);
+			name = ColumnName;
+			Descriptor = SelectType(DataType, Length, Flags);
+		}
+
+		private static ColumnType SelectType(int dataType, int length, int userType)
+		{
+			switch(dataType)
+			{
+				case 48:	return TinyIntType.TinyIntTypeInstance;
+				case 52:	return SmallIntType.SmallIntTypeInstance;
+				case 56:	return IntType.IntTypeInstance;
+				case 191:	return BigIntType.BigIntTypeInstance;
+				case 38:
+					switch(length)
+					{
+						case 1:	return NullableTinyIntType.NullableTinyIntTypeInstance;
+						case 2:	return NullableSmallIntType.NullableSmallIntTypeInstance;
+						case 4:	return NullableIntType.NullableIntTypeInstance;
+						default:	return NullableBigIntType.NullableBigIntTypeInstance;
+					}
+				case 65:	return UnsignedSmallIntType.UnsignedSmallIntTypeInstance;
+				case 66:	return UnsignedIntType.UnsignedIntTypeInstance;
+				case 67:	return UnsignedBigIntType.UnsignedBigIntTypeInstance;
+				case 68:
+					switch(length)
+					{
+						case 2:	return NullableUnsignedSmallIntType.NullableUnsignedSmallIntTypeInstance;
+						case 4:	return NullableUnsignedIntType.NullableUnsignedIntTypeInstance;
+						default:	return NullableUnsignedBigIntType.NullableUnsignedBigIntTypeInstance;
+					}
+				case 50:	return BitType.BitTypeInstance;
+				case 59:	return RealType.RealTypeInstance;
+				case 62:	return FloatType.FloatTypeInstance;
+				case 109:	return length == 4 ? NullableRealType.NullableRealTypeInstance : NullableFloatType.NullableFloatTypeInstance;
+				case 60:	return MoneyType.MoneyTypeInstance;
+				case 122:	return SmallMoneyType.SmallMoneyTypeInstance;
+				case 110:	return length == 4 ? NullableSmallMoneyType.NullableSmallMoneyTypeInstance : NullableMoneyType.NullableMoneyTypeInstance;
+				case 61:	return DateTimeType.DateTimeTypeInstance;
+				case 58:	return SmallDateTimeType.SmallDateTimeTypeInstance;
+				case 111:	return length == 4 ? NullableSmallDateTimeType.NullableSmallDateTimeTypeInstance : NullableDateTimeType.NullableDateTimeTypeInstance;
+				case 49:	return DateType.DateTypeInstance;
+				case 123:	return NullableDateType.NullableDateTypeInstance;
+				case 51:	return TimeType.TimeTypeInstance;
+				case 147:	return NullableTimeType.NullableTimeTypeInstance;
+				case 106:	return DecimalType.DecimalTypeInstance;
+				case 108:	return NumericType.NumericTypeInstance;
+				case 47:
+					if(userType == 24)	return NCharType.NCharTypeInstance;
+					return FixedCharType.FixedCharTypeInstance;
+				case 39:
+					if(userType == 25)	return NVarCharType.NVarCharTypeInstance;
+					if(userType == 18)	return SysNameType.SysNameTypeInstance;
+					return VarCharType.VarCharTypeInstance;
+				case 175:
+					if(userType == 1)	return FixedCharLongType.FixedCharLongTypeInstance;
+					return VarCharLongType.VarCharLongTypeInstance;
+				case 45:
+					if(userType == 80)	return TimestampType.TimestampTypeInstance;
+					return BinaryType.BinaryTypeInstance;
+				case 37:
+					if(userType == 80)	return TimestampType.TimestampTypeInstance;
+					return VarBinaryType.VarBinaryTypeInstance;
+				case 225:
+					if(userType == 34)	return UniCharType.UniCharTypeInstance;
+					if(userType == 35)	return UniVarCharType.UniVarCharTypeInstance;
+					if(userType == 3)	return BinaryLongType.BinaryLongTypeInstance;
+					return VarBinaryLongType.VarBinaryLongTypeInstance;
+				case 35:	return TextType.TextTypeInstance;
+				case 174:	return UniTextType.UniTextTypeInstance;
+				case 34:	return ImageType.ImageTypeInstance;
+				default:
+					throw ExceptionFactory.CreateInvalidCast();
+			}
+		}
+
+		/// <summary>
+		/// Drops the text or image value the row held.
+		/// </summary>
+		internal void Close()
+		{
+			descriptor = null;
+			strValue = null;
+		}
+
 		internal string						ColumnName
 		{
 			get { return name; }
@@ -426,7 +518,7 @@ namespace Sybase.Client
 				{
 					byte[]	bytes = (byte[])value;
 					// For example, the bytes 0x01 and 0xAB render as "0x01AB".
-					result = "0x" + ReaderSchemaBuilder.ToHexString(bytes, bytes.Length);
+					result = "0x" + MiviTra.Utility.UtilDataConversions.bytesToString(bytes, bytes.Length);
 				}
 				else if(type == typeof(System.DBNull))
 				{
@@ -586,6 +678,18 @@ namespace Sybase.Client
 				this.Size		= -2;
 			}
 
+			internal override void Read(ColumnValue dataColumn, TdsReader tdsInBuffer)
+			{
+				int len = tdsInBuffer.ReadByteDirect();
+				if(len == 0)
+				{
+					dataColumn.isNull = true;
+					return;
+				}
+				dataColumn.isNull	= false;
+				dataColumn.strValue = tdsInBuffer.ReadString(len);
+			}
+
 			internal static ColumnType NCharTypeInstance = new NCharType();
 		}
 
@@ -646,6 +750,18 @@ namespace Sybase.Client
 				this.TypeName	= "nvarchar";
 				this.Size		= -2;
 			}
+
+			internal override void Read(ColumnValue dataColumn, TdsReader tdsInBuffer)
+			{
+				int len = tdsInBuffer.ReadByteDirect();
+				if(len == 0)
+				{
+					dataColumn.isNull = true;
+					return;
+				}
+				dataColumn.isNull	= false;
+				dataColumn.strValue = tdsInBuffer.ReadString(len);
+			}
 			
 			internal static ColumnType NVarCharTypeInstance = new NVarCharType();
 		}
@@ -657,6 +773,18 @@ namespace Sybase.Client
 			{
 				this.ServerType	= SybaseDbType.SysName;
 				this.TypeName	= "sysname";
+			}
+
+			internal override void Read(ColumnValue dataColumn, TdsReader tdsInBuffer)
+			{
+				int len = tdsInBuffer.ReadByteDirect();
+				if(len == 0)
+				{
+					dataColumn.isNull = true;
+					return;
+				}
+				dataColumn.isNull	= false;
+				dataColumn.strValue = tdsInBuffer.ReadString(len);
 			}
 
 			internal static ColumnType SysNameTypeInstance = new SysNameType();
@@ -2066,6 +2194,24 @@ namespace Sybase.Client
 				this.Size		= Int32.MaxValue;
 			}
 
+			/// <summary>
+			/// A text pointer length of 0 is a null; otherwise the pointer and the 8-byte timestamp
+			/// are skipped and the value follows with a four-byte length.
+			/// </summary>
+			internal override void Read(ColumnValue dataColumn, TdsReader tdsInBuffer)
+			{
+				int ptrLen = tdsInBuffer.ReadByteDirect();
+				if(ptrLen == 0)
+				{
+					dataColumn.isNull = true;
+					return;
+				}
+				tdsInBuffer.SkipBytes(ptrLen + 8);
+				int len = tdsInBuffer.ReadInt32();
+				dataColumn.isNull	= false;
+				dataColumn.descriptor = new ValueBuffer(tdsInBuffer.ReadString(len));
+			}
+
 			internal static ColumnType TextTypeInstance = new TextType();
 		}
 
@@ -2081,6 +2227,24 @@ namespace Sybase.Client
 				this.Size		= 1073741823;
 			}
 
+			/// <summary>
+			/// A text pointer length of 0 is a null; otherwise the pointer and the 8-byte timestamp
+			/// are skipped and the value follows with a four-byte length.
+			/// </summary>
+			internal override void Read(ColumnValue dataColumn, TdsReader tdsInBuffer)
+			{
+				int ptrLen = tdsInBuffer.ReadByteDirect();
+				if(ptrLen == 0)
+				{
+					dataColumn.isNull = true;
+					return;
+				}
+				tdsInBuffer.SkipBytes(ptrLen + 8);
+				int len = tdsInBuffer.ReadInt32();
+				dataColumn.isNull	= false;
+				dataColumn.descriptor = new ValueBuffer(tdsInBuffer.ReadBigEndianString(len));
+			}
+
 			internal static ColumnType UniTextTypeInstance = new UniTextType();
 		}
 
@@ -2094,6 +2258,31 @@ namespace Sybase.Client
 				ServerType		= SybaseDbType.Image;
 				this.TypeName	= "image";
 				this.Size		= Int32.MaxValue;
+			}
+
+			/// <summary>
+			/// A text pointer length of 0 is a null; otherwise the pointer and the 8-byte timestamp
+			/// are skipped and the value follows with a four-byte length.
+			/// </summary>
+			internal override void Read(ColumnValue dataColumn, TdsReader tdsInBuffer)
+			{
+				int ptrLen = tdsInBuffer.ReadByteDirect();
+				if(ptrLen == 0)
+				{
+					dataColumn.isNull = true;
+					return;
+				}
+				tdsInBuffer.SkipBytes(ptrLen + 8);
+				int len = tdsInBuffer.ReadInt32();
+				dataColumn.isNull	= false;
+				dataColumn.descriptor = ReadImage(tdsInBuffer, len);
+			}
+
+			private static ValueBuffer ReadImage(TdsReader tdsInBuffer, int len)
+			{
+				byte[] bytes = new byte[len];
+				tdsInBuffer.ReadBytes(bytes, 0, len);
+				return new ValueBuffer(bytes);
 			}
 
 			internal static ColumnType ImageTypeInstance = new ImageType();

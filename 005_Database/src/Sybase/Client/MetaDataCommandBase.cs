@@ -223,7 +223,7 @@ namespace Sybase.Client
                     throw;
                 }
 
-                Tracer.TraceCatch(e);
+                TraceLogger.TraceSwallowed(e);
                 return null;
             }
         }
@@ -266,7 +266,7 @@ namespace Sybase.Client
                     throw;
                 }
 
-                Tracer.TraceCatch(e);
+                TraceLogger.TraceSwallowed(e);
                 return null;
             }
         }

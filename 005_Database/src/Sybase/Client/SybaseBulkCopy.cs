@@ -133,10 +133,10 @@ namespace Sybase.Client
 		{
 			int cookie = 0;
 		
-			if (Tracer.Level > 0) 
+			if (TraceLogger.Level > 0) 
 			{
 				object[] objs = { reader };
-				cookie= Tracer.Enter("BulkCopy::WriteToServer", this, objs);
+				cookie= TraceLogger.TraceEnter("BulkCopy::WriteToServer", this, objs);
 			}
 
 			try 
@@ -194,7 +194,7 @@ namespace Sybase.Client
 				colMappings.WritingToServer = false;
 				if (cookie != 0) 
 				{
-					Tracer.Exit("BulkCopy::WriteToServer", this, null, cookie, new object[0]);
+					TraceLogger.TraceExit("BulkCopy::WriteToServer", 0, cookie, this);
 				}
 			}
 		}	
@@ -204,9 +204,9 @@ namespace Sybase.Client
 		{
 			int cookie = 0;
 
-			if (Tracer.Level > 0) 
+			if (TraceLogger.Level > 0) 
 			{
-				cookie= Tracer.Enter("BulkCopy::WriteToServer", this, rows);
+				cookie= TraceLogger.TraceEnter("BulkCopy::WriteToServer", this, rows);
 			}
 
 			try 
@@ -262,7 +262,7 @@ namespace Sybase.Client
 				colMappings.WritingToServer = false;
 				if (cookie != 0) 
 				{
-					Tracer.Exit("BulkCopy::WriteToServer", this, null, cookie, new object[0]);
+					TraceLogger.TraceExit("BulkCopy::WriteToServer", 0, cookie, this);
 				}
 			}
 		}
@@ -281,10 +281,10 @@ namespace Sybase.Client
 		{
 			int cookie = 0;
 
-			if (Tracer.Level > 0) 
+			if (TraceLogger.Level > 0) 
 			{
 				object[] objs = { table };
-				cookie= Tracer.Enter("BulkCopy::WriteToServer", this, objs);
+				cookie= TraceLogger.TraceEnter("BulkCopy::WriteToServer", this, objs);
 			}
 
 			try 
@@ -335,7 +335,7 @@ namespace Sybase.Client
 				colMappings.WritingToServer = false;
 				if (cookie != 0) 
 				{
-					Tracer.Exit("BulkCopy::WriteToServer", this, null, cookie, new object[0]);
+					TraceLogger.TraceExit("BulkCopy::WriteToServer", 0, cookie, this);
 				}
 			}
 		}

@@ -301,8 +301,8 @@ namespace Sybase.Client
             // Cancel never throws: any failure is traced and swallowed, and it does nothing unless
             // the connection is open and an operation is running.
             int callToken = 0;
-            if (Tracer.TraceLevel > 0)
-                callToken = Tracer.TraceCallEnter("Command::Cancel", this);
+            if (TraceLogger.Level > 0)
+                callToken = TraceLogger.TraceEnter("Command::Cancel", this);
             try
             {
                 if (m_conn != null && m_conn.State == ConnectionState.Open)
@@ -310,12 +310,12 @@ namespace Sybase.Client
             }
             catch (Exception e)
             {
-                Tracer.TraceException(e);
+                TraceLogger.TraceError(e);
             }
             finally
             {
-                if (Tracer.TraceLevel > 0)
-                    Tracer.TraceCallLeave("Command::Cancel", this, null, callToken);
+                if (TraceLogger.Level > 0)
+                    TraceLogger.TraceExit("Command::Cancel", 0, callToken, this, null);
             }
         }
     
@@ -326,10 +326,10 @@ namespace Sybase.Client
         public override void Prepare()
         {
             int callToken = 0;
-            if (Tracer.TraceLevel > 0)
+            if (TraceLogger.Level > 0)
             {
-                callToken = Tracer.TraceCallEnter("Command::Prepare", this);
-                Tracer.TraceContext(this);
+                callToken = TraceLogger.TraceEnter("Command::Prepare", this);
+                TraceLogger.WriteTrace("{0}", this);
             }
             try
             {
@@ -343,8 +343,8 @@ namespace Sybase.Client
             }
             finally
             {
-                if (Tracer.TraceLevel > 0)
-                    Tracer.TraceCallLeave("Command::Prepare", this, null, callToken);
+                if (TraceLogger.Level > 0)
+                    TraceLogger.TraceExit("Command::Prepare", 0, callToken, this, null);
             }
         }
     
@@ -365,10 +365,10 @@ namespace Sybase.Client
         {
             SybaseCommand cmd = null;
             int callToken = 0;
-            if (Tracer.TraceLevel > 0)
+            if (TraceLogger.Level > 0)
             {
-                callToken = Tracer.TraceCallEnter("Command::Clone", this);
-                Tracer.TraceContext(this);
+                callToken = TraceLogger.TraceEnter("Command::Clone", this);
+                TraceLogger.WriteTrace("{0}", this);
             }
             try
             {
@@ -376,8 +376,8 @@ namespace Sybase.Client
             }
             finally
             {
-                if (Tracer.TraceLevel > 0)
-                    Tracer.TraceCallLeave("Command::Clone", this, cmd, callToken);
+                if (TraceLogger.Level > 0)
+                    TraceLogger.TraceExit("Command::Clone", 0, callToken, this, cmd);
             }
             return cmd;
         }
@@ -588,7 +588,7 @@ namespace Sybase.Client
             if(data_value is byte[])
             {
                 byte[] buffer = (byte[])data_value;
-                return "0x" + ReaderSchemaBuilder.ToHexString(buffer, buffer.Length);
+                return "0x" + MiviTra.Utility.UtilDataConversions.bytesToString(buffer, buffer.Length);
             }
     
             if(data_value is System.IO.TextReader)
@@ -631,7 +631,7 @@ namespace Sybase.Client
                         strb.Append("0x"); // hex representation
                         first = false;
                     }
-                    strb.Append(ReaderSchemaBuilder.ToHexString(buffer, bytes));
+                    strb.Append(MiviTra.Utility.UtilDataConversions.bytesToString(buffer, bytes));
                 }
                 return strb.ToString();
             }
@@ -704,7 +704,7 @@ namespace Sybase.Client
                 tdsCmd = new TdsDynamicRequest(m_tdsRequest);
             else if (m_prepared)
                 tdsCmd = this.CreateDynamicCommand();
-            else if (((ConnectionBase)this.Session).Link.ExecuteAsDynamicSQL(this.CreateExecutionMode()))
+            else if (this.Session.wrapper.HasRoomFor(this.CreateExecutionMode()))
                 tdsCmd = this.CreateDynamicCommand();
             else
                 tdsCmd = new TdsRequest(m_tdsRequest);

@@ -210,6 +210,19 @@ namespace Sybase.Client
     
         // from DbCommandBuilder
         
+        /// <summary>
+        /// The parameter takes the provider type of its column, as the reader's schema table
+        /// gives it.
+        /// </summary>
+        protected override void ApplyParameterInfo(DbParameter parameter, DataRow row, StatementType statementType, bool whereClause)
+        {
+            object providerType = row[SchemaTableColumn.ProviderType];
+            if (providerType is int)
+            {
+                ((SybaseParameter)parameter).SybaseDbType = (SybaseDbType)(int)providerType;
+            }
+        }
+
         protected override string GetParameterName(int parameterOrdinal)
         {
             // Parameter names are P followed by the ordinal, for example P3; the F0 format gives

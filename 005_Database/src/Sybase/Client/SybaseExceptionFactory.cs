@@ -16,7 +16,7 @@ namespace Sybase.Client
         private static SybaseException CreateException(String message, Exception innerException)
         {
             SybaseException exception = new SybaseException(message, innerException);
-            Tracer.TraceThrow(exception);
+            TraceLogger.TraceError(exception);
             return exception;
         }
 
@@ -34,7 +34,7 @@ namespace Sybase.Client
             SybaseException exception = new SybaseException(message, innerException);
             exception.Errors[0].SetNumber(number);
             exception.Errors[0].SetSqlState(sqlState);
-            Tracer.TraceThrow(exception);
+            TraceLogger.TraceError(exception);
             return exception;
         }
 
@@ -121,14 +121,14 @@ namespace Sybase.Client
         {
             // The token byte is shown as hex, e.g. 0x2A. SQLSTATE 08006 marks the connection as
             // failed.
-            return CreateException(String.Format(SybaseStrings.UNHANDLED_TOKEN_TYPE, "0x" + ReaderSchemaBuilder.ToHexString(tokenType)), 0, "08006", null);
+            return CreateException(String.Format(SybaseStrings.UNHANDLED_TOKEN_TYPE, "0x" + MiviTra.Utility.UtilDataConversions.byteToHex(tokenType)), 0, "08006", null);
         }
 
         internal static new SybaseException CreateInvalidOffset(int dataType)
         {
             // The data type is cast to a byte before formatting. Only its low 8 bits appear in the
             // message.
-            return CreateException(String.Format(SybaseStrings.UNHANDLED_DATA_TYPE, "0x" + ReaderSchemaBuilder.ToHexString((byte)dataType)), 0, "08006", null);
+            return CreateException(String.Format(SybaseStrings.UNHANDLED_DATA_TYPE, "0x" + MiviTra.Utility.UtilDataConversions.byteToHex((byte)dataType)), 0, "08006", null);
         }
 
         internal static new SybaseException CreateBulkCopyConversionFailed(Exception innerException)

@@ -451,11 +451,11 @@ namespace Sybase.Client
 				// Both null and DBNull produce a null binding.
 				if (value != null && !System.Convert.IsDBNull (value))
 				{
-					_tdsTypeValue = BindValue.Create (value, chunkLength);
+					_tdsTypeValue = BindValue.FromClrValue (value, chunkLength);
 				}
 				else
 				{
-					_tdsTypeValue = BindValue.CreateNull ();
+					_tdsTypeValue = BindValue.GetDefault ();
 				}
 			}
 			return _tdsTypeValue;

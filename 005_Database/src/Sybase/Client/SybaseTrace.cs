@@ -1,3 +1,4 @@
+using Database.Common;
 using System;
 
 namespace Sybase.Client {
@@ -27,13 +28,22 @@ namespace Sybase.Client {
 			{
 				// The level is kept by the shared tracer, so every provider that uses that tracer
 				// in the process sees the same value.
-				return Database.Common.Tracer.TraceLevel;
+				return TraceLogger.Level;
 			}
 			set
 			{
 				// Any value above zero turns on the Enter/Exit tracing that the transaction and XA
 				// methods check before each call.
-				Database.Common.Tracer.SetTraceLevel(value);
+				TraceLogger.SetTraceLevel(value);
+			}
+		}
+
+		/// <summary>
+		/// Writes a server message or error to the trace when tracing is on.
+		/// </summary>
+		internal static void Trace(SybaseError error) {
+			if (TraceLogger.Level > 0) {
+				TraceLogger.WriteTrace("Server message {0}, severity {1}, state {2}: {3}", error.Number, error.Severity, error.SQLState, error.Message);
 			}
 		}
 
@@ -81,7 +91,7 @@ namespace Sybase.Client {
 			System.Console.WriteLine("SybaseTDSRPCRequest.cs $Revision:   1.15.1.0  $");
 			System.Console.WriteLine("SybaseTDSWriter.cs $Revision:   1.10.4.0  $");
 			// After the provider files, lists the footprints of the shared tracer layer.
-			Database.Common.Tracer.DumpFootprints();
+			System.Console.WriteLine("TraceLogger.cs " + Database.Common.TraceLogger.RevisionString);
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using Database.Common;
 using System.Data;
 using System.Data.Common;
 using System.Transactions;
@@ -33,6 +34,12 @@ namespace Sybase.Client
 	        /// ADO.NET base-class view of the connection; after Commit, Rollback or Abort it
 	        /// returns null.
 	        /// </summary>
+		internal SybaseTransaction(SybaseConnection connection, System.Data.IsolationLevel isolationLevel) {
+			this.connection = connection;
+			this.isolationLevel = isolationLevel;
+			this.closeCount = connection.CloseCount;
+		}
+
 	        protected override System.Data.Common.DbConnection DbConnection {
                     get {
                         return connection;
@@ -74,7 +81,7 @@ namespace Sybase.Client
 	
 			if (SybaseTrace.EnableTrace > 0) {
 				// switch_a is needed later to pair the Exit trace with this Enter.
-				switch_a = Database.Common.Tracer.Enter("Transaction::Commit", this);
+				switch_a = TraceLogger.TraceEnter("Transaction::Commit", this);
 			}
 
 			try {
@@ -99,7 +106,7 @@ namespace Sybase.Client
 		    } finally {
 		
 			if (SybaseTrace.EnableTrace > 0) {
-				Database.Common.Tracer.Exit("Transaction::Commit", this, null, switch_a);
+				TraceLogger.TraceExit("Transaction::Commit", 0, switch_a, this, null);
 			}
 		    }
 
@@ -113,7 +120,7 @@ namespace Sybase.Client
 			int switch_a = 0;
 	
 			if (SybaseTrace.EnableTrace > 0) {
-				switch_a = Database.Common.Tracer.Enter("Transaction::Commit", this);
+				switch_a = TraceLogger.TraceEnter("Transaction::Commit", this);
 			}
 
 			try {
@@ -132,7 +139,7 @@ namespace Sybase.Client
 		    } finally {
 
 			if (SybaseTrace.EnableTrace > 0) {
-				Database.Common.Tracer.Exit("Transaction::Commit", this, null, switch_a);
+				TraceLogger.TraceExit("Transaction::Commit", 0, switch_a, this, null);
 			}
 		    }
  
@@ -149,7 +156,7 @@ namespace Sybase.Client
 			int switch_a = 0;
 	
 			if (SybaseTrace.EnableTrace > 0) {
-				switch_a = Database.Common.Tracer.Enter("Transaction::Rollback", this);
+				switch_a = TraceLogger.TraceEnter("Transaction::Rollback", this);
 			}
 
 		    try {
@@ -160,7 +167,7 @@ namespace Sybase.Client
 		    } finally {
 	
 			if (SybaseTrace.EnableTrace > 0) {
-				Database.Common.Tracer.Exit("Transaction::Rollback", this, null, switch_a);
+				TraceLogger.TraceExit("Transaction::Rollback", 0, switch_a, this, null);
 			}
 		    }
 		}
@@ -173,7 +180,7 @@ namespace Sybase.Client
 			int switch_a = 0;
 	
 			if (SybaseTrace.EnableTrace > 0) {
-				switch_a = Database.Common.Tracer.Enter("Transaction::Rollback", this);
+				switch_a = TraceLogger.TraceEnter("Transaction::Rollback", this);
 			}
 
 			try {
@@ -183,7 +190,7 @@ namespace Sybase.Client
 		    } finally {
 
 			if (SybaseTrace.EnableTrace > 0) {
-				Database.Common.Tracer.Exit("Transaction::Rollback", this, null, switch_a);
+				TraceLogger.TraceExit("Transaction::Rollback", 0, switch_a, this, null);
 			}
 		   }
 		}

@@ -1,3 +1,4 @@
+using Database.Common;
 using System;
 using System.Collections;
 using System.Text;
@@ -37,7 +38,7 @@ namespace Sybase.Client {
 			SybaseXaController resource;
 		
 			if (SybaseTrace.EnableTrace > 0) {
-				switch_a = Database.Common.Tracer.Enter("xa_start",
+				switch_a = TraceLogger.TraceEnter("xa_start",
 				  new object[] { xid, rmid, flags });
 			}
 
@@ -58,7 +59,7 @@ namespace Sybase.Client {
             // Tested with switch_a rather than EnableTrace, so Exit runs only if Enter ran, even
             // when tracing is switched on or off during the call.
             if (switch_a > 0) {
-				Database.Common.Tracer.Exit("xa_start", result, switch_a);
+				TraceLogger.TraceExit("xa_start", result, switch_a);
 			}
 
 			return (result);
@@ -86,7 +87,7 @@ namespace Sybase.Client {
 			SybaseXaController resource;
 		
 			if (SybaseTrace.EnableTrace > 0) {
-				switch_a = Database.Common.Tracer.Enter("xa_end",
+				switch_a = TraceLogger.TraceEnter("xa_end",
 				  new object[] { xid, rmid, flags }); 
 			}
 			resource = GetResource(rmid);
@@ -102,7 +103,7 @@ namespace Sybase.Client {
 				}
 
             if (switch_a > 0) {
-				Database.Common.Tracer.Exit("xa_end", result, switch_a);
+				TraceLogger.TraceExit("xa_end", result, switch_a);
 			}
 
 			return (result);
@@ -128,7 +129,7 @@ namespace Sybase.Client {
 			SybaseXaController resource;
 		
 			if (SybaseTrace.EnableTrace > 0) {
-				switch_a = Database.Common.Tracer.Enter("xa_prepare",
+				switch_a = TraceLogger.TraceEnter("xa_prepare",
 				  new object[] { xid, rmid, flags });
 			}
 
@@ -145,7 +146,7 @@ namespace Sybase.Client {
 				}
 
             if (switch_a > 0) {
-				Database.Common.Tracer.Exit("xa_prepare", result, switch_a);
+				TraceLogger.TraceExit("xa_prepare", result, switch_a);
 			}
 
 			return (result);
@@ -172,7 +173,7 @@ namespace Sybase.Client {
 			SybaseXaController resource;
 		
 			if (SybaseTrace.EnableTrace > 0) {
-				switch_a = Database.Common.Tracer.Enter("xa_commit",
+				switch_a = TraceLogger.TraceEnter("xa_commit",
 				  new object[] { xid, rmid, flags });
 			}
 
@@ -191,7 +192,7 @@ namespace Sybase.Client {
 				}
 
             if (switch_a > 0) {
-				Database.Common.Tracer.Exit("xa_commit", result, switch_a);
+				TraceLogger.TraceExit("xa_commit", result, switch_a);
 			}
 
 			return (result);
@@ -217,7 +218,7 @@ namespace Sybase.Client {
 			SybaseXaController resource;
 		
 			if (SybaseTrace.EnableTrace > 0) {
-				switch_a = Database.Common.Tracer.Enter("xa_rollback",
+				switch_a = TraceLogger.TraceEnter("xa_rollback",
 				  new object[] { xid, rmid, flags });
 			}
 
@@ -234,7 +235,7 @@ namespace Sybase.Client {
 				}
 
             if (switch_a > 0) {
-				Database.Common.Tracer.Exit("xa_rollback", result, switch_a);
+				TraceLogger.TraceExit("xa_rollback", result, switch_a);
 			}
 
 			return (result);
@@ -263,7 +264,7 @@ namespace Sybase.Client {
 			int index;
 		
 			if (SybaseTrace.EnableTrace > 0) {
-				switch_a = Database.Common.Tracer.Enter("xa_recover",
+				switch_a = TraceLogger.TraceEnter("xa_recover",
 				  new object[] { count, rmid, flags });
 			}
 
@@ -291,7 +292,7 @@ namespace Sybase.Client {
 				// Traces -1 when the result is null, so failure can be told apart from an empty
 				// scan.
 				int count2 = (xids == null) ? -1 : xids.Length; 
-				Database.Common.Tracer.Exit("xa_recover", count2,	switch_a, xids);
+				TraceLogger.TraceExit("xa_recover", count2,	switch_a, xids);
 			}
 
 			return (xids);
@@ -318,7 +319,7 @@ namespace Sybase.Client {
 			SybaseXaController resource;
 		
 			if (SybaseTrace.EnableTrace > 0) {
-				switch_a = Database.Common.Tracer.Enter("xa_forget",
+				switch_a = TraceLogger.TraceEnter("xa_forget",
 				  new object[] { xid, rmid, flags });
 			}
 
@@ -335,7 +336,7 @@ namespace Sybase.Client {
 				}
 
             if (switch_a > 0) {
-				Database.Common.Tracer.Exit("xa_forget", result, switch_a);
+				TraceLogger.TraceExit("xa_forget", result, switch_a);
 			}
 
 			return (result);
@@ -360,7 +361,7 @@ namespace Sybase.Client {
 			SybaseXaController resource;
 		
 			if (SybaseTrace.EnableTrace > 0) {
-				switch_a = Database.Common.Tracer.Enter("xa_complete",
+				switch_a = TraceLogger.TraceEnter("xa_complete",
 				  new object[] { rmid, flags });
 			}
 
@@ -371,7 +372,7 @@ namespace Sybase.Client {
 				result = -1;
 
             if (switch_a > 0) {
-				Database.Common.Tracer.Exit("xa_complete", result, switch_a);
+				TraceLogger.TraceExit("xa_complete", result, switch_a);
 			}
 
 			return (result);
@@ -407,7 +408,7 @@ namespace Sybase.Client {
 			}
 			catch (System.Exception) {
 				// Used when the decoded text does not parse as connection options.
-				result = Database.Common.ReaderSchemaBuilder.ToHexString(bq, bq.Length);
+				result = MiviTra.Utility.UtilDataConversions.bytesToString(bq, bq.Length);
         	}
 			return result;
 		}

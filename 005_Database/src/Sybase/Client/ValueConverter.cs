@@ -56,7 +56,7 @@ namespace Sybase.Client {
 			}
 			catch (FormatException) {
 				// Strings that are not numbers, such as "true", are passed to ParseBoolean.
-				return Database.Common.ReaderSchemaBuilder.ParseBoolean(value);
+				return MiviTra.Common.CommonUtility.ConvertToBoolean(value);
 			}
 			catch (InvalidCastException) {
 				throw Database.Common.ExceptionFactory.CreateArgument();

@@ -3,6 +3,7 @@ using System.Data.Common;
 using System.IO;
 using System.Net.Sockets;
 using Database.Common;
+using MiviTra.Common;
 using Sybase.Client;
 
 namespace JalroNia.Sybase.TdsSecurity
@@ -23,7 +24,43 @@ namespace JalroNia.Sybase.TdsSecurity
 
 		private TdsSession _currentCommand;
 		internal volatile TdsSession PendingAttention;
-		internal FlowController FlowMonitor;
+		internal ConnectionStatistics FlowMonitor;
+
+		internal TdsConnection(global::Sybase.Client.TdsConnection session)
+		{
+			SybaseSession = session;
+			_packetSize = 512;
+		}
+
+		/// <summary>
+		/// Opens the socket to the server and sets up the writer; the login request is sent by the
+		/// session once this returns.
+		/// </summary>
+		internal void Connect(string host, int port, int timeoutSeconds, int packetSize)
+		{
+			_packetSize = packetSize < 512 ? 512 : packetSize;
+			Tcp = new TcpClient();
+			Tcp.NoDelay = true;
+			System.IAsyncResult pending = Tcp.BeginConnect(host, port, null, null);
+			if (timeoutSeconds > 0 && !pending.AsyncWaitHandle.WaitOne(timeoutSeconds * 1000))
+			{
+				Tcp.Close();
+				Tcp = null;
+				throw SybaseExceptionFactory.CreateBulkCopyConversionFailed(new SocketException(10060));
+			}
+			Tcp.EndConnect(pending);
+			_stream = Tcp.GetStream();
+			_writer = new TdsWriter(this, _packetSize);
+		}
+
+		/// <summary>
+		/// The packet size the server granted at login (ENVCHANGE); both directions use it.
+		/// </summary>
+		internal void SetPacketSize(int packetSize)
+		{
+			_packetSize = packetSize;
+			_writer.PacketSize = packetSize;
+		}
 
 		internal TdsSession CurrentCommand
 		{
@@ -36,7 +73,12 @@ namespace JalroNia.Sybase.TdsSecurity
 			if (_cachedReader == null)
 			{
 				// Must be the first time through
-				return new TdsReader( this );
+				TdsReader created = new TdsReader( this );
+				if (_charset != null)
+				{
+					created.Encoding = _charset;
+				}
+				return created;
 			}
 
 			TdsReader reader = _cachedReader;
@@ -47,6 +89,23 @@ namespace JalroNia.Sybase.TdsSecurity
 		internal void ReturnReader(TdsReader reader)
 		{
 			_cachedReader = reader;
+		}
+
+		private System.Text.Encoding _charset;
+
+		/// <summary>
+		/// The character set the server announced; text is read in it.
+		/// </summary>
+		internal System.Text.Encoding CharacterSet
+		{
+			set
+			{
+				_charset = value;
+				if (_cachedReader != null)
+				{
+					_cachedReader.Encoding = value;
+				}
+			}
 		}
 
 		internal TdsWriter Writer
@@ -131,12 +190,12 @@ namespace JalroNia.Sybase.TdsSecurity
 					{
 						if( FlowMonitor != null )
 						{
-							FlowMonitor.BeginRead();
+							FlowMonitor.StartSocketRead();
 							// The target offset advances as bytes arrive; for example with count
 							// 100 and 40 already read, the next read starts at offset+40 for 60
 							// bytes.
 							bytesRead = _stream.Read( buffer, offset + count - bytesNeeded, bytesNeeded );
-							FlowMonitor.EndRead(bytesRead);
+							FlowMonitor.EndSocketRead(bytesRead);
 						}
 						else
 						{
@@ -154,18 +213,18 @@ namespace JalroNia.Sybase.TdsSecurity
 								&& tries < 3 )
 							{
 								Tcp.Client.Blocking = true;
-								Tracer.TraceWarning( e );
+								TraceLogger.TraceSwallowed( e );
 								++tries;
 							}
 							else if( innerException.ErrorCode == 10060 ) // WSAETIMEDOUT
 							{
 								Tcp.Client.Blocking = true;
-								Tracer.TraceException( e );
+								TraceLogger.TraceError( e );
 								throw; // rethrow
 							}
 							else
 							{
-								Tracer.TraceException( e );
+								TraceLogger.TraceError( e );
 								throw;
 							}
 						}
@@ -188,9 +247,9 @@ namespace JalroNia.Sybase.TdsSecurity
 			{
 				if( FlowMonitor != null )
 				{
-					FlowMonitor.BeginWrite();
+					FlowMonitor.StartSocketWrite();
 					_stream.Write( buffer, offset, count );
-					FlowMonitor.EndWrite(count);
+					FlowMonitor.EndSocketWrite(count);
 				}
 				else
 				{

@@ -139,6 +139,8 @@ namespace JalroNia.Sybase.TdsSecurity
 				if(InfoMessages != null)
 				{
 					SybaseInfoMessageEventArgs e = new SybaseInfoMessageEventArgs( InfoMessages );
+					// Each message is raised once.
+					InfoMessages = null;
 					Connection.FireInfoMessage( e );
 				}
 			}
@@ -369,7 +371,7 @@ namespace JalroNia.Sybase.TdsSecurity
 				case 255:
 					return "DONEINPROC";
 				default:
-					return "Unknown token: 0x" + ReaderSchemaBuilder.ToHexString(token);
+					return "Unknown token: 0x" + MiviTra.Utility.UtilDataConversions.byteToHex(token);
 			}
 		}
 
@@ -446,7 +448,7 @@ namespace JalroNia.Sybase.TdsSecurity
 			}
 			foreach (ColumnValue column in CurrentResult.Items)
 			{
-				column.Descriptor.ReadValue(column, Reader);
+				column.Descriptor.Read(column, Reader);
 			}
 			RowCount++;
 			return true;

@@ -258,6 +258,278 @@ namespace JalroNia.Sybase.TdsSecurity {
         }
 
         /// <summary>
+        /// Sets up a parameter for PARAMFMT: status (1 = return value wanted), the wire type and
+        /// its length, and the value PARAMS will carry.
+        /// </summary>
+        internal void SetParameter (string name, int status, int dataType, int length, int precision, int scale, object value) {
+            ParameterName = name == null ? "" : name;
+            UserType = status;
+            DataType = dataType;
+            Length = length;
+            Precision = precision;
+            Scale = scale;
+            valueHolder = value;
+        }
+
+        /// <summary>
+        /// Reads one column or parameter description of ROWFMT (0xEE), ROWFMT2 (0x61), PARAMFMT
+        /// (0xEC) or PARAMFMT2 (0x20). The wide formats carry the catalog, schema and table names
+        /// and a four-byte status.
+        /// </summary>
+        internal void ReadFormat (TdsReader stm, short format) {
+            ColumnName = stm.ReadString(stm.ReadByteDirect());
+            if (format == 97) {
+                stm.ReadString(stm.ReadByteDirect());
+                stm.ReadString(stm.ReadByteDirect());
+                stm.ReadString(stm.ReadByteDirect());
+                ParameterName = stm.ReadString(stm.ReadByteDirect());
+            }
+            else {
+                ParameterName = ColumnName;
+            }
+            if (format == 97 || format == 32) {
+                UserType = stm.ReadInt32();
+            }
+            else {
+                UserType = stm.ReadByteDirect();
+            }
+            Flags = stm.ReadInt32();
+            DataType = stm.ReadByteDirect();
+            IsNullable = (UserType & 32) != 0;
+            switch (DataType) {
+                case 48: case 52: case 56: case 191: case 50: case 59: case 62: case 61: case 58:
+                case 60: case 122: case 49: case 51: case 65: case 66: case 67:
+                    Length = FixedLength(DataType);
+                    break;
+                case 175:
+                case 225:
+                    Length = stm.ReadInt32();
+                    break;
+                case 34:
+                case 35:
+                case 174:
+                    Length = stm.ReadInt32();
+                    stm.ReadString(stm.ReadUInt16());
+                    break;
+                case 106:
+                case 108:
+                    Length = stm.ReadByteDirect();
+                    Precision = stm.ReadByteDirect();
+                    Scale = stm.ReadByteDirect();
+                    break;
+                default:
+                    Length = stm.ReadByteDirect();
+                    break;
+            }
+            stm.ReadString(stm.ReadByteDirect());
+        }
+
+        private static int FixedLength (int dataType) {
+            switch (dataType) {
+                case 48: case 50:
+                    return 1;
+                case 52: case 65:
+                    return 2;
+                case 56: case 59: case 58: case 122: case 49: case 51: case 66:
+                    return 4;
+                default:
+                    return 8;
+            }
+        }
+
+        /// <summary>
+        /// Reads a returned parameter value (PARAMS) in the layout of its format; the value is
+        /// left in Value, DBNull for a null.
+        /// </summary>
+        internal void ReadValue (TdsReader stm) {
+            int len;
+            switch (DataType) {
+                case 48: case 52: case 56: case 191: case 50: case 59: case 62: case 61: case 58:
+                case 60: case 122: case 49: case 51: case 65: case 66: case 67:
+                    len = Length;
+                    break;
+                case 175: case 225: case 34: case 35: case 174:
+                    len = stm.ReadInt32();
+                    break;
+                default:
+                    len = stm.ReadByteDirect();
+                    break;
+            }
+            if (len == 0) {
+                valueHolder = DBNull.Value;
+                return;
+            }
+            switch (DataType) {
+                case 48: case 52: case 56: case 191: case 38:
+                    switch (len) {
+                        case 1: valueHolder = stm.ReadByteDirect(); break;
+                        case 2: valueHolder = stm.ReadInt16(); break;
+                        case 4: valueHolder = stm.ReadInt32(); break;
+                        default: valueHolder = stm.ReadInt64(); break;
+                    }
+                    break;
+                case 65: case 66: case 67: case 68:
+                    switch (len) {
+                        case 2: valueHolder = stm.ReadUInt16(); break;
+                        case 4: valueHolder = stm.ReadUInt32(); break;
+                        default: valueHolder = stm.ReadUInt64(); break;
+                    }
+                    break;
+                case 50: case 104:
+                    valueHolder = stm.ReadByteDirect() != 0;
+                    break;
+                case 59: case 62: case 109:
+                    if (len == 4) valueHolder = stm.ReadSingle();
+                    else valueHolder = stm.ReadDouble();
+                    break;
+                case 60: case 122: case 110:
+                    if (len == 4) {
+                        valueHolder = new decimal(stm.ReadInt32()) / 10000m;
+                    }
+                    else {
+                        long high = stm.ReadInt32();
+                        long low = stm.ReadUInt32();
+                        valueHolder = new decimal((high << 32) | low) / 10000m;
+                    }
+                    break;
+                case 61: case 58: case 111:
+                    if (len == 4) {
+                        int days = stm.ReadUInt16();
+                        valueHolder = ConvertMinutesToDateTime(days, stm.ReadUInt16());
+                    }
+                    else {
+                        int days = stm.ReadInt32();
+                        valueHolder = ConvertToDateTime(days, stm.ReadInt32());
+                    }
+                    break;
+                case 49: case 123:
+                    valueHolder = BaseDate.AddDays(stm.ReadInt32());
+                    break;
+                case 51: case 147:
+                    valueHolder = ConvertToDateTime(stm.ReadInt32());
+                    break;
+                case 106: case 108:
+                    bool compact = false;
+                    valueHolder = stm.ReadDecimal(len, Precision, (byte)Scale, ref compact);
+                    break;
+                case 37: case 45: case 225:
+                    byte[] bytes = new byte[len];
+                    stm.ReadBytes(bytes, 0, len);
+                    valueHolder = bytes;
+                    break;
+                default:
+                    valueHolder = stm.ReadString(len);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Writes the parameter's value (PARAMS) in the layout WriteParameter announced: a length
+        /// (0 for null) and the big-endian value.
+        /// </summary>
+        internal void WriteValue (TdsWriter stm) {
+            object value = valueHolder;
+            bool isNull = value == null || value is DBNull;
+            switch (DataType) {
+                case 175:
+                    if (isNull) stm.WriteInt32(0);
+                    else stm.WriteString(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture), 4);
+                    return;
+                case 225:
+                    if (isNull) stm.WriteInt32(0);
+                    else {
+                        stm.WriteInt32(((byte[])value).Length);
+                        stm.WriteBytes((byte[])value);
+                    }
+                    return;
+                case 50:
+                    stm.WriteByte(!isNull && Convert.ToBoolean(value) ? 1 : 0);
+                    return;
+            }
+            if (isNull) {
+                stm.WriteByte(0);
+                return;
+            }
+            switch (DataType) {
+                case 38:
+                    stm.WriteByte(Length);
+                    switch (Length) {
+                        case 1: stm.WriteByte(Convert.ToByte(value)); break;
+                        case 2: stm.WriteInt16(Convert.ToInt16(value)); break;
+                        case 4: stm.WriteInt32(Convert.ToInt32(value)); break;
+                        default: stm.WriteInt64(Convert.ToInt64(value)); break;
+                    }
+                    break;
+                case 68:
+                    stm.WriteByte(Length);
+                    switch (Length) {
+                        case 2: stm.WriteUInt16(Convert.ToUInt16(value)); break;
+                        case 4: stm.WriteUInt32(Convert.ToUInt32(value)); break;
+                        default: stm.WriteUInt64(Convert.ToUInt64(value)); break;
+                    }
+                    break;
+                case 109:
+                    stm.WriteByte(Length);
+                    if (Length == 4) stm.WriteSingle(Convert.ToSingle(value));
+                    else stm.WriteDouble(Convert.ToDouble(value));
+                    break;
+                case 110:
+                    long money = (long)decimal.Round(Convert.ToDecimal(value) * 10000m);
+                    stm.WriteByte(8);
+                    stm.WriteInt32((int)(money >> 32));
+                    stm.WriteInt32((int)money);
+                    break;
+                case 111:
+                    int days, clicks;
+                    SplitDateTime(Convert.ToDateTime(value), out days, out clicks);
+                    stm.WriteByte(8);
+                    stm.WriteInt32(days);
+                    stm.WriteInt32(clicks);
+                    break;
+                case 123:
+                    stm.WriteByte(4);
+                    stm.WriteInt32(Convert.ToDateTime(value).Date.Subtract(BaseDate).Days);
+                    break;
+                case 147:
+                    stm.WriteByte(4);
+                    stm.WriteInt32((int)(Convert.ToDateTime(value).TimeOfDay.TotalMilliseconds * ClicksPerMillisecond + 0.5));
+                    break;
+                case 106:
+                    WriteDecimal(stm, Convert.ToDecimal(value));
+                    break;
+                case 37:
+                    byte[] bytes = (byte[])value;
+                    stm.WriteByte(bytes.Length);
+                    stm.WriteBytes(bytes);
+                    break;
+                default:
+                    string text = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+                    // An empty varchar is sent as one space: length 0 means null.
+                    stm.WriteString(text.Length == 0 ? " " : text, 1);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// DECN: length, sign byte (1 = negative), then the magnitude at the declared scale,
+        /// big-endian, in as many bytes as the declared precision needs.
+        /// </summary>
+        private void WriteDecimal (TdsWriter stm, decimal value) {
+            int valueScale = (decimal.GetBits(value)[3] >> 16) & 0xFF;
+            value = AdjustScale(value, Scale - valueScale);
+            value = decimal.Round(value, 0);
+            bool negative = value < 0;
+            System.Numerics.BigInteger magnitude = new System.Numerics.BigInteger(Math.Abs(value));
+            int size = Precision > 0 && Precision < PrecisionByteCounts.Length ? PrecisionByteCounts[Precision] : 17;
+            byte[] little = magnitude.ToByteArray();
+            stm.WriteByte(size + 1);
+            stm.WriteByte(negative ? 1 : 0);
+            for (int i = size - 1; i >= 0; i--) {
+                stm.WriteByte(i < little.Length ? little[i] : (byte)0);
+            }
+        }
+
+        /// <summary>
         /// Multiplies by 10^adj. A negative adj divides instead. 10^adj goes through a double
         /// before becoming a decimal.
         /// </summary>

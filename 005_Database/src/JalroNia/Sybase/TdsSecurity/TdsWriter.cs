@@ -19,6 +19,29 @@ namespace JalroNia.Sybase.TdsSecurity
 		private int packetEnd;
 		private bool batchPackets;
 
+		internal TdsWriter(TdsConnection connection, int packetSize)
+		{
+			this.connection = connection;
+			scratch = new byte[256];
+			numberBytes = new byte[8];
+			encoding = Encoding.GetEncoding(28591);
+			PacketSize = packetSize;
+			position = 8;
+			packetNumber = 1;
+		}
+
+		/// <summary>
+		/// Starts a message of the given packet type (2 login, 15 normal, 6 attention, 7 bulk).
+		/// </summary>
+		internal void BeginMessage(int type)
+		{
+			packetType = (byte)type;
+			packetStart = 0;
+			packetEnd = packetSize;
+			position = 8;
+			packetNumber = 1;
+		}
+
 		internal Encoding Encoding
 		{
 			get
@@ -269,7 +292,7 @@ namespace JalroNia.Sybase.TdsSecurity
 			int size = position - packetStart;
 			if (connection.FlowMonitor != null)
 			{
-				connection.FlowMonitor.PacketCount++;
+				connection.FlowMonitor.PacketsSent++;
 			}
 			buffer[packetStart] = packetType;
 			buffer[packetStart + 1] = status;
@@ -291,7 +314,7 @@ namespace JalroNia.Sybase.TdsSecurity
 				packetNumber = 1;
 				if (connection.FlowMonitor != null)
 				{
-					connection.FlowMonitor.MessageCount++;
+					connection.FlowMonitor.ServerRoundTrips++;
 				}
 			}
 			else
