@@ -6,6 +6,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using MiviTra.Common;
 
 namespace Database.Common {
 	//
@@ -80,7 +81,7 @@ namespace Database.Common {
 
 		internal static void CheckReaderKind(CommonColumnCode expected, CommonColumnCode actual) {
 			if (actual != CommonColumnCode.Code0 && actual != CommonColumnCode.Code1 && actual != CommonColumnCode.Code17 && actual != CommonColumnCode.Code16 && actual != expected) {
-				throw ExceptionFactory.d();
+				throw ExceptionFactory.CreateCrossProviderBulkUnsupported();
 			}
 		}
 		internal static string ScrambleText(string text) {
@@ -105,12 +106,12 @@ namespace Database.Common {
 					}
 				}
 			}
-			return TextCodec.a(bytes, 0, bytes.Length);
+			return NumberParser.ToHexString(bytes, 0, bytes.Length);
 		}
 
 		internal static string UnscrambleText(string text) {
             char[] array = text.ToCharArray();
-            byte[] bytes = TextCodec.j(array, 0, array.Length);
+            byte[] bytes = NumberParser.ParseHexBytes(array, 0, array.Length);
 
             int num = bytes.Length;
 			byte b = 158;
@@ -317,7 +318,7 @@ namespace Database.Common {
 				try {
 					result = ((IConvertible)value).ToBoolean(null);
 				} catch (InvalidCastException) {
-					throw ExceptionFactory.ar();
+					throw ExceptionFactory.CreateInvalidCast();
 				}
 				return result;
 			}
@@ -327,7 +328,7 @@ namespace Database.Common {
 			try {
 				return ((IConvertible)value).ToInt32(null);
 			} catch (InvalidCastException) {
-				throw ExceptionFactory.ar();
+				throw ExceptionFactory.CreateInvalidCast();
 			}
 		}
 
@@ -335,7 +336,7 @@ namespace Database.Common {
 			try {
 				return ((IConvertible)value).ToString(null);
 			} catch (InvalidCastException) {
-				throw ExceptionFactory.ar();
+				throw ExceptionFactory.CreateInvalidCast();
 			}
 		}
 

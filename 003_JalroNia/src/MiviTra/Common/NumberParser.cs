@@ -3,6 +3,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Globalization;
+using Database.Common;
 
 internal class NumberParser
 	{
@@ -22,8 +23,8 @@ internal class NumberParser
 		invariantCalendar = CultureInfo.InvariantCulture.Calendar;
 		// maxLongDigits is the count of decimal digits in long.MaxValue.
 		maxLongDigits = 19;
-		doubleBits.double_0 = 0.0;
-		doubleBits.long_0 = 0;
+		doubleBits.AsDouble = 0.0;
+		doubleBits.AsLong = 0;
 		hexBuilder = new StringBuilder();
 		return;
 		}
@@ -729,8 +730,8 @@ internal class NumberParser
 			}
 		// The bits are reinterpreted through the shared DoubleBits overlay rather than by
 		// arithmetic conversion.
-		doubleBits.long_0 = shifted;
-		return doubleBits.double_0;
+		doubleBits.AsLong = shifted;
+		return doubleBits.AsDouble;
 		}
 
 	/// <summary>
@@ -859,8 +860,8 @@ internal class NumberParser
 		// An overflowed or all-ones exponent field is replaced by the bits of positive infinity.
 		if (high < 0 || (high & 0x7ff0000000000000) == 0x7ff0000000000000)
 			high = 0x7ff0000000000000;
-		doubleBits.long_0 = high;
-		return doubleBits.double_0;
+		doubleBits.AsLong = high;
+		return doubleBits.AsDouble;
 		}
 
 	private static string nanSymbol;
@@ -871,7 +872,7 @@ internal class NumberParser
 	private static string upperHexPrefix;
 	private static string lowerHexPrefix;
 	private static Calendar invariantCalendar;
-	private static DoubleBits doubleBits;
+	private static LongDoubleUnion doubleBits;
 	private static StringBuilder hexBuilder;
 	private static int maxLongDigits;
 

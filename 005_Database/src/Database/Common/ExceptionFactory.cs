@@ -294,6 +294,21 @@ namespace Database.Common {
 		}
 		#endregion
 
+		#region FormatException and ArithmeticException
+
+		internal static FormatException CreateFormatError() {
+			FormatException e = new FormatException();
+			TraceLogger.TraceError(e);
+			return e;
+		}
+
+		internal static ArithmeticException CreateArithmeticError() {
+			ArithmeticException e = new ArithmeticException();
+			TraceLogger.TraceError(e);
+			return e;
+		}
+		#endregion
+
 		#region InvalidCastException
 
 		internal static InvalidCastException CreateInvalidCast() {
