@@ -47,7 +47,13 @@ namespace JalroNia.SQLServer
 				comm.executeNonQuery("SET NO_BROWSETABLE ON");
 			}
 			SQLServerTDSRequest request;
-			if (isProcedure || numParamMarkers > 0)
+			if (forReader && !isProcedure && session.UseCursor)
+			{
+				// Select Method=cursor: the rows come through a server cursor (sp_cursoropen,
+				// sp_cursorfetch, sp_cursorclose).
+				request = new SQLServerTDSCursorRequest(comm);
+			}
+			else if (isProcedure || numParamMarkers > 0)
 			{
 				request = new SQLServerTDSRPCRequest(comm);
 				request.isProcedureName = isProcedure;
