@@ -16,6 +16,8 @@ namespace JalroNia.SQLServer
 
 		private static readonly object EventRowUpdated = new object();
 		private static readonly object EventRowUpdating = new object();
+		private int updateBatchSize = 1;
+		private SQLServerBatchCommand batchCommand;
 
 		public SQLServerDataAdapter()
 		{
@@ -74,6 +76,62 @@ namespace JalroNia.SQLServer
 		{
 			add { Events.AddHandler(EventRowUpdating, value); }
 			remove { Events.RemoveHandler(EventRowUpdating, value); }
+		}
+
+		/// <summary>
+		/// Rows sent in one request when Update runs; 0 sends them all at once. Above 1 the
+		/// commands go together as one batch (SQLServerBatchCommand).
+		/// </summary>
+		public override int UpdateBatchSize
+		{
+			get { return updateBatchSize; }
+			set
+			{
+				if (value < 0)
+				{
+					throw MiviTra.Common.CEM.CreateArgumentOutOfRangeWithMessage("UpdateBatchSize");
+				}
+				updateBatchSize = value;
+			}
+		}
+
+		protected override void InitializeBatching()
+		{
+			batchCommand = new SQLServerBatchCommand(SelectCommand);
+		}
+
+		protected override int AddToBatch(IDbCommand command)
+		{
+			return batchCommand.AddCommand((SQLServerCommand)command);
+		}
+
+		protected override int ExecuteBatch()
+		{
+			return batchCommand.Execute();
+		}
+
+		protected override void ClearBatch()
+		{
+			batchCommand.Clear();
+		}
+
+		protected override void TerminateBatching()
+		{
+			if (batchCommand != null)
+			{
+				batchCommand.Dispose();
+				batchCommand = null;
+			}
+		}
+
+		protected override bool GetBatchedRecordsAffected(int commandIdentifier, out int recordsAffected, out Exception error)
+		{
+			return batchCommand.GetRecordsAffected(commandIdentifier, out recordsAffected, out error);
+		}
+
+		protected override IDataParameter GetBatchedParameter(int commandIdentifier, int parameterIndex)
+		{
+			return batchCommand.GetParameter(commandIdentifier, parameterIndex);
 		}
 
 		object ICloneable.Clone()
