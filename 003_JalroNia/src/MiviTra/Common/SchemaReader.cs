@@ -218,7 +218,7 @@ namespace MiviTra.Common
 		{
 			if (collectionName != null)
 			{
-				if (collectionName == "DataSourceInformation" || collectionName == "DataTypes" || collectionName == "MetaDataCollections" || collectionName == "ReservedWords" || collectionName == "Restrictions" || collectionName == SchemaCollectionNames.Catalogs)
+				if (collectionName == "DataSourceInformation" || collectionName == "DataTypes" || collectionName == "MetaDataCollections" || collectionName == "ReservedWords" || collectionName == "Restrictions" || collectionName == CommonMetaDataCollectionNames.Catalogs)
 				{
 					return -1;
 				}
@@ -459,7 +459,7 @@ namespace MiviTra.Common
 		/// </summary>
 		private string[] ApplyDefaultSchema(string collectionName, string[] restrictions, PooledConnection pooledConnection, string defaultSchema)
 		{
-			if (collectionName == SchemaCollectionNames.Schemata)
+			if (collectionName == CommonMetaDataCollectionNames.Schemata)
 			{
 				return restrictions;
 			}
