@@ -6,11 +6,12 @@ using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 
 using Database.Common;
+using MiviTra.Common;
 using JalroNia.DB2.DRDA;
 
 namespace JalroNia.DB2
 {
-internal sealed partial class ConnectionSession : Enlistment
+internal sealed partial class ConnectionSession : PooledConnection
 {
     internal const int StatementCacheSize = 512;
 
@@ -168,7 +169,7 @@ internal sealed partial class ConnectionSession : Enlistment
         get { return token; }
     }
 
-    internal override string ServerProduct
+    internal string ServerProduct
     {
         get
         {
@@ -183,7 +184,7 @@ internal sealed partial class ConnectionSession : Enlistment
         }
     }
 
-    internal override string ServerVersion
+    internal string ServerVersion
     {
         get
         {
@@ -324,7 +325,7 @@ internal sealed partial class ConnectionSession : Enlistment
         return contextChanged;
     }
 
-    protected override void Disconnect()
+    protected override void CloseCore()
     {
         if (xaResource != null)
         {
@@ -332,7 +333,7 @@ internal sealed partial class ConnectionSession : Enlistment
             return;
         }
 
-        base.m.a(true);
+        base.wrapper.Flush(true);
 
         try
         {
@@ -377,20 +378,20 @@ internal sealed partial class ConnectionSession : Enlistment
     // InfoMessage
     //--------------------
 
-    internal override void OnMessage (string value)
+    internal void OnMessage (string value)
     {
         this.a(new DB2InfoMessageEventArgs(value));
     }
 
-    internal Db2ConnectionSettings ConnectionOptions
+    internal DB2ConnectionOptions ConnectionOptions
     {
         get
         {
-            return azp as Db2ConnectionSettings;
+            return options as DB2ConnectionOptions;
         }
     }
 
-    internal override ConnectionHandler CreateAdapter()
+    internal override StatementCacheEntry GetTransactionInfo()
     {
         return new SessionAdapter(this);
     }

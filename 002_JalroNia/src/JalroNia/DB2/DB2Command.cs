@@ -1353,7 +1353,7 @@ namespace JalroNia.DB2
                 {
                     // A retry happens once at most. A second failure is passed to
                     // HandleRetryFailure and then rethrown.
-                    if (db2Connection.ShouldRetry(de))
+                    if (db2Connection.HandleException(de))
                     {
                         try
                         {
@@ -1361,7 +1361,7 @@ namespace JalroNia.DB2
                         }
                         catch (DB2Exception de2)
                         {
-                            db2Connection.HandleRetryFailure(de2);
+                            db2Connection.ProcessException(de2);
                             throw;
                         }
                     }
@@ -1486,7 +1486,7 @@ namespace JalroNia.DB2
                 }
                 catch (DB2Exception de)
                 {
-                    if (db2Connection.ShouldRetry(de))
+                    if (db2Connection.HandleException(de))
                     {
                         try
                         {
@@ -1494,7 +1494,7 @@ namespace JalroNia.DB2
                         }
                         catch (DB2Exception de2)
                         {
-                            db2Connection.HandleRetryFailure(de2);
+                            db2Connection.ProcessException(de2);
                             throw;
                         }
                     }
@@ -1549,7 +1549,7 @@ namespace JalroNia.DB2
                     }
                     catch (DB2Exception de)
                     {
-                        if (db2Connection.ShouldRetry(de))
+                        if (db2Connection.HandleException(de))
                         {
                             try
                             {
@@ -1557,7 +1557,7 @@ namespace JalroNia.DB2
                             }
                             catch (DB2Exception de2)
                             {
-                                db2Connection.HandleRetryFailure(de2);
+                                db2Connection.ProcessException(de2);
                                 throw;
                             }
                         }

@@ -23,12 +23,12 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
     internal int closeCount = 0;
     private readonly ConnectionPoolManager pool; // set in all ctors and never changes
     private ConnectionSession session;  // set in Open(), cleared in Close()
-    private Db2ConnectionSettings settings;
+    private DB2ConnectionOptions settings;
     private bool optionsValidated;
     private bool skipLicCheck;
     private static readonly object EVENT_INFO_MESSAGE;
 
-    internal Db2ConnectionSettings ConnectionOptions { get { return this.settings; } }
+    internal DB2ConnectionOptions ConnectionOptions { get { return this.settings; } }
     internal ConnectionSession UncheckedSession { get { return session; } }
 
     internal ConnectionSession Session
@@ -60,7 +60,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
         : this()
     {
         settings = clonee.settings;
-        pool = ConnectionPoolManager.b;
+        pool = DB2ConnectionPoolManager.Instance;
     }
 
     internal void OnInfoMessage(DB2InfoMessageEventArgs e)
@@ -79,15 +79,15 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
     /// <include file='Connection.xdoc' path='//method[@name="ClearAllPools"]/main/*' />
     public static void ClearAllPools()
     {
-        ConnectionPoolManager.b.b();
+        DB2ConnectionPoolManager.Instance.ClearAllPools();
     }
     /// <include file='Connection.xdoc' path='//method[@name="ClearPool"]/main/*' />
     public static void ClearPool (DB2Connection connection)
     {
-        Db2ConnectionSettings options = connection.ConnectionOptions;
+        DB2ConnectionOptions options = connection.ConnectionOptions;
         if (options != null)
         {
-            ConnectionPoolManager.b.a((PoolKey)options);
+            DB2ConnectionPoolManager.Instance.ClearPool(options);
         }
     }
 
@@ -136,6 +136,15 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
     /// <include file='DB2Connection.xdoc' path='//property[@name="ConnectionString"]/main/*' />
     public override string ConnectionString
     {
+        get {
+            if (settings == null)
+            {
+                return String.Empty;
+            }
+            // Once the options were validated by Open, the password stays out of the string
+            // unless Persist Security Info asks for it.
+            return settings.GetConnectionString(optionsValidated && !settings.GetPersistSecurityInfo());
+        }
         set {
             if (session != null)
             {
@@ -148,7 +157,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
             }
             else
             {
-                settings = (Db2ConnectionSettings) pool.a(value);
+                settings = (DB2ConnectionOptions) pool.GetPoolOptions(value);
             }
 
             optionsValidated = false;
@@ -210,7 +219,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
             else
             {
                 this.cuat = value;
-                options_.cuat = value; // Refresh copied one
+                options_.Index = value; // Refresh copied one
             }
         }
         get
@@ -289,7 +298,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
     /// <include file='DB2Connection.xdoc' path='//method[@name="DB2Connection():ctor"]/main/*' />
     public DB2Connection()
     {
-        this.pool = ConnectionPoolManager.b;
+        this.pool = DB2ConnectionPoolManager.Instance;
         GC.SuppressFinalize(this);
     }
 
@@ -344,10 +353,10 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
         {
             if (session != null)
             {
-                this.pool.b((Enlistment)session);
+                this.pool.ReturnConnection(session);
                 session = null;
                 System.Threading.Interlocked.Increment(ref closeCount);
-                this.OnStateChange(Enlistment.q);
+                this.OnStateChange(PooledConnection.OpenToClosedArgs);
             }
         }
         finally
@@ -401,7 +410,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
             ConnectionSession session = Session;
             lock (session)
             {
-                result = session.a((DbConnection)this, collectionName, restrictionValues);
+                result = session.GetSchema(this, collectionName, restrictionValues);
             }
         }
         finally
@@ -514,7 +523,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
 
         if (retryFinished == false)
         {
-            this.a(value);
+            this.ProcessException(value);
         }
 
         return retryFinished;
@@ -536,7 +545,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
     {
         if (this.stat != null)
         {
-            this.stat.b();
+            this.stat.ResetStatistics();
         }
     }
 
@@ -546,9 +555,9 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
     {
         if (this.stat == null)
         {
-            return new DefaultSessionHandler().a((Enlistment)this.session);
+            return new DefaultSessionHandler().ToDictionary(this.session);
         }
-        else { return this.stat.a((Enlistment)this.session); }
+        else { return this.stat.ToDictionary(this.session); }
     }
 
 
@@ -569,7 +578,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
         {
             if (this.session != null)
             {
-                return ((Enlistment)this.session).k;
+                return this.session.connectionId;
             }
             return 0;
         }

@@ -10,7 +10,7 @@ using JalroNia.DB2.DRDA;
 namespace JalroNia.DB2
 {
 	// sealed because ctor does validation
-	sealed internal class DB2ConnectionOptions : CommonConnectionOptions
+	sealed internal class DB2ConnectionOptions : ConnectionStringOptions
 	{
 		internal const string footprint = "$Revision:   1.17  $";
 
@@ -20,80 +20,80 @@ namespace JalroNia.DB2
 		/// </summary>
 		static DB2ConnectionOptions ()
 		{
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.AlternateServers);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.CatalogIncludesSynonyms);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.CatalogSchema);
-			CommonConnectionOptions.AddKey(DB2ConnectionOptions.KeyName.CharsetFor65535);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.CreatePackage);
-			CommonConnectionOptions.AddKey(DB2ConnectionOptions.KeyName.CurrentFunctionPath);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.CurrentSchema);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.CursorDescriptionCache);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.CursorsWithHold);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.DatabaseName);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.DefaultQualifier);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.DeferPrepare);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.DynamicSections);
-			CommonConnectionOptions.AddKey(DB2ConnectionOptions.KeyName.EncryptionMethod);
-			CommonConnectionOptions.AddKey(DB2ConnectionOptions.KeyName.Grantee);
-			CommonConnectionOptions.AddKey(DB2ConnectionOptions.KeyName.GrantExecute);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.Host);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.IsolationLevel);
-			CommonConnectionOptions.AddKey(DB2ConnectionOptions.KeyName.LoadBalancing);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.NewPassword);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.PackageCollection);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.PackageOwner);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.Port);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.AuthenticationMethod);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.Server);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.SocketBufferSize);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.UseColumnLabels);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.WorkArounds);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.InitializationString);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.ProtocolAccountingValues);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.XmlDescribeType);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.ProtocolVersion);
-			CommonConnectionOptions.AddKey (DB2ConnectionOptions.KeyName.TcpIpLevel);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.AlternateServers);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.CatalogIncludesSynonyms);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.CatalogSchema);
+			RegisterKeyword(DB2ConnectionOptions.KeyName.CharsetFor65535);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.CreatePackage);
+			RegisterKeyword(DB2ConnectionOptions.KeyName.CurrentFunctionPath);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.CurrentSchema);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.CursorDescriptionCache);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.CursorsWithHold);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.DatabaseName);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.DefaultQualifier);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.DeferPrepare);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.DynamicSections);
+			RegisterKeyword(DB2ConnectionOptions.KeyName.EncryptionMethod);
+			RegisterKeyword(DB2ConnectionOptions.KeyName.Grantee);
+			RegisterKeyword(DB2ConnectionOptions.KeyName.GrantExecute);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.Host);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.IsolationLevel);
+			RegisterKeyword(DB2ConnectionOptions.KeyName.LoadBalancing);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.NewPassword);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.PackageCollection);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.PackageOwner);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.Port);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.AuthenticationMethod);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.Server);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.SocketBufferSize);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.UseColumnLabels);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.WorkArounds);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.InitializationString);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.ProtocolAccountingValues);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.XmlDescribeType);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.ProtocolVersion);
+			RegisterKeyword (DB2ConnectionOptions.KeyName.TcpIpLevel);
 			// Synonyms map a spaceless or alternate spelling onto the canonical spaced key, so
 			// "cachecolumninfo" and "cursor description cache" set the same option.
-			CommonConnectionOptions.AddSynonym ("cache column info", DB2ConnectionOptions.KeyName.CursorDescriptionCache);
-			CommonConnectionOptions.AddSynonym ("cachecolumninfo", DB2ConnectionOptions.KeyName.CursorDescriptionCache);
-			CommonConnectionOptions.AddSynonym ("collection", DB2ConnectionOptions.KeyName.PackageCollection);
-			CommonConnectionOptions.AddSynonym ("npwd", DB2ConnectionOptions.KeyName.NewPassword);
+			RegisterSynonym ("cache column info", DB2ConnectionOptions.KeyName.CursorDescriptionCache);
+			RegisterSynonym ("cachecolumninfo", DB2ConnectionOptions.KeyName.CursorDescriptionCache);
+			RegisterSynonym ("collection", DB2ConnectionOptions.KeyName.PackageCollection);
+			RegisterSynonym ("npwd", DB2ConnectionOptions.KeyName.NewPassword);
 
-			CommonConnectionOptions.AddSynonym ("database", DB2ConnectionOptions.KeyName.DatabaseName);
-			CommonConnectionOptions.AddSynonym ("databasename", DB2ConnectionOptions.KeyName.DatabaseName);
-			CommonConnectionOptions.AddSynonym ("current functionpath", DB2ConnectionOptions.KeyName.CurrentFunctionPath);
-			CommonConnectionOptions.AddSynonym ("currentfunctionpath", DB2ConnectionOptions.KeyName.CurrentFunctionPath);
-			CommonConnectionOptions.AddSynonym ("socketbuffersize", DB2ConnectionOptions.KeyName.SocketBufferSize);
-			CommonConnectionOptions.AddSynonym ("isolationlevel", DB2ConnectionOptions.KeyName.IsolationLevel);
-			CommonConnectionOptions.AddSynonym ("security mechanism", DB2ConnectionOptions.KeyName.AuthenticationMethod);
-			CommonConnectionOptions.AddSynonym ("securitymechanism", DB2ConnectionOptions.KeyName.AuthenticationMethod);
+			RegisterSynonym ("database", DB2ConnectionOptions.KeyName.DatabaseName);
+			RegisterSynonym ("databasename", DB2ConnectionOptions.KeyName.DatabaseName);
+			RegisterSynonym ("current functionpath", DB2ConnectionOptions.KeyName.CurrentFunctionPath);
+			RegisterSynonym ("currentfunctionpath", DB2ConnectionOptions.KeyName.CurrentFunctionPath);
+			RegisterSynonym ("socketbuffersize", DB2ConnectionOptions.KeyName.SocketBufferSize);
+			RegisterSynonym ("isolationlevel", DB2ConnectionOptions.KeyName.IsolationLevel);
+			RegisterSynonym ("security mechanism", DB2ConnectionOptions.KeyName.AuthenticationMethod);
+			RegisterSynonym ("securitymechanism", DB2ConnectionOptions.KeyName.AuthenticationMethod);
 
-			CommonConnectionOptions.AddSynonym ("alternateservers", DB2ConnectionOptions.KeyName.AlternateServers);
-			CommonConnectionOptions.AddSynonym ("catalogincludessynonyms", DB2ConnectionOptions.KeyName.CatalogIncludesSynonyms);
-			CommonConnectionOptions.AddSynonym ("catalogschema", DB2ConnectionOptions.KeyName.CatalogSchema);
-			CommonConnectionOptions.AddSynonym ("charsetfor65535", DB2ConnectionOptions.KeyName.CharsetFor65535);
-			CommonConnectionOptions.AddSynonym ("createpackage", DB2ConnectionOptions.KeyName.CreatePackage);
-			CommonConnectionOptions.AddSynonym ("currentschema", DB2ConnectionOptions.KeyName.CurrentSchema);
-			CommonConnectionOptions.AddSynonym ("cursordescriptioncache", DB2ConnectionOptions.KeyName.CursorDescriptionCache);
-			CommonConnectionOptions.AddSynonym ("cursorswithhold", DB2ConnectionOptions.KeyName.CursorsWithHold);
-			CommonConnectionOptions.AddSynonym ("defaultqualifier", DB2ConnectionOptions.KeyName.DefaultQualifier);
-			CommonConnectionOptions.AddSynonym ("deferprepare", DB2ConnectionOptions.KeyName.DeferPrepare);
-			CommonConnectionOptions.AddSynonym ("dynamicsections", DB2ConnectionOptions.KeyName.DynamicSections);
-			CommonConnectionOptions.AddSynonym ("encryptionmethod", DB2ConnectionOptions.KeyName.EncryptionMethod);
-			CommonConnectionOptions.AddSynonym ("grantexecute", DB2ConnectionOptions.KeyName.GrantExecute);
-			CommonConnectionOptions.AddSynonym ("loadbalancing", DB2ConnectionOptions.KeyName.LoadBalancing);
-			CommonConnectionOptions.AddSynonym ("newpassword", DB2ConnectionOptions.KeyName.NewPassword);
-			CommonConnectionOptions.AddSynonym ("packagecollection", DB2ConnectionOptions.KeyName.PackageCollection);
-			CommonConnectionOptions.AddSynonym ("packageowner", DB2ConnectionOptions.KeyName.PackageOwner);
-			CommonConnectionOptions.AddSynonym ("authenticationmethod", DB2ConnectionOptions.KeyName.AuthenticationMethod);
-			CommonConnectionOptions.AddSynonym ("usecolumnlabels", DB2ConnectionOptions.KeyName.UseColumnLabels);
-			CommonConnectionOptions.AddSynonym ("workarounds", DB2ConnectionOptions.KeyName.WorkArounds);
-			CommonConnectionOptions.AddSynonym ("initializationstring", DB2ConnectionOptions.KeyName.InitializationString);
-			CommonConnectionOptions.AddSynonym ("protocolaccountingvalues", DB2ConnectionOptions.KeyName.ProtocolAccountingValues);
-			CommonConnectionOptions.AddSynonym ("xmldescribetype", DB2ConnectionOptions.KeyName.XmlDescribeType);
-			CommonConnectionOptions.AddSynonym ("protocolversion", DB2ConnectionOptions.KeyName.ProtocolVersion);
-			CommonConnectionOptions.AddSynonym ("tcpiplevel", DB2ConnectionOptions.KeyName.TcpIpLevel);
+			RegisterSynonym ("alternateservers", DB2ConnectionOptions.KeyName.AlternateServers);
+			RegisterSynonym ("catalogincludessynonyms", DB2ConnectionOptions.KeyName.CatalogIncludesSynonyms);
+			RegisterSynonym ("catalogschema", DB2ConnectionOptions.KeyName.CatalogSchema);
+			RegisterSynonym ("charsetfor65535", DB2ConnectionOptions.KeyName.CharsetFor65535);
+			RegisterSynonym ("createpackage", DB2ConnectionOptions.KeyName.CreatePackage);
+			RegisterSynonym ("currentschema", DB2ConnectionOptions.KeyName.CurrentSchema);
+			RegisterSynonym ("cursordescriptioncache", DB2ConnectionOptions.KeyName.CursorDescriptionCache);
+			RegisterSynonym ("cursorswithhold", DB2ConnectionOptions.KeyName.CursorsWithHold);
+			RegisterSynonym ("defaultqualifier", DB2ConnectionOptions.KeyName.DefaultQualifier);
+			RegisterSynonym ("deferprepare", DB2ConnectionOptions.KeyName.DeferPrepare);
+			RegisterSynonym ("dynamicsections", DB2ConnectionOptions.KeyName.DynamicSections);
+			RegisterSynonym ("encryptionmethod", DB2ConnectionOptions.KeyName.EncryptionMethod);
+			RegisterSynonym ("grantexecute", DB2ConnectionOptions.KeyName.GrantExecute);
+			RegisterSynonym ("loadbalancing", DB2ConnectionOptions.KeyName.LoadBalancing);
+			RegisterSynonym ("newpassword", DB2ConnectionOptions.KeyName.NewPassword);
+			RegisterSynonym ("packagecollection", DB2ConnectionOptions.KeyName.PackageCollection);
+			RegisterSynonym ("packageowner", DB2ConnectionOptions.KeyName.PackageOwner);
+			RegisterSynonym ("authenticationmethod", DB2ConnectionOptions.KeyName.AuthenticationMethod);
+			RegisterSynonym ("usecolumnlabels", DB2ConnectionOptions.KeyName.UseColumnLabels);
+			RegisterSynonym ("workarounds", DB2ConnectionOptions.KeyName.WorkArounds);
+			RegisterSynonym ("initializationstring", DB2ConnectionOptions.KeyName.InitializationString);
+			RegisterSynonym ("protocolaccountingvalues", DB2ConnectionOptions.KeyName.ProtocolAccountingValues);
+			RegisterSynonym ("xmldescribetype", DB2ConnectionOptions.KeyName.XmlDescribeType);
+			RegisterSynonym ("protocolversion", DB2ConnectionOptions.KeyName.ProtocolVersion);
+			RegisterSynonym ("tcpiplevel", DB2ConnectionOptions.KeyName.TcpIpLevel);
 		}
 		
 		/// <summary>
@@ -102,8 +102,19 @@ namespace JalroNia.DB2
 		/// </summary>
 		internal DB2ConnectionOptions(string connectionString) : base(connectionString)
 		{
-			this.ValidateConnectionString();
+			this.ApplyOptionValues();
         }
+
+		// The pool manager creates the options empty and parses the string afterwards.
+		internal DB2ConnectionOptions() : base()
+		{
+		}
+
+		internal override void ParseConnectionString(string connectionString)
+		{
+			base.ParseConnectionString(connectionString);
+			this.ApplyOptionValues();
+		}
 
 		/// <summary>
 		/// These names must stay lowercase. ValidateOptionValue lowercases the incoming key before
@@ -289,7 +300,7 @@ namespace JalroNia.DB2
 		/// <summary>
 		/// Only the Kerberos mechanism counts as integrated security.
 		/// </summary>
-		internal override bool IntegratedSecurity { get { return (this.AuthenticationMethod == DRDASecMec.KERSEC); } }
+		internal bool IntegratedSecurity { get { return (this.AuthenticationMethod == DRDASecMec.KERSEC); } }
 
 		internal DB2EncryptionMethod EncryptionMethod { get { return this.m_encryptionMethod; } }
 
@@ -360,7 +371,7 @@ namespace JalroNia.DB2
 
 				case DB2ConnectionOptions.KeyName.DynamicSections:
 					if ((int)value < 2)
-						throw DB2Exception.create(DB2ExceptionReason.CONNECTION_PROP_INVALID, key, "2 or more");
+						throw DB2Exception.CreateReasonException(DB2ExceptionReason.CONNECTION_PROP_INVALID, key, "2 or more");
 					break;
 
 				// Both the descriptive phrases and the short names are accepted. An empty value is
@@ -379,11 +390,11 @@ namespace JalroNia.DB2
 						// valid values
 					}
 					else
-						throw DB2Exception.create(DB2ExceptionReason.SECMEC_INVALID);
+						throw DB2Exception.CreateReasonException(DB2ExceptionReason.SECMEC_INVALID);
 					break;
 
 				case DB2ConnectionOptions.KeyName.IsolationLevel:
-					// The list must match the mapping in ValidateConnectionString. A value
+					// The list must match the mapping in ApplyOptionValues. A value
 					// accepted here but not mapped there would leave the enum at its previous
 					// value.
 					if (((string) value).Equals("readuncommitted", StringComparison.InvariantCultureIgnoreCase) ||
@@ -397,12 +408,12 @@ namespace JalroNia.DB2
 						// valid values
 					}
 					else
-						throw DB2Exception.create(DB2ExceptionReason.INVALID_TRANSACTION_LEVEL, (string)value);
+						throw DB2Exception.CreateReasonException(DB2ExceptionReason.INVALID_TRANSACTION_LEVEL, (string)value);
 					break;
 
 				case DB2ConnectionOptions.KeyName.SocketBufferSize:
 					if ((int) value < 1 || (int) value > 2048)
-						throw DB2Exception.create(DB2ExceptionReason.CONNECTION_PROP_INVALID, key, "1 to 2048 (Kb)");
+						throw DB2Exception.CreateReasonException(DB2ExceptionReason.CONNECTION_PROP_INVALID, key, "1 to 2048 (Kb)");
 					break;
 
 				case DB2ConnectionOptions.KeyName.XmlDescribeType:
@@ -446,7 +457,7 @@ namespace JalroNia.DB2
 			if (throwInvalidValue)
 				throw CEM.CreateInvalidConnectionOption(key);
 			if (throwRequired)
-				throw DB2Exception.create(DB2ExceptionReason.CONNECTION_PROP_REQUIRED, key);
+				throw DB2Exception.CreateReasonException(DB2ExceptionReason.CONNECTION_PROP_REQUIRED, key);
 		}
 		
 		/// <summary>
@@ -455,14 +466,14 @@ namespace JalroNia.DB2
 		/// The mechanism must be chosen before DBEncryption remaps it. The new password must be
 		/// read before the mechanism is chosen.
 		/// </summary>
-		protected override void ValidateConnectionString()
+		protected override void ApplyOptionValues()
 		{
-			base.ValidateConnectionString();
+			base.ApplyOptionValues();
 			// get values of non-key/value settable options
 			// Host
-			string host = this.ConvertValueToString(DB2ConnectionOptions.KeyName.Host, null);
-			string port = this.ConvertValueToString(DB2ConnectionOptions.KeyName.Port, null);
-			string server = this.ConvertValueToString(DB2ConnectionOptions.KeyName.Server, 
+			string host = this.GetStringValue(DB2ConnectionOptions.KeyName.Host, null);
+			string port = this.GetStringValue(DB2ConnectionOptions.KeyName.Port, null);
+			string server = this.GetStringValue(DB2ConnectionOptions.KeyName.Server, 
 				DB2ConnectionOptions.Default.Server);
 
 			// Explicit Host or Port wins over Server. If either one is given, Server is ignored
@@ -476,7 +487,7 @@ namespace JalroNia.DB2
 				if (port == null)
 					this.m_port = DB2ConnectionOptions.Default.Port;
 				else
-					this.m_port = this.ConvertValueToInt32(DB2ConnectionOptions.KeyName.Port, DB2ConnectionOptions.Default.Port);
+					this.m_port = this.GetIntValue(DB2ConnectionOptions.KeyName.Port, DB2ConnectionOptions.Default.Port);
 			}
 			else if (server.Length > 0)
 			{
@@ -512,35 +523,35 @@ namespace JalroNia.DB2
 			}
 			else
 				// Exception to state either 'Host' or 'Server' keyword should be present
-				throw DB2Exception.create(DB2ExceptionReason.CONNECTION_PROP_REQUIRED, "host");
+				throw DB2Exception.CreateReasonException(DB2ExceptionReason.CONNECTION_PROP_REQUIRED, "host");
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.Host, m_host);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.Port, m_port);
 
 			// Database name
-			this.m_databaseName = this.ConvertValueToString(DB2ConnectionOptions.KeyName.DatabaseName, DB2ConnectionOptions.Default.DatabaseName);
+			this.m_databaseName = this.GetStringValue(DB2ConnectionOptions.KeyName.DatabaseName, DB2ConnectionOptions.Default.DatabaseName);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.DatabaseName, m_databaseName);
 			// The name is upper-cased only after the required-check, so the check sees the value
 			// as it was given.
 			this.m_databaseName = m_databaseName.ToUpper();
 
 			// NewPassword
-			this.m_newPassword = this.ConvertValueToString(DB2ConnectionOptions.KeyName.NewPassword, DB2ConnectionOptions.Default.NewPassword);
+			this.m_newPassword = this.GetStringValue(DB2ConnectionOptions.KeyName.NewPassword, DB2ConnectionOptions.Default.NewPassword);
 			// A password change cannot go through a pool. If pooling was not set explicitly, it is
 			// switched off. If it was set explicitly to true, the combination is rejected.
-			if (this["pooling"] == null)
+			if (this.GetValue("pooling") == null)
 			{
 				if ((this.m_newPassword != null) && (this.m_newPassword != String.Empty))
-					this.m_pooling = false;
+					this.pooling = false;
 			}
 			else
 			{
-				if (((this.m_newPassword != null) && (this.m_newPassword != String.Empty)) && this.m_pooling)
-					throw DB2Exception.create(DB2ExceptionReason.NPWD_NOT_SUPPORTED_FOR_POOLING);
+				if (((this.m_newPassword != null) && (this.m_newPassword != String.Empty)) && this.pooling)
+					throw DB2Exception.CreateReasonException(DB2ExceptionReason.NPWD_NOT_SUPPORTED_FOR_POOLING);
 			}
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.NewPassword, m_newPassword);
 
 			// AuthenticationMethod
-			string authenticationMethod = this.ConvertValueToString(DB2ConnectionOptions.KeyName.AuthenticationMethod, null);
+			string authenticationMethod = this.GetStringValue(DB2ConnectionOptions.KeyName.AuthenticationMethod, null);
 			if (authenticationMethod != null && authenticationMethod.Length > 0)
 			{
 				// The text is normalised to lowercase with spaces and double quotes removed from
@@ -554,7 +565,7 @@ namespace JalroNia.DB2
 					// USRIDNWPWD, a password gives USRIDPWD, and a user id alone gives USRIDONL.
 					if (this.m_newPassword != null && this.m_newPassword.Length > 0) //NewPassword is set
 						this.m_secMec = DRDASecMec.USRIDNWPWD;
-					else if (this.Password != null && this.Password.Length > 0)
+					else if (this.GetPassword() != null && this.GetPassword().Length > 0)
 						this.m_secMec = DRDASecMec.USRIDPWD;
 					else
 						this.m_secMec = DRDASecMec.USRIDONL;
@@ -594,7 +605,7 @@ namespace JalroNia.DB2
 				// With no method given, the mechanism is chosen exactly as for ClearText.
 				if (this.m_newPassword != null && this.m_newPassword.Length > 0)
 					this.m_secMec = DRDASecMec.USRIDNWPWD;
-				else if (this.Password != null && this.Password.Length > 0)
+				else if (this.GetPassword() != null && this.GetPassword().Length > 0)
 					this.m_secMec = DRDASecMec.USRIDPWD;
 				else
 					this.m_secMec = DRDASecMec.USRIDONL;
@@ -605,15 +616,15 @@ namespace JalroNia.DB2
 			// requires a non-empty user id.
 			if (m_secMec != DRDASecMec.KERSEC && m_secMec != DRDASecMec.USRIDONL)
 			{
-				ValidateOptionValue("user id", this.UserID);
+				ValidateOptionValue("user id", this.GetUserId());
 			}
 
 			// DynamicSections
-			this.m_dynamicSections = this.ConvertValueToInt32(DB2ConnectionOptions.KeyName.DynamicSections, DB2ConnectionOptions.Default.DynamicSections);
+			this.m_dynamicSections = this.GetIntValue(DB2ConnectionOptions.KeyName.DynamicSections, DB2ConnectionOptions.Default.DynamicSections);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.DynamicSections, m_dynamicSections);
 
 			// IsolationLevel
-			this.m_isolationLevel = this.ConvertValueToString(DB2ConnectionOptions.KeyName.IsolationLevel, DB2ConnectionOptions.Default.IsolationLevel);
+			this.m_isolationLevel = this.GetStringValue(DB2ConnectionOptions.KeyName.IsolationLevel, DB2ConnectionOptions.Default.IsolationLevel);
 			// Only double quotes are stripped. Whitespace is kept, so " serializable" would not
 			// map and would then be rejected.
 			this.m_isolationLevel = m_isolationLevel.Trim(new char[]{'\"'});
@@ -633,92 +644,92 @@ namespace JalroNia.DB2
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.IsolationLevel, m_isolationLevel);
 
 			// SocketBufferSize
-			this.m_socketBufferSize = this.ConvertValueToInt32(DB2ConnectionOptions.KeyName.SocketBufferSize, DB2ConnectionOptions.Default.SocketBufferSize);
+			this.m_socketBufferSize = this.GetIntValue(DB2ConnectionOptions.KeyName.SocketBufferSize, DB2ConnectionOptions.Default.SocketBufferSize);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.SocketBufferSize, m_socketBufferSize);
 
 			// Alternate servers
-			this.m_alternateServers = this.ConvertValueToString(DB2ConnectionOptions.KeyName.AlternateServers, DB2ConnectionOptions.Default.AlternateServers);
+			this.m_alternateServers = this.GetStringValue(DB2ConnectionOptions.KeyName.AlternateServers, DB2ConnectionOptions.Default.AlternateServers);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.AlternateServers, this.m_alternateServers);
-			this.m_loadBalancing = this.ConvertValueToBoolean(DB2ConnectionOptions.KeyName.LoadBalancing, DB2ConnectionOptions.Default.LoadBalancing);
+			this.m_loadBalancing = this.GetBoolValue(DB2ConnectionOptions.KeyName.LoadBalancing, DB2ConnectionOptions.Default.LoadBalancing);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.LoadBalancing, m_loadBalancing);
 
 			// Initialise the collection containing all the descriptors, indexed by priority number
-			m_descriptorList = new DB2ConnectionDescriptorList(this.m_host,this.m_port,this.m_databaseName,this.m_alternateServers,this.m_loadBalancing,ConnectionRetryCount,ConnectionRetryDelay);
+			m_descriptorList = new DB2ConnectionDescriptorList(this.m_host,this.m_port,this.m_databaseName,this.m_alternateServers,this.m_loadBalancing,GetConnectionRetryCount(),GetConnectionRetryDelay());
 
 			// DefaultQualifier
-			this.m_defaultQualifier = this.ConvertValueToString(DB2ConnectionOptions.KeyName.DefaultQualifier, UserID.ToUpper());
+			this.m_defaultQualifier = this.GetStringValue(DB2ConnectionOptions.KeyName.DefaultQualifier, GetUserId().ToUpper());
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.DefaultQualifier, this.m_defaultQualifier);
 			
 			// PackageOwner
-			this.m_packageOwner = this.ConvertValueToString(DB2ConnectionOptions.KeyName.PackageOwner, UserID.ToUpper());
+			this.m_packageOwner = this.GetStringValue(DB2ConnectionOptions.KeyName.PackageOwner, GetUserId().ToUpper());
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.PackageOwner, this.m_packageOwner);
 			
 			// CatalogIncludesSynonyms
-			this.m_catalogIncludesSynonyms = this.ConvertValueToBoolean(DB2ConnectionOptions.KeyName.CatalogIncludesSynonyms, DB2ConnectionOptions.Default.CatalogIncludesSynonyms);
+			this.m_catalogIncludesSynonyms = this.GetBoolValue(DB2ConnectionOptions.KeyName.CatalogIncludesSynonyms, DB2ConnectionOptions.Default.CatalogIncludesSynonyms);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.CatalogIncludesSynonyms, this.m_catalogIncludesSynonyms);
 
 			// CatalogSchema
-			this.m_catalogSchema = this.ConvertValueToString(DB2ConnectionOptions.KeyName.CatalogSchema, DB2ConnectionOptions.Default.CatalogSchema);
+			this.m_catalogSchema = this.GetStringValue(DB2ConnectionOptions.KeyName.CatalogSchema, DB2ConnectionOptions.Default.CatalogSchema);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.CatalogSchema, this.m_catalogSchema);
 			
 			// CharsetFor65535
-			this.m_charsetFor65535 = this.ConvertValueToString(DB2ConnectionOptions.KeyName.CharsetFor65535, DB2ConnectionOptions.Default.CharsetFor65535);
+			this.m_charsetFor65535 = this.GetStringValue(DB2ConnectionOptions.KeyName.CharsetFor65535, DB2ConnectionOptions.Default.CharsetFor65535);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.CharsetFor65535, this.m_charsetFor65535);
 			
 			// CurrentFunctionPath
-			this.m_currentFunctionPath = this.ConvertValueToString(DB2ConnectionOptions.KeyName.CurrentFunctionPath, DB2ConnectionOptions.Default.CurrentFunctionPath);
+			this.m_currentFunctionPath = this.GetStringValue(DB2ConnectionOptions.KeyName.CurrentFunctionPath, DB2ConnectionOptions.Default.CurrentFunctionPath);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.CurrentFunctionPath, this.m_currentFunctionPath);
 			
 			// CurrentSchema
-			this.m_currentSchema = this.ConvertValueToString(DB2ConnectionOptions.KeyName.CurrentSchema, DB2ConnectionOptions.Default.CurrentSchema);
+			this.m_currentSchema = this.GetStringValue(DB2ConnectionOptions.KeyName.CurrentSchema, DB2ConnectionOptions.Default.CurrentSchema);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.CurrentSchema, this.m_currentSchema);
 
 			// CursorDescriptionCache 
-			this.m_cursorDescriptionCache = this.ConvertValueToBoolean(DB2ConnectionOptions.KeyName.CursorDescriptionCache, DB2ConnectionOptions.Default.CursorDescriptionCache);
+			this.m_cursorDescriptionCache = this.GetBoolValue(DB2ConnectionOptions.KeyName.CursorDescriptionCache, DB2ConnectionOptions.Default.CursorDescriptionCache);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.CursorDescriptionCache, this.m_cursorDescriptionCache);
 			
 			// CursorsWithHold
-			this.m_cursorsWithHold = this.ConvertValueToBoolean(DB2ConnectionOptions.KeyName.CursorsWithHold, DB2ConnectionOptions.Default.CursorsWithHold);
+			this.m_cursorsWithHold = this.GetBoolValue(DB2ConnectionOptions.KeyName.CursorsWithHold, DB2ConnectionOptions.Default.CursorsWithHold);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.CursorsWithHold, this.m_cursorsWithHold);
 
 			// CreatePackage
-			this.m_createPackage = this.ConvertValueToBoolean(DB2ConnectionOptions.KeyName.CreatePackage, DB2ConnectionOptions.Default.CreatePackage);
+			this.m_createPackage = this.GetBoolValue(DB2ConnectionOptions.KeyName.CreatePackage, DB2ConnectionOptions.Default.CreatePackage);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.CreatePackage, this.m_createPackage);
 
 			// DeferPrepare
-			this.m_deferPrepare = this.ConvertValueToBoolean(DB2ConnectionOptions.KeyName.DeferPrepare, DB2ConnectionOptions.Default.DeferPrepare);
+			this.m_deferPrepare = this.GetBoolValue(DB2ConnectionOptions.KeyName.DeferPrepare, DB2ConnectionOptions.Default.DeferPrepare);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.DeferPrepare, this.m_deferPrepare);
 
 			// Grantee
-			this.m_grantee = this.ConvertValueToString(DB2ConnectionOptions.KeyName.Grantee, DB2ConnectionOptions.Default.Grantee);
+			this.m_grantee = this.GetStringValue(DB2ConnectionOptions.KeyName.Grantee, DB2ConnectionOptions.Default.Grantee);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.Grantee, this.m_grantee);
 
 			// GrantExecute
-			this.m_grantExecute = this.ConvertValueToBoolean(DB2ConnectionOptions.KeyName.GrantExecute, DB2ConnectionOptions.Default.GrantExecute);
+			this.m_grantExecute = this.GetBoolValue(DB2ConnectionOptions.KeyName.GrantExecute, DB2ConnectionOptions.Default.GrantExecute);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.GrantExecute, this.m_grantExecute);
 
 			// PackageCollection
-			this.m_packageCollection = this.ConvertValueToString(DB2ConnectionOptions.KeyName.PackageCollection, DB2ConnectionOptions.Default.PackageCollection);
+			this.m_packageCollection = this.GetStringValue(DB2ConnectionOptions.KeyName.PackageCollection, DB2ConnectionOptions.Default.PackageCollection);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.PackageCollection, this.m_packageCollection);
 			
 			// UseColumnLabels
-			this.m_useColumnLabels = this.ConvertValueToBoolean(DB2ConnectionOptions.KeyName.UseColumnLabels, DB2ConnectionOptions.Default.UseColumnLabels);
+			this.m_useColumnLabels = this.GetBoolValue(DB2ConnectionOptions.KeyName.UseColumnLabels, DB2ConnectionOptions.Default.UseColumnLabels);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.UseColumnLabels, this.m_useColumnLabels);
 			
 			// WorkArounds
-			this.m_workArounds = this.ConvertValueToInt32(DB2ConnectionOptions.KeyName.WorkArounds, DB2ConnectionOptions.Default.WorkArounds);
+			this.m_workArounds = this.GetIntValue(DB2ConnectionOptions.KeyName.WorkArounds, DB2ConnectionOptions.Default.WorkArounds);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.WorkArounds, this.m_workArounds);
 			
 			// InitializationString
-			this.m_initializationString = this.ConvertValueToString(DB2ConnectionOptions.KeyName.InitializationString, DB2ConnectionOptions.Default.InitializationString);
+			this.m_initializationString = this.GetStringValue(DB2ConnectionOptions.KeyName.InitializationString, DB2ConnectionOptions.Default.InitializationString);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.InitializationString, this.m_initializationString);
 			
 			// ProtocolAccountingValues
-			this.m_protocolAccountingValues = this.ConvertValueToString(DB2ConnectionOptions.KeyName.ProtocolAccountingValues, DB2ConnectionOptions.Default.ProtocolAccountingValues);
+			this.m_protocolAccountingValues = this.GetStringValue(DB2ConnectionOptions.KeyName.ProtocolAccountingValues, DB2ConnectionOptions.Default.ProtocolAccountingValues);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.ProtocolAccountingValues, this.m_protocolAccountingValues);
 
 			// EncryptionMethod
-			string encMethod = this.ConvertValueToString(DB2ConnectionOptions.KeyName.EncryptionMethod, DB2ConnectionOptions.Default.EncryptionMethod);
+			string encMethod = this.GetStringValue(DB2ConnectionOptions.KeyName.EncryptionMethod, DB2ConnectionOptions.Default.EncryptionMethod);
 			// Only "DBEncryption" in any case turns data encryption on. Any other text means no
 			// encryption and raises no error.
 			if (encMethod.Equals("DBEncryption",StringComparison.InvariantCultureIgnoreCase))
@@ -736,26 +747,26 @@ namespace JalroNia.DB2
 				else if( this.m_secMec == DRDASecMec.USRENCPWD ) this.m_secMec = DRDASecMec.EUSRPWDDTA;
 				else if( this.m_secMec == DRDASecMec.USRIDPWD ) this.m_secMec = DRDASecMec.EUSRIDDTA;
 				else if( this.m_secMec == DRDASecMec.EUSRIDNWPWD ) this.m_secMec = DRDASecMec.EUSRNPWDDTA;
-				else throw DB2Exception.create("Cannot use DBEncryption unless Authentication Method is set either to EncryptedUIDPassword, EncryptedPassword or ClearText");
+				else throw DB2Exception.CreateInternalException("Cannot use DBEncryption unless Authentication Method is set either to EncryptedUIDPassword, EncryptedPassword or ClearText");
 			}
 
 			// XmlDescribeType
-			m_xmlDescribeType = this.ConvertValueToString(DB2ConnectionOptions.KeyName.XmlDescribeType, DB2ConnectionOptions.Default.XmlDescribeType);
+			m_xmlDescribeType = this.GetStringValue(DB2ConnectionOptions.KeyName.XmlDescribeType, DB2ConnectionOptions.Default.XmlDescribeType);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.XmlDescribeType, m_xmlDescribeType);
 
 			// ProtocolVersion
-			this.m_protocolVersion = this.ConvertValueToInt32(DB2ConnectionOptions.KeyName.ProtocolVersion, DB2ConnectionOptions.Default.ProtocolVersion);
+			this.m_protocolVersion = this.GetIntValue(DB2ConnectionOptions.KeyName.ProtocolVersion, DB2ConnectionOptions.Default.ProtocolVersion);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.ProtocolVersion, m_protocolVersion);
 
 			// TcpIpLevel
-			this.m_tcpIpLevel = this.ConvertValueToInt32(DB2ConnectionOptions.KeyName.TcpIpLevel, DB2ConnectionOptions.Default.TcpIpLevel);
+			this.m_tcpIpLevel = this.GetIntValue(DB2ConnectionOptions.KeyName.TcpIpLevel, DB2ConnectionOptions.Default.TcpIpLevel);
 			ValidateOptionValue(DB2ConnectionOptions.KeyName.TcpIpLevel, m_tcpIpLevel);
 		}
 
 		/// <summary>
 		/// The permission set holds only this provider's permission, built from these options.
 		/// </summary>
-		protected internal override PermissionSet CreatePermissionSet()
+		protected internal override PermissionSet GetPermissionSet()
 		{
 			PermissionSet permset = new PermissionSet(PermissionState.None);
 			permset.AddPermission(new DB2Permission(this));
@@ -766,11 +777,11 @@ namespace JalroNia.DB2
 		/// The new password is treated as sensitive in the same way as the base class's security
 		/// keys.
 		/// </summary>
-		protected override bool IsSecurityOption(string keyName)
+		protected override bool IsSensitiveKey(string keyName)
 		{
 			if (keyName == DB2ConnectionOptions.KeyName.NewPassword)
 				return true;
-			return base.IsSecurityOption(keyName);
+			return base.IsSensitiveKey(keyName);
 		}
 		
 		private string m_alternateServers;

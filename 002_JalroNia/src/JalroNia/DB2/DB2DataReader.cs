@@ -243,7 +243,7 @@ namespace JalroNia.DB2
 					// The other parts of the schema table is always populated.
 					// But this particular column is populated only when KeyInfo is specified. 
 
-					SetField( schemaRow, SchemaTableColumn.IsKey,  DrdaOptionValues.NULL  );
+					SetField( schemaRow, SchemaTableColumn.IsKey,  MiviTra.Common.CommonTertiary.NULL  );
 				}
 
 				//SchemaTableTable.IsRowVersion will never be supported
@@ -284,12 +284,12 @@ namespace JalroNia.DB2
 		/// <param name="schemaRow">Schema table DataRow</param>
 		/// <param name="columnName">DataColumn name</param>
 		/// <param name="flag">trilean flag</param>
-		private static void SetField(DataRow schemaRow, string columnName, DrdaOptionValues flag)
+		private static void SetField(DataRow schemaRow, string columnName, MiviTra.Common.CommonTertiary flag)
 		{
 			// The default flag value means unknown, and the cell is then left as DBNull; only TRUE
 			// gives true, and any other set value gives false.
-			if( flag != default(DrdaOptionValues) ) 
-				schemaRow[columnName] = ( flag == DrdaOptionValues.TRUE) ? true:false;
+			if( flag != default(MiviTra.Common.CommonTertiary) ) 
+				schemaRow[columnName] = ( flag == MiviTra.Common.CommonTertiary.TRUE) ? true:false;
 		}
 
 		#endregion
@@ -1750,7 +1750,7 @@ namespace JalroNia.DB2
                         {
                             // CheckError runs before the exception is rethrown so a
                             // connection-level failure updates the connection's state.
-                            conn.CheckError(e);
+                            conn.ProcessException(e);
                             throw;
                         }
 
@@ -1853,7 +1853,7 @@ namespace JalroNia.DB2
                         }
                         catch (DB2Exception e)
                         {
-                            conn.CheckError(e);
+                            conn.ProcessException(e);
                             throw;
                         }
                     }

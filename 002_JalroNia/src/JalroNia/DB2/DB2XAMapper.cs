@@ -39,10 +39,10 @@ namespace JalroNia.DB2
                 // Decoding uses the machine's default ANSI code page, so the same bytes can read
                 // differently on another host.
                 string cs = System.Text.Encoding.Default.GetString(b);
-                Db2ConnectionSettings cstr = new Db2ConnectionSettings(cs);
+                DB2ConnectionOptions cstr = new DB2ConnectionOptions(cs);
                 // Passing true to GetString is the only option shown. What it changes in the
-                // output lies in Db2ConnectionSettings.
-                s = cstr.GetString(true);
+                // output lies in DB2ConnectionOptions.
+                s = cstr.GetConnectionString(true);
             }
             catch (Exception)
             {

@@ -5,7 +5,7 @@ namespace JalroNia.DB2
 
 	internal sealed class Db2Parameter
 	{
-		internal Database.Common.DrdaOptionValues NullMode;
+		internal MiviTra.Common.CommonTertiary NullMode;
 
 		internal bool IsNullable;
 		internal bool IsInput;
@@ -37,9 +37,9 @@ namespace JalroNia.DB2
 		internal bool IsResolved;
 		internal ValueUnion Binder;
 
-		internal Database.Common.DrdaOptionValues OutputMode =  Database.Common.DrdaOptionValues.b;
-		internal Database.Common.DrdaOptionValues ReturnMode =  Database.Common.DrdaOptionValues.b;
-		internal Database.Common.DrdaOptionValues InputMode = Database.Common.DrdaOptionValues.b;
+		internal MiviTra.Common.CommonTertiary OutputMode =  MiviTra.Common.CommonTertiary.b;
+		internal MiviTra.Common.CommonTertiary ReturnMode =  MiviTra.Common.CommonTertiary.b;
+		internal MiviTra.Common.CommonTertiary InputMode = MiviTra.Common.CommonTertiary.b;
 
 		internal string SourceName;
 		internal string ColumnName;

@@ -5,7 +5,7 @@ namespace JalroNia.DB2
     /// <summary>
     /// Adds no behaviour of its own to SessionHandler.
     /// </summary>
-    internal sealed class DefaultSessionHandler : Database.Common.SessionHandler
+    internal sealed class DefaultSessionHandler : MiviTra.Common.ConnectionStatistics
     {
         internal DefaultSessionHandler() { }
     }

@@ -1,12 +1,13 @@
 using System.Data;
 
 using Database.Common;
+using MiviTra.Common;
 using JalroNia.DB2.DRDA;
 
 namespace JalroNia.DB2
 {
 // Statement state kept for one session.
-internal class SessionAdapter : ConnectionHandler
+internal class SessionAdapter : StatementCacheEntry
 {
     internal ConnectionSession Session;
     internal DrdaRequest Statement;
@@ -16,19 +17,19 @@ internal class SessionAdapter : ConnectionHandler
     internal string SqlText = string.Empty;
     internal string CursorName = string.Empty;
     internal string StatementName = string.Empty;
-    internal SessionStatus State = SessionStatus.d;
+    internal CommonTraceLevel State = CommonTraceLevel.Level3;
 
     internal SessionAdapter(ConnectionSession session) : base(session)
     {
         this.Session = session;
     }
 
-    internal override void SetState(SessionStatus state)
+    internal override void OnAcquire(CommonTraceLevel state)
     {
         this.State = state;
     }
 
-    internal override void Release(CloseAction action)
+    internal override void OnRelease(CommonIsolationMode action)
     {
         DrdaTextRequest textRequest = this.Statement as DrdaTextRequest;
         if (textRequest != null)
@@ -38,8 +39,8 @@ internal class SessionAdapter : ConnectionHandler
 
         switch (action)
         {
-            case CloseAction.a:
-            case CloseAction.b:
+            case CommonIsolationMode.Mode0:
+            case CommonIsolationMode.Mode1:
                 return;
         }
 

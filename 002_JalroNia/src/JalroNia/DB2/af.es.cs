@@ -1,6 +1,6 @@
 namespace JalroNia.DB2
 {
-    internal class CredentialSet : Database.Common.ServerEntry
+    internal class CredentialSet : MiviTra.Common.CloneableRecord
     {
         private string serverGuid = string.Empty; //server guid
         private string serverName = "#USER#"; //server name
@@ -40,7 +40,7 @@ namespace JalroNia.DB2
         internal string ServerGuid
         {
             get { return serverGuid; }
-            // Null becomes empty, which IsValid then treats as unset.
+            // Null becomes empty, which HasValue then treats as unset.
             set { if (value == null) serverGuid = string.Empty; else serverGuid = value; }
         }
 
@@ -52,7 +52,7 @@ namespace JalroNia.DB2
         }
 
         //Check if value is set.
-        internal override bool IsValid
+        internal override bool HasValue
         {
             get
             {
@@ -60,6 +60,12 @@ namespace JalroNia.DB2
                     return false;
                 return true;
             }
+        }
+
+        // The pool keeps a copy of the set it was handed as the key of its connections.
+        public override object Clone()
+        {
+            return MemberwiseClone();
         }
 
         public override string ToString()

@@ -730,33 +730,33 @@ namespace JalroNia.DB2.DRDA
 			{
 				if (Buffer.ReadInt16() != 0)
 				{
-					column.InputMode = DrdaOptionValues.c;
+					column.InputMode = MiviTra.Common.CommonTertiary.TRUE;
 				}
 				else
 				{
-					column.InputMode = DrdaOptionValues.b;
+					column.InputMode = MiviTra.Common.CommonTertiary.FALSE;
 				}
 				if (Buffer.ReadInt16() != 0)
 				{
-					column.ReturnMode = DrdaOptionValues.b;
+					column.ReturnMode = MiviTra.Common.CommonTertiary.FALSE;
 				}
 				column.IsUnsigned = false;
 				switch (Buffer.ReadInt16())
 				{
 				case 2:
 					column.IsUnsigned = true;
-					column.NullMode = DrdaOptionValues.c;
+					column.NullMode = MiviTra.Common.CommonTertiary.TRUE;
 					break;
 				case 3:
-					column.NullMode = DrdaOptionValues.c;
+					column.NullMode = MiviTra.Common.CommonTertiary.TRUE;
 					break;
 				case 4:
 					column.IsUnsigned = true;
-					column.NullMode = DrdaOptionValues.c;
+					column.NullMode = MiviTra.Common.CommonTertiary.TRUE;
 					column.IsNullable = true;
 					break;
 				case 5:
-					column.NullMode = DrdaOptionValues.c;
+					column.NullMode = MiviTra.Common.CommonTertiary.TRUE;
 					break;
 				}
 				Buffer.Skip(2);
