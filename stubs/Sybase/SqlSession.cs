@@ -1,0 +1,411 @@
+// Stand-in for a Sybase server: runs the SQL of one connection on its SQLite database. Splits a
+// batch into statements (at ';' or a "go" line outside quotes), keeps variables and the client's
+// parameters, transactions and stored procedures (the table __procedures), answers print,
+// raiserror and waitfor, and hands every other statement to SQLite with its variables bound.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Mono.Data.Sqlite;
+
+namespace Stubs.Sybase
+{
+	sealed class SqlSession : IDisposable
+	{
+		const int DoneInProc = 0xFF, DoneProc = 0xFE, Done = 0xFD;
+
+		readonly string dataFolder;
+		readonly TdsSession owner;
+		SqliteConnection db;
+		string database;
+		int transactionCount;
+
+		public SqlSession(string dataFolder, TdsSession owner)
+		{
+			this.dataFolder = dataFolder;
+			this.owner = owner;
+		}
+
+		public int TransactionState
+		{
+			get { return transactionCount > 0 ? 1 : 0; }
+		}
+
+		// Opens (and on first use creates) the SQLite file of the database.
+		public void Use(string name, TdsResponse r)
+		{
+			if (!Regex.IsMatch(name, @"^[A-Za-z0-9_]+$"))
+				throw new StatementError(911, "Attempt to locate entry in sysdatabases for database '" + name + "' by name failed.");
+			if (db != null)
+				db.Dispose();
+			Directory.CreateDirectory(dataFolder);
+			db = new SqliteConnection("Data Source=" + Path.Combine(dataFolder, name + ".db") + ";Version=3;Default Timeout=30");
+			db.Open();
+			transactionCount = 0;
+			Execute("CREATE TABLE IF NOT EXISTS __procedures (name TEXT PRIMARY KEY COLLATE NOCASE, parameters TEXT, body TEXT)", null);
+			if (r != null)
+				r.EnvChange(1, name, database ?? "master");
+			database = name;
+		}
+
+		// Runs a batch; the client's parameters are its first variables, and those it wants back
+		// (output) are returned after the batch as PARAMFMT and PARAMS.
+		public void RunBatch(string text, List<TdsColumn> formats, object[] values, TdsResponse r)
+		{
+			var vars = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+			for (int i = 0; i < formats.Count; i++)
+				vars[formats[i].Name] = values[i];
+			int status;
+			Run(text, vars, r, false, out status);
+			var outputs = formats.Where(f => f.Output).ToList();
+			if (outputs.Count > 0)
+			{
+				var columns = outputs.Select(f => TdsColumn.For(f.Name, null, new[] { vars[f.Name] })).ToList();
+				r.Parameters(columns, outputs.Select(f => vars[f.Name]).ToArray());
+			}
+			r.TransactionState = TransactionState;
+			r.Done(Done, 0, 0);
+		}
+
+		// Runs the statements of a batch or a procedure body; false when a return ended it.
+		bool Run(string text, Dictionary<string, object> vars, TdsResponse r, bool inProc, out int status)
+		{
+			status = 0;
+			int doneToken = inProc ? DoneInProc : Done;
+			foreach (string statement in Split(text))
+			{
+				if (owner.Cancelled)
+					return false;
+				r.TransactionState = TransactionState;
+				try
+				{
+					int? returned = Statement(statement, vars, r, doneToken);
+					if (returned.HasValue)
+					{
+						status = returned.Value;
+						return false;
+					}
+				}
+				catch (StatementError e)
+				{
+					r.Message(e.Number, 16, e.Message, null, 1);
+					r.TransactionState = TransactionState;
+					r.Done(doneToken, TdsResponse.DoneError, 0);
+				}
+				catch (SqliteException e)
+				{
+					r.Message(ErrorNumber(e.Message), 16, e.Message, null, 1);
+					r.TransactionState = TransactionState;
+					r.Done(doneToken, TdsResponse.DoneError, 0);
+				}
+			}
+			return true;
+		}
+
+		// The server's message number for a SQLite error.
+		static int ErrorNumber(string message)
+		{
+			if (message.Contains("no such table"))
+				return 208;
+			if (message.Contains("no such column"))
+				return 207;
+			if (message.Contains("syntax error"))
+				return 102;
+			if (message.Contains("UNIQUE constraint") || message.Contains("PRIMARY KEY"))
+				return 2601;
+			if (message.Contains("already exists"))
+				return 2714;
+			return 20000;
+		}
+
+		// One statement; a value when it is a return.
+		int? Statement(string statement, Dictionary<string, object> vars, TdsResponse r, int doneToken)
+		{
+			Match m;
+			string first = Regex.Match(statement, @"^\w+").Value.ToLowerInvariant();
+			switch (first)
+			{
+				case "use":
+					Use(statement.Substring(3).Trim(), r);
+					r.Done(doneToken, 0, 0);
+					return null;
+				case "begin":
+					if (Regex.IsMatch(statement, @"^begin\s+tran(saction)?\b", RegexOptions.IgnoreCase))
+					{
+						if (transactionCount++ == 0)
+							Execute("BEGIN", null);
+						r.TransactionState = TransactionState;
+						r.Done(doneToken, 0, 0);
+						return null;
+					}
+					break;
+				case "commit":
+					if (transactionCount > 0 && --transactionCount == 0)
+						Execute("COMMIT", null);
+					r.TransactionState = TransactionState;
+					r.Done(doneToken, 0, 0);
+					return null;
+				case "rollback":
+					if (transactionCount > 0)
+					{
+						transactionCount = 0;
+						Execute("ROLLBACK", null);
+					}
+					r.TransactionState = TransactionState;
+					r.Done(doneToken, 0, 0);
+					return null;
+				case "declare":
+					foreach (Match v in Regex.Matches(statement, @"@\w+"))
+						vars[v.Value] = DBNull.Value;
+					r.Done(doneToken, 0, 0);
+					return null;
+				case "set":
+					m = Regex.Match(statement, @"^set\s+(@\w+)\s*=\s*(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+					if (m.Success)
+						vars[m.Groups[1].Value] = Scalar("SELECT " + m.Groups[2].Value, vars);
+					r.Done(doneToken, 0, 0);
+					return null;
+				case "print":
+					r.Message(0, 10, Convert.ToString(Scalar("SELECT " + statement.Substring(5), vars), CultureInfo.InvariantCulture), null, 1);
+					r.Done(doneToken, 0, 0);
+					return null;
+				case "raiserror":
+					m = Regex.Match(statement, @"^raiserror\s+(\d+)\s*,?\s*(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+					if (m.Success)
+						throw new StatementError(int.Parse(m.Groups[1].Value), Convert.ToString(Scalar("SELECT " + m.Groups[2].Value, vars), CultureInfo.InvariantCulture));
+					break;
+				case "waitfor":
+					m = Regex.Match(statement, @"delay\s+'(\d+):(\d+):(\d+)'", RegexOptions.IgnoreCase);
+					var until = DateTime.UtcNow + new TimeSpan(int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value));
+					while (DateTime.UtcNow < until && !owner.Cancelled)
+						Thread.Sleep(20);
+					if (!owner.Cancelled)
+						r.Done(doneToken, 0, 0);
+					return null;
+				case "return":
+					string value = statement.Substring(6).Trim();
+					return value.Length == 0 ? 0 : Convert.ToInt32(Scalar("SELECT " + value, vars), CultureInfo.InvariantCulture);
+				case "create":
+					m = Regex.Match(statement, @"^create\s+proc(?:edure)?\s+([\w.]+)\s*(.*?)\s+as\s+(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+					if (m.Success)
+					{
+						Execute("INSERT INTO __procedures (name, parameters, body) VALUES (@n, @p, @b)", new Dictionary<string, object> { { "@n", m.Groups[1].Value }, { "@p", m.Groups[2].Value.Trim().Trim('(', ')') }, { "@b", m.Groups[3].Value } });
+						r.Done(doneToken, 0, 0);
+						return null;
+					}
+					break;
+				case "drop":
+					m = Regex.Match(statement, @"^drop\s+proc(?:edure)?\s+([\w.]+)", RegexOptions.IgnoreCase);
+					if (m.Success)
+					{
+						Execute("DELETE FROM __procedures WHERE name = @n", new Dictionary<string, object> { { "@n", m.Groups[1].Value } });
+						r.Done(doneToken, 0, 0);
+						return null;
+					}
+					break;
+				case "exec":
+				case "execute":
+					Call(statement, vars, r, doneToken);
+					return null;
+				case "select":
+					m = Regex.Match(statement, @"^select\s+(@\w+)\s*=\s*(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+					if (m.Success)
+					{
+						vars[m.Groups[1].Value] = Scalar("SELECT " + m.Groups[2].Value, vars);
+						r.Done(doneToken, 0, 0);
+						return null;
+					}
+					break;
+			}
+			Query(Translate(statement), vars, r, doneToken, first == "insert" || first == "update" || first == "delete");
+			return null;
+		}
+
+		// The few spellings SQLite writes otherwise.
+		static string Translate(string statement)
+		{
+			statement = Regex.Replace(statement, @"\bgetdate\(\)", "CURRENT_TIMESTAMP", RegexOptions.IgnoreCase);
+			statement = Regex.Replace(statement, @"\b(\w+)\s+identity\b", "$1 PRIMARY KEY AUTOINCREMENT", RegexOptions.IgnoreCase);
+			return statement;
+		}
+
+		// A statement for SQLite: its rows as a result set, or its count.
+		void Query(string statement, Dictionary<string, object> vars, TdsResponse r, int doneToken, bool counted)
+		{
+			using (var cmd = Command(statement, vars))
+			using (SqliteDataReader reader = cmd.ExecuteReader())
+			{
+				if (reader.FieldCount == 0)
+				{
+					int count = reader.RecordsAffected;
+					r.TransactionState = TransactionState;
+					r.Done(doneToken, counted ? TdsResponse.DoneCount : 0, counted ? Math.Max(count, 0) : 0);
+					return;
+				}
+				var rows = new List<object[]>();
+				while (reader.Read())
+				{
+					var row = new object[reader.FieldCount];
+					reader.GetValues(row);
+					rows.Add(row);
+				}
+				var columns = new List<TdsColumn>();
+				for (int i = 0; i < reader.FieldCount; i++)
+					columns.Add(TdsColumn.For(reader.GetName(i), reader.GetDataTypeName(i), rows.Select(x => x[i])));
+				r.RowFormat(columns);
+				foreach (object[] row in rows)
+					r.Row(columns, row);
+				r.Done(doneToken, TdsResponse.DoneCount, rows.Count);
+			}
+		}
+
+		// exec [@status =] name [@param =] value|@variable [output], ...
+		void Call(string statement, Dictionary<string, object> vars, TdsResponse r, int doneToken)
+		{
+			Match m = Regex.Match(statement, @"^exec(?:ute)?\s+(?:(@\w+)\s*=\s*)?([\w.]+)\s*(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+			string name = m.Groups[2].Value;
+			string parameters = null, body = null;
+			using (var cmd = Command("SELECT parameters, body FROM __procedures WHERE name = @n", new Dictionary<string, object> { { "@n", name } }))
+			using (SqliteDataReader reader = cmd.ExecuteReader())
+			{
+				if (reader.Read())
+				{
+					parameters = reader.GetString(0);
+					body = reader.GetString(1);
+				}
+			}
+			if (body == null)
+				throw new StatementError(2812, "Stored procedure '" + name + "' not found.");
+			List<string> names = Regex.Matches(parameters, @"@\w+").Cast<Match>().Select(x => x.Value).ToList();
+			var local = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+			foreach (string p in names)
+				local[p] = DBNull.Value;
+			var outputs = new List<KeyValuePair<string, string>>();
+			int position = 0;
+			foreach (string argument in SplitArguments(m.Groups[3].Value))
+			{
+				Match a = Regex.Match(argument, @"^(?:(@\w+)\s*=\s*)?(.*?)(\s+out(?:put)?)?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+				string parameter = a.Groups[1].Success ? a.Groups[1].Value : names.ElementAtOrDefault(position);
+				position++;
+				if (parameter == null)
+					throw new StatementError(8144, "Procedure " + name + " has too many arguments specified.");
+				string value = a.Groups[2].Value.Trim();
+				local[parameter] = Scalar("SELECT " + value, vars);
+				if (a.Groups[3].Success && value.StartsWith("@"))
+					outputs.Add(new KeyValuePair<string, string>(parameter, value));
+			}
+			int status;
+			Run(body, local, r, true, out status);
+			foreach (KeyValuePair<string, string> output in outputs)
+				vars[output.Value] = local[output.Key];
+			if (m.Groups[1].Success)
+				vars[m.Groups[1].Value] = (long)status;
+			r.ReturnStatus(status);
+			r.TransactionState = TransactionState;
+			r.Done(doneToken == DoneInProc ? DoneInProc : DoneProc, 0, 0);
+		}
+
+		object Scalar(string sql, Dictionary<string, object> vars)
+		{
+			using (var cmd = Command(sql, vars))
+			{
+				object value = cmd.ExecuteScalar();
+				return value ?? DBNull.Value;
+			}
+		}
+
+		void Execute(string sql, Dictionary<string, object> vars)
+		{
+			using (var cmd = Command(sql, vars))
+				cmd.ExecuteNonQuery();
+		}
+
+		// The command with the variables it names bound.
+		SqliteCommand Command(string sql, Dictionary<string, object> vars)
+		{
+			var cmd = db.CreateCommand();
+			cmd.CommandText = sql;
+			if (vars != null)
+			{
+				foreach (Match v in Regex.Matches(sql, @"@\w+"))
+				{
+					object value;
+					if (!cmd.Parameters.Contains(v.Value) && vars.TryGetValue(v.Value, out value))
+						cmd.Parameters.Add(new SqliteParameter(v.Value, value is decimal ? (object)(double)(decimal)value : value));
+				}
+			}
+			return cmd;
+		}
+
+		// Statements end at ';' or a "go" line outside quotes; a create procedure takes the rest.
+		static IEnumerable<string> Split(string text)
+		{
+			var current = new StringBuilder();
+			char quote = '\0';
+			for (int i = 0; i < text.Length; i++)
+			{
+				char c = text[i];
+				if (quote != '\0')
+				{
+					if (c == quote)
+						quote = '\0';
+					current.Append(c);
+					continue;
+				}
+				if (c == '\'' || c == '"')
+					quote = c;
+				if (c == ';' && !Regex.IsMatch(current.ToString(), @"^\s*create\s+proc", RegexOptions.IgnoreCase))
+				{
+					if (current.ToString().Trim().Length > 0)
+						yield return current.ToString().Trim();
+					current.Clear();
+					continue;
+				}
+				current.Append(c);
+			}
+			foreach (string part in Regex.Split(current.ToString(), @"^\s*go\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
+			{
+				if (part.Trim().Length > 0)
+					yield return part.Trim();
+			}
+		}
+
+		static IEnumerable<string> SplitArguments(string text)
+		{
+			var current = new StringBuilder();
+			char quote = '\0';
+			foreach (char c in text)
+			{
+				if (quote != '\0')
+				{
+					if (c == quote)
+						quote = '\0';
+				}
+				else if (c == '\'')
+				{
+					quote = c;
+				}
+				else if (c == ',')
+				{
+					yield return current.ToString().Trim();
+					current.Clear();
+					continue;
+				}
+				current.Append(c);
+			}
+			if (current.ToString().Trim().Length > 0)
+				yield return current.ToString().Trim();
+		}
+
+		public void Dispose()
+		{
+			if (db != null)
+				db.Dispose();
+			db = null;
+		}
+	}
+}

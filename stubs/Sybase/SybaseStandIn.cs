@@ -1,0 +1,118 @@
+// Stand-in for a Sybase server, serving TDS 5.0 to the Sybase provider over SQLite.
+// Listens on 127.0.0.1; each connection is a TdsSession. Database NAME is the SQLite file
+// <dataFolder>/<NAME>.db, created on first use ("master" until the client says "use").
+//   mono SybaseStandIn.exe <dataFolder> [port]
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace Stubs.Sybase
+{
+	public sealed class SybaseStandIn : IDisposable
+	{
+		readonly string dataFolder;
+		readonly Dictionary<string, string> logins = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		readonly List<TdsSession> sessions = new List<TdsSession>();
+		TcpListener listener;
+
+		public SybaseStandIn(string dataFolder)
+		{
+			this.dataFolder = dataFolder;
+		}
+
+		public int Port { get; private set; }
+
+		// The number of logins accepted so far (a pooled connection logs in once).
+		public int LoginCount { get; private set; }
+
+		// With no login added any login is accepted; with some, only those.
+		public void AddLogin(string user, string password)
+		{
+			lock (logins)
+				logins[user] = password;
+		}
+
+		internal bool CheckLogin(string user, string password)
+		{
+			lock (logins)
+			{
+				string expected;
+				bool ok = logins.Count == 0 || (logins.TryGetValue(user, out expected) && expected == password);
+				if (ok)
+					LoginCount++;
+				return ok;
+			}
+		}
+
+		public int Start()
+		{
+			return Start(0);
+		}
+
+		int Start(int port)
+		{
+			listener = new TcpListener(IPAddress.Loopback, port);
+			listener.Start();
+			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			var thread = new Thread(Accept);
+			thread.IsBackground = true;
+			thread.Start();
+			return Port;
+		}
+
+		void Accept()
+		{
+			try
+			{
+				while (true)
+				{
+					TcpClient client = listener.AcceptTcpClient();
+					var session = new TdsSession(this, client, dataFolder);
+					lock (sessions)
+						sessions.Add(session);
+					var thread = new Thread(session.Run);
+					thread.IsBackground = true;
+					thread.Start();
+				}
+			}
+			catch (SocketException)
+			{
+			}
+			catch (ObjectDisposedException)
+			{
+			}
+		}
+
+		internal void Remove(TdsSession session)
+		{
+			lock (sessions)
+				sessions.Remove(session);
+		}
+
+		public void Dispose()
+		{
+			if (listener != null)
+				listener.Stop();
+			List<TdsSession> open;
+			lock (sessions)
+				open = new List<TdsSession>(sessions);
+			foreach (TdsSession session in open)
+				session.Dispose();
+		}
+
+		static void Main(string[] args)
+		{
+			if (args.Length < 1)
+			{
+				Console.Error.WriteLine("usage: mono SybaseStandIn.exe <dataFolder> [port]");
+				Environment.Exit(2);
+			}
+			var server = new SybaseStandIn(args[0]);
+			int port = server.Start(args.Length > 1 ? int.Parse(args[1]) : 5000);
+			Console.WriteLine("Sybase stand-in on 127.0.0.1:" + port + ", data in " + args[0]);
+			Thread.Sleep(Timeout.Infinite);
+		}
+	}
+}
