@@ -500,6 +500,7 @@ namespace Stubs.SqlServer
 		// Runs a statement in SQLite: a result set, or a row count for INSERT, UPDATE and DELETE.
 		void Execute(List<SqlToken> st)
 		{
+			st = Aliases(st);
 			using (var cmd = Command(st))
 			using (var reader = cmd.ExecuteReader())
 			{
@@ -514,8 +515,12 @@ namespace Stubs.SqlServer
 						rows.Add(row);
 					}
 					var columns = new List<TdsColumn>();
+					List<bool> named = Named(st);
 					for (int i = 0; i < reader.FieldCount; i++)
-						columns.Add(TdsColumn.For(reader.GetName(i), reader.GetDataTypeName(i), rows.Select(x => x[i])));
+					{
+						string name = named == null || named.Count != reader.FieldCount || named[i] || reader.GetDataTypeName(i).Length > 0 ? reader.GetName(i) : "";
+						columns.Add(TdsColumn.For(name, reader.GetDataTypeName(i), rows.Select(x => x[i])));
+					}
 					response.ResultSet(columns, rows);
 					response.StatementDone(TdsResponse.CmdSelect, rows.Count, InTransaction);
 					return;
@@ -523,6 +528,58 @@ namespace Stubs.SqlServer
 				ushort command = st[0].Is("INSERT") ? TdsResponse.CmdInsert : st[0].Is("UPDATE") ? TdsResponse.CmdUpdate : st[0].Is("DELETE") ? TdsResponse.CmdDelete : TdsResponse.CmdOther;
 				response.StatementDone(command, command == TdsResponse.CmdOther ? -1 : reader.RecordsAffected, InTransaction);
 			}
+		}
+
+		// For each item of a SELECT list, whether it has a name (an alias or a column); SQL Server
+		// names the others "" where SQLite names them by their text. Null where the list has a *.
+		static List<bool> Named(List<SqlToken> st)
+		{
+			if (!st[0].Is("SELECT"))
+				return null;
+			var named = new List<bool>();
+			foreach (int[] p in SelectList(st))
+			{
+				int last = p[1] - 1;
+				if (st[last].Is("*"))
+					return null;
+				SqlToken before = last > p[0] ? st[last - 1] : null;
+				named.Add(st[last].IsName && !st[last].Is("END") && (before == null || before.Is(".") || before.Is("AS") || before.Is(")") || before.IsName
+					|| before.Kind == SqlToken.Kinds.String || before.Kind == SqlToken.Kinds.Number || before.Kind == SqlToken.Kinds.Variable));
+			}
+			return named;
+		}
+
+		// The items of a SELECT's list, as token ranges.
+		static List<int[]> SelectList(List<SqlToken> st)
+		{
+			int end = 1;
+			while (end < st.Count && !st[end].Is("FROM") && !st[end].Is("WHERE") && !st[end].Is("ORDER") && !st[end].Is("GROUP") && !st[end].Is("UNION"))
+				end = st[end].Is("(") ? SqlTranslator.Match(st, end) + 1 : end + 1;
+			return SqlTranslator.Split(st, 1, end);
+		}
+
+		// SELECT name = expression, ...: the T-SQL alias form, written as expression AS name.
+		static List<SqlToken> Aliases(List<SqlToken> st)
+		{
+			if (!st[0].Is("SELECT"))
+				return st;
+			var result = new List<SqlToken> { st[0] };
+			int next = 1;
+			foreach (int[] p in SelectList(st))
+			{
+				result.AddRange(st.GetRange(next, p[0] - next));
+				if (p[1] - p[0] > 2 && st[p[0]].IsName && st[p[0] + 1].Is("="))
+				{
+					result.AddRange(st.GetRange(p[0] + 2, p[1] - p[0] - 2));
+					result.Add(new SqlToken(SqlToken.Kinds.Word, "AS"));
+					result.Add(st[p[0]]);
+				}
+				else
+					result.AddRange(st.GetRange(p[0], p[1] - p[0]));
+				next = p[1];
+			}
+			result.AddRange(st.Skip(next));
+			return result;
 		}
 
 		public void Begin(TdsResponse r)
