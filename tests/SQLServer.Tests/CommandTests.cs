@@ -81,5 +81,25 @@ namespace SQLServer.Tests
 				Assert.Equal(1, count.Value);
 			}
 		}
+
+		[Fact]
+		public void NamedParameterMarkersBindByName()
+		{
+			SQLServerConnection connection = new SQLServerConnection(server.ConnectionString("named") + ";Parameter Mode=NativeByName");
+			connection.SkipLicCheck = true;
+			connection.Open();
+			using (connection)
+			{
+				new SQLServerCommand("CREATE TABLE n (id int, name varchar(10))", connection).ExecuteNonQuery();
+				// in collection order other than the markers', with and without the prefix
+				SQLServerCommand insert = new SQLServerCommand("INSERT INTO n VALUES (@id, @name)", connection);
+				insert.Parameters.Add(new SQLServerParameter("@name", "x"));
+				insert.Parameters.Add(new SQLServerParameter("id", 3));
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				SQLServerCommand select = new SQLServerCommand("SELECT name FROM n WHERE id = @id AND id = @id", connection);
+				select.Parameters.Add(new SQLServerParameter("@id", 3));
+				Assert.Equal("x", select.ExecuteScalar());
+			}
+		}
 	}
 }
