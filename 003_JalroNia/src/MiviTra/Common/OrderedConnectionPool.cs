@@ -13,7 +13,7 @@ namespace MiviTra.Common
 
 		protected abstract int GetInsertIndex(PooledConnection connection);
 
-        internal OrderedConnectionPool(ConnectionStringOptions options, UserKey identity, ConnectionPoolManager manager)
+        internal OrderedConnectionPool(ConnectionStringOptions options, CommonIdentity identity, ConnectionPoolManager manager)
             : base( options, identity, manager )
         {
             this.orderedConnections = new List<PooledConnection>( this.GetMaxPoolSize() );
