@@ -239,6 +239,14 @@ namespace Stubs.Sybase
 						response.Done(0xFD, TdsResponse.DoneError, 0);
 						break;
 					}
+					// The parameters of a dynamic statement have no names: each '?' is the next one.
+					if (formats.Count > 0 && formats[0].Name.Length == 0)
+					{
+						for (int i = 0; i < formats.Count; i++)
+							formats[i].Name = "@P" + (i + 1);
+						int marker = 0;
+						text = System.Text.RegularExpressions.Regex.Replace(text, @"'[^']*'|\?", m => m.Value == "?" ? "@P" + (++marker) : m.Value);
+					}
 					sql.RunBatch(text, formats, values, response);
 					break;
 				case 0x04:

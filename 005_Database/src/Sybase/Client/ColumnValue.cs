@@ -52,7 +52,7 @@ namespace Sybase.Client
 		internal new void ReadFormat(TdsReader reader, short format)
 		{
 			base.ReadFormat(reader, format);
-			name = ColumnName;
+			name = base.ColumnName;
 			Descriptor = SelectType(DataType, Length, Flags);
 		}
 

@@ -71,12 +71,13 @@ namespace Sybase.Client
 			CheckCommandTextLength();
 			TdsConnection session = Session;
 			m_tdsRequest = session.GetTds();
-			string text = BuildCommandText();
+			TdsSession request = CreateTDSCommand(false, false);
+			// A dynamic statement keeps its '?' markers: its parameters go by position.
+			string text = request is CancelRequest ? m_commandText : BuildCommandText();
 			if (m_SybaseParameterCollection != null && m_SybaseParameterCollection.Count > 0)
 			{
 				m_SybaseParameterCollection.Bind(session);
 			}
-			TdsSession request = CreateTDSCommand(false, false);
 			request.CommandText = text;
 			request.Parameters = m_SybaseParameterCollection;
 			request.Mode = mode;

@@ -571,8 +571,9 @@ namespace Sybase.Client
 		{
 			get
 			{
-				return _direction == ParameterDirection.Input ||
-					   _direction == ParameterDirection.InputOutput;
+				// Through Direction, which reads an unset direction as Input.
+				return Direction == ParameterDirection.Input ||
+					   Direction == ParameterDirection.InputOutput;
 			}
 		}
 

@@ -20,13 +20,23 @@ namespace JalroNia.Sybase.TdsSecurity
 
 		/// <summary>
 		/// Only plain text can be prepared: a stored procedure or table name runs as a language
-		/// command. The command's template, if it has one, gives the statement its name.
+		/// command, and so does text that names its parameters (@name), since the parameters of
+		/// a dynamic statement go by position ('?' markers). The command's template, if it has
+		/// one, gives the statement its name.
 		/// </summary>
 		internal bool AnalyzeQuery(SybaseCommand command, QueryTemplate template)
 		{
 			if (command.CommandType != System.Data.CommandType.Text)
 			{
 				return false;
+			}
+			foreach (SybaseParameter parameter in command.Parameters)
+			{
+				string name = parameter.ParameterName;
+				if (name.Length > 0 && command.CommandText.IndexOf(name.StartsWith("@") ? name : "@" + name, System.StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					return false;
+				}
 			}
 			_template = template ?? new QueryTemplate("jn" + Interlocked.Increment(ref s_lastId));
 			return true;

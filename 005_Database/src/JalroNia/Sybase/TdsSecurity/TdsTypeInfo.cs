@@ -511,13 +511,12 @@ namespace JalroNia.Sybase.TdsSecurity {
         }
 
         /// <summary>
-        /// DECN: length, sign byte (1 = negative), then the magnitude at the declared scale,
+        /// DECN: length, sign byte (1 = negative), then the unscaled magnitude at the declared scale,
         /// big-endian, in as many bytes as the declared precision needs.
         /// </summary>
         private void WriteDecimal (TdsWriter stm, decimal value) {
-            int valueScale = (decimal.GetBits(value)[3] >> 16) & 0xFF;
-            value = AdjustScale(value, Scale - valueScale);
-            value = decimal.Round(value, 0);
+            // The unscaled value at the declared scale: 12.5 at scale 2 is 1250.
+            value = decimal.Round(AdjustScale(value, Scale), 0);
             bool negative = value < 0;
             System.Numerics.BigInteger magnitude = new System.Numerics.BigInteger(Math.Abs(value));
             int size = Precision > 0 && Precision < PrecisionByteCounts.Length ? PrecisionByteCounts[Precision] : 17;
