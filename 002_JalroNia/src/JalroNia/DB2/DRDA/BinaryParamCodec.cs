@@ -28,13 +28,13 @@ namespace JalroNia.DB2.DRDA
 
         internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            ParamTypeInfo typeInfo = parameter.t;
+            ParamTypeInfo typeInfo = parameter.TypeInfo;
             if (typeInfo == null)
             {
-                parameter.t = typeInfo = new ParamTypeInfo(parameter);
+                parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
             }
             int byteCount = -1;
-            object value = parameter.u;
+            object value = parameter.ValueInternal;
             if ((value != null) && !(value is DBNull))
             {
                 if (!(value is byte[]) && !(value is Stream))
@@ -45,7 +45,7 @@ namespace JalroNia.DB2.DRDA
                 }
                 byte[] buffer = value as byte[];
                 Stream stream = value as Stream;
-                int len = parameter.bkw;
+                int len = parameter.SizeInternal;
                 if (buffer != null)
                 {
                     // The byte count is taken before truncation, so it keeps the original length
@@ -68,25 +68,25 @@ namespace JalroNia.DB2.DRDA
                 {
                     throw Database.Common.ExceptionFactory.CreateInvalidCast();
                 }
-                parameter.u = value;
+                parameter.ValueInternal = value;
             }
             else
             {
                 byteCount = 0;
             }
-            DB2DbType dbType = typeInfo.q;
+            DB2DbType dbType = typeInfo.DbType;
             DB2DbType newType = CodecUtil.a(dbType, byteCount, request.Session.a9);
             if (newType != dbType)
             {
-                typeInfo.q = newType;
-                parameter.ble = ValueHandler.GetHandlerForParameter(parameter);
+                typeInfo.DbType = newType;
+                parameter.Handler = ValueHandler.GetHandlerForParameter(parameter);
             }
             dbType = newType;
-            typeInfo.buo = (DescriptorType) (CodecUtil.bvw[(int) dbType] + 1);
-            typeInfo.bup = CodecUtil.a(dbType, request.Session);
-            typeInfo.buq = byteCount;
-            typeInfo.e = 0;
-            typeInfo.n = true;
+            typeInfo.Descriptor = (DescriptorType) (CodecUtil.bvw[(int) dbType] + 1);
+            typeInfo.Length = CodecUtil.a(dbType, request.Session);
+            typeInfo.DataLength = byteCount;
+            typeInfo.Scale = 0;
+            typeInfo.IsVariableLength = true;
         }
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)

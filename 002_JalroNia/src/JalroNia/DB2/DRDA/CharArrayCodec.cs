@@ -26,20 +26,20 @@ namespace JalroNia.DB2.DRDA
 
         internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            if (parameter.t == null)
+            if (parameter.TypeInfo == null)
             {
-                parameter.t = new ParamTypeInfo(parameter);
+                parameter.TypeInfo = new ParamTypeInfo(parameter);
             }
-            parameter.t.q = DB2DbType.VarChar;
+            parameter.TypeInfo.DbType = DB2DbType.VarChar;
             // Replaces the handler before calling it, so later parameter steps also use
             // StringParamCodec.
-            parameter.ble = StringParamCodec.Instance;
-            parameter.ble.WriteParameter(parameter, request);
+            parameter.Handler = StringParamCodec.Instance;
+            parameter.Handler.WriteParameter(parameter, request);
         }
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            if (parameter.u is char[])
+            if (parameter.ValueInternal is char[])
             {
                 request.Binder.c(parameter.k());
             }

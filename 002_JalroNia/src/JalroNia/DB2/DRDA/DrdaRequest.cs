@@ -212,39 +212,39 @@ namespace JalroNia.DB2.DRDA
 					inGroup = 0;
 				}
 				DB2Parameter parameter = Parameters[index];
-				if (parameter.ble == null)
+				if (parameter.Handler == null)
 				{
-					parameter.ble = ValueHandler.GetHandlerForParameter(parameter);
+					parameter.Handler = ValueHandler.GetHandlerForParameter(parameter);
 				}
 				if (rowIndex < 0)
 				{
 					// A negative rowIndex means a single-row bind; otherwise the value is taken
 					// from this row of the bound array, or is DBNull when the row's status is
 					// Null.
-					parameter.u = parameter.bla;
+					parameter.ValueInternal = parameter.Value;
 				}
 				else
 				{
 					parameter.s.a = aa.a;
 					if (parameter.ArrayBindStatus != null && parameter.ArrayBindStatus[rowIndex] == DB2ParameterStatus.Null)
 					{
-						parameter.u = DBNull.Value;
+						parameter.ValueInternal = DBNull.Value;
 					}
 					else
 					{
-						parameter.u = ((Array)parameter.bla).GetValue(rowIndex);
+						parameter.ValueInternal = ((Array)parameter.Value).GetValue(rowIndex);
 					}
 				}
 				// The handler must run before the descriptor bytes are written, because the type,
 				// precision and scale read below come from the handler.
-				parameter.ble.WriteParameter(parameter, this);
-				switch (parameter.t.q)
+				parameter.Handler.WriteParameter(parameter, this);
+				switch (parameter.TypeInfo.DbType)
 				{
 				case DB2DbType.Clob:
 				case DB2DbType.DbClob:
 				case DB2DbType.Blob:
 				case DB2DbType.Xml:
-					if (parameter.t.buq != 0)
+					if (parameter.TypeInfo.DataLength != 0)
 					{
 						// Large-object parameters with a nonzero t.buq are recorded so their data
 						// can be sent later; this throws once more than 84 are recorded.
@@ -252,23 +252,23 @@ namespace JalroNia.DB2.DRDA
 					}
 					break;
 				}
-				descriptorBuffer[position++] = (byte)(short)parameter.t.buo;
+				descriptorBuffer[position++] = (byte)(short)parameter.TypeInfo.Descriptor;
 				// Types flagged t.n carry one big-endian 16-bit length instead of two single
 				// bytes.
-				if (parameter.t.n)
+				if (parameter.TypeInfo.IsVariableLength)
 				{
-					descriptorBuffer[position++] = (byte)((parameter.t.bup & 0xFF00) >> 8);
-					descriptorBuffer[position++] = (byte)((uint)parameter.t.bup & 0xFFu);
+					descriptorBuffer[position++] = (byte)((parameter.TypeInfo.Length & 0xFF00) >> 8);
+					descriptorBuffer[position++] = (byte)((uint)parameter.TypeInfo.Length & 0xFFu);
 				}
-				else if (parameter.t.buo == DescriptorType.Type0E || parameter.t.buo == DescriptorType.Type0F)
+				else if (parameter.TypeInfo.Descriptor == DescriptorType.Type0E || parameter.TypeInfo.Descriptor == DescriptorType.Type0F)
 				{
-					descriptorBuffer[position++] = (byte)parameter.t.bup;
-					descriptorBuffer[position++] = (byte)parameter.t.e;
+					descriptorBuffer[position++] = (byte)parameter.TypeInfo.Length;
+					descriptorBuffer[position++] = (byte)parameter.TypeInfo.Scale;
 				}
 				else
 				{
-					descriptorBuffer[position++] = (byte)parameter.t.e;
-					descriptorBuffer[position++] = (byte)parameter.t.bup;
+					descriptorBuffer[position++] = (byte)parameter.TypeInfo.Scale;
+					descriptorBuffer[position++] = (byte)parameter.TypeInfo.Length;
 				}
 				inGroup++;
 			}
@@ -317,53 +317,53 @@ namespace JalroNia.DB2.DRDA
 					Binder.WriteTruncatedByte(0);
 				}
 				DB2Parameter parameter = Parameters[index];
-				if (parameter.ble == null)
+				if (parameter.Handler == null)
 				{
-					parameter.ble = ValueHandler.GetHandlerForParameter(parameter);
+					parameter.Handler = ValueHandler.GetHandlerForParameter(parameter);
 				}
 				if (rowIndex < 0)
 				{
-					parameter.u = parameter.bla;
+					parameter.ValueInternal = parameter.Value;
 				}
 				else
 				{
 					parameter.s.a = aa.a;
 					if (parameter.ArrayBindStatus != null && parameter.ArrayBindStatus[rowIndex] == DB2ParameterStatus.Null)
 					{
-						parameter.u = DBNull.Value;
+						parameter.ValueInternal = DBNull.Value;
 					}
 					else
 					{
-						parameter.u = ((Array)parameter.bla).GetValue(rowIndex);
+						parameter.ValueInternal = ((Array)parameter.Value).GetValue(rowIndex);
 					}
 				}
-				parameter.ble.WriteParameter(parameter, this);
-				switch (parameter.t.q)
+				parameter.Handler.WriteParameter(parameter, this);
+				switch (parameter.TypeInfo.DbType)
 				{
 				case DB2DbType.Clob:
 				case DB2DbType.DbClob:
 				case DB2DbType.Blob:
 				case DB2DbType.Xml:
-					if (parameter.t.buq != 0)
+					if (parameter.TypeInfo.DataLength != 0)
 					{
 						ParameterIndexes[ParameterIndexCount++] = DB2ParameterCollection.a(Parameters, parameter);
 					}
 					break;
 				}
-				Binder.WriteTruncatedByte((byte)(short)parameter.t.buo);
-				if (parameter.t.n)
+				Binder.WriteTruncatedByte((byte)(short)parameter.TypeInfo.Descriptor);
+				if (parameter.TypeInfo.IsVariableLength)
 				{
-					Binder.WriteUInt16BigEndian((ushort)parameter.t.bup);
+					Binder.WriteUInt16BigEndian((ushort)parameter.TypeInfo.Length);
 				}
-				else if (parameter.t.buo == DescriptorType.Type0E || parameter.t.buo == DescriptorType.Type0F)
+				else if (parameter.TypeInfo.Descriptor == DescriptorType.Type0E || parameter.TypeInfo.Descriptor == DescriptorType.Type0F)
 				{
-					Binder.WriteTruncatedByte(parameter.t.bup);
-					Binder.WriteTruncatedByte(parameter.t.e);
+					Binder.WriteTruncatedByte(parameter.TypeInfo.Length);
+					Binder.WriteTruncatedByte(parameter.TypeInfo.Scale);
 				}
 				else
 				{
-					Binder.WriteTruncatedByte(parameter.t.e);
-					Binder.WriteTruncatedByte(parameter.t.bup);
+					Binder.WriteTruncatedByte(parameter.TypeInfo.Scale);
+					Binder.WriteTruncatedByte(parameter.TypeInfo.Length);
 				}
 				inGroup++;
 			}
@@ -407,14 +407,14 @@ namespace JalroNia.DB2.DRDA
 					{
 						continue;
 					}
-					if (parameter.u is DBNull || parameter.u == null)
+					if (parameter.ValueInternal is DBNull || parameter.ValueInternal == null)
 					{
 						Binder.WriteTruncatedByte(byte.MaxValue);
 						continue;
 					}
 					if (CurrentPackage != null)
 					{
-						if ((short)CurrentPackage.buo % 2 != 0)
+						if ((short)CurrentPackage.Descriptor % 2 != 0)
 						{
 							Binder.WriteTruncatedByte(0);
 						}
@@ -423,7 +423,7 @@ namespace JalroNia.DB2.DRDA
 					{
 						Binder.WriteTruncatedByte(0);
 					}
-					parameter.ble.ReadParameter(parameter, this);
+					parameter.Handler.ReadParameter(parameter, this);
 				}
 			}
 			finally
@@ -685,9 +685,9 @@ namespace JalroNia.DB2.DRDA
 		}
 		internal void CopyColumnInfo(Db2Parameter column, DB2Parameter parameter)
 		{
-			parameter.t.q = column.DbType;
-			parameter.t.bup = column.Precision;
-			parameter.t.e = column.Scale;
+			parameter.TypeInfo.DbType = column.DbType;
+			parameter.TypeInfo.Length = column.Precision;
+			parameter.TypeInfo.Scale = column.Scale;
 		}
 		internal void ProcessResponse()
 		{

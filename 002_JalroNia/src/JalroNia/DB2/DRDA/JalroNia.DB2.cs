@@ -1840,10 +1840,10 @@ namespace JalroNia.DB2.DRDA
         {
 
             // The type info is created on first use and kept on the parameter.
-            if (parameter.t == null)
-                parameter.t = new ParamTypeInfo(parameter);
+            if (parameter.TypeInfo == null)
+                parameter.TypeInfo = new ParamTypeInfo(parameter);
 
-            switch (parameter.t.q) {
+            switch (parameter.TypeInfo.DbType) {
             case DB2DbType.SmallInt:
                 return SmallIntIndicatorCodec.Instance;
             case DB2DbType.Integer:

@@ -131,16 +131,16 @@ namespace JalroNia.DB2.DRDA
 
         internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            ParamTypeInfo typeInfo = parameter.t;
+            ParamTypeInfo typeInfo = parameter.TypeInfo;
             if (typeInfo == null)
             {
-                parameter.t = typeInfo = new ParamTypeInfo(parameter);
+                parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
             }
             // Describes a 4-byte integer with scale 0 that is not marked nullable.
-            typeInfo.buo = DescriptorType.Type0D;
-            typeInfo.bup = 4;
-            typeInfo.e = 0;
-            typeInfo.n = false;
+            typeInfo.Descriptor = DescriptorType.Type0D;
+            typeInfo.Length = 4;
+            typeInfo.Scale = 0;
+            typeInfo.IsVariableLength = false;
         }
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)

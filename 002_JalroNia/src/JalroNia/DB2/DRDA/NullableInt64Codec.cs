@@ -136,16 +136,16 @@ namespace JalroNia.DB2.DRDA
 
         internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            ParamTypeInfo typeInfo = parameter.t;
+            ParamTypeInfo typeInfo = parameter.TypeInfo;
             if (typeInfo == null)
             {
-                parameter.t = typeInfo = new ParamTypeInfo(parameter);
+                parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
             }
             // Describes an 8-byte integer with scale 0 that is not marked nullable.
-            typeInfo.buo = DescriptorType.Type0B;
-            typeInfo.bup = 8;
-            typeInfo.e = 0;
-            typeInfo.n = false;
+            typeInfo.Descriptor = DescriptorType.Type0B;
+            typeInfo.Length = 8;
+            typeInfo.Scale = 0;
+            typeInfo.IsVariableLength = false;
         }
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)

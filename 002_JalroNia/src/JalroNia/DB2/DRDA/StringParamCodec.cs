@@ -24,17 +24,17 @@ namespace JalroNia.DB2.DRDA
 
         internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            ParamTypeInfo typeInfo = parameter.t;
+            ParamTypeInfo typeInfo = parameter.TypeInfo;
             if (typeInfo == null)
             {
-                parameter.t = typeInfo = new ParamTypeInfo(parameter);
+                parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
             }
-            parameter.blf = request.Session.bsf;
+            parameter.EncodingInternal = request.Session.bsf;
             // -1 is left as the byte count for a TextReader that still has data, because its
             // length cannot be known ahead of time; an empty reader and a null value both count as
             // 0.
             int byteCount = -1;
-            object value = parameter.u;
+            object value = parameter.ValueInternal;
             if ((value != null) && !(value is DBNull))
             {
                 if ((!(value is string) && !(value is char[])) && !(value is TextReader))
@@ -44,7 +44,7 @@ namespace JalroNia.DB2.DRDA
                 string text = value as string;
                 char[] chars = value as char[];
                 TextReader reader = value as TextReader;
-                int len = parameter.bkw;
+                int len = parameter.SizeInternal;
                 if (text != null)
                 {
                     // A positive parameter size smaller than the text truncates it in characters
@@ -55,7 +55,7 @@ namespace JalroNia.DB2.DRDA
                     }
                     // The byte count uses the session encoding stored in blf, so multi-byte
                     // characters count as more than one.
-                    byteCount = parameter.blf.GetByteCount(text);
+                    byteCount = parameter.EncodingInternal.GetByteCount(text);
                 }
                 else if (chars != null)
                 {
@@ -65,7 +65,7 @@ namespace JalroNia.DB2.DRDA
                         Array.Copy(chars, dest, len);
                         value = chars = dest;
                     }
-                    byteCount = parameter.blf.GetByteCount(chars);
+                    byteCount = parameter.EncodingInternal.GetByteCount(chars);
                 }
                 else if (reader != null)
                 {
@@ -78,13 +78,13 @@ namespace JalroNia.DB2.DRDA
                 {
                     throw Database.Common.ExceptionFactory.CreateInvalidCast();
                 }
-                parameter.u = value;
+                parameter.ValueInternal = value;
             }
             else
             {
                 byteCount = 0;
             }
-            DB2DbType dbType = typeInfo.q;
+            DB2DbType dbType = typeInfo.DbType;
             // Unless the session flag ba is set, the declared type may be changed according to
             // byte count and platform; when it changes, the handler is chosen again so that later
             // calls use the codec for the new type.
@@ -93,23 +93,23 @@ namespace JalroNia.DB2.DRDA
                 DB2DbType type = CodecUtil.a(dbType, byteCount, request.Session.a9);
                 if (type != dbType)
                 {
-                    typeInfo.q = type;
-                    parameter.ble = ValueHandler.GetHandlerForParameter(parameter);
+                    typeInfo.DbType = type;
+                    parameter.Handler = ValueHandler.GetHandlerForParameter(parameter);
                 }
                 dbType = type;
             }
             // bvw maps each type to a descriptor code, and the + 1 selects the code next to it; n
             // = true marks the descriptor as nullable-capable, unlike the fixed-width descriptors.
-            typeInfo.buo = (DescriptorType) (CodecUtil.bvw[(int) dbType] + 1);
-            typeInfo.bup = CodecUtil.a(dbType, request.Session);
-            typeInfo.buq = byteCount;
-            typeInfo.e = 0;
-            typeInfo.n = true;
+            typeInfo.Descriptor = (DescriptorType) (CodecUtil.bvw[(int) dbType] + 1);
+            typeInfo.Length = CodecUtil.a(dbType, request.Session);
+            typeInfo.DataLength = byteCount;
+            typeInfo.Scale = 0;
+            typeInfo.IsVariableLength = true;
         }
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            if (parameter.u is string)
+            if (parameter.ValueInternal is string)
             {
                 request.Binder.b(parameter.l());
             }

@@ -111,17 +111,17 @@ namespace JalroNia.DB2.DRDA
 
         internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            ParamTypeInfo typeInfo = parameter.t;
+            ParamTypeInfo typeInfo = parameter.TypeInfo;
             if (typeInfo == null)
             {
-                parameter.t = typeInfo = new ParamTypeInfo(parameter);
+                parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
             }
-            // Describes the parameter as 8 bytes with scale 0; n = false matches the other
+            // Describes the parameter as 8 bytes with scale 0; IsVariableLength = false matches the other
             // fixed-width descriptors here.
-            typeInfo.buo = DescriptorType.Type23;
-            typeInfo.bup = 8;
-            typeInfo.e = 0;
-            typeInfo.n = false;
+            typeInfo.Descriptor = DescriptorType.Type23;
+            typeInfo.Length = 8;
+            typeInfo.Scale = 0;
+            typeInfo.IsVariableLength = false;
         }
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)

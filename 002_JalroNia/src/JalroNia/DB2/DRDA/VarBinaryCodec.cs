@@ -26,13 +26,13 @@ namespace JalroNia.DB2.DRDA
 
         internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            if (parameter.t == null)
+            if (parameter.TypeInfo == null)
             {
-                parameter.t = new ParamTypeInfo(parameter);
+                parameter.TypeInfo = new ParamTypeInfo(parameter);
             }
-            parameter.t.q = DB2DbType.VarBinary;
-            parameter.ble = BinaryParamCodec.Instance;
-            parameter.ble.WriteParameter(parameter, request);
+            parameter.TypeInfo.DbType = DB2DbType.VarBinary;
+            parameter.Handler = BinaryParamCodec.Instance;
+            parameter.Handler.WriteParameter(parameter, request);
         }
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
