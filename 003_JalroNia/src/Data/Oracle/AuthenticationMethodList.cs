@@ -1,6 +1,6 @@
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     /// <summary>
     /// Fixed list of authentication method names offered in design-time editors.

@@ -1,7 +1,7 @@
 using System.Security.Cryptography.X509Certificates;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     /// <summary>
     /// Offers the names of StoreLocation, the standard certificate store locations.

@@ -2,7 +2,7 @@ using System;
 using System.Data.Common;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// Loads column metadata from ALL_TAB_COLUMNS and adds provider and CLR type details derived

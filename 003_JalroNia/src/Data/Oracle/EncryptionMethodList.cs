@@ -1,6 +1,6 @@
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     /// <summary>
     /// Offers the names of OracleEncryptionMethod as choices.

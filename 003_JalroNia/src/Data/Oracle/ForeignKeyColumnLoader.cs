@@ -1,7 +1,7 @@
 using System.Data.Common;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// Loads each foreign key column together with the referenced key column at the same position.

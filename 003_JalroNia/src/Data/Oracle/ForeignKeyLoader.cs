@@ -1,7 +1,7 @@
 using System.Data.Common;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// Loads each foreign key with the table and name of the primary or unique key it references.

@@ -2,7 +2,7 @@ using System;
 using System.Data.Common;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// Loads standalone functions from ALL_OBJECTS, typed SYSTEM or USER by owner.

@@ -1,7 +1,7 @@
 using System.Data.Common;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// Loads the columns of each index with their position and sort direction.

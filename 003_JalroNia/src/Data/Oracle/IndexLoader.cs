@@ -1,7 +1,7 @@
 using System.Data.Common;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// Loads one row per index with its owning table, index schema and whether it is unique.

@@ -1,7 +1,7 @@
 using System;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     [AttributeUsage(AttributeTargets.All)]
     internal sealed class LocalizedDescriptionAttribute : System.ComponentModel.DescriptionAttribute

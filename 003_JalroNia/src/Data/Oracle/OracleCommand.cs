@@ -5,10 +5,10 @@ using System.Data.Common;
 using System.Text;
 using System.Threading;
 using System.ComponentModel;
-using Formula.Parser;
+using MiviTra.Parser;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	//
 	// OracleCommand
@@ -33,13 +33,13 @@ namespace Data.Oracle
 		private bool m_addRowid;
 		private OracleRowStatus[] m_rowStatus;
 		private int m_recordsAffected;
-		private StatementKey m_curCacheEntry;
+		private OraclePreparedInfo m_curCacheEntry;
 		private int m_rowSetSize;
 		private int m_rowSetFetchSize;
 		private bool m_bindByName;
 		private int m_arrayBindCount;
 		private WeakReference m_openReader;
-		private CommandExecutor m_cache;
+		private OracleCursor m_cache;
 		private bool m_prepared;
 		private OracleStatementCacheBehavior m_statementCacheBehavior;
 		private bool m_useExplicitRefCursorMode;
@@ -127,7 +127,7 @@ namespace Data.Oracle
 				if (m_useExplicitRefCursorMode)
 					return OracleRefCursorMode.Explicit;
 
-				return Session.GetSqlContext().GetRefCursorMode();
+				return OracleRefCursorMode.Implicit;
 			}
 		}
 
@@ -166,7 +166,7 @@ namespace Data.Oracle
 					m_updatedRowSource = value;
 					break;
 				default:
-					throw ExceptionFactory.CreateInvalidUpdateRowSource(value);
+					throw CEM.CreateInvalidUpdateRowSource(value);
 				}
 			}
 		}
@@ -188,7 +188,7 @@ namespace Data.Oracle
 					m_statementCacheBehavior = value;
 					break;
 				default:
-					throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("CommandCache");
+					throw CEM.CreateArgumentOutOfRangeWithMessage("CommandCache");
 				}
 			}
 		}
@@ -264,16 +264,14 @@ namespace Data.Oracle
 		{
 			get
 			{
-				if (m_commandTimeoutDirty || Connection == null || Connection.ConnectionOptions == null)
-					return m_commandTimeout;
-
-				return Connection.ConnectionOptions.GetCommandTimeout();
+				// The connection string has no command timeout of its own to fall back on.
+				return m_commandTimeout;
 			}
 					
 			set
 			{
 				if (value < 0)
-					throw ExceptionFactory.CreateArgument();
+					throw CEM.CreateArgument();
 
 				m_commandTimeout = value;
 				m_commandTimeoutDirty = true;
@@ -297,7 +295,7 @@ namespace Data.Oracle
 					m_commandType = value;
 					break;
 				default:
-					throw ExceptionFactory.CreateInvalidCommandType(value);
+					throw CEM.CreateInvalidCommandType(value);
 				}
 			}
 		}
@@ -360,7 +358,7 @@ namespace Data.Oracle
 			{
 				// The upper limit is 32767; 0 is allowed.
 				if (value < 0 || value > 32767) // VARRAY_MAX
-					throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("RowSetFetchSize");
+					throw CEM.CreateArgumentOutOfRangeWithMessage("RowSetFetchSize");
 
 				m_rowSetFetchSize = value;
 			}
@@ -375,8 +373,8 @@ namespace Data.Oracle
 			// init trace parameters
 			//
             int transaction = 0;
-			if (Tracer.TraceLevel > 0)
-				transaction = Tracer.traceEnter("Command::Cancel", this, new object[0]);
+			if (CommonTrace.EnableTrace > 0)
+				transaction = CommonTrace.writeEnter("Command::Cancel", this);
 
 			//
 			// attempt cancel
@@ -401,7 +399,7 @@ namespace Data.Oracle
 						openReader.UserRequestCancel = false;
 					}
 
-					if (!Session.UserRequestCancel())
+					if (!Session.CancelExecute())
 					{
 						openReader = OpenReader;
 						if (openReader != null)
@@ -411,7 +409,7 @@ namespace Data.Oracle
 			}
 			catch (Exception e)
 			{
-				Tracer.handleIgnorableException(e);
+				CommonTrace.TraceExceptionWithoutRethrow(e);
 			}
 			finally
 			{
@@ -419,7 +417,7 @@ namespace Data.Oracle
 				// trace cancel exit
 				//
 				if (transaction != 0)
-					Tracer.traceLeave("Command::Cancel", this, null, transaction, new object[0]);
+					CommonTrace.writeExit("Command::Cancel", this, null, transaction);
 			}
 		}
 
@@ -434,12 +432,11 @@ namespace Data.Oracle
 			//
 			int transaction = 0;
 			bool lockTaken = false;
-			ConnectionContext session = null;
+			OracleSession session = null;
 
-			if (Tracer.TraceLevel > 0)
+			if (CommonTrace.EnableTrace > 0)
 			{
-				transaction = Tracer.traceEnter("Command::ExecuteNonQuery", this, new object[0]);
-				Tracer.verifyNotInsideFunction(this);
+				transaction = CommonTrace.writeEnter("Command::ExecuteNonQuery", this);
 			}
 
 			try
@@ -448,13 +445,13 @@ namespace Data.Oracle
 				// check pre-conditions
 				//
 				if (m_connection == null)
-					throw ExceptionFactory.CreateBadConnection();
+					throw CEM.CreateBadConnection();
 
 				session = m_connection.Session;
 
 				// Serialized sessions are locked for the whole call, including the retry, and are
 				// unlocked in finally only when the lock was taken.
-				if (session.m_serialize)
+				if (session != null)
 				{
 					Monitor.Enter(session);
 					lockTaken = true;
@@ -465,19 +462,9 @@ namespace Data.Oracle
 				//
 				// execute array bind
 				//
-				if (m_arrayBindCount != 0 && Parameters.HasOutputParameters)
+				if (m_arrayBindCount != 0 && HasOutputParameters())
 				{
-					if (Tracer.TraceLevel > 0)
-						Tracer.tracePushStatus();
-					try
-					{
-						m_recordsAffected = ExecuteArrayBind();
-					}
-					finally
-					{
-						if (Tracer.TraceLevel > 0)
-							Tracer.tracePopStatus();
-					}
+					m_recordsAffected = ExecuteArrayBind();
 				}
 				else
 				{
@@ -486,7 +473,7 @@ namespace Data.Oracle
 						//
 						// execute DML and return rows affected
 						//
-						ExecuteCore(CommandBehavior.Default, ExecuteKind.IgnoreResults);
+						ExecuteCore(CommandBehavior.Default, OracleExecuteMode.NonQuery);
 					}
 					catch (OracleException e)
 					{
@@ -497,7 +484,7 @@ namespace Data.Oracle
 						{
 							try
 							{
-								ExecuteCore(CommandBehavior.Default, ExecuteKind.IgnoreResults);
+								ExecuteCore(CommandBehavior.Default, OracleExecuteMode.NonQuery);
 							}
 							catch (OracleException e2)
 							{
@@ -519,7 +506,7 @@ namespace Data.Oracle
 				// trace results and exit
 				//
 				if (transaction != 0)
-					Tracer.traceLeave("Command::ExecuteNonQuery", this, m_recordsAffected, transaction, new object[0]);
+					CommonTrace.writeExit("Command::ExecuteNonQuery", this, m_recordsAffected, transaction);
 			}
 
 			return m_recordsAffected;
@@ -532,13 +519,12 @@ namespace Data.Oracle
 			//
 			object result = null;
 			bool lockTaken = false;
-			ConnectionContext session = null;
+			OracleSession session = null;
             int transaction = 0;
 
-			if (Tracer.TraceLevel > 0)
+			if (CommonTrace.EnableTrace > 0)
 			{
-				transaction = Tracer.traceEnter("Command::ExecuteScalar", this, new object[0]);
-				Tracer.verifyNotInsideFunction(this);
+				transaction = CommonTrace.writeEnter("Command::ExecuteScalar", this);
 			}
 
 			try
@@ -547,11 +533,11 @@ namespace Data.Oracle
 				// check pre-conditions
 				//
 				if (m_connection == null)
-					throw ExceptionFactory.CreateBadConnection();
+					throw CEM.CreateBadConnection();
 
 				session = m_connection.Session;
 
-				if (session.m_serialize)
+				if (session != null)
 				{
 					Monitor.Enter(session);
 					lockTaken = true;
@@ -564,7 +550,7 @@ namespace Data.Oracle
 				//
 				try
 				{
-					result = ExecuteCore(CommandBehavior.SingleRow, ExecuteKind.ExecuteScalar);
+					result = ExecuteCore(CommandBehavior.SingleRow, OracleExecuteMode.Scalar);
 				}
 				catch (OracleException e)
 				{
@@ -572,7 +558,7 @@ namespace Data.Oracle
 					{
 						try
 						{
-							result = ExecuteCore(CommandBehavior.SingleRow, ExecuteKind.ExecuteScalar);
+							result = ExecuteCore(CommandBehavior.SingleRow, OracleExecuteMode.Scalar);
 						}
 						catch (OracleException e2)
 						{
@@ -593,7 +579,7 @@ namespace Data.Oracle
 				// trace results and exit
 				//
 				if (transaction != 0)
-					Tracer.traceLeave("Command::ExecuteScalar", this, result, transaction, new object[0]);
+					CommonTrace.writeExit("Command::ExecuteScalar", this, result, transaction);
 			}
 
 			return result;
@@ -606,11 +592,10 @@ namespace Data.Oracle
 			//
 			int transaction = 0;
 			bool lockTaken = false;
-			ConnectionContext session = null;
-			if (Tracer.TraceLevel > 0)
+			OracleSession session = null;
+			if (CommonTrace.EnableTrace > 0)
 			{
-				transaction = Tracer.traceEnter("Command::Prepare", this, new object[0]);
-				Tracer.verifyNotInsideFunction(this);
+				transaction = CommonTrace.writeEnter("Command::Prepare", this);
 			}
 
 			try
@@ -619,18 +604,16 @@ namespace Data.Oracle
 				// check pre-conditions
 				//
 				if (m_connection == null)
-					throw ExceptionFactory.CreateBadConnection();
+					throw CEM.CreateBadConnection();
 
 				session = m_connection.Session;
-				if (session.m_serialize)
+				if (session != null)
 				{
 					Monitor.Enter(session);
 					lockTaken = true;
 				}
 
 				CheckExecutePreconditions(session);
-
-				m_parameterCollection.ClearValueSizes();
 
 				//
 				// mark as prepared
@@ -646,7 +629,7 @@ namespace Data.Oracle
 				// trace function exit
 				//
 				if (transaction != 0)
-					Tracer.traceLeave("Command::Prepare", this, null, transaction, new object[0]);
+					CommonTrace.writeExit("Command::Prepare", this, null, transaction);
 			}
 		}
 
@@ -667,13 +650,12 @@ namespace Data.Oracle
 			//
 			OracleDataReader retReader = null;
 			bool lockTaken = false;
-			ConnectionContext session = null;
+			OracleSession session = null;
             int transaction = 0;
 
-			if (Tracer.TraceLevel > 0)
+			if (CommonTrace.EnableTrace > 0)
 			{
-				transaction = Tracer.traceEnter("Command::ExecuteReader", this, new object[] { "CommandBehavior." + behavior });
-				Tracer.verifyNotInsideFunction(this);
+				transaction = CommonTrace.writeEnter("Command::ExecuteReader", this, new object[] { "CommandBehavior." + behavior });
 			}
 			
 			try
@@ -682,11 +664,11 @@ namespace Data.Oracle
 				// check pre-conditions
 				//
 				if (m_connection == null)
-					throw ExceptionFactory.CreateBadConnection();
+					throw CEM.CreateBadConnection();
 
 				session = m_connection.Session;
 
-				if (session.m_serialize)
+				if (session != null)
 				{
 					Monitor.Enter(session);
 					lockTaken = true;
@@ -699,7 +681,7 @@ namespace Data.Oracle
 				//
 				try
 				{
-					retReader = (OracleDataReader)ExecuteCore(behavior, ExecuteKind.ExecuteReader);
+					retReader = (OracleDataReader)ExecuteCore(behavior, OracleExecuteMode.Reader);
 				}
 				catch (OracleException e)
 				{
@@ -707,7 +689,7 @@ namespace Data.Oracle
 					{
 						try
 						{
-							retReader = (OracleDataReader)ExecuteCore(behavior, ExecuteKind.ExecuteReader);
+							retReader = (OracleDataReader)ExecuteCore(behavior, OracleExecuteMode.Reader);
 						}
 						catch (OracleException e2)
 						{
@@ -729,8 +711,8 @@ namespace Data.Oracle
 				//
 				if (transaction != 0)
 				{
-					Tracer.traceLeave("Command::ExecuteReader", this, retReader, transaction, new object[0]);
-					Tracer.traceReader(retReader);
+					CommonTrace.writeExit("Command::ExecuteReader", this, retReader, transaction);
+					CommonTrace.WriteReader(retReader);
 				}
 			}
 
@@ -747,10 +729,9 @@ namespace Data.Oracle
 			//
 			OracleCommand retCmd = null;
             int transaction = 0;
-			if (Tracer.TraceLevel > 0)
+			if (CommonTrace.EnableTrace > 0)
 			{
-				transaction = Tracer.traceEnter("Command::Clone", this, new object[0]);
-				Tracer.verifyNotInsideFunction(this);
+				transaction = CommonTrace.writeEnter("Command::Clone", this);
 			}
 
 			try
@@ -766,7 +747,7 @@ namespace Data.Oracle
 				// trace results
 				//
 				if (transaction != 0)
-					Tracer.traceLeave("Command::Clone", this, retCmd, transaction, new object[0]);
+					CommonTrace.writeExit("Command::Clone", this, retCmd, transaction);
 			}
 
 			return retCmd;
@@ -824,11 +805,10 @@ namespace Data.Oracle
 		//
 		protected override void Dispose(bool disposing)
 		{
-			// Only the prepared-command executor is released, under the session lock, and the
-			// command is unregistered from its session.
+			// Only the prepared command's own cursor is released, under the session lock.
 			if (disposing && m_cache != null)
 			{
-				ConnectionContext session = m_cache.GetSession();
+				OracleSession session = m_cache.Connection;
 				lock (session)
 				{
 					ReleaseStatement(true, false);
@@ -843,79 +823,58 @@ namespace Data.Oracle
 			//
 			// init trace parameters
 			//
-			bool lockTaken = false;
-			ConnectionContext session = null;
-            int transaction = 0;
+			OracleSession session = null;
+			int transaction = 0;
 
-			if (Tracer.TraceLevel > 0)
-			{
-				transaction = Tracer.traceEnter("Command::DeriveParameters", this, new object[0]);
-				Tracer.verifyNotInsideFunction(this);
-			}
-		
+			if (CommonTrace.EnableTrace > 0)
+				transaction = CommonTrace.writeEnter("Command::DeriveParameters", this);
+
 			try
 			{
 				//
 				// check pre-conditions
 				//
 				if (m_connection == null || m_connection.State != ConnectionState.Open)
-					throw ExceptionFactory.CreateConnectionRequiredForParams();
+					throw CEM.CreateConnectionRequiredForDeriveParams();
 
 				session = m_connection.Session;
-				if (session.m_serialize)
+				lock (session)
 				{
-					Monitor.Enter(session);
-					lockTaken = true;
-				}
-			
-				//
-				// get procedure params and fill in
-				//
-				try
-				{
-					session.BeginOperation();
-
-					if (CommandType != CommandType.StoredProcedure)
-						throw OracleExceptionFactory.CommandTypeNotStoredProcError();
-
-					ProcedureArguments procedure;
+					//
+					// get procedure params and fill in
+					//
+					OracleCursor cursor = session.GetCursor();
+					cursor.Timeout = CommandTimeout;
 					try
 					{
-						procedure = new ProcedureArguments(CommandText, session, CommandTimeout, true);
+						new OracleSPInfo(session, cursor).generateUserParameters(this);
 					}
 					catch (OracleException e)
 					{
-						// Errors 972 and 6564 are reported as procedure not found.
-						if (e.Number == 972 || e.Number == 6564)
-							throw OracleExceptionFactory.ProcedureNotFoundError();
-
+						m_connection.DiscardBrokenSession(e);
 						throw;
 					}
-					procedure.AddProcedureParameters(this, session, CommandTimeout);
-				}
-				catch (OracleException e)
-				{
-					m_connection.DiscardBrokenSession(e);
-					throw;
+					finally
+					{
+						if (m_connection.State == ConnectionState.Open)
+							session.ReleaseCursor(cursor);
+					}
 				}
 			}
 			finally
 			{
-				if (lockTaken)
-					Monitor.Exit(session);
-
 				//
 				// trace function exit
 				//
 				if (transaction != 0)
-					Tracer.traceLeave("Command::DeriveParameters", this, null, transaction, new object[0]);
+					CommonTrace.writeExit("Command::DeriveParameters", this, null, transaction);
 			}
 		}
 
 		//
 		// internal methods
 		//
-		internal ConnectionContext Session
+		internal OracleSession Session
 		{
 			get
 			{
@@ -927,40 +886,34 @@ namespace Data.Oracle
 		{
 			get
 			{
-				if (m_connection.Session.UsesNamedBinding())
+				if (m_connection.ParameterMode == CommonParameterMode.NativeByName)
 					return true;
 
 				return m_bindByName;
 			}
 		}
 
-		internal SqlDialect ParserDialect
+		internal SQLDialect ParserDialect
 		{
 			get
 			{
-				// Binding by name, or a session using the Sybase dialect, selects the Sybase
-				// parser dialect.
-				if (m_bindByName || m_connection.Session.GetParserDialect() == SqlDialect.DIALECT_SYBASE)
-					return SqlDialect.DIALECT_SYBASE;
-
-				return SqlDialect.DIALECT_NATIVE;
+				return SQLDialect.Oracle;
 			}
 		}
 
-		/// <summary>
-		/// Held weakly, so an abandoned reader can be garbage-collected and does not block later
-		/// executes.
-		/// </summary>
 		internal OracleDataReader OpenReader
 		{
 			get
 			{
 				if (m_openReader != null && m_openReader.IsAlive)
-					return (OracleDataReader)m_openReader.Target;
-				else
-					return null;
+				{
+					OracleDataReader reader = (OracleDataReader)m_openReader.Target;
+					if (!reader.IsClosed)
+						return reader;
+				}
+				return null;
 			}
-					
+
 			set
 			{
 				if (value == null)
@@ -971,99 +924,68 @@ namespace Data.Oracle
 		}
 
 		/// <summary>
-		/// The field is cleared before Close, so a failing Close cannot leave this command pointing
-		/// at a closed executor.
+		/// Hands the prepared command's cursor back to its session (unregister) and forgets it;
+		/// keepOpen leaves the server cursor as it is.
 		/// </summary>
 		internal void ReleaseStatement(bool unregister, bool keepOpen)
 		{
 			if (m_cache != null)
 			{
-				if (unregister)
-				{
-					ConnectionContext session = m_cache.GetSession();
-					session.UnregisterCommand(this);
-				}
-
-				CommandExecutor oldCache = m_cache;
+				OracleCursor oldCache = m_cache;
 				m_cache = null;
+				m_curCacheEntry = null;
 
 				if (!keepOpen)
-					oldCache.Close();
+					oldCache.Connection.ReleaseCursor(oldCache);
 			}
 		}
 
 		/// <summary>
-		/// Prepared commands keep a private persistent executor bound to one session. It is
-		/// replaced when the connection's session changes and is registered with the session so it
-		/// can be released later. Unprepared commands use the session statement cache, with a
-		/// parameterized cache mode when parameters exist.
+		/// The cursor to run on: a prepared command keeps its own cursor on its session, any
+		/// other command takes one from the session and gives it back after the call (or when
+		/// its reader closes).
 		/// </summary>
-		private CommandExecutor GetCommand(ConnectionContext session, string sql, ParameterBatch parameters)
+		private OracleCursor GetCommand(OracleSession session)
 		{
-			CommandExecutor retCommand;
+			OracleCursor retCommand;
 
 			if (m_prepared)
 			{
-				// Only use sticky cache
-				if (m_cache != null && m_cache.GetSession() != session)
+				if (m_cache != null && m_cache.Connection != session)
 					ReleaseStatement(true, false);
 				if (m_cache == null)
-				{
-					m_cache = new CommandExecutor(session);
-					m_cache.SetPersistent(true);
-					session.RegisterCommand(this);
-				}
+					m_cache = session.GetCursor();
 				retCommand = m_cache;
-				retCommand.SetTimeout(CommandTimeout);
 			}
 			else
 			{
-				bool param = (parameters != null && parameters.Count > 0);
-				CacheMode statementCacheBehavior;
-
-				switch (m_statementCacheBehavior)
-				{
-				case OracleStatementCacheBehavior.Cache:
-					statementCacheBehavior = param ? CacheMode.ExplicitParameterized : CacheMode.Explicit;
-					break;
-				case OracleStatementCacheBehavior.Implicit:
-					statementCacheBehavior = param ? CacheMode.ImplicitParameterized : CacheMode.Implicit;
-					break;
-				default: // DoNotCache
-					statementCacheBehavior = CacheMode.NoCache;
-					break;
-				}
-
-				retCommand = session.Prepare(sql, CommandTimeout, statementCacheBehavior);
+				m_curCacheEntry = null;
+				retCommand = session.GetCursor();
 			}
 
-			retCommand.SetFetchSize(m_rowSetFetchSize);
-
+			retCommand.Timeout = CommandTimeout;
 			return retCommand;
 		}
 
 		/// <summary>
-		/// Shared execution path for reader, scalar and non-query. On a cache miss it parses the
-		/// text or describes the procedure and stores the result in m_curCacheEntry; on a hit it
-		/// reuses that translation and only rebinds parameters. The executor is released here
-		/// unless a reader was returned, because the reader then owns it.
+		/// Shared execution path for reader, scalar and non-query. The first run translates the
+		/// command (procedure call or parsed SQL with its markers renamed :v0, :v1, ...) and keeps
+		/// the translation in m_curCacheEntry; a prepared command that runs again reuses it and
+		/// only binds the values again. The cursor is handed back here unless a reader was
+		/// returned, because the reader then owns it.
 		/// </summary>
-		private object ExecuteCore(CommandBehavior commandBehavior, ExecuteKind coreType)
+		private object ExecuteCore(CommandBehavior commandBehavior, OracleExecuteMode coreType)
 		{
-			ParameterBatch types = null;
-			int returnArchSize = 0;
-			ConnectionContext session = m_connection.Session;
-
-			OracleParameter returnParameter = null;
-			CommandExecutor cachedCommand = null;
+			OracleSession session = m_connection.Session;
+			OracleInternalParameterCollection bindParams = null;
+			OracleCursor cachedCommand = null;
 			object ret = null;
-			RefCursorState[] refCursors = null;
-
+			OracleRefCursorInfo[] refCursors = null;
+			OracleParameter returnParameter = null;
 			CommandType commandType = CommandType;
-			SqlStatement parser = null;
-			int rowSetSize = m_rowSetSize;
+			BaseSQL parser = null;
+			int cursorCount = 0;
 
-			session.BeginOperation();
 			m_recordsAffected = 0;
 			m_rowStatus = null;
 
@@ -1078,445 +1000,262 @@ namespace Data.Oracle
 
 			try
 			{
-				//
-				// Check if it's not invalidated
-				//
-				if (m_curCacheEntry != null && !m_curCacheEntry.Matches(m_cmdText, m_commandType, m_addRowid))
-					m_curCacheEntry = null; // Invalidated
+				cachedCommand = GetCommand(session);
 
-				#region Cache miss, prepare a new SQL
-				if (m_curCacheEntry == null)
+				if (m_curCacheEntry != null && !m_curCacheEntry.IsSameCommand(m_cmdText, m_commandType, commandBehavior, m_addRowid))
+					m_curCacheEntry = null;
+
+				bool cacheMiss = m_curCacheEntry == null;
+				if (cacheMiss)
 				{
-					ProcedureArguments oraProc = null;
-					bool refHandlesExist = false;
-					string returnResult = null;
+					m_curCacheEntry = new OraclePreparedInfo();
+					m_curCacheEntry.CommandText = m_cmdText;
+					m_curCacheEntry.CommandType = m_commandType;
+					m_curCacheEntry.CommandBehavior = commandBehavior;
+					m_curCacheEntry.AddRowid = m_addRowid;
 
 					string sqlStmt = m_cmdText.Trim();
-					
-					// A procedure name written in brace-call syntax skips the procedure describe
-					// and is parsed as text instead.
-					if (commandType == CommandType.StoredProcedure && 
-						!sqlStmt.StartsWith("{"))
+
+					// A procedure name written in brace-call syntax is parsed as text instead.
+					if (commandType == CommandType.StoredProcedure && !sqlStmt.StartsWith("{"))
 					{
-						//
-						// Derive Procedure information and adjust parameter name
-						//
-						bool refHandled = (RefCursorMode != OracleRefCursorMode.Explicit);
-
-						oraProc = new ProcedureArguments(sqlStmt, session, CommandTimeout, refHandled);
-
-						//
-						// Process method call
-						//
-						RoutineCallBuilder sqlMethodCall = new RoutineCallBuilder(oraProc, m_parameterCollection, BindByNameInternal, RefCursorMode);
-
-						//
-						// build param args
-						//
-						types = sqlMethodCall.BuildCallSpec(session, m_parameterCollection, m_arrayBindCount, m_commandTimeout, false);
-						returnResult = sqlMethodCall.BuildCallText();
+						m_curCacheEntry.ProcedureParser = new OracleProcedureParser(sqlStmt, cachedCommand);
 					}
 					else
 					{
 						if (commandType == CommandType.TableDirect)
 						{
 							// TableDirect treats the command text as a table name, for example
-							// "EMP" becomes "select * from EMP", and the rest of the method
-							// handles it as Text.
+							// "EMP" becomes "select * from EMP".
 							sqlStmt = "select * from " + sqlStmt;
 							commandType = CommandType.Text;
-						} 
+						}
 
-						// Parse SQL
-						parser = new SqlStatement(sqlStmt, 4, '"', false, session.GetClauseRenderer(), ParserDialect);
+						OracleEscapeTranslator translator = new OracleEscapeTranslator();
+						translator.Command = this;
+						int processLevel = BaseSQL.PROCESS_PARAMS | BaseSQL.PROCESS_ESCAPES;
+						if ((commandBehavior & CommandBehavior.KeyInfo) != 0 || m_addRowid)
+							processLevel |= BaseSQL.PROCESS_FULL | BaseSQL.PROCESS_TABLES;
+						parser = new BaseSQL(sqlStmt, processLevel, '"', false, translator, ParserDialect);
 
-						int limitP = parser.CountColumns();
-
-						// Check parameter
-						if (limitP > m_parameterCollection.Count)
-							if (!BindByNameInternal || m_parameterCollection.Count == 0)
-								throw OracleExceptionFactory.ParameterCountMismatchError();
-						
-						//
-						// Alter SQL 
-						//
-						if (parser.GetStatementKind() == 3)
+						if (parser.getType() == BaseSQL.SQL_DML_CALL)
 						{
-							bool refHandled = (RefCursorMode != OracleRefCursorMode.Explicit);
-
-							oraProc = new ProcedureArguments(parser.GetDisplayText(), session, CommandTimeout, refHandled);
-
-							//
-							// Process method call
-							//
-							RoutineCallBuilder sqlMethodCall = new RoutineCallBuilder(oraProc, m_parameterCollection, BindByNameInternal, RefCursorMode);
-
-							//
-							// build param args
-							//
-							types = sqlMethodCall.BuildCallSpec(session, m_parameterCollection, m_arrayBindCount, m_commandTimeout, false);
-							returnResult = sqlMethodCall.BuildCallText();
+							m_curCacheEntry.ProcedureParser = new OracleProcedureParser(parser.getFormatted(), cachedCommand);
 							commandType = CommandType.StoredProcedure;
-
-						}
-						else
-						{
-							if (limitP > 0)
-							{
-								types = m_parameterCollection.BuildParameterBatch(session, limitP, parser, m_arrayBindCount, m_commandTimeout, BindByNameInternal, false);
-								
-								//
-								// process the parameters and get return capabilities
-								//
-								if (parser.GetStatementKind() == 4)
-									returnParameter = m_parameterCollection.ReturnValueParameter;
-
-								types.PrepareBindNames(parser, session, ParserDialect, true);
-							}
-
-							if (m_addRowid)
-								refHandlesExist = AppendRowid(parser);
-
-							returnResult = parser.GetDisplayText();
-
-							//
-							// replace sql statement with result cache hint if necessary
-							//
-							if (session.UseResultCache() && parser.GetStatementKind() == 1)
-							{
-								// Only SQL text that starts with s or S is rewritten. Substring(6)
-								// drops the first six characters, taken to be the SELECT keyword,
-								// before the hint is inserted.
-								char firstLetter = returnResult[0];
-								if (firstLetter == 's' || firstLetter == 'S')
-							        returnResult = "SELECT /*+ result_cache */ " + returnResult.Substring(6);
-							}
 						}
 					}
-
-					//
-					// execute the query and get a reader
-					//
-					try
-					{
-						if (parser != null)
-						{
-							int rowSetSizeHint = parser.ContextId();
-							// A value of -1 means the parser gave no hint, so the RowSetSize
-							// property value is kept.
-							if (rowSetSizeHint != -1)
-								rowSetSize = rowSetSizeHint;
-						}
-						
-						//
-						// allocate room for the ref cursors returned by the parameters
-						//
-						if (types != null)
-						{
-							returnArchSize = types.ArrayParamCount;
-
-							if (returnArchSize > 0)
-								refCursors = new RefCursorState[returnArchSize];
-						}
-
-						cachedCommand = GetCommand(session, returnResult, types);
-						m_recordsAffected = cachedCommand.Execute(returnResult, types, parser, commandBehavior, refHandlesExist, rowSetSize);
-					}
-					catch (OracleException oraEx)
-					{
-						if (m_rowStatus != null)
-						{
-							oraEx.FillRowStatus(m_rowStatus);
-							// if Autocommit mode, need to rollback
-							if (Transaction == null && m_rowStatus[0] == OracleRowStatus.OK)
-								ExecuteDummyQuery(session);
-						}
-						throw;
-					}
-
-					//
-					// create an new cache entry to describe what we did
-					//
-					m_curCacheEntry = new StatementKey();
-					// Stores the raw m_cmdText, CommandType and m_addRowid values so that Matches
-					// can compare them on the next execute. The built SQL goes in OwnerName.
-					m_curCacheEntry.IsCached = m_addRowid;
-					m_curCacheEntry.SqlText = m_cmdText;
-					m_curCacheEntry.CommandKind = CommandType;
-					m_curCacheEntry.OwnerName = returnResult;
 					m_curCacheEntry.Parser = parser;
-					m_curCacheEntry.IsPrepared = refHandlesExist;
-					m_curCacheEntry.Context = oraProc;
-					m_curCacheEntry.IsDeferred = types != null && types.HasXmlParams;
-					m_curCacheEntry.Parameter = types;
 				}
-
-				#endregion
-
-				#region Reuse cached translation
-
-				//
-				// populate cache params from cache if necessary
-				//
 				else
-				{	
+				{
 					parser = m_curCacheEntry.Parser;
-
-					if (m_curCacheEntry.Context != null)
-					{
-						RoutineCallBuilder methodCall = null;
-						
-						types = m_curCacheEntry.Parameter;
-						
-						// Direct-call procedures always rebuild the call spec, because their call
-						// text is regenerated below from methodCall. That text is only available
-						// when the else branch ran.
-						if (types != null && !m_curCacheEntry.Context.Descriptor().IsDirectCall() &&
-							m_parameterCollection.CanReuse(types, m_arrayBindCount, BindByNameInternal))
-							m_parameterCollection.Rebind(types, session, m_arrayBindCount, m_commandTimeout); // rebind parameter buffer
-						else
-						{
-							methodCall = new RoutineCallBuilder(m_curCacheEntry.Context, 
-								m_parameterCollection, BindByNameInternal, RefCursorMode);
-							types = methodCall.BuildCallSpec(session, m_parameterCollection, m_arrayBindCount, m_commandTimeout, false);
-						}
-
-						commandType = CommandType.StoredProcedure;
-
-						if (m_curCacheEntry.Context.Descriptor().IsDirectCall())
-							m_curCacheEntry.OwnerName = methodCall.BuildCallText();
-					}
-					else
-					{
-						int limitC = parser.CountColumns();
-
-						if (limitC > m_parameterCollection.Count)
-							if (!BindByNameInternal || m_parameterCollection.Count == 0)
-								throw OracleExceptionFactory.ParameterCountMismatchError();
-
-						if (limitC > 0)
-						{
-							types = m_curCacheEntry.Parameter;
-							
-							if (types != null && m_parameterCollection.CanReuse(types, m_arrayBindCount, BindByNameInternal))
-								m_parameterCollection.Rebind(types, session, m_arrayBindCount, m_commandTimeout);
-							else
-								// create command arguments
-								types = m_parameterCollection.BuildParameterBatch(session, limitC, parser,
-									m_arrayBindCount, m_commandTimeout, BindByNameInternal, false);
-
-							//
-							// process the parameters and get return capabilities
-							//
-							if (parser.GetStatementKind() == 4)
-								returnParameter = m_parameterCollection.ReturnValueParameter;
-
-							// XML parameters require bind names to be prepared again and the
-							// display text refreshed before each execute.
-							if (m_curCacheEntry.IsDeferred || types.HasXmlParams)
-							{
-								types.PrepareBindNames(parser, session, ParserDialect, false);
-								m_curCacheEntry.IsDeferred = types.HasXmlParams;
-								m_curCacheEntry.OwnerName = parser.GetDisplayText();
-							}
-
-							commandType = m_curCacheEntry.CommandKind;
-						}
-					}
-
-					//
-					// execute the query and get a reader
-					//
-					try
-					{
-						if (parser != null)
-						{
-							int rowSetSizeHint = parser.ContextId();
-							if (rowSetSizeHint != -1)
-								rowSetSize = rowSetSizeHint;
-						}
-
-						//
-						// allocate room for the ref cursors returned by the parameters
-						//
-						if (types != null)
-						{
-							returnArchSize = types.ArrayParamCount;
-
-							if (returnArchSize > 0)
-								refCursors = new RefCursorState[returnArchSize];
-						}
-
-						cachedCommand = GetCommand(session, m_curCacheEntry.OwnerName, types);
-						m_recordsAffected = cachedCommand.Execute(m_curCacheEntry.OwnerName, types, parser,
-							commandBehavior, m_curCacheEntry.IsPrepared, rowSetSize);
-					}
-					catch (OracleException oraEx)
-					{
-						if (m_rowStatus != null)
-						{
-							oraEx.FillRowStatus(m_rowStatus);
-							// if Autocommit mode, need to rollback
-							if (Transaction == null && m_rowStatus[0] == OracleRowStatus.OK)
-								ExecuteDummyQuery(session);
-						}
-						throw;
-					}
 				}
-				#endregion
 
-				if (session.GetDiagnosticsCallback() != null)
-					session.GetDiagnosticsCallback().CommandExecutedCallback(commandType, parser);
+				string nativeSql;
+				if (m_curCacheEntry.ProcedureParser != null)
+				{
+					// The call is built again on every run, since it follows the parameters given.
+					OracleProcedureBuilder builder = new OracleProcedureBuilder(m_curCacheEntry.ProcedureParser, m_parameterCollection, BindByNameInternal);
+					commandType = CommandType.StoredProcedure;
+					bindParams = builder.CreateInternalParameterCollection(session, m_parameterCollection, m_arrayBindCount, CommandTimeout);
+					nativeSql = builder.GenerateNativeProcedureCall();
+					cursorCount = builder.CursorCount;
+				}
+				else
+				{
+					int paramCount = parser.getParameterCount();
+					if (paramCount > m_parameterCollection.Count)
+						throw OEM.ParameterCountMismatch();
 
-				if (refCursors != null)
-					types.CollectValues(refCursors);
+					if (paramCount > 0)
+					{
+						bindParams = BindStatementParameters(session, parser, paramCount);
+
+						// An INSERT hands the row's ROWID to the return value parameter.
+						if (parser.getType() == BaseSQL.SQL_DML_INSERT_TABLE)
+							returnParameter = m_parameterCollection.ReturnValueParameter;
+					}
+
+					if (cacheMiss && m_addRowid)
+						m_curCacheEntry.RowidAddedToSelectList = AppendRowid(parser);
+
+					nativeSql = cacheMiss ? parser.getFormatted().Trim() : m_curCacheEntry.NativeSQL;
+				}
+				m_curCacheEntry.NativeSQL = nativeSql;
+
+				try
+				{
+					m_recordsAffected = cachedCommand.Execute(nativeSql, bindParams, parser, commandBehavior,
+						m_curCacheEntry.RowidAddedToSelectList, m_rowSetSize);
+				}
+				catch (OracleException oraEx)
+				{
+					m_curCacheEntry = null;
+					if (m_rowStatus != null)
+					{
+						oraEx.FillRowStatus(m_rowStatus);
+						// if Autocommit mode, need to rollback
+						if (Transaction == null && m_rowStatus[0] == OracleRowStatus.OK)
+							ExecuteDummyQuery(session);
+					}
+					throw;
+				}
+
+				//
+				// collect the ref cursors the procedure returned
+				//
+				if (cursorCount > 0)
+				{
+					refCursors = new OracleRefCursorInfo[cursorCount];
+					bindParams.getRefCursors(refCursors);
+				}
 
 				//
 				// process output parameters
 				//
-				if (m_parameterCollection != null && types != null && types.HasOutputParams)
-					types.CopyOutputValues(session, m_parameterCollection);
+				if (bindParams != null)
+				{
+					if (commandType == CommandType.StoredProcedure || HasOutputParameters())
+						bindParams.copyBackOutputParams(session, m_parameterCollection);
+					bindParams.freeTemporaryLOBs(session, CommandTimeout);
+				}
 
 				//
 				// process the return arg (if any)
 				//
-				if (returnParameter != null && cachedCommand.HasReturnValue())
-				{
-					string returnStr = cachedCommand.GetReturnValue();
-					returnParameter.Value = returnStr;
-				}
+				if (returnParameter != null && cachedCommand.IsRowidAvailable)
+					returnParameter.Value = cachedCommand.getRowID();
 
 				//
 				// declare success
 				//
 				if (m_rowStatus != null)
 					for (int rowIndex = 0; rowIndex < m_arrayBindCount; rowIndex++)
-						m_rowStatus[rowIndex] = OracleRowStatus.OK;	
+						m_rowStatus[rowIndex] = OracleRowStatus.OK;
 
-				// Long input parameters are sent after the main execute, once row statuses are
-				// already OK.
-				if (types != null && types.HasLongParams)
-					types.ExecuteInputParams(session, m_commandTimeout);
-				
 				//
 				// process the results
 				//
 				switch (coreType)
 				{
-				case ExecuteKind.ExecuteReader:
-					// A synchronized reader is used when the session serializes access or tracing
-					// is on.
-					if (session.m_serialize || Tracer.TraceLevel > 0)
-						ret = new OracleSynchronizedDataReader(cachedCommand, refCursors, Connection, this, commandBehavior, rowSetSize, m_recordsAffected);
-					else
-						ret = new OracleDataReader(cachedCommand, refCursors, Connection, this, commandBehavior, rowSetSize, m_recordsAffected);
+				case OracleExecuteMode.Reader:
+					ret = new OracleDataReader(cachedCommand, refCursors, Connection, this, commandBehavior, m_rowSetSize, m_recordsAffected);
+					OpenReader = (OracleDataReader)ret;
 					break;
 
-				case ExecuteKind.IgnoreResults:
-					if (!CommandExecutor.ProducesResultSet(parser))
-						cachedCommand.SetHasResults(false); // no select so no rows to scroll thru
+				case OracleExecuteMode.NonQuery:
+					// no select so no rows to scroll thru
+					if (!OracleCursor.IsSelect(parser))
+						cachedCommand.NeedsCursorCancel = false;
 					break;
 
-				case ExecuteKind.ExecuteScalar:
+				case OracleExecuteMode.Scalar:
 					ret = FirstColFirstRowExecuteScalar(session, cachedCommand, refCursors);
 					break;
 				}
 			}
 			finally
 			{
-				// The executor is released on every path except a reader that was successfully
-				// created, which keeps using it.
-				if ((coreType != ExecuteKind.ExecuteReader || ret == null) && cachedCommand != null)
-					cachedCommand.Release();
+				// The cursor is handed back on every path except a reader that was successfully
+				// created, which keeps using it; a prepared command keeps its own.
+				if ((coreType != OracleExecuteMode.Reader || ret == null) && cachedCommand != null && cachedCommand != m_cache)
+					session.ReleaseCursor(cachedCommand);
 			}
 
-			return ret;			
+			return ret;
+		}
+
+		private bool HasOutputParameters()
+		{
+			foreach (OracleParameter parameter in m_parameterCollection)
+			{
+				if (parameter.Direction != ParameterDirection.Input)
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// The bind values of a statement's markers, renamed :v0, :v1, ... in the statement. By
+		/// position the n-th marker takes the n-th parameter other than the return value; by name
+		/// it takes the parameter with the marker's name.
+		/// </summary>
+		private OracleInternalParameterCollection BindStatementParameters(OracleSession session, BaseSQL parser, int markerCount)
+		{
+			OracleInternalParameterCollection bindParams = new OracleInternalParameterCollection();
+			bindParams.ArrayBindCount = m_arrayBindCount;
+			bool byName = BindByNameInternal;
+			for (int i = 0; i < markerCount; i++)
+			{
+				OracleParameter parameter;
+				if (byName)
+				{
+					int index = m_parameterCollection.IndexOfInternal(parser.getParameterName(i));
+					if (index < 0)
+						throw OEM.ParameterCountMismatch();
+					parameter = m_parameterCollection[index];
+				}
+				else
+				{
+					parameter = m_parameterCollection.getNthNonReturnValueParameter(i);
+					if (parameter == null)
+						throw OEM.ParameterCountMismatch();
+				}
+				OracleInternalParameter bindParam = new OracleInternalParameter(parameter, session,
+					m_parameterCollection.getParameterOrdinal(parameter), parser.getType(), m_arrayBindCount, CommandTimeout);
+				string holderName = ":v" + i;
+				parser.setParameter(i, holderName);
+				bindParam.ParameterName = holderName;
+				bindParams.Add(bindParam);
+			}
+			return bindParams;
 		}
 
 		/// <summary>
 		/// Executes a query that returns no rows and discards all recoverable errors.
 		/// </summary>
-		private void ExecuteDummyQuery(ConnectionContext session)
+		private void ExecuteDummyQuery(OracleSession session)
 		{
-			CommandExecutor dummyCommand = session.Prepare("SELECT USER FROM DUAL WHERE 0=1", CommandTimeout, CacheMode.NoCache);
 			try
 			{
-				try
-				{
-					dummyCommand.ExecuteQuery("SELECT USER FROM DUAL WHERE 0=1", new ColumnDefinition[]
-					{
-						new ColumnDefinition("USER", 30)
-					});
-					while (dummyCommand.Fetch())
-					{
-					}
-				}
-				catch (Exception e)
-				{
-					if (!ExceptionFactory.IsRecoverable(e))
-						throw;
-					Tracer.handleIgnorableException(e);
-				}
+				session.ExecuteNonQuery("SELECT USER FROM DUAL WHERE 0=1");
 			}
-			finally
+			catch (OracleException e)
 			{
-				dummyCommand.Release();
+				CommonTrace.TraceExceptionWithoutRethrow(e);
 			}
 		}
 
 		/// <summary>
-		/// With ref cursors, the scalar comes from the first column of the first row of the first
-		/// cursor. Each remaining cursor is opened and closed so none is left open on the server.
+		/// The first column of the first row of the query, or of the first ref cursor; the other
+		/// ref cursors are closed unread.
 		/// </summary>
-		private object FirstColFirstRowExecuteScalar(ConnectionContext session, CommandExecutor cachedCc, RefCursorState[] refCursors)
+		private object FirstColFirstRowExecuteScalar(OracleSession session, OracleCursor cachedCc, OracleRefCursorInfo[] refCursors)
 		{
 			object result = null;
-
-			if (refCursors == null)
+			using (OracleDataReader reader = new OracleDataReader(cachedCc, refCursors, Connection, this, CommandBehavior.SingleRow, 0, m_recordsAffected))
 			{
-				RowDescriptor columnInfo = cachedCc.DescribeResults();
-				if (cachedCc.Fetch())
-					result = columnInfo.Columns[0].GetValue();
+				if (reader.FieldCount > 0 && reader.Read())
+					result = reader.GetValue(0);
 			}
-			else
-			{
-				// open and scroll the first result, then close the remaining ones
-				CommandExecutor cachedCc2 = new CommandExecutor(session);
-				cachedCc2.OpenRefCursor(refCursors[0], 0);
-				RowDescriptor columnInfo1 = cachedCc2.DescribeResults();
-				if (cachedCc2.Fetch())
-					result = columnInfo1.Columns[0].GetValue();
-				cachedCc2.Close();
-
-				for (int i = 1; i < refCursors.Length; i++)
-				{
-					cachedCc2.OpenRefCursor(refCursors[i], 0);
-					cachedCc2.Close();
-				}
-			}
-
 			return result;
 		}
 
-		/// <summary>
-		/// Adds ROWID to the last select-list group. A lone "*" is expanded into explicit column
-		/// names first. Returns false when no table is found or ROWID is already listed.
-		/// </summary>
-		private bool AppendRowid(SqlStatement statement)
+		private bool AppendRowid(BaseSQL statement)
 		{
-			string table = statement.GetTableName();
+			string table = statement.getSingleTableFromSpecification();
 
 			if (null == table)
 				return false;
 
-			int cursor = statement.CountArgumentGroups() - 1;
-			ArrayList lexC1 = statement.GetArgumentGroup(cursor);
+			int cursor = statement.getSelectColumnSpecificationCount() - 1;
+			ArrayList lexC1 = statement.getSelectColumnSpecification(cursor);
 
-			if (0 == cursor && statement.ContainsText(lexC1, "*"))
-				statement.SetArgumentText(cursor, DescribeRowid(table) + ", ROWID");
+			if (0 == cursor && statement.selectColumnSpecificationContainsValue(lexC1, "*"))
+				statement.setSelectColumnSpecification(cursor, DescribeRowid(table) + ", ROWID");
 			else
 			{
-				if (statement.ContainsText(lexC1, "ROWID")) // ROWID already selected
+				if (statement.selectColumnSpecificationContainsValue(lexC1, "ROWID")) // ROWID already selected
 					return false;
 
 				int lexCCount = lexC1.Count;
@@ -1527,7 +1266,7 @@ namespace Data.Oracle
 
 				sb.Append(", ");
 				sb.Append("ROWID");
-				statement.SetArgumentText(cursor, sb.ToString());
+				statement.setSelectColumnSpecification(cursor, sb.ToString());
 			}
 
 			return true;
@@ -1535,68 +1274,50 @@ namespace Data.Oracle
 
 		private string DescribeRowid(string tableName)
 		{
-			ConnectionContext session = Session;
+			OracleSession session = Session;
 			StringBuilder colResult = new StringBuilder();
-			
+
 			// The WHERE 0=1 clause returns no rows, so only the column description is fetched.
 			string statement = "SELECT * FROM " + tableName + " WHERE 0=1";
 
-			CommandExecutor cachedC = session.Prepare(statement, CommandTimeout, CacheMode.NoCache);
+			OracleCursor cachedC = session.GetCursor();
+			cachedC.Timeout = CommandTimeout;
 			try
 			{
-				cachedC.ExecuteDescribe(statement);
-				cachedC.DescribeResults();
-				RowDescriptor columnInfos = cachedC.GetColumns();
+				cachedC.Execute(statement);
+				OracleColumnCollection columnInfos = cachedC.GatherColumnInfo();
 
 				bool first = true;
-				foreach (ColumnDescriptor columnInfo in columnInfos.Columns)
+				foreach (OracleColumn columnInfo in columnInfos.Array)
 				{
 					if (!first)
 						colResult.Append(", ");
-					colResult.Append(columnInfo.GetName());
+					colResult.Append(columnInfo.ColumnName);
 					first = false;
 				}
 			}
 			finally
 			{
-				cachedC.Release();
+				session.ReleaseCursor(cachedC);
 			}
 
 			return colResult.ToString();
 		}
 
-		/// <summary>
-		/// A transaction held by the session replaces this command's Transaction. Commands on a
-		/// connection with an active transaction must carry one, and it must belong to the same
-		/// connection. Only one open reader is allowed at a time.
-		/// </summary>
-		private void CheckExecutePreconditions(ConnectionContext session)
+		private void CheckExecutePreconditions(OracleSession session)
 		{
-			if (m_connection.Session.m_sessionState.m_oracleTransaction != null)
-				Transaction = m_connection.Session.m_sessionState.m_oracleTransaction;
-
 			if (m_transaction == null && m_connection.Transaction != null)
-				throw ExceptionFactory.CreateTransactionRequired();
+				throw CEM.CreateTransactionRequired();
 
 			if (m_transaction != null && m_transaction.Connection != null && m_transaction.Connection != m_connection)
-				throw ExceptionFactory.CreateTransactionConnectionMismatch();
+				throw CEM.CreateTransactionConnectionMismatch();
 
 			if (OpenReader != null)
-				throw ExceptionFactory.CreateReaderOpen();
+				throw CEM.CreateReaderOpen();
 
 			if (m_cmdText.Length == 0)
-				throw ExceptionFactory.CreateCommandTextNotInitialized();
-
-			int executeCount = session.GetExecuteCount();
-
-			// The session error state is reset only when no execute is in progress; flag 256
-			// during an active execute means a reader is still active.
-			if (executeCount == 0)
-				session.ResetError();
-			else if (session.GetSqlContext().IsFlagSet(256))
-				throw ExceptionFactory.CreateReaderAlreadyActive();
+				throw CEM.CreateCommandTextNotInitialized();
 		}
-
 		/// <summary>
 		/// Runs the command once per bind row through a private single-row command, copying inputs
 		/// in and outputs back per row. A failing row does not stop the loop; its status is
@@ -1648,7 +1369,6 @@ namespace Data.Oracle
 						tmpParam.IsNullable = param.IsNullable;
 						tmpParam.Precision = param.Precision;
 						tmpParam.Scale = param.Scale;
-						tmpParam.Offset = param.Offset;
 						
 						switch (dir)
 						{
@@ -1657,7 +1377,7 @@ namespace Data.Oracle
 							// Output and ReturnValue parameters get a fresh buffer of
 							// ArrayBindCount rows so SetValueAt and SetNullAt can store each row's
 							// result.
-							param.InitParameterBuffer(m_arrayBindCount, param.IsNullAt(-1));
+							param.AllocateArrayBindArrays(m_arrayBindCount);
 							param.ArrayBindStatus = new OracleParameterStatus[m_arrayBindCount];
 							break;
 						default:
@@ -1670,9 +1390,9 @@ namespace Data.Oracle
 							// elements; for example, ArrayBindCount 5 with a 3-element array is
 							// rejected before any row runs.
 							if (a == null || a.Length < m_arrayBindCount)
-								throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("OracleParameter.Value");
+								throw CEM.CreateArgumentOutOfRangeWithMessage("OracleParameter.Value");
 							if (param.ArrayBindStatus != null && param.ArrayBindStatus.Length < m_arrayBindCount)
-								throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("OracleParameter.ArrayBindStatus");
+								throw CEM.CreateArgumentOutOfRangeWithMessage("OracleParameter.ArrayBindStatus");
 							break;
 						}
 					}
@@ -1692,7 +1412,7 @@ namespace Data.Oracle
 
 							if (param.Direction == ParameterDirection.Input || param.Direction == ParameterDirection.InputOutput)
 							{
-								if (param.IsNullAt(rowIndex))
+								if (param.IsNull(rowIndex))
 									tmpParam.Value = DBNull.Value;
 								else
 									tmpParam.Value = param.GetValueAt(rowIndex);
@@ -1723,9 +1443,9 @@ namespace Data.Oracle
 									param = m_parameterCollection[i];
 
 									if (tmpParam.Value == DBNull.Value)
-										param.SetNullAt(rowIndex);
+										param.SetNull(rowIndex);
 									else
-										param.SetValueAt(tmpParam.Value, rowIndex);
+										param.StoreValue(tmpParam.Value, rowIndex);
 								}
 							}
 						}

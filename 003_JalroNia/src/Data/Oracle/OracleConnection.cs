@@ -5,7 +5,7 @@ using System.Transactions;
 using System.Reflection;
 using MiviTra.Common;
 
-namespace Data.Oracle 
+namespace JalroNia.Oracle 
 {
     /// <summary>
     /// Represents a connection to an Oracle database.
@@ -23,18 +23,17 @@ namespace Data.Oracle
 
 		static OracleConnection()
 		{
-			Tracer.InitializeTrace("OracleTrace.txt");
-			SecurityInterop.AssemblyName = "JalroNia.OracleHelper";
-			SecurityInterop.PublicKeyToken = "bd608b1da7215e7a";
+			global::Database.Common.SecurityServiceLoader.AssemblyName = "JalroNia.OracleHelper";
+			global::Database.Common.SecurityServiceLoader.PublicKeyToken = "bd608b1da7215e7a";
 		}
 
 		private int
 			closeCount;			// # times closed
 
-		private readonly OracleProviderFactory
+		private readonly OracleSessionFactory
 			_factory;
 
-		private ConnectionContext
+		private OracleSession
 			_connection;
 
 		internal readonly int 
@@ -43,7 +42,7 @@ namespace Data.Oracle
 		private static int 
 			instanceCounter;			// stamp to uniquify ID of connection
 
-		private OracleConnectionSettings
+		private OracleConnectionOptions
 			_stringConnection;
 
 		private bool
@@ -55,7 +54,7 @@ namespace Data.Oracle
 		private bool
 			statisticsEnabled;
 
-		private PacketStatistics
+		private OracleStatistics
 			_statistics;
 
 		private string
@@ -67,8 +66,6 @@ namespace Data.Oracle
 		private int
 			currentUserAffinityTimeout;
 
-		private QualifiedObjectName
-			_currentUserSharedOpaqueInfo = new QualifiedObjectName();
 
 		/// <summary>
 		/// Initializes a new instance of the OracleConnection class.
@@ -91,7 +88,7 @@ namespace Data.Oracle
 			// once. The first instance gets 1.
 			this.instanceId = System.Threading.Interlocked.Increment(ref instanceCounter);
 
-			_factory = OracleProviderFactory.Instance;
+			_factory = OracleSessionFactory.SingletonInstance;
 
 			// Finalization is suppressed as soon as the object is built, so a connection that is
 			// never closed or disposed stays checked out of its pool and is not returned by the
@@ -132,7 +129,7 @@ namespace Data.Oracle
 		{
 			this._stringConnection = source._stringConnection;
 
-			_factory = OracleProviderFactory.Instance;
+			_factory = OracleSessionFactory.SingletonInstance;
 		}
 		
 
@@ -163,24 +160,24 @@ namespace Data.Oracle
 				// string unless Persist Security Info is set. The flag is handed to
 				// GetConnectionString, so callers may get a different string after Open than
 				// before it.
-				if (wasOpened && !_stringConnection.GetPersistSecurityInfo())
+				if (wasOpened && !_stringConnection.PersistSecurityInfo)
 					deep = true;
 
-				return _stringConnection.GetConnectionString(deep);
+				return _stringConnection.UsersConnectionString(deep);
 			}
 			set 
 			{
 				// Settings may only change while closed. A non-null _connection is the single
 				// marker of the open state throughout this class.
 				if (_connection != null)
-					throw ExceptionFactory.CreateConnectionStateError("ConnectionString", ConnectionState.Open);
+					throw CEM.CreateOpenConnectionPropertySet("ConnectionString", ConnectionState.Open);
 
 				// A null or empty string clears the settings, and Open then throws because no
 				// connection string was set.
-				if (ExceptionFactory.IsNullOrEmpty(value))
+				if (CEM.IsNullOrEmptyString(value))
 					_stringConnection = null;
 				else
-					_stringConnection = (OracleConnectionSettings)_factory.GetPoolOptions(value);
+					_stringConnection = (OracleConnectionOptions)_factory.GetConnectionOptions(value);
 
 				// Assigning a new string clears the opened flag, so the getter and CurrentPassword
 				// go back to showing the settings as assigned until the next Open.
@@ -202,7 +199,7 @@ namespace Data.Oracle
 				// Without settings, 15 is reported, the DbConnection default in seconds.
 				if (ConnectionOptions == null)
 					return 15;
-				return ConnectionOptions.GetConnectionTimeout();
+				return ConnectionOptions.ConnectionTimeout;
 			}
 		}
 
@@ -230,7 +227,7 @@ namespace Data.Oracle
 		{
 			get 
 			{
-				return this.Session.GetDataSource();
+				return this.Session.ServerVersion;
 			}
 		}
 
@@ -264,14 +261,14 @@ namespace Data.Oracle
 			get 
 			{
 				if (_connection != null)
-					return _connection.GetPort();
+					return _connection.Port;
 
 				// Without settings, the standard Oracle listener port 1521 is reported. While
 				// open, the session's own port wins over the parsed settings.
 				if (ConnectionOptions == null)
 					return 1521;
 
-				return ConnectionOptions.GetTnsResult().GetAddress().GetPort();
+				return ConnectionOptions.TempConnectDescriptor.Address.Port;
 			}
 		}
 
@@ -286,12 +283,12 @@ namespace Data.Oracle
 			get 
 			{
 				if (_connection != null)
-					return _connection.GetHost();
+					return _connection.Host;
 
 				if (ConnectionOptions == null)
 					return "localhost";
 
-				return ConnectionOptions.GetTnsResult().GetAddress().GetHost();
+				return ConnectionOptions.TempConnectDescriptor.Address.Host;
 			}
 		}
 
@@ -306,12 +303,12 @@ namespace Data.Oracle
 			get 
 			{
 				if (_connection != null)
-					return _connection.GetSid();
+					return _connection.SID;
 
 				if (ConnectionOptions == null)
 					return string.Empty;
 
-				return ConnectionOptions.GetTnsResult().GetConnectData().GetSid();
+				return ConnectionOptions.TempConnectDescriptor.ConnectData.SID;
 			}
 		}
 
@@ -326,12 +323,12 @@ namespace Data.Oracle
 			get 
 			{
 				if (_connection != null)
-					return _connection.GetServiceName();
+					return _connection.ServiceName;
 
 				if (ConnectionOptions == null)
 					return string.Empty;
 
-				return ConnectionOptions.GetTnsResult().GetConnectData().GetServiceName();
+				return ConnectionOptions.TempConnectDescriptor.ConnectData.ServiceName;
 			}
 		}
 
@@ -347,10 +344,10 @@ namespace Data.Oracle
 			{
 				// An empty tnsnames path in the settings counts as not set and falls back to the
 				// default file lookup.
-				if (ConnectionOptions == null || ConnectionOptions.GetTnsNamesFile().Length == 0)
-					return TNS.TnsNamesReader.GetDefaultTnsNamesFile();
+				if (ConnectionOptions == null || ConnectionOptions.TNSNamesFile.Length == 0)
+					return TNS.TnsFile.GetTNSNamesPathFromRegistry();
 
-				return ConnectionOptions.GetTnsNamesFile();
+				return ConnectionOptions.TNSNamesFile;
 			}
 		}
 
@@ -370,7 +367,7 @@ namespace Data.Oracle
 			{
 				string dataSource = string.Empty;
 				if (ConnectionOptions != null)
-					dataSource = ConnectionOptions.GetDataSourceName();
+					dataSource = ConnectionOptions.DataSource;
 				return dataSource;
 			}
 		}
@@ -389,7 +386,7 @@ namespace Data.Oracle
 				int fetchArraySize = 64000;
 
 				if (ConnectionOptions != null)
-					fetchArraySize = ConnectionOptions.GetFetchArraySize();
+					fetchArraySize = ConnectionOptions.FetchArraySize;
 
 				return fetchArraySize;
 			}
@@ -408,7 +405,7 @@ namespace Data.Oracle
 				if (_connection == null)
 					return string.Empty;
 
-				return _connection.GetDatabaseCharacterSetName();
+				return _connection.DatabaseCharacterSetName;
 			}
 		}
 
@@ -424,7 +421,7 @@ namespace Data.Oracle
 				if (_connection == null)
 					return string.Empty;
 
-				return _connection.GetNationalCharacterSetName();
+				return _connection.NationalCharacterSetName;
 			}
 		}
 
@@ -440,7 +437,7 @@ namespace Data.Oracle
 				bool cacheCursors = true;
 
 				if (ConnectionOptions != null)
-					cacheCursors = ConnectionOptions.IsCursorDescriptionCacheEnabled();
+					cacheCursors = ConnectionOptions.CursorDescriptionCache;
 
 				return cacheCursors;
 			}
@@ -464,12 +461,9 @@ namespace Data.Oracle
 			set
 			{
 				if (_connection != null)
-					throw ExceptionFactory.CreateConnectionStateError("CurrentUser", ConnectionState.Open);
+					throw CEM.CreateOpenConnectionPropertySet("CurrentUser", ConnectionState.Open);
 
 				currentUser = value;
-				// The user and password are mirrored into the shared object passed to the factory
-				// on Open, so they must be set before Open and cannot change while open.
-				_currentUserSharedOpaqueInfo.ObjectName = value;
 			}
 		}
 
@@ -495,10 +489,9 @@ namespace Data.Oracle
 			set
 			{
 				if (_connection != null)
-					throw ExceptionFactory.CreateConnectionStateError("CurrentPassword", ConnectionState.Open);
+					throw CEM.CreateOpenConnectionPropertySet("CurrentPassword", ConnectionState.Open);
 
 				currentPassword = value;
-				_currentUserSharedOpaqueInfo.ObjectType = value;
 			}
 		}
 
@@ -530,9 +523,8 @@ namespace Data.Oracle
 			set
 			{
 				// Zero is allowed. Negative values throw, and the stored value is unchanged.
-				if (value < 0) throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("CurrentUserAffinityTimeout");
+				if (value < 0) throw CEM.CreateArgumentOutOfRangeWithMessage("CurrentUserAffinityTimeout");
 				currentUserAffinityTimeout = value;
-				_currentUserSharedOpaqueInfo.CurrentUserAffinityTimeout = value;
 			}
 		}
 
@@ -605,50 +597,31 @@ namespace Data.Oracle
 		public override void Open()
 		{
             int logIndent7 = 0;
-            if (Tracer.TraceLevel != 0) {
-                Tracer.LogSettings(_stringConnection);
-                if (Tracer.TraceLevel > 0) {
-                    logIndent7 = Tracer.LogBegin("Connection::Open", this);
-                    Tracer.IncLogIndent(this);
+            if (CommonTrace.EnableTrace != 0) {
+                CommonTrace.checkTracing(_stringConnection);
+                if (CommonTrace.EnableTrace > 0) {
+                    logIndent7 = CommonTrace.writeEnter("Connection::Open", this);
                 }
             }
 			try
 			{
 				if (_stringConnection == null)
-					throw ExceptionFactory.CreateConnectionStringNotInitialized();
+					throw CEM.CreateConnectionStringNotInitialized();
 				if (_connection != null)
-					throw ExceptionFactory.CreateConnectionAlreadyOpen();
+					throw CEM.CreateConnectionAlreadyOpen();
 
-				// The license check runs only when no license is verified yet, the settings give
-				// no license path, and no license info is already loaded.
-				if (!MiviTra.License.LicenseManager.IsLicenseValidated() && _stringConnection.GetLicensePath().Equals(string.Empty) &&
-                    MiviTra.License.LicenseManager.GetLicenseInfo() == null)
-				{
-					try
-					{
-						MiviTra.License.LicenseManager.VerifyLicense(Assembly.GetCallingAssembly());
-					}
-					catch (Exception e)
-					{
-						// A recoverable failure of the license check is swallowed here, and Open
-						// goes on to the factory. Any other exception is rethrown.
-						if (!ExceptionFactory.IsRecoverable(e))
-							throw;
-					}
-				}
-				// The factory hands back a pooled or new session tied to this owner. State changes
-				// only after this call succeeds, so a throw leaves the object closed with
-				// wasOpened unchanged.
-				_connection = (ConnectionContext)_factory.GetConnectionForOwner(this, _stringConnection, skipLicenseCheck, 
-					_currentUserSharedOpaqueInfo);
+				// The factory checks the licence (unless this connection skips it), then hands back
+				// a pooled or new session tied to this owner. State changes only after this call
+				// succeeds, so a throw leaves the object closed with wasOpened unchanged.
+				_connection = (OracleSession)_factory.GetSession(this, _stringConnection, skipLicenseCheck);
 				wasOpened = true;
 				// The StateChange event is raised only after _connection and wasOpened are set, so
 				// handlers already see the open state.
-				OnStateChange(PooledConnection.ClosedToOpenArgs);
+				OnStateChange(CommonSession.StateChangeOpen);
 			}
 			finally
 			{
-                if (Tracer.TraceLevel > 0) Tracer.LogEnd("Connection::Open", this, null, logIndent7);
+                if (CommonTrace.EnableTrace > 0) CommonTrace.writeExit("Connection::Open", this, null, logIndent7);
 			}
 		}
 
@@ -678,64 +651,25 @@ namespace Data.Oracle
 		public void OpenWithNewPassword(string newPassword)
 		{
             int logIndent7 = 0;
-            if (Tracer.TraceLevel != 0) {
-                Tracer.LogSettings(_stringConnection);
-                if (Tracer.TraceLevel > 0) {
-                    logIndent7 = Tracer.LogBegin("Connection::OpenWithNewPassword", this);
-                    Tracer.IncLogIndent(this);
+            if (CommonTrace.EnableTrace != 0) {
+                CommonTrace.checkTracing(_stringConnection);
+                if (CommonTrace.EnableTrace > 0) {
+                    logIndent7 = CommonTrace.writeEnter("Connection::OpenWithNewPassword", this);
                 }
             }
 			try
 			{
 				if (_stringConnection == null)
-					throw ExceptionFactory.CreateConnectionStringNotInitialized();
+					throw CEM.CreateConnectionStringNotInitialized();
 				if (_connection != null)
-					throw ExceptionFactory.CreateConnectionAlreadyOpen();
+					throw CEM.CreateConnectionAlreadyOpen();
 
-				if (!MiviTra.License.LicenseManager.IsLicenseValidated() && _stringConnection.GetLicensePath().Equals(string.Empty) &&
-                    MiviTra.License.LicenseManager.GetLicenseInfo() == null)
-				{
-					try
-					{
-						MiviTra.License.LicenseManager.VerifyLicense(Assembly.GetCallingAssembly());
-					}
-					catch (Exception e)
-					{
-						if (!ExceptionFactory.IsRecoverable(e))
-							throw;
-					}
-				}
-				// A password change is refused before any network work unless the settings use
-				// user ID and password authentication.
-				if (_stringConnection.GetAuthenticationMethod() != OracleAuthenticationMethod.UserIDPassword)
-					throw OracleExceptionFactory.CannotChangePwdWithAuthenticationMethod();
-
-				// A password change is allowed only when the settings name wire protocol version
-				// 8. Any other value is rejected here.
-				if (_stringConnection.GetWireProtocolVersion() != 8)
-					throw OracleExceptionFactory.CannotChangePwdWithWireProtocolVersion();
-
-				// Rebuild the settings from a fresh parse of the current string rather than
-				// editing the shared parsed object, which the factory may have cached and handed
-				// to other connections. The new password then goes only into this connection's
-				// private copy.
-				_stringConnection = new OracleConnectionSettings(_stringConnection.GetConnectionString(false));
-				// The new password travels through the session tag slot of the settings. It is
-				// held nowhere else, so each password change needs its own call to this method.
-				_stringConnection.SetSessionTag(newPassword);
-				// Pooling is turned off on the private copy, so the session opened with the new
-				// password never goes into a pool and is never handed back to a later Open that
-				// expects the old settings.
-				_stringConnection.SetPooling(false);	// Will never use CP
-
-				_connection = (ConnectionContext)_factory.GetConnectionForOwner(this, _stringConnection, skipLicenseCheck, 
-					_currentUserSharedOpaqueInfo);
-				wasOpened = true;
-				OnStateChange(PooledConnection.ClosedToOpenArgs);
+				// The session layer has no logon message that changes the password.
+				throw CEM.CreateNotSupported();
 			}
 			finally
 			{
-                if (Tracer.TraceLevel > 0) Tracer.LogEnd("Connection::OpenWithNewPassword", this, null, logIndent7);
+                if (CommonTrace.EnableTrace > 0) CommonTrace.writeExit("Connection::OpenWithNewPassword", this, null, logIndent7);
 			}
 		}
 
@@ -749,8 +683,8 @@ namespace Data.Oracle
 		public override void Close()
 		{
             int logIndent7 = 0;
-            if (Tracer.TraceLevel > 0)
-				logIndent7 = Tracer.LogBegin("Connection::Close", this);
+            if (CommonTrace.EnableTrace > 0)
+				logIndent7 = CommonTrace.writeEnter("Connection::Close", this);
 			try
 			{
                 // Close on a closed connection does nothing: it raises no event and does not bump
@@ -759,19 +693,19 @@ namespace Data.Oracle
                 {
                     // The session goes back to the factory before the field is cleared. If
                     // ReturnConnection throws, the object still counts as open.
-                    _factory.ReturnConnection(_connection);
+                    _factory.ReleaseSession(_connection);
 					_connection = null;
 
                     // closeCount is only ever increased. Other code can compare it before and
                     // after a call to tell whether the connection was closed in between.
                     System.Threading.Interlocked.Increment(ref closeCount);
-                    OnStateChange(PooledConnection.OpenToClosedArgs);
+                    OnStateChange(CommonSession.StateChangeClosed);
                 }
 			}
 			finally
 			{
-                if (Tracer.TraceLevel > 0)
-					Tracer.LogEnd("Connection::Close", this, null, logIndent7);
+                if (CommonTrace.EnableTrace > 0)
+					CommonTrace.writeExit("Connection::Close", this, null, logIndent7);
 			}
 		}
 
@@ -791,8 +725,7 @@ namespace Data.Oracle
 			// connection this flag is ignored.
 			if (behavior == OracleCloseBehavior.DoNotPool && _connection != null)
 			{
-				_connection.SetPendingRemoval(true);
-				_connection.SetRecyclable(true);
+				_connection.IsDoomed = true;
 			}
 
 			Close();
@@ -828,7 +761,7 @@ namespace Data.Oracle
 		///		path='XmlDocs/OracleConnection/ChangeDatabase/*'/>
 		public override void ChangeDatabase(string databaseName)
 		{
-			throw ExceptionFactory.CreateNotSupported();
+			throw CEM.CreateNotSupported();
 		}
 
 
@@ -839,36 +772,36 @@ namespace Data.Oracle
 		public override void EnlistTransaction(Transaction transaction)
 		{
             int logIndent7 = 0;
-            if (Tracer.TraceLevel > 0) logIndent7 = Tracer.LogBegin("Connection::EnlistTransaction", this);
+            if (CommonTrace.EnableTrace > 0) logIndent7 = CommonTrace.writeEnter("Connection::EnlistTransaction", this);
 			try
 			{
 				// Session throws when the connection is closed, so this and the other Session
 				// users need an open connection.
-				ConnectionContext conn = this.Session;
+				OracleSession conn = this.Session;
 				// All work on a session happens under a lock on the session object itself, so the
 				// transaction check and the enlist call form one atomic step.
 				lock (conn) 
 				{
-					if (conn.HasTransaction()) 
+					if (conn.HasEnlistedTransaction) 
 					{
 						// Enlisting again in the same transaction is a no-op. A different
 						// transaction while one is active throws, and nothing is enlisted.
-						if (transaction.Equals(conn.GetTransaction()))
+						if (transaction.Equals(conn.EnlistedTransaction))
 						{
 							return;
 						}
 						else
 						{
-							throw ExceptionFactory.CreateTransactionPresent();
+							throw CEM.CreateTransactionPresent();
 						}
 					}
 
-					conn.Enlist(transaction);
+					conn.EnlistTransaction(transaction);
 				}
 			}
 			finally
 			{
-                if (Tracer.TraceLevel > 0) Tracer.LogEnd("Connection::EnlistTransaction", this, null, logIndent7);
+                if (CommonTrace.EnableTrace > 0) CommonTrace.writeExit("Connection::EnlistTransaction", this, null, logIndent7);
 			}
 		}
 
@@ -894,14 +827,13 @@ namespace Data.Oracle
 		public override DataTable GetSchema(string collectionName, string[] restrictionValues)
 		{
             int logIndent7 = 0;
-            if (Tracer.TraceLevel > 0) {
-				logIndent7 = Tracer.LogBegin("Connection::GetSchema", this, collectionName, restrictionValues);
-                Tracer.IncLogIndent();
+            if (CommonTrace.EnableTrace > 0) {
+				logIndent7 = CommonTrace.writeEnter("Connection::GetSchema", this, collectionName, restrictionValues);
             }
 			DataTable dataTable = null;
 			try
 			{
-				ConnectionContext conn = this.Session;
+				OracleSession conn = this.Session;
 				lock(conn)
 				{
 					dataTable = conn.GetSchema(this, collectionName, restrictionValues);
@@ -909,10 +841,9 @@ namespace Data.Oracle
 			}
 			finally
 			{
-                if (Tracer.TraceLevel > 0) {
-				    Tracer.DecLogIndent();
-				    Tracer.LogEnd("Connection::GetSchema", this, dataTable, logIndent7);
-				    Tracer.Log(dataTable);
+                if (CommonTrace.EnableTrace > 0) {
+				    CommonTrace.writeExit("Connection::GetSchema", this, dataTable, logIndent7);
+				    CommonTrace.writeDataTable(dataTable);
 			    }
 			}
 			return dataTable; 
@@ -922,8 +853,8 @@ namespace Data.Oracle
 		object ICloneable.Clone() 
 		{
             int logIndent7 = 0;
-            if (Tracer.TraceLevel > 0)
-                logIndent7 = Tracer.LogBegin("Connection::Clone", this);
+            if (CommonTrace.EnableTrace > 0)
+                logIndent7 = CommonTrace.writeEnter("Connection::Clone", this);
 			OracleConnection connection = null;
 			try
 			{
@@ -931,8 +862,8 @@ namespace Data.Oracle
 			}
 			finally
 			{
-                if (Tracer.TraceLevel > 0)
-                    Tracer.LogEnd("Connection::Clone", this, connection, logIndent7);
+                if (CommonTrace.EnableTrace > 0)
+                    CommonTrace.writeExit("Connection::Clone", this, connection, logIndent7);
 			}
 			return connection;
 		}
@@ -946,8 +877,8 @@ namespace Data.Oracle
 		protected override DbCommand CreateDbCommand()
 		{
             int logIndent7 = 0;
-            if (Tracer.TraceLevel > 0)
-                logIndent7 = Tracer.LogBegin("Connection::CreateCommand", this);
+            if (CommonTrace.EnableTrace > 0)
+                logIndent7 = CommonTrace.writeEnter("Connection::CreateCommand", this);
 			OracleCommand dbCommand = null;
 			try
 			{
@@ -956,8 +887,8 @@ namespace Data.Oracle
 			}
 			finally
 			{
-                if (Tracer.TraceLevel > 0)
-                    Tracer.LogEnd("Connection::CreateCommand", this, dbCommand, logIndent7);
+                if (CommonTrace.EnableTrace > 0)
+                    CommonTrace.writeExit("Connection::CreateCommand", this, dbCommand, logIndent7);
 			}
 			return dbCommand;
 		}
@@ -971,12 +902,12 @@ namespace Data.Oracle
 		protected override DbTransaction BeginDbTransaction(System.Data.IsolationLevel isolationLevel)
 		{
             int logIndent7 = 0;
-            if (Tracer.TraceLevel > 0)
-                logIndent7 = Tracer.LogBegin("Connection::BeginTransaction", this);
+            if (CommonTrace.EnableTrace > 0)
+                logIndent7 = CommonTrace.writeEnter("Connection::BeginTransaction", this);
 			DbTransaction dbTransaction = null;
 			try
 			{
-				ConnectionContext conn = this.Session;
+				OracleSession conn = this.Session;
 				lock (conn) 
 				{
 					dbTransaction = conn.BeginTransaction(this, isolationLevel);
@@ -984,8 +915,8 @@ namespace Data.Oracle
 			}
 			finally
 			{
-                if (Tracer.TraceLevel > 0)
-                    Tracer.LogEnd("Connection::BeginTransaction", this, dbTransaction, logIndent7);
+                if (CommonTrace.EnableTrace > 0)
+                    CommonTrace.writeExit("Connection::BeginTransaction", this, dbTransaction, logIndent7);
 			}
 			return dbTransaction;
 		}
@@ -1012,7 +943,7 @@ namespace Data.Oracle
 		///		path='XmlDocs/OracleConnection/GetAvailableNetServiceNames/*'/>
 		public static string[] GetAvailableNetServiceNames(string tnsFileName)
 		{
-			return TNS.TnsNamesReader.GetNetServiceNames(tnsFileName);
+			return TNS.TnsFile.CreateNetServiceNameList(tnsFileName);
 		}
 
 
@@ -1054,7 +985,7 @@ namespace Data.Oracle
 						// statistics back on goes on adding to the old totals until
 						// ResetStatistics is called.
 						if (_statistics == null)
-							_statistics = new PacketStatistics();
+							_statistics = new OracleStatistics();
 
                         // While closed, only the flag changes. The counters are not attached to
                         // any later session by this setter.
@@ -1062,7 +993,7 @@ namespace Data.Oracle
                         {
                             lock (_connection)
                             {
-								_connection.SetConnectionSettings(_statistics);
+								_connection.Statistics = _statistics;
 							}
 						}
 					}
@@ -1072,7 +1003,7 @@ namespace Data.Oracle
 						{
 							lock(_connection)
 							{
-								_connection.SetConnectionSettings(null);
+								_connection.Statistics = null;
 							}
 						}
 					}
@@ -1091,7 +1022,7 @@ namespace Data.Oracle
 		public void ResetStatistics()
 		{
 			if (_statistics != null)
-				_statistics.ResetStatistics();
+				_statistics.Reset();
 		}
 
 
@@ -1107,13 +1038,13 @@ namespace Data.Oracle
 			// With no counters yet, a fresh empty object is reported, so callers always get a
 			// dictionary, never null.
 			if (_statistics == null)
-				return (new PacketStatistics()).ToDictionary(this._connection);
+				return (new OracleStatistics()).GetStatistics();
 
-			return _statistics.ToDictionary(this._connection);
+			return _statistics.GetStatistics();
 		}
 
 
-		internal PacketStatistics Statistics
+		internal OracleStatistics Statistics
 		{
 			get
 			{
@@ -1123,7 +1054,7 @@ namespace Data.Oracle
 
 		internal OracleTransaction Transaction
 		{
-			get { return (OracleTransaction)Session.GetCurrentTransaction(); }
+			get { return Session.Transaction; }
 		}
 
 
@@ -1157,7 +1088,7 @@ namespace Data.Oracle
 		/// </summary>
 		public static void ClearAllPools()
 		{
-			OracleProviderFactory.Instance.ClearAllPools();
+			OracleSessionFactory.SingletonInstance.ClearAllPools();
 		}
 
 
@@ -1168,9 +1099,9 @@ namespace Data.Oracle
 		public static void ClearPool(OracleConnection connection)
 		{
 			// Clearing the pool of a connection that has no settings does nothing.
-			OracleConnectionSettings opt = connection.ConnectionOptions;
+			OracleConnectionOptions opt = connection.ConnectionOptions;
 			if (opt != null)
-				OracleProviderFactory.Instance.ClearPool(opt);
+				OracleSessionFactory.SingletonInstance.ClearPool(opt);
 		}
 
 
@@ -1183,7 +1114,7 @@ namespace Data.Oracle
 		}
 
 
-		internal OracleConnectionSettings ConnectionOptions
+		internal OracleConnectionOptions ConnectionOptions
 		{
 			get
 			{
@@ -1192,14 +1123,14 @@ namespace Data.Oracle
 		}
 
 
-		internal ConnectionContext Session
+		internal OracleSession Session
 		{
 			get
 			{
 				// Every internal user of the session gets a bad-connection error here when the
 				// connection is closed, instead of a null reference.
 				if (_connection == null)
-					throw ExceptionFactory.CreateBadConnection();
+					throw CEM.CreateBadConnection();
 
 					return _connection;
 			}
@@ -1212,7 +1143,7 @@ namespace Data.Oracle
 			{
 				lock (_connection)
 				{
-					_connection.ResetSession();
+					_connection.Deactivate();
 				}
 			}
 		}
@@ -1226,22 +1157,22 @@ namespace Data.Oracle
                 {
 				// The session is flagged for removal before being handed back, so the pool drops
 				// it instead of reusing it.
-				_connection.SetPendingRemoval(true);
+				_connection.IsDoomed = true;
 				try
 				{
-					_factory.ReturnConnection(_connection);
+					_factory.ReleaseSession(_connection);
 				}
 				catch (Exception e)
 				{
 					// Errors from returning a broken session are only logged. The object must
 					// still end up closed and the caller's original exception is what matters.
-					Tracer.LogException(e);
+					CommonTrace.TraceExceptionWithoutRethrow(e);
 				}
                 // The cleanup matches Close: the field is cleared, closeCount rises and a closed
                 // event is raised, so the user sees the same state as after Close.
                 _connection = null;
                 System.Threading.Interlocked.Increment(ref closeCount);
-                OnStateChange(PooledConnection.OpenToClosedArgs);
+                OnStateChange(CommonSession.StateChangeClosed);
             }
 		}
 
@@ -1267,14 +1198,14 @@ namespace Data.Oracle
 			set { skipLicenseCheck = value; }
 		}
 
-		internal ParameterModeKind ParameterMode
+		internal CommonParameterMode ParameterMode
 		{
 			get
 			{
 				// Without settings, the default parameter mode is Default2.
 				if (_stringConnection == null)
-					return ParameterModeKind.Default2;
-				return _stringConnection.GetParameterMode();
+					return CommonParameterMode.ANSI;
+				return _stringConnection.ParameterMode;
 			}
 		}
 
@@ -1289,7 +1220,7 @@ namespace Data.Oracle
 			{
 				// Zero means closed. The ID comes from the live session, so it can differ after
 				// every Open.
-				return (_connection != null) ? _connection.connectionId : 0;
+				return (_connection != null) ? _connection.GetHashCode() : 0;
 			}
 		}
 	}

@@ -14,7 +14,7 @@ using System.Transactions;
 
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// Connection options for the Oracle driver. Values are read and checked once per parse, and
@@ -343,21 +343,21 @@ namespace Data.Oracle
 				// in a file.
 				this.dataSourceName = string.Empty;
                 
-				this.tnsEntry = new Data.Oracle.TNS.TnsEntry(text, text2, text4, text3, text5, text8, text7, text9, num2);
+				this.tnsEntry = new JalroNia.Oracle.TNS.TnsEntry(text, text2, text4, text3, text5, text8, text7, text9, num2);
             }
 			else
 			{
 				this.dataSourceName = text6;
                 // The lookup uses the retry count and delay from the base settings, so a names
                 // file that cannot be read may be retried before this throws.
-                this.tnsEntry = Data.Oracle.TNS.TnsNamesReader.Lookup(text6, this.tnsNamesFile, this.GetConnectionRetryCount(), this.GetConnectionRetryDelay());
+                this.tnsEntry = JalroNia.Oracle.TNS.TnsNamesReader.Lookup(text6, this.tnsNamesFile, this.GetConnectionRetryCount(), this.GetConnectionRetryDelay());
 			}
 
 			// Only the first connect descriptor is kept. This assumes the entry yields at least
 			// one, and an empty list would throw on the index.
 			System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
             this.tnsEntry.CollectConnectDescriptors(1, arrayList, this.dataSourceName);
-            this.connectDescriptor = (Data.Oracle.TNS.ConnectDescriptor)arrayList[0];
+            this.connectDescriptor = (JalroNia.Oracle.TNS.ConnectDescriptor)arrayList[0];
 		}
 
         /// <summary>
@@ -665,12 +665,12 @@ namespace Data.Oracle
             return this.kerberos4b16;
         }
 
-        internal Data.Oracle.TNS.TnsEntry GetTnsConnection()
+        internal JalroNia.Oracle.TNS.TnsEntry GetTnsConnection()
         {
             return this.tnsEntry;
         }
 
-        internal Data.Oracle.TNS.ConnectDescriptor GetTnsResult()
+        internal JalroNia.Oracle.TNS.ConnectDescriptor GetTnsResult()
         {
             return this.connectDescriptor;
         }
@@ -809,9 +809,9 @@ namespace Data.Oracle
 
 		private string sessionTag = string.Empty;
 
-        private Data.Oracle.TNS.TnsEntry tnsEntry;
+        private JalroNia.Oracle.TNS.TnsEntry tnsEntry;
 
-        private Data.Oracle.TNS.ConnectDescriptor connectDescriptor;
+        private JalroNia.Oracle.TNS.ConnectDescriptor connectDescriptor;
 
 		/// <summary>
 		/// Canonical option names. RegisterKeyword and the value lookups in ApplyOptionValues must

@@ -2,9 +2,9 @@ using System;
 using System.Data.Common;
 using System.Resources;
 using MiviTra.Common;
-using Data.Oracle.Wire;
+using JalroNia.Oracle.Wire;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// Builds every exception the provider raises for driver, protocol, parameter and login

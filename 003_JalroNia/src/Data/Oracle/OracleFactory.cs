@@ -6,7 +6,7 @@ using System.Data.Common;
 
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     /// <summary>
     /// OracleFactory defines the factory methods to retrieve Oracle data source implementations.
@@ -14,7 +14,7 @@ namespace Data.Oracle
     public sealed class OracleFactory : DbProviderFactory, IServiceProvider 
     {
         /// <summary>
-        /// Provides singleton instance for <see cref="Data.Oracle.OracleFactory"/> objects.
+        /// Provides singleton instance for <see cref="JalroNia.Oracle.OracleFactory"/> objects.
         /// </summary>
         public static readonly OracleFactory Instance;
 
@@ -109,7 +109,7 @@ namespace Data.Oracle
                 // The shared instance is loaded on the first request only and cached after that.
                 // There is no lock around it, so two threads asking at once can each load it.
                 if (serviceProvider_ == null)
-                    serviceProvider_ = SecurityInterop.LoadSharedInstance("JalroNia.Oracle.Entity", "c84cd5c63851e072", "JalroNia.Oracle.Entity.OracleProviderServices");
+                    serviceProvider_ = Database.Common.SecurityServiceLoader.LoadInstance("JalroNia.Oracle.Entity", "c84cd5c63851e072", "JalroNia.Oracle.Entity.OracleProviderServices");
 
                 return serviceProvider_;
             }
@@ -209,7 +209,7 @@ namespace Data.Oracle
                     default:
                         // Any tag other than 0, 1 or 2 means the stream is out of step, so it is
                         // reported as a protocol error.
-                        throw OracleExceptionFactory.Net8ProtocolError();
+                        throw OEM.WireProtocolError();
                 }
             }
             return charIndex - start;
@@ -254,7 +254,7 @@ namespace Data.Oracle
                         ++num;
                         continue;
                     default:                        
-                        throw OracleExceptionFactory.Net8ProtocolError();
+                        throw OEM.WireProtocolError();
                 }
             }
             return num;

@@ -3,7 +3,7 @@ using Database.Common;
 using System.Diagnostics;
 using System.Security.Permissions;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// The driver's single set of performance counters. The constructor is private and Instance is

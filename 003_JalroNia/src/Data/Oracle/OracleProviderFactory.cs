@@ -1,7 +1,7 @@
 using MiviTra.Common;
 using MiviTra.License;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     /// <summary>
     /// The single pool manager for Oracle connections. It is created in the static constructor,

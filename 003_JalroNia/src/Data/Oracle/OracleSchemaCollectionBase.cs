@@ -1,11 +1,11 @@
 using MiviTra.Common;
-using Data.Oracle.Wire;
+using JalroNia.Oracle.Wire;
 using System;
 using System.Data.Common;
 using System.Globalization;
 using System.Text.RegularExpressions;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     /// <summary>
     /// Base for schema queries: shared type mapping and the quoting of restriction arguments into

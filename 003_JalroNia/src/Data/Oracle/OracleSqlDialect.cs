@@ -8,7 +8,7 @@ using MiviTra.Sql.DOM;
 using System.Text;
 using Formula.Parser;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     class OracleSqlDialect : MiviTra.Common.SqlClauseRenderer
     {

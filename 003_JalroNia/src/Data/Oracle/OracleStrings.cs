@@ -1,4 +1,4 @@
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     using System.CodeDom.Compiler;
     using System.ComponentModel;

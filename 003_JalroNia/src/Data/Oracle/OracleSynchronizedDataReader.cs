@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
   /// <summary>
   /// OracleSynchronizedDataReader

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Data;
 using System.IO;
 using MiviTra.Common;
-namespace Data.Oracle {
+namespace JalroNia.Oracle {
     /// <summary>
     /// One map per driver type, built once in the static constructor. Fields are set only in the
     /// constructor, and lookups hand out the shared instances.

@@ -1,4 +1,4 @@
-namespace Data.Oracle;
+namespace JalroNia.Oracle;
 
 /// <summary>
 /// Holds a connection and its XA transaction together. Neither field is checked for null.

@@ -1,8 +1,8 @@
-namespace Data.Oracle;
+namespace JalroNia.Oracle;
 
 using System;
 using MiviTra.Common;
-using Data.Oracle.Wire;
+using JalroNia.Oracle.Wire;
 
 /// <summary>
 /// Runs the XA verbs for one connection over its request channel. Every verb locks the connection,

@@ -1,4 +1,4 @@
-namespace Data.Oracle;
+namespace JalroNia.Oracle;
 
 using MiviTra.Common;
 
@@ -26,7 +26,7 @@ public sealed class OracleXid
     {
         return string.Format ("fmtID:{0},gtrid:0x{1},bqual:0x{2}",
             formatID,
-            SharedHelpers.BytesToHex (gtrid, gtrid.Length),
-            SharedHelpers.BytesToHex (bqual, bqual.Length));
+            MiviTra.Utility.UtilDataConversions.bytesToString (gtrid, gtrid.Length),
+            MiviTra.Utility.UtilDataConversions.bytesToString (bqual, bqual.Length));
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Data.Common;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// Loads functions declared in packages, named as package.function, one row per owner, package,

@@ -1,6 +1,6 @@
 using System.Collections;
 using MiviTra.Common;
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// These counters are plain fields with no locking, so concurrent updates can lose counts.

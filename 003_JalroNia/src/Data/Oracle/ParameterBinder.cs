@@ -3,7 +3,7 @@ using System.Data;
 using System.Globalization;
 using System.Text;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	// (V2.5.0) New - nonpublic command/parameter bind info DataStructure
 	sealed class ParameterBinder

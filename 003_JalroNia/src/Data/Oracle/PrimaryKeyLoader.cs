@@ -1,7 +1,7 @@
 using System.Data.Common;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// Loads unique indexes and flags those backed by a primary key constraint of the same name.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.Data;
 using MiviTra.Common;
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	internal sealed class ProcedureArguments
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Data.Common;
 using MiviTra.Common;
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     /// <summary>
     /// Base for the procedure and package parameter collections. Subclasses supply commandTemplate,

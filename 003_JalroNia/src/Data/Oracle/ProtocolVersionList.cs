@@ -1,6 +1,6 @@
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     /// <summary>
     /// Fixed list of wire protocol versions offered as choices, stored as strings.

@@ -1,7 +1,7 @@
 using System;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     /// <summary>
     /// A named object plus its type, for example TABLE. The name counts as set only when it is not

@@ -1,4 +1,4 @@
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// Status code and row descriptor kept for a ref cursor bound through a ParameterBinder.

@@ -4,7 +4,7 @@ using System.Data;
 using System.Globalization;
 using System.Text;
 using MiviTra.Common;
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     /// <summary>
     /// Builds the anonymous PL/SQL block that calls a routine, along with the matching list of

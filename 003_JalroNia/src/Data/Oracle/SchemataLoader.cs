@@ -1,4 +1,4 @@
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	#region Class SchemataLoader
 	/// <summary>

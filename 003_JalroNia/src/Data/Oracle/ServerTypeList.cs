@@ -1,6 +1,6 @@
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
     /// <summary>
     /// The empty first entry lets the setting be left unset.

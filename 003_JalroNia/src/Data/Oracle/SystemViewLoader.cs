@@ -2,7 +2,7 @@ using System;
 using System.Data.Common;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// Loads views with a SYSTEM or USER type derived from the owner, plus check option,

@@ -2,7 +2,7 @@ using System;
 using System.Data.Common;
 using MiviTra.Common;
 
-namespace Data.Oracle
+namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// Loads one row per view with its check option, updatability and object dates, optionally

@@ -166,7 +166,8 @@ namespace JalroNia.Oracle
 			string format = OracleStrings.ResourceManager.GetString(code);
 			if ( format == null ) {
 				format = OracleStrings.ResourceManager.GetString("TNS_GENERIC");
-				format = string.Format( format, tnsError );
+				if ( format != null )
+					format = string.Format( format, tnsError );
 			}
 			// Unlike client errors, row is 0 here rather than -1.
 			return Native( format, tnsError, 0, 0, innerException );

@@ -316,8 +316,8 @@ namespace JalroNia.Oracle
           // conversion enabled.
           //
           NGOraSession session = m_connection.Session;
-          sqlObject = new BaseSQL(command.CommandText, ODBCProtocolVersion.V3, '"', false, session.GetEscapeTranslator(), session.ParserDialect);
-          if (sqlObject.getType() == StatementType.Procedure) {
+          sqlObject = new BaseSQL(command.CommandText, BaseSQL.PROCESS_PARAMS | BaseSQL.PROCESS_ESCAPES, '"', false, session.GetEscapeTranslator(), session.ParserDialect);
+          if (sqlObject.getType() == BaseSQL.SQL_DML_CALL) {
             //
             // Looks like an embedded procedure call, check whether it is a function
             // and if so create a suitable procedure builder.
@@ -721,7 +721,7 @@ namespace JalroNia.Oracle
       // rejected.
       if (behavior == OracleBatchUpdateBehavior.ArrayBindOnlyInserts) {
         BaseSQL baseSQL = commandInfo.Parser;
-        if ((baseSQL == null) || (baseSQL.getType() != StatementType.Insert))
+        if ((baseSQL == null) || (baseSQL.getType() != BaseSQL.SQL_DML_INSERT_TABLE))
           return false;
       }
 

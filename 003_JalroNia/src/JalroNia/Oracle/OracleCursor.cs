@@ -388,7 +388,7 @@ namespace JalroNia.Oracle
 		{
 			if (parser != null)
 			{
-				if (parser.getType() == SQLTokenType.SELECT || parser.Verb.Equals("with"))
+				if (parser.getType() == BaseSQL.SQL_DML_SELECT || parser.Verb.Equals("with"))
 					return true;
 			}
 			return false;
@@ -398,8 +398,8 @@ namespace JalroNia.Oracle
 		{
 			if (parser != null)
 			{
-				SQLTokenType type = parser.getType();
-				if (type == SQLTokenType.CREATE || type == SQLTokenType.TRUNCATE)
+				int type = parser.getType();
+				if (type == BaseSQL.SQL_DDL_CREATE_TABLE || type == BaseSQL.SQL_DDL_UNKNOWN_CREATE_STMT || parser.Verb.Equals("truncate"))
 					return true;
 			}
 			return false;

@@ -14,41 +14,33 @@ namespace JalroNia.Oracle {
 		
 		// implement the abstract methods
 		internal override int getTranslationNeeded(int escapeType){			
-			int transNeeded = NativeEscape.TRANSLATION_NEEDED;
+			int transNeeded = SQLEscapeTranslationTypes.CX_ESCAPETRANSLATIONTYPE_NONE;
 			
 			switch (escapeType) {
-				case(DDConstants.ESCAPE_LIMIT_N):
-					transNeeded = NativeEscape.QUERY_TRANSLATION;
-					break;
-				
-				case(DDConstants.ESCAPE_DATE):
-				case(DDConstants.ESCAPE_TIME):
-				case(DDConstants.ESCAPE_TIMESTAMP):
-					transNeeded = NativeEscape.CURSOR_USING_CALLABLE_STATEMENT;
+				case(BaseSQLTreeNode.NODE_DATE_ESCAPE):
+				case(BaseSQLTreeNode.NODE_TIME_ESCAPE):
+				case(BaseSQLTreeNode.NODE_TIMESTAMP_ESCAPE):
+					transNeeded = SQLEscapeTranslationTypes.CX_ESCAPETRANSLATIONTYPE_NONE;
 					break;
 
-				case(DDConstants.ESCAPE_CALL):
-					transNeeded = NativeEscape.CURSOR_USING_CALLABLE_STATEMENT;
+				case(BaseSQLTreeNode.NODE_CALL_PROCEDURE_ESCAPE):
+					transNeeded = SQLEscapeTranslationTypes.CX_ESCAPETRANSLATIONTYPE_NONE;
 					break;
 
-				case(DDConstants.ESCAPE_FUNCTION):
+				case(BaseSQLTreeNode.NODE_FUNCTION_ESCAPE):
 					if (Session.ServerMajorVersionNumber == 8) {
-						transNeeded = NativeEscape.CURSOR_USING_CALLABLE_STATEMENT;
+						transNeeded = SQLEscapeTranslationTypes.CX_ESCAPETRANSLATIONTYPE_NONE;
 					} else {
-						transNeeded = NativeEscape.QUERY_TRANSLATION;
+						transNeeded = SQLEscapeTranslationTypes.CX_ESCAPETRANSLATIONTYPE_NONE;
 					}
 					break;
 
-				case(DDConstants.ESCAPE_OUTER_JOIN):
-					transNeeded = NativeEscape.CURSOR_USING_CALLABLE_STATEMENT;
-					break;
-
-				case(DDConstants.ESCAPE_FROM):
-					transNeeded = NativeEscape.CURSOR_USING_CALLABLE_STATEMENT;
+				case(BaseSQLTreeNode.NODE_OUTER_JOIN_ESCAPE):
+					transNeeded = SQLEscapeTranslationTypes.CX_ESCAPETRANSLATIONTYPE_NONE;
 					break;
 
 				default:
-					transNeeded = NativeEscape.CURSOR_USING_CALLABLE_STATEMENT;
+					transNeeded = SQLEscapeTranslationTypes.CX_ESCAPETRANSLATIONTYPE_NONE;
 					break;
 			}
 			
@@ -62,7 +54,7 @@ namespace JalroNia.Oracle {
 		/// </summary>
 		internal override void insertOuterJoinOperator(StringBuilder joinCondition, int outerJoinType) {
 			// do nothing for full outer join
-			if (outerJoinType == DDConstants.JOIN_FULL_OUTER){
+			if (outerJoinType == CommonJoinEscape.NODE_FULL_OUTER_JOIN_OP){
 				return;
 			}
 
@@ -97,7 +89,7 @@ namespace JalroNia.Oracle {
 				// if an equals was read
 				if (token.Value[0]=='='){
 					// if right outer join, insert operator before the equals sign
-					if (outerJoinType == DDConstants.JOIN_RIGHT_OUTER){
+					if (outerJoinType == CommonJoinEscape.NODE_RIGHT_OUTER_JOIN_OP){
 						// At this point the pointer sits just past the equals sign, so
 						// insertionPointer - 1 lands on the sign itself and the marker goes in
 						// front of it.
@@ -111,7 +103,7 @@ namespace JalroNia.Oracle {
 			}
 
 			// if the left outer join, insert operator at the end of insertion
-			if (outerJoinType == DDConstants.JOIN_LEFT_OUTER)
+			if (outerJoinType == CommonJoinEscape.NODE_LEFT_OUTER_JOIN_OP)
 			{
 				// For "a.x = b.y" the result is "a.x = b.y (+)". The marker follows the last
 				// operand read before a closing parenthesis or the end of the text.
@@ -134,17 +126,17 @@ namespace JalroNia.Oracle {
 		internal override String translateTimestampEscape(CommonTimestampEscape timestampEscape) {
 			string timestampExpression;
 			switch (timestampEscape.EscapeType) {
-				case DDConstants.ESCAPE_DATE:
+				case BaseSQLTreeNode.NODE_DATE_ESCAPE:
 					timestampExpression = "to_date('" + timestampEscape.getDate() + "','YYYY-MM-DD')"; 
 					break;
 				
-				case DDConstants.ESCAPE_TIME:
+				case BaseSQLTreeNode.NODE_TIME_ESCAPE:
 					// A time literal has no date part, so the current server date is prefixed
 					// before conversion. "10:30:00" becomes today's date at 10:30:00.
 					timestampExpression = "to_date(to_char(sysdate,'YYYY-MM-DD') || ' ' || '"+timestampEscape.getTime()+ "','YYYY-MM-DD HH24:MI:SS')"; 
 					break;
 				
-				case DDConstants.ESCAPE_TIMESTAMP:
+				case BaseSQLTreeNode.NODE_TIMESTAMP_ESCAPE:
 				default: {
 					String secondsFraction = timestampEscape.getSecondsFraction();
 					if (secondsFraction != null && secondsFraction.Length > 0) {
@@ -181,28 +173,28 @@ namespace JalroNia.Oracle {
 
 			switch (esc.FunctionType) {
 				// {fn CHAR(arg0)} ==> chr(arg0)
-				case (DDConstants.FUNCTION_CHAR) :
+				case (CommonFunctionEscape.CHAR) :
 					sqlFunction = "chr(" + esc.getAllParameters() + ")";
 					break;
 
 				// {fn CEILING(arg0)} ==> ceil(arg0)
-				case (DDConstants.FUNCTION_CEILING) :
+				case (CommonFunctionEscape.CEILING) :
 					sqlFunction = "ceil(" + esc.getAllParameters() + ")";
 					break;
 
 				// {fn CONCAT(arg0,arg1)} ==> arg0 || arg1
-				case (DDConstants.FUNCTION_CONCAT) :
+				case (CommonFunctionEscape.CONCAT) :
 					// Only the first two parameters are used, so any extra arguments are dropped.
 					sqlFunction = esc.getParameter(1) + " || " + esc.getParameter(2);
 					break;
 
 				// {fn COT(arg0)} ==> 1/tan(arg0)
-				case (DDConstants.FUNCTION_COT):         
+				case (CommonFunctionEscape.COT):         
 					sqlFunction = "(1/tan(" + esc.getAllParameters() + "))";
 					break;
 
 				// {fn INSERT(arg0,arg1,arg2,arg3)} ==> substr(arg0,1,(arg1)-1) || arg3 || substr(arg0, (arg1)+(arg2))
-				case (DDConstants.FUNCTION_INSERT) :
+				case (CommonFunctionEscape.INSERT) :
 					// For INSERT('abcdef',2,3,'X') this produces substr('abcdef',1,1) || 'X' ||
 					// substr('abcdef',5), which is "aXef". The parameters are wrapped in
 					// parentheses so that expressions keep their precedence in the arithmetic.
@@ -211,23 +203,23 @@ namespace JalroNia.Oracle {
 					break;
 
 				//{fn LCASE(cadr)} ==> lower(cadr)
-				case (DDConstants.FUNCTION_LCASE) :
+				case (CommonFunctionEscape.LCASE) :
 					sqlFunction = "lower(" + esc.getAllParameters() + ")";
 					break;
 
 				// {fn LEFT(arg0,arg1)} ==> substr(arg0,1,arg1)
-				case (DDConstants.FUNCTION_LEFT) :
+				case (CommonFunctionEscape.LEFT) :
 					sqlFunction = "substr(" + esc.getParameter(1) + ",1," + esc.getParameter(2) + ")";
 					break;
 				
 				// {fin LENGTH(arg0)}
-				case (DDConstants.FUNCTION_LENGTH) : 
+				case (CommonFunctionEscape.LENGTH) : 
 					// Trailing blanks are trimmed before counting, so 'ab  ' has length 2.
 					sqlFunction = "length(rtrim(" + esc.getAllParameters() + "))";
 					break;
 
 				// {fn LOCATE(arg1,arg0[,arg2])}
-				case (DDConstants.FUNCTION_LOCATE):
+				case (CommonFunctionEscape.LOCATE):
 					String startPos;
 					// The start position defaults to 1 when there are fewer than three parameters.
 					// Note that the escape's first and second arguments are swapped in the instr
@@ -242,75 +234,75 @@ namespace JalroNia.Oracle {
 					break;
 				
 				// {fn LOG(arg0)} ==> ln(arg0)
-				case (DDConstants.FUNCTION_LOG):
+				case (CommonFunctionEscape.LOG):
 					sqlFunction = "ln(" + esc.getAllParameters() + ")";
 					break;
 
 				// {fn LOG10(arg0)} ==> log(10,arg0)
-				case (DDConstants.FUNCTION_LOG10):
+				case (CommonFunctionEscape.LOG10):
 					sqlFunction = "log(10," + esc.getAllParameters() + ")";
 					break;
 
 				// {fn PI()} ==> literal value
-				case (DDConstants.FUNCTION_PI):
+				case (CommonFunctionEscape.PI):
 					sqlFunction = "3.14159265358979";
 					break;
 
 				// {fn REPEAT(arg0, arg1)} ==> rpad(arg0, (arg1*length(rtrim(arg0))), arg0)
-				case DDConstants.FUNCTION_REPEAT:
+				case CommonFunctionEscape.REPEAT:
 					// The pad length is the count times the trimmed length of arg0. REPEAT('ab',3)
 					// pads to 6 characters and gives 'ababab'.
 					sqlFunction = "rpad("+ esc.getParameter(1) + ",(" + esc.getParameter(2) + "*length(rtrim(" + esc.getParameter(1) + "))),"+ esc.getParameter(1) + ")";
 					break;
 
 				// {fn REPLACE(arg0,arg1,arg2)}
-				case (DDConstants.FUNCTION_REPLACE) :
+				case (CommonFunctionEscape.REPLACE) :
 					sqlFunction = "replace(" + esc.getAllParameters() + ")";
 					break;
 
 				//{fin RIGHT(arg0,arg1)}
-				case (DDConstants.FUNCTION_RIGHT) :
+				case (CommonFunctionEscape.RIGHT) :
 					// A negative start position counts from the end of the string, so
 					// RIGHT('abcdef',2) gives 'ef'.
 					sqlFunction = "substr(" + esc.getParameter(1) + ", -(" + esc.getParameter(2) + "))";
 					break;
 
 				// {fn SPACE(arg0)}
-				case (DDConstants.FUNCTION_SPACE) :
+				case (CommonFunctionEscape.SPACE) :
 					sqlFunction = "rpad(' '," + esc.getAllParameters()  + ")";
 					break;
 
 				// {fn SUBSTRING(arg0,arg1)}
-				case (DDConstants.FUNCTION_SUBSTRING) :
+				case (CommonFunctionEscape.SUBSTRING) :
 					sqlFunction = "substr(" + esc.getAllParameters() + ")"; 
 					break;
 
 				// {fn TRUNCATE(arg0,arg1)} trunc(arg0, arg1)
-				case (DDConstants.FUNCTION_TRUNCATE) :
+				case (CommonFunctionEscape.TRUNCATE) :
 					sqlFunction = "trunc(" + esc.getAllParameters() + ")";
 					break;
 
 				// {fn UCASE(arg0)} ==> upper(arg0)
-				case (DDConstants.FUNCTION_UCASE) :
+				case (CommonFunctionEscape.UCASE) :
 					sqlFunction = "upper(" + esc.getAllParameters() + ")";		
 					break;
 
 				// same syntax as native
-				case (DDConstants.FUNCTION_ABS) :
-				case (DDConstants.FUNCTION_ASCII) :
-				case (DDConstants.FUNCTION_COS) :
-				case (DDConstants.FUNCTION_EXP) :
-				case (DDConstants.FUNCTION_FLOOR) :
-				case (DDConstants.FUNCTION_LTRIM) :
-				case (DDConstants.FUNCTION_MOD) :
-				case (DDConstants.FUNCTION_POWER) :
-				case (DDConstants.FUNCTION_ROUND) :
-				case (DDConstants.FUNCTION_RTRIM) :
-				case (DDConstants.FUNCTION_SIGN) :
-				case (DDConstants.FUNCTION_SIN) :
-				case (DDConstants.FUNCTION_SOUNDEX) :
-				case (DDConstants.FUNCTION_SQRT) :
-				case (DDConstants.FUNCTION_TAN) :
+				case (CommonFunctionEscape.ABS) :
+				case (CommonFunctionEscape.ASCII) :
+				case (CommonFunctionEscape.COS) :
+				case (CommonFunctionEscape.EXP) :
+				case (CommonFunctionEscape.FLOOR) :
+				case (CommonFunctionEscape.LTRIM) :
+				case (CommonFunctionEscape.MOD) :
+				case (CommonFunctionEscape.POWER) :
+				case (CommonFunctionEscape.ROUND) :
+				case (CommonFunctionEscape.RTRIM) :
+				case (CommonFunctionEscape.SIGN) :
+				case (CommonFunctionEscape.SIN) :
+				case (CommonFunctionEscape.SOUNDEX) :
+				case (CommonFunctionEscape.SQRT) :
+				case (CommonFunctionEscape.TAN) :
 					// These names already match native functions, so only the letter case of the
 					// escape's type text changes.
 					sqlFunction = esc.FunctionTypeText.ToLower() + "(" + esc.getAllParameters() + ")"; 
@@ -320,93 +312,93 @@ namespace JalroNia.Oracle {
 				// Trap cases needing different Oracle syntax
 
 				// {fn DAYOFMONTH(arg0)} ==> to_number(to_char(arg0,'DD'))
-				case (DDConstants.FUNCTION_DAYOFMONTH) :
+				case (CommonFunctionEscape.DAYOFMONTH) :
 					sqlFunction = "to_number(to_char(" + esc.getAllParameters() + ",'DD'))"; 
 					break;
 
 				// {fn DAYNAME(arg0)} ==> to_char(arg0,'fmDay'), 'fm' stands for 'fill mode'. 
 				// This flag suppresses any padding that this format specifies, and effectively
 				// strips spaces.
-				case (DDConstants.FUNCTION_DAYNAME) :
+				case (CommonFunctionEscape.DAYNAME) :
 					sqlFunction = "to_char(" + esc.getAllParameters() + ",'fmDay')"; 
 					break;
 
 				// {fn DAYOFWEEK(arg0)} ==> to_number(to_char(arg0,'D'))
-				case (DDConstants.FUNCTION_DAYOFWEEK) :
+				case (CommonFunctionEscape.DAYOFWEEK) :
 					sqlFunction = "to_number(to_char(" + esc.getAllParameters() + ",'D'))"; 
 					break;
 
 				// {fn DAYOFYEAR(arg0)} ==> to_number(to_char(arg0,'DDD'))
-				case (DDConstants.FUNCTION_DAYOFYEAR) :
+				case (CommonFunctionEscape.DAYOFYEAR) :
 					sqlFunction = "to_number(to_char(" + esc.getAllParameters() + ",'DDD'))"; 
 					break;
 
 				// {fn MONTHNAME(arg0)} ==> to_char(arg0,'fmMonth')
-				case (DDConstants.FUNCTION_MONTHNAME):
+				case (CommonFunctionEscape.MONTHNAME):
 					sqlFunction = "to_char(" + esc.getAllParameters() + ",'fmMonth')"; 
 					break;
 
 				// {fn HOUR (arg0)} ==> to_number(to_char(arg0,'HH24'))
-				case (DDConstants.FUNCTION_HOUR) :
+				case (CommonFunctionEscape.HOUR) :
 					sqlFunction = "to_number(to_char(" + esc.getAllParameters() + ",'HH24'))"; 
 					break;
 
 				// {fn MINUTE (arg0)} ==> to_number(to_char(arg0,'MI'))
-				case (DDConstants.FUNCTION_MINUTE) :
+				case (CommonFunctionEscape.MINUTE) :
 					sqlFunction = "to_number(to_char(" + esc.getAllParameters() + ",'MI'))"; 
 					break;
 
 				// {fn MONTH (arg0)} ==> to_number(to_char(arg0,'MM'))
-				case (DDConstants.FUNCTION_MONTH) :
+				case (CommonFunctionEscape.MONTH) :
 					sqlFunction = "to_number(to_char(" + esc.getAllParameters() + ",'MM'))"; 
 					break;
 
 				// {fn QUARTER (arg0)} ==> to_number(to_char(arg0,'Q'))
-				case (DDConstants.FUNCTION_QUARTER) :
+				case (CommonFunctionEscape.QUARTER) :
 					sqlFunction = "to_number(to_char(" + esc.getAllParameters() + ",'Q'))"; 
 					break;
 
 				// {fn SECOND (arg0)} ==> to_number(to_char(arg0,'SS'))
-				case (DDConstants.FUNCTION_SECOND) :
+				case (CommonFunctionEscape.SECOND) :
 					sqlFunction = "to_number(to_char(" + esc.getAllParameters() + ",'SS'))"; 
 					break;
 
 				// {fn WEEK (arg0)} ==> to_number(to_char(arg0,'WW'))
-				case (DDConstants.FUNCTION_WEEK) :
+				case (CommonFunctionEscape.WEEK) :
 					sqlFunction = "to_number(to_char(" + esc.getAllParameters() + ",'WW'))"; 
 					break;
 
 				// {fn YEAR (arg0)} ==> to_number(to_char(arg0,'SYYYY'))
-				case (DDConstants.FUNCTION_YEAR) :
+				case (CommonFunctionEscape.YEAR) :
 					// The SYYYY mask keeps the sign, so years before the common era convert to
 					// negative numbers.
 					sqlFunction = "to_number(to_char(" + esc.getAllParameters() + ",'SYYYY'))";	
 					break;
 
 				// {fn NOW()} ==> sysdate
-				case (DDConstants.FUNCTION_NOW) :
+				case (CommonFunctionEscape.NOW) :
 					sqlFunction = "sysdate"; 
 					break;
 
 				// {fn CURDATE()} ==> trunc(sysdate,'J')
-				case (DDConstants.FUNCTION_CURDATE) :
+				case (CommonFunctionEscape.CURDATE) :
 					// Truncating to the Julian day removes the time of day from sysdate.
 					sqlFunction = "trunc(sysdate,'J')"; 
 					break;
 
 				// {fn IFNULL(arg0, arg1)} ==> nvl(arg0, arg1)
-				case (DDConstants.FUNCTION_IFNULL) :
+				case (CommonFunctionEscape.IFNULL) :
 					sqlFunction = "nvl(" + esc.getAllParameters() + ")"; 
 					break;
 
 				// {fn USER()} ==> user
 				// Oracle doesn't like user() after things like SELECT Statements
-				case (DDConstants.FUNCTION_USER) :
+				case (CommonFunctionEscape.USER) :
 					sqlFunction = "user"; 
 					break;
 
 				// {fn CONVERT (arg0, "SQL_TYPE")} ==> convert (lower(SQL_TYPE), arg0)
-				case (DDConstants.FUNCTION_CONVERT) :
+				case (CommonFunctionEscape.CONVERT) :
 					
 					// The target type name is compared case-sensitively against the upper-case
 					// names below. Any other name passes through, lower-cased.

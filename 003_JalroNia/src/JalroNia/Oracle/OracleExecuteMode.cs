@@ -7,6 +7,10 @@ namespace JalroNia.Oracle
 	{
 		Reader=0,
 		NonQuery=1,
-		Scalar=2
+		Scalar=2,
+		// The statement kinds a bind is made for, as the parser's getType() gives them
+		// (MiviTra.Parser.BaseSQL.SQL_UNKNOWN and SQL_DML_CALL).
+		esq_execute_sql=0,
+		esq_execute_proc=3
 	}
 }

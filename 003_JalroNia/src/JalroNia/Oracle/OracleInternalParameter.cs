@@ -776,7 +776,7 @@ namespace JalroNia.Oracle
         private static int MaxBindLengthForChars(OracleSession session, int sqlType, Encoding encoding)
         {
             int bindMaxLength;
-            if (sqlType == (int)OracleExecuteMode.esq_execute_sql && session.WireProtocolMode == WireProtocolMode.OracleApp)
+            if (sqlType == (int)OracleExecuteMode.esq_execute_sql && session.WireProtocolMode == (int)WireProtocolMode.OracleApp)
             {
                 // Plain SQL statements under the OracleApp wire mode are capped at 4000 bytes.
                 // Procedures and other modes take the encoding-derived maximum.
@@ -888,7 +888,7 @@ namespace JalroNia.Oracle
                     }
                 case OracleDbType.Raw:
                     {
-                        if( sqlType == (int) OracleExecuteMode.esq_execute_sql && session.WireProtocolMode == WireProtocolMode.OracleApp)
+                        if( sqlType == (int) OracleExecuteMode.esq_execute_sql && session.WireProtocolMode == (int)WireProtocolMode.OracleApp)
                             maxBindLength = 4000;
                         else
                             maxBindLength = int.MaxValue;
@@ -1026,7 +1026,7 @@ namespace JalroNia.Oracle
                         if (m_direction == System.Data.ParameterDirection.Input 
                             && sqlType != (int) OracleExecuteMode.esq_execute_proc 
                             && arrayBindCount == 0
-                            && session.IsWorkAroundOff( (int) OracleWorkaround.esq_lobasstring))
+                            && session.IsWorkAroundOff( OracleSession.WA_ALWAYS_BIND_LOBS_AS_LOBS))
                         {
                             if (parameter.IsNull(-1))
                             {
@@ -1059,7 +1059,7 @@ namespace JalroNia.Oracle
                         if (m_direction == System.Data.ParameterDirection.Input 
                             && sqlType != (int) OracleExecuteMode.esq_execute_proc 
                             && arrayBindCount == 0
-                            && session.IsWorkAroundOff((int) OracleWorkaround.esq_lobasstring))
+                            && session.IsWorkAroundOff(OracleSession.WA_ALWAYS_BIND_LOBS_AS_LOBS))
                         {
                             if (parameter.IsNull(-1))
                             {
@@ -1096,7 +1096,7 @@ namespace JalroNia.Oracle
                         if (m_direction == System.Data.ParameterDirection.Input 
                          && sqlType != (int)OracleExecuteMode.esq_execute_proc 
                          && arrayBindCount == 0
-                         && session.IsWorkAroundOff((int)OracleWorkaround.esq_lobasstring))
+                         && session.IsWorkAroundOff(OracleSession.WA_ALWAYS_BIND_LOBS_AS_LOBS))
                         {
                             if (parameter.IsNull(-1))
                             {

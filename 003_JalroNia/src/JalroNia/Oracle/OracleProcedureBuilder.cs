@@ -3,7 +3,6 @@ using System.Data;
 using System.Text;
 using System.Collections;
 
-using JalroNia.Oracle.Internal;
 
 namespace JalroNia.Oracle
 {

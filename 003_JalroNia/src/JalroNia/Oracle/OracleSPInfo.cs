@@ -5,7 +5,6 @@ namespace JalroNia.Oracle
 	using System.Collections.Specialized;
 	using System.Data;
 	using System.Text;
-    using MiviTra = JalroNia.Oracle.Internal;
 
 	// Overall usage pattern: create an OracleSPInfo object and pass it the SP command.
 	// Parse it with parseProcedureCall, which splits the identifiers and the arguments.

@@ -850,6 +850,18 @@ using JalroNia.Oracle.TNS;
             get { return m_NSPTDAPacket; }
         }
 
+        /// <summary>
+        /// The counters of the owning connection while its StatisticsEnabled is on, else null;
+        /// the reader and writer of the link add to them.
+        /// </summary>
+        internal OracleStatistics Statistics
+        {
+            get { return m_statistics; }
+            set { m_statistics = value; }
+        }
+
+        private OracleStatistics m_statistics;
+
         internal short CurrentCharset
         {
             get { return m_connectionCharSet; }
@@ -1234,7 +1246,7 @@ using JalroNia.Oracle.TNS;
             if (owner != null)
             {
                 OracleInfoMessageEventArgs args = new OracleInfoMessageEventArgs(message, 0, 0);
-                owner.SendInfoMessageEvent(args);
+                owner.RaiseInfoMessage(args);
             }
         }
 
@@ -1243,7 +1255,7 @@ using JalroNia.Oracle.TNS;
             OracleConnection owner = OwningConnection;
             if (owner != null)
             {
-                owner.SendInfoMessageEvent(e);
+                owner.RaiseInfoMessage(e);
             }
         }
 

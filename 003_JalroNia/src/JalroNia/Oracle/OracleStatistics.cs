@@ -1,5 +1,4 @@
 using System.Collections;
-using JalroNia.Oracle.NLS;
 using JalroNia.Oracle.Wire;
 using MiviTra.Parser;
 using MiviTra.Common;

@@ -38,6 +38,30 @@ namespace JalroNia.Oracle
     internal const int DATABASE_CS_FORM = 1;
     internal const int NATIONAL_CS_FORM = 2;
 
+    // Character set forms of a column or bind, and the national character set (AL16UTF16).
+    internal const int CSFORM_IMPLICIT = DATABASE_CS_FORM;
+    internal const int CSFORM_NCHAR = NATIONAL_CS_FORM;
+    internal const int NCHAR_CHARSET = 2000;
+
+    // The server's type codes as a describe reports them and a define asks for them.
+    internal const int NATIVE2_VCS = 1;
+    internal const int NATIVE2_NUMBER = 2;
+    internal const int NATIVE2_VNU = 6;
+    internal const int NATIVE2_LNG = 8;
+    internal const int NATIVE2_ROWID = 11;
+    internal const int NATIVE2_DATE = 12;
+    internal const int NATIVE2_RAW = 23;
+    internal const int NATIVE2_LVB = 24;
+    internal const int NATIVE2_IBFLOAT = 100;
+    internal const int NATIVE2_IBDOUBLE = 101;
+    internal const int NATIVE2_XMLTYPE = 109;
+    internal const int NATIVE2_CLOB = 112;
+    internal const int NATIVE2_BLOB = 113;
+    internal const int NATIVE2_BFILEE = 114;
+    internal const int NATIVE2_TIMESTAMP = 180;
+    internal const int NATIVE2_TIMESTAMPTZ = 181;
+    internal const int NATIVE2_TIMESTAMPLTZ = 231;
+
     private static Calendar s_calandar = CultureInfo.InvariantCulture.Calendar; // calendar to simplify date calculations
 
     /// <summary>

@@ -345,7 +345,7 @@ namespace JalroNia.Oracle
             }
                         
             string errMsg = action + ": Oracle XA Error Occurred. Native Error = " + xaRet;
-            OracleTrace.writeError(errMsg);
+            OracleTrace.TraceError(errMsg);
             if (action == "XaStart") {
                 throw new Exception(errMsg);
             }

@@ -1,5 +1,5 @@
 using System.Transactions;
-using Data.Oracle;
+using JalroNia.Oracle;
 
 namespace MiviTra.Common {
 	internal sealed class OracleEnlistment : IEnlistmentNotification {

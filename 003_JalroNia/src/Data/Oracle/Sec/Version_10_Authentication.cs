@@ -1,4 +1,4 @@
-namespace Data.Oracle.Sec;
+namespace JalroNia.Oracle.Sec;
 
 /// <summary>
 /// Login helper. The flag given here is passed to key derivation on every call.

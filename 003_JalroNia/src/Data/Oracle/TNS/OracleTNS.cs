@@ -1,4 +1,4 @@
-namespace Data.Oracle.TNS
+namespace JalroNia.Oracle.TNS
 {
     using System;
     using System.Collections;

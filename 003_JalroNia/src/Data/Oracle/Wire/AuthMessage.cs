@@ -1,11 +1,11 @@
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
 	using System;
 	using System.Text;
 	using System.Globalization;
 	using System.Diagnostics;
-	using Data.Oracle;
-	using Data.Oracle.TNS;
+	using JalroNia.Oracle;
+	using JalroNia.Oracle.TNS;
 
 	/// <summary>
 	/// Logon message sent as key/value pairs; the first round (118) carries client identity and

@@ -1,6 +1,6 @@
 using System;
 
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
 	/// <summary>
 	/// Builds the capability and type-format handshake. Negotiate must run before WriteTo and

@@ -1,8 +1,8 @@
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
 	using System;
 	using System.Text;
-	using Data.Oracle;
+	using JalroNia.Oracle;
 	using System.Runtime.CompilerServices;
 
 	/// <summary>

@@ -1,4 +1,4 @@
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
 	/// <summary>
 	/// Message with id 129. It writes a session header and then has the data source write its

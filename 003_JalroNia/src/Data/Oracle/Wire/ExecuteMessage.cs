@@ -1,6 +1,6 @@
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
-	using Data.Oracle;
+	using JalroNia.Oracle;
 
 
 	/// <summary>

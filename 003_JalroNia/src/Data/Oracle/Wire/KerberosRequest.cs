@@ -1,4 +1,4 @@
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
 	using global::System;
 	using global::System.Diagnostics;
@@ -7,8 +7,8 @@ namespace Data.Oracle.Wire
 	using global::System.Text;
 	using global::MiviTra.Common;
 	using global::Database.Common;
-	using global::Data.Oracle;
-	using global::Data.Oracle.Wire;
+	using global::JalroNia.Oracle;
+	using global::JalroNia.Oracle.Wire;
 
 
 	internal sealed class KerberosRequest : TtcDataMessage

@@ -5,7 +5,7 @@ using System.Net.Sockets;
 using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
 
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {	
 	internal class NetworkChannel
 	{
@@ -16,7 +16,7 @@ namespace Data.Oracle.Wire
 		private ConnectionContext context;
 		private int receiveTimeout;
 
-		internal NetworkChannel(ConnectionContext connectionContext, Data.Oracle.TNS.Address address, string targetHost, int timeout)
+		internal NetworkChannel(ConnectionContext connectionContext, JalroNia.Oracle.TNS.Address address, string targetHost, int timeout)
 		{
 			int num = 0;
 			this.context = connectionContext;
@@ -43,7 +43,7 @@ namespace Data.Oracle.Wire
 			this.SetReceiveTimeout(timeout);
 			Stream stream = tc.GetStream();
 			SslStream sslStream;
-			if (address.GetProtocol() == Data.Oracle.TNS.ProtocolKind.Tcps)
+			if (address.GetProtocol() == JalroNia.Oracle.TNS.ProtocolKind.Tcps)
 			{
 				sslStream = new SslStream(stream, false, new RemoteCertificateValidationCallback(this.ValidateServerCertificate), null);
 				X509Store certStore = connectionContext.CertStore;

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
 	internal class PacketWriter
 	{

@@ -1,6 +1,6 @@
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
-	using Data.Oracle;
+	using JalroNia.Oracle;
 
     /// <summary>
     /// Prepare request; the trailer written after the SQL depends on both protocol and server

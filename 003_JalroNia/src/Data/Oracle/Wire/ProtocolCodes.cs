@@ -1,5 +1,5 @@
 using MiviTra.Common;
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
 	internal sealed class ProtocolCodes
 	{

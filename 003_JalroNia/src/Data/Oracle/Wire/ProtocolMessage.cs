@@ -1,4 +1,4 @@
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
 	/// <summary>
 	/// Base for session-control messages. It carries a one-byte message id passed in by subclasses.

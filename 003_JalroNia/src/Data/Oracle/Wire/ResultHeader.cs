@@ -1,8 +1,8 @@
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
 	using global::System;
-	using global::Data.Oracle;
-	using global::Data.Oracle.Wire;
+	using global::JalroNia.Oracle;
+	using global::JalroNia.Oracle.Wire;
 
 
 	internal class ResultHeader : TtcDataMessage

@@ -1,6 +1,6 @@
 using System;
 using MiviTra.Common;
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
 	internal class ResultHeaderReader : MessageReaderBase
 	{

@@ -1,6 +1,6 @@
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
-	using Data.Oracle;
+	using JalroNia.Oracle;
 
     /// <summary>
     /// Describe request for a cursor or a named object; the reply is read into a RowDescriptor of

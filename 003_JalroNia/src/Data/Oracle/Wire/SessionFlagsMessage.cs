@@ -1,4 +1,4 @@
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
 	/// <summary>
 	/// Session control message with id 130. It writes a level byte and a timeout.

@@ -1,4 +1,4 @@
-namespace Data.Oracle.Wire
+namespace JalroNia.Oracle.Wire
 {
 internal sealed class SessionSetupRequest : ProtocolMessage
 {

@@ -8,5 +8,6 @@ namespace JalroNia.Oracle.TNS
 		Default = 0,
 		Preconnect,
 		Basic,
+		None = Default,
 	}
 }

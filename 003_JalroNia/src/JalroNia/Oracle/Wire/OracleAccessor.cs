@@ -132,7 +132,7 @@ namespace JalroNia.Oracle.Wire
         internal override void ReadColumnValue(OracleColumn column, OracleDataProvider reader)
         {
             // use clr instead custom data length code
-            if (column.DefineType == (short)NativeType.LocatorDesc)
+            if (column.DefineType == OracleUtility.NATIVE2_XMLTYPE)
             {
                 // toid
                 int toidLength = reader.readSB4();

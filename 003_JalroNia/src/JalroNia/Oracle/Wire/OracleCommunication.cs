@@ -2,6 +2,7 @@ namespace JalroNia.Oracle.Wire
 {
 	using System;
     using System.Net.Sockets;
+    using MiviTra.Common;
 		
 	
 	
@@ -33,13 +34,13 @@ namespace JalroNia.Oracle.Wire
 
 		m_session = session;
 
-        OracleTcpClient temp = null;
+        CommonTcpClient temp = null;
 
         while(! hasConnected)
         {
             try
             {                
-                temp = new OracleTcpClient(host, port);
+                temp = new CommonTcpClient(host, port);
                 temp.NoDelay = noDelay;
                 hasConnected = true;
             }
@@ -103,7 +104,7 @@ namespace JalroNia.Oracle.Wire
     /// TCPClient. 
 	/// </summary>
 
-    internal OracleTcpClient TcpClient
+    internal CommonTcpClient TcpClient
 	{
 		get{return m_tcpClient;}
 	}
@@ -174,7 +175,7 @@ namespace JalroNia.Oracle.Wire
 	/// </summary>
 	///*************************************************
 		
-	private OracleTcpClient m_tcpClient;
+	private CommonTcpClient m_tcpClient;
 	private OracleDataConsumer m_writer;
     private OracleDataProvider m_reader;
     private OracleSession m_session;
