@@ -91,7 +91,7 @@ namespace JalroNia.DB2.DRDA
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            byte[] src = parameter.m();
+            byte[] src = parameter.GetBytesValue();
             // Writes a 16-bit length prefix before the bytes; lengths above 32767 wrap when cast
             // to short.
             request.Binder.a((short) src.Length);

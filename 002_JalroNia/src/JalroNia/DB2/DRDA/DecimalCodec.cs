@@ -289,17 +289,17 @@ namespace JalroNia.DB2.DRDA
             switch (parameter.TypeInfo.DbType)
             {
                 case DB2DbType.Decimal:
-                    request.Binder.Write(parameter.GetDecimalValue(), parameter.TypeInfo.Length, parameter.TypeInfo.Scale);
+                    request.Binder.WritePackedDecimal(parameter.GetDecimalValue(), parameter.TypeInfo.Length, parameter.TypeInfo.Scale);
                     break;
                 case DB2DbType.RowID:
                     byte[] bytes = parameter.GetBytesValue();
                     // The length prefix is a short, so a row id longer than 32767 bytes would not
                     // fit in it.
-                    request.Binder.Write((short)bytes.Length);
-                    request.Binder.Write(bytes);
+                    request.Binder.WriteInt16((short)bytes.Length);
+                    request.Binder.WriteBytes(bytes);
                     break;
                 case DB2DbType.DecimalFloat:
-                    request.Binder.Write(parameter.GetBytesValue());
+                    request.Binder.WriteBytes(parameter.GetBytesValue());
                     break;
                 default:
                     // Any type that WriteParameter did not leave as one of these three is rejected
@@ -629,7 +629,7 @@ namespace JalroNia.DB2.DRDA
         {
             if (request.CurrentPackage != null)
             {
-                request.Binder.WriteInteger(parameter.GetInt32Value());
+                request.Binder.WriteInt32(parameter.GetInt32Value());
             }
             else
             {
@@ -663,7 +663,7 @@ namespace JalroNia.DB2.DRDA
                 if (parameter.TypeInfo.Length == 0x8009)
                 {
                     request.Binder.WriteLengthPrefix(2);
-                    request.Binder.Write((long)length);
+                    request.Binder.WriteInt64((long)length);
                 }
                 else
                 {
@@ -815,7 +815,7 @@ namespace JalroNia.DB2.DRDA
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            request.Binder.WriteSmallInt(parameter.GetInt16Value());
+            request.Binder.WriteInt16(parameter.GetInt16Value());
         }
 
         internal static ValueHandler Instance = new SmallIntIndicatorCodec();
@@ -1035,7 +1035,7 @@ namespace JalroNia.DB2.DRDA
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            request.Binder.WriteInteger(parameter.GetInt32Value());
+            request.Binder.WriteInt32(parameter.GetInt32Value());
         }
 
         internal static ValueHandler Instance = new IntIndicatorCodec();
@@ -1283,11 +1283,11 @@ namespace JalroNia.DB2.DRDA
             // the same SupportsBigInt flag.
             if (request.Session.SupportsBigInt)
             {
-                request.Binder.WriteBigInt(parameter.GetBigIntValue());
+                request.Binder.WriteInt64(parameter.GetBigIntValue());
             }
             else
             {
-                request.Binder.Write(parameter.GetInt64Value());
+                request.Binder.WriteInt64(parameter.GetInt64Value());
             }
         }
 
@@ -1524,7 +1524,7 @@ namespace JalroNia.DB2.DRDA
         {
             // The date is sent as 10 ISO-style characters. This matches the Length of 10 set in
             // WriteParameter, e.g. 2024-01-05 is 10 characters.
-            request.Binder.Write(parameter.GetDateTimeValue().ToString("yyyy-MM-dd"));
+            request.Binder.WriteString(parameter.GetDateTimeValue().ToString("yyyy-MM-dd"));
         }
 
         internal static ValueHandler Instance = new DateCodec();
@@ -1706,7 +1706,7 @@ namespace JalroNia.DB2.DRDA
         {
             // Produces 26 characters, e.g. 2024-01-05-13.45.30.123456, matching the 26-byte wire
             // width. Six f digits give microsecond precision.
-            request.Binder.Write(parameter.GetDateTimeValue().ToString("yyyy-MM-dd-HH.mm.ss.ffffff"));
+            request.Binder.WriteString(parameter.GetDateTimeValue().ToString("yyyy-MM-dd-HH.mm.ss.ffffff"));
         }
 
         internal static ValueHandler Instance = new TimestampCodec();
