@@ -37,9 +37,9 @@ namespace JalroNia.DB2
 		internal bool IsResolved;
 		internal ValueUnion Binder;
 
-		internal MiviTra.Common.CommonTertiary OutputMode =  MiviTra.Common.CommonTertiary.b;
-		internal MiviTra.Common.CommonTertiary ReturnMode =  MiviTra.Common.CommonTertiary.b;
-		internal MiviTra.Common.CommonTertiary InputMode = MiviTra.Common.CommonTertiary.b;
+		internal MiviTra.Common.CommonTertiary OutputMode =  MiviTra.Common.CommonTertiary.FALSE;
+		internal MiviTra.Common.CommonTertiary ReturnMode =  MiviTra.Common.CommonTertiary.FALSE;
+		internal MiviTra.Common.CommonTertiary InputMode = MiviTra.Common.CommonTertiary.FALSE;
 
 		internal string SourceName;
 		internal string ColumnName;
