@@ -229,6 +229,8 @@ namespace Stubs.Sybase
 		static string Translate(string statement)
 		{
 			statement = Regex.Replace(statement, @"\bgetdate\(\)", "CURRENT_TIMESTAMP", RegexOptions.IgnoreCase);
+			// The one owner the stand-in reports (ROWFMT2): its tables are the database's own.
+			statement = Regex.Replace(statement, @"(?<![\w.])dbo\.", "", RegexOptions.IgnoreCase);
 			statement = Regex.Replace(statement, @"\b(\w+)\s+identity\b", "$1 PRIMARY KEY AUTOINCREMENT", RegexOptions.IgnoreCase);
 			return statement;
 		}
@@ -237,7 +239,7 @@ namespace Stubs.Sybase
 		void Query(string statement, Dictionary<string, object> vars, TdsResponse r, int doneToken, bool counted)
 		{
 			using (var cmd = Command(statement, vars))
-			using (SqliteDataReader reader = cmd.ExecuteReader())
+			using (SqliteDataReader reader = cmd.ExecuteReader(owner.Wide ? System.Data.CommandBehavior.KeyInfo : System.Data.CommandBehavior.Default))
 			{
 				if (reader.FieldCount == 0)
 				{
@@ -256,7 +258,24 @@ namespace Stubs.Sybase
 				var columns = new List<TdsColumn>();
 				for (int i = 0; i < reader.FieldCount; i++)
 					columns.Add(TdsColumn.For(reader.GetName(i), reader.GetDataTypeName(i), rows.Select(x => x[i])));
-				r.RowFormat(columns);
+				if (owner.Wide)
+				{
+					// The table and key of each column, as SQLite knows them.
+					System.Data.DataTable schema = reader.GetSchemaTable();
+					for (int i = 0; i < columns.Count; i++)
+					{
+						System.Data.DataRow row = schema.Rows[i];
+						columns[i].BaseTable = Convert.ToString(row["BaseTableName"], CultureInfo.InvariantCulture);
+						columns[i].BaseColumn = Convert.ToString(row["BaseColumnName"], CultureInfo.InvariantCulture);
+						columns[i].Key = row["IsKey"] is bool && (bool)row["IsKey"];
+						columns[i].Nullable = !(row["AllowDBNull"] is bool) || (bool)row["AllowDBNull"];
+					}
+					r.RowFormat2(columns);
+				}
+				else
+				{
+					r.RowFormat(columns);
+				}
 				foreach (object[] row in rows)
 					r.Row(columns, row);
 				r.Done(doneToken, TdsResponse.DoneCount, rows.Count);

@@ -18,6 +18,10 @@ namespace Stubs.Sybase
 		static readonly DateTime BaseDate = new DateTime(1900, 1, 1);
 
 		public string Name;
+		// What a wide format (ROWFMT2) tells of the column: its table and its name there.
+		public string BaseTable = "";
+		public string BaseColumn = "";
+		public bool Key;
 		public int Type;
 		public int Length;
 		public int Precision;
@@ -241,11 +245,12 @@ namespace Stubs.Sybase
 			return littleEndian;
 		}
 
-		// A parameter description of PARAMFMT (0xEC): name, status, user type, type, length.
-		public static TdsColumn ReadFormat(TdsReader r)
+		// A parameter description of PARAMFMT (0xEC): name, status, user type, type, length; the
+		// wide form (PARAMFMT2, 0x20) has a four-byte status.
+		public static TdsColumn ReadFormat(TdsReader r, bool wide)
 		{
 			string name = r.String(r.Byte());
-			int status = r.Byte();
+			int status = wide ? r.Int32() : r.Byte();
 			int userType = r.Int32();
 			int type = r.Byte();
 			var c = new TdsColumn(name, type, 0) { UserType = userType, Output = (status & 1) != 0 };

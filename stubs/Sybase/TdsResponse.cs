@@ -92,10 +92,14 @@ namespace Stubs.Sybase
 			});
 		}
 
-		// The capability bitmaps: requests first, then responses; none set.
-		public void Capability()
+		// The capability bitmaps: requests first, then responses; of the requests only wide
+		// tables (bit 59), when the client asked for it.
+		public void Capability(bool wide)
 		{
-			Token(0xE2, t => { t.Byte(1); t.Byte(14); t.Bytes(new byte[14]); t.Byte(2); t.Byte(14); t.Bytes(new byte[14]); });
+			var requests = new byte[14];
+			if (wide)
+				requests[13 - 59 / 8] = 1 << (59 % 8);
+			Token(0xE2, t => { t.Byte(1); t.Byte(14); t.Bytes(requests); t.Byte(2); t.Byte(14); t.Bytes(new byte[14]); });
 		}
 
 		// A message (EED): severity 10 or less is information, more is an error.
@@ -114,6 +118,29 @@ namespace Stubs.Sybase
 				t.String(procedure ?? "", 1);
 				t.Int16(line);
 			});
+		}
+
+		// ROWFMT2: the label, catalog, owner, table and column name, a four-byte status (key
+		// 0x02, nullable 0x20), then the type.
+		public void RowFormat2(List<TdsColumn> columns)
+		{
+			Byte(0x61);
+			var part = new TdsResponse(Text);
+			part.Int16(columns.Count);
+			foreach (TdsColumn c in columns)
+			{
+				part.String(c.Name, 1);
+				part.String("", 1);
+				part.String("dbo", 1);
+				part.String(c.BaseTable, 1);
+				part.String(c.BaseColumn, 1);
+				part.Int32((c.Key ? 0x02 : 0) | (c.Nullable ? 0x20 : 0));
+				part.Int32(c.UserType);
+				c.WriteFormat(part);
+				part.Byte(0);
+			}
+			Int32((int)part.body.Length);
+			Bytes(part.body.ToArray());
 		}
 
 		public void RowFormat(List<TdsColumn> columns)

@@ -31,6 +31,9 @@ namespace Stubs.Sybase
 			sql = new SqlSession(dataFolder, this);
 		}
 
+		// The client takes ROWFMT2 and sends PARAMFMT2 (wide tables).
+		public bool Wide;
+
 		// Set while an attention waits to be answered; the running command checks it.
 		public bool Cancelled
 		{
@@ -153,12 +156,16 @@ namespace Stubs.Sybase
 				response.Send(stream, 512);
 				return false;
 			}
+			// The CAPABILITY token ends the message: the client's request bitmap tells whether it
+			// takes wide formats (bit 59).
+			int capability = message.Length - 35;
+			Wide = capability > 0 && message[capability] == 0xE2 && (message[capability + 5 + 13 - 59 / 8] & (1 << (59 % 8))) != 0;
 			sql.Use("master", null);
 			response.EnvChange(1, "master", "");
 			response.EnvChange(3, "utf8", "iso_1");
 			response.EnvChange(4, "512", "512");
 			response.LoginAck(true);
-			response.Capability();
+			response.Capability(Wide);
 			response.Done(0xFD, 0, 0);
 			response.Send(stream, 512);
 			return true;
@@ -264,12 +271,16 @@ namespace Stubs.Sybase
 			if ((status & 1) == 0 || r.AtEnd)
 				return;
 			int token = r.Byte();
-			if (token != 0xEC)
+			if (token != 0xEC && token != 0x20)
 				throw new InvalidDataException("PARAMFMT expected, token " + token);
-			r.Int16();
+			bool wide = token == 0x20;
+			if (wide)
+				r.Int32();
+			else
+				r.Int16();
 			int count = r.Int16();
 			for (int i = 0; i < count; i++)
-				formats.Add(TdsColumn.ReadFormat(r));
+				formats.Add(TdsColumn.ReadFormat(r, wide));
 			if (r.Byte() != 0xD7)
 				throw new InvalidDataException("PARAMS expected");
 			values = new object[count];

@@ -56,6 +56,13 @@ namespace Sybase.Client
 			Descriptor = SelectType(DataType, Length, Flags);
 		}
 
+		protected override void SetBaseNames(string catalog, string schema, string table)
+		{
+			this.catalog = catalog;
+			this.schema = schema;
+			this.table = table;
+		}
+
 		private static ColumnType SelectType(int dataType, int length, int userType)
 		{
 			switch(dataType)

@@ -86,13 +86,16 @@ namespace JalroNia.Sybase.TdsSecurity
 			Writer.WriteByte(1);				// lsetcharset
 			WriteField(_packetSize.ToString(), 6);	// lpacketsize
 			Writer.WriteBytes(new byte[4]);		// ldummy
-			// CAPABILITY: the request and response bitmaps, all zero but the wide-table bit 59
-			// left off, so the short formats (PARAMFMT, ROWFMT) are used.
+			// CAPABILITY: the request and response bitmaps. Of the requests only wide tables (bit
+			// 59) is asked for: with it the server describes columns in ROWFMT2, which names each
+			// column's table, and takes parameters in PARAMFMT2.
 			Writer.WriteByte(ProtocolConstants.TokenCapability);
 			Writer.WriteInt16(2 + 14 + 2 + 14);
 			Writer.WriteByte(1);
 			Writer.WriteByte(14);
-			Writer.WriteBytes(new byte[14]);
+			byte[] requests = new byte[14];
+			requests[14 - 1 - 59 / 8] = (byte)(1 << (59 % 8));
+			Writer.WriteBytes(requests);
 			Writer.WriteByte(2);
 			Writer.WriteByte(14);
 			Writer.WriteBytes(new byte[14]);

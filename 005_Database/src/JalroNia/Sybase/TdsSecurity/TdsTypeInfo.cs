@@ -279,10 +279,11 @@ namespace JalroNia.Sybase.TdsSecurity {
         internal void ReadFormat (TdsReader stm, short format) {
             ColumnName = stm.ReadString(stm.ReadByteDirect());
             if (format == 97) {
-                stm.ReadString(stm.ReadByteDirect());
-                stm.ReadString(stm.ReadByteDirect());
-                stm.ReadString(stm.ReadByteDirect());
+                string catalog = stm.ReadString(stm.ReadByteDirect());
+                string schema = stm.ReadString(stm.ReadByteDirect());
+                string table = stm.ReadString(stm.ReadByteDirect());
                 ParameterName = stm.ReadString(stm.ReadByteDirect());
+                SetBaseNames(catalog, schema, table);
             }
             else {
                 ParameterName = ColumnName;
@@ -322,6 +323,12 @@ namespace JalroNia.Sybase.TdsSecurity {
                     break;
             }
             stm.ReadString(stm.ReadByteDirect());
+        }
+
+        /// <summary>
+        /// The catalog, owner and table a wide format names for a column.
+        /// </summary>
+        protected virtual void SetBaseNames (string catalog, string schema, string table) {
         }
 
         private static int FixedLength (int dataType) {
