@@ -24,6 +24,11 @@ namespace Stubs.Sybase
 		string database;
 		int transactionCount;
 
+		static SqlSession()
+		{
+			SqliteFunction.RegisterFunction(typeof(UserIdFunction));
+		}
+
 		public SqlSession(string dataFolder, TdsSession owner)
 		{
 			this.dataFolder = dataFolder;
@@ -47,6 +52,9 @@ namespace Stubs.Sybase
 			db.Open();
 			transactionCount = 0;
 			Execute("CREATE TABLE IF NOT EXISTS __procedures (name TEXT PRIMARY KEY COLLATE NOCASE, parameters TEXT, body TEXT)", null);
+			// The catalog of the procedures, as the server's system tables show it.
+			Execute("CREATE VIEW IF NOT EXISTS sysobjects AS SELECT rowid AS id, name, 1 AS uid, 'P' AS type FROM __procedures", null);
+			Execute("CREATE VIEW IF NOT EXISTS syscomments AS SELECT rowid AS id, 1 AS number, 'create procedure ' || name || ' ' || parameters || ' as ' || body AS text FROM __procedures", null);
 			if (r != null)
 				r.EnvChange(1, name, database ?? "master");
 			database = name;
@@ -287,6 +295,11 @@ namespace Stubs.Sybase
 		{
 			Match m = Regex.Match(statement, @"^exec(?:ute)?\s+(?:(@\w+)\s*=\s*)?([\w.]+)\s*(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 			string name = m.Groups[2].Value;
+			if (name.Equals("sp_sproc_columns", StringComparison.OrdinalIgnoreCase))
+			{
+				ProcedureColumns(m.Groups[3].Value, vars, r, doneToken);
+				return;
+			}
 			string parameters = null, body = null;
 			using (var cmd = Command("SELECT parameters, body FROM __procedures WHERE name = @n", new Dictionary<string, object> { { "@n", name } }))
 			using (SqliteDataReader reader = cmd.ExecuteReader())
@@ -326,6 +339,43 @@ namespace Stubs.Sybase
 			r.ReturnStatus(status);
 			r.TransactionState = TransactionState;
 			r.Done(doneToken == DoneInProc ? DoneInProc : DoneProc, 0, 0);
+		}
+
+		// sp_sproc_columns @procedure_name = name: the return value and the parameters of the
+		// procedure, each with its type; like the server's, every parameter is reported as input
+		// (column_type 1) and the return value as 5.
+		void ProcedureColumns(string arguments, Dictionary<string, object> vars, TdsResponse r, int doneToken)
+		{
+			Match a = Regex.Match(arguments, @"^(?:@\w+\s*=\s*)?(.*)$", RegexOptions.Singleline);
+			string name = Convert.ToString(Scalar("SELECT " + a.Groups[1].Value, vars), CultureInfo.InvariantCulture);
+			string parameters = null;
+			using (var cmd = Command("SELECT parameters FROM __procedures WHERE name = @n", new Dictionary<string, object> { { "@n", name } }))
+				parameters = cmd.ExecuteScalar() as string;
+			var rows = new List<object[]>();
+			if (parameters != null)
+			{
+				rows.Add(new object[] { name, "RETURN_VALUE", 5L, "int", 10L, 4L, 0L });
+				foreach (Match p in Regex.Matches(parameters, @"(@\w+)\s+(\w+(?:\s+\w+)?)\s*(?:\(\s*(\d+)\s*(?:,\s*(\d+)\s*)?\))?"))
+				{
+					string type = Regex.Replace(p.Groups[2].Value, @"\s+out(put)?$", "", RegexOptions.IgnoreCase).ToLowerInvariant();
+					TdsColumn column = TdsColumn.For(p.Groups[1].Value, type + (p.Groups[3].Success ? "(" + p.Groups[3].Value + (p.Groups[4].Success ? "," + p.Groups[4].Value : "") + ")" : ""), new object[0]);
+					long length = column.Type == TdsColumn.Decimal ? 17 : column.Length;
+					rows.Add(new object[] { name, p.Groups[1].Value, 1L, type, (long)column.Precision, length, (long)column.Scale });
+				}
+			}
+			var columns = new List<TdsColumn>
+			{
+				TdsColumn.For("procedure_name", "varchar(30)", null), TdsColumn.For("column_name", "varchar(30)", null),
+				TdsColumn.For("column_type", "smallint", null), TdsColumn.For("type_name", "varchar(30)", null),
+				TdsColumn.For("precision", "int", null), TdsColumn.For("length", "int", null), TdsColumn.For("scale", "smallint", null)
+			};
+			if (owner.Wide)
+				r.RowFormat2(columns);
+			else
+				r.RowFormat(columns);
+			foreach (object[] row in rows)
+				r.Row(columns, row);
+			r.Done(doneToken, TdsResponse.DoneCount, rows.Count);
 		}
 
 		object Scalar(string sql, Dictionary<string, object> vars)

@@ -270,6 +270,57 @@ namespace Sybase.Client
             this.RowUpdatingHandler((RowUpdatingEventArgs)e);
         }
     
+        /// <summary>
+        /// Fills the command's parameters from the server's description of the stored procedure
+        /// (sp_sproc_columns). The catalog reports every parameter as input, so the direction of
+        /// each is read from the procedure's text: a parameter declared OUTPUT is InputOutput.
+        /// </summary>
+        public static void DeriveParameters(SybaseCommand command)
+        {
+            if (command == null)
+                throw ExceptionFactory.CreateArgumentNull();
+            if (command.CommandType != CommandType.StoredProcedure)
+                throw ExceptionFactory.CreateInvalidCommandType(command.CommandType);
+            if (command.Connection == null || command.Connection.State != ConnectionState.Open)
+                throw ExceptionFactory.CreateConnectionRequiredForDeriveParams();
+            string procedure = command.CommandText;
+            SybaseCommand helper = new SybaseCommand("exec sp_sproc_columns @procedure_name = @name", command.Connection, command.Transaction);
+            helper.StatementCacheBehavior = SybaseStatementCacheBehavior.DoNotCache;
+            int semicolon = procedure.IndexOf(';');
+            helper.Parameters.Add("@name", semicolon < 0 ? procedure : procedure.Substring(0, semicolon));
+            System.Collections.Generic.List<SybaseParameter> derived = new System.Collections.Generic.List<SybaseParameter>();
+            using (SybaseDataReader reader = helper.ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    SybaseParameter parameter = new SybaseParameter();
+                    string name = Convert.ToString(reader["column_name"], CultureInfo.InvariantCulture);
+                    parameter.ParameterName = name.StartsWith("@") ? name : "@" + name;
+                    parameter.Direction = Convert.ToInt32(reader["column_type"], CultureInfo.InvariantCulture) == 5 ? ParameterDirection.ReturnValue : ParameterDirection.Input;
+                    SybaseDbType type;
+                    string typeName = Convert.ToString(reader["type_name"], CultureInfo.InvariantCulture).Replace(" ", "");
+                    if (Enum.TryParse(typeName, true, out type))
+                        parameter.SybaseDbType = type;
+                    if (!(reader["length"] is DBNull))
+                        parameter.Size = Convert.ToInt32(reader["length"], CultureInfo.InvariantCulture);
+                    if (!(reader["precision"] is DBNull))
+                        parameter.Precision = Convert.ToByte(reader["precision"], CultureInfo.InvariantCulture);
+                    if (!(reader["scale"] is DBNull))
+                        parameter.Scale = Convert.ToByte(reader["scale"], CultureInfo.InvariantCulture);
+                    derived.Add(parameter);
+                }
+            }
+            helper.Parameters.Clear();
+            string definition = GetStoredProcedureDefinition(helper, null, procedure);
+            command.Parameters.Clear();
+            foreach (SybaseParameter parameter in derived)
+            {
+                if (parameter.Direction != ParameterDirection.ReturnValue)
+                    parameter.Direction = DeriveParameterDirection(definition, parameter.ParameterName, ParameterDirection.Input);
+                command.Parameters.Add(parameter);
+            }
+        }
+
         // SybaseCommandBuilder methods:
         private static String GetStoredProcedureDefinition(SybaseCommand command, String owner, String storedProcedureName)
         {
