@@ -20,6 +20,39 @@ namespace JalroNia.SQLServer
         private int columnCount;
         private int[] ordinals;
 
+        /// <summary>
+        /// The destination's columns as the server described them, with the session collation and
+        /// the source column that feeds each (-1: not sent).
+        /// </summary>
+        internal ColumnMetadata(SQLServerColumnCollection columns, byte[] collation, int[] sourceOrdinals)
+        {
+            this.columnCount = columns.Count;
+            this.columnNames = new string[columnCount];
+            this.typeNames = new string[columnCount];
+            this.dbTypes = new SQLServerDbType[columnCount];
+            this.collationNames = new string[columnCount];
+            this.collations = new byte[columnCount][];
+            this.encodings = new System.Text.Encoding[columnCount];
+            this.maxLengths = new int[columnCount];
+            this.scales = new int[columnCount];
+            this.precisions = new int[columnCount];
+            this.codePages = new ushort[columnCount];
+            this.ordinals = sourceOrdinals;
+            for (int i = 0; i < columnCount; i++)
+            {
+                SQLServerColumn column = columns[i];
+                this.columnNames[i] = column.ColumnName;
+                this.typeNames[i] = column.NativeTypeName;
+                this.dbTypes[i] = column.ProviderType;
+                this.collations[i] = collation;
+                this.encodings[i] = columns.tdsColumns[i].m_encoding;
+                this.codePages[i] = (ushort)this.encodings[i].CodePage;
+                this.maxLengths[i] = column.ColumnSize;
+                this.precisions[i] = column.Precision;
+                this.scales[i] = column.Scale;
+            }
+        }
+
         internal int ColumnCount
         {
             get

@@ -36,7 +36,7 @@ namespace JalroNia.SQLServer
         {
             if (connection == null)
             {
-                throw MiviTra.Common.ExceptionFactory.CreateArgumentNullExceptionNamed("connection");
+                throw CEM.CreateArgumentNullWithMessage("connection");
             }
             this.connection = connection;
             this.columnMappings = new SQLServerBulkCopyColumnMappingCollection();
@@ -50,7 +50,7 @@ namespace JalroNia.SQLServer
         {
             if (connectionString == null)
             {
-                throw MiviTra.Common.ExceptionFactory.CreateArgumentNullExceptionNamed("connectionString");
+                throw CEM.CreateArgumentNullWithMessage("connectionString");
             }
             this.connection = new SQLServerConnection(connectionString);
             this.ownsConnection = true;
@@ -69,7 +69,7 @@ namespace JalroNia.SQLServer
             // option the transaction is stored, and it may be null.
             if ((externalTransaction != null) && this.HasOption(SQLServerBulkCopyOptions.UseInternalTransaction))
             {
-                throw MiviTra.Common.ExceptionFactory.CreateBulkCopyConflictingTransactionException();
+                throw CEM.CreateBulkCopyConflictingTransaction();
             }
             if (!this.HasOption(SQLServerBulkCopyOptions.UseInternalTransaction))
             {
@@ -123,15 +123,15 @@ namespace JalroNia.SQLServer
             return (option == (option & this.copyOptions));
         }
 
-        private void SendDone(TdsConnection tds, TdsReader reader, TdsWriter writer)
+        private void SendDone(SQLServerTDSCommunication tds, SQLServerTDSWriter writer)
         {
             // 0xfd followed by two zero int32 values ends the bulk data stream. The server's reply
             // is then processed.
-            writer.WriteByte(0xfd);
-            writer.WriteInt32(0);
-            writer.WriteInt32(0);
-            TokenParser parser = this.ExecuteRequest(tds, reader, writer);
-            parser.ProcessTokens();
+            writer.writeByte(0xfd);
+            writer.writeInt32(0);
+            writer.writeInt32(0);
+            SQLServerTDSRequest parser = this.ExecuteRequest(tds);
+            parser.close();
         }
 
         private string BuildInsertBulkCommand(ColumnMetadata metadata)
@@ -240,7 +240,7 @@ namespace JalroNia.SQLServer
             return builder.ToString();
         }
 
-        private void WriteRow(TdsWriter writer, MiviTra.Common.BulkSource source, ColumnMetadata metadata)
+        private void WriteRow(SQLServerTDSWriter writer, DataSourceBase source, ColumnMetadata metadata)
         {
             for (int i = 0; i < metadata.ColumnCount; i++)
             {
@@ -250,10 +250,10 @@ namespace JalroNia.SQLServer
                     // All values in a row are converted first, then written after the 0xd1 row
                     // token. A conversion failure is therefore thrown before any part of that row
                     // reaches the writer.
-                    this.rowValues[i] = this.ConvertValue(source.GetValue(metadata.GetOrdinal(i)), DbTypeMap.GetClrType(type));
+                    this.rowValues[i] = this.ConvertValue(source.GetValue(metadata.GetOrdinal(i)), SQLServerMetaType.GetMetaTypeForType(type).BaseType);
                 }
             }
-            writer.WriteByte(0xd1);
+            writer.writeByte(0xd1);
             for (int j = 0; j < metadata.ColumnCount; j++)
             {
                 if (metadata.GetOrdinal(j) != -1)
@@ -279,7 +279,7 @@ namespace JalroNia.SQLServer
         {
             if (this.connection == null)
             {
-                throw MiviTra.Common.ExceptionFactory.CreateBadConnectionException();
+                throw CEM.CreateBadConnection();
             }
             // A connection passed in by the caller must already be open; only an owned connection
             // is opened here.
@@ -290,7 +290,7 @@ namespace JalroNia.SQLServer
             // The transaction must belong to this exact connection object.
             if ((this.externalTransaction != null) && (this.connection != this.externalTransaction.Connection))
             {
-                throw MiviTra.Common.ExceptionFactory.CreateTransactionConnectionMismatchException();
+                throw CEM.CreateTransactionConnectionMismatch();
             }
         }
 
@@ -305,113 +305,113 @@ namespace JalroNia.SQLServer
             return decimal.Multiply(value, new decimal(Math.Pow(10.0, (double) digits)));
         }
 
-        private void WriteColumnType(TdsWriter writer, ColumnMetadata metadata, int column)
+        private void WriteColumnType(SQLServerTDSWriter writer, ColumnMetadata metadata, int column)
         {
             int num = metadata.GetMaxLength(column);
             switch (metadata.GetDbType(column))
             {
                 case SQLServerDbType.BigInt:
-                    writer.WriteByte(0x26);
-                    writer.WriteByte(8);
+                    writer.writeByte(0x26);
+                    writer.writeByte(8);
                     break;
 
                 case SQLServerDbType.Int:
-                    writer.WriteByte(0x26);
-                    writer.WriteByte(4);
+                    writer.writeByte(0x26);
+                    writer.writeByte(4);
                     break;
 
                 case SQLServerDbType.SmallInt:
-                    writer.WriteByte(0x26);
-                    writer.WriteByte(2);
+                    writer.writeByte(0x26);
+                    writer.writeByte(2);
                     break;
 
                 case SQLServerDbType.TinyInt:
-                    writer.WriteByte(0x26);
-                    writer.WriteByte(1);
+                    writer.writeByte(0x26);
+                    writer.writeByte(1);
                     break;
 
                 case SQLServerDbType.Bit:
-                    writer.WriteByte(0x68);
-                    writer.WriteUInt8(num);
+                    writer.writeByte(0x68);
+                    writer.writeInt8(num);
                     break;
 
                 case SQLServerDbType.Decimal:
                 case SQLServerDbType.Numeric:
-                    writer.WriteByte(0x6c);
-                    writer.WriteUInt8(num);
-                    writer.WriteUInt8(metadata.GetPrecision(column));
-                    writer.WriteUInt8(metadata.GetScale(column));
+                    writer.writeByte(0x6c);
+                    writer.writeInt8(num);
+                    writer.writeInt8(metadata.GetPrecision(column));
+                    writer.writeInt8(metadata.GetScale(column));
                     break;
 
                 case SQLServerDbType.Char:
-                    writer.WriteByte(0xaf);
-                    writer.WriteInt16(num);
-                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    writer.writeByte(0xaf);
+                    writer.writeInt16(num);
+                    writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.VarChar:
-                    writer.WriteByte(0xa7);
-                    writer.WriteInt16(num);
-                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    writer.writeByte(0xa7);
+                    writer.writeInt16(num);
+                    writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.NChar:
-                    writer.WriteByte(0xef);
+                    writer.writeByte(0xef);
                     // For NChar and NVarChar the metadata length is in characters. The wire length
                     // is in bytes, two per character, so 50 characters become 100.
-                    writer.WriteInt16(num * 2);
-                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    writer.writeInt16(num * 2);
+                    writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.NVarChar:
-                    writer.WriteByte(0xe7);
-                    writer.WriteInt16(num * 2);
-                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    writer.writeByte(0xe7);
+                    writer.writeInt16(num * 2);
+                    writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.Real:
                 case SQLServerDbType.Float:
-                    writer.WriteByte(0x6d);
-                    writer.WriteUInt8(num);
+                    writer.writeByte(0x6d);
+                    writer.writeInt8(num);
                     break;
 
                 case SQLServerDbType.Money:
                 case SQLServerDbType.SmallMoney:
-                    writer.WriteByte(110);
-                    writer.WriteUInt8(num);
+                    writer.writeByte(110);
+                    writer.writeInt8(num);
                     break;
 
                 case SQLServerDbType.SmallDateTime:
                 case SQLServerDbType.DateTime:
-                    writer.WriteByte(0x6f);
-                    writer.WriteUInt8(num);
+                    writer.writeByte(0x6f);
+                    writer.writeInt8(num);
                     break;
 
                 case SQLServerDbType.Image:
-                    writer.WriteByte(0x22);
-                    writer.WriteInt32(num);
+                    writer.writeByte(0x22);
+                    writer.writeInt32(num);
                     // Image, Text and NText types carry the table name. The length written is the
                     // name's character count.
-                    writer.WriteInt16(this.destinationTableName.Length);
-                    writer.WriteString(this.destinationTableName);
+                    writer.writeInt16(this.destinationTableName.Length);
+                    writer.writeString(this.destinationTableName);
                     break;
 
                 case SQLServerDbType.Text:
-                    writer.WriteByte(0x23);
-                    writer.WriteInt32(num);
-                    writer.WriteBytes(metadata.GetCollationBytes(column));
-                    writer.WriteInt16(this.destinationTableName.Length);
-                    writer.WriteString(this.destinationTableName);
+                    writer.writeByte(0x23);
+                    writer.writeInt32(num);
+                    writer.writeBytes(metadata.GetCollationBytes(column));
+                    writer.writeInt16(this.destinationTableName.Length);
+                    writer.writeString(this.destinationTableName);
                     break;
 
                 case SQLServerDbType.Binary:
-                    writer.WriteByte(0xad);
-                    writer.WriteInt16(num);
+                    writer.writeByte(0xad);
+                    writer.writeInt16(num);
                     break;
 
                 case SQLServerDbType.VarBinary:
-                    writer.WriteByte(0xa5);
-                    writer.WriteInt16(num);
+                    writer.writeByte(0xa5);
+                    writer.writeInt16(num);
                     break;
 
                 // Timestamp and Variant write no type information.
@@ -420,46 +420,46 @@ namespace JalroNia.SQLServer
                     break;
 
                 case SQLServerDbType.UniqueIdentifier:
-                    writer.WriteUInt8(0x10);
+                    writer.writeInt8(0x10);
                     break;
 
                 case SQLServerDbType.NText:
-                    writer.WriteByte(0x63);
-                    writer.WriteInt32(num);
-                    writer.WriteBytes(metadata.GetCollationBytes(column));
-                    writer.WriteInt16(this.destinationTableName.Length);
-                    writer.WriteString(this.destinationTableName);
+                    writer.writeByte(0x63);
+                    writer.writeInt32(num);
+                    writer.writeBytes(metadata.GetCollationBytes(column));
+                    writer.writeInt16(this.destinationTableName.Length);
+                    writer.writeString(this.destinationTableName);
                     break;
 
                 case SQLServerDbType.Xml:
                     // Xml uses the NVarChar token with a length of -1 (MAX). It sends a zero int32
                     // and a zero byte in place of collation bytes.
-                    writer.WriteByte(0xe7);
-                    writer.WriteInt16(-1);
-                    writer.WriteInt32(0);
-                    writer.WriteByte(0);
+                    writer.writeByte(0xe7);
+                    writer.writeInt16(-1);
+                    writer.writeInt32(0);
+                    writer.writeByte(0);
                     break;
 
                 case SQLServerDbType.NVarCharMax:
-                    writer.WriteByte(0xe7);
-                    writer.WriteInt16(-1);
-                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    writer.writeByte(0xe7);
+                    writer.writeInt16(-1);
+                    writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.VarCharMax:
-                    writer.WriteByte(0xa7);
-                    writer.WriteInt16(-1);
-                    writer.WriteBytes(metadata.GetCollationBytes(column));
+                    writer.writeByte(0xa7);
+                    writer.writeInt16(-1);
+                    writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.VarBinaryMax:
-                    writer.WriteByte(0xa5);
-                    writer.WriteInt16(-1);
+                    writer.writeByte(0xa5);
+                    writer.writeInt16(-1);
                     break;
             }
         }
 
-        private void WriteColumnValue(TdsWriter writer, ColumnMetadata metadata, object value, int column)
+        private void WriteColumnValue(SQLServerTDSWriter writer, ColumnMetadata metadata, object value, int column)
         {
             int length = metadata.GetMaxLength(column);
             switch (metadata.GetDbType(column))
@@ -473,28 +473,28 @@ namespace JalroNia.SQLServer
                     // short for 2, and so on. A boxed value of another type throws.
                     if (value == DBNull.Value)
                     {
-                        writer.WriteUInt8(0);
+                        writer.writeInt8(0);
                         break;
                     }
-                    writer.WriteUInt8(length);
+                    writer.writeInt8(length);
                     // Values are unboxed according to the metadata length, not according to the
                     // type name.
                     switch (length)
                     {
                         case 1:
-                            writer.WriteUInt8((byte) value);
+                            writer.writeInt8((byte) value);
                             break;
 
                         case 2:
-                            writer.WriteInt16((short) value);
+                            writer.writeInt16((short) value);
                             break;
 
                         case 4:
-                            writer.WriteInt32((int) value);
+                            writer.writeInt32((int) value);
                             break;
 
                         case 8:
-                            writer.WriteInt64((long) value);
+                            writer.writeInt64((long) value);
                             break;
                     }
                     break;
@@ -502,11 +502,11 @@ namespace JalroNia.SQLServer
                 case SQLServerDbType.Bit:
                     if (value == DBNull.Value)
                     {
-                        writer.WriteUInt8(0);
+                        writer.writeInt8(0);
                         break;
                     }
-                    writer.WriteUInt8(length);
-                    writer.WriteUInt8(((bool) value) ? 1 : 0);
+                    writer.writeInt8(length);
+                    writer.writeInt8(((bool) value) ? 1 : 0);
                     break;
 
                 case SQLServerDbType.Decimal:
@@ -514,7 +514,7 @@ namespace JalroNia.SQLServer
                 {
                     if (value == DBNull.Value)
                     {
-                        writer.WriteUInt8(0);
+                        writer.writeInt8(0);
                         break;
                     }
                     decimal d = (decimal) value;
@@ -524,16 +524,16 @@ namespace JalroNia.SQLServer
                     int num2 = (bits[3] >> 0x10) & 0x7f;
                     int num3 = metadata.GetScale(column);
                     // 0x11 (17) is the length that follows: one sign byte plus four 32-bit words.
-                    writer.WriteUInt8(0x11);
+                    writer.writeInt8(0x11);
                     // The sign byte is 0 for negative values and 1 otherwise. A negative zero is
                     // sent as positive.
                     if (((bits[3] & 0x80000000L) != 0) && (((decimal) value) != new decimal(0)))
                     {
-                        writer.WriteUInt8(0);
+                        writer.writeInt8(0);
                     }
                     else
                     {
-                        writer.WriteUInt8(1);
+                        writer.writeInt8(1);
                     }
                     // The value is brought to the column's scale. For a column scale of 2, 1.234
                     // rounds to 1.23, with midpoint values rounded away from zero. The value 1.2
@@ -550,10 +550,10 @@ namespace JalroNia.SQLServer
                     // Only the 96-bit integer part is sent, followed by a fourth zero word. The
                     // scale itself is not sent again because the column type already declares it.
                     bits = decimal.GetBits(d);
-                    writer.WriteInt32(bits[0]);
-                    writer.WriteInt32(bits[1]);
-                    writer.WriteInt32(bits[2]);
-                    writer.WriteInt32(0);
+                    writer.writeInt32(bits[0]);
+                    writer.writeInt32(bits[1]);
+                    writer.writeInt32(bits[2]);
+                    writer.writeInt32(0);
                     break;
                 }
                 case SQLServerDbType.Char:
@@ -562,12 +562,12 @@ namespace JalroNia.SQLServer
                     {
                         // For short character and binary types, -1 as a 16-bit length marks null.
                         // The strings are written with a 2-byte length prefix.
-                        writer.WriteInt16(-1);
+                        writer.writeInt16(-1);
                         return;
                     }
                     if (value is string)
                     {
-                        writer.WriteString((string) value, metadata.GetEncoding(column), 2);
+                        writer.writeString((string) value, metadata.GetEncoding(column), 2);
                         return;
                     }
                     // A TextReader value writes nothing here, and neither does a value that is
@@ -582,12 +582,12 @@ namespace JalroNia.SQLServer
                 case SQLServerDbType.NVarChar:
                     if (value == DBNull.Value)
                     {
-                        writer.WriteInt16(-1);
+                        writer.writeInt16(-1);
                         return;
                     }
                     if (value is string)
                     {
-                        writer.WriteString((string) value, Encoding.Unicode, 2);
+                        writer.writeString((string) value, Encoding.Unicode, 2);
                         return;
                     }
                     if (value is TextReader)
@@ -602,32 +602,32 @@ namespace JalroNia.SQLServer
                     {
                         if (value is byte[])
                         {
-                            writer.WriteInt16(((byte[]) value).Length);
-                            writer.WriteBytes((byte[]) value);
+                            writer.writeInt16(((byte[]) value).Length);
+                            writer.writeBytes((byte[]) value);
                             return;
                         }
                         break;
                     }
-                    writer.WriteInt16(-1);
+                    writer.writeInt16(-1);
                     return;
 
                 case SQLServerDbType.Real:
                 case SQLServerDbType.Float:
                     if (value == DBNull.Value)
                     {
-                        writer.WriteUInt8(0);
+                        writer.writeInt8(0);
                         break;
                     }
-                    writer.WriteUInt8(length);
+                    writer.writeInt8(length);
                     switch (length)
                     {
 
                         case 4:
-                            writer.WriteSingle((float) value);
+                            writer.writeFloat((float) value);
                             break;
 
                         case 8:
-                            writer.WriteDouble((double) value);
+                            writer.writeDouble((double) value);
                             break;
                     }
                     break;
@@ -636,74 +636,74 @@ namespace JalroNia.SQLServer
                 {
                     if (value == DBNull.Value)
                     {
-                        writer.WriteUInt8(0);
+                        writer.writeInt8(0);
                         return;
                     }
                     // SmallMoney is sent as a scaled int32, with 0x2710 equal to 10000. For
                     // example, 12.3456 becomes 123456. decimal.ToInt32 throws if the scaled value
                     // does not fit in an int32.
                     int smallMoney = decimal.ToInt32(decimal.Multiply((decimal) value, new decimal(0x2710)));
-                    writer.WriteUInt8(length);
-                    writer.WriteInt32(smallMoney);
+                    writer.writeInt8(length);
+                    writer.writeInt32(smallMoney);
                     return;
                 }
                 case SQLServerDbType.Money:
                 {
                     if (value == DBNull.Value)
                     {
-                        writer.WriteUInt8(0);
+                        writer.writeInt8(0);
                         return;
                     }
                     decimal num = (decimal) value;
                     decimal num4 = decimal.Multiply(num, new decimal(0x2710));
                     long num5 = decimal.ToInt64(num4);
-                    writer.WriteUInt8(length);
+                    writer.writeInt8(length);
                     // Money is a scaled int64, for example 1.5 becomes 15000. The high four bytes
                     // are written first and the low four second. This relies on BitConverter
                     // giving little-endian order.
                     byte[] buffer = BitConverter.GetBytes(num5);
-                    writer.WriteBytes(buffer, 4, 4);
-                    writer.WriteBytes(buffer, 0, 4);
+                    writer.writeBytes(buffer, 4, 4);
+                    writer.writeBytes(buffer, 0, 4);
                     return;
                 }
                 case SQLServerDbType.UniqueIdentifier:
                     if (value == DBNull.Value)
                     {
-                        writer.WriteUInt8(0);
+                        writer.writeInt8(0);
                         return;
                     }
-                    writer.WriteUInt8(0x10);
-                    writer.WriteBytes(((Guid) value).ToByteArray(), 0, 0x10);
+                    writer.writeInt8(0x10);
+                    writer.writeBytes(((Guid) value).ToByteArray(), 0, 0x10);
                     return;
 
                 case SQLServerDbType.SmallDateTime:
                 {
                     if (value == DBNull.Value)
                     {
-                        writer.WriteUInt8(0);
+                        writer.writeInt8(0);
                         return;
                     }
-                    writer.WriteUInt8(4);
+                    writer.writeInt8(4);
                     ushort num6;
                     ushort num7;
-                    TdsValueReader.ToSmallDateTime((DateTime) value, out num6, out num7);
-                    writer.WriteInt16(num6);
-                    writer.WriteInt16(num7);
+                    SQLServerTDSData.ToTdsSmallDateTime((DateTime) value, out num6, out num7);
+                    writer.writeInt16(num6);
+                    writer.writeInt16(num7);
                     return;
                 }
                 case SQLServerDbType.DateTime:
                 {
                     if (value == DBNull.Value)
                     {
-                        writer.WriteUInt8(0);
+                        writer.writeInt8(0);
                         return;
                     }
-                    writer.WriteUInt8(8);
+                    writer.writeInt8(8);
                     int num8;
                     int num9;
-                    TdsValueReader.ToSqlDateTime((DateTime) value, out num8, out num9);
-                    writer.WriteInt32(num8);
-                    writer.WriteInt32(num9);
+                    SQLServerTDSData.ToTdsDateTime((DateTime) value, out num8, out num9);
+                    writer.writeInt32(num8);
+                    writer.writeInt32(num9);
                     return;
                 }
                 case SQLServerDbType.Image:
@@ -713,31 +713,31 @@ namespace JalroNia.SQLServer
                     // Image, Text and NText values begin with a 16-byte pointer field, written as
                     // zeros, followed by 0x18 (24) bytes of zeros. This prefix is written even
                     // when the value is null.
-                    writer.WriteByte(0x10);
+                    writer.writeByte(0x10);
                     for (int i = 0; i < 0x18; i++)
                     {
-                        writer.WriteByte(0);
+                        writer.writeByte(0);
                     }
                     if (value == DBNull.Value)
                     {
-                        writer.WriteInt32(-1);
+                        writer.writeInt32(-1);
                         return;
                     }
                     if (metadata.GetDbType(column) == SQLServerDbType.Text)
                     {
-                        writer.WriteString((string) value, metadata.GetEncoding(column), 4);
+                        writer.writeString((string) value, metadata.GetEncoding(column), 4);
                         return;
                     }
                     if (metadata.GetDbType(column) == SQLServerDbType.NText)
                     {
-                        writer.WriteString((string) value, Encoding.Unicode, 4);
+                        writer.writeString((string) value, Encoding.Unicode, 4);
                         return;
                     }
                     // Any Image value that is not null must be a byte array; other types fail this
                     // cast.
                     byte[] buffer2 = (byte[]) value;
-                    writer.WriteInt32(buffer2.Length);
-                    writer.WriteBytes(buffer2);
+                    writer.writeInt32(buffer2.Length);
+                    writer.writeBytes(buffer2);
                     return;
                 }
                 case SQLServerDbType.Timestamp:
@@ -750,20 +750,20 @@ namespace JalroNia.SQLServer
                     // partially length-prefixed data.
                     if (value == DBNull.Value)
                     {
-                        writer.WriteInt64(-1L);
+                        writer.writeInt64(-1L);
                         return;
                     }
-                    writer.WritePlp(value, Encoding.Unicode);
+                    writer.writePlp(value, Encoding.Unicode);
                     return;
 
                 case SQLServerDbType.VarCharMax:
                 case SQLServerDbType.VarBinaryMax:
                     if (value == DBNull.Value)
                     {
-                        writer.WriteInt64(-1L);
+                        writer.writeInt64(-1L);
                         return;
                     }
-                    writer.WritePlp(value, metadata.GetEncoding(column));
+                    writer.writePlp(value, metadata.GetEncoding(column));
                     return;
 
                 default:
@@ -771,27 +771,204 @@ namespace JalroNia.SQLServer
             }
         }
 
-        private TokenParser ExecuteRequest(TdsConnection tds, TdsReader reader, TdsWriter writer)
+        /// <summary>
+        /// Sends the bulk data written so far as the end of its message and reads the server's
+        /// reply; a server error is thrown from here.
+        /// </summary>
+        private SQLServerTDSRequest ExecuteRequest(SQLServerTDSCommunication tds)
         {
-            // The receive timeout is set after the request has been sent, so it applies only to
-            // waiting for the response.
-            tds.BeginRequest(reader);
-            writer.EndMessage();
-            tds.SetReceiveTimeout(this.bulkCopyTimeout);
+            SQLServerTDSBulkLoadRequest request = new SQLServerTDSBulkLoadRequest(tds);
+            // The receive timeout applies only to waiting for the response.
+            request.timeout = this.bulkCopyTimeout;
             try
             {
-                reader.ReadResponse();
-                return new TokenParser(tds, reader);
+                request.execute(null);
+            }
+            catch (SQLServerException)
+            {
+                request.close();
+                throw;
+            }
+            return request;
+        }
+
+        /// <summary>
+        /// Copies the source's rows: INSERT BULK for the destination's columns, then the rows as
+        /// bulk load data, one request per batch (BatchSize rows; 0 for all).
+        /// </summary>
+        private void CopyToServer(DataSourceBase source)
+        {
+            if (this.destinationTableName == null)
+            {
+                throw CEM.CreateArgumentNullWithMessage("DestinationTableName");
+            }
+            if (this.HasOption(SQLServerBulkCopyOptions.Truncate))
+            {
+                this.DeleteAllRows();
+            }
+            SQLServerSession session = this.connection.Session;
+            SQLServerTDSCommunication tds = session.GetCommunication();
+            try
+            {
+                ColumnMetadata metadata = this.ReadDestination(tds, session, source);
+                this.rowValues = new object[metadata.ColumnCount];
+                this.copiedRowCount = 0;
+                bool more = source.Read();
+                while (more)
+                {
+                    bool internalTransaction = this.HasOption(SQLServerBulkCopyOptions.UseInternalTransaction);
+                    if (internalTransaction)
+                    {
+                        tds.executeNonQuery("BEGIN TRANSACTION");
+                    }
+                    try
+                    {
+                        tds.executeNonQuery(this.BuildInsertBulkCommand(metadata));
+                        SQLServerTDSWriter writer = tds.Writer;
+                        writer.MessageType = SQLServerTDS.TDS_MESSAGE_TYPE_BULKLOADDATA;
+                        this.WriteMetadata(writer, metadata);
+                        int batchRows = 0;
+                        bool aborted = false;
+                        do
+                        {
+                            this.WriteRow(writer, source, metadata);
+                            batchRows++;
+                            this.copiedRowCount++;
+                            if (this.notifyAfter > 0 && this.copiedRowCount % this.notifyAfter == 0)
+                            {
+                                aborted = this.OnRowsCopied(this.copiedRowCount);
+                            }
+                            more = !aborted && source.Read();
+                        }
+                        while (more && (this.batchSize == 0 || batchRows < this.batchSize));
+                        this.SendDone(tds, writer);
+                        if (internalTransaction)
+                        {
+                            tds.executeNonQuery("COMMIT TRANSACTION");
+                        }
+                        if (aborted)
+                        {
+                            throw CEM.CreateBulkCopyAborted();
+                        }
+                    }
+                    catch (SQLServerException)
+                    {
+                        if (internalTransaction)
+                        {
+                            tds.executeNonQuery("IF @@TRANCOUNT > 0 ROLLBACK TRANSACTION");
+                        }
+                        throw;
+                    }
+                }
+            }
+            finally
+            {
+                session.ReleaseCommunication(tds);
+            }
+        }
+
+        /// <summary>
+        /// The destination's columns, read from an empty query of the table, and the source
+        /// column each one takes: by position without mappings, else as the mappings say.
+        /// </summary>
+        private ColumnMetadata ReadDestination(SQLServerTDSCommunication tds, SQLServerSession session, DataSourceBase source)
+        {
+            SQLServerTDSExecuteRequest request = new SQLServerTDSExecuteRequest(tds);
+            request.sql = "SELECT * FROM " + this.destinationTableName + " WHERE 1 = 0";
+            request.processMode = ProcessMode.ResultSet;
+            request.timeout = this.bulkCopyTimeout;
+            SQLServerColumnCollection columns;
+            try
+            {
+                request.execute(null);
+                columns = request.columns;
             }
             catch (SQLServerException exception)
             {
-                // After a socket timeout, an attention signal is sent before the exception is
-                // rethrown, to cancel the request still running on the server.
-                if (exception.Number == SQLServerException.SocketTimeout)
+                throw CEM.CreateBulkCopyInvalidDestinationWithInner(this.destinationTableName, exception);
+            }
+            finally
+            {
+                request.close();
+            }
+            columns.tdsToCol();
+            int[] ordinals = new int[columns.Count];
+            if (this.columnMappings.Count == 0)
+            {
+                for (int i = 0; i < ordinals.Length; i++)
                 {
-                    tds.SendAttention(null, false);
+                    ordinals[i] = i < source.FieldCount() ? i : -1;
                 }
-                throw;
+            }
+            else
+            {
+                for (int i = 0; i < ordinals.Length; i++)
+                {
+                    ordinals[i] = -1;
+                }
+                foreach (SQLServerBulkCopyColumnMapping mapping in this.columnMappings)
+                {
+                    int destination = mapping.DestinationOrdinal != -1 ? mapping.DestinationOrdinal : columns.IndexOf(mapping.DestinationColumn);
+                    if (destination < 0 || destination >= ordinals.Length)
+                    {
+                        throw CEM.CreateBulkCopyUndefinedColumnMapping();
+                    }
+                    ordinals[destination] = mapping.SourceOrdinal != -1 ? mapping.SourceOrdinal : source.GetOrdinal(mapping.SourceColumn);
+                }
+            }
+            return new ColumnMetadata(columns, session.Collation, ordinals);
+        }
+
+        /// <summary>
+        /// The COLMETADATA token of the bulk data: the columns that are sent, with their types and
+        /// names (TDS 7.1: a two-byte user type).
+        /// </summary>
+        private void WriteMetadata(SQLServerTDSWriter writer, ColumnMetadata metadata)
+        {
+            int count = 0;
+            for (int i = 0; i < metadata.ColumnCount; i++)
+            {
+                if (metadata.GetOrdinal(i) != -1)
+                {
+                    count++;
+                }
+            }
+            writer.writeByte(0x81);
+            writer.writeInt16(count);
+            for (int i = 0; i < metadata.ColumnCount; i++)
+            {
+                if (metadata.GetOrdinal(i) != -1)
+                {
+                    writer.writeInt16(0);
+                    writer.writeInt16(0x0009);
+                    this.WriteColumnType(writer, metadata, i);
+                    string name = metadata.GetColumnName(i);
+                    writer.writeInt8(name.Length);
+                    writer.writeString(name);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A source value in the .NET type of its destination column; null and DBNull become DBNull.
+        /// </summary>
+        private object ConvertValue(object value, Type type)
+        {
+            if (value == null || value == DBNull.Value)
+            {
+                return DBNull.Value;
+            }
+            if (type == null || type.IsInstanceOfType(value) || !(value is IConvertible))
+            {
+                return value;
+            }
+            try
+            {
+                return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            catch (Exception exception)
+            {
+                throw CEM.CreateBulkCopyConversionFailed(exception);
             }
         }
 
@@ -810,7 +987,7 @@ namespace JalroNia.SQLServer
                 }
                 catch (SQLServerException exception)
                 {
-                    throw MiviTra.Common.ExceptionFactory.CreateBulkCopyInvalidDestinationTableExceptionWithInner(this.destinationTableName, exception);
+                    throw CEM.CreateBulkCopyInvalidDestinationWithInner(this.destinationTableName, exception);
                 }
             }
         }
@@ -826,14 +1003,14 @@ namespace JalroNia.SQLServer
             {
                 if (reader == null)
                 {
-                    throw MiviTra.Common.ExceptionFactory.CreateArgumentNullExceptionNamed("reader");
+                    throw CEM.CreateArgumentNullWithMessage("reader");
                 }
                 this.ValidateConnection();
-                MiviTra.Common.SourceMetadata meta = MiviTra.Common.HexConverter.GetMetadata(reader);
+                ReaderSchema meta = SharedHelpers.GetReaderKind(reader);
                 // WritingToServer stays true during the copy and is always reset in the outer
                 // finally block, even when validation or the copy throws.
                 this.columnMappings.WritingToServer = true;
-                MiviTra.Common.BulkSource source = new MiviTra.Common.DataReaderSource(reader, meta);
+                DataSourceBase source = new MiviTra.Common.DataReaderSource(reader, meta);
                 SQLServerSession session = this.connection.Session;
                 // The copy holds the session lock for its whole duration. After a failure it is
                 // retried once, but only when the connection reports a successful reconnect. The
@@ -846,7 +1023,7 @@ namespace JalroNia.SQLServer
                     }
                     catch (SQLServerException exception)
                     {
-                        if (!this.connection.TryReconnect(exception))
+                        if (!this.connection.CheckCommunicationLinkWithRetry(exception))
                         {
                             throw;
                         }
@@ -856,13 +1033,13 @@ namespace JalroNia.SQLServer
                         }
                         catch (SQLServerException exception2)
                         {
-                            this.connection.HandleReconnectFailure(exception2);
+                            this.connection.CheckCommunicationLink(exception2);
                             throw;
                         }
                     }
                     finally
                     {
-                        source.Close();
+                        source.CheckLicense();
                     }
                 }
             }
@@ -887,14 +1064,14 @@ namespace JalroNia.SQLServer
             {
                 if (rows == null)
                 {
-                    throw MiviTra.Common.ExceptionFactory.CreateArgumentNullExceptionNamed("rows");
+                    throw CEM.CreateArgumentNullWithMessage("rows");
                 }
                 // An empty row array returns without validating or opening the connection.
                 if (rows.Length > 0)
                 {
                     this.ValidateConnection();
                     this.columnMappings.WritingToServer = true;
-                    MiviTra.Common.BulkSource source = new MiviTra.Common.DataRowSource(rows);
+                    DataSourceBase source = new DataRowArraySource(rows);
                     SQLServerSession session = this.connection.Session;
                     lock (session)
                     {
@@ -904,7 +1081,7 @@ namespace JalroNia.SQLServer
                         }
                         catch (SQLServerException exception)
                         {
-                            if (!this.connection.TryReconnect(exception))
+                            if (!this.connection.CheckCommunicationLinkWithRetry(exception))
                             {
                                 throw;
                             }
@@ -914,13 +1091,13 @@ namespace JalroNia.SQLServer
                             }
                             catch (SQLServerException exception2)
                             {
-                                this.connection.HandleReconnectFailure(exception2);
+                                this.connection.CheckCommunicationLink(exception2);
                                 throw;
                             }
                         }
                         finally
                         {
-                            source.Close();
+                            source.CheckLicense();
                         }
                     }
                 }
@@ -953,11 +1130,11 @@ namespace JalroNia.SQLServer
             {
                 if (table == null)
                 {
-                    throw MiviTra.Common.ExceptionFactory.CreateArgumentNullExceptionNamed("table");
+                    throw CEM.CreateArgumentNullWithMessage("table");
                 }
                 this.ValidateConnection();
                 this.columnMappings.WritingToServer = true;
-                MiviTra.Common.BulkSource source = new MiviTra.Common.DataTableSource(table, rowState);
+                DataSourceBase source = new DataTableRowSource(table, rowState);
                 SQLServerSession session = this.connection.Session;
                 lock (session)
                 {
@@ -967,7 +1144,7 @@ namespace JalroNia.SQLServer
                     }
                     catch (SQLServerException exception)
                     {
-                        if (!this.connection.TryReconnect(exception))
+                        if (!this.connection.CheckCommunicationLinkWithRetry(exception))
                         {
                             throw;
                         }
@@ -977,13 +1154,13 @@ namespace JalroNia.SQLServer
                         }
                         catch (SQLServerException exception2)
                         {
-                            this.connection.HandleReconnectFailure(exception2);
+                            this.connection.CheckCommunicationLink(exception2);
                             throw;
                         }
                     }
                     finally
                     {
-                        source.Close();
+                        source.CheckLicense();
                     }
                 }
             }
@@ -1008,7 +1185,7 @@ namespace JalroNia.SQLServer
                 // Zero is allowed; negative values throw.
                 if (value < 0)
                 {
-                    throw MiviTra.Common.ExceptionFactory.CreateArgumentOutOfRangeExceptionNamed("BatchSize");
+                    throw CEM.CreateArgumentOutOfRangeWithMessage("BatchSize");
                 }
                 this.batchSize = value;
             }
@@ -1024,7 +1201,7 @@ namespace JalroNia.SQLServer
             {
                 if (value < 0)
                 {
-                    throw MiviTra.Common.ExceptionFactory.CreateArgumentOutOfRangeExceptionNamed("BulkCopyTimeout");
+                    throw CEM.CreateArgumentOutOfRangeWithMessage("BulkCopyTimeout");
                 }
                 this.bulkCopyTimeout = value;
             }
@@ -1048,12 +1225,12 @@ namespace JalroNia.SQLServer
             {
                 if (value == null)
                 {
-                    throw MiviTra.Common.ExceptionFactory.CreateArgumentNullExceptionNamed("DestinationTableName");
+                    throw CEM.CreateArgumentNullWithMessage("DestinationTableName");
                 }
                 // Empty names are rejected, but the name is not validated any further.
                 if (value.Length == 0)
                 {
-                    throw MiviTra.Common.ExceptionFactory.CreateArgumentOutOfRangeExceptionNamed("DestinationTableName");
+                    throw CEM.CreateArgumentOutOfRangeWithMessage("DestinationTableName");
                 }
                 this.destinationTableName = value;
             }
@@ -1069,7 +1246,7 @@ namespace JalroNia.SQLServer
             {
                 if (value < 0)
                 {
-                    throw MiviTra.Common.ExceptionFactory.CreateArgumentOutOfRangeExceptionNamed("NotifyAfter");
+                    throw CEM.CreateArgumentOutOfRangeWithMessage("NotifyAfter");
                 }
                 this.notifyAfter = value;
             }

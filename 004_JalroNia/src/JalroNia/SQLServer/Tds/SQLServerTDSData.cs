@@ -2035,7 +2035,7 @@ namespace JalroNia.SQLServer.Tds
         /// Splits a DateTime into whole days since 1900-01-01 and 1/300-second ticks since
         /// midnight. Example: 1900-01-02 12:00:00 gives 1 day and 43200 s * 300 = 12960000 ticks.
         /// </summary>
-        private static void ToTdsDateTime(DateTime dtValue, out int dayTicksOut, out int timeTicksOut)
+        internal static void ToTdsDateTime(DateTime dtValue, out int dayTicksOut, out int timeTicksOut)
         {
             TimeSpan ts = dtValue.Subtract(TdsBaseDate);
 
@@ -2066,6 +2066,17 @@ namespace JalroNia.SQLServer.Tds
             timeTicksOut = timeTicks;
         }
      
+        /// <summary>
+        /// Splits a DateTime into whole days since 1900-01-01 and minutes since midnight, the
+        /// smalldatetime form; seconds are dropped.
+        /// </summary>
+        internal static void ToTdsSmallDateTime(DateTime dtValue, out ushort days, out ushort minutes)
+        {
+            TimeSpan ts = dtValue.Subtract(TdsBaseDate);
+            days = (ushort) ts.Days;
+            minutes = (ushort) (ts.Hours * 60 + ts.Minutes);
+        }
+
         #endregion
     }
 }

@@ -202,6 +202,23 @@ namespace JalroNia.SQLServer.Tds
 	  writeBytes(buffer, 0, buffer.Length);
 	}
 
+	/// <summary>
+	/// Writes a value of a MAX type as partially length-prefixed data: the total length, one
+	/// chunk with its length, and a zero length that ends the chunks. A string is encoded with
+	/// the given encoding.
+	/// </summary>
+	internal void writePlp(object value, Encoding encoding)
+	{
+	  byte[] data = value is string ? encoding.GetBytes((string)value) : (byte[])value;
+	  writeInt64(data.Length);
+	  if (data.Length > 0)
+	  {
+		writeInt32(data.Length);
+		writeBytes(data, 0, data.Length);
+	  }
+	  writeInt32(0);
+	}
+
 	// Token: 0x06000592 RID: 1426 RVA: 0x000123A4 File Offset: 0x000113A4
 	internal void reserveLength(int size)
 	{
