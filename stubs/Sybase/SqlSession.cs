@@ -53,8 +53,10 @@ namespace Stubs.Sybase
 			transactionCount = 0;
 			Execute("CREATE TABLE IF NOT EXISTS __procedures (name TEXT PRIMARY KEY COLLATE NOCASE, parameters TEXT, body TEXT)", null);
 			// The catalog of the procedures, as the server's system tables show it.
-			Execute("CREATE VIEW IF NOT EXISTS sysobjects AS SELECT rowid AS id, name, 1 AS uid, 'P' AS type FROM __procedures", null);
-			Execute("CREATE VIEW IF NOT EXISTS syscomments AS SELECT rowid AS id, 1 AS number, 'create procedure ' || name || ' ' || parameters || ' as ' || body AS text FROM __procedures", null);
+			Execute("CREATE VIEW IF NOT EXISTS sysobjects AS SELECT rowid AS id, name, 1 AS uid, 'U' AS type FROM sqlite_master WHERE type = 'table' AND name NOT LIKE '\\_\\_%' ESCAPE '\\' AND name NOT LIKE 'sqlite%' AND name <> 'syscolumns' " +
+				"UNION ALL SELECT -rowid, name, 1, 'P' FROM __procedures", null);
+			Execute("CREATE VIEW IF NOT EXISTS syscomments AS SELECT -rowid AS id, 1 AS number, 'create procedure ' || name || ' ' || parameters || ' as ' || body AS text FROM __procedures", null);
+			Execute("CREATE TABLE IF NOT EXISTS syscolumns (id int, colid smallint, name varchar(30), status tinyint, usertype smallint, offset smallint, type tinyint, length int, cdefault int, size smallint, domain int, prec tinyint, scale tinyint)", null);
 			if (r != null)
 				r.EnvChange(1, name, database ?? "master");
 			database = name;
@@ -130,10 +132,103 @@ namespace Stubs.Sybase
 			return 20000;
 		}
 
+		// The table a bulk message fills ("insert bulk NAME").
+		string bulkTable;
+
+		// Fills syscolumns from the tables' declarations: the server's type of each column, its
+		// length (size: the length in the bulk row, -1 for text and image), precision and scale.
+		void RefreshColumns()
+		{
+			Execute("DELETE FROM syscolumns", null);
+			var tables = new List<KeyValuePair<long, string>>();
+			using (var cmd = Command("SELECT id, name FROM sysobjects WHERE type = 'U'", null))
+			using (SqliteDataReader reader = cmd.ExecuteReader())
+				while (reader.Read())
+					tables.Add(new KeyValuePair<long, string>(reader.GetInt64(0), reader.GetString(1)));
+			foreach (KeyValuePair<long, string> table in tables)
+			{
+				foreach (KeyValuePair<string, string> column in TableColumns(table.Value))
+				{
+					int code, length, precision, scale;
+					TdsColumn.BulkType(column.Value, out code, out length, out precision, out scale);
+					Execute("INSERT INTO syscolumns VALUES (@id, (SELECT count(*) + 1 FROM syscolumns WHERE id = @id), @name, 0, 0, 0, @type, @length, 0, @size, 0, @prec, @scale)",
+						new Dictionary<string, object> { { "@id", table.Key }, { "@name", column.Key }, { "@type", code }, { "@length", length },
+							{ "@size", code == 34 || code == 35 ? -1 : length }, { "@prec", precision }, { "@scale", scale } });
+				}
+			}
+		}
+
+		// The columns of a table and their declared types, in order.
+		List<KeyValuePair<string, string>> TableColumns(string table)
+		{
+			var columns = new List<KeyValuePair<string, string>>();
+			using (var cmd = Command("SELECT name, type FROM pragma_table_info(@t) ORDER BY cid", new Dictionary<string, object> { { "@t", table } }))
+			using (SqliteDataReader reader = cmd.ExecuteReader())
+				while (reader.Read())
+					columns.Add(new KeyValuePair<string, string>(reader.GetString(0), reader.GetString(1)));
+			return columns;
+		}
+
+		// The rows of a bulk message: each has its length, a count and a zero, then every column
+		// as its value's length, the value and padding up to the column's length.
+		public void BulkRows(TdsReader message, TdsResponse r)
+		{
+			int count = 0;
+			try
+			{
+				if (bulkTable == null)
+					throw new StatementError(4801, "Bulk copy was not started (insert bulk).");
+				List<KeyValuePair<string, string>> columns = TableColumns(bulkTable);
+				string insert = "INSERT INTO " + bulkTable + " VALUES (" + string.Join(", ", columns.Select((c, i) => "@c" + i)) + ")";
+				while (!message.AtEnd)
+				{
+					message.Int16();
+					message.Byte();
+					message.Byte();
+					var values = new Dictionary<string, object>();
+					for (int i = 0; i < columns.Count; i++)
+					{
+						int code, length, precision, scale;
+						TdsColumn.BulkType(columns[i].Value, out code, out length, out precision, out scale);
+						int used = message.Byte();
+						byte[] data = message.Bytes(length);
+						values["@c" + i] = used == 0 ? (object)DBNull.Value : TdsColumn.ReadBulkValue(code, data.Take(used).ToArray(), scale, message.Text);
+					}
+					Execute(insert, values);
+					count++;
+				}
+				r.TransactionState = TransactionState;
+				r.Done(Done, TdsResponse.DoneCount, count);
+			}
+			catch (StatementError e)
+			{
+				r.Message(e.Number, 16, e.Message, null, 1);
+				r.Done(Done, TdsResponse.DoneError, 0);
+			}
+			catch (SqliteException e)
+			{
+				r.Message(ErrorNumber(e.Message), 16, e.Message, null, 1);
+				r.Done(Done, TdsResponse.DoneError | TdsResponse.DoneCount, count);
+			}
+			finally
+			{
+				bulkTable = null;
+			}
+		}
+
 		// One statement; a value when it is a return.
 		int? Statement(string statement, Dictionary<string, object> vars, TdsResponse r, int doneToken)
 		{
 			Match m;
+			if (Regex.IsMatch(statement, @"\bsyscolumns\b", RegexOptions.IgnoreCase))
+				RefreshColumns();
+			m = Regex.Match(statement, @"^insert\s+bulk\s+([\w.]+)\s*$", RegexOptions.IgnoreCase);
+			if (m.Success)
+			{
+				bulkTable = Regex.Replace(m.Groups[1].Value, @"^dbo\.", "", RegexOptions.IgnoreCase);
+				r.Done(doneToken, 0, 0);
+				return null;
+			}
 			string first = Regex.Match(statement, @"^\w+").Value.ToLowerInvariant();
 			switch (first)
 			{

@@ -95,6 +95,90 @@ namespace Stubs.Sybase
 			return new TdsColumn(name, VarChar, 255) { UserType = 2 };
 		}
 
+		// The server's own type of a declared SQL type (syscolumns.type) and its length,
+		// precision and scale; text and image (34, 35) are kept out of the row.
+		public static void BulkType(string declared, out int code, out int length, out int precision, out int scale)
+		{
+			TdsColumn c = For("", declared, new object[0]);
+			string baseType = Regex.Match((declared ?? "").ToLowerInvariant(), @"^\w+").Value;
+			precision = c.Precision;
+			scale = c.Scale;
+			length = c.Length;
+			switch (c.Type)
+			{
+				case IntN:
+					code = c.Length == 1 ? 48 : c.Length == 2 ? 52 : c.Length == 4 ? 56 : 191;
+					break;
+				case FloatN:
+					code = c.Length == 4 ? 59 : 62;
+					break;
+				case MoneyN:
+					code = 60;
+					break;
+				case DateTimeN:
+					code = 61;
+					break;
+				case DateN:
+					code = 49;
+					break;
+				case TimeN:
+					code = 51;
+					break;
+				case LongChar:
+					code = 39;
+					break;
+				case LongBinary:
+					code = 37;
+					break;
+				case Text:
+					code = 35;
+					break;
+				case Image:
+					code = 34;
+					break;
+				default:
+					code = c.Type == Char && baseType != "char" ? VarChar : c.Type;
+					break;
+			}
+		}
+
+		// A value of the bulk row layout: its type's wire bytes (the length came first).
+		public static object ReadBulkValue(int code, byte[] data, int scale, System.Text.Encoding text)
+		{
+			switch (code)
+			{
+				case 48: return (long)data[0];
+				case 50: return data[0] != 0;
+				case 52: return (long)(short)((data[0] << 8) | data[1]);
+				case 56: return (long)((data[0] << 24) | (data[1] << 16) | (data[2] << 8) | data[3]);
+				case 191: return BitConverter.ToInt64(BigEndian((byte[])data.Clone()), 0);
+				case 59: return (double)BitConverter.ToSingle(BigEndian((byte[])data.Clone()), 0);
+				case 62: return BitConverter.ToDouble(BigEndian((byte[])data.Clone()), 0);
+				case 60:
+					long money = BitConverter.ToInt64(BigEndian((byte[])data.Clone()), 0);
+					return money / 10000m;
+				case 61:
+					int days = (data[0] << 24) | (data[1] << 16) | (data[2] << 8) | data[3];
+					int clicks = (data[4] << 24) | (data[5] << 16) | (data[6] << 8) | data[7];
+					return BaseDate.AddDays(days).AddMilliseconds(clicks / 0.3);
+				case Decimal:
+				case Numeric:
+					var little = new byte[data.Length];
+					for (int i = 1; i < data.Length; i++)
+						little[i - 1] = data[data.Length - i];
+					decimal value = (decimal)new System.Numerics.BigInteger(little);
+					for (int i = 0; i < scale; i++)
+						value /= 10;
+					return data[0] == 1 ? -value : value;
+				case Binary:
+				case VarBinary:
+				case Image:
+					return data;
+				default:
+					return text.GetString(data);
+			}
+		}
+
 		// The type and its length as ROWFMT and PARAMFMT carry them.
 		public void WriteFormat(TdsResponse t)
 		{

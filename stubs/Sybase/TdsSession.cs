@@ -18,6 +18,7 @@ namespace Stubs.Sybase
 		readonly NetworkStream stream;
 		readonly SqlSession sql;
 		readonly BlockingCollection<byte[]> messages = new BlockingCollection<byte[]>();
+		readonly BlockingCollection<int> types = new BlockingCollection<int>();
 		readonly Encoding latin1 = Encoding.GetEncoding(28591);
 		readonly Encoding utf8 = new UTF8Encoding(false);
 		int attentionsPending;
@@ -48,10 +49,12 @@ namespace Stubs.Sybase
 			try
 			{
 				byte[] login = messages.Take();
+				types.Take();
 				if (!Login(login))
 					return;
 				foreach (byte[] message in messages.GetConsumingEnumerable())
 				{
+					int type = types.Take();
 					if (message == null)
 					{
 						// An attention that arrived when no command ran.
@@ -62,6 +65,14 @@ namespace Stubs.Sybase
 							Interlocked.Increment(ref attentionsAnswered);
 							ack.Send(stream, 512);
 						}
+						continue;
+					}
+					if (type == 7)
+					{
+						// A bulk message: the rows of the pending "insert bulk".
+						var bulk = new TdsResponse(utf8);
+						sql.BulkRows(new TdsReader(message, utf8), bulk);
+						bulk.Send(stream, 512);
 						continue;
 					}
 					if (!Request(message))
@@ -103,12 +114,14 @@ namespace Stubs.Sybase
 					if (header[0] == 6)
 					{
 						Interlocked.Increment(ref attentionsPending);
+						types.Add(6);
 						messages.Add(null);
 						continue;
 					}
 					body.Write(data, 0, data.Length);
 					if ((header[1] & 1) != 0)
 					{
+						types.Add(header[0]);
 						messages.Add(body.ToArray());
 						body = new MemoryStream();
 					}

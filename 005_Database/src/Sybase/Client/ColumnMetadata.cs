@@ -44,6 +44,23 @@ namespace Sybase.Client
 				reader.Close();
 			}
 		}	
+		/// <summary>
+		/// Sets up the destination's columns: their provider types and the source ordinal each
+		/// takes its value from (-1: none, a null is sent). LoadMetadata then reads their wire
+		/// details.
+		/// </summary>
+		internal void Prepare(SybaseDbType[] columnTypes, int[] sourceOrdinals)
+		{
+			columns = columnTypes.Length;
+			types = columnTypes;
+			ordinals = sourceOrdinals;
+			typeCodes = new byte[columns];
+			lengths = new int[columns];
+			sizes = new int[columns];
+			precisions = new int[columns];
+			scales = new int[columns];
+		}
+
 		internal int Columns
 		{
 			get 

@@ -148,10 +148,9 @@ namespace Sybase.Client
 			
 				this.ValidateConnection();
 			
-				CommonColumnCode schema = ReaderSchemaBuilder.Build(reader);
 				colMappings.WritingToServer = true;
 						
-                RecordAccessor drd = new DataReaderAccessor(reader, schema);
+                RecordAccessor drd = new DataReaderAccessor(reader);
 				TdsConnection dbTds = conn.Session;
 				// The session is locked for the whole load, so no other command can interleave
 				// traffic on this connection during the copy.

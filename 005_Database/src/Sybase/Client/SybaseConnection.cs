@@ -239,6 +239,29 @@ namespace Sybase.Client
 			}
 		}
 
+		/// <summary>
+		/// After a broken link, a connection with no transaction takes a new session, and the
+		/// failed work may be tried once more on it.
+		/// </summary>
+		internal bool recheckConnection(SybaseException e)
+		{
+			if (e.Number != SybaseException.CommLinkFailureNumber || m_session == null || m_transaction != null || m_session.HasTransaction())
+				return false;
+			TdsConnection broken = m_session;
+			broken.SetPendingRemoval(true);
+			m_session = null;
+			SybaseConnectionFactory.Instance.ReturnConnection(broken);
+			TdsConnection session = (TdsConnection)SybaseConnectionFactory.Instance.GetConnection(this, m_options, true);
+			session.OwnerConnection = this;
+			m_session = session;
+			return true;
+		}
+
+		internal void HandleConnectionFailure(SybaseException e)
+		{
+			CheckForTransientDisconnect(e);
+		}
+
 		public new SybaseCommand CreateCommand()
 		{
 			return new SybaseCommand(string.Empty, this);

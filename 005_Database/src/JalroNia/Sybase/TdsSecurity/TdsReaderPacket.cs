@@ -21,6 +21,14 @@ namespace JalroNia.Sybase.TdsSecurity
 		}
 
 		/// <summary>
+		/// Waits for the response to a message and reads its first packet.
+		/// </summary>
+		internal void ReadResponse()
+		{
+			ReadNextPacket();
+		}
+
+		/// <summary>
 		/// Reads the next packet of the response. A connection closed by the server in the middle
 		/// of a message is a broken link.
 		/// </summary>
