@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using JalroNia.Oracle;
 using Xunit;
@@ -19,7 +20,47 @@ namespace Oracle.Tests
 			using (OracleConnection connection = new OracleConnection("Host=127.0.0.1;Port=1;SID=ORCL;User ID=scott;Password=tiger;Pooling=false"))
 			{
 				Assert.Throws<InvalidOperationException>(() => connection.Open());
-				Assert.Equal(System.Data.ConnectionState.Closed, connection.State);
+				Assert.Equal(ConnectionState.Closed, connection.State);
+			}
+		}
+
+		[Fact]
+		public void OpensClosesAndReusesAPooledSession()
+		{
+			using (StandIn server = new StandIn())
+			{
+				int session;
+				using (OracleConnection connection = server.Open())
+				{
+					Assert.Equal(ConnectionState.Open, connection.State);
+					Assert.Contains("8.1.7", connection.ServerVersion);
+					session = connection.SessionId;
+				}
+				using (OracleConnection connection = server.Open())
+					Assert.Equal(session, connection.SessionId);
+				using (OracleConnection connection = server.Open(";Pooling=false"))
+					Assert.NotEqual(session, connection.SessionId);
+			}
+		}
+
+		[Fact]
+		public void BadLogonsFailWithTheProvidersException()
+		{
+			using (StandIn server = new StandIn())
+			{
+				string wrongPassword = server.ConnectionString.Replace("Password=tiger", "Password=lion");
+				Assert.Equal(1017, Assert.Throws<OracleException>(() => Open(wrongPassword)).Number);
+				Assert.Equal(12505, Assert.Throws<OracleException>(() => Open(server.ConnectionString.Replace("SID=ORCL", "SID=NONE"))).Number);
+				Assert.Equal(12203, Assert.Throws<OracleException>(() => Open("Host=no-such-host.invalid;Port=1521;SID=ORCL;User ID=scott;Password=tiger")).Number);
+			}
+		}
+
+		static void Open(string connectionString)
+		{
+			using (OracleConnection connection = new OracleConnection(connectionString + ";Pooling=false"))
+			{
+				connection.SkipLicCheck = true;
+				connection.Open();
 			}
 		}
 	}

@@ -61,18 +61,25 @@ namespace JalroNia.Oracle
 			}
 		}
 
-		/// <summary>Makes the transaction's changes permanent.</summary>
+		/// <summary>
+		/// Makes the transaction's changes permanent; the session goes back to committing each
+		/// statement.
+		/// </summary>
 		public override void Commit()
 		{
-			Session.CommitTransaction();
+			OracleSession session = Session;
+			session.CommitTransaction();
 			m_connection = null;
+			session.StopManualTransactionMode();
 		}
 
-		/// <summary>Undoes the transaction's changes.</summary>
+		/// <summary>Undoes the transaction's changes; the session goes back to committing each statement.</summary>
 		public override void Rollback()
 		{
-			Session.RollbackTransaction();
+			OracleSession session = Session;
+			session.RollbackTransaction();
 			m_connection = null;
+			session.StopManualTransactionMode();
 		}
 
 		/// <summary>Rolls back a transaction that is still open.</summary>

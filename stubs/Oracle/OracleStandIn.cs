@@ -1,0 +1,135 @@
+// Stand-in for an Oracle server, serving TNS/TTC to the Oracle provider over SQLite.
+// Listens on 127.0.0.1; each connection is a TnsSession. Database (SID or service name) NAME is
+// the SQLite file <dataFolder>/<NAME>.db; only the names added with AddDatabase (or given on the
+// command line) are served, any other is refused (TNS-12505).
+//   mono OracleStandIn.exe <dataFolder> <database> <user>/<password> [port]
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace Stubs.Oracle
+{
+	public sealed class OracleStandIn : IDisposable
+	{
+		readonly string dataFolder;
+		readonly Dictionary<string, string> logins = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		readonly HashSet<string> databases = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+		readonly List<TnsSession> sessions = new List<TnsSession>();
+		TcpListener listener;
+
+		public OracleStandIn(string dataFolder)
+		{
+			this.dataFolder = dataFolder;
+			Directory.CreateDirectory(dataFolder);
+		}
+
+		public int Port { get; private set; }
+
+		public void AddLogin(string user, string password)
+		{
+			lock (logins)
+				logins[user] = password;
+		}
+
+		public void AddDatabase(string name)
+		{
+			lock (databases)
+				databases.Add(name);
+		}
+
+		internal string PasswordOf(string user)
+		{
+			lock (logins)
+			{
+				string password;
+				return logins.TryGetValue(user, out password) ? password : null;
+			}
+		}
+
+		// The SQLite file of a served database, or null.
+		internal string DatabaseFile(string name)
+		{
+			lock (databases)
+			{
+				if (name == null || !databases.Contains(name))
+					return null;
+			}
+			return Path.Combine(dataFolder, name.ToUpperInvariant() + ".db");
+		}
+
+		public int Start()
+		{
+			return Start(0);
+		}
+
+		int Start(int port)
+		{
+			listener = new TcpListener(IPAddress.Loopback, port);
+			listener.Start();
+			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			var thread = new Thread(Accept);
+			thread.IsBackground = true;
+			thread.Start();
+			return Port;
+		}
+
+		void Accept()
+		{
+			try
+			{
+				while (true)
+				{
+					TcpClient client = listener.AcceptTcpClient();
+					var session = new TnsSession(this, client);
+					lock (sessions)
+						sessions.Add(session);
+					var thread = new Thread(session.Run);
+					thread.IsBackground = true;
+					thread.Start();
+				}
+			}
+			catch (SocketException)
+			{
+			}
+			catch (ObjectDisposedException)
+			{
+			}
+		}
+
+		internal void Remove(TnsSession session)
+		{
+			lock (sessions)
+				sessions.Remove(session);
+		}
+
+		public void Dispose()
+		{
+			if (listener != null)
+				listener.Stop();
+			List<TnsSession> open;
+			lock (sessions)
+				open = new List<TnsSession>(sessions);
+			foreach (TnsSession session in open)
+				session.Dispose();
+		}
+
+		static void Main(string[] args)
+		{
+			if (args.Length < 3 || args[2].IndexOf('/') < 0)
+			{
+				Console.Error.WriteLine("usage: OracleStandIn.exe <dataFolder> <database> <user>/<password> [port]");
+				Environment.Exit(2);
+			}
+			var standIn = new OracleStandIn(args[0]);
+			standIn.AddDatabase(args[1]);
+			int slash = args[2].IndexOf('/');
+			standIn.AddLogin(args[2].Substring(0, slash), args[2].Substring(slash + 1));
+			int port = standIn.Start(args.Length > 3 ? int.Parse(args[3]) : 0);
+			Console.WriteLine("listening on 127.0.0.1:" + port);
+			Thread.Sleep(Timeout.Infinite);
+		}
+	}
+}

@@ -1,0 +1,241 @@
+// Stand-in for an Oracle server: runs the SQL of one session on its SQLite database. The few
+// Oracle forms the provider sends are mapped (DUAL is a real one-row table, USER and SYSDATE
+// become values, ALTER SESSION is accepted and ignored); binds :v0, :v1, ... go to SQLite as
+// named parameters. Autocommit follows the session's commit mode; SQLite errors come back as
+// the server's error numbers.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using Mono.Data.Sqlite;
+
+namespace Stubs.Oracle
+{
+	sealed class ServerError : Exception
+	{
+		public readonly int Number;
+
+		public ServerError(int number, string message) : base(string.Format(CultureInfo.InvariantCulture, "ORA-{0:D5}: {1}", number, message))
+		{
+			Number = number;
+		}
+	}
+
+	// One column of a result: the server's type code, its sizes and whether it takes nulls.
+	sealed class ResultColumn
+	{
+		public string Name;
+		public int Type;
+		public int MaxLength;
+		public int Precision;
+		public int Scale;
+		public bool Nullable = true;
+	}
+
+	sealed class StatementResult
+	{
+		public List<ResultColumn> Columns;
+		public List<object[]> Rows;
+		public int RowsAffected;
+	}
+
+	sealed class SqlRunner : IDisposable
+	{
+		public const int VARCHAR2 = 1, NUMBER = 2, DATE = 12, RAW = 23, CHAR = 96;
+
+		readonly SqliteConnection db;
+		readonly string user;
+		SqliteTransaction transaction;
+		bool autoCommit = true;
+
+		public SqlRunner(string file, string user)
+		{
+			this.user = user.ToUpperInvariant();
+			db = new SqliteConnection("Data Source=" + file + ";Version=3;Default Timeout=30");
+			db.Open();
+			Run("CREATE TABLE IF NOT EXISTS DUAL (DUMMY VARCHAR2(1))", null);
+			using (var count = new SqliteCommand("SELECT COUNT(*) FROM DUAL", db))
+			{
+				if (Convert.ToInt64(count.ExecuteScalar(), CultureInfo.InvariantCulture) == 0)
+					Run("INSERT INTO DUAL VALUES ('X')", null);
+			}
+		}
+
+		// Commit mode: on, each statement commits; off, statements join one transaction until
+		// commit or rollback.
+		public void SetAutoCommit(bool on)
+		{
+			if (on)
+				Commit();
+			autoCommit = on;
+		}
+
+		public void Commit()
+		{
+			if (transaction != null)
+			{
+				transaction.Commit();
+				transaction = null;
+			}
+		}
+
+		public void Rollback()
+		{
+			if (transaction != null)
+			{
+				transaction.Rollback();
+				transaction = null;
+			}
+		}
+
+		static readonly Regex AlterSession = new Regex(@"^\s*ALTER\s+SESSION\b", RegexOptions.IgnoreCase);
+		static readonly Regex Dml = new Regex(@"^\s*(INSERT|UPDATE|DELETE|REPLACE)\b", RegexOptions.IgnoreCase);
+		static readonly Regex Query = new Regex(@"^\s*(\(\s*)*(SELECT|WITH)\b", RegexOptions.IgnoreCase);
+
+		// Runs a statement; a query returns its rows, anything else the rows it changed.
+		public StatementResult Execute(string sql, List<object> binds)
+		{
+			sql = sql.Trim().TrimEnd(';');
+			if (AlterSession.IsMatch(sql))
+				return new StatementResult();
+			if (!autoCommit && transaction == null)
+				transaction = db.BeginTransaction();
+			try
+			{
+				return Run(Translate(sql), binds);
+			}
+			catch (SqliteException e)
+			{
+				throw MapError(e);
+			}
+		}
+
+		StatementResult Run(string sql, List<object> binds)
+		{
+			using (var command = new SqliteCommand(sql, db, transaction))
+			{
+				if (binds != null)
+				{
+					for (int i = 0; i < binds.Count; i++)
+						command.Parameters.Add(new SqliteParameter(":v" + i, binds[i] ?? DBNull.Value));
+				}
+				var result = new StatementResult();
+				if (!Query.IsMatch(sql))
+				{
+					int changed = command.ExecuteNonQuery();
+					// Only DML counts rows; SQLite repeats the last DML's count after other statements.
+					result.RowsAffected = Dml.IsMatch(sql) ? Math.Max(0, changed) : 0;
+					return result;
+				}
+				using (SqliteDataReader reader = command.ExecuteReader())
+				{
+					result.Rows = new List<object[]>();
+					while (reader.Read())
+					{
+						object[] row = new object[reader.FieldCount];
+						reader.GetValues(row);
+						result.Rows.Add(row);
+					}
+					result.Columns = new List<ResultColumn>();
+					for (int i = 0; i < reader.FieldCount; i++)
+						result.Columns.Add(Describe(reader.GetName(i), reader.GetDataTypeName(i), result.Rows, i));
+				}
+				return result;
+			}
+		}
+
+		// The SQL as SQLite takes it: USER and SYSDATE (outside quotes) become values.
+		string Translate(string sql)
+		{
+			var sb = new System.Text.StringBuilder();
+			foreach (Match m in Regex.Matches(sql, @"'(?:[^']|'')*'|""[^""]*""|[A-Za-z_][A-Za-z0-9_$#]*|[^'""A-Za-z_]+"))
+			{
+				string token = m.Value;
+				if (string.Equals(token, "USER", StringComparison.OrdinalIgnoreCase))
+					sb.Append("'").Append(user).Append("'");
+				else if (string.Equals(token, "SYSDATE", StringComparison.OrdinalIgnoreCase))
+					sb.Append("strftime('%Y-%m-%d %H:%M:%S','now','localtime')");
+				else
+					sb.Append(token);
+			}
+			return sb.ToString();
+		}
+
+		static readonly Regex Sized = new Regex(@"\(\s*(\d+)\s*(?:,\s*(-?\d+)\s*)?\)");
+
+		// The column's server type from its declared type, else from its values.
+		static ResultColumn Describe(string name, string declared, List<object[]> rows, int ordinal)
+		{
+			var column = new ResultColumn();
+			column.Name = name.ToUpperInvariant();
+			string type = (declared ?? "").ToUpperInvariant();
+			Match size = Sized.Match(type);
+			int first = size.Success ? int.Parse(size.Groups[1].Value, CultureInfo.InvariantCulture) : 0;
+			int second = size.Success && size.Groups[2].Success ? int.Parse(size.Groups[2].Value, CultureInfo.InvariantCulture) : 0;
+			if (type.Length == 0 || type == "INTEGER" && !size.Success)
+			{
+				foreach (object[] row in rows)
+				{
+					object value = row[ordinal];
+					if (value is long || value is int || value is double || value is decimal)
+						type = "NUMBER";
+					else if (value is byte[])
+						type = "RAW";
+					else if (value != null && value != DBNull.Value)
+						type = "VARCHAR2";
+					if (type.Length > 0)
+						break;
+				}
+			}
+			if (type.Contains("CHAR") || type.Contains("CLOB") || type.Contains("TEXT") || type.Length == 0)
+			{
+				column.Type = type.StartsWith("CHAR") || type.StartsWith("NCHAR") ? CHAR : VARCHAR2;
+				column.MaxLength = first > 0 ? first : 4000;
+			}
+			else if (type.StartsWith("DATE") || type.StartsWith("TIMESTAMP"))
+			{
+				column.Type = DATE;
+				column.MaxLength = 7;
+			}
+			else if (type.StartsWith("RAW") || type.Contains("BLOB") || type.Contains("BINARY"))
+			{
+				column.Type = RAW;
+				column.MaxLength = first > 0 ? first : 2000;
+			}
+			else
+			{
+				column.Type = NUMBER;
+				column.MaxLength = 22;
+				column.Precision = first;
+				column.Scale = second;
+			}
+			return column;
+		}
+
+		ServerError MapError(SqliteException e)
+		{
+			string message = e.Message;
+			if (message.Contains("no such table"))
+				return new ServerError(942, "table or view does not exist");
+			if (message.Contains("no such column"))
+				return new ServerError(904, "invalid identifier");
+			if (message.Contains("UNIQUE constraint") || message.Contains("PRIMARY KEY"))
+				return new ServerError(1, "unique constraint violated");
+			if (message.Contains("NOT NULL constraint"))
+				return new ServerError(1400, "cannot insert NULL");
+			if (message.Contains("already exists"))
+				return new ServerError(955, "name is already used by an existing object");
+			if (message.Contains("database is locked") || message.Contains("busy"))
+				return new ServerError(54, "resource busy");
+			if (message.Contains("interrupted"))
+				return new ServerError(1013, "user requested cancel of current operation");
+			return new ServerError(900, "invalid SQL statement: " + message.Replace("\r", " ").Replace("\n", " "));
+		}
+
+		public void Dispose()
+		{
+			Rollback();
+			db.Dispose();
+		}
+	}
+}
