@@ -1,6 +1,7 @@
 namespace JalroNia.SQLServer
 {
     using MiviTra.Common;
+    using Database.Common;
     using JalroNia.SQLServer.Tds;
     using System;
     using System.Data;
@@ -1006,7 +1007,7 @@ namespace JalroNia.SQLServer
                     throw CEM.CreateArgumentNullWithMessage("reader");
                 }
                 this.ValidateConnection();
-                ReaderSchema meta = SharedHelpers.GetReaderKind(reader);
+                CommonColumnCode meta = DataUtilities.DetectReaderKind(reader);
                 // WritingToServer stays true during the copy and is always reset in the outer
                 // finally block, even when validation or the copy throws.
                 this.columnMappings.WritingToServer = true;
