@@ -421,6 +421,7 @@ namespace JalroNia.SQLServer
                     break;
 
                 case SQLServerDbType.UniqueIdentifier:
+                    writer.writeByte(0x24);
                     writer.writeInt8(0x10);
                     break;
 
