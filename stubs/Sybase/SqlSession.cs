@@ -324,6 +324,12 @@ namespace Stubs.Sybase
 					}
 					break;
 			}
+			// A catalog procedure named without exec, as a batch may start.
+			if (first.StartsWith("sp_"))
+			{
+				Call("exec " + statement, vars, r, doneToken);
+				return null;
+			}
 			Query(Translate(statement), vars, r, doneToken, first == "insert" || first == "update" || first == "delete");
 			return null;
 		}
@@ -395,6 +401,11 @@ namespace Stubs.Sybase
 				ProcedureColumns(m.Groups[3].Value, vars, r, doneToken);
 				return;
 			}
+			if (name.Equals("sp_tables", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_columns", StringComparison.OrdinalIgnoreCase))
+			{
+				Catalog(name.ToLowerInvariant(), SplitArguments(m.Groups[3].Value).Select(a => Scalar("SELECT " + a, vars)).ToList(), r, doneToken);
+				return;
+			}
 			string parameters = null, body = null;
 			using (var cmd = Command("SELECT parameters, body FROM __procedures WHERE name = @n", new Dictionary<string, object> { { "@n", name } }))
 			using (SqliteDataReader reader = cmd.ExecuteReader())
@@ -464,6 +475,64 @@ namespace Stubs.Sybase
 				TdsColumn.For("column_type", "smallint", null), TdsColumn.For("type_name", "varchar(30)", null),
 				TdsColumn.For("precision", "int", null), TdsColumn.For("length", "int", null), TdsColumn.For("scale", "smallint", null)
 			};
+			if (owner.Wide)
+				r.RowFormat2(columns);
+			else
+				r.RowFormat(columns);
+			foreach (object[] row in rows)
+				r.Row(columns, row);
+			r.Done(doneToken, TdsResponse.DoneCount, rows.Count);
+		}
+
+		// sp_tables table, owner, qualifier, types and sp_columns table, owner, qualifier, column:
+		// the tables of the database (owner dbo) and their columns, as the server's catalog
+		// procedures list them; a name may hold the wildcards % and _.
+		void Catalog(string procedure, List<object> args, TdsResponse r, int doneToken)
+		{
+			Func<int, string> arg = i => i < args.Count && !(args[i] is DBNull) ? Convert.ToString(args[i], CultureInfo.InvariantCulture) : null;
+			Func<string, string, bool> like = (value, pattern) => pattern == null ||
+				Regex.IsMatch(value, "^" + Regex.Escape(pattern).Replace("%", ".*").Replace("_", ".") + "$", RegexOptions.IgnoreCase);
+			var tables = new List<string>();
+			using (var cmd = Command("SELECT name FROM sysobjects WHERE type = 'U' ORDER BY name", null))
+			using (SqliteDataReader reader = cmd.ExecuteReader())
+				while (reader.Read())
+					tables.Add(reader.GetString(0));
+			tables = tables.Where(t => like(t, arg(0)) && like("dbo", arg(1))).ToList();
+			List<TdsColumn> columns;
+			var rows = new List<object[]>();
+			if (procedure == "sp_tables")
+			{
+				string types = arg(3);
+				if (types == null || types.IndexOf("TABLE", StringComparison.OrdinalIgnoreCase) >= 0)
+					rows.AddRange(tables.Select(t => new object[] { database, "dbo", t, "TABLE", DBNull.Value }));
+				columns = new[] { "table_qualifier", "table_owner", "table_name", "table_type", "remarks" }.Select(n => TdsColumn.For(n, "varchar(30)", null)).ToList();
+			}
+			else
+			{
+				foreach (string table in tables)
+				{
+					int position = 0;
+					foreach (KeyValuePair<string, string> column in TableColumns(table))
+					{
+						position++;
+						if (!like(column.Key, arg(3)))
+							continue;
+						int code, length, precision, scale;
+						TdsColumn.BulkType(column.Value, out code, out length, out precision, out scale);
+						string typeName = Regex.Match(column.Value.ToLowerInvariant(), @"^\w+").Value;
+						bool numeric = code != TdsColumn.VarChar && code != TdsColumn.Char && code != TdsColumn.Text && code != TdsColumn.VarBinary && code != TdsColumn.Binary && code != TdsColumn.Image;
+						rows.Add(new object[] { database, "dbo", table, column.Key, 0L, typeName,
+							numeric ? (object)(long)(precision != 0 ? precision : length) : DBNull.Value, (long)length,
+							numeric ? (object)(long)scale : DBNull.Value, numeric ? (object)10L : DBNull.Value, 1L, DBNull.Value,
+							(long)code, (long)position, DBNull.Value, 0L, DBNull.Value, (long)length, (long)position, "YES" });
+					}
+				}
+				string[] names = { "table_qualifier", "table_owner", "table_name", "column_name", "data_type", "type_name", "precision", "length", "scale", "radix",
+					"nullable", "remarks", "ss_data_type", "colid", "column_def", "sql_data_type", "sql_datetime_sub", "char_octet_length", "ordinal_position", "is_nullable" };
+				string[] declared = { "varchar(30)", "varchar(30)", "varchar(30)", "varchar(30)", "smallint", "varchar(30)", "int", "int", "smallint", "smallint",
+					"smallint", "varchar(254)", "smallint", "smallint", "varchar(255)", "smallint", "smallint", "int", "int", "varchar(3)" };
+				columns = names.Select((n, i) => TdsColumn.For(n, declared[i], null)).ToList();
+			}
 			if (owner.Wide)
 				r.RowFormat2(columns);
 			else

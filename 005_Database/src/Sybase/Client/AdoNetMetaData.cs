@@ -1,9 +1,11 @@
 using System;
 using System.Security;
+using System.Data;
 
 namespace Sybase.Client
 {
 	using Database.Common;
+	using MiviTra.Common;
 
 	/// <summary>
 	/// Summary description for TablesMetaData.
@@ -68,20 +70,20 @@ namespace Sybase.Client
 		private const int IdentityIndex = 9;
 		protected override void DefineColumns()
 		{
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProcedureCatalog, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProcedureSchema, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProcedureName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ParameterName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.OrdinalPosition, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ParameterType, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.IsNullable, typeof(System.Boolean));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NumericPrecision, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NumericPrecisionRadix, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NumericScale, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.DataType, typeof(System.Object));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProviderGenericType, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProviderDefinedType, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NativeDataTypeName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ProcedureCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ProcedureSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ProcedureName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ParameterName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.OrdinalPosition, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ParameterType, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.IsNullable, typeof(System.Boolean));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.NumericPrecision, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.NumericPrecisionRadix, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.NumericScale, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.DataType, typeof(System.Object));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ProviderGenericType, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ProviderDefinedType, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.NativeDataType, typeof(String));
 		}
 
 		protected override bool FilterRow(object[] values, CommandHolder index)
@@ -146,24 +148,24 @@ namespace Sybase.Client
 		private const string JdbcMetadataStatement = "sp_jdbc_primarykey NULL, {1}, {0}";
 		protected override void DefineColumns()
 		{
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableCatalog, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableSchema, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ColumnName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Ordinal, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.PkName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ColumnName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.Ordinal, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.PkName, typeof(String));
 		}
 
 		protected override void FillRow(object[] values, object[] row, CommandHolder index)
 		{
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.TableCatalog)] = values[0];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.TableSchema)] = values[1];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.TableName)] = values[2];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.ColumnName)] = values[3];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Ordinal)] = ValueConverter.ToNullableInt32(values[4]);
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.TableCatalog)] = values[0];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.TableSchema)] = values[1];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.TableName)] = values[2];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.ColumnName)] = values[3];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.Ordinal)] = ValueConverter.ToNullableInt32(values[4]);
 			// The key name is copied only when Flag2 is set. Otherwise that column stays empty.
 			if (this.IsOptionSet(SybaseFlagOptions.Flag2))
-				row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkName)] = values[5];
+				row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.PkName)] = values[5];
 		}
 	}
 
@@ -180,19 +182,19 @@ namespace Sybase.Client
 
 		protected override void DefineColumns()
 		{
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableCatalog, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableSchema, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.IndexSchema, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.IndexName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Unique, typeof(System.Boolean));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Clustered, typeof(System.Boolean));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Type, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.OrdinalPosition, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ColumnName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Collation, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Cardinality, typeof(System.Int64));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Pages, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.IndexSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.IndexName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.Unique, typeof(System.Boolean));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.Clustered, typeof(System.Boolean));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.Type, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.OrdinalPosition, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ColumnName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.Collation, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.Cardinality, typeof(System.Int64));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.Pages, typeof(System.Int32));
 		}
 
 		/// <summary>
@@ -209,12 +211,12 @@ namespace Sybase.Client
 
 		protected override void FillRow(object[] values, object[] row, CommandHolder index)
 		{
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.TableCatalog)] = values[0];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.TableSchema)] = values[1];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.TableName)] = values[2];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.TableCatalog)] = values[0];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.TableSchema)] = values[1];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.TableName)] = values[2];
 			// The index schema is taken to be the same as the table owner.
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.IndexSchema)] = values[1];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.IndexName)] = values[5];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.IndexSchema)] = values[1];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.IndexName)] = values[5];
 			// Column 3 is the non-unique flag, so 0 means unique. For example, 0 becomes true. A
 			// null value stays DBNull.
 			Object obj = ValueConverter.ToNullableInt32(values[3]);
@@ -229,7 +231,7 @@ namespace Sybase.Client
 					obj = false;
 				}
 			}
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Unique)] = obj;
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.Unique)] = obj;
 			obj = ValueConverter.ToNullableInt32(values[6]);
 			if (obj != DBNull.Value)
 			{
@@ -244,7 +246,7 @@ namespace Sybase.Client
 					obj = "OTHER";
 				}
 			}
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Type)] = obj;
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.Type)] = obj;
 			obj = ValueConverter.ToNullableInt32(values[6]);
 			if (obj != DBNull.Value)
 			{
@@ -258,9 +260,9 @@ namespace Sybase.Client
 					obj = false;
 				}
 			}
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Clustered)] = obj;
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.OrdinalPosition)] = ValueConverter.ToNullableInt32(values[7]);
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.ColumnName)] = values[8];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.Clustered)] = obj;
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.OrdinalPosition)] = ValueConverter.ToNullableInt32(values[7]);
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.ColumnName)] = values[8];
 			// The sort order A or D is expanded to ASC or DESC. Any other value passes through
 			// unchanged.
 			obj = values[9];
@@ -279,9 +281,9 @@ namespace Sybase.Client
 					}
 				}
 			}
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Collation)] = obj;
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Cardinality)] = ValueConverter.ToNullableInt64(values[10]);
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Pages)] = ValueConverter.ToNullableInt32(values[11]);
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.Collation)] = obj;
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.Cardinality)] = ValueConverter.ToNullableInt64(values[10]);
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.Pages)] = ValueConverter.ToNullableInt32(values[11]);
 		}
 	}
 
@@ -295,45 +297,45 @@ namespace Sybase.Client
 		private const string JdbcMetadataStatement = "sp_jdbc_fkeys {0}, {1}, NULL, {2}, {3}, NULL";
 		protected override void DefineColumns()
 		{
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.PkTableCatalog, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.PkTableSchema, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.PkTableName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.PkColumnName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.FkTableCatalog, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.FkTableSchema, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.FkTableName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.FkColumnName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.Ordinal, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.UpdateRule, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.DeleteRule, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.PkName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.FkName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.PkTableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.PkTableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.PkTableName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.PkColumnName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.FkTableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.FkTableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.FkTableName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.FkColumnName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.Ordinal, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.UpdateRule, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.DeleteRule, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.PkName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.FkName, typeof(String));
 		}
 
 		protected override void FillRow(object[] values, object[] row, CommandHolder index)
 		{
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkTableCatalog)] = values[0];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkTableSchema)] = values[1];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkTableName)] = values[2];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkColumnName)] = values[3];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.FkTableCatalog)] = values[4];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.FkTableSchema)] = values[5];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.FkTableName)] = values[6];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.FkColumnName)] = values[7];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.Ordinal)] = ValueConverter.ToNullableInt32(values[8]);
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.UpdateRule)] = values[9];
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.DeleteRule)] = values[10];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.PkTableCatalog)] = values[0];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.PkTableSchema)] = values[1];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.PkTableName)] = values[2];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.PkColumnName)] = values[3];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.FkTableCatalog)] = values[4];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.FkTableSchema)] = values[5];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.FkTableName)] = values[6];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.FkColumnName)] = values[7];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.Ordinal)] = ValueConverter.ToNullableInt32(values[8]);
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.UpdateRule)] = values[9];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.DeleteRule)] = values[10];
 			// Columns 11 and 12 are read in that order as the foreign-key name and then the
 			// primary-key name. When the flag is false, both names are DBNull.
 			if (this._use12CatSchema)
 			{
-				row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkName)] = values[12];
-				row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.FkName)] = values[11];
+				row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.PkName)] = values[12];
+				row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.FkName)] = values[11];
 			}
 			else
 			{
-				row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.PkName)] = DBNull.Value;
-				row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.FkName)] = DBNull.Value;
+				row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.PkName)] = DBNull.Value;
+				row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.FkName)] = DBNull.Value;
 			}
 		}
 
@@ -353,12 +355,30 @@ namespace Sybase.Client
 		private String _strUname;
 		private String _tableVname;
 
+		/// <summary>
+		/// Restrictions: catalog, owner, table, table type. A name with a wildcard character is
+		/// matched by the server as a pattern, so the rows are also compared with it exactly.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder)
+		{
+			bool ownerWild, tableWild;
+			string owner = QuoteStringWithWildcard((string)GetRestriction(1), out ownerWild);
+			string table = QuoteStringWithWildcard((string)GetRestriction(2), out tableWild);
+			this._strRestricted = ownerWild;
+			this._strUname = (string)GetRestriction(1);
+			this._boolRestricted = tableWild;
+			this._tableVname = (string)GetRestriction(2);
+			string type = (string)GetRestriction(3);
+			string types = type == null ? "NULL" : "\"'" + type.Replace("'", "''").Replace("\"", "") + "'\"";
+			holder.Command = CreateCommand(String.Format(ProcedureStatement, table, owner, types));
+		}
+
 		protected override void DefineColumns()
 		{
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableCatalog, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableSchema, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableType, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableType, typeof(String));
 		}
 
 		protected override bool FilterRow(object[] values, CommandHolder index)
@@ -390,7 +410,7 @@ namespace Sybase.Client
 
 		protected override void DefineColumns()
 		{
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.SchemaName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.SchemaName, typeof(String));
 		}
 
 		protected override bool FilterRow(object[] values, CommandHolder index)
@@ -405,7 +425,7 @@ namespace Sybase.Client
 
 		protected override void FillRow(object[] values, object[] row, CommandHolder index)
 		{
-			row[this._MetaDataTable.Columns.IndexOf(InformationSchemaColumns.SchemaName)] = values[1];
+			row[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.SchemaName)] = values[1];
 		}
 	}
 
@@ -441,23 +461,75 @@ namespace Sybase.Client
 
 		protected override void DefineColumns()
 		{
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableCatalog, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableSchema, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.TableName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ColumnName, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.OrdinalPosition, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ColumnDefault, typeof(String));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.IsNullable, typeof(System.Boolean));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.CharacterMaximumLength, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.CharacterOctetLength, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NumericPrecision, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NumericPrecisionRadix, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NumericScale, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.DatetimePrecision, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.DataType, typeof(System.Object));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProviderGenericType, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.ProviderDefinedType, typeof(System.Int32));
-			this._MetaDataTable.Columns.Add(InformationSchemaColumns.NativeDataTypeName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ColumnName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.OrdinalPosition, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ColumnDefault, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.IsNullable, typeof(System.Boolean));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.CharacterMaximumLength, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.CharacterOctetLength, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.NumericPrecision, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.NumericPrecisionRadix, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.NumericScale, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.DatetimePrecision, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.DataType, typeof(System.Object));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ProviderGenericType, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ProviderDefinedType, typeof(System.Int32));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.NativeDataType, typeof(String));
+		}
+
+		/// <summary>
+		/// Restrictions: catalog, owner, table, column. The flags pair with the row columns
+		/// FilterRow compares them to: the owner with column 1, the table with column 2.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder)
+		{
+			bool ownerWild, tableWild;
+			string owner = QuoteStringWithWildcard((string)GetRestriction(1), out ownerWild);
+			string table = QuoteStringWithWildcard((string)GetRestriction(2), out tableWild);
+			this._strRestricted = ownerWild;
+			this._tableVname = (string)GetRestriction(1);
+			this._boolRestricted = tableWild;
+			this._strUname = (string)GetRestriction(2);
+			holder.Command = CreateCommand(String.Format(ProcedureStatement, table, owner, QuoteOrDefault(3, "NULL")));
+		}
+
+		/// <summary>
+		/// From the sp_columns row: qualifier, owner, table and column name, the type name and
+		/// its length, precision, radix and scale, nullability, default and position.
+		/// </summary>
+		protected override void FillRow(object[] values, object[] row, CommandHolder index)
+		{
+			DataColumnCollection columns = this._MetaDataTable.Columns;
+			row[columns.IndexOf(CommonMetaDataColumnNames.TableCatalog)] = values[MinQualifierIndex];
+			row[columns.IndexOf(CommonMetaDataColumnNames.TableSchema)] = values[MinSchemaIndex];
+			row[columns.IndexOf(CommonMetaDataColumnNames.TableName)] = values[MinTableIndex];
+			row[columns.IndexOf(CommonMetaDataColumnNames.ColumnName)] = values[MinColumnIndex];
+			row[columns.IndexOf(CommonMetaDataColumnNames.OrdinalPosition)] = Convert.ToInt32(values[MaxColumnIndex]);
+			row[columns.IndexOf(CommonMetaDataColumnNames.ColumnDefault)] = values[14];
+			row[columns.IndexOf(CommonMetaDataColumnNames.IsNullable)] = Convert.ToInt32(values[10]) != 0;
+			string typeName = (string)values[5];
+			SybaseDbType type = ParseDbType(typeName);
+			Type clrType = ToClrType(type);
+			if (clrType == typeof(string))
+			{
+				row[columns.IndexOf(CommonMetaDataColumnNames.CharacterMaximumLength)] = Convert.ToInt32(values[7]);
+				row[columns.IndexOf(CommonMetaDataColumnNames.CharacterOctetLength)] = Convert.ToInt32(values[7]);
+			}
+			else if (!(values[6] is DBNull))
+			{
+				row[columns.IndexOf(CommonMetaDataColumnNames.NumericPrecision)] = Convert.ToInt32(values[6]);
+				if (!(values[9] is DBNull))
+					row[columns.IndexOf(CommonMetaDataColumnNames.NumericPrecisionRadix)] = Convert.ToInt32(values[9]);
+				if (!(values[8] is DBNull))
+					row[columns.IndexOf(CommonMetaDataColumnNames.NumericScale)] = Convert.ToInt32(values[8]);
+			}
+			row[columns.IndexOf(CommonMetaDataColumnNames.DataType)] = clrType.FullName;
+			row[columns.IndexOf(CommonMetaDataColumnNames.ProviderGenericType)] = (int)BindValue.FromSybaseType(type).DbType;
+			row[columns.IndexOf(CommonMetaDataColumnNames.ProviderDefinedType)] = (int)type;
+			row[columns.IndexOf(CommonMetaDataColumnNames.NativeDataType)] = typeName;
 		}
 
 		protected override bool FilterRow(object[] values, CommandHolder index)

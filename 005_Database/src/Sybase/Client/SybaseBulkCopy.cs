@@ -148,9 +148,10 @@ namespace Sybase.Client
 			
 				this.ValidateConnection();
 			
+				CommonColumnCode schema = DataUtilities.DetectReaderKind(reader);
 				colMappings.WritingToServer = true;
 						
-                RecordAccessor drd = new DataReaderAccessor(reader);
+                RecordAccessor drd = new DataReaderAccessor(reader, schema);
 				TdsConnection dbTds = conn.Session;
 				// The session is locked for the whole load, so no other command can interleave
 				// traffic on this connection during the copy.

@@ -27,7 +27,7 @@ namespace Sybase.Client
 
 		internal override SchemaReader CreateSchemaProvider(PooledConnection connection)
 		{
-			return new SchemaReader("JalroNia.Sybase.SybaseMetaData.xml");
+			return new SybaseMetaDataProvider();
 		}
 
 		protected override LicProviderType GetLicenseType()

@@ -6,6 +6,7 @@ namespace Sybase.Client {
 	using System.Collections.Generic;
 	using System.Transactions;
 	using Database.Common;
+	using MiviTra.Common;
 
 	/* defines data binding schema for server/client side properties */
 	internal class ForeignKeyColumnsCollection : MetaDataCommandBase {
@@ -13,23 +14,23 @@ namespace Sybase.Client {
 		private const string JdbcFkeysQuery = "sp_jdbc_fkeys null, null, null, {0}, {1}, null";
 
 		protected override void DefineColumns() {
-			this.vp.Columns.Add(MetaDataNames.Catalog, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Schema, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Table, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.ForeignKey, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Name, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Ordinal, typeof(int));
-			this.vp.Columns.Add(MetaDataNames.ReferencedTableColumn, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Table, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.ForeignKey, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Name, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Ordinal, typeof(int));
+			this._MetaDataTable.Columns.Add(MetaDataNames.ReferencedTableColumn, typeof(string));
 		}
 		
 		protected override bool FilterRow(object[] values, CommandHolder context) {
 			// Restriction 2 is matched against the key name in column 11 and restriction 3 against
 			// the referenced column in column 3, both ignoring case. A null restriction matches
 			// every row.
-			if (this.a(2) != null) {
-				if (String.Compare((string)values[11], this.a(2), true, CultureInfo.InvariantCulture) == 0) {
-					if(this.a(3) != null) {
-						if (String.Compare((string)values[3], this.a(3), true, CultureInfo.InvariantCulture) == 0) {
+			if (((string)this.GetRestriction(2)) != null) {
+				if (String.Compare((string)values[11], ((string)this.GetRestriction(2)), true, CultureInfo.InvariantCulture) == 0) {
+					if(((string)this.GetRestriction(3)) != null) {
+						if (String.Compare((string)values[3], ((string)this.GetRestriction(3)), true, CultureInfo.InvariantCulture) == 0) {
 							return true;
 						}
 						else {
@@ -43,8 +44,8 @@ namespace Sybase.Client {
 				}
 			}
 			else {
-				if(this.a(3) != null) {
-					if (String.Compare((string)values[3], this.a(3), true, CultureInfo.InvariantCulture) == 0) {
+				if(((string)this.GetRestriction(3)) != null) {
+					if (String.Compare((string)values[3], ((string)this.GetRestriction(3)), true, CultureInfo.InvariantCulture) == 0) {
 						return true;
 					}
 					else {
@@ -57,24 +58,24 @@ namespace Sybase.Client {
 		
 		protected override void FillRow(object[] values, object[] transformedValues, CommandHolder context) {
 			// Catalog
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Catalog)] = values[4];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Catalog)] = values[4];
 			// Schema
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Schema)] = values[5];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Schema)] = values[5];
 			// Table
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Table)] = values[6];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Table)] = values[6];
 			// ForeignKey
-			if (this.a(SybaseFlagOptions.Flag3)) {
-				transformedValues[this.vp.Columns.IndexOf(MetaDataNames.ForeignKey)] = values[11];
+			if (this.IsOptionSet(SybaseFlagOptions.Flag3)) {
+				transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.ForeignKey)] = values[11];
 			}
 			else {
-				transformedValues[this.vp.Columns.IndexOf(MetaDataNames.ForeignKey)] = System.DBNull.Value;
+				transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.ForeignKey)] = System.DBNull.Value;
 			}
 			// Name
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Name)] = values[7];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Name)] = values[7];
 			// Ordinal
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Ordinal)] = ValueConverter.ToNullableInt32(values[8]);
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Ordinal)] = ValueConverter.ToNullableInt32(values[8]);
 			// ReferencedTableColumn
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.ReferencedTableColumn)] = values[3];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.ReferencedTableColumn)] = values[3];
 		}
 	}
 
@@ -85,16 +86,16 @@ namespace Sybase.Client {
 		private bool useKeyNames = true;
 
 		protected override void DefineColumns() {
-			this.vp.Columns.Add(MetaDataNames.Catalog, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Schema, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Table, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Name, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Table, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Name, typeof(string));
 
-			this.vp.Columns.Add(MetaDataNames.ReferencedTableCatalog, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.ReferencedTableSchema, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.ReferencedTableName, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.ReferencedTableCatalog, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.ReferencedTableSchema, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.ReferencedTableName, typeof(string));
 
-			this.vp.Columns.Add(MetaDataNames.PrimaryKeyName, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.PrimaryKeyName, typeof(string));
 
 		}
 		
@@ -110,8 +111,8 @@ namespace Sybase.Client {
 			
 			// Name filtering applies only while useKeyNames is set; otherwise every first-position
 			// row passes.
-			if (this.useKeyNames && (this.a(2) != null)) {
-				if (String.Compare((string)values[11], this.a(2), true, CultureInfo.InvariantCulture) == 0) {
+			if (this.useKeyNames && (((string)this.GetRestriction(2)) != null)) {
+				if (String.Compare((string)values[11], ((string)this.GetRestriction(2)), true, CultureInfo.InvariantCulture) == 0) {
 					return true;
 				}
 				else {
@@ -125,11 +126,11 @@ namespace Sybase.Client {
 		
 		protected override void FillRow(object[] values, object[] transformedValues, CommandHolder context) {
 			// Catalog
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Catalog)] = values[4];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Catalog)] = values[4];
 			// Schema
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Schema)] = values[5];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Schema)] = values[5];
 			// Table
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Table)] = values[6];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Table)] = values[6];
 			// Name
 			object value = null;
 			// When key names are not used, both Name and PrimaryKeyName are stored as DBNull
@@ -140,20 +141,20 @@ namespace Sybase.Client {
 				value = System.DBNull.Value;
 			}
 			
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Name)] = value;
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Name)] = value;
 			// ReferencedTableCatalog
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.ReferencedTableCatalog)] = values[0];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.ReferencedTableCatalog)] = values[0];
 			// ReferencedTableSchema
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.ReferencedTableSchema)] = values[1];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.ReferencedTableSchema)] = values[1];
 			// ReferencedTableName
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.ReferencedTableName)] = values[2];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.ReferencedTableName)] = values[2];
 			// PrimaryKeyName
 			if (this.useKeyNames) {
 				value = values[12];
 			} else {
 				value = System.DBNull.Value;
 			}
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.PrimaryKeyName)] = value;
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.PrimaryKeyName)] = value;
 		}
 	}
 
@@ -170,24 +171,24 @@ namespace Sybase.Client {
 		                                  "ORDER BY \"Catalog\" ASC, \"Schema\" ASC, \"Name\" ASC ";
 
 		protected override void DefineColumns() {
-			this.vp.Columns.Add(MetaDataNames.Catalog, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Schema, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Name, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Type, typeof(string));
-			this.vp.Columns.Add("DateCreated", typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Name, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Type, typeof(string));
+			this._MetaDataTable.Columns.Add("DateCreated", typeof(string));
 		}
 		
 		protected override void FillRow(object[] values, object[] transformedValues, CommandHolder context) {
 			// Catalog
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
 			// Schema
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
 			// Name
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Name)] = values[2];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Name)] = values[2];
 			// Type
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Type)] = values[3];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Type)] = values[3];
 			// DateCreated
-			transformedValues[this.vp.Columns.IndexOf("DateCreated")] = values[4];
+			transformedValues[this._MetaDataTable.Columns.IndexOf("DateCreated")] = values[4];
 		}
 	}
 
@@ -204,24 +205,24 @@ namespace Sybase.Client {
 		                                  "ORDER BY \"Catalog\" ASC, \"Schema\" ASC, \"Table\" ASC, \"Name\" ASC ";
 
 		protected override void DefineColumns() {
-			this.vp.Columns.Add(MetaDataNames.Catalog, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Schema, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Table, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Name, typeof(string));
-			this.vp.Columns.Add("DateCreated", typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Table, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Name, typeof(string));
+			this._MetaDataTable.Columns.Add("DateCreated", typeof(string));
 		}
 		
 		protected override void FillRow(object[] values, object[] transformedValues, CommandHolder context) {
 			// Catalog
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
 			// Schema
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
 			// Table
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Table)] = values[2];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Table)] = values[2];
 			// Name
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Name)] = values[3];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Name)] = values[3];
 			// DateCreated
-			transformedValues[this.vp.Columns.IndexOf("DateCreated")] = values[4];
+			transformedValues[this._MetaDataTable.Columns.IndexOf("DateCreated")] = values[4];
 		}
 	}
 
@@ -234,13 +235,13 @@ namespace Sybase.Client {
 		private const string StatisticsQuery = "set ANSINULL off execute sp_statistics {0}, {1}, NULL, {2} set ANSINULL on";
 
 		protected override void DefineColumns() {
-			this.vp.Columns.Add(MetaDataNames.Catalog, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Schema, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Table, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Index, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Name, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Ordinal, typeof(int));
-			this.vp.Columns.Add("IsDescending", typeof(bool));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Table, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Index, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Name, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Ordinal, typeof(int));
+			this._MetaDataTable.Columns.Add("IsDescending", typeof(bool));
 		}
 		
 		protected override bool FilterRow(object[] values, CommandHolder context) {
@@ -249,9 +250,9 @@ namespace Sybase.Client {
 			if (values[5] == DBNull.Value) {
 				return false;
 			}
-			if (this.a(3) != null) {
+			if (((string)this.GetRestriction(3)) != null) {
 				// Restriction 3 is matched against the column name in column 8, ignoring case.
-				if (String.Compare((string)values[8], this.a(3), true, CultureInfo.InvariantCulture) == 0) {
+				if (String.Compare((string)values[8], ((string)this.GetRestriction(3)), true, CultureInfo.InvariantCulture) == 0) {
 					return true;
 				}
 				return false;
@@ -261,17 +262,17 @@ namespace Sybase.Client {
 		
 		protected override void FillRow(object[] values, object[] transformedValues, CommandHolder context) {
 			// Catalog
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
 			// Schema
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
 			// Table
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Table)] = values[2];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Table)] = values[2];
 			// Index
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Index)] = values[5];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Index)] = values[5];
 			// Column Name
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Name)] = values[8];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Name)] = values[8];
 			// Ordinal
-			transformedValues[this.vp.Columns.IndexOf(InformationSchemaColumns.Ordinal)] = ValueConverter.ToNullableInt32(values[7]);
+			transformedValues[this._MetaDataTable.Columns.IndexOf(CommonMetaDataColumnNames.Ordinal)] = ValueConverter.ToNullableInt32(values[7]);
 
 			object boolValue = values[9];
 			// The sort order is "A" for ascending, which becomes false, and "D" for descending,
@@ -287,7 +288,7 @@ namespace Sybase.Client {
 					}
 				}
 			}
-			transformedValues[this.vp.Columns.IndexOf("IsDescending")] = boolValue;
+			transformedValues[this._MetaDataTable.Columns.IndexOf("IsDescending")] = boolValue;
 		}
 	}
 
@@ -301,16 +302,16 @@ namespace Sybase.Client {
 		private string lastIndexName = "";
 
 		protected override void DefineColumns() {
-			this.vp.Columns.Add(MetaDataNames.Catalog, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Schema, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Table, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Name, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.IsUnique, typeof(bool));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Table, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Name, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.IsUnique, typeof(bool));
 
-			this.vp.Columns.Add("Type", typeof(string));
-			this.vp.Columns.Add("Clustered", typeof(bool));
-			this.vp.Columns.Add("Cardinality", typeof(long));
-			this.vp.Columns.Add("Pages", typeof(int));
+			this._MetaDataTable.Columns.Add("Type", typeof(string));
+			this._MetaDataTable.Columns.Add("Clustered", typeof(bool));
+			this._MetaDataTable.Columns.Add("Cardinality", typeof(long));
+			this._MetaDataTable.Columns.Add("Pages", typeof(int));
 		}
 		
 		protected override bool FilterRow(object[] values, CommandHolder context) {
@@ -333,14 +334,14 @@ namespace Sybase.Client {
 		
 		protected override void FillRow(object[] values, object[] transformedValues, CommandHolder context) {
 			// Catalog
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
 			// Schema
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
 			// Table
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Table)] = values[2];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Table)] = values[2];
 
 			// Index Name
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Name)] = values[5];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Name)] = values[5];
 			// Unique
 			object value = ValueConverter.ToNullableInt32(values[3]);
 			if (value != DBNull.Value) {
@@ -353,7 +354,7 @@ namespace Sybase.Client {
 					value = false;
 				}
 			}
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.IsUnique)] = value;
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.IsUnique)] = value;
 			// Type
 			value = ValueConverter.ToNullableInt32(values[6]);
 			if (value != DBNull.Value) {
@@ -366,7 +367,7 @@ namespace Sybase.Client {
 					value = "OTHER";
 				}
 			}
-			transformedValues[this.vp.Columns.IndexOf("Type")] = value;
+			transformedValues[this._MetaDataTable.Columns.IndexOf("Type")] = value;
 			// Clustered
 			value = ValueConverter.ToNullableInt32(values[6]);
 			if (value != DBNull.Value) {
@@ -379,11 +380,11 @@ namespace Sybase.Client {
 					value = false;
 				}
 			}
-			transformedValues[this.vp.Columns.IndexOf("Clustered")] = value;
+			transformedValues[this._MetaDataTable.Columns.IndexOf("Clustered")] = value;
 			// Cardinality
-			transformedValues[this.vp.Columns.IndexOf("Cardinality")] = ValueConverter.ToNullableInt64(values[10]);
+			transformedValues[this._MetaDataTable.Columns.IndexOf("Cardinality")] = ValueConverter.ToNullableInt64(values[10]);
 			// Pages
-			transformedValues[this.vp.Columns.IndexOf("Pages")] = ValueConverter.ToNullableInt32(values[11]);
+			transformedValues[this._MetaDataTable.Columns.IndexOf("Pages")] = ValueConverter.ToNullableInt32(values[11]);
 		}
 	}	
 
@@ -403,22 +404,22 @@ namespace Sybase.Client {
 		private const int ScaleIndex = 9;
 
 		protected override void DefineColumns() {
-			this.vp.Columns.Add(MetaDataNames.Catalog, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Schema, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
 			
-			this.vp.Columns.Add(MetaDataNames.Procedure, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Name, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Ordinal, typeof(int));
-			this.vp.Columns.Add(MetaDataNames.Direction, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.NativeDataType, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Procedure, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Name, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Ordinal, typeof(int));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Direction, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.NativeDataType, typeof(string));
 			
-			this.vp.Columns.Add(MetaDataNames.Length, typeof(int));
-			this.vp.Columns.Add(MetaDataNames.Precision, typeof(int));
-			this.vp.Columns.Add(MetaDataNames.Scale, typeof(int));
-			this.vp.Columns.Add(MetaDataNames.UserDataType, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.ProviderDataType, typeof(int));
-			this.vp.Columns.Add(MetaDataNames.ProviderDbType, typeof(int));
-			this.vp.Columns.Add(MetaDataNames.FrameworkDataType, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Length, typeof(int));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Precision, typeof(int));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Scale, typeof(int));
+			this._MetaDataTable.Columns.Add(MetaDataNames.UserDataType, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.ProviderDataType, typeof(int));
+			this._MetaDataTable.Columns.Add(MetaDataNames.ProviderDbType, typeof(int));
+			this._MetaDataTable.Columns.Add(MetaDataNames.FrameworkDataType, typeof(string));
 		}
 		
 		protected override bool FilterRow(object[] values, CommandHolder context) {
@@ -443,10 +444,10 @@ namespace Sybase.Client {
 	
 		protected override void DefineColumns() {
 			// create the columns in the client datatable
-			this.vp.Columns.Add(MetaDataNames.Catalog, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Schema, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Name, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Type, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Name, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Type, typeof(string));
 		}
 	
 		protected override bool FilterRow(object[] values, CommandHolder context) {
@@ -481,17 +482,17 @@ namespace Sybase.Client {
 		// the values if needed
 		protected override void FillRow(object[] values, object[] transformedValues, CommandHolder context) {
 			// Catalog
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
 			// Schema
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
 			// Name
 			string myName = (string)values[2];
 			// This needs the same ";" as FilterRow; any row that reaches here has already passed
 			// that cut.
 			int indexOfSemi = myName.IndexOf(';');
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Name)] = myName.Remove(indexOfSemi);
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Name)] = myName.Remove(indexOfSemi);
 			// Type
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Type)] = "USER";
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Type)] = "USER";
 		}
 	}
 
@@ -507,10 +508,10 @@ namespace Sybase.Client {
 	
 		protected override void DefineColumns() {
 			// create the columns in the client datatable
-			this.vp.Columns.Add(MetaDataNames.Catalog, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Schema, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Name, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Type, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Name, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Type, typeof(string));
 		}
 	
 		protected override bool FilterRow(object[] values, CommandHolder context) {
@@ -533,17 +534,17 @@ namespace Sybase.Client {
 		// the values if needed
 		protected override void FillRow(object[] values, object[] transformedValues, CommandHolder context) {
 			// Catalog
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
 			// Schema
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
 			// Name
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Name)] = values[2];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Name)] = values[2];
 			// Type
 			if(String.Compare((string)values[3], "TABLE", true, CultureInfo.InvariantCulture) == 0) {
-				transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Type)] = "USER";
+				transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Type)] = "USER";
 			}
 			if (String.Compare((string)values[3], "SYSTEM TABLE", true, CultureInfo.InvariantCulture) == 0) {
-				transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Type)] = "SYSTEM";
+				transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Type)] = "SYSTEM";
 			}
 		}
 	}
@@ -559,11 +560,11 @@ namespace Sybase.Client {
 		private string primaryKeyName;
 
 		protected override void DefineColumns() {
-			this.vp.Columns.Add(MetaDataNames.Catalog, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Schema, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Table, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Name, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.IsPrimary, typeof(bool));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Table, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Name, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.IsPrimary, typeof(bool));
 		}
 		
 		protected override bool FilterRow(object[] values, CommandHolder context) {
@@ -583,13 +584,13 @@ namespace Sybase.Client {
 		
 		protected override void FillRow(object[] values, object[] transformedValues, CommandHolder context) {
 			// Catalog
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
 			// Schema
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
 			// Table
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Table)] = values[2];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Table)] = values[2];
 			// Index Name
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Name)] = values[5];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Name)] = values[5];
 			// IsPrimary?
 			object value;
 			// A row is marked primary only when its index name matches primaryKeyName, compared
@@ -600,7 +601,7 @@ namespace Sybase.Client {
 			else {
 				value = false;
 			}
-			transformedValues[this.vp.Columns.IndexOf("IsPrimary")] = value;
+			transformedValues[this._MetaDataTable.Columns.IndexOf("IsPrimary")] = value;
 		}
 	}
 
@@ -620,10 +621,10 @@ namespace Sybase.Client {
 	
 		protected override void DefineColumns() {
 			// create the columns in the client datatable
-			this.vp.Columns.Add(MetaDataNames.Catalog, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Schema, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Name, typeof(string));
-			this.vp.Columns.Add(MetaDataNames.Type, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Name, typeof(string));
+			this._MetaDataTable.Columns.Add(MetaDataNames.Type, typeof(string));
 		}
 	
 		protected override bool FilterRow(object[] values, CommandHolder context) {
@@ -636,7 +637,7 @@ namespace Sybase.Client {
 			}
 			// Filters by restriction 2, not by a column of the row, so a "SYSTEM" restriction
 			// drops every row.
-			if (String.Compare(this.a(2), "SYSTEM", true, CultureInfo.InvariantCulture) == 0) {
+			if (String.Compare(((string)this.GetRestriction(2)), "SYSTEM", true, CultureInfo.InvariantCulture) == 0) {
 				return false;
 			}
 			
@@ -647,38 +648,38 @@ namespace Sybase.Client {
 		// the values if needed
 		protected override void FillRow(object[] values, object[] transformedValues, CommandHolder context) {
 			// Catalog
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Catalog)] = values[0];
 			// Schema
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Schema)] = values[1];
 			// Name
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Name)] = values[2];
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Name)] = values[2];
 			// Type
-			transformedValues[this.vp.Columns.IndexOf(MetaDataNames.Type)] = "USER";
+			transformedValues[this._MetaDataTable.Columns.IndexOf(MetaDataNames.Type)] = "USER";
 		}
 	}
 
 	public static class SybaseMetaDataCollectionNames {
 		///schema collections metadata
 		/// <summary> Represents the DbMetaDataCollectionNames.Columns collection.</summary>
-		public readonly static string Columns = SchemaCollectionNames.Columns;
+		public readonly static string Columns = CommonMetaDataCollectionNames.Columns;
 		/// <summary> Represents the DbMetaDataCollectionNames.ForeignKeys collection.</summary>
-		public readonly static string ForeignKeys = SchemaCollectionNames.ForeignKeys;
+		public readonly static string ForeignKeys = CommonMetaDataCollectionNames.ForeignKeys;
 		/// <summary> Represents the DbMetaDataCollectionNames.Indexes collection.</summary>
-		public readonly static string Indexes = SchemaCollectionNames.Indexes;
+		public readonly static string Indexes = CommonMetaDataCollectionNames.Indexes;
 		/// <summary> Represents the DbMetaDataCollectionNames.PrimaryKeys collection.</summary>
-		public readonly static string PrimaryKeys = SchemaCollectionNames.PrimaryKeys;
+		public readonly static string PrimaryKeys = CommonMetaDataCollectionNames.PrimaryKeys;
 		/// <summary> Represents the DbMetaDataCollectionNames.Procedures collection.</summary>
-		public readonly static string Procedures = SchemaCollectionNames.Procedures;
+		public readonly static string Procedures = CommonMetaDataCollectionNames.Procedures;
 		/// <summary> Represents the DbMetaDataCollectionNames.ProcedureParameters collection.</summary>
-		public readonly static string ProcedureParameters = SchemaCollectionNames.ProcedureParameters;
+		public readonly static string ProcedureParameters = CommonMetaDataCollectionNames.ProcedureParameters;
 		/// <summary> Represents the DbMetaDataCollectionNames.Schemata collection.</summary>
-		public readonly static string Schemata = SchemaCollectionNames.Schemata;
+		public readonly static string Schemata = CommonMetaDataCollectionNames.Schemata;
 		/// <summary> Represents the DbMetaDataCollectionNames.Tables collection.</summary>
-		public readonly static string Tables = SchemaCollectionNames.Tables;
+		public readonly static string Tables = CommonMetaDataCollectionNames.Tables;
 		/// <summary> Represents the DbMetaDataCollectionNames.TablePrivileges collection.</summary>
-		public readonly static string TablePrivileges = SchemaCollectionNames.TablePrivileges;
+		public readonly static string TablePrivileges = CommonMetaDataCollectionNames.TablePrivileges;
 		/// <summary> Represents the DbMetaDataCollectionNames.Views collection.</summary>
-		public readonly static string Views = SchemaCollectionNames.Views;
+		public readonly static string Views = CommonMetaDataCollectionNames.Views;
 		/// Define all the metadata collections here.
 		/// <summary> Represents the MetaDataCollections.Columns collection.</summary>
 		internal readonly static string VsColumns = "VS.Columns";
@@ -706,7 +707,7 @@ namespace Sybase.Client {
 		internal readonly static string VsViews = "VS.Views";
 	}
 
-	internal class SybaseMetaDataProvider : Database.Common.a2 {
+	internal class SybaseMetaDataProvider : SchemaReader {
 		/// <summary>
 		/// The string names the embedded resource that describes the collections for the base
 		/// class. It must match the resource name exactly.
@@ -714,7 +715,7 @@ namespace Sybase.Client {
 		internal SybaseMetaDataProvider() : base("JalroNia.Sybase.SybaseMetaData.xml") {
 		}
 		
-		protected override DataTable GetCollectionTable(string MetaDataCollectionName, string[] restrictions, DbConnection connection, ConnectionBase wrapper) {
+		protected override DataTable GetCustomSchema(string MetaDataCollectionName, string[] restrictions, DbConnection connection, PooledConnection wrapper) {
 			MetaDataCommandBase handler;
 			DataTable dataTable = null;
 			bool done = false;
@@ -775,8 +776,8 @@ namespace Sybase.Client {
 				}
 				try {
 					try {
-						handler.a(MetaDataCollectionName, restrictions, connection, wrapper);
-						dataTable = handler.b();
+						handler.Fill(MetaDataCollectionName, restrictions, connection, wrapper);
+						dataTable = handler.Result;
 						done = true;
 					} catch (System.Exception e) {
 						// A handler already at Flag0 has no feature left to drop, so its error is
@@ -799,12 +800,12 @@ namespace Sybase.Client {
 							// connection's option mask and leaves all other bits set. Example: if
 							// the mask has bits 0b0110 and the handler's level is 0b0100, the mask
 							// becomes 0b0010.
-							sWrapper.ank = (SybaseFlagOptions) (((uint) sWrapper.ank) & ~((uint) handler.compatibilityLevel));
+							sWrapper.CompatibilityOptions = (SybaseFlagOptions) (((uint) sWrapper.CompatibilityOptions) & ~((uint) handler.compatibilityLevel));
 							// The failure is raised as an info message on the connection instead
 							// of an exception, so the caller still sees why a reduced query was
 							// used.
 							SybaseInfoMessageEventArgs ex = new SybaseInfoMessageEventArgs(e.Message);
-							((TdsConnection)wrapper).a(ex);
+							((TdsConnection)wrapper).FireInfoMessage(ex);
 						} else {
 							throw;
 						}

@@ -25,6 +25,12 @@ namespace Sybase.Client
 		private SybaseConnection m_owner;
 
 		/// <summary>
+		/// The catalog features the session still uses: a feature the server refuses is cleared,
+		/// and the catalog query runs again without it.
+		/// </summary>
+		internal SybaseFlagOptions CompatibilityOptions = SybaseFlagOptions.Flag0 | SybaseFlagOptions.Flag1 | SybaseFlagOptions.Flag2 | SybaseFlagOptions.Flag3 | SybaseFlagOptions.Flag4;
+
+		/// <summary>
 		/// The transaction state of the last DONE token.
 		/// </summary>
 		internal int TransactionState;

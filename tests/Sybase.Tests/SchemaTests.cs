@@ -1,0 +1,47 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Linq;
+using Sybase.Client;
+using Xunit;
+
+namespace Sybase.Tests
+{
+	[Collection("server")]
+	public sealed class SchemaTests
+	{
+		private readonly ServerFixture server;
+
+		public SchemaTests(ServerFixture server)
+		{
+			this.server = server;
+		}
+
+		[Fact]
+		public void AnswersTheStandardAndCatalogCollections()
+		{
+			using (SybaseConnection connection = server.Open("schema"))
+			{
+				ServerFixture.Execute(connection, "create table orders (id int, customer varchar(40), total decimal(9,2))");
+				ServerFixture.Execute(connection, "create table other (x int)");
+				DataTable collections = connection.GetSchema();
+				Assert.Contains("Tables", collections.Rows.Cast<DataRow>().Select(r => (string)r[DbMetaDataColumnNames.CollectionName]));
+				Assert.Single(connection.GetSchema(DbMetaDataCollectionNames.DataSourceInformation).Rows);
+				Assert.Contains("varchar", connection.GetSchema(DbMetaDataCollectionNames.DataTypes).Rows.Cast<DataRow>().Select(r => (string)r["TypeName"]));
+				Assert.Equal(4, connection.GetSchema(DbMetaDataCollectionNames.Restrictions).Select("CollectionName = 'Columns'").Length);
+
+				DataTable tables = connection.GetSchema("Tables", new[] { null, null, "orders" });
+				Assert.Single(tables.Rows);
+				Assert.Equal("dbo", tables.Rows[0]["TABLE_SCHEMA"]);
+				Assert.Equal("TABLE", tables.Rows[0]["TABLE_TYPE"]);
+
+				DataTable columns = connection.GetSchema("Columns", new[] { null, null, "orders" });
+				Assert.Equal(new[] { "id", "customer", "total" }, columns.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]).ToArray());
+				Assert.Equal(2, columns.Rows[1]["ORDINAL_POSITION"]);
+				Assert.Equal(40, columns.Rows[1]["CHARACTER_MAXIMUM_LENGTH"]);
+				Assert.Equal(2, columns.Rows[2]["NUMERIC_SCALE"]);
+				Assert.Equal((int)SybaseDbType.Decimal, columns.Rows[2]["PROVIDER_DEFINED_TYPE"]);
+			}
+		}
+	}
+}
