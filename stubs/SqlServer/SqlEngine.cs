@@ -131,7 +131,9 @@ namespace Stubs.SqlServer
 					continue;
 				object value;
 				outputs.TryGetValue(p.Name, out value);
-				r.ReturnValue(i, p.Name, TdsColumn.For(p.Name, p.Declared, new[] { value }), Coerce(p.Declared, value));
+				// Long text goes back as nvarchar(4000) where it fits (text types are no output type).
+				string declared = p.Declared.Contains("(max)") || p.Declared.EndsWith("text") ? "" : p.Declared;
+				r.ReturnValue(i, p.Name, TdsColumn.For(p.Name, declared, new[] { value }), Coerce(p.Declared, value));
 			}
 			r.ProcedureDone(-1, InTransaction);
 		}
