@@ -475,13 +475,7 @@ namespace Stubs.Sybase
 				TdsColumn.For("column_type", "smallint", null), TdsColumn.For("type_name", "varchar(30)", null),
 				TdsColumn.For("precision", "int", null), TdsColumn.For("length", "int", null), TdsColumn.For("scale", "smallint", null)
 			};
-			if (owner.Wide)
-				r.RowFormat2(columns);
-			else
-				r.RowFormat(columns);
-			foreach (object[] row in rows)
-				r.Row(columns, row);
-			r.Done(doneToken, TdsResponse.DoneCount, rows.Count);
+			ResultSet(columns, rows, r, doneToken);
 		}
 
 		// sp_tables table, owner, qualifier, types and sp_columns table, owner, qualifier, column:
@@ -533,6 +527,13 @@ namespace Stubs.Sybase
 					"smallint", "varchar(254)", "smallint", "smallint", "varchar(255)", "smallint", "smallint", "int", "int", "varchar(3)" };
 				columns = names.Select((n, i) => TdsColumn.For(n, declared[i], null)).ToList();
 			}
+			ResultSet(columns, rows, r, doneToken);
+		}
+
+		// A result set: its format (wide when the client takes it), its rows and the DONE that
+		// counts them.
+		void ResultSet(List<TdsColumn> columns, List<object[]> rows, TdsResponse r, int doneToken)
+		{
 			if (owner.Wide)
 				r.RowFormat2(columns);
 			else

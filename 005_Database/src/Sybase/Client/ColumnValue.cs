@@ -2187,19 +2187,6 @@ namespace Sybase.Client
 				// shared type. Only the null check is done here.
 				return dataColumn.descriptor.GetValue();
 			}
- 		}
-
-		//* InnerClass
-		internal sealed class TextType : LobBaseType
-		{
-			private	TextType() 
-			{
-				this.ClrType	= typeof(string);
-				ServerType		= SybaseDbType.Text;
-				this.TypeName		= "text";
-				// Reported as-is by ColumnSize, because it is neither -1 nor -2.
-				this.Size		= Int32.MaxValue;
-			}
 
 			/// <summary>
 			/// A text pointer length of 0 is a null; otherwise the pointer and the 8-byte timestamp
@@ -2216,7 +2203,27 @@ namespace Sybase.Client
 				tdsInBuffer.SkipBytes(ptrLen + 8);
 				int len = tdsInBuffer.ReadInt32();
 				dataColumn.isNull	= false;
-				dataColumn.descriptor = new ValueBuffer(tdsInBuffer.ReadString(len));
+				dataColumn.descriptor = ReadContents(tdsInBuffer, len);
+			}
+
+			protected abstract ValueBuffer ReadContents(TdsReader tdsInBuffer, int len);
+ 		}
+
+		//* InnerClass
+		internal sealed class TextType : LobBaseType
+		{
+			private	TextType() 
+			{
+				this.ClrType	= typeof(string);
+				ServerType		= SybaseDbType.Text;
+				this.TypeName		= "text";
+				// Reported as-is by ColumnSize, because it is neither -1 nor -2.
+				this.Size		= Int32.MaxValue;
+			}
+
+			protected override ValueBuffer ReadContents(TdsReader tdsInBuffer, int len)
+			{
+				return new ValueBuffer(tdsInBuffer.ReadString(len));
 			}
 
 			internal static ColumnType TextTypeInstance = new TextType();
@@ -2234,22 +2241,9 @@ namespace Sybase.Client
 				this.Size		= 1073741823;
 			}
 
-			/// <summary>
-			/// A text pointer length of 0 is a null; otherwise the pointer and the 8-byte timestamp
-			/// are skipped and the value follows with a four-byte length.
-			/// </summary>
-			internal override void Read(ColumnValue dataColumn, TdsReader tdsInBuffer)
+			protected override ValueBuffer ReadContents(TdsReader tdsInBuffer, int len)
 			{
-				int ptrLen = tdsInBuffer.ReadByteDirect();
-				if(ptrLen == 0)
-				{
-					dataColumn.isNull = true;
-					return;
-				}
-				tdsInBuffer.SkipBytes(ptrLen + 8);
-				int len = tdsInBuffer.ReadInt32();
-				dataColumn.isNull	= false;
-				dataColumn.descriptor = new ValueBuffer(tdsInBuffer.ReadBigEndianString(len));
+				return new ValueBuffer(tdsInBuffer.ReadBigEndianString(len));
 			}
 
 			internal static ColumnType UniTextTypeInstance = new UniTextType();
@@ -2267,25 +2261,7 @@ namespace Sybase.Client
 				this.Size		= Int32.MaxValue;
 			}
 
-			/// <summary>
-			/// A text pointer length of 0 is a null; otherwise the pointer and the 8-byte timestamp
-			/// are skipped and the value follows with a four-byte length.
-			/// </summary>
-			internal override void Read(ColumnValue dataColumn, TdsReader tdsInBuffer)
-			{
-				int ptrLen = tdsInBuffer.ReadByteDirect();
-				if(ptrLen == 0)
-				{
-					dataColumn.isNull = true;
-					return;
-				}
-				tdsInBuffer.SkipBytes(ptrLen + 8);
-				int len = tdsInBuffer.ReadInt32();
-				dataColumn.isNull	= false;
-				dataColumn.descriptor = ReadImage(tdsInBuffer, len);
-			}
-
-			private static ValueBuffer ReadImage(TdsReader tdsInBuffer, int len)
+			protected override ValueBuffer ReadContents(TdsReader tdsInBuffer, int len)
 			{
 				byte[] bytes = new byte[len];
 				tdsInBuffer.ReadBytes(bytes, 0, len);
