@@ -379,15 +379,8 @@ namespace Stubs.Sybase
 						columns[i].Key = row["IsKey"] is bool && (bool)row["IsKey"];
 						columns[i].Nullable = !(row["AllowDBNull"] is bool) || (bool)row["AllowDBNull"];
 					}
-					r.RowFormat2(columns);
 				}
-				else
-				{
-					r.RowFormat(columns);
-				}
-				foreach (object[] row in rows)
-					r.Row(columns, row);
-				r.Done(doneToken, TdsResponse.DoneCount, rows.Count);
+				ResultSet(columns, rows, r, doneToken);
 			}
 		}
 

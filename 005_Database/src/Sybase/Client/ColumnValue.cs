@@ -575,6 +575,21 @@ namespace Sybase.Client
 		internal abstract class StringType : ColumnType
 		{
 			/// <summary>
+			/// A one-byte length (0 for a null) and the text in the reader's character set.
+			/// </summary>
+			protected static void ReadShortString(ColumnValue dataColumn, TdsReader tdsInBuffer)
+			{
+				int len = tdsInBuffer.ReadByteDirect();
+				if(len == 0)
+				{
+					dataColumn.isNull = true;
+					return;
+				}
+				dataColumn.isNull	= false;
+				dataColumn.strValue = tdsInBuffer.ReadString(len);
+			}
+
+			/// <summary>
 			/// Strings report Size -1, so ColumnSize falls back to the column's Length. Two-byte
 			/// types override this with -2.
 			/// </summary>
@@ -687,14 +702,7 @@ namespace Sybase.Client
 
 			internal override void Read(ColumnValue dataColumn, TdsReader tdsInBuffer)
 			{
-				int len = tdsInBuffer.ReadByteDirect();
-				if(len == 0)
-				{
-					dataColumn.isNull = true;
-					return;
-				}
-				dataColumn.isNull	= false;
-				dataColumn.strValue = tdsInBuffer.ReadString(len);
+				ReadShortString(dataColumn, tdsInBuffer);
 			}
 
 			internal static ColumnType NCharTypeInstance = new NCharType();
@@ -760,14 +768,7 @@ namespace Sybase.Client
 
 			internal override void Read(ColumnValue dataColumn, TdsReader tdsInBuffer)
 			{
-				int len = tdsInBuffer.ReadByteDirect();
-				if(len == 0)
-				{
-					dataColumn.isNull = true;
-					return;
-				}
-				dataColumn.isNull	= false;
-				dataColumn.strValue = tdsInBuffer.ReadString(len);
+				ReadShortString(dataColumn, tdsInBuffer);
 			}
 			
 			internal static ColumnType NVarCharTypeInstance = new NVarCharType();
@@ -784,14 +785,7 @@ namespace Sybase.Client
 
 			internal override void Read(ColumnValue dataColumn, TdsReader tdsInBuffer)
 			{
-				int len = tdsInBuffer.ReadByteDirect();
-				if(len == 0)
-				{
-					dataColumn.isNull = true;
-					return;
-				}
-				dataColumn.isNull	= false;
-				dataColumn.strValue = tdsInBuffer.ReadString(len);
+				ReadShortString(dataColumn, tdsInBuffer);
 			}
 
 			internal static ColumnType SysNameTypeInstance = new SysNameType();
