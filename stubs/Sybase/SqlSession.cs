@@ -394,7 +394,7 @@ namespace Stubs.Sybase
 				ProcedureColumns(m.Groups[3].Value, vars, r, doneToken);
 				return;
 			}
-			if (name.Equals("sp_tables", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_columns", StringComparison.OrdinalIgnoreCase))
+			if (name.Equals("sp_tables", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_columns", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_pkeys", StringComparison.OrdinalIgnoreCase))
 			{
 				Catalog(name.ToLowerInvariant(), SplitArguments(m.Groups[3].Value).Select(a => Scalar("SELECT " + a, vars)).ToList(), r, doneToken);
 				return;
@@ -471,9 +471,10 @@ namespace Stubs.Sybase
 			ResultSet(columns, rows, r, doneToken);
 		}
 
-		// sp_tables table, owner, qualifier, types and sp_columns table, owner, qualifier, column:
-		// the tables of the database (owner dbo) and their columns, as the server's catalog
-		// procedures list them; a name may hold the wildcards % and _.
+		// sp_tables table, owner, qualifier, types, sp_columns table, owner, qualifier, column and
+		// sp_pkeys table, owner, qualifier: the tables of the database (owner dbo), their columns
+		// and primary keys, as the server's catalog procedures list them; a name may hold the
+		// wildcards % and _.
 		void Catalog(string procedure, List<object> args, TdsResponse r, int doneToken)
 		{
 			Func<int, string> arg = i => i < args.Count && !(args[i] is DBNull) ? Convert.ToString(args[i], CultureInfo.InvariantCulture) : null;
@@ -487,7 +488,27 @@ namespace Stubs.Sybase
 			tables = tables.Where(t => like(t, arg(0)) && like("dbo", arg(1))).ToList();
 			List<TdsColumn> columns;
 			var rows = new List<object[]>();
-			if (procedure == "sp_tables")
+			if (procedure == "sp_tables" && arg(0) == "")
+			{
+				// An empty table name with owner % lists the owners.
+				rows.Add(new object[] { DBNull.Value, "dbo", DBNull.Value, DBNull.Value, DBNull.Value });
+				columns = new[] { "table_qualifier", "table_owner", "table_name", "table_type", "remarks" }.Select(n => TdsColumn.For(n, "varchar(30)", null)).ToList();
+			}
+			else if (procedure == "sp_pkeys")
+			{
+				// The primary key columns of a table, in key order.
+				foreach (string table in tables)
+				{
+					using (var cmd = Command("SELECT name, pk FROM pragma_table_info(@t) WHERE pk > 0 ORDER BY pk", new Dictionary<string, object> { { "@t", table } }))
+					using (SqliteDataReader reader = cmd.ExecuteReader())
+						while (reader.Read())
+							rows.Add(new object[] { database, "dbo", table, reader.GetString(0), reader.GetInt64(1), DBNull.Value });
+				}
+				string[] names = { "table_qualifier", "table_owner", "table_name", "column_name", "key_seq", "pk_name" };
+				string[] declared = { "varchar(30)", "varchar(30)", "varchar(30)", "varchar(30)", "smallint", "varchar(30)" };
+				columns = names.Select((n, i) => TdsColumn.For(n, declared[i], null)).ToList();
+			}
+			else if (procedure == "sp_tables")
 			{
 				string types = arg(3);
 				if (types == null || types.IndexOf("TABLE", StringComparison.OrdinalIgnoreCase) >= 0)

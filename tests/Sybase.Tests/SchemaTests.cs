@@ -22,7 +22,7 @@ namespace Sybase.Tests
 		{
 			using (SybaseConnection connection = server.Open("schema"))
 			{
-				ServerFixture.Execute(connection, "create table orders (id int, customer varchar(40), total decimal(9,2))");
+				ServerFixture.Execute(connection, "create table orders (id int primary key, customer varchar(40), total decimal(9,2))");
 				ServerFixture.Execute(connection, "create table other (x int)");
 				DataTable collections = connection.GetSchema();
 				Assert.Contains("Tables", collections.Rows.Cast<DataRow>().Select(r => (string)r[DbMetaDataColumnNames.CollectionName]));
@@ -41,6 +41,10 @@ namespace Sybase.Tests
 				Assert.Equal(40, columns.Rows[1]["CHARACTER_MAXIMUM_LENGTH"]);
 				Assert.Equal(2, columns.Rows[2]["NUMERIC_SCALE"]);
 				Assert.Equal((int)SybaseDbType.Decimal, columns.Rows[2]["PROVIDER_DEFINED_TYPE"]);
+
+				DataTable keys = connection.GetSchema("PrimaryKeys", new[] { null, null, "orders" });
+				Assert.Equal("id", Assert.Single(keys.Rows.Cast<DataRow>())["COLUMN_NAME"]);
+				Assert.Equal("dbo", Assert.Single(connection.GetSchema("Schemata").Rows.Cast<DataRow>())[0]);
 			}
 		}
 	}

@@ -146,6 +146,14 @@ namespace Sybase.Client
 	{
 		private const string ProcedureStatement = "sp_pkeys {0}, {1}, NULL";
 		private const string JdbcMetadataStatement = "sp_jdbc_primarykey NULL, {1}, {0}";
+
+		/// <summary>
+		/// Restrictions: catalog, owner, table.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder)
+		{
+			holder.Command = CreateCommand(String.Format(ProcedureStatement, QuoteOrDefault(2, "NULL"), QuoteOrDefault(1, "NULL")));
+		}
 		protected override void DefineColumns()
 		{
 			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableCatalog, typeof(String));
@@ -407,6 +415,14 @@ namespace Sybase.Client
 		/// name can appear many times.
 		/// </summary>
 		private const string ProcedureStatement = "sp_tables '', '%', '', null";
+
+		/// <summary>
+		/// The owners, listed by sp_tables; the restriction (owner) is applied by FilterRow.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder)
+		{
+			holder.Command = CreateCommand(ProcedureStatement);
+		}
 
 		protected override void DefineColumns()
 		{
