@@ -175,10 +175,10 @@ internal sealed partial class ConnectionSession : PooledConnection
         {
             if (productVersion == null)
             {
-                productVersion = "DB2 " + drdaConnection.a9.ToString() + " " +
-                    drdaConnection.bb.ToString(CultureInfo.InvariantCulture) + "." +
-                    drdaConnection.bc.ToString(CultureInfo.InvariantCulture) + "." +
-                    drdaConnection.bd.ToString(CultureInfo.InvariantCulture);
+                productVersion = "DB2 " + drdaConnection.Platform.ToString() + " " +
+                    drdaConnection.ServerMajorVersion.ToString(CultureInfo.InvariantCulture) + "." +
+                    drdaConnection.ServerMinorVersion.ToString(CultureInfo.InvariantCulture) + "." +
+                    drdaConnection.ServerRelease.ToString(CultureInfo.InvariantCulture);
             }
             return productVersion;
         }
@@ -192,7 +192,7 @@ internal sealed partial class ConnectionSession : PooledConnection
             {
                 serverVersion = String.Format(CultureInfo.InvariantCulture,
                     "{0:D2}.{1:D2}.{2:D2}.{3:D2}.{4:D2}",
-                    drdaConnection.bb, drdaConnection.bc, drdaConnection.bd, 0, 0);
+                    drdaConnection.ServerMajorVersion, drdaConnection.ServerMinorVersion, drdaConnection.ServerRelease, 0, 0);
             }
             return serverVersion;
         }
@@ -234,7 +234,7 @@ internal sealed partial class ConnectionSession : PooledConnection
         {
             if (payloadRequest != null)
             {
-                ((ReplyProcessor)payloadRequest).a((ConnectionSession)null);
+                ((ReplyProcessor)payloadRequest).AttachLink((ConnectionSession)null);
             }
             payloadRequest = value;
         }
@@ -248,9 +248,9 @@ internal sealed partial class ConnectionSession : PooledConnection
         // mvs or as/400 with a release version of 8 or above.
         //
 
-        if (drdaConnection.a9 == DRDAPlatform.MVS ||
-             drdaConnection.a9 == DRDAPlatform.AS400 ||
-             drdaConnection.bb < 8)
+        if (drdaConnection.Platform == DRDAPlatform.MVS ||
+             drdaConnection.Platform == DRDAPlatform.AS400 ||
+             drdaConnection.ServerMajorVersion < 8)
         {
             throw ExceptionFactory.CreateReauthFailedException();
         }
@@ -339,7 +339,7 @@ internal sealed partial class ConnectionSession : PooledConnection
         {
             if( drdaConnection != null )
             {
-                drdaConnection.e();
+                drdaConnection.Close();
             }
         }
         catch (Exception e)
@@ -352,7 +352,7 @@ internal sealed partial class ConnectionSession : PooledConnection
         server = null;
         if (payloadRequest != null)
         {
-            ((ReplyProcessor)payloadRequest).a((ConnectionSession)null);
+            ((ReplyProcessor)payloadRequest).AttachLink((ConnectionSession)null);
         }
         payloadRequest = null;
         ep = null;
@@ -362,7 +362,7 @@ internal sealed partial class ConnectionSession : PooledConnection
 
         if (commandCache != null)
         {
-            ((ReplyProcessor)commandCache).a((ConnectionSession)null);
+            ((ReplyProcessor)commandCache).AttachLink((ConnectionSession)null);
         }
         commandCache = null;
     }
@@ -380,7 +380,7 @@ internal sealed partial class ConnectionSession : PooledConnection
 
     internal void OnMessage (string value)
     {
-        this.a(new DB2InfoMessageEventArgs(value));
+        this.FireInfoMessageEvent(new DB2InfoMessageEventArgs(value));
     }
 
     internal DB2ConnectionOptions ConnectionOptions

@@ -47,7 +47,7 @@ internal class SessionAdapter : StatementCacheEntry
         if (this.Statement != null)
         {
             this.Statement.Finish(false);
-            ((ReplyProcessor)this.Statement).a((ConnectionSession)null);
+            ((ReplyProcessor)this.Statement).AttachLink((ConnectionSession)null);
             this.Statement = null;
         }
     }

@@ -75,7 +75,7 @@ namespace JalroNia.DB2.DRDA
                 byteCount = 0;
             }
             DB2DbType dbType = typeInfo.DbType;
-            DB2DbType newType = CodecUtil.a(dbType, byteCount, request.Session.a9);
+            DB2DbType newType = CodecUtil.a(dbType, byteCount, request.Session.Platform);
             if (newType != dbType)
             {
                 typeInfo.DbType = newType;

@@ -868,7 +868,7 @@ namespace JalroNia.DB2.DRDA
 		{
 			// The session must not be null. The platform is read before the switch, so a null
 			// session throws NullReferenceException even for fixed-size types such as Integer.
-			DRDAPlatform platform = type.a9;
+			DRDAPlatform platform = type.Platform;
 			int v;
 			switch (code)
 			{
@@ -959,7 +959,7 @@ namespace JalroNia.DB2.DRDA
 				case DB2DbType.Xml:
 					// The limit for this group depends only on the session's btq value, not on the
 					// platform. A value of 8 or more gives 32777, and anything lower gives 32772.
-					if (type.btq >= 8)
+					if (type.SqlamLevel >= 8)
 						v = 32777;
 					else
 						v = 32772;

@@ -8,6 +8,51 @@ namespace JalroNia.DB2.DRDA
 {
 	internal partial class DrdaDataReader
 	{
+		/// <summary>
+		/// Makes a reader of the replies that arrive on the session's socket, reading in
+		/// pieces of the given size and decoding text with the given encoding.
+		/// </summary>
+		internal DrdaDataReader(DrdaSession connection, TcpClient client, Encoding encoding, int bufferSize)
+		{
+			Connection = connection;
+			tcpClient = client;
+			TextEncoding = encoding;
+			readBufferSize = bufferSize;
+			currentMode = ModeStream;
+			headerBuffer = new byte[6];
+			ScratchBuffer = new byte[256];
+			IsBigEndian = true;
+		}
+
+		/// <summary>
+		/// Reads what the socket holds, at most count bytes, waiting for at least one; -1 when
+		/// the server has closed the connection.
+		/// </summary>
+		private int ReadFromNetwork(byte[] buffer, int offset, int count)
+		{
+			int read = tcpClient.GetStream().Read(buffer, offset, count);
+			if (read == 0)
+			{
+				return -1;
+			}
+			return read;
+		}
+
+		/// <summary> Drops what is left unread of the current reply. </summary>
+		private void FlushPending(bool fromNetwork)
+		{
+			streamBufferPosition = 0;
+			streamBufferLength = 0;
+			bufferedLength = 0;
+			bufferedPosition = 0;
+			currentMode = ModeStream;
+			IsChained = false;
+			IsMoreSegments = false;
+			HasPendingEnd = false;
+			BytesConsumed = 0;
+			SegmentLength = 0;
+		}
+
 		internal int ReceiveTimeout
 		{
 			get
@@ -41,7 +86,7 @@ namespace JalroNia.DB2.DRDA
 				if (sessionHandler == null)
 				{
 					// With no handler set, the session's handler is used.
-					return Connection.bl;
+					return Connection.Statistics;
 				}
 				return sessionHandler;
 			}
@@ -123,7 +168,7 @@ namespace JalroNia.DB2.DRDA
 		{
 			if (blockBuffer == null)
 			{
-				blockBuffer = Connection.aj();
+				blockBuffer = Connection.RentBuffer();
 			}
 			// Reads the rest of the current segment into the block buffer and then resets the
 			// segment. The block can then be read with no header processing.
@@ -504,7 +549,7 @@ namespace JalroNia.DB2.DRDA
 			}
 			if (streamBuffer != null)
 			{
-				Connection.a(streamBuffer);
+				Connection.ReturnBuffer(streamBuffer);
 				streamBuffer = null;
 			}
 			tcpClient.Close();
@@ -514,13 +559,13 @@ namespace JalroNia.DB2.DRDA
 
 		internal void StartChain()
 		{
-			if (Connection.btc != null)
+			if (Connection.Statistics != null)
 			{
-				Connection.btc.bbd++;
+				Connection.Statistics.ServerRoundTrips++;
 			}
 			if (streamBuffer == null)
 			{
-				streamBuffer = Connection.aj();
+				streamBuffer = Connection.RentBuffer();
 			}
 			BytesConsumed = 0;
 			IsChained = true;
@@ -533,7 +578,7 @@ namespace JalroNia.DB2.DRDA
 				IsChained = false;
 				// A read of -1 means the server closed the connection before any reply. IsChained
 				// is cleared first so that callers do not keep looping over the chain.
-				throw ExceptionFactory.CreateGenericException(MiviTra.Utility.i.a(UtilExceptionReason.END_OF_STREAM));
+				throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.END_OF_STREAM).Message);
 			}
 		}
 
@@ -550,7 +595,7 @@ namespace JalroNia.DB2.DRDA
 			streamBufferPosition = 0;
 			if (read == -1)
 			{
-				throw ExceptionFactory.CreateGenericException(MiviTra.Utility.i.a(UtilExceptionReason.NO_MORE_DATA_TO_READ));
+				throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.NO_MORE_DATA_TO_READ).Message);
 			}
 		}
 
@@ -564,7 +609,7 @@ namespace JalroNia.DB2.DRDA
 			}
 			if (!IsMoreSegments && !IsChained && BytesConsumed == SegmentLength)
 			{
-				throw ExceptionFactory.CreateGenericException(MiviTra.Utility.i.a(UtilExceptionReason.NO_MORE_DATA_TO_READ));
+				throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.NO_MORE_DATA_TO_READ).Message);
 			}
 			int read = ReadFromNetwork(streamBuffer, 0, readBufferSize);
 			streamBufferLength = read;
@@ -579,7 +624,7 @@ namespace JalroNia.DB2.DRDA
 			// Only the result of the last read is checked for -1.
 			if (read == -1)
 			{
-				throw ExceptionFactory.CreateGenericException(MiviTra.Utility.i.a(UtilExceptionReason.END_OF_STREAM));
+				throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.END_OF_STREAM).Message);
 			}
 		}
 
@@ -624,7 +669,7 @@ namespace JalroNia.DB2.DRDA
 			case 3:
 				if (blockPosition == blockLength)
 				{
-					throw ExceptionFactory.CreateGenericException(MiviTra.Utility.i.a(UtilExceptionReason.NO_MORE_DATA_TO_READ));
+					throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.NO_MORE_DATA_TO_READ).Message);
 				}
 				// Reading the last byte of a block restores the previous mode, so the following
 				// read resumes where the block began.
@@ -660,7 +705,7 @@ namespace JalroNia.DB2.DRDA
 					{
 						if (blockPosition + count > blockLength)
 						{
-							throw ExceptionFactory.CreateGenericException(MiviTra.Utility.i.a(UtilExceptionReason.NO_MORE_DATA_TO_READ));
+							throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.NO_MORE_DATA_TO_READ).Message);
 						}
 						chunk = Math.Min(count, blockLength - blockPosition);
 						Array.Copy(blockBuffer, blockPosition, buffer, offset, chunk);
@@ -787,7 +832,7 @@ namespace JalroNia.DB2.DRDA
 					}
 					if (blockPosition + count > blockLength)
 					{
-						throw ExceptionFactory.CreateGenericException(MiviTra.Utility.i.a(UtilExceptionReason.NO_MORE_DATA_TO_READ));
+						throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.NO_MORE_DATA_TO_READ).Message);
 					}
 					blockPosition += count;
 					if (blockPosition == blockLength)
@@ -882,19 +927,19 @@ namespace JalroNia.DB2.DRDA
 				}
 				if (streamBufferPosition + offset > streamBufferLength)
 				{
-					throw ExceptionFactory.CreateGenericException(MiviTra.Utility.i.a(UtilExceptionReason.PEEK_EXCEEDS_INTERNAL_BUFFLEN));
+					throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.PEEK_EXCEEDS_INTERNAL_BUFFLEN).Message);
 				}
 				return streamBuffer[streamBufferPosition + offset];
 			case 2:
 				if (bufferedPosition + offset > bufferedLength)
 				{
-					throw ExceptionFactory.CreateGenericException(MiviTra.Utility.i.a(UtilExceptionReason.PEEK_EXCEEDS_INTERNAL_BUFFLEN));
+					throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.PEEK_EXCEEDS_INTERNAL_BUFFLEN).Message);
 				}
 				return bufferedData[bufferedPosition + offset];
 			case 3:
 				if (blockPosition + offset > blockLength)
 				{
-					throw ExceptionFactory.CreateGenericException(MiviTra.Utility.i.a(UtilExceptionReason.PEEK_EXCEEDS_INTERNAL_BUFFLEN));
+					throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.PEEK_EXCEEDS_INTERNAL_BUFFLEN).Message);
 				}
 				return blockBuffer[blockPosition + offset];
 			default:
@@ -976,9 +1021,9 @@ namespace JalroNia.DB2.DRDA
 				Array.Copy(streamBuffer, streamBufferPosition, headerBuffer, partialHeaderLength, headerLength - partialHeaderLength);
 				streamBufferPosition += headerLength - partialHeaderLength;
 			}
-			if (Connection.btc != null)
+			if (Connection.Statistics != null)
 			{
-				Connection.btc.u++;
+				Connection.Statistics.PacketsReceived++;
 			}
 			// Segment length is the low 15 bits of the first two header bytes; the top bit of byte
 			// 0 is the continuation flag. Example: 0x81 0x2C gives length 0x012C = 300 with more
@@ -1066,7 +1111,7 @@ namespace JalroNia.DB2.DRDA
 			}
 			// On this platform the string ends at the first zero byte. In double-null mode it ends
 			// at the first pair of zero bytes, and `end` points before that pair.
-			if (Connection.a9 == DRDAPlatform.AS400)
+			if (Connection.Platform == DRDAPlatform.AS400)
 			{
 				bool previousWasNull = false;
 				for (int index = 0; index < read; index++)
@@ -1324,7 +1369,7 @@ namespace JalroNia.DB2.DRDA
 		{
 			if (ReadChars(timestampChars, 26, encoding) != 26)
 			{
-				throw ExceptionFactory.CreateGenericException(MiviTra.Utility.i.a(UtilExceptionReason.GENERIC_SYSTEM_ERROR));
+				throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.GENERIC_SYSTEM_ERROR).Message);
 			}
 			// Each character's low nibble is taken as its digit, which works for ASCII digits
 			// (0x30 to 0x39). The layout is YYYY-MM-DD-HH.MM.SS.ffffff.
@@ -1349,7 +1394,7 @@ namespace JalroNia.DB2.DRDA
 			}
 			if (destination == null || destination.Length < length)
 			{
-				throw ExceptionFactory.CreateGenericException(MiviTra.Utility.i.a(UtilExceptionReason.GENERIC_SYSTEM_ERROR));
+				throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.GENERIC_SYSTEM_ERROR).Message);
 			}
 			if (actualEncoding == null)
 			{
@@ -1382,15 +1427,15 @@ namespace JalroNia.DB2.DRDA
 			// fixed 18-byte fields padded with trailing blanks.
 			if (level > 64)
 			{
-				text = ReadEncodedString(session.bsd);
-				text2 = ReadEncodedString(session.bsd);
-				text3 = ReadEncodedString(session.bsd);
+				text = ReadEncodedString(session.EbcdicEncoding);
+				text2 = ReadEncodedString(session.EbcdicEncoding);
+				text3 = ReadEncodedString(session.EbcdicEncoding);
 			}
 			else
 			{
-				text = ReadStringWithEncoding(18, session.bsd).TrimEnd(new char[0]);
-				text2 = ReadStringWithEncoding(18, session.bsd).TrimEnd(new char[0]);
-				text3 = ReadStringWithEncoding(18, session.bsd).TrimEnd(new char[0]);
+				text = ReadStringWithEncoding(18, session.EbcdicEncoding).TrimEnd(new char[0]);
+				text2 = ReadStringWithEncoding(18, session.EbcdicEncoding).TrimEnd(new char[0]);
+				text3 = ReadStringWithEncoding(18, session.EbcdicEncoding).TrimEnd(new char[0]);
 			}
 			ReadBytes(token, 0, 8);
 			int code = ReadInt16();

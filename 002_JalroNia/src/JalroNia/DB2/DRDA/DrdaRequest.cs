@@ -298,7 +298,7 @@ namespace JalroNia.DB2.DRDA
 			Encoding savedEncoding = Binder.Encoding;
 			bool savedBigEndian = Binder.BigEndian;
 			Binder.BigEndian = true;
-			Binder.Encoding = Session.bsd;
+			Binder.Encoding = Session.EbcdicEncoding;
 			int groupStart = Binder.BeginLengthPlaceholder();
 			Binder.WriteTruncatedByte(118);
 			Binder.WriteTruncatedByte(208);
@@ -390,7 +390,7 @@ namespace JalroNia.DB2.DRDA
 			int count = Parameters.Length;
 			int returnIndex = DB2ParameterCollection.a(Parameters);
 			Encoding savedEncoding = Binder.Encoding;
-			Binder.Encoding = Session.bsf;
+			Binder.Encoding = Session.ClientEncoding;
 			bool savedBigEndian = Binder.BigEndian;
 			Binder.BigEndian = false;
 			try
@@ -692,10 +692,10 @@ namespace JalroNia.DB2.DRDA
 		internal void ProcessResponse()
 		{
 			bool savedBigEndian = Buffer.IsBigEndian;
-			Buffer.IsBigEndian = Session.bm;
+			Buffer.IsBigEndian = Session.IsBigEndian;
 			ExecuteNoFlush();
 			// Servers at level 7 or higher send an extra section before the code point.
-			if (Session.btq >= 7)
+			if (Session.SqlamLevel >= 7)
 			{
 				n();
 			}
@@ -708,7 +708,7 @@ namespace JalroNia.DB2.DRDA
 			// 0xFF marks an absent descriptor with no further bytes.
 			if (Buffer.ReadUnsignedByte() != byte.MaxValue)
 			{
-				if (Session.btq >= 7)
+				if (Session.SqlamLevel >= 7)
 				{
 					Buffer.Skip(4);
 					Buffer.Skip(Buffer.ReadInt16());

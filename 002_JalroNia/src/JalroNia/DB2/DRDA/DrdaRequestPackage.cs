@@ -129,7 +129,7 @@ namespace JalroNia.DB2.DRDA
 			{
 				Binder.WriteIntAsInt16(8555);
 			}
-			if (Session.btp >= 6 && Session.a9 == DRDAPlatform.MVS)
+			if (Session.btp >= 6 && Session.Platform == DRDAPlatform.MVS)
 			{
 				int tokenSection = Binder.BeginTypedSection(4420);
 				Binder.WriteString(correlationToken);
@@ -143,16 +143,16 @@ namespace JalroNia.DB2.DRDA
 			switch (codePoint)
 			{
 			case 8712:
-				Session.am();
+				Session.ResetOverrides();
 				break;
 			case 8713:
-				Session.am();
+				Session.ResetOverrides();
 				throw ExceptionFactory.CreateBindProcessActiveException();
 			case 8710:
-				Session.am();
+				Session.ResetOverrides();
 				throw ExceptionFactory.CreateBindProcessNotActiveException();
 			case 8728:
-				Session.am();
+				Session.ResetOverrides();
 				break;
 			default:
 				return base.HandleCodepoint(length, codePoint);

@@ -44,7 +44,7 @@ namespace JalroNia.DB2.DRDA
 			switch (codePoint)
 			{
 			case 8709:
-				Session.am();
+				Session.ResetOverrides();
 				// Result-set rows are allocated only when sections were described; with none this
 				// reply is handled here.
 				if (ColumnCount >= 1)
@@ -100,13 +100,13 @@ namespace JalroNia.DB2.DRDA
 				break;
 			}
 			case 8719:
-				Session.am();
+				Session.ResetOverrides();
 				Buffer.Skip(length);
 				IsDescribed = false;
 				IsBound = false;
 				break;
 			case 8728:
-				Session.am();
+				Session.ResetOverrides();
 				Buffer.Skip(length);
 				break;
 			case 9235:
@@ -120,7 +120,7 @@ namespace JalroNia.DB2.DRDA
 				Buffer.Skip(length);
 				break;
 			case 8729:
-				Session.am();
+				Session.ResetOverrides();
 				break;
 			default:
 				return base.HandleCodepoint(length, codePoint);

@@ -23,7 +23,7 @@ namespace JalroNia.DB2.DRDA
                 byte[] source = resultSet.bvl;
                 int index = resultSet.bvk;
                 ValueUnion value = column.Binder;
-                if (!resultSet.Session.bm)
+                if (!resultSet.Session.IsBigEndian)
                 {
                     value.RawByte = source[index];
                     value.Byte1 = source[index + 1];
@@ -52,7 +52,7 @@ namespace JalroNia.DB2.DRDA
                 {
                     // The byte-order flag lasts only for this read; finally puts it back to true
                     // so the shared buffer is left in its default state.
-                    resultSet.Buffer.bqn = resultSet.Session.bm;
+                    resultSet.Buffer.bqn = resultSet.Session.IsBigEndian;
                     column.Binder.Int = resultSet.Buffer.j();
                 }
                 finally
@@ -62,7 +62,7 @@ namespace JalroNia.DB2.DRDA
                 resultSet.c();
             }
             // The MVS conversion is always applied after either path.
-            if (resultSet.Session.a9 == DRDAPlatform.MVS)
+            if (resultSet.Session.Platform == DRDAPlatform.MVS)
             {
                 column.Binder.Int = CodecUtil.a(column.Binder.Int);
             }

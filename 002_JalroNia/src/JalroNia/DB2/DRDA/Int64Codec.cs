@@ -23,7 +23,7 @@ namespace JalroNia.DB2.DRDA
                 byte[] source = resultSet.bvl;
                 int index = resultSet.bvk;
                 ValueUnion value = column.Binder;
-                if (!resultSet.Session.bm)
+                if (!resultSet.Session.IsBigEndian)
                 {
                     value.RawByte = source[index];
                     value.Byte1 = source[index + 1];
@@ -60,7 +60,7 @@ namespace JalroNia.DB2.DRDA
                 {
                     // The byte-order flag is scoped to this read and is restored to true
                     // afterwards.
-                    resultSet.Buffer.bqn = resultSet.Session.bm;
+                    resultSet.Buffer.bqn = resultSet.Session.IsBigEndian;
                     column.Binder.Long = resultSet.Buffer.k();
                 }
                 finally
@@ -69,7 +69,7 @@ namespace JalroNia.DB2.DRDA
                 }
                 resultSet.c();
             }
-            if (resultSet.Session.a9 == DRDAPlatform.MVS)
+            if (resultSet.Session.Platform == DRDAPlatform.MVS)
             {
                 column.Binder.Long = CodecUtil.a(column.Binder.Long);
             }

@@ -1034,8 +1034,8 @@ namespace JalroNia.DB2.DRDA
             // The correlation ID is written big-endian, whatever byte order is currently set.
             WriteInt16BigEndian(this.SequenceNumber);
 
-            if (this.Connection.btc != null)
-                this.Connection.btc.v++;
+            if (this.Connection.Statistics != null)
+                this.Connection.Statistics.PacketsSent++;
 
             return start;
         }	// end writeNeutralDSSCommand(int, short)
@@ -1247,9 +1247,9 @@ namespace JalroNia.DB2.DRDA
             // Server level 7 and above takes a 0 byte, a 4-byte length with the text, and a
             // closing 0xFF. Lower levels take a 2-byte zero and a 2-byte length with the text.
             // Each path sets its own Encoding because the string writers read that field.
-            if (this.Connection.btq >= 7)
+            if (this.Connection.SqlamLevel >= 7)
             {
-                Encoding = this.Connection.bsh;
+                Encoding = this.Connection.ClientMBCSEncoding;
 
                 this.AppendByte(0);      // indicate that we're not going to specify a CCSID
                 this.WriteLongLengthPrefixedString(sql);     // write string variables
@@ -1257,13 +1257,13 @@ namespace JalroNia.DB2.DRDA
             }
             else
             {
-                Encoding = this.Connection.bsf;
+                Encoding = this.Connection.ClientEncoding;
                 this.WriteIntAsInt16(0);	// a 0 length as a flag for deferred CCSID
                 this.WriteLengthPrefixedString(sql);	// write string variables
             }
 
             // Switch back to the default encoding
-            Encoding = this.Connection.bsd;
+            Encoding = this.Connection.EbcdicEncoding;
 
             this.EndLongSection(start);	// write length into command
             return;
@@ -1363,7 +1363,7 @@ namespace JalroNia.DB2.DRDA
         {
             // send the buffer to the remote side
             try {
-                this.Connection.b(this.Buffer, 0, this.Length);
+                this.Connection.Send(this.Buffer, 0, this.Length);
             }
             finally {
                 // The buffer is emptied even when sending throws. The correlation ID, however, is
@@ -1516,7 +1516,7 @@ namespace JalroNia.DB2.DRDA
 
         private string ProductPrefix {
             get {
-                return DrdaConstants.b;
+                return DrdaConstants.ProductName;
             }
         }
 
@@ -1528,7 +1528,7 @@ namespace JalroNia.DB2.DRDA
 
         protected void SendRequest()
         {
-            this.b(true);
+            this.SendAndReceive(true);
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace JalroNia.DB2.DRDA
                 // Session flag bm selects the byte order: when it is false the bytes are stored as
                 // sent, and when it is true they are reversed. For example, 00 00 01 02 becomes 02
                 // 01 00 00 in storage.
-                if (!resultSet.Session.bm)
+                if (!resultSet.Session.IsBigEndian)
                 {
                     value.RawByte = source[index];
                     value.Byte1 = source[index + 1];
@@ -75,7 +75,7 @@ namespace JalroNia.DB2.DRDA
                         // The buffer's byte-order flag is set only for this one read, and finally
                         // puts it back to true even if the read throws, so other readers of the
                         // buffer see the default.
-                        resultSet.Buffer.bqn = resultSet.Session.bm;
+                        resultSet.Buffer.bqn = resultSet.Session.IsBigEndian;
                         column.Binder.Int = resultSet.Buffer.j();
                     }
                     finally
@@ -87,7 +87,7 @@ namespace JalroNia.DB2.DRDA
             }
             // On MVS the decoded value goes through one more conversion with CodecUtil.a. This
             // step also runs when the value is null.
-            if (resultSet.Session.a9 == DRDAPlatform.MVS)
+            if (resultSet.Session.Platform == DRDAPlatform.MVS)
             {
                 column.Binder.Int = CodecUtil.a(column.Binder.Int);
             }

@@ -31,7 +31,7 @@ namespace JalroNia.DB2.DRDA
                 // fully reversed, so source[index + 7] goes into the lowest byte.
                 int index = resultSet.bvk + 1;
                 ValueUnion value = column.Binder;
-                if (!resultSet.Session.bm)
+                if (!resultSet.Session.IsBigEndian)
                 {
                     value.RawByte = source[index];
                     value.Byte1 = source[index + 1];
@@ -81,7 +81,7 @@ namespace JalroNia.DB2.DRDA
                     {
                         // The buffer flag is set only for this read and goes back to true in
                         // finally, even if the read throws.
-                        resultSet.Buffer.bqn = resultSet.Session.bm;
+                        resultSet.Buffer.bqn = resultSet.Session.IsBigEndian;
                         column.Binder.Long = resultSet.Buffer.k();
                     }
                     finally
@@ -92,7 +92,7 @@ namespace JalroNia.DB2.DRDA
                 resultSet.c();
             }
             // The MVS conversion runs after every path, including a null value.
-            if (resultSet.Session.a9 == DRDAPlatform.MVS)
+            if (resultSet.Session.Platform == DRDAPlatform.MVS)
             {
                 column.Binder.Long = CodecUtil.a(column.Binder.Long);
             }

@@ -58,6 +58,33 @@ namespace JalroNia.DB2.DRDA
 		protected short ReplyLength;
 		internal int ArgumentCount;
 
+		protected ReplyProcessor()
+		{
+		}
+
+		protected ReplyProcessor(ConnectionSession session)
+		{
+			AttachLink(session);
+		}
+
+		/// <summary>
+		/// Joins this processor to a session (or, with null, leaves the one it has): it takes the
+		/// session's reader and writer and hears the session's state changes.
+		/// </summary>
+		internal void AttachLink(ConnectionSession session)
+		{
+			if (Owner != null && !Object.ReferenceEquals(Owner, session))
+			{
+				Owner.RemoveEventHandler(StateChangeHandler);
+			}
+			if (session != null && !Object.ReferenceEquals(Owner, session))
+			{
+				session.AddEventHandler(StateChangeHandler);
+			}
+			Owner = session;
+			BindSession(session == null ? null : session.drdaConnection);
+		}
+
 		internal void BindSession(DrdaSession session)
 		{
 			// A null session clears both reader and writer so neither is left pointing at an
@@ -197,7 +224,7 @@ namespace JalroNia.DB2.DRDA
 					}
 				}
 			}
-			catch (ExceptionConverter exc)
+			catch (UtilException exc)
 			{
 				// Only the four transliteration reasons become internal exceptions; every other
 				// converter failure is rethrown unchanged.
@@ -259,32 +286,32 @@ namespace JalroNia.DB2.DRDA
 
 				case 0x1210:
 					// Listeners are told of the reply message before its exception is thrown.
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.MANAGER_LEVEL_CONFLICT, new string[0]);
 
 				case 0x1218:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.MANAGER_DEPENDENCY_ERROR, new string[0]);
 
 				case 0x121C:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.NOT_AUTH_TO_COMMAND, new string[0]);
 
 				case 0x1232:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.PERMANENT_AGENT_ERROR, new string[0]);
 
 				case 0x1233:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.RESOURCE_LIMITS_REACHED, new string[0]);
 
 				case 0x1245:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					remaining = length;
 					// If no detail part arrives, the message reports 0x00.
 					detail = "0x00";
@@ -314,12 +341,12 @@ namespace JalroNia.DB2.DRDA
 				case 0x2213:
 				case 0x2218:
 				case 0x221A:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					break;
 
 				case 0x124C:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					remaining = length;
 					detail = "";
 					detailCodepoint = 0;
@@ -428,12 +455,12 @@ namespace JalroNia.DB2.DRDA
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.DATA_STREAM_SYNTAX_ERROR, new string[] { detail });
 
 				case 0x1250:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.COMMAND_NOT_SUPPORTED, new string[0]);
 
 				case 0x1251:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					remaining = length;
 					detail = "";
 					do
@@ -444,7 +471,7 @@ namespace JalroNia.DB2.DRDA
 						remaining -= 4;
 						CheckPartLength(partLength, remaining);
 						if (partCodepoint == 0x000C)
-							detail = CodecUtil.FormatCodepoint(Buffer.ReadInt16());
+							detail = CodecUtil.DescribeCodePoint(Buffer.ReadInt16());
 						else
 							Buffer.Skip(partLength);
 						remaining -= partLength;
@@ -452,7 +479,7 @@ namespace JalroNia.DB2.DRDA
 					throw JalroNia.DB2.ExceptionFactory.CreateReasonCodeException(detail);
 
 				case 0x1252:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					remaining = length;
 					detail = "";
 					do
@@ -463,7 +490,7 @@ namespace JalroNia.DB2.DRDA
 						remaining -= 4;
 						CheckPartLength(partLength, remaining);
 						if (partCodepoint == 0x000C)
-							detail = CodecUtil.FormatCodepoint(Buffer.ReadInt16());
+							detail = CodecUtil.DescribeCodePoint(Buffer.ReadInt16());
 						else
 							Buffer.Skip(partLength);
 						remaining -= partLength;
@@ -471,7 +498,7 @@ namespace JalroNia.DB2.DRDA
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.PARAMETER_VALUE_NOT_SUPPORTED, new string[] { detail });
 
 				case 0x1253:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.OBJECT_NOT_SUPPORTED, new string[0]);
 
@@ -480,47 +507,47 @@ namespace JalroNia.DB2.DRDA
 					break;
 
 				case 0x125F:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.TARGET_NOT_SUPPORTED, new string[0]);
 
 				case 0x2203:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.DATABASE_ACCESS_DENIED, new string[] { ObjectName });
 
 				case 0x2204:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.DATABASE_NOT_ACCESSED, new string[] { ObjectName });
 
 				case 0x220A:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.INVALID_DATA_DESCRIPTOR, new string[0]);
 
 				case 0x220D:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.ABNORMAL_EUOW, new string[0]);
 
 				case 0x220E:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.DATA_DESCRIPTOR_MISMATCH, new string[0]);
 
 				case 0x2211:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.DATABASE_NOT_FOUND, new string[] { ObjectName });
 
 				case 0x221D:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.COMMAND_VIOLATION, new string[0]);
 
 				case 0x2225:
-					Session.OnReplyMessage();
+					Session.ResetOverrides();
 					remaining = length;
 					do
 					{
@@ -567,7 +594,7 @@ namespace JalroNia.DB2.DRDA
 					// The body is skipped before throwing so the stream stays positioned at the
 					// next object.
 					Buffer.Skip(length);
-					detail = CodecUtil.FormatCodepoint(codepoint);
+					detail = CodecUtil.DescribeCodePoint(codepoint);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.UNKNOWN_CODE_POINT, new string[] { detail });
 			}
 			return true;
@@ -580,9 +607,86 @@ namespace JalroNia.DB2.DRDA
 				// Converter failures during the flush are ignored so releasing never throws them.
 				Buffer.Flush();
 			}
-			catch (ExceptionConverter)
+			catch (UtilException)
 			{
 			}
+		}
+
+		internal virtual void ResetState()
+		{
+			PendingException = null;
+			SqlState = null;
+			MessageText = null;
+			MessageNumber = 0;
+			ErrorDetail = null;
+			IsCanceled = false;
+		}
+
+		/// <summary>
+		/// Reads an SQLCA (SQLCAGRP with its SQLCAXGRP and, from SQLAM 7, the SQLDIAGGRP). An
+		/// error code throws the server's exception; a warning reaches the owner as an info
+		/// message.
+		/// </summary>
+		internal void ParseSqlca()
+		{
+			if (Buffer.ReadUnsignedByte() == 0xFF)
+			{
+				return;
+			}
+			bool savedBigEndian = Buffer.IsBigEndian;
+			Buffer.IsBigEndian = Session.IsBigEndian;
+			int code = Buffer.ReadInt32();
+			Buffer.IsBigEndian = savedBigEndian;
+			string state = Buffer.ReadStringWithEncoding(5, Session.ServerEncoding);
+			ErrorDetail = Buffer.ReadStringWithEncoding(8, Session.ServerEncoding);
+			string message = null;
+			if (Buffer.ReadUnsignedByte() != 0xFF)
+			{
+				Buffer.IsBigEndian = Session.IsBigEndian;
+				for (int i = 0; i < 6; i++)
+				{
+					Buffer.ReadInt32();
+				}
+				Buffer.IsBigEndian = savedBigEndian;
+				Buffer.Skip(11);
+				if (Session.SqlamLevel >= 7)
+				{
+					ObjectName = ReadVariableString(Session.ServerEncoding);
+				}
+				else
+				{
+					ObjectName = Buffer.ReadStringWithEncoding(18, Session.ServerEncoding).TrimEnd();
+				}
+				string mixed = ReadVariableString(Session.ServerEncoding);
+				string single = ReadVariableString(Session.ServerEncoding);
+				message = String.IsNullOrEmpty(mixed) ? single : mixed;
+			}
+			if (Session.SqlamLevel >= 7)
+			{
+				ValidateDiagnostics();
+			}
+			MessageNumber = code;
+			SqlState = state;
+			MessageText = message;
+			if (code < 0)
+			{
+				ThrowPending();
+			}
+			else if (code > 0 && code != 100)
+			{
+				LogAndNotify();
+			}
+		}
+
+		// A 2-byte big-endian length followed by the text in the server's encoding.
+		private string ReadVariableString(System.Text.Encoding encoding)
+		{
+			int length = Buffer.ReadInt16BigEndian();
+			if (length <= 0)
+			{
+				return String.Empty;
+			}
+			return Buffer.ReadStringWithEncoding(length, encoding);
 		}
 
 		internal void ExecuteNoFlush()
@@ -607,7 +711,7 @@ namespace JalroNia.DB2.DRDA
 		{
 			string errorMessage = DB2Exception.BuildMessage(Owner, MessageNumber, SqlState, MessageText);
 			RaiseInfoMessageFull(errorMessage, MessageNumber, SqlState);
-			DB2Trace.Trace(errorMessage);
+			TraceLogger.WriteTrace("{0}", errorMessage);
 		}
 
 		public void ValidateDiagnostics()
@@ -683,7 +787,7 @@ namespace JalroNia.DB2.DRDA
 		/// <param name="length">The length of the reply.</param>
 		internal bool ReadCommandCheck(short length)
 		{
-			Session.OnReplyMessage();
+			Session.ResetOverrides();
 			int remaining = length;
 			while (remaining > 0)
 			{

@@ -29,7 +29,7 @@ namespace JalroNia.DB2.DRDA
             {
                 parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
             }
-            parameter.EncodingInternal = request.Session.bsf;
+            parameter.EncodingInternal = request.Session.ClientEncoding;
             // -1 is left as the byte count for a TextReader that still has data, because its
             // length cannot be known ahead of time; an empty reader and a null value both count as
             // 0.
@@ -90,7 +90,7 @@ namespace JalroNia.DB2.DRDA
             // calls use the codec for the new type.
             if (!request.Session.ba)
             {
-                DB2DbType type = CodecUtil.a(dbType, byteCount, request.Session.a9);
+                DB2DbType type = CodecUtil.a(dbType, byteCount, request.Session.Platform);
                 if (type != dbType)
                 {
                     typeInfo.DbType = type;

@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+using Database.Common;
+using MiviTra.Common;
+using JalroNia.DB2.DRDA;
+
+namespace JalroNia.DB2
+{
+// The half of ConnectionSession that opens the DRDA link: it tries the primary server and the
+// alternate servers in turn, logs in over the new socket and tells the pool what it reached.
+internal sealed partial class ConnectionSession
+{
+    internal ConnectionSession(ConnectionPoolManager manager, DB2ConnectionOptions options, int connectionId)
+        : base(manager, options, connectionId)
+    {
+        this.target = new WeakReference(null);
+        this.dead = true;
+        this.rwl1 = new ReaderWriterLock();
+    }
+
+    protected override void OpenCore()
+    {
+        DB2ConnectionOptions settings = ConnectionOptions;
+        ServerPool servers = new ServerPool(settings.Host, settings.Port, settings.Database,
+            settings.AlternateServers, settings.LoadBalancing,
+            settings.GetConnectionRetryCount(), settings.GetConnectionRetryDelay());
+
+        ServerEndpoint endpoint = servers.HostProperties;
+        Exception failure = null;
+        while (endpoint != null)
+        {
+            try
+            {
+                OpenLink(settings, endpoint);
+                return;
+            }
+            catch (DB2Exception e)
+            {
+                failure = e;
+                CloseLink();
+            }
+            endpoint = servers.NextHost;
+        }
+        throw failure;
+    }
+
+    private void OpenLink(DB2ConnectionOptions settings, ServerEndpoint endpoint)
+    {
+        drdaConnection = new DrdaSession(endpoint.Host, endpoint.Port, settings.SocketBufferSize);
+        server = endpoint;
+        hostName = endpoint.Host;
+        port = endpoint.Port;
+        databaseName = endpoint.Database;
+        usr = settings.GetUserId();
+
+        DrdaRequest2 login = new DrdaRequest2(this);
+        try
+        {
+            login.Login(databaseName, usr, settings.GetPassword(), settings.NewPassword,
+                settings.AuthenticationMethod, settings.GetEnlist());
+        }
+        finally
+        {
+            login.AttachLink(null);
+        }
+        token = login.InterruptToken;
+        cuser = usr;
+        connected = true;
+    }
+
+    private void CloseLink()
+    {
+        if (drdaConnection != null)
+        {
+            try
+            {
+                drdaConnection.Close();
+            }
+            catch (Exception e)
+            {
+                TraceLogger.TraceSwallowed(e);
+            }
+        }
+        drdaConnection = null;
+        server = null;
+        connected = false;
+    }
+
+    internal override void EnlistTransaction(System.Transactions.Transaction transaction)
+    {
+        if (transaction != null)
+        {
+            Enlist(transaction);
+        }
+    }
+
+    // A local transaction still open when the connection goes back to the pool is rolled back.
+    internal override void ResetForReuse()
+    {
+        DB2Transaction pending = Transaction;
+        if (pending != null)
+        {
+            pending.Rollback();
+        }
+        Transaction = null;
+    }
+
+    // The pool hands over the licence's CPU-count warning here; it reaches the owner as an
+    // info message.
+    internal override void SwitchDatabase(string message)
+    {
+        OnMessage(message);
+    }
+
+    // The owning connection raises the message; while no connection owns the session the
+    // messages wait until one does.
+    internal void FireInfoMessageEvent(DB2InfoMessageEventArgs args)
+    {
+        DB2Connection connection = GetOwner() as DB2Connection;
+        if (connection == null)
+        {
+            if (pendingMessages == null)
+            {
+                pendingMessages = new List<DB2InfoMessageEventArgs>();
+            }
+            pendingMessages.Add(args);
+            return;
+        }
+        if (pendingMessages != null)
+        {
+            List<DB2InfoMessageEventArgs> waiting = pendingMessages;
+            pendingMessages = null;
+            foreach (DB2InfoMessageEventArgs e in waiting)
+            {
+                connection.OnInfoMessage(e);
+            }
+        }
+        connection.OnInfoMessage(args);
+    }
+
+    internal override string GetDataSource()
+    {
+        return hostName;
+    }
+
+    internal override string GetServerName()
+    {
+        return hostName;
+    }
+
+    internal override string GetServerVersion()
+    {
+        return ServerVersion;
+    }
+}
+
+}// namespace JalroNia.DB2
