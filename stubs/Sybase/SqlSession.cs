@@ -394,7 +394,8 @@ namespace Stubs.Sybase
 				ProcedureColumns(m.Groups[3].Value, vars, r, doneToken);
 				return;
 			}
-			if (name.Equals("sp_tables", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_columns", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_pkeys", StringComparison.OrdinalIgnoreCase))
+			if (name.Equals("sp_tables", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_columns", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_pkeys", StringComparison.OrdinalIgnoreCase)
+				|| name.Equals("sp_stored_procedures", StringComparison.OrdinalIgnoreCase))
 			{
 				Catalog(name.ToLowerInvariant(), SplitArguments(m.Groups[3].Value).Select(a => Scalar("SELECT " + a, vars)).ToList(), r, doneToken);
 				return;
@@ -471,10 +472,11 @@ namespace Stubs.Sybase
 			ResultSet(columns, rows, r, doneToken);
 		}
 
-		// sp_tables table, owner, qualifier, types, sp_columns table, owner, qualifier, column and
-		// sp_pkeys table, owner, qualifier: the tables of the database (owner dbo), their columns
-		// and primary keys, as the server's catalog procedures list them; a name may hold the
-		// wildcards % and _.
+		// sp_tables table, owner, qualifier, types, sp_columns table, owner, qualifier, column,
+		// sp_pkeys table, owner, qualifier and sp_stored_procedures name, owner, qualifier: the
+		// tables and views of the database (owner dbo), their columns and primary keys, and its
+		// procedures, as the server's catalog procedures list them; a name may hold the wildcards
+		// % and _.
 		void Catalog(string procedure, List<object> args, TdsResponse r, int doneToken)
 		{
 			Func<int, string> arg = i => i < args.Count && !(args[i] is DBNull) ? Convert.ToString(args[i], CultureInfo.InvariantCulture) : null;
@@ -508,11 +510,32 @@ namespace Stubs.Sybase
 				string[] declared = { "varchar(30)", "varchar(30)", "varchar(30)", "varchar(30)", "smallint", "varchar(30)" };
 				columns = names.Select((n, i) => TdsColumn.For(n, declared[i], null)).ToList();
 			}
+			else if (procedure == "sp_stored_procedures")
+			{
+				// The procedures of the database, named with their group number.
+				using (var cmd = Command("SELECT name FROM __procedures ORDER BY name", null))
+				using (SqliteDataReader reader = cmd.ExecuteReader())
+					while (reader.Read())
+						if (like(reader.GetString(0), arg(0)) && like("dbo", arg(1)))
+							rows.Add(new object[] { database, "dbo", reader.GetString(0) + ";1", -1L, -1L, -1L, DBNull.Value, 2L });
+				string[] names = { "procedure_qualifier", "procedure_owner", "procedure_name", "num_input_params", "num_output_params", "num_result_sets", "remarks", "procedure_type" };
+				string[] declared = { "varchar(30)", "varchar(30)", "varchar(30)", "int", "int", "int", "varchar(254)", "smallint" };
+				columns = names.Select((n, i) => TdsColumn.For(n, declared[i], null)).ToList();
+			}
 			else if (procedure == "sp_tables")
 			{
 				string types = arg(3);
 				if (types == null || types.IndexOf("TABLE", StringComparison.OrdinalIgnoreCase) >= 0)
 					rows.AddRange(tables.Select(t => new object[] { database, "dbo", t, "TABLE", DBNull.Value }));
+				if (types == null || types.IndexOf("VIEW", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					// The database's views; the catalog's own (sysobjects, syscomments) are not listed.
+					using (var cmd = Command("SELECT name FROM sqlite_master WHERE type = 'view' AND name NOT LIKE 'sys%' ORDER BY name", null))
+					using (SqliteDataReader reader = cmd.ExecuteReader())
+						while (reader.Read())
+							if (like(reader.GetString(0), arg(0)) && like("dbo", arg(1)))
+								rows.Add(new object[] { database, "dbo", reader.GetString(0), "VIEW", DBNull.Value });
+				}
 				columns = new[] { "table_qualifier", "table_owner", "table_name", "table_type", "remarks" }.Select(n => TdsColumn.For(n, "varchar(30)", null)).ToList();
 			}
 			else

@@ -24,6 +24,8 @@ namespace Sybase.Tests
 			{
 				ServerFixture.Execute(connection, "create table orders (id int primary key, customer varchar(40), total decimal(9,2))");
 				ServerFixture.Execute(connection, "create table other (x int)");
+				ServerFixture.Execute(connection, "create view big_orders as select id from orders where total > 100");
+				ServerFixture.Execute(connection, "create procedure p_count as select count(*) from orders");
 				DataTable collections = connection.GetSchema();
 				Assert.Contains("Tables", collections.Rows.Cast<DataRow>().Select(r => (string)r[DbMetaDataColumnNames.CollectionName]));
 				Assert.Single(connection.GetSchema(DbMetaDataCollectionNames.DataSourceInformation).Rows);
@@ -45,6 +47,8 @@ namespace Sybase.Tests
 				DataTable keys = connection.GetSchema("PrimaryKeys", new[] { null, null, "orders" });
 				Assert.Equal("id", Assert.Single(keys.Rows.Cast<DataRow>())["COLUMN_NAME"]);
 				Assert.Equal("dbo", Assert.Single(connection.GetSchema("Schemata").Rows.Cast<DataRow>())[0]);
+				Assert.Equal("big_orders", Assert.Single(connection.GetSchema("Views").Rows.Cast<DataRow>())["TABLE_NAME"]);
+				Assert.Equal("p_count", Assert.Single(connection.GetSchema("Procedures", new[] { null, null, "p_count" }).Rows.Cast<DataRow>())["PROCEDURE_NAME"]);
 			}
 		}
 	}

@@ -23,6 +23,29 @@ namespace Sybase.Client
 		private String _strUname;
 		private String _tableVname;
 
+		protected override void DefineColumns()
+		{
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableName, typeof(String));
+		}
+
+		/// <summary>
+		/// Restrictions: catalog, owner, view. A name with a wildcard character is matched by
+		/// the server as a pattern, so the rows are also compared with it exactly.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder)
+		{
+			bool ownerWild, viewWild;
+			string owner = QuoteStringWithWildcard((string)GetRestriction(1), out ownerWild);
+			string view = QuoteStringWithWildcard((string)GetRestriction(2), out viewWild);
+			this._strRestricted = ownerWild;
+			this._strUname = (string)GetRestriction(1);
+			this._boolRestricted = viewWild;
+			this._tableVname = (string)GetRestriction(2);
+			holder.Command = CreateCommand(String.Format(ProcedureStatement, view, owner));
+		}
+
 		/// <summary>
 		/// Rows are also matched client-side against the owner (column 1) and the name (column 2).
 		/// The matching ignores case.
@@ -109,6 +132,40 @@ namespace Sybase.Client
 		private bool _strRestricted;
 		private String _strUname;
 		private String _procVname;
+
+		protected override void DefineColumns()
+		{
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ProcedureCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ProcedureSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.ProcedureName, typeof(String));
+		}
+
+		/// <summary>
+		/// Restrictions: catalog, owner, procedure.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder)
+		{
+			bool ownerWild, procedureWild;
+			string owner = QuoteStringWithWildcard((string)GetRestriction(1), out ownerWild);
+			string procedure = QuoteStringWithWildcard((string)GetRestriction(2), out procedureWild);
+			this._strRestricted = ownerWild;
+			this._strUname = (string)GetRestriction(1);
+			this._boolRestricted = procedureWild;
+			this._procVname = (string)GetRestriction(2);
+			holder.Command = CreateCommand(String.Format(ProcedureStatement, procedure, owner));
+		}
+
+		/// <summary>
+		/// The catalog, owner and the procedure's name without its group number (";1").
+		/// </summary>
+		protected override void FillRow(object[] values, object[] row, CommandHolder index)
+		{
+			string name = (string)values[2];
+			int group = name.IndexOf(';');
+			row[0] = values[0];
+			row[1] = values[1];
+			row[2] = group < 0 ? name : name.Substring(0, group);
+		}
 		protected override bool FilterRow(object[] values, CommandHolder index)
 		{
 			if (this._strRestricted)
