@@ -53,12 +53,52 @@ namespace Stubs.Oracle
 			this.user = user.ToUpperInvariant();
 			db = new SqliteConnection("Data Source=" + file + ";Version=3;Default Timeout=30");
 			db.Open();
+			CreateCatalog();
 			Run("CREATE TABLE IF NOT EXISTS DUAL (DUMMY VARCHAR2(1))", null);
 			using (var count = new SqliteCommand("SELECT COUNT(*) FROM DUAL", db))
 			{
 				if (Convert.ToInt64(count.ExecuteScalar(), CultureInfo.InvariantCulture) == 0)
 					Run("INSERT INTO DUAL VALUES ('X')", null);
 			}
+		}
+
+		static SqlRunner()
+		{
+			SqliteFunction.RegisterFunction(typeof(DecodeFunction));
+			SqliteFunction.RegisterFunction(typeof(NvlFunction));
+			SqliteFunction.RegisterFunction(typeof(CharsetIdFunction));
+			SqliteFunction.RegisterFunction(typeof(CharsetNameFunction));
+			SqliteFunction.RegisterFunction(typeof(TypePartFunction));
+		}
+
+		// The dictionary views the provider queries, over this database's tables: objects,
+		// columns, primary keys (constraint PK_<table>), unique indexes and (no) synonyms.
+		void CreateCatalog()
+		{
+			string owner = "'" + user + "'";
+			string tables = "sqlite_master m WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%' AND upper(m.name) <> 'DUAL'";
+			Run("CREATE TEMP VIEW ALL_OBJECTS AS SELECT " + owner + " AS OWNER, upper(m.name) AS OBJECT_NAME, upper(m.type) AS OBJECT_TYPE, " +
+				"NULL AS CREATED, NULL AS LAST_DDL_TIME, 'VALID' AS STATUS FROM " + tables, null);
+			Run("CREATE TEMP VIEW ALL_TAB_COLUMNS AS SELECT " + owner + " AS OWNER, upper(m.name) AS TABLE_NAME, upper(p.name) AS COLUMN_NAME, " +
+				"p.cid + 1 AS COLUMN_ID, length(p.dflt_value) AS DEFAULT_LENGTH, p.dflt_value AS DATA_DEFAULT, " +
+				"CASE WHEN p.[notnull] OR p.pk THEN 'N' ELSE 'Y' END AS NULLABLE, TYPE_PART(p.type, 0) AS DATA_TYPE, " +
+				"TYPE_PART(p.type, 1) AS CHAR_COL_DECL_LENGTH, " +
+				"CASE TYPE_PART(p.type, 0) WHEN 'NUMBER' THEN 22 WHEN 'DATE' THEN 7 ELSE TYPE_PART(p.type, 1) END AS DATA_LENGTH, " +
+				"CASE TYPE_PART(p.type, 0) WHEN 'NUMBER' THEN TYPE_PART(p.type, 1) END AS DATA_PRECISION, " +
+				"CASE TYPE_PART(p.type, 0) WHEN 'NUMBER' THEN coalesce(TYPE_PART(p.type, 2), CASE WHEN TYPE_PART(p.type, 1) IS NOT NULL THEN 0 END) END AS DATA_SCALE, " +
+				"CASE WHEN TYPE_PART(p.type, 0) LIKE '%CHAR%' THEN 'CHAR_CS' END AS CHARACTER_SET_NAME " +
+				"FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%' AND upper(m.name) <> 'DUAL'", null);
+			Run("CREATE TEMP VIEW ALL_CONSTRAINTS AS SELECT DISTINCT " + owner + " AS OWNER, 'PK_' || upper(m.name) AS CONSTRAINT_NAME, 'P' AS CONSTRAINT_TYPE, " +
+				"upper(m.name) AS TABLE_NAME FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND p.pk > 0", null);
+			Run("CREATE TEMP VIEW ALL_CONS_COLUMNS AS SELECT " + owner + " AS OWNER, 'PK_' || upper(m.name) AS CONSTRAINT_NAME, upper(m.name) AS TABLE_NAME, " +
+				"upper(p.name) AS COLUMN_NAME, p.pk AS POSITION FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND p.pk > 0", null);
+			Run("CREATE TEMP VIEW ALL_INDEXES AS SELECT " + owner + " AS OWNER, upper(i.name) AS INDEX_NAME, " + owner + " AS TABLE_OWNER, upper(m.name) AS TABLE_NAME, " +
+				"CASE WHEN i.[unique] THEN 'UNIQUE' ELSE 'NONUNIQUE' END AS UNIQUENESS FROM sqlite_master m JOIN pragma_index_list(m.name) i WHERE m.type = 'table'", null);
+			Run("CREATE TEMP VIEW ALL_IND_COLUMNS AS SELECT " + owner + " AS INDEX_OWNER, upper(i.name) AS INDEX_NAME, " + owner + " AS TABLE_OWNER, upper(m.name) AS TABLE_NAME, " +
+				"upper(c.name) AS COLUMN_NAME, c.seqno + 1 AS COLUMN_POSITION FROM sqlite_master m JOIN pragma_index_list(m.name) i JOIN pragma_index_info(i.name) c " +
+				"WHERE m.type = 'table' AND i.[unique]", null);
+			Run("CREATE TEMP VIEW ALL_SYNONYMS AS SELECT NULL AS OWNER, NULL AS SYNONYM_NAME, NULL AS TABLE_OWNER, NULL AS TABLE_NAME, NULL AS DB_LINK WHERE 0", null);
+			Run("CREATE TEMP VIEW ALL_USERS AS SELECT " + owner + " AS USERNAME, 1 AS USER_ID, NULL AS CREATED", null);
 		}
 
 		// Commit mode: on, each statement commits; off, statements join one transaction until

@@ -70,7 +70,8 @@ namespace Stubs.Oracle
 		}
 
 		// A compact integer: a length byte (bit 0x80 for negative) and that many big-endian bytes.
-		// The client writes negative values as their full two's complement bytes.
+		// The client writes negative values as their full two's complement bytes (four of them
+		// for the fields read here).
 		public int Int()
 		{
 			int length = Byte();
@@ -79,8 +80,6 @@ namespace Stubs.Oracle
 			long value = 0;
 			for (int i = 0; i < length; i++)
 				value = (value << 8) | Byte();
-			if (length == 2 && !negative && value > 0x7FFF)
-				value -= 0x10000;
 			if (length == 4 && !negative)
 				value = unchecked((int)(uint)value);
 			return (int)(negative ? -value : value);

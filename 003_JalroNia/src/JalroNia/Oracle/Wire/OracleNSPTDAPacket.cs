@@ -6,7 +6,8 @@ namespace JalroNia.Oracle.Wire
 	/// The request/reply driver of a session: TTC messages are appended to a request (each
 	/// written at once, so a message appended several times with different current rows goes
 	/// out several times), submit sends the request as DATA packets and receives the first
-	/// packet of the reply, and the caller then reads the reply one TTC code at a time.
+	/// packet of the reply, and the caller then reads the reply one TTC code at a time. A new
+	/// request first lets the cursor that still owns the wire (Cursor) read the rest of its rows.
 	/// A DATA packet carries two bytes of data flags before its messages.
 	/// </summary>
 	internal class OracleNSPTDAPacket : OracleNSPTxxPacket
@@ -52,6 +53,9 @@ namespace JalroNia.Oracle.Wire
 		{
 			if (!m_requestStarted)
 			{
+				// The rest of a fetch reply that a cursor has not read yet comes first.
+				if (m_cursor != null)
+					m_cursor.ClearWire();
 				comm.NSPTPacketType = NSPTDA;
 				writer.writeBigEndianInt16(0);		// data flags
 				m_requestStarted = true;

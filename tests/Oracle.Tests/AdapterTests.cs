@@ -1,0 +1,46 @@
+using System;
+using System.Data;
+using JalroNia.Oracle;
+using Xunit;
+
+namespace Oracle.Tests
+{
+	public class AdapterTests
+	{
+		[Fact]
+		public void FillsAndUpdatesThroughTheCommandBuilder()
+		{
+			using (StandIn server = new StandIn())
+			using (OracleConnection connection = server.Open())
+			{
+				OracleCommand command = connection.CreateCommand();
+				command.CommandText = "CREATE TABLE PEOPLE (ID NUMBER(10) PRIMARY KEY, NAME VARCHAR2(20))";
+				command.ExecuteNonQuery();
+				command.CommandText = "INSERT INTO PEOPLE VALUES (1, 'Ann')";
+				command.ExecuteNonQuery();
+				command.CommandText = "INSERT INTO PEOPLE VALUES (2, 'Bob')";
+				command.ExecuteNonQuery();
+
+				OracleDataAdapter adapter = new OracleDataAdapter("SELECT ID, NAME FROM PEOPLE", connection);
+				OracleCommandBuilder builder = new OracleCommandBuilder(adapter);
+				DataTable table = new DataTable();
+				Assert.Equal(2, adapter.Fill(table));
+
+				table.Rows[0]["NAME"] = "Anne";
+				table.Rows[1].Delete();
+				table.Rows.Add(3m, "Cid");
+				Assert.Equal(3, adapter.Update(table));
+
+				command.CommandText = "SELECT ID || ':' || NAME FROM PEOPLE ORDER BY ID";
+				using (OracleDataReader reader = command.ExecuteReader())
+				{
+					Assert.True(reader.Read());
+					Assert.Equal("1:Anne", reader.GetString(0));
+					Assert.True(reader.Read());
+					Assert.Equal("3:Cid", reader.GetString(0));
+					Assert.False(reader.Read());
+				}
+			}
+		}
+	}
+}
