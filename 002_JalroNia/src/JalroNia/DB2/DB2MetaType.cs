@@ -268,7 +268,7 @@ namespace JalroNia.DB2
         {
             if ((int)dbType < 0 || (int)dbType >= m_dbTypeMetaType.Length)
             {
-                throw MiviTra.Common.CEM.CreateInvalidParameterDbType();
+                throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("dbType");
             }
             return m_dbTypeMetaType[(int)dbType];
         }
@@ -281,7 +281,7 @@ namespace JalroNia.DB2
         {
             if ((int)DB2DbType < 1 || (int)DB2DbType >= m_DB2DbTypeMetaType.Length)
             {
-                throw DB2Exception.create(DB2ExceptionReason.BAD_DATA_TYPE);
+                throw DB2Exception.CreateReasonException(DB2ExceptionReason.BAD_DATA_TYPE, new string[0]);
             }
             return m_DB2DbTypeMetaType[(int)DB2DbType];
         }
@@ -443,7 +443,7 @@ namespace JalroNia.DB2
 
             }
 
-            throw MiviTra.Common.CEM.CreateArgument();
+            throw ExceptionFactory.CreateArgument();
         }
     }
 }

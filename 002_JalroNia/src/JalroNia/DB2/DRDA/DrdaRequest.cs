@@ -61,7 +61,7 @@ namespace JalroNia.DB2.DRDA
 			{
 				// A lone parameter counts as input only when it is not the return-value parameter;
 				// a.() yields -1 when no return parameter exists.
-				return Parameters != null && (Parameters.Length > 1 || (Parameters.Length == 1 && DB2ParameterCollection.a(Parameters) == -1));
+				return Parameters != null && (Parameters.Length > 1 || (Parameters.Length == 1 && DB2ParameterCollection.IndexOfReturnValue(Parameters) == -1));
 			}
 		}
 		internal DB2Command Command
@@ -176,7 +176,7 @@ namespace JalroNia.DB2.DRDA
 		internal void BuildBatchPackage(bool isBatch, int rowIndex)
 		{
 			int count = Parameters.Length;
-			int returnIndex = DB2ParameterCollection.a(Parameters);
+			int returnIndex = DB2ParameterCollection.IndexOfReturnValue(Parameters);
 			int inGroup = 0;
 			int position = 1;
 			int groupStart = 0;
@@ -248,7 +248,7 @@ namespace JalroNia.DB2.DRDA
 					{
 						// Large-object parameters with a nonzero t.buq are recorded so their data
 						// can be sent later; this throws once more than 84 are recorded.
-						ParameterIndexes[ParameterIndexCount++] = DB2ParameterCollection.a(Parameters, parameter);
+						ParameterIndexes[ParameterIndexCount++] = DB2ParameterCollection.IndexOfParameter(Parameters, parameter);
 					}
 					break;
 				}
@@ -293,7 +293,7 @@ namespace JalroNia.DB2.DRDA
 		internal void WriteBatchPackage(bool isBatch, int rowIndex)
 		{
 			int count = Parameters.Length;
-			int returnIndex = DB2ParameterCollection.a(Parameters);
+			int returnIndex = DB2ParameterCollection.IndexOfReturnValue(Parameters);
 			int inGroup = 0;
 			Encoding savedEncoding = Binder.Encoding;
 			bool savedBigEndian = Binder.BigEndian;
@@ -346,7 +346,7 @@ namespace JalroNia.DB2.DRDA
 				case DB2DbType.Xml:
 					if (parameter.TypeInfo.DataLength != 0)
 					{
-						ParameterIndexes[ParameterIndexCount++] = DB2ParameterCollection.a(Parameters, parameter);
+						ParameterIndexes[ParameterIndexCount++] = DB2ParameterCollection.IndexOfParameter(Parameters, parameter);
 					}
 					break;
 				}
@@ -388,7 +388,7 @@ namespace JalroNia.DB2.DRDA
 		internal void WriteParameterValues()
 		{
 			int count = Parameters.Length;
-			int returnIndex = DB2ParameterCollection.a(Parameters);
+			int returnIndex = DB2ParameterCollection.IndexOfReturnValue(Parameters);
 			Encoding savedEncoding = Binder.Encoding;
 			Binder.Encoding = Session.ClientEncoding;
 			bool savedBigEndian = Binder.BigEndian;
