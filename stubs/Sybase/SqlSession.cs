@@ -441,35 +441,41 @@ namespace Stubs.Sybase
 			r.Done(doneToken == DoneInProc ? DoneInProc : DoneProc, 0, 0);
 		}
 
-		// sp_sproc_columns @procedure_name = name: the return value and the parameters of the
-		// procedure, each with its type; like the server's, every parameter is reported as input
-		// (column_type 1) and the return value as 5.
+		// sp_sproc_columns [@procedure_name =] name, owner, qualifier, column: the return value and
+		// the parameters of the procedure, each with its type, in the columns of the server's
+		// procedure (qualifier, owner, name, column_name, column_type, data_type, type_name,
+		// precision, length, scale, radix, nullable, remarks, ss_data_type, colid); like the
+		// server's, every parameter is reported as input (column_type 1) and the return value as 5.
 		void ProcedureColumns(string arguments, Dictionary<string, object> vars, TdsResponse r, int doneToken)
 		{
-			Match a = Regex.Match(arguments, @"^(?:@\w+\s*=\s*)?(.*)$", RegexOptions.Singleline);
-			string name = Convert.ToString(Scalar("SELECT " + a.Groups[1].Value, vars), CultureInfo.InvariantCulture);
+			List<object> args = SplitArguments(arguments).Select(a => Scalar("SELECT " + Regex.Replace(a, @"^@\w+\s*=\s*", ""), vars)).ToList();
+			string name = Convert.ToString(args[0], CultureInfo.InvariantCulture);
+			string columnPattern = args.Count > 3 && !(args[3] is DBNull) ? Convert.ToString(args[3], CultureInfo.InvariantCulture) : null;
 			string parameters = null;
 			using (var cmd = Command("SELECT parameters FROM __procedures WHERE name = @n", new Dictionary<string, object> { { "@n", name } }))
 				parameters = cmd.ExecuteScalar() as string;
 			var rows = new List<object[]>();
 			if (parameters != null)
 			{
-				rows.Add(new object[] { name, "RETURN_VALUE", 5L, "int", 10L, 4L, 0L });
+				rows.Add(new object[] { database, "dbo", name + ";1", "RETURN_VALUE", 5L, 4L, "int", 10L, 4L, 0L, 10L, 0L, DBNull.Value, 56L, 0L });
+				int colid = 0;
 				foreach (Match p in Regex.Matches(parameters, @"(@\w+)\s+(\w+(?:\s+\w+)?)\s*(?:\(\s*(\d+)\s*(?:,\s*(\d+)\s*)?\))?"))
 				{
+					colid++;
+					if (columnPattern != null && !p.Groups[1].Value.Equals(columnPattern, StringComparison.OrdinalIgnoreCase))
+						continue;
 					string type = Regex.Replace(p.Groups[2].Value, @"\s+out(put)?$", "", RegexOptions.IgnoreCase).ToLowerInvariant();
-					TdsColumn column = TdsColumn.For(p.Groups[1].Value, type + (p.Groups[3].Success ? "(" + p.Groups[3].Value + (p.Groups[4].Success ? "," + p.Groups[4].Value : "") + ")" : ""), new object[0]);
-					long length = column.Type == TdsColumn.Decimal ? 17 : column.Length;
-					rows.Add(new object[] { name, p.Groups[1].Value, 1L, type, (long)column.Precision, length, (long)column.Scale });
+					string declared = type + (p.Groups[3].Success ? "(" + p.Groups[3].Value + (p.Groups[4].Success ? "," + p.Groups[4].Value : "") + ")" : "");
+					int code, length, precision, scale;
+					TdsColumn.BulkType(declared, out code, out length, out precision, out scale);
+					rows.Add(new object[] { database, "dbo", name + ";1", p.Groups[1].Value, 1L, 0L, type, (long)precision, (long)length, (long)scale, 10L, 1L, DBNull.Value, (long)code, (long)colid });
 				}
 			}
-			var columns = new List<TdsColumn>
-			{
-				TdsColumn.For("procedure_name", "varchar(30)", null), TdsColumn.For("column_name", "varchar(30)", null),
-				TdsColumn.For("column_type", "smallint", null), TdsColumn.For("type_name", "varchar(30)", null),
-				TdsColumn.For("precision", "int", null), TdsColumn.For("length", "int", null), TdsColumn.For("scale", "smallint", null)
-			};
-			ResultSet(columns, rows, r, doneToken);
+			string[] names = { "procedure_qualifier", "procedure_owner", "procedure_name", "column_name", "column_type", "data_type", "type_name",
+				"precision", "length", "scale", "radix", "nullable", "remarks", "ss_data_type", "colid" };
+			string[] declaredTypes = { "varchar(30)", "varchar(30)", "varchar(30)", "varchar(30)", "smallint", "smallint", "varchar(30)",
+				"int", "int", "smallint", "smallint", "smallint", "varchar(254)", "smallint", "smallint" };
+			ResultSet(names.Select((n, i) => TdsColumn.For(n, declaredTypes[i], null)).ToList(), rows, r, doneToken);
 		}
 
 		// sp_tables table, owner, qualifier, types, sp_columns table, owner, qualifier, column,

@@ -25,7 +25,7 @@ namespace Sybase.Tests
 				ServerFixture.Execute(connection, "create table orders (id int primary key, customer varchar(40), total decimal(9,2))");
 				ServerFixture.Execute(connection, "create table other (x int)");
 				ServerFixture.Execute(connection, "create view big_orders as select id from orders where total > 100");
-				ServerFixture.Execute(connection, "create procedure p_count as select count(*) from orders");
+				ServerFixture.Execute(connection, "create procedure p_count @min int as select count(*) from orders where total > @min");
 				DataTable collections = connection.GetSchema();
 				Assert.Contains("Tables", collections.Rows.Cast<DataRow>().Select(r => (string)r[DbMetaDataColumnNames.CollectionName]));
 				Assert.Single(connection.GetSchema(DbMetaDataCollectionNames.DataSourceInformation).Rows);
@@ -49,6 +49,9 @@ namespace Sybase.Tests
 				Assert.Equal("dbo", Assert.Single(connection.GetSchema("Schemata").Rows.Cast<DataRow>())[0]);
 				Assert.Equal("big_orders", Assert.Single(connection.GetSchema("Views").Rows.Cast<DataRow>())["TABLE_NAME"]);
 				Assert.Equal("p_count", Assert.Single(connection.GetSchema("Procedures", new[] { null, null, "p_count" }).Rows.Cast<DataRow>())["PROCEDURE_NAME"]);
+				DataRow parameter = Assert.Single(connection.GetSchema("ProcedureParameters", new[] { null, null, "p_count" }).Rows.Cast<DataRow>());
+				Assert.Equal("@min", parameter["PARAMETER_NAME"]);
+				Assert.Equal((int)SybaseDbType.Int, parameter["PROVIDER_DEFINED_TYPE"]);
 			}
 		}
 	}

@@ -109,6 +109,49 @@ namespace Sybase.Client
 			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.NativeDataType, typeof(String));
 		}
 
+		/// <summary>
+		/// Restrictions: catalog, owner, procedure, parameter.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder)
+		{
+			holder.Command = CreateCommand(String.Format(ProcedureStatement, QuoteOrDefault(2, "NULL"), QuoteOrDefault(1, "NULL"), QuoteOrDefault(3, "NULL")));
+		}
+
+		/// <summary>
+		/// From the sp_sproc_columns row: the procedure (without its group number), the parameter,
+		/// its position, kind (column_type: 1 in, 2 in/out, 4 out, 5 return) and type.
+		/// </summary>
+		protected override void FillRow(object[] values, object[] row, CommandHolder index)
+		{
+			DataColumnCollection columns = this._MetaDataTable.Columns;
+			string procedure = (string)values[MinTableIndex];
+			int group = procedure.IndexOf(';');
+			row[columns.IndexOf(CommonMetaDataColumnNames.ProcedureCatalog)] = values[MinQualifierIndex];
+			row[columns.IndexOf(CommonMetaDataColumnNames.ProcedureSchema)] = values[MinSchemaIndex];
+			row[columns.IndexOf(CommonMetaDataColumnNames.ProcedureName)] = group < 0 ? procedure : procedure.Substring(0, group);
+			row[columns.IndexOf(CommonMetaDataColumnNames.ParameterName)] = values[MinColumnIndex];
+			row[columns.IndexOf(CommonMetaDataColumnNames.OrdinalPosition)] = Convert.ToInt32(values[MaxQualifierIndex]);
+			switch (Convert.ToInt32(values[4]))
+			{
+				case 2: row[columns.IndexOf(CommonMetaDataColumnNames.ParameterType)] = "INOUT"; break;
+				case 4: row[columns.IndexOf(CommonMetaDataColumnNames.ParameterType)] = "OUT"; break;
+				default: row[columns.IndexOf(CommonMetaDataColumnNames.ParameterType)] = "IN"; break;
+			}
+			row[columns.IndexOf(CommonMetaDataColumnNames.IsNullable)] = Convert.ToInt32(values[MaxTableIndex]) != 0;
+			string typeName = (string)values[6];
+			SybaseDbType type = ParseDbType(typeName);
+			if (!(values[7] is DBNull))
+				row[columns.IndexOf(CommonMetaDataColumnNames.NumericPrecision)] = Convert.ToInt32(values[7]);
+			if (!(values[10] is DBNull))
+				row[columns.IndexOf(CommonMetaDataColumnNames.NumericPrecisionRadix)] = Convert.ToInt32(values[10]);
+			if (!(values[9] is DBNull))
+				row[columns.IndexOf(CommonMetaDataColumnNames.NumericScale)] = Convert.ToInt32(values[9]);
+			row[columns.IndexOf(CommonMetaDataColumnNames.DataType)] = ToClrType(type).FullName;
+			row[columns.IndexOf(CommonMetaDataColumnNames.ProviderGenericType)] = (int)BindValue.FromSybaseType(type).DbType;
+			row[columns.IndexOf(CommonMetaDataColumnNames.ProviderDefinedType)] = (int)type;
+			row[columns.IndexOf(CommonMetaDataColumnNames.NativeDataType)] = typeName;
+		}
+
 		protected override bool FilterRow(object[] values, CommandHolder index)
 		{
 			// The procedure output includes a RETURN_VALUE row that is not a declared parameter,
