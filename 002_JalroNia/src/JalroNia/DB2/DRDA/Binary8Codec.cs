@@ -19,13 +19,13 @@ namespace JalroNia.DB2.DRDA
         {
             column.ByteCount = 8;
             // Without an indicator byte, exactly 8 buffered bytes are enough for the direct copy.
-            if (resultSet.bvj >= 8)
+            if (resultSet.BytesAvailable >= 8)
             {
-                byte[] target = column.RawData = resultSet.ah;
-                int targetIndex = column.ByteOffset = resultSet.ai;
-                byte[] source = resultSet.bvl;
-                int sourceIndex = resultSet.bvk;
-                resultSet.ai += 8;
+                byte[] target = column.RawData = resultSet.ValueBuffer;
+                int targetIndex = column.ByteOffset = resultSet.ValueBufferOffset;
+                byte[] source = resultSet.RowBuffer;
+                int sourceIndex = resultSet.ReadOffset;
+                resultSet.ValueBufferOffset += 8;
                 target[targetIndex] = source[sourceIndex];
                 target[targetIndex + 1] = source[sourceIndex + 1];
                 target[targetIndex + 2] = source[sourceIndex + 2];
@@ -34,39 +34,39 @@ namespace JalroNia.DB2.DRDA
                 target[targetIndex + 5] = source[sourceIndex + 5];
                 target[targetIndex + 6] = source[sourceIndex + 6];
                 target[targetIndex + 7] = source[sourceIndex + 7];
-                resultSet.bvj -= 8;
-                resultSet.bvk += 8;
+                resultSet.BytesAvailable -= 8;
+                resultSet.ReadOffset += 8;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 8)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 8)
                 {
-                    resultSet.f(8);
+                    resultSet.Fill(8);
                 }
-                column.RawData = resultSet.ah;
-                column.ByteOffset = resultSet.ai;
-                resultSet.ai += resultSet.Buffer.a(column.RawData, column.ByteOffset, 8, true);
-                resultSet.c();
+                column.RawData = resultSet.ValueBuffer;
+                column.ByteOffset = resultSet.ValueBufferOffset;
+                resultSet.ValueBufferOffset += resultSet.Buffer.ReadBytesInto(column.RawData, column.ByteOffset, 8, true);
+                resultSet.EndRead();
             }
         }
 
         internal override void WriteValue(Db2Parameter column, DrdaResultSet resultSet)
         {
-            if (resultSet.bvj >= 8)
+            if (resultSet.BytesAvailable >= 8)
             {
-                resultSet.bvj -= 8;
-                resultSet.bvk += 8;
+                resultSet.BytesAvailable -= 8;
+                resultSet.ReadOffset += 8;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 8)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 8)
                 {
-                    resultSet.f(8);
+                    resultSet.Fill(8);
                 }
-                resultSet.Buffer.a(8);
-                resultSet.c();
+                resultSet.Buffer.Skip(8);
+                resultSet.EndRead();
             }
         }
 

@@ -75,7 +75,7 @@ namespace JalroNia.DB2.DRDA
                 byteCount = 0;
             }
             DB2DbType dbType = typeInfo.DbType;
-            DB2DbType newType = CodecUtil.a(dbType, byteCount, request.Session.Platform);
+            DB2DbType newType = CodecUtil.PromoteColumnType(dbType, byteCount, request.Session.Platform);
             if (newType != dbType)
             {
                 typeInfo.DbType = newType;
@@ -83,7 +83,7 @@ namespace JalroNia.DB2.DRDA
             }
             dbType = newType;
             typeInfo.Descriptor = (DescriptorType) (CodecUtil.bvw[(int) dbType] + 1);
-            typeInfo.Length = CodecUtil.a(dbType, request.Session);
+            typeInfo.Length = CodecUtil.GetMaxLength(dbType, request.Session);
             typeInfo.DataLength = byteCount;
             typeInfo.Scale = 0;
             typeInfo.IsVariableLength = true;

@@ -44,5 +44,13 @@ namespace JalroNia.DB2.DRDA {
         private static string[] Labels;
         internal CodecUtil() {
         }
+
+        /// <summary>
+        /// An FD:OCA null indicator: a byte with the high bit set (a negative value) marks the
+        /// value as null and no data follows; zero or a positive value means data follows.
+        /// </summary>
+        internal static bool IsNullIndicator(byte indicator) {
+            return (indicator & 0x80) != 0;
+        }
     }
 }

@@ -339,7 +339,7 @@ namespace JalroNia.DB2.DRDA
                     // BeginRead and EndRead must bracket every such access, and Fill blocks until
                     // the requested byte count is present.
                     resultSet.BeginRead();
-                    if (resultSet.Buffer.Available() < 1)
+                    if (resultSet.Buffer.AvailableBytes() < 1)
                     {
                         resultSet.Fill(1);
                     }
@@ -373,11 +373,11 @@ namespace JalroNia.DB2.DRDA
                         else
                         {
                             resultSet.BeginRead();
-                            if (resultSet.Buffer.Available() < 4)
+                            if (resultSet.Buffer.AvailableBytes() < 4)
                             {
                                 resultSet.Fill(4);
                             }
-                            resultSet.Buffer.Read(locator, 0, 4);
+                            resultSet.Buffer.ReadBytes(locator, 0, 4);
                             resultSet.EndRead();
                         }
                         byte[] data;
@@ -446,11 +446,11 @@ namespace JalroNia.DB2.DRDA
                             else
                             {
                                 resultSet.BeginRead();
-                                if (resultSet.Buffer.Available() < 9)
+                                if (resultSet.Buffer.AvailableBytes() < 9)
                                 {
                                     resultSet.Fill(9);
                                 }
-                                resultSet.Buffer.SkipByte();
+                                resultSet.Buffer.Skip(1);
                                 column.MaxLength = (int)resultSet.Buffer.ReadInt64();
                                 resultSet.EndRead();
                             }
@@ -472,7 +472,7 @@ namespace JalroNia.DB2.DRDA
                             else
                             {
                                 resultSet.BeginRead();
-                                if (resultSet.Buffer.Available() < 4)
+                                if (resultSet.Buffer.AvailableBytes() < 4)
                                 {
                                     resultSet.Fill(4);
                                 }
@@ -515,7 +515,7 @@ namespace JalroNia.DB2.DRDA
                 else
                 {
                     resultSet.BeginRead();
-                    if (resultSet.Buffer.Available() < 1)
+                    if (resultSet.Buffer.AvailableBytes() < 1)
                     {
                         resultSet.Fill(1);
                     }
@@ -539,7 +539,7 @@ namespace JalroNia.DB2.DRDA
                         else
                         {
                             resultSet.BeginRead();
-                            if (resultSet.Buffer.Available() < 4)
+                            if (resultSet.Buffer.AvailableBytes() < 4)
                             {
                                 resultSet.Fill(4);
                             }
@@ -572,11 +572,11 @@ namespace JalroNia.DB2.DRDA
                         else
                         {
                             resultSet.BeginRead();
-                            if (resultSet.Buffer.Available() < 9)
+                            if (resultSet.Buffer.AvailableBytes() < 9)
                             {
                                 resultSet.Fill(9);
                             }
-                            resultSet.Buffer.SkipByte();
+                            resultSet.Buffer.Skip(1);
                             column.MaxLength = (int)resultSet.Buffer.ReadInt64();
                             resultSet.EndRead();
                         }
@@ -598,7 +598,7 @@ namespace JalroNia.DB2.DRDA
                         else
                         {
                             resultSet.BeginRead();
-                            if (resultSet.Buffer.Available() < 4)
+                            if (resultSet.Buffer.AvailableBytes() < 4)
                             {
                                 resultSet.Fill(4);
                             }
@@ -719,7 +719,7 @@ namespace JalroNia.DB2.DRDA
                 else
                 {
                     resultSet.BeginRead();
-                    if (resultSet.Buffer.Available() < 1)
+                    if (resultSet.Buffer.AvailableBytes() < 1)
                     {
                         resultSet.Fill(1);
                     }
@@ -730,7 +730,7 @@ namespace JalroNia.DB2.DRDA
                     else
                     {
                         column.IsResolved = false;
-                        if (resultSet.Buffer.Available() < 2)
+                        if (resultSet.Buffer.AvailableBytes() < 2)
                         {
                             resultSet.Fill(2);
                         }
@@ -740,14 +740,14 @@ namespace JalroNia.DB2.DRDA
                         {
                             // The stream buffer's byte order is switched only for this read and is
                             // put back to big-endian in finally, which the other readers expect.
-                            resultSet.Buffer.BigEndian = bigEndian;
+                            resultSet.Buffer.IsBigEndian = bigEndian;
                             column.Binder.Short = resultSet.Buffer.ReadInt16();
                         }
                         finally
                         {
                             // Restoring to true is unconditional, so the default byte order of the
                             // shared buffer is assumed to be big-endian.
-                            resultSet.Buffer.BigEndian = true;
+                            resultSet.Buffer.IsBigEndian = true;
                         }
                     }
                     resultSet.EndRead();
@@ -774,7 +774,7 @@ namespace JalroNia.DB2.DRDA
                 else
                 {
                     resultSet.BeginRead();
-                    if (resultSet.Buffer.Available() < 1)
+                    if (resultSet.Buffer.AvailableBytes() < 1)
                     {
                         resultSet.Fill(1);
                     }
@@ -785,7 +785,7 @@ namespace JalroNia.DB2.DRDA
                     else
                     {
                         column.IsResolved = false;
-                        if (resultSet.Buffer.Available() < 2)
+                        if (resultSet.Buffer.AvailableBytes() < 2)
                         {
                             resultSet.Fill(2);
                         }
@@ -852,7 +852,7 @@ namespace JalroNia.DB2.DRDA
             else
             {
                 resultSet.BeginRead();
-                if (resultSet.Buffer.Available() < 2)
+                if (resultSet.Buffer.AvailableBytes() < 2)
                 {
                     resultSet.Fill(2);
                 }
@@ -860,12 +860,12 @@ namespace JalroNia.DB2.DRDA
                 bigEndian = resultSet.Session.IsBigEndian;
                 try
                 {
-                    resultSet.Buffer.BigEndian = bigEndian;
+                    resultSet.Buffer.IsBigEndian = bigEndian;
                     column.Binder.Short = resultSet.Buffer.ReadInt16();
                 }
                 finally
                 {
-                    resultSet.Buffer.BigEndian = true;
+                    resultSet.Buffer.IsBigEndian = true;
                 }
                 resultSet.EndRead();
             }
@@ -881,7 +881,7 @@ namespace JalroNia.DB2.DRDA
             else
             {
                 resultSet.BeginRead();
-                if (resultSet.Buffer.Available() < 2)
+                if (resultSet.Buffer.AvailableBytes() < 2)
                 {
                     resultSet.Fill(2);
                 }
@@ -947,7 +947,7 @@ namespace JalroNia.DB2.DRDA
                 else
                 {
                     resultSet.BeginRead();
-                    if (resultSet.Buffer.Available() < 1)
+                    if (resultSet.Buffer.AvailableBytes() < 1)
                     {
                         resultSet.Fill(1);
                     }
@@ -958,7 +958,7 @@ namespace JalroNia.DB2.DRDA
                     else
                     {
                         column.IsResolved = false;
-                        if (resultSet.Buffer.Available() < 4)
+                        if (resultSet.Buffer.AvailableBytes() < 4)
                         {
                             resultSet.Fill(4);
                         }
@@ -966,12 +966,12 @@ namespace JalroNia.DB2.DRDA
                         bigEndian = resultSet.Session.IsBigEndian;
                         try
                         {
-                            resultSet.Buffer.BigEndian = bigEndian;
+                            resultSet.Buffer.IsBigEndian = bigEndian;
                             column.Binder.Int = resultSet.Buffer.ReadInt32();
                         }
                         finally
                         {
-                            resultSet.Buffer.BigEndian = true;
+                            resultSet.Buffer.IsBigEndian = true;
                         }
                     }
                     resultSet.EndRead();
@@ -998,7 +998,7 @@ namespace JalroNia.DB2.DRDA
                 else
                 {
                     resultSet.BeginRead();
-                    if (resultSet.Buffer.Available() < 1)
+                    if (resultSet.Buffer.AvailableBytes() < 1)
                     {
                         resultSet.Fill(1);
                     }
@@ -1009,7 +1009,7 @@ namespace JalroNia.DB2.DRDA
                     else
                     {
                         column.IsResolved = false;
-                        if (resultSet.Buffer.Available() < 4)
+                        if (resultSet.Buffer.AvailableBytes() < 4)
                         {
                             resultSet.Fill(4);
                         }
@@ -1075,7 +1075,7 @@ namespace JalroNia.DB2.DRDA
             else
             {
                 resultSet.BeginRead();
-                if (resultSet.Buffer.Available() < 4)
+                if (resultSet.Buffer.AvailableBytes() < 4)
                 {
                     resultSet.Fill(4);
                 }
@@ -1083,12 +1083,12 @@ namespace JalroNia.DB2.DRDA
                 bigEndian = resultSet.Session.IsBigEndian;
                 try
                 {
-                    resultSet.Buffer.BigEndian = bigEndian;
+                    resultSet.Buffer.IsBigEndian = bigEndian;
                     column.Binder.Int = resultSet.Buffer.ReadInt32();
                 }
                 finally
                 {
-                    resultSet.Buffer.BigEndian = true;
+                    resultSet.Buffer.IsBigEndian = true;
                 }
                 resultSet.EndRead();
             }
@@ -1104,7 +1104,7 @@ namespace JalroNia.DB2.DRDA
             else
             {
                 resultSet.BeginRead();
-                if (resultSet.Buffer.Available() < 4)
+                if (resultSet.Buffer.AvailableBytes() < 4)
                 {
                     resultSet.Fill(4);
                 }
@@ -1181,7 +1181,7 @@ namespace JalroNia.DB2.DRDA
                 else
                 {
                     resultSet.BeginRead();
-                    if (resultSet.Buffer.Available() < 1)
+                    if (resultSet.Buffer.AvailableBytes() < 1)
                     {
                         resultSet.Fill(1);
                     }
@@ -1192,7 +1192,7 @@ namespace JalroNia.DB2.DRDA
                     else
                     {
                         column.IsResolved = false;
-                        if (resultSet.Buffer.Available() < 8)
+                        if (resultSet.Buffer.AvailableBytes() < 8)
                         {
                             resultSet.Fill(8);
                         }
@@ -1200,12 +1200,12 @@ namespace JalroNia.DB2.DRDA
                         bigEndian = resultSet.Session.IsBigEndian;
                         try
                         {
-                            resultSet.Buffer.BigEndian = bigEndian;
+                            resultSet.Buffer.IsBigEndian = bigEndian;
                             column.Binder.Long = resultSet.Buffer.ReadInt64();
                         }
                         finally
                         {
-                            resultSet.Buffer.BigEndian = true;
+                            resultSet.Buffer.IsBigEndian = true;
                         }
                     }
                     resultSet.EndRead();
@@ -1232,7 +1232,7 @@ namespace JalroNia.DB2.DRDA
                 else
                 {
                     resultSet.BeginRead();
-                    if (resultSet.Buffer.Available() < 1)
+                    if (resultSet.Buffer.AvailableBytes() < 1)
                     {
                         resultSet.Fill(1);
                     }
@@ -1243,7 +1243,7 @@ namespace JalroNia.DB2.DRDA
                     else
                     {
                         column.IsResolved = false;
-                        if (resultSet.Buffer.Available() < 8)
+                        if (resultSet.Buffer.AvailableBytes() < 8)
                         {
                             resultSet.Fill(8);
                         }
@@ -1340,7 +1340,7 @@ namespace JalroNia.DB2.DRDA
             else
             {
                 resultSet.BeginRead();
-                if (resultSet.Buffer.Available() < 8)
+                if (resultSet.Buffer.AvailableBytes() < 8)
                 {
                     resultSet.Fill(8);
                 }
@@ -1348,12 +1348,12 @@ namespace JalroNia.DB2.DRDA
                 bigEndian = resultSet.Session.IsBigEndian;
                 try
                 {
-                    resultSet.Buffer.BigEndian = bigEndian;
+                    resultSet.Buffer.IsBigEndian = bigEndian;
                     column.Binder.Long = resultSet.Buffer.ReadInt64();
                 }
                 finally
                 {
-                    resultSet.Buffer.BigEndian = true;
+                    resultSet.Buffer.IsBigEndian = true;
                 }
                 resultSet.EndRead();
             }
@@ -1369,7 +1369,7 @@ namespace JalroNia.DB2.DRDA
             else
             {
                 resultSet.BeginRead();
-                if (resultSet.Buffer.Available() < 8)
+                if (resultSet.Buffer.AvailableBytes() < 8)
                 {
                     resultSet.Fill(8);
                 }
@@ -1442,7 +1442,7 @@ namespace JalroNia.DB2.DRDA
                 else
                 {
                     resultSet.BeginRead();
-                    if (resultSet.Buffer.Available() < 1)
+                    if (resultSet.Buffer.AvailableBytes() < 1)
                     {
                         resultSet.Fill(1);
                     }
@@ -1453,7 +1453,7 @@ namespace JalroNia.DB2.DRDA
                     else
                     {
                         column.IsResolved = false;
-                        if (resultSet.Buffer.Available() < 10)
+                        if (resultSet.Buffer.AvailableBytes() < 10)
                         {
                             resultSet.Fill(10);
                         }
@@ -1461,7 +1461,7 @@ namespace JalroNia.DB2.DRDA
                         column.ByteOffset = resultSet.ValueBufferOffset;
                         // The cursor moves by the count Read returns, which keeps
                         // ValueBufferOffset in step with the bytes actually stored.
-                        resultSet.ValueBufferOffset += resultSet.Buffer.Read(column.RawData, column.ByteOffset, 10, true);
+                        resultSet.ValueBufferOffset += resultSet.Buffer.ReadBytesInto(column.RawData, column.ByteOffset, 10, true);
                     }
                     resultSet.EndRead();
                 }
@@ -1485,7 +1485,7 @@ namespace JalroNia.DB2.DRDA
                 else
                 {
                     resultSet.BeginRead();
-                    if (resultSet.Buffer.Available() < 1)
+                    if (resultSet.Buffer.AvailableBytes() < 1)
                     {
                         resultSet.Fill(1);
                     }
@@ -1496,7 +1496,7 @@ namespace JalroNia.DB2.DRDA
                     else
                     {
                         column.IsResolved = false;
-                        if (resultSet.Buffer.Available() < 10)
+                        if (resultSet.Buffer.AvailableBytes() < 10)
                         {
                             resultSet.Fill(10);
                         }
@@ -1561,13 +1561,13 @@ namespace JalroNia.DB2.DRDA
             else
             {
                 resultSet.BeginRead();
-                if (resultSet.Buffer.Available() < 10)
+                if (resultSet.Buffer.AvailableBytes() < 10)
                 {
                     resultSet.Fill(10);
                 }
                 column.RawData = resultSet.ValueBuffer;
                 column.ByteOffset = resultSet.ValueBufferOffset;
-                resultSet.ValueBufferOffset += resultSet.Buffer.Read(column.RawData, column.ByteOffset, 10, true);
+                resultSet.ValueBufferOffset += resultSet.Buffer.ReadBytesInto(column.RawData, column.ByteOffset, 10, true);
                 resultSet.EndRead();
             }
         }
@@ -1584,7 +1584,7 @@ namespace JalroNia.DB2.DRDA
             else
             {
                 resultSet.BeginRead();
-                if (resultSet.Buffer.Available() < 10)
+                if (resultSet.Buffer.AvailableBytes() < 10)
                 {
                     resultSet.Fill(10);
                 }
@@ -1637,7 +1637,7 @@ namespace JalroNia.DB2.DRDA
                 else
                 {
                     resultSet.BeginRead();
-                    if (resultSet.Buffer.Available() < 1)
+                    if (resultSet.Buffer.AvailableBytes() < 1)
                     {
                         resultSet.Fill(1);
                     }
@@ -1648,13 +1648,13 @@ namespace JalroNia.DB2.DRDA
                     else
                     {
                         column.IsResolved = false;
-                        if (resultSet.Buffer.Available() < 26)
+                        if (resultSet.Buffer.AvailableBytes() < 26)
                         {
                             resultSet.Fill(26);
                         }
                         column.RawData = resultSet.ValueBuffer;
                         column.ByteOffset = resultSet.ValueBufferOffset;
-                        resultSet.ValueBufferOffset += resultSet.Buffer.Read(column.RawData, column.ByteOffset, 26, true);
+                        resultSet.ValueBufferOffset += resultSet.Buffer.ReadBytesInto(column.RawData, column.ByteOffset, 26, true);
                     }
                     resultSet.EndRead();
                 }
@@ -1680,7 +1680,7 @@ namespace JalroNia.DB2.DRDA
                 else
                 {
                     resultSet.BeginRead();
-                    if (resultSet.Buffer.Available() < 1)
+                    if (resultSet.Buffer.AvailableBytes() < 1)
                     {
                         resultSet.Fill(1);
                     }
@@ -1691,7 +1691,7 @@ namespace JalroNia.DB2.DRDA
                     else
                     {
                         column.IsResolved = false;
-                        if (resultSet.Buffer.Available() < 26)
+                        if (resultSet.Buffer.AvailableBytes() < 26)
                         {
                             resultSet.Fill(26);
                         }

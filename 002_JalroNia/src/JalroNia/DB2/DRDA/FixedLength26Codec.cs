@@ -20,29 +20,29 @@ namespace JalroNia.DB2.DRDA
             column.ByteCount = 0x1a;
             // Fast path: the whole 26-byte value sits in the current row buffer, so it is copied
             // directly and the three cursors advance together by 26.
-            if (resultSet.bvj >= 0x1a)
+            if (resultSet.BytesAvailable >= 0x1a)
             {
-                column.RawData = resultSet.ah;
-                column.ByteOffset = resultSet.ai;
-                Array.Copy(resultSet.bvl, resultSet.bvk, column.RawData, column.ByteOffset, 0x1a);
-                resultSet.ai += 0x1a;
-                resultSet.bvj -= 0x1a;
-                resultSet.bvk += 0x1a;
+                column.RawData = resultSet.ValueBuffer;
+                column.ByteOffset = resultSet.ValueBufferOffset;
+                Array.Copy(resultSet.RowBuffer, resultSet.ReadOffset, column.RawData, column.ByteOffset, 0x1a);
+                resultSet.ValueBufferOffset += 0x1a;
+                resultSet.BytesAvailable -= 0x1a;
+                resultSet.ReadOffset += 0x1a;
             }
             else
             {
                 // Slow path: the value may span buffers, so h() and c() bracket a read through
                 // resultSet.Buffer, and f() is asked for more data when fewer than 26 bytes
                 // remain.
-                resultSet.h();
-                if (resultSet.Buffer.t() < 0x1a)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 0x1a)
                 {
-                    resultSet.f(0x1a);
+                    resultSet.Fill(0x1a);
                 }
-                column.RawData = resultSet.ah;
-                column.ByteOffset = resultSet.ai;
-                resultSet.ai += resultSet.Buffer.a(column.RawData, column.ByteOffset, 0x1a, true);
-                resultSet.c();
+                column.RawData = resultSet.ValueBuffer;
+                column.ByteOffset = resultSet.ValueBufferOffset;
+                resultSet.ValueBufferOffset += resultSet.Buffer.ReadBytesInto(column.RawData, column.ByteOffset, 0x1a, true);
+                resultSet.EndRead();
             }
         }
 
@@ -52,20 +52,20 @@ namespace JalroNia.DB2.DRDA
         /// </summary>
         internal override void WriteValue(Db2Parameter column, DrdaResultSet resultSet)
         {
-            if (resultSet.bvj >= 0x1a)
+            if (resultSet.BytesAvailable >= 0x1a)
             {
-                resultSet.bvj -= 0x1a;
-                resultSet.bvk += 0x1a;
+                resultSet.BytesAvailable -= 0x1a;
+                resultSet.ReadOffset += 0x1a;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 0x1a)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 0x1a)
                 {
-                    resultSet.f(0x1a);
+                    resultSet.Fill(0x1a);
                 }
-                resultSet.Buffer.a(0x1a);
-                resultSet.c();
+                resultSet.Buffer.Skip(0x1a);
+                resultSet.EndRead();
             }
         }
 

@@ -21,26 +21,26 @@ namespace JalroNia.DB2.DRDA
             column.ByteCount = column.Offset;
             // With no indicator, the fast path only needs ByteCount bytes, one fewer than in
             // LengthPrefixedCodec.
-            if (resultSet.bvj >= column.ByteCount)
+            if (resultSet.BytesAvailable >= column.ByteCount)
             {
-                column.RawData = resultSet.ah;
-                column.ByteOffset = resultSet.ai;
-                Array.Copy(resultSet.bvl, resultSet.bvk, column.RawData, column.ByteOffset, column.ByteCount);
-                resultSet.ai += column.ByteCount;
-                resultSet.bvj -= column.ByteCount;
-                resultSet.bvk += column.ByteCount;
+                column.RawData = resultSet.ValueBuffer;
+                column.ByteOffset = resultSet.ValueBufferOffset;
+                Array.Copy(resultSet.RowBuffer, resultSet.ReadOffset, column.RawData, column.ByteOffset, column.ByteCount);
+                resultSet.ValueBufferOffset += column.ByteCount;
+                resultSet.BytesAvailable -= column.ByteCount;
+                resultSet.ReadOffset += column.ByteCount;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < column.ByteCount)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < column.ByteCount)
                 {
-                    resultSet.f(column.ByteCount);
+                    resultSet.Fill(column.ByteCount);
                 }
-                column.RawData = resultSet.ah;
-                column.ByteOffset = resultSet.ai;
-                resultSet.ai += resultSet.Buffer.a(column.RawData, column.ByteOffset, column.ByteCount, true);
-                resultSet.c();
+                column.RawData = resultSet.ValueBuffer;
+                column.ByteOffset = resultSet.ValueBufferOffset;
+                resultSet.ValueBufferOffset += resultSet.Buffer.ReadBytesInto(column.RawData, column.ByteOffset, column.ByteCount, true);
+                resultSet.EndRead();
             }
         }
 
@@ -49,20 +49,20 @@ namespace JalroNia.DB2.DRDA
             // ByteCount has to be refreshed from Offset before skipping, or a stale length from
             // another column would be used.
             column.ByteCount = column.Offset;
-            if (resultSet.bvj >= column.ByteCount)
+            if (resultSet.BytesAvailable >= column.ByteCount)
             {
-                resultSet.bvj -= column.ByteCount;
-                resultSet.bvk += column.ByteCount;
+                resultSet.BytesAvailable -= column.ByteCount;
+                resultSet.ReadOffset += column.ByteCount;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < column.ByteCount)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < column.ByteCount)
                 {
-                    resultSet.f(column.ByteCount);
+                    resultSet.Fill(column.ByteCount);
                 }
-                resultSet.Buffer.a(column.ByteCount);
-                resultSet.c();
+                resultSet.Buffer.Skip(column.ByteCount);
+                resultSet.EndRead();
             }
         }
 

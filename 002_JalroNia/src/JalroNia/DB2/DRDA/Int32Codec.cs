@@ -18,10 +18,10 @@ namespace JalroNia.DB2.DRDA
         internal override void ReadValue(Db2Parameter column, DrdaResultSet resultSet)
         {
             // With no indicator, the fast path needs only 4 bytes and copies from bvk itself.
-            if (resultSet.bvj >= 4)
+            if (resultSet.BytesAvailable >= 4)
             {
-                byte[] source = resultSet.bvl;
-                int index = resultSet.bvk;
+                byte[] source = resultSet.RowBuffer;
+                int index = resultSet.ReadOffset;
                 ValueUnion value = column.Binder;
                 if (!resultSet.Session.IsBigEndian)
                 {
@@ -38,28 +38,28 @@ namespace JalroNia.DB2.DRDA
                     value.Byte3 = source[index];
                 }
                 column.Binder = value;
-                resultSet.bvj -= 4;
-                resultSet.bvk += 4;
+                resultSet.BytesAvailable -= 4;
+                resultSet.ReadOffset += 4;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 4)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 4)
                 {
-                    resultSet.f(4);
+                    resultSet.Fill(4);
                 }
                 try
                 {
                     // The byte-order flag lasts only for this read; finally puts it back to true
                     // so the shared buffer is left in its default state.
-                    resultSet.Buffer.bqn = resultSet.Session.IsBigEndian;
-                    column.Binder.Int = resultSet.Buffer.j();
+                    resultSet.Buffer.IsBigEndian = resultSet.Session.IsBigEndian;
+                    column.Binder.Int = resultSet.Buffer.ReadInt32();
                 }
                 finally
                 {
-                    resultSet.Buffer.bqn = true;
+                    resultSet.Buffer.IsBigEndian = true;
                 }
-                resultSet.c();
+                resultSet.EndRead();
             }
             // The MVS conversion is always applied after either path.
             if (resultSet.Session.Platform == DRDAPlatform.MVS)
@@ -70,20 +70,20 @@ namespace JalroNia.DB2.DRDA
 
         internal override void WriteValue(Db2Parameter column, DrdaResultSet resultSet)
         {
-            if (resultSet.bvj >= 4)
+            if (resultSet.BytesAvailable >= 4)
             {
-                resultSet.bvj -= 4;
-                resultSet.bvk += 4;
+                resultSet.BytesAvailable -= 4;
+                resultSet.ReadOffset += 4;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 4)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 4)
                 {
-                    resultSet.f(4);
+                    resultSet.Fill(4);
                 }
-                resultSet.Buffer.a(4);
-                resultSet.c();
+                resultSet.Buffer.Skip(4);
+                resultSet.EndRead();
             }
         }
 

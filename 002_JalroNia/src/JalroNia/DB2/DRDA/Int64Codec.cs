@@ -18,10 +18,10 @@ namespace JalroNia.DB2.DRDA
         internal override void ReadValue(Db2Parameter column, DrdaResultSet resultSet)
         {
             // Needs only 8 buffered bytes because there is no indicator.
-            if (resultSet.bvj >= 8)
+            if (resultSet.BytesAvailable >= 8)
             {
-                byte[] source = resultSet.bvl;
-                int index = resultSet.bvk;
+                byte[] source = resultSet.RowBuffer;
+                int index = resultSet.ReadOffset;
                 ValueUnion value = column.Binder;
                 if (!resultSet.Session.IsBigEndian)
                 {
@@ -46,28 +46,28 @@ namespace JalroNia.DB2.DRDA
                     value.Byte7 = source[index];
                 }
                 column.Binder = value;
-                resultSet.bvj -= 8;
-                resultSet.bvk += 8;
+                resultSet.BytesAvailable -= 8;
+                resultSet.ReadOffset += 8;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 8)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 8)
                 {
-                    resultSet.f(8);
+                    resultSet.Fill(8);
                 }
                 try
                 {
                     // The byte-order flag is scoped to this read and is restored to true
                     // afterwards.
-                    resultSet.Buffer.bqn = resultSet.Session.IsBigEndian;
-                    column.Binder.Long = resultSet.Buffer.k();
+                    resultSet.Buffer.IsBigEndian = resultSet.Session.IsBigEndian;
+                    column.Binder.Long = resultSet.Buffer.ReadInt64();
                 }
                 finally
                 {
-                    resultSet.Buffer.bqn = true;
+                    resultSet.Buffer.IsBigEndian = true;
                 }
-                resultSet.c();
+                resultSet.EndRead();
             }
             if (resultSet.Session.Platform == DRDAPlatform.MVS)
             {
@@ -77,20 +77,20 @@ namespace JalroNia.DB2.DRDA
 
         internal override void WriteValue(Db2Parameter column, DrdaResultSet resultSet)
         {
-            if (resultSet.bvj >= 8)
+            if (resultSet.BytesAvailable >= 8)
             {
-                resultSet.bvj -= 8;
-                resultSet.bvk += 8;
+                resultSet.BytesAvailable -= 8;
+                resultSet.ReadOffset += 8;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 8)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 8)
                 {
-                    resultSet.f(8);
+                    resultSet.Fill(8);
                 }
-                resultSet.Buffer.a(8);
-                resultSet.c();
+                resultSet.Buffer.Skip(8);
+                resultSet.EndRead();
             }
         }
 

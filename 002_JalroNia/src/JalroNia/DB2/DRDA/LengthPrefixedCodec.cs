@@ -21,49 +21,49 @@ namespace JalroNia.DB2.DRDA
             // The width comes from column.Offset, so that must be set before a row is read; the
             // fast path needs Offset + 1 bytes because of the indicator.
             column.ByteCount = column.Offset;
-            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            if ((resultSet.BytesAvailable >= 1) && CodecUtil.IsNullIndicator(resultSet.RowBuffer[resultSet.ReadOffset]))
             {
                 column.IsResolved = true;
-                resultSet.bvj--;
-                resultSet.bvk++;
+                resultSet.BytesAvailable--;
+                resultSet.ReadOffset++;
             }
-            else if (resultSet.bvj >= (column.ByteCount + 1))
+            else if (resultSet.BytesAvailable >= (column.ByteCount + 1))
             {
                 column.IsResolved = false;
-                column.RawData = resultSet.ah;
-                column.ByteOffset = resultSet.ai;
+                column.RawData = resultSet.ValueBuffer;
+                column.ByteOffset = resultSet.ValueBufferOffset;
                 // The copy starts at bvk + 1 to skip the indicator, while the cursor advances by
                 // ByteCount + 1.
-                Array.Copy(resultSet.bvl, resultSet.bvk + 1, column.RawData, column.ByteOffset, column.ByteCount);
-                resultSet.ai += column.ByteCount;
-                resultSet.bvj -= column.ByteCount + 1;
-                resultSet.bvk += column.ByteCount + 1;
+                Array.Copy(resultSet.RowBuffer, resultSet.ReadOffset + 1, column.RawData, column.ByteOffset, column.ByteCount);
+                resultSet.ValueBufferOffset += column.ByteCount;
+                resultSet.BytesAvailable -= column.ByteCount + 1;
+                resultSet.ReadOffset += column.ByteCount + 1;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 1)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 1)
                 {
-                    resultSet.f(1);
+                    resultSet.Fill(1);
                 }
                 // The indicator is read before anything else, and a null value consumes only that
                 // byte.
-                if (CodecUtil.a(resultSet.Buffer.af()))
+                if (CodecUtil.IsNullIndicator(resultSet.Buffer.ReadByte()))
                 {
                     column.IsResolved = true;
                 }
                 else
                 {
                     column.IsResolved = false;
-                    if (resultSet.Buffer.t() < column.ByteCount)
+                    if (resultSet.Buffer.AvailableBytes() < column.ByteCount)
                     {
-                        resultSet.f(column.ByteCount);
+                        resultSet.Fill(column.ByteCount);
                     }
-                    column.RawData = resultSet.ah;
-                    column.ByteOffset = resultSet.ai;
-                    resultSet.ai += resultSet.Buffer.a(column.RawData, column.ByteOffset, column.ByteCount, true);
+                    column.RawData = resultSet.ValueBuffer;
+                    column.ByteOffset = resultSet.ValueBufferOffset;
+                    resultSet.ValueBufferOffset += resultSet.Buffer.ReadBytesInto(column.RawData, column.ByteOffset, column.ByteCount, true);
                 }
-                resultSet.c();
+                resultSet.EndRead();
             }
         }
 
@@ -72,37 +72,37 @@ namespace JalroNia.DB2.DRDA
             // ByteCount is set here too, because the skip length depends on it, the same as in
             // ReadValue.
             column.ByteCount = column.Offset;
-            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            if ((resultSet.BytesAvailable >= 1) && CodecUtil.IsNullIndicator(resultSet.RowBuffer[resultSet.ReadOffset]))
             {
-                resultSet.bvj--;
-                resultSet.bvk++;
+                resultSet.BytesAvailable--;
+                resultSet.ReadOffset++;
             }
-            else if (resultSet.bvj >= (column.ByteCount + 1))
+            else if (resultSet.BytesAvailable >= (column.ByteCount + 1))
             {
-                resultSet.bvj -= column.ByteCount + 1;
-                resultSet.bvk += column.ByteCount + 1;
+                resultSet.BytesAvailable -= column.ByteCount + 1;
+                resultSet.ReadOffset += column.ByteCount + 1;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 1)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 1)
                 {
-                    resultSet.f(1);
+                    resultSet.Fill(1);
                 }
-                if (CodecUtil.a(resultSet.Buffer.af()))
+                if (CodecUtil.IsNullIndicator(resultSet.Buffer.ReadByte()))
                 {
                     column.IsResolved = true;
                 }
                 else
                 {
                     column.IsResolved = false;
-                    if (resultSet.Buffer.t() < column.ByteCount)
+                    if (resultSet.Buffer.AvailableBytes() < column.ByteCount)
                     {
-                        resultSet.f(column.ByteCount);
+                        resultSet.Fill(column.ByteCount);
                     }
-                    resultSet.Buffer.a(column.ByteCount);
+                    resultSet.Buffer.Skip(column.ByteCount);
                 }
-                resultSet.c();
+                resultSet.EndRead();
             }
         }
 

@@ -21,52 +21,52 @@ namespace JalroNia.DB2.DRDA
             // The fast path needs the 3 header bytes and then 3 plus the declared length. The
             // length is read as a short, so a high bit of 1 gives a negative number. For example,
             // 00 05 means 5 bytes and needs 8 in all.
-            if (((resultSet.bvj >= 3) && !CodecUtil.a(resultSet.bvl[resultSet.bvk])) && (resultSet.bvj >= (3 + ((short) ((resultSet.bvl[resultSet.bvk + 1] << 8) | resultSet.bvl[resultSet.bvk + 2])))))
+            if (((resultSet.BytesAvailable >= 3) && !CodecUtil.IsNullIndicator(resultSet.RowBuffer[resultSet.ReadOffset])) && (resultSet.BytesAvailable >= (3 + ((short) ((resultSet.RowBuffer[resultSet.ReadOffset + 1] << 8) | resultSet.RowBuffer[resultSet.ReadOffset + 2])))))
             {
                 column.IsResolved = false;
-                column.ByteCount = (short) ((resultSet.bvl[resultSet.bvk + 1] << 8) | resultSet.bvl[resultSet.bvk + 2]);
+                column.ByteCount = (short) ((resultSet.RowBuffer[resultSet.ReadOffset + 1] << 8) | resultSet.RowBuffer[resultSet.ReadOffset + 2]);
                 // The cursor first moves past the 3 header bytes, so the copy starts right at the
                 // data.
-                resultSet.bvj -= 3;
-                resultSet.bvk += 3;
-                column.RawData = resultSet.ah;
-                column.ByteOffset = resultSet.ai;
-                Array.Copy(resultSet.bvl, resultSet.bvk, column.RawData, column.ByteOffset, column.ByteCount);
-                resultSet.ai += column.ByteCount;
-                resultSet.bvj -= column.ByteCount;
-                resultSet.bvk += column.ByteCount;
+                resultSet.BytesAvailable -= 3;
+                resultSet.ReadOffset += 3;
+                column.RawData = resultSet.ValueBuffer;
+                column.ByteOffset = resultSet.ValueBufferOffset;
+                Array.Copy(resultSet.RowBuffer, resultSet.ReadOffset, column.RawData, column.ByteOffset, column.ByteCount);
+                resultSet.ValueBufferOffset += column.ByteCount;
+                resultSet.BytesAvailable -= column.ByteCount;
+                resultSet.ReadOffset += column.ByteCount;
             }
             else
             {
                 // Slow path: indicator first, then the 2-byte length once the value is known to be
                 // non-null, then the data; f() is asked for each part only when too little is
                 // buffered.
-                resultSet.h();
-                if (resultSet.Buffer.t() < 1)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 1)
                 {
-                    resultSet.f(1);
+                    resultSet.Fill(1);
                 }
-                if (CodecUtil.a(resultSet.Buffer.af()))
+                if (CodecUtil.IsNullIndicator(resultSet.Buffer.ReadByte()))
                 {
                     column.IsResolved = true;
                 }
                 else
                 {
                     column.IsResolved = false;
-                    if (resultSet.Buffer.t() < 2)
+                    if (resultSet.Buffer.AvailableBytes() < 2)
                     {
-                        resultSet.f(2);
+                        resultSet.Fill(2);
                     }
-                    column.ByteCount = resultSet.Buffer.h();
-                    if (resultSet.Buffer.t() < column.ByteCount)
+                    column.ByteCount = resultSet.Buffer.ReadInt16();
+                    if (resultSet.Buffer.AvailableBytes() < column.ByteCount)
                     {
-                        resultSet.f(column.ByteCount);
+                        resultSet.Fill(column.ByteCount);
                     }
-                    column.RawData = resultSet.ah;
-                    column.ByteOffset = resultSet.ai;
-                    resultSet.ai += resultSet.Buffer.a(column.RawData, column.ByteOffset, column.ByteCount, true);
+                    column.RawData = resultSet.ValueBuffer;
+                    column.ByteOffset = resultSet.ValueBufferOffset;
+                    resultSet.ValueBufferOffset += resultSet.Buffer.ReadBytesInto(column.RawData, column.ByteOffset, column.ByteCount, true);
                 }
-                resultSet.c();
+                resultSet.EndRead();
             }
         }
 
@@ -74,38 +74,38 @@ namespace JalroNia.DB2.DRDA
         {
             // Skips indicator, length and data in one step. A null fails the check and takes the
             // slow path instead, which consumes only the indicator.
-            if (((resultSet.bvj >= 3) && !CodecUtil.a(resultSet.bvl[resultSet.bvk])) && (resultSet.bvj >= (3 + ((short) ((resultSet.bvl[resultSet.bvk + 1] << 8) | resultSet.bvl[resultSet.bvk + 2])))))
+            if (((resultSet.BytesAvailable >= 3) && !CodecUtil.IsNullIndicator(resultSet.RowBuffer[resultSet.ReadOffset])) && (resultSet.BytesAvailable >= (3 + ((short) ((resultSet.RowBuffer[resultSet.ReadOffset + 1] << 8) | resultSet.RowBuffer[resultSet.ReadOffset + 2])))))
             {
-                column.ByteCount = (short) ((resultSet.bvl[resultSet.bvk + 1] << 8) | resultSet.bvl[resultSet.bvk + 2]);
-                resultSet.bvj -= 3 + column.ByteCount;
-                resultSet.bvk += 3 + column.ByteCount;
+                column.ByteCount = (short) ((resultSet.RowBuffer[resultSet.ReadOffset + 1] << 8) | resultSet.RowBuffer[resultSet.ReadOffset + 2]);
+                resultSet.BytesAvailable -= 3 + column.ByteCount;
+                resultSet.ReadOffset += 3 + column.ByteCount;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 1)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 1)
                 {
-                    resultSet.f(1);
+                    resultSet.Fill(1);
                 }
-                if (CodecUtil.a(resultSet.Buffer.af()))
+                if (CodecUtil.IsNullIndicator(resultSet.Buffer.ReadByte()))
                 {
                     column.IsResolved = true;
                 }
                 else
                 {
                     column.IsResolved = false;
-                    if (resultSet.Buffer.t() < 2)
+                    if (resultSet.Buffer.AvailableBytes() < 2)
                     {
-                        resultSet.f(2);
+                        resultSet.Fill(2);
                     }
-                    column.ByteCount = resultSet.Buffer.h();
-                    if (resultSet.Buffer.t() < column.ByteCount)
+                    column.ByteCount = resultSet.Buffer.ReadInt16();
+                    if (resultSet.Buffer.AvailableBytes() < column.ByteCount)
                     {
-                        resultSet.f(column.ByteCount);
+                        resultSet.Fill(column.ByteCount);
                     }
-                    resultSet.Buffer.a(column.ByteCount);
+                    resultSet.Buffer.Skip(column.ByteCount);
                 }
-                resultSet.c();
+                resultSet.EndRead();
             }
         }
 

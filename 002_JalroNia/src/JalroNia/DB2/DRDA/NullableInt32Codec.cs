@@ -17,17 +17,17 @@ namespace JalroNia.DB2.DRDA
 
         internal override void ReadValue(Db2Parameter column, DrdaResultSet resultSet)
         {
-            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            if ((resultSet.BytesAvailable >= 1) && CodecUtil.IsNullIndicator(resultSet.RowBuffer[resultSet.ReadOffset]))
             {
                 column.IsResolved = true;
-                resultSet.bvj--;
-                resultSet.bvk++;
+                resultSet.BytesAvailable--;
+                resultSet.ReadOffset++;
             }
-            else if (resultSet.bvj >= 5)
+            else if (resultSet.BytesAvailable >= 5)
             {
                 column.IsResolved = false;
-                byte[] source = resultSet.bvl;
-                int index = resultSet.bvk + 1;
+                byte[] source = resultSet.RowBuffer;
+                int index = resultSet.ReadOffset + 1;
                 ValueUnion value = column.Binder;
                 // Session flag bm selects the byte order: when it is false the bytes are stored as
                 // sent, and when it is true they are reversed. For example, 00 00 01 02 becomes 02
@@ -49,41 +49,41 @@ namespace JalroNia.DB2.DRDA
                 // ValueUnion is copied out, changed and written back, so the assignment back to
                 // column.Binder is needed for the change to stick.
                 column.Binder = value;
-                resultSet.bvj -= 5;
-                resultSet.bvk += 5;
+                resultSet.BytesAvailable -= 5;
+                resultSet.ReadOffset += 5;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 1)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 1)
                 {
-                    resultSet.f(1);
+                    resultSet.Fill(1);
                 }
-                if (CodecUtil.a(resultSet.Buffer.af()))
+                if (CodecUtil.IsNullIndicator(resultSet.Buffer.ReadByte()))
                 {
                     column.IsResolved = true;
                 }
                 else
                 {
                     column.IsResolved = false;
-                    if (resultSet.Buffer.t() < 4)
+                    if (resultSet.Buffer.AvailableBytes() < 4)
                     {
-                        resultSet.f(4);
+                        resultSet.Fill(4);
                     }
                     try
                     {
                         // The buffer's byte-order flag is set only for this one read, and finally
                         // puts it back to true even if the read throws, so other readers of the
                         // buffer see the default.
-                        resultSet.Buffer.bqn = resultSet.Session.IsBigEndian;
-                        column.Binder.Int = resultSet.Buffer.j();
+                        resultSet.Buffer.IsBigEndian = resultSet.Session.IsBigEndian;
+                        column.Binder.Int = resultSet.Buffer.ReadInt32();
                     }
                     finally
                     {
-                        resultSet.Buffer.bqn = true;
+                        resultSet.Buffer.IsBigEndian = true;
                     }
                 }
-                resultSet.c();
+                resultSet.EndRead();
             }
             // On MVS the decoded value goes through one more conversion with CodecUtil.a. This
             // step also runs when the value is null.
@@ -95,37 +95,37 @@ namespace JalroNia.DB2.DRDA
 
         internal override void WriteValue(Db2Parameter column, DrdaResultSet resultSet)
         {
-            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            if ((resultSet.BytesAvailable >= 1) && CodecUtil.IsNullIndicator(resultSet.RowBuffer[resultSet.ReadOffset]))
             {
-                resultSet.bvj--;
-                resultSet.bvk++;
+                resultSet.BytesAvailable--;
+                resultSet.ReadOffset++;
             }
-            else if (resultSet.bvj >= 5)
+            else if (resultSet.BytesAvailable >= 5)
             {
-                resultSet.bvj -= 5;
-                resultSet.bvk += 5;
+                resultSet.BytesAvailable -= 5;
+                resultSet.ReadOffset += 5;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 1)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 1)
                 {
-                    resultSet.f(1);
+                    resultSet.Fill(1);
                 }
-                if (CodecUtil.a(resultSet.Buffer.af()))
+                if (CodecUtil.IsNullIndicator(resultSet.Buffer.ReadByte()))
                 {
                     column.IsResolved = true;
                 }
                 else
                 {
                     column.IsResolved = false;
-                    if (resultSet.Buffer.t() < 4)
+                    if (resultSet.Buffer.AvailableBytes() < 4)
                     {
-                        resultSet.f(4);
+                        resultSet.Fill(4);
                     }
-                    resultSet.Buffer.a(4);
+                    resultSet.Buffer.Skip(4);
                 }
-                resultSet.c();
+                resultSet.EndRead();
             }
         }
 

@@ -17,19 +17,19 @@ namespace JalroNia.DB2.DRDA
 
         internal override void ReadValue(Db2Parameter column, DrdaResultSet resultSet)
         {
-            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            if ((resultSet.BytesAvailable >= 1) && CodecUtil.IsNullIndicator(resultSet.RowBuffer[resultSet.ReadOffset]))
             {
                 column.IsResolved = true;
-                resultSet.bvj--;
-                resultSet.bvk++;
+                resultSet.BytesAvailable--;
+                resultSet.ReadOffset++;
             }
-            else if (resultSet.bvj >= 9)
+            else if (resultSet.BytesAvailable >= 9)
             {
                 column.IsResolved = false;
-                byte[] source = resultSet.bvl;
+                byte[] source = resultSet.RowBuffer;
                 // The data starts one byte after the indicator. When bm is set, the byte order is
                 // fully reversed, so source[index + 7] goes into the lowest byte.
-                int index = resultSet.bvk + 1;
+                int index = resultSet.ReadOffset + 1;
                 ValueUnion value = column.Binder;
                 if (!resultSet.Session.IsBigEndian)
                 {
@@ -56,40 +56,40 @@ namespace JalroNia.DB2.DRDA
                 // The changed copy of the ValueUnion must be stored back into column.Binder for
                 // the result to take effect.
                 column.Binder = value;
-                resultSet.bvj -= 9;
-                resultSet.bvk += 9;
+                resultSet.BytesAvailable -= 9;
+                resultSet.ReadOffset += 9;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 1)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 1)
                 {
-                    resultSet.f(1);
+                    resultSet.Fill(1);
                 }
-                if (CodecUtil.a(resultSet.Buffer.af()))
+                if (CodecUtil.IsNullIndicator(resultSet.Buffer.ReadByte()))
                 {
                     column.IsResolved = true;
                 }
                 else
                 {
                     column.IsResolved = false;
-                    if (resultSet.Buffer.t() < 8)
+                    if (resultSet.Buffer.AvailableBytes() < 8)
                     {
-                        resultSet.f(8);
+                        resultSet.Fill(8);
                     }
                     try
                     {
                         // The buffer flag is set only for this read and goes back to true in
                         // finally, even if the read throws.
-                        resultSet.Buffer.bqn = resultSet.Session.IsBigEndian;
-                        column.Binder.Long = resultSet.Buffer.k();
+                        resultSet.Buffer.IsBigEndian = resultSet.Session.IsBigEndian;
+                        column.Binder.Long = resultSet.Buffer.ReadInt64();
                     }
                     finally
                     {
-                        resultSet.Buffer.bqn = true;
+                        resultSet.Buffer.IsBigEndian = true;
                     }
                 }
-                resultSet.c();
+                resultSet.EndRead();
             }
             // The MVS conversion runs after every path, including a null value.
             if (resultSet.Session.Platform == DRDAPlatform.MVS)
@@ -100,37 +100,37 @@ namespace JalroNia.DB2.DRDA
 
         internal override void WriteValue(Db2Parameter column, DrdaResultSet resultSet)
         {
-            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            if ((resultSet.BytesAvailable >= 1) && CodecUtil.IsNullIndicator(resultSet.RowBuffer[resultSet.ReadOffset]))
             {
-                resultSet.bvj--;
-                resultSet.bvk++;
+                resultSet.BytesAvailable--;
+                resultSet.ReadOffset++;
             }
-            else if (resultSet.bvj >= 9)
+            else if (resultSet.BytesAvailable >= 9)
             {
-                resultSet.bvj -= 9;
-                resultSet.bvk += 9;
+                resultSet.BytesAvailable -= 9;
+                resultSet.ReadOffset += 9;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 1)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 1)
                 {
-                    resultSet.f(1);
+                    resultSet.Fill(1);
                 }
-                if (CodecUtil.a(resultSet.Buffer.af()))
+                if (CodecUtil.IsNullIndicator(resultSet.Buffer.ReadByte()))
                 {
                     column.IsResolved = true;
                 }
                 else
                 {
                     column.IsResolved = false;
-                    if (resultSet.Buffer.t() < 8)
+                    if (resultSet.Buffer.AvailableBytes() < 8)
                     {
-                        resultSet.f(8);
+                        resultSet.Fill(8);
                     }
-                    resultSet.Buffer.a(8);
+                    resultSet.Buffer.Skip(8);
                 }
-                resultSet.c();
+                resultSet.EndRead();
             }
         }
 

@@ -90,7 +90,7 @@ namespace JalroNia.DB2.DRDA
             // calls use the codec for the new type.
             if (!request.Session.ba)
             {
-                DB2DbType type = CodecUtil.a(dbType, byteCount, request.Session.Platform);
+                DB2DbType type = CodecUtil.PromoteColumnType(dbType, byteCount, request.Session.Platform);
                 if (type != dbType)
                 {
                     typeInfo.DbType = type;
@@ -101,7 +101,7 @@ namespace JalroNia.DB2.DRDA
             // bvw maps each type to a descriptor code, and the + 1 selects the code next to it; n
             // = true marks the descriptor as nullable-capable, unlike the fixed-width descriptors.
             typeInfo.Descriptor = (DescriptorType) (CodecUtil.bvw[(int) dbType] + 1);
-            typeInfo.Length = CodecUtil.a(dbType, request.Session);
+            typeInfo.Length = CodecUtil.GetMaxLength(dbType, request.Session);
             typeInfo.DataLength = byteCount;
             typeInfo.Scale = 0;
             typeInfo.IsVariableLength = true;

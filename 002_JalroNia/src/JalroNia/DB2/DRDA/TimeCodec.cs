@@ -20,20 +20,20 @@ namespace JalroNia.DB2.DRDA
             column.ByteCount = 8;
             // A null indicator uses only the single byte, so one available byte is enough to
             // recognise it and skip it.
-            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            if ((resultSet.BytesAvailable >= 1) && CodecUtil.IsNullIndicator(resultSet.RowBuffer[resultSet.ReadOffset]))
             {
                 column.IsResolved = true;
-                resultSet.bvj--;
-                resultSet.bvk++;
+                resultSet.BytesAvailable--;
+                resultSet.ReadOffset++;
             }
-            else if (resultSet.bvj >= 9)
+            else if (resultSet.BytesAvailable >= 9)
             {
                 column.IsResolved = false;
-                byte[] target = column.RawData = resultSet.ah;
-                int targetIndex = column.ByteOffset = resultSet.ai;
-                byte[] source = resultSet.bvl;
-                int sourceIndex = resultSet.bvk + 1;
-                resultSet.ai += 8;
+                byte[] target = column.RawData = resultSet.ValueBuffer;
+                int targetIndex = column.ByteOffset = resultSet.ValueBufferOffset;
+                byte[] source = resultSet.RowBuffer;
+                int sourceIndex = resultSet.ReadOffset + 1;
+                resultSet.ValueBufferOffset += 8;
                 target[targetIndex] = source[sourceIndex];
                 target[targetIndex + 1] = source[sourceIndex + 1];
                 target[targetIndex + 2] = source[sourceIndex + 2];
@@ -42,70 +42,70 @@ namespace JalroNia.DB2.DRDA
                 target[targetIndex + 5] = source[sourceIndex + 5];
                 target[targetIndex + 6] = source[sourceIndex + 6];
                 target[targetIndex + 7] = source[sourceIndex + 7];
-                resultSet.bvj -= 9;
-                resultSet.bvk += 9;
+                resultSet.BytesAvailable -= 9;
+                resultSet.ReadOffset += 9;
             }
             else
             {
                 // Slow path: reads the indicator first and asks for the 8 data bytes only when the
                 // value is not null, so a null never waits on data that is not there.
-                resultSet.h();
-                if (resultSet.Buffer.t() < 1)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 1)
                 {
-                    resultSet.f(1);
+                    resultSet.Fill(1);
                 }
-                if (CodecUtil.a(resultSet.Buffer.af()))
+                if (CodecUtil.IsNullIndicator(resultSet.Buffer.ReadByte()))
                 {
                     column.IsResolved = true;
                 }
                 else
                 {
                     column.IsResolved = false;
-                    if (resultSet.Buffer.t() < 8)
+                    if (resultSet.Buffer.AvailableBytes() < 8)
                     {
-                        resultSet.f(8);
+                        resultSet.Fill(8);
                     }
-                    column.RawData = resultSet.ah;
-                    column.ByteOffset = resultSet.ai;
-                    resultSet.ai += resultSet.Buffer.a(column.RawData, column.ByteOffset, 8, true);
+                    column.RawData = resultSet.ValueBuffer;
+                    column.ByteOffset = resultSet.ValueBufferOffset;
+                    resultSet.ValueBufferOffset += resultSet.Buffer.ReadBytesInto(column.RawData, column.ByteOffset, 8, true);
                 }
-                resultSet.c();
+                resultSet.EndRead();
             }
         }
 
         internal override void WriteValue(Db2Parameter column, DrdaResultSet resultSet)
         {
-            if ((resultSet.bvj >= 1) && CodecUtil.a(resultSet.bvl[resultSet.bvk]))
+            if ((resultSet.BytesAvailable >= 1) && CodecUtil.IsNullIndicator(resultSet.RowBuffer[resultSet.ReadOffset]))
             {
-                resultSet.bvj--;
-                resultSet.bvk++;
+                resultSet.BytesAvailable--;
+                resultSet.ReadOffset++;
             }
-            else if (resultSet.bvj >= 9)
+            else if (resultSet.BytesAvailable >= 9)
             {
-                resultSet.bvj -= 9;
-                resultSet.bvk += 9;
+                resultSet.BytesAvailable -= 9;
+                resultSet.ReadOffset += 9;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 1)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 1)
                 {
-                    resultSet.f(1);
+                    resultSet.Fill(1);
                 }
-                if (CodecUtil.a(resultSet.Buffer.af()))
+                if (CodecUtil.IsNullIndicator(resultSet.Buffer.ReadByte()))
                 {
                     column.IsResolved = true;
                 }
                 else
                 {
                     column.IsResolved = false;
-                    if (resultSet.Buffer.t() < 8)
+                    if (resultSet.Buffer.AvailableBytes() < 8)
                     {
-                        resultSet.f(8);
+                        resultSet.Fill(8);
                     }
-                    resultSet.Buffer.a(8);
+                    resultSet.Buffer.Skip(8);
                 }
-                resultSet.c();
+                resultSet.EndRead();
             }
         }
 

@@ -20,63 +20,63 @@ namespace JalroNia.DB2.DRDA
             // The fast path needs 2 bytes plus the declared length, e.g. 01 00 means 256 data
             // bytes and 258 in all; the length is read as a short, so values of 0x8000 and above
             // are negative.
-            if ((resultSet.bvj >= 2) && (resultSet.bvj >= (2 + ((short) ((resultSet.bvl[resultSet.bvk] << 8) | resultSet.bvl[resultSet.bvk + 1])))))
+            if ((resultSet.BytesAvailable >= 2) && (resultSet.BytesAvailable >= (2 + ((short) ((resultSet.RowBuffer[resultSet.ReadOffset] << 8) | resultSet.RowBuffer[resultSet.ReadOffset + 1])))))
             {
-                column.ByteCount = (short) ((resultSet.bvl[resultSet.bvk] << 8) | resultSet.bvl[resultSet.bvk + 1]);
+                column.ByteCount = (short) ((resultSet.RowBuffer[resultSet.ReadOffset] << 8) | resultSet.RowBuffer[resultSet.ReadOffset + 1]);
                 // The cursor moves past the length first, so the copy starts at the data.
-                resultSet.bvj -= 2;
-                resultSet.bvk += 2;
-                column.RawData = resultSet.ah;
-                column.ByteOffset = resultSet.ai;
-                Array.Copy(resultSet.bvl, resultSet.bvk, column.RawData, column.ByteOffset, column.ByteCount);
-                resultSet.ai += column.ByteCount;
-                resultSet.bvj -= column.ByteCount;
-                resultSet.bvk += column.ByteCount;
+                resultSet.BytesAvailable -= 2;
+                resultSet.ReadOffset += 2;
+                column.RawData = resultSet.ValueBuffer;
+                column.ByteOffset = resultSet.ValueBufferOffset;
+                Array.Copy(resultSet.RowBuffer, resultSet.ReadOffset, column.RawData, column.ByteOffset, column.ByteCount);
+                resultSet.ValueBufferOffset += column.ByteCount;
+                resultSet.BytesAvailable -= column.ByteCount;
+                resultSet.ReadOffset += column.ByteCount;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 2)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 2)
                 {
-                    resultSet.f(2);
+                    resultSet.Fill(2);
                 }
                 // The length is read from the buffer first, and only then is the data requested,
                 // since its size is not known until the length has been read.
-                column.ByteCount = resultSet.Buffer.h();
-                if (resultSet.Buffer.t() < column.ByteCount)
+                column.ByteCount = resultSet.Buffer.ReadInt16();
+                if (resultSet.Buffer.AvailableBytes() < column.ByteCount)
                 {
-                    resultSet.f(column.ByteCount);
+                    resultSet.Fill(column.ByteCount);
                 }
-                column.RawData = resultSet.ah;
-                column.ByteOffset = resultSet.ai;
-                resultSet.ai += resultSet.Buffer.a(column.RawData, column.ByteOffset, column.ByteCount, true);
-                resultSet.c();
+                column.RawData = resultSet.ValueBuffer;
+                column.ByteOffset = resultSet.ValueBufferOffset;
+                resultSet.ValueBufferOffset += resultSet.Buffer.ReadBytesInto(column.RawData, column.ByteOffset, column.ByteCount, true);
+                resultSet.EndRead();
             }
         }
 
         internal override void WriteValue(Db2Parameter column, DrdaResultSet resultSet)
         {
-            if ((resultSet.bvj >= 2) && (resultSet.bvj >= (2 + ((short) ((resultSet.bvl[resultSet.bvk] << 8) | resultSet.bvl[resultSet.bvk + 1])))))
+            if ((resultSet.BytesAvailable >= 2) && (resultSet.BytesAvailable >= (2 + ((short) ((resultSet.RowBuffer[resultSet.ReadOffset] << 8) | resultSet.RowBuffer[resultSet.ReadOffset + 1])))))
             {
-                column.ByteCount = (short) ((resultSet.bvl[resultSet.bvk] << 8) | resultSet.bvl[resultSet.bvk + 1]);
+                column.ByteCount = (short) ((resultSet.RowBuffer[resultSet.ReadOffset] << 8) | resultSet.RowBuffer[resultSet.ReadOffset + 1]);
                 // Skips the length and the data together in one step.
-                resultSet.bvj -= 2 + column.ByteCount;
-                resultSet.bvk += 2 + column.ByteCount;
+                resultSet.BytesAvailable -= 2 + column.ByteCount;
+                resultSet.ReadOffset += 2 + column.ByteCount;
             }
             else
             {
-                resultSet.h();
-                if (resultSet.Buffer.t() < 2)
+                resultSet.BeginRead();
+                if (resultSet.Buffer.AvailableBytes() < 2)
                 {
-                    resultSet.f(2);
+                    resultSet.Fill(2);
                 }
-                column.ByteCount = resultSet.Buffer.h();
-                if (resultSet.Buffer.t() < column.ByteCount)
+                column.ByteCount = resultSet.Buffer.ReadInt16();
+                if (resultSet.Buffer.AvailableBytes() < column.ByteCount)
                 {
-                    resultSet.f(column.ByteCount);
+                    resultSet.Fill(column.ByteCount);
                 }
-                resultSet.Buffer.a(column.ByteCount);
-                resultSet.c();
+                resultSet.Buffer.Skip(column.ByteCount);
+                resultSet.EndRead();
             }
         }
 

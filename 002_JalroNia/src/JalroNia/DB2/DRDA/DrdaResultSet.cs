@@ -1,0 +1,66 @@
+using System;
+
+using MiviTra.Utility;
+
+namespace JalroNia.DB2.DRDA
+{
+    /// <summary>
+    /// The rows of one query as they arrive in QRYDTA. The value handlers read a column from
+    /// RowBuffer (the reader's buffered bytes, from ReadOffset on, BytesAvailable of them) when
+    /// the whole value is there, and otherwise through the reader itself between BeginRead and
+    /// EndRead, after Fill has made the bytes readable. The raw bytes that a column keeps go to
+    /// ValueBuffer.
+    /// </summary>
+    internal partial class DrdaResultSet : ReplyProcessor
+    {
+        internal byte[] RowBuffer;
+        internal int ReadOffset;
+        internal int BytesAvailable;
+        internal byte[] ValueBuffer;
+        internal int ValueBufferOffset;
+
+        // The reader position RowBuffer's window started from.
+        private int windowStart;
+
+        internal DrdaResultSet(ConnectionSession session)
+            : base(session)
+        {
+            ValueBuffer = new byte[256];
+        }
+
+        /// <summary>
+        /// Hands the bytes taken from RowBuffer back to the reader, so that the next read goes
+        /// through the reader from the right place.
+        /// </summary>
+        internal void BeginRead()
+        {
+            int consumed = ReadOffset - windowStart;
+            if (consumed > 0)
+            {
+                Buffer.Skip(consumed);
+            }
+            windowStart = ReadOffset;
+            BytesAvailable = 0;
+        }
+
+        /// <summary> Takes what the reader holds of the current segment as RowBuffer's window. </summary>
+        internal void EndRead()
+        {
+            RowBuffer = Buffer.GetActiveBuffer();
+            ReadOffset = windowStart = Buffer.GetActivePosition();
+            BytesAvailable = Buffer.AvailableBytes();
+        }
+
+        /// <summary>
+        /// Makes count bytes readable through the reader. The reader itself crosses DSS segment
+        /// headers; what lies beyond the end of the reply can't be read.
+        /// </summary>
+        internal void Fill(int count)
+        {
+            if (Buffer.IsAtEnd)
+            {
+                throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.END_OF_STREAM).Message);
+            }
+        }
+    }
+}
