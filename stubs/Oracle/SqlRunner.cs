@@ -37,6 +37,8 @@ namespace Stubs.Oracle
 		public List<ResultColumn> Columns;
 		public List<object[]> Rows;
 		public int RowsAffected;
+		// The statement's command code when it succeeded with compilation errors, else 0.
+		public int CompiledWithErrors;
 	}
 
 	sealed class SqlRunner : IDisposable
@@ -128,6 +130,23 @@ namespace Stubs.Oracle
 			}
 		}
 
+		static readonly Regex StoredCode = new Regex(@"^\s*CREATE\s+(?:OR\s+REPLACE\s+)?(PROCEDURE|FUNCTION|PACKAGE\s+BODY|PACKAGE)\s+(""[^""]+""|[A-Za-z0-9_$#.]+)", RegexOptions.IgnoreCase);
+
+		// SQLite runs no PL/SQL: the code is kept (table STANDIN_CODE) and, as a server does with
+		// code that does not compile, reported created with compilation errors.
+		StatementResult Store(Match stored, string sql)
+		{
+			string kind = Regex.Replace(stored.Groups[1].Value.ToUpperInvariant(), @"\s+", " ");
+			string name = stored.Groups[2].Value.Trim('"').ToUpperInvariant();
+			if (!autoCommit && transaction == null)
+				transaction = db.BeginTransaction();
+			Run("CREATE TABLE IF NOT EXISTS STANDIN_CODE (NAME VARCHAR2(128), KIND VARCHAR2(30), TEXT CLOB, PRIMARY KEY (NAME, KIND))", null);
+			Run("INSERT OR REPLACE INTO STANDIN_CODE VALUES (:v0, :v1, :v2)", new List<object> { name, kind, sql });
+			var result = new StatementResult();
+			result.CompiledWithErrors = kind == "PROCEDURE" ? 24 : kind == "FUNCTION" ? 91 : kind == "PACKAGE" ? 94 : 97;
+			return result;
+		}
+
 		static readonly Regex AlterSession = new Regex(@"^\s*ALTER\s+SESSION\b", RegexOptions.IgnoreCase);
 		static readonly Regex Dml = new Regex(@"^\s*(INSERT|UPDATE|DELETE|REPLACE)\b", RegexOptions.IgnoreCase);
 		static readonly Regex Query = new Regex(@"^\s*(\(\s*)*(SELECT|WITH)\b", RegexOptions.IgnoreCase);
@@ -135,6 +154,9 @@ namespace Stubs.Oracle
 		// Runs a statement; a query returns its rows, anything else the rows it changed.
 		public StatementResult Execute(string sql, List<object> binds)
 		{
+			Match stored = StoredCode.Match(sql);
+			if (stored.Success)
+				return Store(stored, sql);
 			sql = sql.Trim().TrimEnd(';');
 			if (AlterSession.IsMatch(sql))
 				return new StatementResult();
@@ -270,6 +292,15 @@ namespace Stubs.Oracle
 			if (message.Contains("interrupted"))
 				return new ServerError(1013, "user requested cancel of current operation");
 			return new ServerError(900, "invalid SQL statement: " + message.Replace("\r", " ").Replace("\n", " "));
+		}
+
+		// Stops the statement that is running (the client sent a break): the connection's SQLite
+		// handle is interrupted (Mono.Data.Sqlite offers this only on a reader that has already
+		// started, so it is reached through the connection's own engine object).
+		public void Interrupt()
+		{
+			object engine = typeof(SqliteConnection).GetField("_sql", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(db);
+			engine.GetType().GetMethod("Cancel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).Invoke(engine, null);
 		}
 
 		public void Dispose()

@@ -4,7 +4,8 @@
 // data type negotiation, then function calls (version, two-step logon, open/parse/execute/fetch/
 // describe/cancel/close of cursors, commit modes, commit, rollback, logoff), each answered with
 // its return parameters and a status message (TTIOER). The stand-in reports server version
-// 8.1.7, whose message forms are the shortest the provider reads.
+// 8.1.7, whose message forms are the shortest the provider reads. A break (MARKER packet) that
+// comes while a statement runs interrupts it: the statement ends with ORA-01013.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -42,7 +43,6 @@ namespace Stubs.Oracle
 		byte[] sessionKey;
 		bool loggedOn;
 		SqlRunner runner;
-		volatile bool broken;
 
 		public TnsSession(OracleStandIn server, TcpClient client)
 		{
@@ -262,6 +262,13 @@ namespace Stubs.Oracle
 		// The status that ends every call's reply.
 		static void Status(TtcWriter w, int returnCode, string message, int rowCount, int cursor)
 		{
+			Status(w, returnCode, message, rowCount, cursor, 0);
+		}
+
+		// sqlType: the command code of a statement that succeeded with compilation errors (the
+		// warning flag 33 goes with it).
+		static void Status(TtcWriter w, int returnCode, string message, int rowCount, int cursor, int sqlType)
+		{
 			w.Byte(OER);
 			w.Int(rowCount);		// current row number
 			w.Int(returnCode);
@@ -269,12 +276,12 @@ namespace Stubs.Oracle
 			w.Int(0);				// its error number
 			w.Int(cursor);
 			w.Int(0);				// error position
-			w.Byte(0);				// SQL type
+			w.Byte(sqlType);
 			w.Byte(0);				// fatal
 			w.Int(0);				// flags
 			w.Int(0);				// user cursor options
 			w.Byte(0);				// UPI parameter
-			w.Byte(0);				// warning flag
+			w.Byte(sqlType != 0 ? 33 : 0);	// warning flag
 			w.Int(0);				// rowid: rba
 			w.Int(0);				// partition
 			w.Byte(0);				// table
@@ -548,6 +555,8 @@ namespace Stubs.Oracle
 
 			int affected = 0;
 			int failedRow = -1;
+			SqlRunner running = Runner;
+			Thread watcher = WatchForBreak(running);
 			try
 			{
 				if (rows.Count == 0)
@@ -555,7 +564,7 @@ namespace Stubs.Oracle
 				for (int i = 0; i < rows.Count; i++)
 				{
 					failedRow = i;
-					cursor.Result = Runner.Execute(cursor.Sql, rows[i]);
+					cursor.Result = running.Execute(cursor.Sql, rows[i]);
 					affected += cursor.Result.RowsAffected;
 				}
 			}
@@ -564,6 +573,11 @@ namespace Stubs.Oracle
 				cursor.Result = null;
 				Status(w, e.Number, e.Message, failedRow, cursorId);
 				return;
+			}
+			finally
+			{
+				executing = false;
+				watcher.Join();
 			}
 
 			bool query = cursor.Result.Rows != null;
@@ -588,7 +602,40 @@ namespace Stubs.Oracle
 			if (query && (options & 64) != 0)
 				Rows(w, cursor, arraySize, oall8);
 			else
-				Status(w, 0, null, query ? 0 : affected, cursorId);
+				Status(w, 0, null, query ? 0 : affected, cursorId, cursor.Result.CompiledWithErrors);
+		}
+
+		volatile bool executing;
+
+		// While a statement runs, a break (MARKER packet) from the client interrupts it; the
+		// statement then ends with the cancel error (ORA-01013).
+		Thread WatchForBreak(SqlRunner running)
+		{
+			executing = true;
+			Thread watcher = new Thread(delegate()
+			{
+				try
+				{
+					while (executing)
+					{
+						if (client.Available >= 8)
+						{
+							int type;
+							byte[] body;
+							if (ReadPacket(out type, out body) && type == MARKER)
+								running.Interrupt();
+						}
+						else
+							Thread.Sleep(10);
+					}
+				}
+				catch (Exception)
+				{
+				}
+			});
+			watcher.IsBackground = true;
+			watcher.Start();
+			return watcher;
 		}
 
 		// The describe of a result's columns, as a TTIDCB message or as the columns of a describe call.
