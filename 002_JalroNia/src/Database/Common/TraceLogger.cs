@@ -462,6 +462,93 @@ namespace Database.Common
 			return 0;
 		}
 
+		/// <summary>
+		/// The exit of a traced member of a provider object: its owner, its out values and what
+		/// it returns.
+		/// </summary>
+		internal static int TraceExit(string method, object owner, object returnValue, int traceId, params object[] args)
+		{
+			if (Level == 0)
+			{
+				return 0;
+			}
+			object syncObject = SyncRoot;
+			Monitor.Enter(syncObject);
+			try
+			{
+				TraceWriter.Write(traceId.ToString("00000000 "));
+				TraceWriter.Write(DateTime.Now.ToString("HH:mm:ss.fff "));
+				TraceWriter.Write(Thread.CurrentThread.Name + " ");
+				TraceWriter.Write(method + " ");
+				TraceWriter.WriteLine("EXIT");
+				TraceWriter.WriteLine("    Object: " + FormatValue(owner));
+				for (int i = 0; i < args.Length; i++)
+				{
+					TraceWriter.WriteLine("    Out #{0}: {1}", i + 1, FormatValue(args[i]));
+				}
+				TraceWriter.WriteLine("    Return: " + FormatValue(returnValue));
+				TraceWriter.WriteLine();
+				TraceWriter.Flush();
+			}
+			finally
+			{
+				Monitor.Exit(syncObject);
+			}
+			return 0;
+		}
+
+		/// <summary> The text, type and parameters of a command about to run. </summary>
+		internal static void TraceCommand(DbCommand command)
+		{
+			if (Level <= 0)
+			{
+				return;
+			}
+			lock (SyncRoot)
+			{
+				TraceWriter.WriteLine("    Command: {0} {1}", command.CommandType, FormatValue(command.CommandText));
+				WriteParameters(command.Parameters);
+				TraceWriter.Flush();
+			}
+		}
+
+		/// <summary> The shape of a data reader a command returned. </summary>
+		internal static void TraceReader(DbDataReader reader)
+		{
+			if (Level <= 0)
+			{
+				return;
+			}
+			lock (SyncRoot)
+			{
+				TraceWriter.WriteLine("    Reader: {0} fields, {1} records affected", reader.FieldCount, reader.RecordsAffected);
+				TraceWriter.Flush();
+			}
+		}
+
+		/// <summary> The rows of a table (a schema table, a schema collection). </summary>
+		internal static void Dump(DataTable table)
+		{
+			if (Level <= 0 || table == null)
+			{
+				return;
+			}
+			lock (SyncRoot)
+			{
+				TraceWriter.WriteLine("    Table: {0}, {1} rows", table.TableName, table.Rows.Count);
+				foreach (DataRow row in table.Rows)
+				{
+					StringBuilder line = new StringBuilder("     ");
+					foreach (DataColumn column in table.Columns)
+					{
+						line.Append(' ').Append(column.ColumnName).Append('=').Append(FormatValue(row[column]));
+					}
+					TraceWriter.WriteLine(line.ToString());
+				}
+				TraceWriter.Flush();
+			}
+		}
+
 		internal static void TraceError(Exception exception)
 		{
 			TraceException(exception, ExceptionKind.Default);

@@ -419,7 +419,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
             {
                 TraceLogger.EndSuppress();
                 TraceLogger.TraceExit("Connection::GetSchema", this, result, id);
-                TraceLogger.FormatValue(result);
+                TraceLogger.Dump(result);
             }
         }
         return result;

@@ -116,7 +116,7 @@ public sealed class DB2DataAdapter : DbDataAdapter, IDbDataAdapter, IDataAdapter
 	protected override void InitializeBatching()
 	{
 		int retval = 0;
-		if (TraceLogger.Level > 0) retval = TraceLogger.Enter("DataAdapter::InitializeBatching", this);
+		if (TraceLogger.Level > 0) retval = TraceLogger.TraceEnter("DataAdapter::InitializeBatching", this);
 		try {
 			// Finds the first IDbCommand we can use to create an IDbDataParameter factory with
 			// and therefore initialize from with the proper array and parameter size capability.
@@ -134,28 +134,28 @@ public sealed class DB2DataAdapter : DbDataAdapter, IDbDataAdapter, IDataAdapter
 			m_batchCommand	=	new CommandBatch(db);
 		}
 		finally {
-			if (retval != 0) TraceLogger.Leave("DataAdapter::InitializeBatching", this, null, retval);
+			if (retval != 0) TraceLogger.TraceExit("DataAdapter::InitializeBatching", this, null, retval);
 		}
 	}
 
 	protected override void ClearBatch()
 	{
 		int retval = 0;
-		if (TraceLogger.Level > 0) retval = TraceLogger.Enter("DataAdapter::ClearBatch", this);
+		if (TraceLogger.Level > 0) retval = TraceLogger.TraceEnter("DataAdapter::ClearBatch", this);
 		try {
 			// m_batchCommand is used without a null check, so InitializeBatching must already have
 			// run in the same batch cycle.
 			m_batchCommand.Reset();
 		}
 		finally {
-			if (retval != 0) TraceLogger.Leave("DataAdapter::ClearBatch", this, null, retval);
+			if (retval != 0) TraceLogger.TraceExit("DataAdapter::ClearBatch", this, null, retval);
 		}
 	}
 
 	protected override void TerminateBatching()
 	{
 		int retval = 0;
-		if (TraceLogger.Level > 0) retval = TraceLogger.Enter("DataAdapter::TerminateBatching", this);
+		if (TraceLogger.Level > 0) retval = TraceLogger.TraceEnter("DataAdapter::TerminateBatching", this);
 		try {
 			// The null check and reset let TerminateBatching run more than once, or without a
 			// prior InitializeBatching.
@@ -165,7 +165,7 @@ public sealed class DB2DataAdapter : DbDataAdapter, IDbDataAdapter, IDataAdapter
 			}
 		}
 		finally {
-			if (retval != 0) TraceLogger.Leave("DataAdapter::TerminateBatching", this, null, retval);
+			if (retval != 0) TraceLogger.TraceExit("DataAdapter::TerminateBatching", this, null, retval);
 		}
 	}
 
@@ -173,12 +173,12 @@ public sealed class DB2DataAdapter : DbDataAdapter, IDbDataAdapter, IDataAdapter
 	{
 		DbParameter dbp = null;
 		int retval = 0;
-		if (TraceLogger.Level > 0) retval = TraceLogger.Enter("DataAdapter::GetBatchedParameter", this, commandIdentifier, parameterIndex);
+		if (TraceLogger.Level > 0) retval = TraceLogger.TraceEnter("DataAdapter::GetBatchedParameter", this, commandIdentifier, parameterIndex);
 		try {
 			dbp	=	m_batchCommand.GetParameter(commandIdentifier, parameterIndex);
 		}
 		finally {
-			if (retval != 0) TraceLogger.Leave("DataAdapter::GetBatchedParameter", this, dbp, retval);
+			if (retval != 0) TraceLogger.TraceExit("DataAdapter::GetBatchedParameter", this, dbp, retval);
 		}
 		return dbp;
 	}
