@@ -37,7 +37,8 @@ namespace Oracle.Tests
 		public void Dispose()
 		{
 			server.Dispose();
-			OracleConnection.ClearAllPools();
+			using (OracleConnection pooled = new OracleConnection(ConnectionString))
+				OracleConnection.ClearPool(pooled);
 			try
 			{
 				Directory.Delete(folder, true);
