@@ -9,7 +9,8 @@ using JalroNia.DB2.DRDA;
 namespace JalroNia.DB2
 {
 // The half of ConnectionSession that opens the DRDA link: it tries the primary server and the
-// alternate servers in turn, logs in over the new socket and tells the pool what it reached.
+// alternate servers in turn, logs in over the new socket and tells the pool what it reached; it
+// also commits the unit of work.
 internal sealed partial class ConnectionSession
 {
     internal ConnectionSession(ConnectionPoolManager manager, DB2ConnectionOptions options, int connectionId)
@@ -68,6 +69,20 @@ internal sealed partial class ConnectionSession
         token = login.InterruptToken;
         cuser = usr;
         connected = true;
+    }
+
+    // Commits the unit of work on the server.
+    internal void Commit()
+    {
+        DrdaRequest2 request = new DrdaRequest2(this);
+        try
+        {
+            request.EndUnitOfWork(true);
+        }
+        finally
+        {
+            request.AttachLink(null);
+        }
     }
 
     private void CloseLink()

@@ -6,7 +6,8 @@ namespace JalroNia.DB2.DRDA
     /// <summary>
     /// The login half of DrdaRequest2: the exchange of server attributes, the security check and
     /// the access to the database (EXCSAT, ACCSEC, SECCHK, ACCRDB) and the handling of their
-    /// replies, which fill in the session's levels, code pages and server names.
+    /// replies, which fill in the session's levels, code pages and server names; and the end of a
+    /// unit of work (RDBCMM, RDBRLLBCK).
     /// </summary>
     internal partial class DrdaRequest2
     {
@@ -15,6 +16,7 @@ namespace JalroNia.DB2.DRDA
         private string newPassword;
         private bool useXAManager;
         private int securityCheckCode;
+        private DRDAUowDsp disposition;
 
         /// <summary> The interrupt token and address the server hands out for cancels. </summary>
         internal byte[] InterruptToken;
@@ -76,6 +78,23 @@ namespace JalroNia.DB2.DRDA
             this.SendAndReceive(true);
             Session.SetServerInfo();
             this.IsCompleted = true;
+        }
+
+        /// <summary>
+        /// Ends the unit of work (RDBCMM or RDBRLLBCK); the server's ENDUOWRM tells how it
+        /// ended, and anything but committed or rolled back fails.
+        /// </summary>
+        internal void EndUnitOfWork(bool commit)
+        {
+            disposition = 0;
+            int dssStart = Binder.BeginDssHeader((short)1, (short)0);
+            int sectionStart = Binder.BeginTypedSection(commit ? (short)0x200E : (short)0x200F);
+            Binder.EndLongSection(sectionStart);
+            Binder.FinishChainedLength(dssStart);
+            this.SendAndReceive(true);
+            if (disposition != DRDAUowDsp.COMMITTED && disposition != DRDAUowDsp.ROLLEDBACK) {
+                throw DB2Exception.CreateReasonException(DB2ExceptionReason.COMMIT_FAILED, new string[0]);
+            }
         }
 
         /// <summary> Sends what the writer holds and, when asked, reads and handles the reply. </summary>
@@ -216,7 +235,14 @@ namespace JalroNia.DB2.DRDA
                 break;
             case 0x1219:    // SECCHKRM
             case 0x2201:    // ACCRDBRM
+            case 0x220C:    // ENDUOWRM
                 Session.ResetOverrides();
+                break;
+            case 0x2115:    // UOWDSP
+                disposition = (DRDAUowDsp)Buffer.ReadByte();
+                if (length > 1) {
+                    Buffer.Skip(length - 1);
+                }
                 break;
             case 0x115E:
                 Session.ServerExternalName = Buffer.ReadString(length);
