@@ -402,9 +402,9 @@ namespace Sybase.Client {
 				// Encoding.Default depends on the system code page, so the same bytes can decode
 				// differently on other machines.
 				string str = Encoding.Default.GetString(bq);
-				Database.Common.ConnectionStringOptions options = new SybaseConnectionStringOptions(str);
-				// The true argument is passed to the options object when the string is rebuilt.
-				result = options.GetConnectionString(true);
+				MiviTra.Common.ConnectionStringOptions options = new SybaseConnectionStringOptions(str);
+				// The text as given, password included (true asks for the sanitized copy).
+				result = options.GetConnectionString(false);
 			}
 			catch (System.Exception) {
 				// Used when the decoded text does not parse as connection options.
