@@ -55,6 +55,23 @@ namespace Oracle.Tests
 			}
 		}
 
+		[Fact]
+		public void StatisticsCountTheTrafficWhileEnabled()
+		{
+			using (StandIn server = new StandIn())
+			using (OracleConnection connection = server.Open())
+			{
+				connection.StatisticsEnabled = true;
+				new OracleCommand("SELECT COUNT(*) FROM DUAL", connection).ExecuteScalar();
+				long sent = (long)connection.RetrieveStatistics()["BytesSent"];
+				Assert.True(sent > 0);
+				Assert.True((long)connection.RetrieveStatistics()["BuffersReceived"] > 0);
+				connection.StatisticsEnabled = false;
+				new OracleCommand("SELECT COUNT(*) FROM DUAL", connection).ExecuteScalar();
+				Assert.Equal(sent, (long)connection.RetrieveStatistics()["BytesSent"]);
+			}
+		}
+
 		static void Open(string connectionString)
 		{
 			using (OracleConnection connection = new OracleConnection(connectionString + ";Pooling=false"))

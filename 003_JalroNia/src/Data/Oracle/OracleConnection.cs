@@ -614,6 +614,9 @@ namespace JalroNia.Oracle
 				// a pooled or new session tied to this owner. State changes only after this call
 				// succeeds, so a throw leaves the object closed with wasOpened unchanged.
 				_connection = (OracleSession)_factory.GetSession(this, _stringConnection, skipLicenseCheck);
+				// Statistics enabled while closed count on the session from now on.
+				if (statisticsEnabled)
+					_connection.Statistics = _statistics;
 				wasOpened = true;
 				// The StateChange event is raised only after _connection and wasOpened are set, so
 				// handlers already see the open state.
@@ -693,6 +696,7 @@ namespace JalroNia.Oracle
                 {
                     // The session goes back to the factory before the field is cleared. If
                     // ReturnConnection throws, the object still counts as open.
+                    _connection.Statistics = null;
                     _factory.ReleaseSession(_connection);
 					_connection = null;
 

@@ -183,6 +183,13 @@ namespace JalroNia.Oracle.Wire
                 try
                 {
                     socket.Write(primaryPacketData, 0, numBytesInPrimaryPacketBuffer);
+                    OracleStatistics statistics = m_session.Statistics;
+                    if (statistics != null)
+                    {
+                        statistics.IncrementBuffersSent();
+                        statistics.AddBytesSent(numBytesInPrimaryPacketBuffer);
+                        statistics.UpdateMaxBytesPerBufferSent(numBytesInPrimaryPacketBuffer);
+                    }
                 }
                 catch (IOException e)
                 {
@@ -638,6 +645,13 @@ namespace JalroNia.Oracle.Wire
             if (bytesReceived == 0)
             {
                 throw OEM.CommunicationLinkFailure();
+            }
+            OracleStatistics statistics = m_session.Statistics;
+            if (statistics != null)
+            {
+                statistics.IncrementBuffersReceived();
+                statistics.AddBytesReceived(bytesReceived);
+                statistics.UpdateMaxBytesPerBufferRecieved(bytesReceived);
             }
             m_session.SuccessfulSend = true;
             return bytesReceived;
