@@ -271,6 +271,15 @@ namespace Stubs.Sybase
 					if (m.Success)
 						vars[m.Groups[1].Value] = Scalar("SELECT " + m.Groups[2].Value, vars);
 					r.Done(doneToken, 0, 0);
+					// An option set on or off may lead the next statements on the same line.
+					m = Regex.Match(statement, @"^set\s+\w+\s+(?:on|off)\s+(.+?)(\s+set\s+\w+\s+(?:on|off))?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+					if (m.Success)
+					{
+						int? returned = Statement(m.Groups[1].Value, vars, r, doneToken);
+						if (m.Groups[2].Success)
+							r.Done(doneToken, 0, 0);
+						return returned;
+					}
 					return null;
 				case "print":
 					r.Message(0, 10, Convert.ToString(Scalar("SELECT " + statement.Substring(5), vars), CultureInfo.InvariantCulture), null, 1);
@@ -395,7 +404,8 @@ namespace Stubs.Sybase
 				return;
 			}
 			if (name.Equals("sp_tables", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_columns", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_pkeys", StringComparison.OrdinalIgnoreCase)
-				|| name.Equals("sp_stored_procedures", StringComparison.OrdinalIgnoreCase))
+				|| name.Equals("sp_stored_procedures", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_fkeys", StringComparison.OrdinalIgnoreCase)
+				|| name.Equals("sp_statistics", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_table_privileges", StringComparison.OrdinalIgnoreCase))
 			{
 				Catalog(name.ToLowerInvariant(), SplitArguments(m.Groups[3].Value).Select(a => Scalar("SELECT " + a, vars)).ToList(), r, doneToken);
 				return;
@@ -479,10 +489,12 @@ namespace Stubs.Sybase
 		}
 
 		// sp_tables table, owner, qualifier, types, sp_columns table, owner, qualifier, column,
-		// sp_pkeys table, owner, qualifier and sp_stored_procedures name, owner, qualifier: the
-		// tables and views of the database (owner dbo), their columns and primary keys, and its
-		// procedures, as the server's catalog procedures list them; a name may hold the wildcards
-		// % and _.
+		// sp_pkeys table, owner, qualifier, sp_fkeys pktable, pkowner, pkqualifier, fktable,
+		// fkowner, fkqualifier, sp_statistics table, owner, qualifier, index, is_unique,
+		// sp_table_privileges table, owner, qualifier and sp_stored_procedures name, owner,
+		// qualifier: the tables and views of the database (owner dbo), their columns, keys,
+		// indexes and privileges, and its procedures, as the server's catalog procedures list
+		// them; a name may hold the wildcards % and _.
 		void Catalog(string procedure, List<object> args, TdsResponse r, int doneToken)
 		{
 			Func<int, string> arg = i => i < args.Count && !(args[i] is DBNull) ? Convert.ToString(args[i], CultureInfo.InvariantCulture) : null;
@@ -493,6 +505,7 @@ namespace Stubs.Sybase
 			using (SqliteDataReader reader = cmd.ExecuteReader())
 				while (reader.Read())
 					tables.Add(reader.GetString(0));
+			List<string> all = tables;
 			tables = tables.Where(t => like(t, arg(0)) && like("dbo", arg(1))).ToList();
 			List<TdsColumn> columns;
 			var rows = new List<object[]>();
@@ -515,6 +528,65 @@ namespace Stubs.Sybase
 				string[] names = { "table_qualifier", "table_owner", "table_name", "column_name", "key_seq", "pk_name" };
 				string[] declared = { "varchar(30)", "varchar(30)", "varchar(30)", "varchar(30)", "smallint", "varchar(30)" };
 				columns = names.Select((n, i) => TdsColumn.For(n, declared[i], null)).ToList();
+			}
+			else if (procedure == "sp_fkeys")
+			{
+				// The foreign keys of the tables: the referenced column, the referencing one, the
+				// position in the key and ODBC's codes of the update and delete rules. SQLite keeps
+				// no constraint names.
+				string[] rules = { "CASCADE", "RESTRICT", "SET NULL", "NO ACTION", "SET DEFAULT" };
+				foreach (string table in all.Where(t => like(t, arg(3)) && like("dbo", arg(4))))
+				{
+					using (var cmd = Command("SELECT \"table\", \"from\", \"to\", seq, on_update, on_delete FROM pragma_foreign_key_list(@t) ORDER BY id, seq", new Dictionary<string, object> { { "@t", table } }))
+					using (SqliteDataReader reader = cmd.ExecuteReader())
+						while (reader.Read())
+						{
+							string referenced = reader.GetString(0);
+							if (!like(referenced, arg(0)) || !like("dbo", arg(1)))
+								continue;
+							// A key that names no column refers to the referenced table's primary key.
+							object column = reader.IsDBNull(2) ? Scalar("SELECT name FROM pragma_table_info(@t) WHERE pk = @k", new Dictionary<string, object> { { "@t", referenced }, { "@k", reader.GetInt64(3) + 1 } }) : reader.GetString(2);
+							rows.Add(new object[] { database, "dbo", referenced, column, database, "dbo", table, reader.GetString(1), reader.GetInt64(3) + 1,
+								(long)Array.IndexOf(rules, reader.GetString(4).ToUpperInvariant()), (long)Array.IndexOf(rules, reader.GetString(5).ToUpperInvariant()), DBNull.Value, DBNull.Value });
+						}
+				}
+				string[] names = { "pktable_qualifier", "pktable_owner", "pktable_name", "pkcolumn_name", "fktable_qualifier", "fktable_owner", "fktable_name", "fkcolumn_name",
+					"key_seq", "update_rule", "delete_rule", "fk_name", "pk_name" };
+				string[] declared = { "varchar(30)", "varchar(30)", "varchar(30)", "varchar(30)", "varchar(30)", "varchar(30)", "varchar(30)", "varchar(30)",
+					"smallint", "smallint", "smallint", "varchar(30)", "varchar(30)" };
+				columns = names.Select((n, i) => TdsColumn.For(n, declared[i], null)).ToList();
+			}
+			else if (procedure == "sp_statistics")
+			{
+				// A row for the table (its row count), then one for each column of each index
+				// (is_unique 'Y': the unique ones only); SQLite's indexes are neither clustered nor
+				// hashed (type 3) and ascending.
+				foreach (string table in tables)
+				{
+					object count = Scalar("SELECT count(*) FROM \"" + table.Replace("\"", "\"\"") + "\"", null);
+					rows.Add(new object[] { database, "dbo", table, DBNull.Value, DBNull.Value, DBNull.Value, 0L, DBNull.Value, DBNull.Value, DBNull.Value, count, DBNull.Value });
+					using (var cmd = Command("SELECT l.name, l.\"unique\", i.seqno, i.name FROM pragma_index_list(@t) l, pragma_index_info(l.name) i ORDER BY l.name, i.seqno", new Dictionary<string, object> { { "@t", table } }))
+					using (SqliteDataReader reader = cmd.ExecuteReader())
+						while (reader.Read())
+						{
+							bool unique = reader.GetInt64(1) != 0;
+							if (!like(reader.GetString(0), arg(3)) || (!unique && string.Equals(arg(4), "Y", StringComparison.OrdinalIgnoreCase)))
+								continue;
+							rows.Add(new object[] { database, "dbo", table, unique ? 0L : 1L, table, reader.GetString(0), 3L, reader.GetInt64(2) + 1, reader.GetString(3), "A", count, DBNull.Value });
+						}
+				}
+				string[] names = { "table_qualifier", "table_owner", "table_name", "non_unique", "index_qualifier", "index_name", "type", "seq_in_index", "column_name", "collation", "cardinality", "pages" };
+				string[] declared = { "varchar(30)", "varchar(30)", "varchar(30)", "smallint", "varchar(30)", "varchar(30)", "smallint", "smallint", "varchar(30)", "char(1)", "int", "int" };
+				columns = names.Select((n, i) => TdsColumn.For(n, declared[i], null)).ToList();
+			}
+			else if (procedure == "sp_table_privileges")
+			{
+				// Nothing is granted here: the owner holds every privilege on its tables.
+				foreach (string table in tables)
+					foreach (string privilege in new[] { "DELETE", "INSERT", "REFERENCES", "SELECT", "UPDATE" })
+						rows.Add(new object[] { database, "dbo", table, "dbo", "dbo", privilege, "YES" });
+				string[] names = { "table_qualifier", "table_owner", "table_name", "grantor", "grantee", "privilege", "is_grantable" };
+				columns = names.Select(n => TdsColumn.For(n, "varchar(30)", null)).ToList();
 			}
 			else if (procedure == "sp_stored_procedures")
 			{

@@ -52,6 +52,15 @@ namespace Sybase.Tests
 				DataRow parameter = Assert.Single(connection.GetSchema("ProcedureParameters", new[] { null, null, "p_count" }).Rows.Cast<DataRow>());
 				Assert.Equal("@min", parameter["PARAMETER_NAME"]);
 				Assert.Equal((int)SybaseDbType.Int, parameter["PROVIDER_DEFINED_TYPE"]);
+
+				ServerFixture.Execute(connection, "create table lines (order_id int references orders on delete cascade, item varchar(20))");
+				ServerFixture.Execute(connection, "create unique index lines_item on lines (item, order_id)");
+				DataRow key = Assert.Single(connection.GetSchema("ForeignKeys", new[] { null, null, null, "lines" }).Rows.Cast<DataRow>());
+				Assert.Equal(new object[] { "orders", "id", "order_id", "0" }, new[] { key["PK_TABLE_NAME"], key["PK_COLUMN_NAME"], key["FK_COLUMN_NAME"], key["DELETE_RULE"] });
+				DataTable indexes = connection.GetSchema("Indexes", new[] { null, null, "lines" });
+				Assert.Equal(new[] { "item", "order_id" }, indexes.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]).ToArray());
+				Assert.True((bool)indexes.Rows[1]["UNIQUE"]);
+				Assert.Equal(5, connection.GetSchema("TablePrivileges", new[] { null, null, "lines" }).Rows.Count);
 			}
 		}
 	}

@@ -72,6 +72,29 @@ namespace Sybase.Client
 	internal sealed class TablePrivilegesMetaData : MetaDataCommandBase
 	{
 		private const string ProcedureStatement = "sp_table_privileges {0}, {1}, NULL";
+
+		/// <summary>
+		/// The procedure's columns in order: qualifier, owner, table, grantor, grantee, privilege,
+		/// is_grantable.
+		/// </summary>
+		protected override void DefineColumns()
+		{
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableCatalog, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableSchema, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableName, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.Grantor, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.Grantee, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.PrivilegeType, typeof(String));
+			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.IsGrantable, typeof(String));
+		}
+
+		/// <summary>
+		/// Restrictions: catalog, owner, table.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder)
+		{
+			holder.Command = CreateCommand(String.Format(ProcedureStatement, QuoteOrDefault(2, "NULL"), QuoteOrDefault(1, "NULL")));
+		}
 	}
 
 	/// <summary>
@@ -288,6 +311,14 @@ namespace Sybase.Client
 		/// </summary>
 		private const string ProcedureStatement = "set ANSINULL off execute sp_statistics {0}, {1}, NULL, {2} set ANSINULL on";
 
+		/// <summary>
+		/// Restrictions: catalog, owner, table, index.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder)
+		{
+			holder.Command = CreateCommand(String.Format(ProcedureStatement, QuoteOrDefault(2, "NULL"), QuoteOrDefault(1, "NULL"), QuoteOrDefault(3, "NULL")));
+		}
+
 		protected override void DefineColumns()
 		{
 			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.TableCatalog, typeof(String));
@@ -403,6 +434,16 @@ namespace Sybase.Client
 	{
 		private const string ProcedureStatement = "sp_fkeys {0}, {1}, NULL, {2}, {3}, NULL";
 		private const string JdbcMetadataStatement = "sp_jdbc_fkeys {0}, {1}, NULL, {2}, {3}, NULL";
+
+		/// <summary>
+		/// Restrictions: the owner and table of the primary key, the owner and table of the
+		/// foreign key.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder)
+		{
+			holder.Command = CreateCommand(String.Format(ProcedureStatement, QuoteOrDefault(1, "NULL"), QuoteOrDefault(0, "NULL"), QuoteOrDefault(3, "NULL"), QuoteOrDefault(2, "NULL")));
+		}
+
 		protected override void DefineColumns()
 		{
 			this._MetaDataTable.Columns.Add(CommonMetaDataColumnNames.PkTableCatalog, typeof(String));
