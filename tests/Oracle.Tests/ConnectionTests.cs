@@ -72,6 +72,27 @@ namespace Oracle.Tests
 			}
 		}
 
+		[Fact]
+		public void TraceWritesTheCallsWhileEnabled()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "oracle-trace-" + Guid.NewGuid().ToString("N") + ".txt");
+			using (StandIn server = new StandIn())
+			{
+				OracleTrace.TraceFile = file;
+				OracleTrace.EnableTrace = 1;
+				try
+				{
+					using (OracleConnection connection = server.Open())
+						new OracleCommand("SELECT 1 FROM DUAL", connection).ExecuteScalar();
+				}
+				finally
+				{
+					OracleTrace.EnableTrace = 0;
+				}
+			}
+			Assert.Contains("Command::ExecuteScalar", File.ReadAllText(file));
+		}
+
 		static void Open(string connectionString)
 		{
 			using (OracleConnection connection = new OracleConnection(connectionString + ";Pooling=false"))
