@@ -195,7 +195,7 @@ namespace JalroNia.DB2
 		internal static string BuildReasonMessage(DB2ExceptionReason reason, params string[] args)
 		{
             string key = reason.ToString();
-			string rMessage = m_resourceManager.GetString(key);
+			string rMessage = StringResolver.ResolveString(key);
 			return String.Format(rMessage,args);
 		}
 
@@ -278,7 +278,7 @@ namespace JalroNia.DB2
 			
             // The prefix follows the server platform: "DSN" for MVS, "QAS" for AS400 and "SQL" for
             // every other platform.
-            switch (session.ProtType.RdbAcccl)
+            switch (session.drdaConnection.Platform)
             {
                 case DRDAPlatform.MVS:
                     b.Append("DSN");
@@ -346,7 +346,7 @@ namespace JalroNia.DB2
             if (value == null)
             {
                 key = fallbackKey;
-                value = m_resourceManager.GetString(key);
+                value = StringResolver.ResolveString(key);
             }
 
             // The message is used as a format string, so tokens fill {0}, {1}... in order; {0} is

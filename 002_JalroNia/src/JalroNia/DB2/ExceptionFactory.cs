@@ -56,73 +56,73 @@ namespace JalroNia.DB2
 
         internal static  ArgumentException CreateInvalidConnectionPropertyException(String key, String original)
         {
-            return Argument(DB2Strings.CONNECTION_PROP_INVALID, key, original);
+            return CreateArgumentFormat(DB2Strings.CONNECTION_PROP_INVALID, key, original);
         }
 
         internal static  ArgumentException CreatePropertyRequiredException(String name)
         {
-            return Argument(DB2Strings.CONNECTION_PROP_REQUIRED, name);
+            return CreateArgumentFormat(DB2Strings.CONNECTION_PROP_REQUIRED, name);
         }
 
         internal static  ArgumentException CreateUnsupportedCertificateStoreException()
         {
-            return Argument(DB2Strings.UNSUPPORTED_CERTIFICATE_STORE_LOCATION);
+            return CreateArgumentFormat(DB2Strings.UNSUPPORTED_CERTIFICATE_STORE_LOCATION);
         }
 
         internal static  ArgumentException CreateUnsupportedAuthenticationException()
         {
-            return Argument(DB2Strings.UNSUPPORTED_AUTHENTICATION_METHOD);
+            return CreateArgumentFormat(DB2Strings.UNSUPPORTED_AUTHENTICATION_METHOD);
         }
 
         internal static  ArgumentException CreateUnsupportedIsolationLevelException()
         {
-            return Argument(DB2Strings.UNSUPPORTED_ISOLATION_LEVEL);
+            return CreateArgumentFormat(DB2Strings.UNSUPPORTED_ISOLATION_LEVEL);
         }
 
         internal static  ArgumentException CreateUnsupportedEnlistException()
         {
-            return Argument(DB2Strings.UNSUPPORTED_ENLIST_BEHAVIOR);
+            return CreateArgumentFormat(DB2Strings.UNSUPPORTED_ENLIST_BEHAVIOR);
         }
 
         internal static  ArgumentException CreateNpwdPoolingNotSupportedException()
         {
-            return Argument(DB2Strings.NPWD_NOT_SUPPORTED_FOR_POOLING);
+            return CreateArgumentFormat(DB2Strings.NPWD_NOT_SUPPORTED_FOR_POOLING);
         }
 
         internal static ArgumentException CreateDbEncryptionConflictException()
         {
-            return Argument(DB2Strings.CONFLICT_DBENCRYPTION);
+            return CreateArgumentFormat(DB2Strings.CONFLICT_DBENCRYPTION);
         }
 
         internal static InvalidOperationException CreateXaNotSupportedException()
         {
-            return Operation(DB2Strings.XAMGR_NOT_SUPPORTED);
+            return CreateInvalidOperationFormat(DB2Strings.XAMGR_NOT_SUPPORTED);
         }
 
         internal static  InvalidOperationException CreateNoServersAvailableException()
         {
-            return Operation(DB2Strings.NO_SERVERS_AVAILABLE);
+            return CreateInvalidOperationFormat(DB2Strings.NO_SERVERS_AVAILABLE);
         }
 
         internal static InvalidOperationException CreateNoSocketException(string machineName, string portNbr)
         {
-            return Operation(DB2Strings.NO_SOCKET, machineName, portNbr);
+            return CreateInvalidOperationFormat(DB2Strings.NO_SOCKET, machineName, portNbr);
         }
 
         internal static InvalidOperationException CreateReauthFailedException()
         {
-            return Operation(DB2Strings.REAUTH_FAILED);
+            return CreateInvalidOperationFormat(DB2Strings.REAUTH_FAILED);
         }
 
         internal static InvalidOperationException CreateReauthFailedWithCause(Exception inner)
         {
-            return Operation(DB2Strings.REAUTH_FAILED,"", inner);
+            return CreateInvalidOperationWithInner(DB2Strings.REAUTH_FAILED, "", inner);
         }
 
         internal static InvalidOperationException CreateCancelErrorException(Exception inner)
         {
             // Reading inner.Message throws if inner is null, so a cause is required here.
-            return Operation(DB2Strings.ERROR_DURING_CANCEL, inner.Message, inner);
+            return CreateInvalidOperationWithInner(DB2Strings.ERROR_DURING_CANCEL, inner.Message, inner);
         }
 
         internal static DB2Exception CreateBindProcessActiveException()
@@ -174,7 +174,7 @@ namespace JalroNia.DB2
         {
             // The cast holds because UNHANDLED_CODEPOINT always maps to a DB2Exception.
             return (DB2Exception) CreateReasonException(
-                DB2ExceptionReason.UNHANDLED_CODEPOINT, CodecUtil.GetCodePointName(codePoint));
+                DB2ExceptionReason.UNHANDLED_CODEPOINT, CodecUtil.DescribeCodePoint(codePoint));
         }
 
         internal static DB2Exception CreateGenericException(string message)

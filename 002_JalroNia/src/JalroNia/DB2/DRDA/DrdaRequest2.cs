@@ -194,7 +194,9 @@ namespace JalroNia.DB2.DRDA
             Binder.WriteInt16BigEndian((short)0x210F);
             Binder.WriteInt16BigEndian((short)0x2407);
 
+            // The correlation token: the local address and port in hex, then the connection time.
             int token = Binder.BeginTypedSection((short)0x2135);
+            Binder.WriteString(Session.Socket.LocalIpAddressHex + "." + Session.Socket.LocalPortHex);
             Binder.WriteBytes(this.ConnectionTime);
             Binder.EndLongSection(token);
             WriteDatabaseName();

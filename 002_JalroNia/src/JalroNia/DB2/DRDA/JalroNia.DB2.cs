@@ -1679,7 +1679,7 @@ namespace JalroNia.DB2.DRDA
             // Code point 8720 raises an InterruptTokenInvalid exception after passing the length
             // to Buffer.a. All other code points go to the base handler.
             if (code == 8720) {
-                this.Buffer.a((int)length);
+                this.Buffer.Skip((int)length);
                 throw DB2Exception.CreateReasonException(DB2ExceptionReason.INTERRUPT_TOKEN_INVALID,
                     new string[] { DB2Strings.INTERRUPT_TOKEN_INVALID });
             }
