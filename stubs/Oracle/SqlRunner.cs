@@ -147,6 +147,38 @@ namespace Stubs.Oracle
 			return result;
 		}
 
+		static readonly Regex Block = new Regex(@"^\s*BEGIN\s+(.*?)\s*END\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+		static readonly Regex Assignment = new Regex(@"^\s*:v(\d+)\s*:=\s*(.+)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+		// A PL/SQL block the stand-in can run without PL/SQL: statements and assignments to bind
+		// variables (:vN := expression), one after the other. Returns the binds the block
+		// assigned, or null when the text is not such a block.
+		public bool[] RunBlock(string sql, List<object> binds)
+		{
+			Match block = Block.Match(sql);
+			if (!block.Success)
+				return null;
+			bool[] assigned = new bool[binds == null ? 0 : binds.Count];
+			foreach (string part in Regex.Split(block.Groups[1].Value, @";(?=(?:[^']*'[^']*')*[^']*$)"))
+			{
+				if (part.Trim().Length == 0)
+					continue;
+				Match assignment = Assignment.Match(part);
+				if (assignment.Success)
+				{
+					int index = int.Parse(assignment.Groups[1].Value, CultureInfo.InvariantCulture);
+					if (index >= assigned.Length)
+						throw new ServerError(1008, "not all variables bound");
+					StatementResult value = Execute("SELECT " + assignment.Groups[2].Value + " FROM DUAL", binds);
+					binds[index] = value.Rows.Count > 0 ? value.Rows[0][0] : null;
+					assigned[index] = true;
+				}
+				else
+					Execute(part, binds);
+			}
+			return assigned;
+		}
+
 		static readonly Regex AlterSession = new Regex(@"^\s*ALTER\s+SESSION\b", RegexOptions.IgnoreCase);
 		static readonly Regex Dml = new Regex(@"^\s*(INSERT|UPDATE|DELETE|REPLACE)\b", RegexOptions.IgnoreCase);
 		static readonly Regex Query = new Regex(@"^\s*(\(\s*)*(SELECT|WITH)\b", RegexOptions.IgnoreCase);

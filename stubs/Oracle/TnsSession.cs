@@ -3,7 +3,8 @@
 // packets, two bytes of flags each, 0x20 while more follow) gets one reply. TTC: protocol and
 // data type negotiation, then function calls (version, two-step logon, open/parse/execute/fetch/
 // describe/cancel/close of cursors, commit modes, commit, rollback, logoff), each answered with
-// its return parameters and a status message (TTIOER). The stand-in reports server version
+// its return parameters and a status message (TTIOER). Of PL/SQL it runs blocks of statements
+// and assignments to bind variables, which return those binds as output values. The stand-in reports server version
 // 8.1.7, whose message forms are the shortest the provider reads. A break (MARKER packet) that
 // comes while a statement runs interrupts it: the statement ends with ORA-01013.
 using System;
@@ -20,7 +21,7 @@ namespace Stubs.Oracle
 	sealed class TnsSession : IDisposable
 	{
 		const int CONNECT = 1, ACCEPT = 2, REFUSE = 4, DATA = 6, MARKER = 12;
-		const int PRO = 1, DTY = 2, FUN = 3, OER = 4, RXH = 6, RXD = 7, RPA = 8, DCB = 16;
+		const int PRO = 1, DTY = 2, FUN = 3, OER = 4, RXH = 6, RXD = 7, RPA = 8, IOV = 11, DCB = 16;
 		const int MaxPacket = 2048;
 		const int Charset = 871;	// UTF8
 		const string Version = "Oracle8i Enterprise Edition Release 8.1.7.0.0 - Production";
@@ -553,6 +554,8 @@ namespace Stubs.Oracle
 			cursor.DefineTypes = defineTypes;
 			cursor.Position = 0;
 
+			if (bindCount > 0 && rows.Count == 1 && Block(w, cursor, cursorId, rows[0], bindTypes, oall8))
+				return;
 			int affected = 0;
 			int failedRow = -1;
 			SqlRunner running = Runner;
@@ -583,6 +586,56 @@ namespace Stubs.Oracle
 			bool query = cursor.Result.Rows != null;
 			if (oall8 && query && (options & 1) != 0)
 				Columns(w, cursor.Result.Columns, true);
+			WriteCursor(w, cursorId, oall8);
+			if (query && (options & 64) != 0)
+				Rows(w, cursor, arraySize, oall8);
+			else
+				Status(w, 0, null, query ? 0 : affected, cursorId, cursor.Result.CompiledWithErrors);
+		}
+
+		// A block that assigns bind variables: the directions of the binds (0x10 for those it
+		// assigned), their values, the cursor and the status.
+		bool Block(TtcWriter w, ServerCursor cursor, int cursorId, List<object> binds, int[] bindTypes, bool oall8)
+		{
+			bool[] assigned;
+			try
+			{
+				assigned = Runner.RunBlock(cursor.Sql, binds);
+			}
+			catch (ServerError e)
+			{
+				Status(w, e.Number, e.Message, 0, cursorId);
+				return true;
+			}
+			if (assigned == null)
+				return false;
+			cursor.Result = new StatementResult();
+			w.Byte(IOV);
+			w.Byte(0);
+			w.Int(binds.Count);
+			w.Int(1);
+			w.Int(0);
+			w.Int(0);
+			w.Int(0);
+			w.Int(0);
+			foreach (bool isOut in assigned)
+				w.Byte(isOut ? 0x10 : 0x20);
+			w.Byte(RXD);
+			for (int i = 0; i < binds.Count; i++)
+			{
+				if (!assigned[i])
+					continue;
+				byte[] value = OracleValues.ToWire(bindTypes[i], binds[i]);
+				w.Clr(value);
+				w.Int(value == null ? -1 : 0);
+			}
+			WriteCursor(w, cursorId, oall8);
+			Status(w, 0, null, 1, cursorId);
+			return true;
+		}
+
+		static void WriteCursor(TtcWriter w, int cursorId, bool oall8)
+		{
 			w.Byte(RPA);
 			if (oall8)
 			{
@@ -599,10 +652,6 @@ namespace Stubs.Oracle
 				w.Int(0);
 				w.Int(0);
 			}
-			if (query && (options & 64) != 0)
-				Rows(w, cursor, arraySize, oall8);
-			else
-				Status(w, 0, null, query ? 0 : affected, cursorId, cursor.Result.CompiledWithErrors);
 		}
 
 		volatile bool executing;

@@ -60,6 +60,20 @@ namespace Oracle.Tests
 				command.CommandText = "DELETE FROM ITEMS WHERE ID = :id";
 				command.Parameters.Add("id", OracleDbType.Int32).Value = 2;
 				Assert.Equal(1, command.ExecuteNonQuery());
+
+				// Output parameters: a block that assigns its bind variables.
+				command.Parameters.Clear();
+				command.CommandText = "BEGIN :total := :a + :b; :label := 'sum of ' || :a; END;";
+				OracleParameter total = command.Parameters.Add("total", OracleDbType.Int32);
+				total.Direction = ParameterDirection.Output;
+				command.Parameters.Add("a", OracleDbType.Int32).Value = 40;
+				command.Parameters.Add("b", OracleDbType.Int32).Value = 2;
+				OracleParameter label = command.Parameters.Add("label", OracleDbType.VarChar, 20);
+				label.Direction = ParameterDirection.Output;
+				command.Parameters.Add("a2", OracleDbType.Int32).Value = 40;
+				command.ExecuteNonQuery();
+				Assert.Equal(42, total.Value);
+				Assert.Equal("sum of 40", label.Value);
 			}
 		}
 	}
