@@ -61,6 +61,19 @@ namespace Sybase.Tests
 				Assert.Equal(new[] { "item", "order_id" }, indexes.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]).ToArray());
 				Assert.True((bool)indexes.Rows[1]["UNIQUE"]);
 				Assert.Equal(5, connection.GetSchema("TablePrivileges", new[] { null, null, "lines" }).Rows.Count);
+
+				// The designer's (VS.*) collections: owner first, then the object.
+				Assert.Equal(new[] { "lines", "orders", "other" }, connection.GetSchema("VS.Tables", new[] { "dbo" }).Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
+				Assert.Equal("big_orders", Assert.Single(connection.GetSchema("VS.Views").Rows.Cast<DataRow>())["Name"]);
+				Assert.Equal(new object[] { "customer", 40 }, connection.GetSchema("VS.Columns", new[] { "dbo", "orders", "customer" }).Rows[0].ItemArray.Where((v, i) => i == 3 || i == 7));
+				Assert.Equal("orders", Assert.Single(connection.GetSchema("VS.ForeignKeys", new[] { "dbo", "lines" }).Rows.Cast<DataRow>())["ReferencedTableName"]);
+				Assert.Equal("id", Assert.Single(connection.GetSchema("VS.ForeignKeyColumns", new[] { "dbo", "lines" }).Rows.Cast<DataRow>())["ReferencedTableColumn"]);
+				Assert.Equal("lines_item", Assert.Single(connection.GetSchema("VS.Indexes", new[] { "dbo", "lines" }).Rows.Cast<DataRow>())["Name"]);
+				Assert.Equal(2, connection.GetSchema("VS.IndexColumns", new[] { "dbo", "lines", "lines_item" }).Rows.Count);
+				Assert.Equal("lines_item", Assert.Single(connection.GetSchema("VS.UniqueKeys", new[] { "dbo", "lines" }).Rows.Cast<DataRow>())["Name"]);
+				ServerFixture.Execute(connection, "create procedure p_total @id int, @total decimal(9,2) OUTPUT as select @total = total from orders where id = @id");
+				Assert.Equal(new[] { "p_count", "p_total" }, connection.GetSchema("VS.Procedures").Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
+				Assert.Equal(new[] { "Input", "Output" }, connection.GetSchema("VS.Parameters", new[] { null, "p_total" }).Rows.Cast<DataRow>().Select(r => (string)r["Direction"]).ToArray());
 			}
 		}
 	}

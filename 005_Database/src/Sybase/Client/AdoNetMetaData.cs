@@ -747,6 +747,46 @@ namespace Sybase.Client
 		}
 
 		/// <summary>
+		/// Restrictions: owner, table, column. A name with a wildcard character is matched by the
+		/// server as a pattern, so the rows are also compared with it exactly.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder)
+		{
+			bool ownerWild, tableWild;
+			string owner = QuoteStringWithWildcard((string)GetRestriction(0), out ownerWild);
+			string table = QuoteStringWithWildcard((string)GetRestriction(1), out tableWild);
+			this._strRestricted = ownerWild;
+			this._strUname = (string)GetRestriction(0);
+			this._boolRestricted = tableWild;
+			this._tableVname = (string)GetRestriction(1);
+			holder.Command = CreateCommand(String.Format(ProcedureStatement, table, owner, QuoteOrDefault(2, "NULL")));
+		}
+
+		/// <summary>
+		/// From the sp_columns row: the names, position, nullability, type, length, precision and
+		/// scale.
+		/// </summary>
+		protected override void FillRow(object[] values, object[] row, CommandHolder index)
+		{
+			DataColumnCollection columns = this._MetaDataTable.Columns;
+			row[columns.IndexOf(MetaDataNames.Catalog)] = values[MinQualifierIndex];
+			row[columns.IndexOf(MetaDataNames.Schema)] = values[MinSchemaIndex];
+			row[columns.IndexOf(MetaDataNames.Table)] = values[MinTableIndex];
+			row[columns.IndexOf(MetaDataNames.Name)] = values[MinColumnIndex];
+			row[columns.IndexOf(MetaDataNames.Ordinal)] = ValueConverter.ToNullableInt32(values[MaxColumnIndex]);
+			row[columns.IndexOf(MetaDataNames.Nullable)] = Convert.ToInt32(values[10]) != 0;
+			string typeName = (string)values[5];
+			SybaseDbType type = ParseDbType(typeName);
+			row[columns.IndexOf(MetaDataNames.NativeDataType)] = typeName;
+			row[columns.IndexOf(MetaDataNames.Length)] = ValueConverter.ToNullableInt32(values[ColsizeIndex]);
+			row[columns.IndexOf(MetaDataNames.Precision)] = ValueConverter.ToNullableInt32(values[6]);
+			row[columns.IndexOf(MetaDataNames.Scale)] = ValueConverter.ToNullableInt32(values[ScaleIndex]);
+			row[columns.IndexOf(MetaDataNames.ProviderDataType)] = (int)type;
+			row[columns.IndexOf(MetaDataNames.ProviderDbType)] = (int)BindValue.FromSybaseType(type).DbType;
+			row[columns.IndexOf(MetaDataNames.FrameworkDataType)] = ToClrType(type).FullName;
+		}
+
+		/// <summary>
 		/// The owner is in column 1 and the table in column 2, compared without regard to case.
 		/// </summary>
 		protected override bool FilterRow(object[] values, CommandHolder index)

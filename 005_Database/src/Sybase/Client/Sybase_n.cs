@@ -13,6 +13,13 @@ namespace Sybase.Client {
 		private const string FkeysQuery = "sp_fkeys null, null, null, {0}, {1}, null";
 		private const string JdbcFkeysQuery = "sp_jdbc_fkeys null, null, null, {0}, {1}, null";
 
+		/// <summary>
+		/// Restrictions: owner, table (the foreign key's), key name, column.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder) {
+			holder.Command = CreateCommand(String.Format(FkeysQuery, QuoteOrDefault(1, "null"), QuoteOrDefault(0, "null")));
+		}
+
 		protected override void DefineColumns() {
 			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
 			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
@@ -83,6 +90,13 @@ namespace Sybase.Client {
 	internal class ForeignKeysCollection : MetaDataCommandBase {
 		private const string FkeysQuery = "sp_fkeys null, null, null, {0}, {1}, null";
 		private const string JdbcFkeysQuery = "sp_jdbc_fkeys null, null, null, {0}, {1}, null";
+
+		/// <summary>
+		/// Restrictions: owner, table (the foreign key's), key name, column.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder) {
+			holder.Command = CreateCommand(String.Format(FkeysQuery, QuoteOrDefault(1, "null"), QuoteOrDefault(0, "null")));
+		}
 		private bool useKeyNames = true;
 
 		protected override void DefineColumns() {
@@ -234,6 +248,13 @@ namespace Sybase.Client {
 		/// </summary>
 		private const string StatisticsQuery = "set ANSINULL off execute sp_statistics {0}, {1}, NULL, {2} set ANSINULL on";
 
+		/// <summary>
+		/// Restrictions: owner, table, index (, column).
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder) {
+			holder.Command = CreateCommand(String.Format(StatisticsQuery, QuoteOrDefault(1, "NULL"), QuoteOrDefault(0, "NULL"), QuoteOrDefault(2, "NULL")));
+		}
+
 		protected override void DefineColumns() {
 			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
 			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
@@ -295,6 +316,13 @@ namespace Sybase.Client {
 	/* defines data binding schema for server/client side properties */
 	internal class IndexesCollection : MetaDataCommandBase {
 		private const string StatisticsQuery = "set ANSINULL off execute sp_statistics {0}, {1}, NULL, {2} set ANSINULL on";
+
+		/// <summary>
+		/// Restrictions: owner, table, index (, column).
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder) {
+			holder.Command = CreateCommand(String.Format(StatisticsQuery, QuoteOrDefault(1, "NULL"), QuoteOrDefault(0, "NULL"), QuoteOrDefault(2, "NULL")));
+		}
 		/// <summary>
 		/// Holds the last accepted index name for the deduplication in FilterRow. Because it starts
 		/// empty, the first non-null index name always passes.
@@ -430,7 +458,47 @@ namespace Sybase.Client {
 			}		
 			return true;
 		}
-		
+
+		/// <summary>
+		/// Restrictions: owner, procedure, parameter. A named procedure's text is read first, so
+		/// that its parameters' directions can be taken from it.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder) {
+			if (this.GetRestriction(1) != null) {
+				this.ReadObjectDefinition((string)this.GetRestriction(1));
+			}
+			holder.Command = CreateCommand(String.Format(SprocColumnsQuery, QuoteOrDefault(1, "NULL"), QuoteOrDefault(0, "NULL"), QuoteOrDefault(2, "NULL")));
+		}
+
+		/// <summary>
+		/// The direction comes from the procedure's text where it was read, otherwise from the
+		/// row's column type (2 in/out, 4 out).
+		/// </summary>
+		protected override void FillRow(object[] values, object[] transformedValues, CommandHolder context) {
+			DataColumnCollection columns = this._MetaDataTable.Columns;
+			string procedure = (string)values[ProcedureNameIndex];
+			int group = procedure.IndexOf(';');
+			transformedValues[columns.IndexOf(MetaDataNames.Catalog)] = values[CatalogIndex];
+			transformedValues[columns.IndexOf(MetaDataNames.Schema)] = values[SchemaIndex];
+			transformedValues[columns.IndexOf(MetaDataNames.Procedure)] = group < 0 ? procedure : procedure.Substring(0, group);
+			transformedValues[columns.IndexOf(MetaDataNames.Name)] = values[ColumnNameIndex];
+			transformedValues[columns.IndexOf(MetaDataNames.Ordinal)] = ValueConverter.ToNullableInt32(values[OrdinalIndex]);
+			ParameterDirectionKind direction = this.GetParameterDirection((string)values[ColumnNameIndex]);
+			if (direction == ParameterDirectionKind.Unknown) {
+				int kind = ValueConverter.ToInt322(values[ColumnTypeIndex]);
+				direction = kind == 2 ? ParameterDirectionKind.InputOutput : kind == 4 ? ParameterDirectionKind.Output : ParameterDirectionKind.Input;
+			}
+			transformedValues[columns.IndexOf(MetaDataNames.Direction)] = direction.ToString();
+			string typeName = (string)values[TypeNameIndex];
+			SybaseDbType type = ParseDbType(typeName);
+			transformedValues[columns.IndexOf(MetaDataNames.NativeDataType)] = typeName;
+			transformedValues[columns.IndexOf(MetaDataNames.Length)] = ValueConverter.ToNullableInt32(values[LengthIndex]);
+			transformedValues[columns.IndexOf(MetaDataNames.Precision)] = ValueConverter.ToNullableInt32(values[PrecisionIndex]);
+			transformedValues[columns.IndexOf(MetaDataNames.Scale)] = ValueConverter.ToNullableInt32(values[ScaleIndex]);
+			transformedValues[columns.IndexOf(MetaDataNames.ProviderDataType)] = (int)type;
+			transformedValues[columns.IndexOf(MetaDataNames.ProviderDbType)] = (int)BindValue.FromSybaseType(type).DbType;
+			transformedValues[columns.IndexOf(MetaDataNames.FrameworkDataType)] = ToClrType(type).FullName;
+		}
 	}
 			
 	/* defines data binding schema for server/client side properties */
@@ -441,6 +509,17 @@ namespace Sybase.Client {
 		private string schemaName = null;
 		private string procedureName = null;
 		private string lastName = "";
+
+		/// <summary>
+		/// Restrictions: owner, name; the rows are then compared with them exactly.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder) {
+			this.schemaName = (string)this.GetRestriction(0);
+			this.procedureName = (string)this.GetRestriction(1);
+			this.filterBySchema = this.schemaName != null;
+			this.filterByName = this.procedureName != null;
+			holder.Command = CreateCommand(String.Format(StoredProceduresQuery, QuoteOrDefault(1, "NULL"), QuoteOrDefault(0, "NULL")));
+		}
 	
 		protected override void DefineColumns() {
 			// create the columns in the client datatable
@@ -505,6 +584,17 @@ namespace Sybase.Client {
 		private bool filterBySchema = false;
 		private string tableName = null;
 		private string schemaName = null;
+
+		/// <summary>
+		/// Restrictions: owner, name, type; views are left out by FilterRow.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder) {
+			this.schemaName = (string)this.GetRestriction(0);
+			this.tableName = (string)this.GetRestriction(1);
+			this.filterBySchema = this.schemaName != null;
+			this.filterByName = this.tableName != null;
+			holder.Command = CreateCommand(String.Format(TablesQuery, QuoteOrDefault(1, "NULL"), QuoteOrDefault(0, "NULL"), "NULL"));
+		}
 	
 		protected override void DefineColumns() {
 			// create the columns in the client datatable
@@ -556,6 +646,13 @@ namespace Sybase.Client {
 		/// never reach the filter.
 		/// </summary>
 		private const string UniqueStatisticsQuery = "set ANSINULL off execute sp_statistics {0}, {1}, NULL, {2}, 'Y' set ANSINULL on";
+
+		/// <summary>
+		/// Restrictions: owner, table, index.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder) {
+			holder.Command = CreateCommand(String.Format(UniqueStatisticsQuery, QuoteOrDefault(1, "NULL"), QuoteOrDefault(0, "NULL"), QuoteOrDefault(2, "NULL")));
+		}
 		private string lastIndexName = "";
 		private string primaryKeyName;
 
@@ -618,6 +715,17 @@ namespace Sybase.Client {
 		private bool filterBySchema = false;
 		private string schemaName = null;
 		private string viewName = null;
+
+		/// <summary>
+		/// Restrictions: owner, name, type.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder) {
+			this.schemaName = (string)this.GetRestriction(0);
+			this.viewName = (string)this.GetRestriction(1);
+			this.filterBySchema = this.schemaName != null;
+			this.filterByName = this.viewName != null;
+			holder.Command = CreateCommand(String.Format(ViewsQuery, QuoteOrDefault(1, "NULL"), QuoteOrDefault(0, "NULL")));
+		}
 	
 		protected override void DefineColumns() {
 			// create the columns in the client datatable
