@@ -1,0 +1,349 @@
+// Part of the DB2 (DRDA) stand-in (see DrdaStandIn.cs): one client connection. Reads a chain of
+// request DSSes, answers each command in order and sends the replies as one chain.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using Mono.Data.Sqlite;
+
+namespace Stubs.DB2
+{
+	sealed class DrdaServerSession : IDisposable
+	{
+		// A DDM command of the chain, with its parameters and the objects sent after it.
+		sealed class Command
+		{
+			internal int CodePoint;
+			internal int Correlation;
+			internal Dictionary<int, byte[]> Parameters = new Dictionary<int, byte[]>();
+			internal List<KeyValuePair<int, byte[]>> Objects = new List<KeyValuePair<int, byte[]>>();
+		}
+
+		readonly DrdaStandIn server;
+		readonly TcpClient client;
+		readonly NetworkStream stream;
+		readonly string dataFolder;
+		readonly DdmWriter reply = new DdmWriter();
+		SqliteConnection db;
+		SqliteTransaction transaction;
+		string user;
+		bool authenticated;
+
+		internal DrdaServerSession(DrdaStandIn server, TcpClient client, string dataFolder)
+		{
+			this.server = server;
+			this.client = client;
+			this.stream = client.GetStream();
+			this.dataFolder = dataFolder;
+		}
+
+		internal void Run()
+		{
+			try
+			{
+				List<Command> chain;
+				while ((chain = ReadChain()) != null)
+				{
+					foreach (Command command in chain)
+					{
+						if (!Answer(command))
+							break;
+					}
+					reply.Flush(stream);
+				}
+			}
+			catch (IOException)
+			{
+			}
+			catch (ObjectDisposedException)
+			{
+			}
+			finally
+			{
+				Dispose();
+				server.Remove(this);
+			}
+		}
+
+		// Answers one command; false stops the rest of the chain (a failed security check).
+		bool Answer(Command command)
+		{
+			switch (command.CodePoint)
+			{
+			case 0x1041:
+				ExchangeAttributes(command);
+				return true;
+			case 0x106D:
+				AccessSecurity(command);
+				return true;
+			case 0x106E:
+				return SecurityCheck(command);
+			case 0x2001:
+				AccessDatabase(command);
+				return true;
+			case 0x200E:
+			case 0x200F:
+				EndUnitOfWork(command, command.CodePoint == 0x200E);
+				return true;
+			default:
+				// CMDNSPRM: the command isn't supported.
+				reply.BeginDss(2, command.Correlation);
+				reply.Begin(0x1250);
+				reply.ShortParameter(0x1149, 8);
+				reply.ShortParameter(0x000C, command.CodePoint);
+				reply.End();
+				reply.EndDss();
+				return false;
+			}
+		}
+
+		// EXCSATRD: the server's names and, for each manager asked for, the level it serves.
+		void ExchangeAttributes(Command command)
+		{
+			reply.BeginDss(2, command.Correlation);
+			reply.Begin(0x1443);
+			reply.StringParameter(0x115E, "DRDASTANDIN");
+			byte[] levels;
+			if (command.Parameters.TryGetValue(0x1404, out levels))
+			{
+				reply.Begin(0x1404);
+				for (int i = 0; i + 4 <= levels.Length; i += 4)
+				{
+					reply.Short(levels[i] << 8 | levels[i + 1]);
+					reply.Short(Math.Min(levels[i + 2] << 8 | levels[i + 3], 7));
+				}
+				reply.End();
+			}
+			reply.StringParameter(0x1147, "QDB2/LINUX");
+			reply.StringParameter(0x116D, "STANDIN");
+			reply.StringParameter(0x115A, "SQL09070");
+			reply.End();
+			reply.EndDss();
+		}
+
+		// ACCSECRD: the mechanism asked for when it is user id and password (3) or user id only
+		// (4); otherwise the two it serves.
+		void AccessSecurity(Command command)
+		{
+			int mechanism = Short(command.Parameters, 0x11A2);
+			reply.BeginDss(2, command.Correlation);
+			reply.Begin(0x14AC);
+			if (mechanism == 3 || mechanism == 4)
+			{
+				reply.ShortParameter(0x11A2, mechanism);
+			}
+			else
+			{
+				reply.Short(8);
+				reply.Short(0x11A2);
+				reply.Short(3);
+				reply.Short(4);
+			}
+			reply.End();
+			reply.EndDss();
+		}
+
+		// SECCHKRM: the user and password checked against the stand-in's users.
+		bool SecurityCheck(Command command)
+		{
+			user = Text(command.Parameters, 0x11A0);
+			string password = Text(command.Parameters, 0x11A1);
+			int code = server.CheckUser(user, password);
+			authenticated = code == 0;
+			reply.BeginDss(2, command.Correlation);
+			reply.Begin(0x1219);
+			reply.ShortParameter(0x1149, authenticated ? 0 : 8);
+			reply.ByteParameter(0x11A4, code);
+			reply.End();
+			reply.EndDss();
+			return authenticated;
+		}
+
+		// ACCRDBRM: opens the database (a SQLite file named after RDBNAM) and names the server's
+		// product, type definition and code pages.
+		void AccessDatabase(Command command)
+		{
+			string name = Text(command.Parameters, 0x2110).Trim();
+			if (!authenticated)
+			{
+				// RDBAFLRM: access to the database failed.
+				reply.BeginDss(2, command.Correlation);
+				reply.Begin(0x221A);
+				reply.ShortParameter(0x1149, 8);
+				reply.End();
+				reply.EndDss();
+				return;
+			}
+			Directory.CreateDirectory(dataFolder);
+			db = new SqliteConnection("Data Source=" + Path.Combine(dataFolder, name + ".db") + ";Version=3;Default Timeout=30");
+			db.Open();
+			transaction = db.BeginTransaction();
+
+			reply.BeginDss(2, command.Correlation);
+			reply.Begin(0x2201);
+			reply.ShortParameter(0x1149, 0);
+			reply.StringParameter(0x112E, "SQL09070");
+			reply.StringParameter(0x002F, "QTDSQLX86");
+			reply.Begin(0x0035);
+			reply.ShortParameter(0x119C, 1208);
+			reply.ShortParameter(0x119D, 1200);
+			reply.ShortParameter(0x119E, 1208);
+			reply.End();
+			reply.End();
+			reply.EndDss();
+		}
+
+		// ENDUOWRM with the disposition (1 committed, 2 rolled back) and a null SQLCA.
+		void EndUnitOfWork(Command command, bool commit)
+		{
+			if (transaction != null)
+			{
+				if (commit)
+					transaction.Commit();
+				else
+					transaction.Rollback();
+				transaction = db.BeginTransaction();
+			}
+			reply.BeginDss(2, command.Correlation);
+			reply.Begin(0x220C);
+			reply.ShortParameter(0x1149, 4);
+			reply.ByteParameter(0x2115, commit ? 1 : 2);
+			reply.End();
+			reply.EndDss();
+			reply.BeginDss(3, command.Correlation);
+			reply.Begin(0x2408);
+			reply.Byte(0xFF);
+			reply.End();
+			reply.EndDss();
+		}
+
+		static int Short(Dictionary<int, byte[]> parameters, int codePoint)
+		{
+			byte[] value;
+			if (!parameters.TryGetValue(codePoint, out value) || value.Length < 2)
+				return 0;
+			return value[0] << 8 | value[1];
+		}
+
+		static string Text(Dictionary<int, byte[]> parameters, int codePoint)
+		{
+			byte[] value;
+			if (!parameters.TryGetValue(codePoint, out value))
+				return null;
+			return DdmWriter.Ebcdic.GetString(value);
+		}
+
+		// Reads request DSSes up to the one without the chain bit; null when the client has gone.
+		List<Command> ReadChain()
+		{
+			var chain = new List<Command>();
+			while (true)
+			{
+				byte[] header = ReadExactly(6);
+				if (header == null)
+					return null;
+				int length = header[0] << 8 | header[1];
+				bool continued = (length & 0x8000) != 0;
+				length &= 0x7FFF;
+				var body = new MemoryStream();
+				byte[] piece = ReadExactly(length - 6);
+				while (piece != null)
+				{
+					body.Write(piece, 0, piece.Length);
+					if (!continued)
+						break;
+					byte[] next = ReadExactly(2);
+					if (next == null)
+						return null;
+					int part = next[0] << 8 | next[1];
+					continued = (part & 0x8000) != 0;
+					piece = ReadExactly((part & 0x7FFF) - 2);
+				}
+				if (piece == null)
+					return null;
+				int format = header[3];
+				int correlation = header[4] << 8 | header[5];
+				byte[] data = body.ToArray();
+				int position = 0;
+				while (position + 4 <= data.Length)
+				{
+					int codePoint;
+					byte[] value = ReadObject(data, ref position, out codePoint);
+					if ((format & 0x0F) == 3 && chain.Count > 0)
+					{
+						chain[chain.Count - 1].Objects.Add(new KeyValuePair<int, byte[]>(codePoint, value));
+						continue;
+					}
+					var command = new Command { CodePoint = codePoint, Correlation = correlation };
+					int inner = 0;
+					while (inner + 4 <= value.Length)
+					{
+						int parameter;
+						byte[] parameterValue = ReadObject(value, ref inner, out parameter);
+						if (!command.Parameters.ContainsKey(parameter))
+							command.Parameters.Add(parameter, parameterValue);
+					}
+					chain.Add(command);
+				}
+				if ((format & 0x40) == 0)
+					return chain;
+			}
+		}
+
+		// One DDM object: its length (extended when the high bit is set), code point and data.
+		static byte[] ReadObject(byte[] data, ref int position, out int codePoint)
+		{
+			int length = data[position] << 8 | data[position + 1];
+			codePoint = data[position + 2] << 8 | data[position + 3];
+			int start = position + 4;
+			int size;
+			if ((length & 0x8000) != 0)
+			{
+				int lengthBytes = (length & 0x7FFF) - 4;
+				size = 0;
+				for (int i = 0; i < lengthBytes; i++)
+					size = size << 8 | data[start + i];
+				start += lengthBytes;
+			}
+			else
+			{
+				size = length - 4;
+			}
+			byte[] value = new byte[size];
+			Array.Copy(data, start, value, 0, size);
+			position = start + size;
+			return value;
+		}
+
+		byte[] ReadExactly(int count)
+		{
+			byte[] buffer = new byte[count];
+			int read = 0;
+			while (read < count)
+			{
+				int n = stream.Read(buffer, read, count - read);
+				if (n <= 0)
+					return null;
+				read += n;
+			}
+			return buffer;
+		}
+
+		public void Dispose()
+		{
+			try
+			{
+				if (transaction != null)
+					transaction.Dispose();
+				if (db != null)
+					db.Dispose();
+			}
+			catch (Exception)
+			{
+			}
+			transaction = null;
+			db = null;
+			client.Close();
+		}
+	}
+}

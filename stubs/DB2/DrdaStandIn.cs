@@ -1,0 +1,121 @@
+// Stand-in for a DB2 server (DRDA over TCP), for JalroNia.DB2's tests: Apache Derby's network
+// server, the DRDA server Debian offers, accepts only its own client's product id (ACCRDB PRDID
+// "DNC...") and refuses the statement delimiters DB2 clients send, so the provider's own login
+// can't reach it. This one answers the provider's requests: the login (EXCSAT, ACCSEC, SECCHK,
+// ACCRDB) and the end of a unit of work (RDBCMM, RDBRLLBCK). Database NAME is the SQLite file
+// <dataFolder>/<NAME>.db, opened on ACCRDB.
+//   mono DrdaStandIn.exe <dataFolder> [port]
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace Stubs.DB2
+{
+	public sealed class DrdaStandIn : IDisposable
+	{
+		readonly string dataFolder;
+		readonly Dictionary<string, string> users = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		readonly List<DrdaServerSession> sessions = new List<DrdaServerSession>();
+		TcpListener listener;
+
+		public DrdaStandIn(string dataFolder)
+		{
+			this.dataFolder = dataFolder;
+		}
+
+		public int Port { get; private set; }
+
+		// With no user added any user id and password are accepted; with some, only those.
+		public void AddUser(string user, string password)
+		{
+			lock (users)
+				users[user] = password;
+		}
+
+		// The security check code of DRDA's SECCHKCD: 0 accepted, 0x0F password invalid, 0x13 user
+		// id invalid.
+		internal int CheckUser(string user, string password)
+		{
+			lock (users)
+			{
+				if (users.Count == 0)
+					return 0;
+				string expected;
+				if (user == null || !users.TryGetValue(user, out expected))
+					return 0x13;
+				return expected == password ? 0 : 0x0F;
+			}
+		}
+
+		public int Start()
+		{
+			return Start(0);
+		}
+
+		int Start(int port)
+		{
+			listener = new TcpListener(IPAddress.Loopback, port);
+			listener.Start();
+			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			var thread = new Thread(Accept);
+			thread.IsBackground = true;
+			thread.Start();
+			return Port;
+		}
+
+		void Accept()
+		{
+			try
+			{
+				while (true)
+				{
+					TcpClient client = listener.AcceptTcpClient();
+					var session = new DrdaServerSession(this, client, dataFolder);
+					lock (sessions)
+						sessions.Add(session);
+					var thread = new Thread(session.Run);
+					thread.IsBackground = true;
+					thread.Start();
+				}
+			}
+			catch (SocketException)
+			{
+			}
+			catch (ObjectDisposedException)
+			{
+			}
+		}
+
+		internal void Remove(DrdaServerSession session)
+		{
+			lock (sessions)
+				sessions.Remove(session);
+		}
+
+		public void Dispose()
+		{
+			if (listener != null)
+				listener.Stop();
+			List<DrdaServerSession> open;
+			lock (sessions)
+				open = new List<DrdaServerSession>(sessions);
+			foreach (DrdaServerSession session in open)
+				session.Dispose();
+		}
+
+		static void Main(string[] args)
+		{
+			if (args.Length < 1)
+			{
+				Console.Error.WriteLine("usage: mono DrdaStandIn.exe <dataFolder> [port]");
+				Environment.Exit(2);
+			}
+			var server = new DrdaStandIn(args[0]);
+			int port = server.Start(args.Length > 1 ? int.Parse(args[1]) : 50000);
+			Console.WriteLine("DB2 (DRDA) stand-in on 127.0.0.1:" + port + ", data in " + args[0]);
+			Thread.Sleep(Timeout.Infinite);
+		}
+	}
+}
