@@ -637,7 +637,7 @@ namespace JalroNia.DB2
                 string castStart, castEnd;
                 // On AS400 a LOB is wrapped as "VARCHAR ( x) ", and on other platforms as "CAST (
                 // x AS LONG VARCHAR ) ".
-                if (Session.ServerAttributes.Platform == JalroNia.DB2.DRDA.DRDAPlatform.AS400)
+                if (Session.drdaConnection.Platform == JalroNia.DB2.DRDA.DRDAPlatform.AS400)
                 {
                     castStart = "VARCHAR ( ";
                     castEnd = ") ";
@@ -1343,7 +1343,7 @@ namespace JalroNia.DB2
                 {
                     // Arrays are sent one row at a time only when the server cannot bind arrays
                     // itself.
-                    if (ArrayBindCount > 0 && !Session.ServerAttributes.SupportsArrayBinding)
+                    if (ArrayBindCount > 0 && !Session.drdaConnection.SupportsArrayBinding)
                     {
                         return ExecuteNonQueryArray(); // handle array bind ExecuteNonQuery here
                     }

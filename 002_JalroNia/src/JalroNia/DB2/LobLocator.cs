@@ -33,7 +33,7 @@ namespace JalroNia.DB2
             {
                 // Set before executing, so a failing request still counts as described.
                 described = true;
-                DrdaDataReader reader = Connection.ProtType.CreateReader();
+                DrdaDataReader reader = Connection.drdaConnection.CreateReader();
                 // The reply is read as big-endian.
                 reader.IsBigEndian = true;
 

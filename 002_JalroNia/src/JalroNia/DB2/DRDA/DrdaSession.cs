@@ -109,6 +109,12 @@ namespace JalroNia.DB2.DRDA
 			get { return tcpClient; }
 		}
 
+		/// <summary> Another reader of the session's socket, decoding in the server's encoding. </summary>
+		internal DrdaDataReader CreateReader()
+		{
+			return new DrdaDataReader(this, tcpClient, ServerEncoding, socketBufferSize);
+		}
+
 		/// <summary> True when the server's numbers come in big-endian byte order. </summary>
 		internal bool IsBigEndian
 		{
