@@ -19,6 +19,7 @@ internal sealed partial class ConnectionSession
         this.target = new WeakReference(null);
         this.dead = true;
         this.rwl1 = new ReaderWriterLock();
+        this.parameterCache = new Dictionary<Db2Parameter[], int>();
     }
 
     protected override void OpenCore()

@@ -457,8 +457,8 @@ namespace JalroNia.DB2
         {
             // The first count stored for a key is kept; later calls for the same key change
             // nothing, and a threshold of 0 or less is never stored.
-            if (cacheThreshold > 0 && generatedKey != null && !Session.StatementCounts.ContainsKey(generatedKey))
-                Session.StatementCounts.Add(generatedKey, cacheThreshold);
+            if (cacheThreshold > 0 && generatedKey != null && !Session.parameterCache.ContainsKey(generatedKey))
+                Session.parameterCache.Add(generatedKey, cacheThreshold);
         }
 
         /// <summary>Returns the cached count for the command key.</summary>
@@ -466,8 +466,8 @@ namespace JalroNia.DB2
         internal int GetCachedRowCount(Db2Parameter[] generatedKey)
         {
             if (generatedKey != null &&
-                Session.StatementCounts.ContainsKey(generatedKey))
-                return Session.StatementCounts[generatedKey];
+                Session.parameterCache.ContainsKey(generatedKey))
+                return Session.parameterCache[generatedKey];
             return 0;
         }
 

@@ -141,7 +141,7 @@ namespace JalroNia.DB2
 			session = connection.Session;
 			// The session tracks its open readers, so the reader is registered before any result
 			// set state is read.
-			session.RegisterReader(this);
+			session.TrackReader(this);
 			this.ResultSet = resultSet;
 			if (this.ResultSet != null)
 			{
