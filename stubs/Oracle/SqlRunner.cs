@@ -1,7 +1,8 @@
 // Stand-in for an Oracle server: runs the SQL of one session on its SQLite database. The few
 // Oracle forms the provider sends are mapped (DUAL is a real one-row table, USER and SYSDATE
-// become values, ALTER SESSION is accepted and ignored); binds :v0, :v1, ... go to SQLite as
-// named parameters. Autocommit follows the session's commit mode; SQLite errors come back as
+// become values, SYS. is dropped, ALTER SESSION is accepted and ignored); binds, numbered :v0,
+// :v1, ... in the order they first appear, go to SQLite as named parameters; stored code and
+// PL/SQL blocks go to PlSql. Autocommit follows the session's commit mode; SQLite errors come back as
 // the server's error numbers.
 using System;
 using System.Collections.Generic;
@@ -49,12 +50,31 @@ namespace Stubs.Oracle
 		readonly string user;
 		SqliteTransaction transaction;
 		bool autoCommit = true;
+		PlSql code;
+
+		public string User
+		{
+			get { return user; }
+		}
+
+		// The code's tables take part in the session's transaction like any other.
+		public void BeginIfManual()
+		{
+			if (!autoCommit && transaction == null)
+				transaction = db.BeginTransaction();
+		}
+
+		public bool[] RunBlock(string sql, List<object> binds)
+		{
+			return code.RunBlock(PlSql.NumberBinds(sql), binds);
+		}
 
 		public SqlRunner(string file, string user)
 		{
 			this.user = user.ToUpperInvariant();
 			db = new SqliteConnection("Data Source=" + file + ";Version=3;Default Timeout=30");
 			db.Open();
+			code = new PlSql(this);
 			CreateCatalog();
 			Run("CREATE TABLE IF NOT EXISTS DUAL (DUMMY VARCHAR2(1))", null);
 			using (var count = new SqliteCommand("SELECT COUNT(*) FROM DUAL", db))
@@ -78,7 +98,7 @@ namespace Stubs.Oracle
 		void CreateCatalog()
 		{
 			string owner = "'" + user + "'";
-			string tables = "sqlite_master m WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%' AND upper(m.name) <> 'DUAL'";
+			string tables = "sqlite_master m WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%' AND upper(m.name) <> 'DUAL' AND upper(m.name) NOT LIKE 'STANDIN%'";
 			Run("CREATE TEMP VIEW ALL_OBJECTS AS SELECT " + owner + " AS OWNER, upper(m.name) AS OBJECT_NAME, upper(m.type) AS OBJECT_TYPE, " +
 				"NULL AS CREATED, NULL AS LAST_DDL_TIME, 'VALID' AS STATUS FROM " + tables, null);
 			Run("CREATE TEMP VIEW ALL_TAB_COLUMNS AS SELECT " + owner + " AS OWNER, upper(m.name) AS TABLE_NAME, upper(p.name) AS COLUMN_NAME, " +
@@ -89,7 +109,7 @@ namespace Stubs.Oracle
 				"CASE TYPE_PART(p.type, 0) WHEN 'NUMBER' THEN TYPE_PART(p.type, 1) END AS DATA_PRECISION, " +
 				"CASE TYPE_PART(p.type, 0) WHEN 'NUMBER' THEN coalesce(TYPE_PART(p.type, 2), CASE WHEN TYPE_PART(p.type, 1) IS NOT NULL THEN 0 END) END AS DATA_SCALE, " +
 				"CASE WHEN TYPE_PART(p.type, 0) LIKE '%CHAR%' THEN 'CHAR_CS' END AS CHARACTER_SET_NAME " +
-				"FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%' AND upper(m.name) <> 'DUAL'", null);
+				"FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%' AND upper(m.name) <> 'DUAL' AND upper(m.name) NOT LIKE 'STANDIN%'", null);
 			Run("CREATE TEMP VIEW ALL_CONSTRAINTS AS SELECT DISTINCT " + owner + " AS OWNER, 'PK_' || upper(m.name) AS CONSTRAINT_NAME, 'P' AS CONSTRAINT_TYPE, " +
 				"upper(m.name) AS TABLE_NAME FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND p.pk > 0", null);
 			Run("CREATE TEMP VIEW ALL_CONS_COLUMNS AS SELECT " + owner + " AS OWNER, 'PK_' || upper(m.name) AS CONSTRAINT_NAME, upper(m.name) AS TABLE_NAME, " +
@@ -100,7 +120,11 @@ namespace Stubs.Oracle
 				"upper(c.name) AS COLUMN_NAME, c.seqno + 1 AS COLUMN_POSITION FROM sqlite_master m JOIN pragma_index_list(m.name) i JOIN pragma_index_info(i.name) c " +
 				"WHERE m.type = 'table' AND i.[unique]", null);
 			Run("CREATE TEMP VIEW ALL_SYNONYMS AS SELECT NULL AS OWNER, NULL AS SYNONYM_NAME, NULL AS TABLE_OWNER, NULL AS TABLE_NAME, NULL AS DB_LINK WHERE 0", null);
-			Run("CREATE TEMP VIEW ALL_USERS AS SELECT " + owner + " AS USERNAME, 1 AS USER_ID, NULL AS CREATED", null);
+			Run("CREATE TABLE IF NOT EXISTS STANDIN_CODE (NAME VARCHAR2(128) PRIMARY KEY, KIND VARCHAR2(30), VALID NUMBER(1), TEXT CLOB)", null);
+			Run("CREATE TABLE IF NOT EXISTS STANDIN_ARGUMENTS (OBJECT_NAME VARCHAR2(128), POSITION NUMBER(10), ARGUMENT_NAME VARCHAR2(128), DATA_TYPE VARCHAR2(30), IN_OUT VARCHAR2(9))", null);
+			Run("CREATE TEMP VIEW ALL_ARGUMENTS AS SELECT " + owner + " AS OWNER, c.rowid AS OBJECT_ID, a.OBJECT_NAME, NULL AS PACKAGE_NAME, NULL AS OVERLOAD, 0 AS DATA_LEVEL, " +
+				"a.POSITION, a.POSITION AS SEQUENCE, a.ARGUMENT_NAME, a.DATA_TYPE, a.IN_OUT FROM STANDIN_ARGUMENTS a JOIN STANDIN_CODE c ON c.NAME = a.OBJECT_NAME", null);
+						Run("CREATE TEMP VIEW ALL_USERS AS SELECT " + owner + " AS USERNAME, 1 AS USER_ID, NULL AS CREATED", null);
 		}
 
 		// Commit mode: on, each statement commits; off, statements join one transaction until
@@ -130,55 +154,6 @@ namespace Stubs.Oracle
 			}
 		}
 
-		static readonly Regex StoredCode = new Regex(@"^\s*CREATE\s+(?:OR\s+REPLACE\s+)?(PROCEDURE|FUNCTION|PACKAGE\s+BODY|PACKAGE)\s+(""[^""]+""|[A-Za-z0-9_$#.]+)", RegexOptions.IgnoreCase);
-
-		// SQLite runs no PL/SQL: the code is kept (table STANDIN_CODE) and, as a server does with
-		// code that does not compile, reported created with compilation errors.
-		StatementResult Store(Match stored, string sql)
-		{
-			string kind = Regex.Replace(stored.Groups[1].Value.ToUpperInvariant(), @"\s+", " ");
-			string name = stored.Groups[2].Value.Trim('"').ToUpperInvariant();
-			if (!autoCommit && transaction == null)
-				transaction = db.BeginTransaction();
-			Run("CREATE TABLE IF NOT EXISTS STANDIN_CODE (NAME VARCHAR2(128), KIND VARCHAR2(30), TEXT CLOB, PRIMARY KEY (NAME, KIND))", null);
-			Run("INSERT OR REPLACE INTO STANDIN_CODE VALUES (:v0, :v1, :v2)", new List<object> { name, kind, sql });
-			var result = new StatementResult();
-			result.CompiledWithErrors = kind == "PROCEDURE" ? 24 : kind == "FUNCTION" ? 91 : kind == "PACKAGE" ? 94 : 97;
-			return result;
-		}
-
-		static readonly Regex Block = new Regex(@"^\s*BEGIN\s+(.*?)\s*END\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-		static readonly Regex Assignment = new Regex(@"^\s*:v(\d+)\s*:=\s*(.+)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-
-		// A PL/SQL block the stand-in can run without PL/SQL: statements and assignments to bind
-		// variables (:vN := expression), one after the other. Returns the binds the block
-		// assigned, or null when the text is not such a block.
-		public bool[] RunBlock(string sql, List<object> binds)
-		{
-			Match block = Block.Match(sql);
-			if (!block.Success)
-				return null;
-			bool[] assigned = new bool[binds == null ? 0 : binds.Count];
-			foreach (string part in Regex.Split(block.Groups[1].Value, @";(?=(?:[^']*'[^']*')*[^']*$)"))
-			{
-				if (part.Trim().Length == 0)
-					continue;
-				Match assignment = Assignment.Match(part);
-				if (assignment.Success)
-				{
-					int index = int.Parse(assignment.Groups[1].Value, CultureInfo.InvariantCulture);
-					if (index >= assigned.Length)
-						throw new ServerError(1008, "not all variables bound");
-					StatementResult value = Execute("SELECT " + assignment.Groups[2].Value + " FROM DUAL", binds);
-					binds[index] = value.Rows.Count > 0 ? value.Rows[0][0] : null;
-					assigned[index] = true;
-				}
-				else
-					Execute(part, binds);
-			}
-			return assigned;
-		}
-
 		static readonly Regex AlterSession = new Regex(@"^\s*ALTER\s+SESSION\b", RegexOptions.IgnoreCase);
 		static readonly Regex Dml = new Regex(@"^\s*(INSERT|UPDATE|DELETE|REPLACE)\b", RegexOptions.IgnoreCase);
 		static readonly Regex Query = new Regex(@"^\s*(\(\s*)*(SELECT|WITH)\b", RegexOptions.IgnoreCase);
@@ -186,9 +161,15 @@ namespace Stubs.Oracle
 		// Runs a statement; a query returns its rows, anything else the rows it changed.
 		public StatementResult Execute(string sql, List<object> binds)
 		{
-			Match stored = StoredCode.Match(sql);
-			if (stored.Success)
-				return Store(stored, sql);
+			return ExecuteNumbered(PlSql.NumberBinds(sql), binds);
+		}
+
+		// A statement whose binds are already numbered :v0, :v1, ... as the values are.
+		public StatementResult ExecuteNumbered(string sql, List<object> binds)
+		{
+			StatementResult created = code.Create(sql);
+			if (created != null)
+				return created;
 			sql = sql.Trim().TrimEnd(';');
 			if (AlterSession.IsMatch(sql))
 				return new StatementResult();
@@ -242,10 +223,15 @@ namespace Stubs.Oracle
 		string Translate(string sql)
 		{
 			var sb = new System.Text.StringBuilder();
-			foreach (Match m in Regex.Matches(sql, @"'(?:[^']|'')*'|""[^""]*""|[A-Za-z_][A-Za-z0-9_$#]*|[^'""A-Za-z_]+"))
+			bool skipDot = false;
+			foreach (Match m in Regex.Matches(sql, @"'(?:[^']|'')*'|""[^""]*""|[A-Za-z_][A-Za-z0-9_$#]*|\.|[^'""A-Za-z_.]+"))
 			{
 				string token = m.Value;
-				if (string.Equals(token, "USER", StringComparison.OrdinalIgnoreCase))
+				if (string.Equals(token, "SYS", StringComparison.OrdinalIgnoreCase) && m.Index + 3 < sql.Length && sql[m.Index + 3] == '.')
+					skipDot = true;
+				else if (skipDot && token == ".")
+					skipDot = false;
+				else if (string.Equals(token, "USER", StringComparison.OrdinalIgnoreCase))
 					sb.Append("'").Append(user).Append("'");
 				else if (string.Equals(token, "SYSDATE", StringComparison.OrdinalIgnoreCase))
 					sb.Append("strftime('%Y-%m-%d %H:%M:%S','now','localtime')");

@@ -22,7 +22,7 @@ namespace Oracle.Tests
 				// The server reports a procedure it keeps but cannot compile as a warning.
 				List<OracleInfoMessageEventArgs> messages = new List<OracleInfoMessageEventArgs>();
 				connection.InfoMessage += delegate(object sender, OracleInfoMessageEventArgs args) { messages.Add(args); };
-				command.CommandText = "CREATE PROCEDURE P AS BEGIN NULL; END;";
+				command.CommandText = "CREATE PROCEDURE P AS BEGIN FOR R IN (SELECT 1 FROM DUAL) LOOP NULL; END LOOP; END;";
 				command.ExecuteNonQuery();
 				Assert.Equal(24344, Assert.Single(messages).Errors[0].Number);
 

@@ -1,0 +1,280 @@
+// Stand-in for an Oracle server: the little of PL/SQL the stand-in runs. CREATE PROCEDURE and
+// CREATE FUNCTION keep the code (STANDIN_CODE) and its arguments (STANDIN_ARGUMENTS, which
+// ALL_ARGUMENTS shows); code whose body is made of SQL statements, NULL, assignments and (for a
+// function) RETURN is valid, any other is kept as created with compilation errors. A block
+// (BEGIN ... END;) runs statements, assignments to bind variables, calls of the valid code and
+// DBMS_UTILITY.NAME_RESOLVE; the binds it assigns are its output values.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace Stubs.Oracle
+{
+	sealed class PlSql
+	{
+		const int MaxDepth = 16;
+
+		static readonly Regex Header = new Regex(@"^\s*CREATE\s+(?:OR\s+REPLACE\s+)?(PROCEDURE|FUNCTION|PACKAGE\s+BODY|PACKAGE)\s+(""[^""]+""|[A-Za-z0-9_$#.]+)\s*(?:\((.*?)\))?\s*(?:RETURN\s+([A-Za-z0-9_]+)\s*)?(?:AS|IS)\s+(.*)$",
+			RegexOptions.IgnoreCase | RegexOptions.Singleline);
+		static readonly Regex Body = new Regex(@"^\s*BEGIN\s+(.*?)\s*END\s*[A-Za-z0-9_$#]*\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+		static readonly Regex Argument = new Regex(@"^\s*([A-Za-z0-9_$#]+)\s+(IN\s+OUT|IN|OUT)?\s*([A-Za-z0-9_]+)", RegexOptions.IgnoreCase);
+		static readonly Regex Assignment = new Regex(@"^\s*:v(\d+)\s*:=\s*(.+)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+		static readonly Regex Call = new Regex(@"^\s*([A-Za-z0-9_$#.]+)\s*(?:\((.*)\))?\s*$", RegexOptions.Singleline);
+		static readonly Regex Sql = new Regex(@"^\s*(INSERT|UPDATE|DELETE|SELECT|WITH|CREATE|DROP|ALTER|MERGE|COMMIT|ROLLBACK)\b", RegexOptions.IgnoreCase);
+		static readonly Regex Bind = new Regex(@"'(?:[^']|'')*'|:(?!=)([A-Za-z_][A-Za-z0-9_$#]*)");
+
+		readonly SqlRunner runner;
+
+		public PlSql(SqlRunner runner)
+		{
+			this.runner = runner;
+		}
+
+		// The bind names of a text renumbered :v0, :v1, ... in the order they first appear (the
+		// order of the values the client sends).
+		public static string NumberBinds(string sql)
+		{
+			var slots = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+			return Bind.Replace(sql, delegate(Match m)
+			{
+				if (!m.Groups[1].Success)
+					return m.Value;
+				int slot;
+				if (!slots.TryGetValue(m.Groups[1].Value, out slot))
+				{
+					slot = slots.Count;
+					slots[m.Groups[1].Value] = slot;
+				}
+				return ":v" + slot.ToString(CultureInfo.InvariantCulture);
+			});
+		}
+
+		// Keeps CREATE PROCEDURE / FUNCTION / PACKAGE code; null for any other statement.
+		public StatementResult Create(string sql)
+		{
+			Match header = Header.Match(sql);
+			if (!header.Success)
+				return null;
+			string kind = Regex.Replace(header.Groups[1].Value.ToUpperInvariant(), @"\s+", " ");
+			string name = header.Groups[2].Value.Trim('"').ToUpperInvariant();
+			bool valid = (kind == "PROCEDURE" || kind == "FUNCTION") && Runnable(header.Groups[5].Value);
+			runner.ExecuteNumbered("DELETE FROM STANDIN_CODE WHERE NAME = :v0", new List<object> { name });
+			runner.ExecuteNumbered("DELETE FROM STANDIN_ARGUMENTS WHERE OBJECT_NAME = :v0", new List<object> { name });
+			runner.ExecuteNumbered("INSERT INTO STANDIN_CODE VALUES (:v0, :v1, :v2, :v3)", new List<object> { name, kind, valid ? 1 : 0, sql });
+			if (header.Groups[4].Success)
+				runner.ExecuteNumbered("INSERT INTO STANDIN_ARGUMENTS VALUES (:v0, 0, NULL, :v1, 'OUT')", new List<object> { name, header.Groups[4].Value.ToUpperInvariant() });
+			int position = 0;
+			foreach (string text in SplitTopLevel(header.Groups[3].Value, ','))
+			{
+				Match argument = Argument.Match(text);
+				if (!argument.Success)
+					continue;
+				string direction = argument.Groups[2].Success ? Regex.Replace(argument.Groups[2].Value.ToUpperInvariant(), @"\s+", "/") : "IN";
+				runner.ExecuteNumbered("INSERT INTO STANDIN_ARGUMENTS VALUES (:v0, :v1, :v2, :v3, :v4)",
+					new List<object> { name, ++position, argument.Groups[1].Value.ToUpperInvariant(), argument.Groups[3].Value.ToUpperInvariant(), direction });
+			}
+			var result = new StatementResult();
+			if (!valid)
+				result.CompiledWithErrors = kind == "PROCEDURE" ? 24 : kind == "FUNCTION" ? 91 : kind == "PACKAGE" ? 94 : 97;
+			return result;
+		}
+
+		// A body the stand-in can run: BEGIN, then statements it knows, then END.
+		static bool Runnable(string body)
+		{
+			Match block = Body.Match(body);
+			if (!block.Success)
+				return false;
+			foreach (string statement in SplitTopLevel(block.Groups[1].Value, ';'))
+			{
+				string s = statement.Trim();
+				if (s.Length == 0 || s.Equals("NULL", StringComparison.OrdinalIgnoreCase) || Sql.IsMatch(s)
+					|| Regex.IsMatch(s, @"^RETURN\b", RegexOptions.IgnoreCase) || Regex.IsMatch(s, @"^[A-Za-z0-9_$#]+\s*:=", RegexOptions.IgnoreCase))
+					continue;
+				return false;
+			}
+			return true;
+		}
+
+		// Runs a block; the binds it assigned, or null when the text is not a block.
+		public bool[] RunBlock(string sql, List<object> binds)
+		{
+			Match block = Body.Match(sql);
+			if (!block.Success)
+				return null;
+			bool[] assigned = new bool[binds == null ? 0 : binds.Count];
+			object ignored;
+			Run(block.Groups[1].Value, binds, assigned, 0, out ignored);
+			return assigned;
+		}
+
+		// Runs statements; true when a RETURN ended them (its value in returned).
+		bool Run(string statements, List<object> binds, bool[] assigned, int depth, out object returned)
+		{
+			returned = null;
+			if (depth > MaxDepth)
+				throw new ServerError(6550, "PL/SQL: too many nested calls");
+			foreach (string part in SplitTopLevel(statements, ';'))
+			{
+				string statement = part.Trim();
+				if (statement.Length == 0 || statement.Equals("NULL", StringComparison.OrdinalIgnoreCase))
+					continue;
+				Match returning = Regex.Match(statement, @"^RETURN\s+(.+)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+				if (returning.Success)
+				{
+					returned = Evaluate(returning.Groups[1].Value, binds, depth);
+					return true;
+				}
+				Match assignment = Assignment.Match(statement);
+				if (assignment.Success)
+				{
+					int index = int.Parse(assignment.Groups[1].Value, CultureInfo.InvariantCulture);
+					if (index >= assigned.Length)
+						throw new ServerError(1008, "not all variables bound");
+					binds[index] = Evaluate(assignment.Groups[2].Value, binds, depth);
+					assigned[index] = true;
+					continue;
+				}
+				if (Sql.IsMatch(statement))
+				{
+					runner.ExecuteNumbered(statement, binds);
+					continue;
+				}
+				Match call = Call.Match(statement);
+				if (!call.Success)
+					throw new ServerError(6550, "PL/SQL: statement ignored: " + statement);
+				string[] arguments = call.Groups[2].Success ? SplitTopLevel(call.Groups[2].Value, ',').ToArray() : new string[0];
+				if (call.Groups[1].Value.Equals("DBMS_UTILITY.NAME_RESOLVE", StringComparison.OrdinalIgnoreCase))
+					NameResolve(arguments, binds, assigned);
+				else
+					Invoke(call.Groups[1].Value, arguments, binds, assigned, depth, "PROCEDURE");
+			}
+			return false;
+		}
+
+		// An expression: a call of a stored function, else SQL's value of it.
+		object Evaluate(string expression, List<object> binds, int depth)
+		{
+			Match call = Call.Match(expression);
+			if (call.Success && call.Groups[2].Success && Lookup(call.Groups[1].Value) != null)
+			{
+				bool[] ignored = new bool[binds.Count];
+				return Invoke(call.Groups[1].Value, SplitTopLevel(call.Groups[2].Value, ',').ToArray(), binds, ignored, depth, "FUNCTION");
+			}
+			StatementResult value = runner.ExecuteNumbered("SELECT " + expression + " FROM DUAL", binds);
+			return value.Rows.Count > 0 ? value.Rows[0][0] : null;
+		}
+
+		string[] Lookup(string name)
+		{
+			name = name.Trim('"').ToUpperInvariant();
+			int dot = name.LastIndexOf('.');
+			if (dot >= 0 && name.Substring(0, dot) == runner.User)
+				name = name.Substring(dot + 1);
+			StatementResult found = runner.ExecuteNumbered("SELECT KIND, VALID, TEXT, rowid FROM STANDIN_CODE WHERE NAME = :v0", new List<object> { name });
+			if (found.Rows.Count == 0)
+				return null;
+			object[] row = found.Rows[0];
+			return new string[] { name, Convert.ToString(row[0], CultureInfo.InvariantCulture), Convert.ToString(row[1], CultureInfo.InvariantCulture),
+				Convert.ToString(row[2], CultureInfo.InvariantCulture), Convert.ToString(row[3], CultureInfo.InvariantCulture) };
+		}
+
+		// Runs stored code: its parameter names in the body stand for the call's arguments.
+		object Invoke(string name, string[] arguments, List<object> binds, bool[] assigned, int depth, string kind)
+		{
+			string[] code = Lookup(name);
+			if (code == null)
+				throw new ServerError(6550, "PLS-00201: identifier '" + name.ToUpperInvariant() + "' must be declared");
+			if (code[2] != "1")
+				throw new ServerError(6575, "Package or function " + code[0] + " is in an invalid state");
+			Match header = Header.Match(code[3]);
+			List<string> parameters = new List<string>();
+			foreach (string text in SplitTopLevel(header.Groups[3].Value, ','))
+			{
+				Match argument = Argument.Match(text);
+				if (argument.Success)
+					parameters.Add(argument.Groups[1].Value);
+			}
+			string[] actual = new string[parameters.Count];
+			for (int i = 0; i < arguments.Length; i++)
+			{
+				Match named = Regex.Match(arguments[i], @"^\s*([A-Za-z0-9_$#]+)\s*=>\s*(.+)$", RegexOptions.Singleline);
+				int index = named.Success ? parameters.FindIndex(p => p.Equals(named.Groups[1].Value, StringComparison.OrdinalIgnoreCase)) : i;
+				if (index < 0 || index >= actual.Length)
+					throw new ServerError(6550, "PLS-00306: wrong number or types of arguments in call to '" + code[0] + "'");
+				actual[index] = (named.Success ? named.Groups[2].Value : arguments[i]).Trim();
+			}
+			string body = Body.Match(header.Groups[5].Value).Groups[1].Value;
+			for (int i = 0; i < parameters.Count; i++)
+				body = ReplaceName(body, parameters[i], actual[i] ?? "NULL");
+			object returned;
+			Run(body, binds, assigned, depth + 1, out returned);
+			return returned;
+		}
+
+		// DBMS_UTILITY.NAME_RESOLVE(name, context, schema, part1, part2, dblink, part1_type, object_number).
+		void NameResolve(string[] arguments, List<object> binds, bool[] assigned)
+		{
+			if (arguments.Length != 8)
+				throw new ServerError(6550, "PLS-00306: wrong number or types of arguments in call to 'NAME_RESOLVE'");
+			int nameSlot = Slot(arguments[0]);
+			string name = nameSlot >= 0 ? Convert.ToString(binds[nameSlot], CultureInfo.InvariantCulture) : arguments[0].Trim('\'', ' ');
+			string[] code = Lookup(name);
+			if (code == null)
+				throw new ServerError(6564, "object " + name.ToUpperInvariant() + " does not exist");
+			object[] values = { runner.User, null, code[0], null, code[1] == "FUNCTION" ? 8 : 7, long.Parse(code[4], CultureInfo.InvariantCulture) };
+			for (int i = 0; i < values.Length; i++)
+			{
+				int slot = Slot(arguments[i + 2]);
+				if (slot >= 0)
+				{
+					binds[slot] = values[i];
+					assigned[slot] = true;
+				}
+			}
+		}
+
+		static int Slot(string argument)
+		{
+			Match m = Regex.Match(argument.Trim(), @"^:v(\d+)$");
+			return m.Success ? int.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture) : -1;
+		}
+
+		// A name replaced as a whole word outside quotes.
+		static string ReplaceName(string text, string name, string replacement)
+		{
+			return Regex.Replace(text, @"'(?:[^']|'')*'|(?<![A-Za-z0-9_$#:.])" + Regex.Escape(name) + @"(?![A-Za-z0-9_$#])",
+				m => m.Value.StartsWith("'") ? m.Value : replacement, RegexOptions.IgnoreCase);
+		}
+
+		// Splits at a separator outside quotes and parentheses.
+		static List<string> SplitTopLevel(string text, char separator)
+		{
+			var parts = new List<string>();
+			var current = new StringBuilder();
+			int depth = 0;
+			bool quoted = false;
+			foreach (char c in text ?? "")
+			{
+				if (c == '\'')
+					quoted = !quoted;
+				else if (!quoted && c == '(')
+					depth++;
+				else if (!quoted && c == ')')
+					depth--;
+				if (c == separator && !quoted && depth == 0)
+				{
+					parts.Add(current.ToString());
+					current.Length = 0;
+				}
+				else
+					current.Append(c);
+			}
+			if (current.ToString().Trim().Length > 0)
+				parts.Add(current.ToString());
+			return parts;
+		}
+	}
+}
