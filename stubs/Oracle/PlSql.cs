@@ -148,6 +148,9 @@ namespace Stubs.Oracle
 				string[] arguments = call.Groups[2].Success ? SplitTopLevel(call.Groups[2].Value, ',').ToArray() : new string[0];
 				if (call.Groups[1].Value.Equals("DBMS_UTILITY.NAME_RESOLVE", StringComparison.OrdinalIgnoreCase))
 					NameResolve(arguments, binds, assigned);
+				else if (call.Groups[1].Value.Equals("SYS.DBMS_DESCRIBE.DESCRIBE_PROCEDURE", StringComparison.OrdinalIgnoreCase)
+					|| call.Groups[1].Value.Equals("DBMS_DESCRIBE.DESCRIBE_PROCEDURE", StringComparison.OrdinalIgnoreCase))
+					DescribeProcedure(arguments, binds, assigned);
 				else
 					Invoke(call.Groups[1].Value, arguments, binds, assigned, depth, "PROCEDURE");
 			}
@@ -233,6 +236,65 @@ namespace Stubs.Oracle
 					binds[slot] = values[i];
 					assigned[slot] = true;
 				}
+			}
+		}
+
+		// DBMS_DESCRIBE.DESCRIBE_PROCEDURE(name, reserved1, reserved2, overload, position, level,
+		// argument_name, datatype, default_value, in_out, length, precision, scale, radix, spare):
+		// the arrays of the code's arguments, by position (0: a function's result).
+		void DescribeProcedure(string[] arguments, List<object> binds, bool[] assigned)
+		{
+			if (arguments.Length != 15)
+				throw new ServerError(6550, "PLS-00306: wrong number or types of arguments in call to 'DESCRIBE_PROCEDURE'");
+			int nameSlot = Slot(arguments[0]);
+			string name = nameSlot >= 0 ? Convert.ToString(binds[nameSlot], CultureInfo.InvariantCulture) : arguments[0].Trim('\'', ' ');
+			string[] code = Lookup(name);
+			if (code == null)
+				throw new ServerError(20001, "ORU-10035: cannot describe a package (" + name.ToUpperInvariant() + ") only a procedure within a package");
+			List<object[]> rows = runner.ExecuteNumbered("SELECT POSITION, ARGUMENT_NAME, DATA_TYPE, IN_OUT FROM STANDIN_ARGUMENTS WHERE OBJECT_NAME = :v0 ORDER BY POSITION",
+				new List<object> { code[0] }).Rows;
+			int n = rows.Count;
+			var columns = new object[12][];
+			for (int c = 0; c < columns.Length; c++)
+				columns[c] = new object[n];
+			for (int i = 0; i < n; i++)
+			{
+				string type = Convert.ToString(rows[i][2], CultureInfo.InvariantCulture);
+				string direction = Convert.ToString(rows[i][3], CultureInfo.InvariantCulture);
+				columns[0][i] = 0L;									// overload
+				columns[1][i] = rows[i][0];							// position
+				columns[2][i] = 0L;									// level
+				columns[3][i] = rows[i][1] == DBNull.Value ? null : rows[i][1];
+				columns[4][i] = (long)TypeCode(type);
+				columns[5][i] = 0L;									// default value
+				columns[6][i] = direction == "IN" ? 0L : direction == "OUT" ? 1L : 2L;
+				columns[7][i] = 0L;									// length
+				columns[8][i] = 0L;									// precision
+				columns[9][i] = 0L;									// scale
+				columns[10][i] = type == "NUMBER" ? 10L : 0L;		// radix
+				columns[11][i] = 0L;								// spare
+			}
+			for (int c = 0; c < columns.Length; c++)
+			{
+				int slot = Slot(arguments[c + 3]);
+				if (slot >= 0)
+				{
+					binds[slot] = columns[c];
+					assigned[slot] = true;
+				}
+			}
+		}
+
+		// The server's type code of a type name.
+		static int TypeCode(string type)
+		{
+			switch (type)
+			{
+				case "NUMBER": case "INTEGER": case "FLOAT": return SqlRunner.NUMBER;
+				case "DATE": return SqlRunner.DATE;
+				case "RAW": return SqlRunner.RAW;
+				case "CHAR": case "NCHAR": return SqlRunner.CHAR;
+				default: return SqlRunner.VARCHAR2;
 			}
 		}
 

@@ -625,9 +625,16 @@ namespace Stubs.Oracle
 			{
 				if (!assigned[i])
 					continue;
-				byte[] value = OracleValues.ToWire(bindTypes[i], binds[i]);
-				w.Clr(value);
-				w.Int(value == null ? -1 : 0);
+				// An array (a PL/SQL table) goes as its count and its elements.
+				object[] elements = binds[i] as object[];
+				if (elements != null)
+					w.Int(elements.Length);
+				foreach (object element in elements ?? new object[] { binds[i] })
+				{
+					byte[] value = OracleValues.ToWire(bindTypes[i], element);
+					w.Clr(value);
+					w.Int(value == null ? -1 : 0);
+				}
 			}
 			WriteCursor(w, cursorId, oall8);
 			Status(w, 0, null, 1, cursorId);

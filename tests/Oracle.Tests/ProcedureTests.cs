@@ -30,6 +30,15 @@ namespace Oracle.Tests
 				// The arguments take the types the server describes: NUMBER comes back as decimal.
 				Assert.Equal(1m, count.Value);
 
+				// DeriveParameters fills the parameters from the server's description of the procedure.
+				OracleCommand derived = new OracleCommand("ADD_LOG", connection);
+				derived.CommandType = CommandType.StoredProcedure;
+				OracleCommandBuilder.DeriveParameters(derived);
+				Assert.Equal(2, derived.Parameters.Count);
+				Assert.Equal("N", derived.Parameters[1].ParameterName);
+				Assert.Equal(ParameterDirection.Output, derived.Parameters[1].Direction);
+				Assert.Equal(OracleDbType.Number, derived.Parameters[1].OracleDbType);
+
 				OracleCommand function = new OracleCommand("TWICE", connection);
 				function.CommandType = CommandType.StoredProcedure;
 				OracleParameter result = function.Parameters.Add("RESULT", OracleDbType.Int32);
