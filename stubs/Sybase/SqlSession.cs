@@ -1,5 +1,6 @@
 // Stand-in for a Sybase server: runs the SQL of one connection on its SQLite database. Splits a
-// batch into statements (at ';' or a "go" line outside quotes), keeps variables and the client's
+// batch into statements (at ';', a "go" line or a line starting an insert, update or delete,
+// outside quotes), keeps variables and the client's
 // parameters, transactions and stored procedures (the table __procedures), answers print,
 // raiserror and waitfor, and hands every other statement to SQLite with its variables bound.
 using System;
@@ -707,7 +708,10 @@ namespace Stubs.Sybase
 				}
 				if (c == '\'' || c == '"')
 					quote = c;
-				if (c == ';' && !Regex.IsMatch(current.ToString(), @"^\s*create\s+proc", RegexOptions.IgnoreCase))
+				// A statement also ends at a line that starts an insert, update or delete, as a
+				// batch of statements arrives one to a line.
+				bool nextStatement = c == '\n' && Regex.IsMatch(text.Substring(i + 1), @"^\s*(insert|update|delete)\b", RegexOptions.IgnoreCase);
+				if ((c == ';' || nextStatement) && !Regex.IsMatch(current.ToString(), @"^\s*create\s+proc", RegexOptions.IgnoreCase))
 				{
 					if (current.ToString().Trim().Length > 0)
 						yield return current.ToString().Trim();

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using Sybase.Client;
 using Xunit;
 
@@ -36,6 +37,16 @@ namespace Sybase.Tests
 				Assert.Equal("anna", after.Rows[0]["name"]);
 				Assert.Equal(3, Convert.ToInt32(after.Rows[1]["id"]));
 				Assert.Equal("dee", after.Rows[2]["name"]);
+
+				// Batched: all the changes go to the server in one request.
+				adapter.UpdateBatchSize = 0;
+				table.Rows[0]["name"] = "ann";
+				table.Rows[1].Delete();
+				table.Rows.Add(5, "eve");
+				Assert.Equal(3, adapter.Update(table));
+				after.Clear();
+				new SybaseDataAdapter("select id, name from people order by id", connection).Fill(after);
+				Assert.Equal(new object[] { "ann", "dee", "eve" }, after.Rows.Cast<DataRow>().Select(r => r["name"]).ToArray());
 			}
 		}
 	}

@@ -137,7 +137,7 @@ namespace Sybase.Client
 		/// The language command for the command type; in ANSI parameter mode the '?' markers
 		/// outside quotes are named after their position, as the parameters are bound.
 		/// </summary>
-		private string BuildCommandText()
+		internal string BuildCommandText()
 		{
 			switch (m_commandType)
 			{

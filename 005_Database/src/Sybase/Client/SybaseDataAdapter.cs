@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.Common;
+using Database.Common;
 
 namespace Sybase.Client
 {
@@ -12,6 +13,8 @@ namespace Sybase.Client
 	{
 		private static readonly object EventRowUpdated = new object();
 		private static readonly object EventRowUpdating = new object();
+		private int m_updateBatchSize = 1;
+		private BatchCommand m_batch;
 
 		public SybaseDataAdapter()
 		{
@@ -55,6 +58,60 @@ namespace Sybase.Client
 		{
 			get { return base.DeleteCommand as SybaseCommand; }
 			set { base.DeleteCommand = value; }
+		}
+
+		/// <summary>
+		/// Rows sent in one request when Update runs; 0 sends them all at once. Above 1 the
+		/// commands go together through BatchCommand.
+		/// </summary>
+		public override int UpdateBatchSize
+		{
+			get { return m_updateBatchSize; }
+			set
+			{
+				if (value < 0)
+					throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("UpdateBatchSize");
+				m_updateBatchSize = value;
+			}
+		}
+
+		protected override void InitializeBatching()
+		{
+			m_batch = new BatchCommand(SelectCommand);
+		}
+
+		protected override int AddToBatch(IDbCommand command)
+		{
+			return m_batch.AddCommand((SybaseCommand)command);
+		}
+
+		protected override int ExecuteBatch()
+		{
+			return m_batch.ExecuteAll();
+		}
+
+		protected override void ClearBatch()
+		{
+			m_batch.Reset();
+		}
+
+		protected override void TerminateBatching()
+		{
+			if (m_batch != null)
+			{
+				m_batch.Dispose();
+				m_batch = null;
+			}
+		}
+
+		protected override bool GetBatchedRecordsAffected(int commandIdentifier, out int recordsAffected, out Exception error)
+		{
+			return m_batch.TryGetResult(commandIdentifier, out recordsAffected, out error);
+		}
+
+		protected override IDataParameter GetBatchedParameter(int commandIdentifier, int parameterIndex)
+		{
+			return m_batch.GetParameter(commandIdentifier, parameterIndex);
 		}
 
 		protected override RowUpdatedEventArgs CreateRowUpdatedEvent(DataRow dataRow, IDbCommand command, StatementType statementType, DataTableMapping tableMapping)

@@ -225,7 +225,8 @@ namespace Sybase.Client
 				if (parameter.IsReturn)
 					continue;
 				position++;
-				string name = parameter.ParameterName;
+				// A parameter of a merged batch goes by its marker there (@p and its batch index).
+				string name = parameter.BatchIndex >= 0 ? "@p" + parameter.BatchIndex.ToString(CultureInfo.InvariantCulture) : parameter.ParameterName;
 				if (!name.StartsWith("@"))
 					name = "@" + (name.Length == 0 ? "p" + position.ToString(CultureInfo.InvariantCulture) : name);
 				object value = parameter.IsInput ? parameter.Value : null;
