@@ -1,11 +1,12 @@
 using System;
 using System.Collections;
 using Database.Common;
+using MiviTra.Parser;
 namespace Sql.Parser {
 internal sealed partial class SqlParser {
 	internal const System.String Revision = "$Revision:   1.13.5.0  $";
 	internal ParseListener Listener;
-	internal Tokenizer Scanner;
+	internal BaseSQLScanner Scanner;
 	private ParseNode current;
 	internal System.Collections.ArrayList Captures;
 	internal bool SuppressJoinKeywords;
@@ -29,10 +30,10 @@ internal sealed partial class SqlParser {
 	internal ParseNode Parse(System.String text, char delimiter)
 	{
 		ParseNode root = null;
-		Scanner = new Tokenizer();
+		Scanner = new BaseSQLScanner();
 		// Quote character is fixed to a single quote; only the statement delimiter varies per
-		// call.
-		Scanner.a(text, '\'', delimiter, dialect);
+		// call. Transact-SQL style reads as SQL Server's dialect, everything else as DB2's.
+		Scanner.setup(text, '\'', delimiter, dialect == DialectOptions.TSql ? SQLDialect.SQLServer : SQLDialect.DB2);
 		Begin();
 		if (ParseRoot()) {
 			root = current;
@@ -58,7 +59,7 @@ internal sealed partial class SqlParser {
 		ParseNode root = new ParseNode(1001);
 		if (mode == 0) {
 			ParseNode raw = new ParseNode(1006);
-			raw.AddChild(new ParseNode(1016, Scanner.b()));
+			raw.AddChild(new ParseNode(1016, Scanner.getSQL()));
 			root.AddChild(raw);
 			current = root;
 			ok = true;
@@ -148,7 +149,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (MatchCreateTable()) {
 			ParseNode statement = new ParseNode(1039);
 			statement.AddChild(current);
@@ -160,7 +161,7 @@ internal sealed partial class SqlParser {
 		}
 		if (!ok) {
 			current = null;
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		return ok;
 	}
@@ -169,7 +170,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (ParseQuery()) {
 			ParseNode statement = new ParseNode(1003);
 			statement.AddChild(current);
@@ -184,7 +185,7 @@ internal sealed partial class SqlParser {
 		}
 		if (!ok) {
 			current = null;
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		return ok;
 	}
@@ -255,7 +256,7 @@ internal sealed partial class SqlParser {
 			return false;
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (MatchDelete()) {
 			ParseNode statement = new ParseNode(1048);
 			statement.AddChild(current);
@@ -274,7 +275,7 @@ internal sealed partial class SqlParser {
 		}
 		if (!ok) {
 			current = null;
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		return ok;
 	}
@@ -285,7 +286,7 @@ internal sealed partial class SqlParser {
 			return false;
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (MatchInsert()) {
 			ParseNode statement = new ParseNode(1004);
 			statement.AddChild(current);
@@ -341,7 +342,7 @@ internal sealed partial class SqlParser {
 		}
 		if (!ok) {
 			current = null;
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		return ok;
 	}
@@ -352,7 +353,7 @@ internal sealed partial class SqlParser {
 			return false;
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (MatchUpdate()) {
 			ParseNode statement = new ParseNode(1005);
 			statement.AddChild(current);
@@ -379,7 +380,7 @@ internal sealed partial class SqlParser {
 		}
 		if (!ok) {
 			current = null;
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		return ok;
 	}
@@ -588,7 +589,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		ParseNode condition = new ParseNode(1041);
 		// Structured conditions need mode bit 8. Otherwise, or when structured parsing fails, the
 		// condition falls back to a flat expression and the 1041 wrapper is not used.
@@ -606,7 +607,7 @@ internal sealed partial class SqlParser {
 				}
 			}
 			else {
-				Scanner.ax = position;
+				Scanner.scanPosition = position;
 				// Parenthesized conditions are retried only after the predicate attempt has failed
 				// and the scanner has been rewound.
 				if (MatchOpenParen()) {
@@ -625,12 +626,12 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			if (ParseExpression(true, false, null)) {
 				ok = true;
 			}
 			else {
-				Scanner.ax = position;
+				Scanner.scanPosition = position;
 			}
 		}
 		else {
@@ -671,7 +672,7 @@ internal sealed partial class SqlParser {
 	private bool ParseIsTruthTest()
 	{
 		bool ok = false;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		ParseNode test = new ParseNode(1016);
 		if (MatchIs()) {
 			test.AddChild(current);
@@ -696,7 +697,7 @@ internal sealed partial class SqlParser {
 		}
 		else {
 			current = null;
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		return ok;
 	}
@@ -705,7 +706,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		ParseNode predicate = new ParseNode(1042);
 		// Alternatives are tried in a fixed order, rewinding between each: comparison, BETWEEN,
 		// IN, LIKE, IS NULL. A left side that fits an earlier form never reaches the later ones.
@@ -714,19 +715,19 @@ internal sealed partial class SqlParser {
 			ok = true;
 		}
 		else {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			if (ParseBetween()) {
 				predicate.AddChild(current);
 				ok = true;
 			}
 			else {
-				Scanner.ax = position;
+				Scanner.scanPosition = position;
 				if (ParseIn()) {
 					predicate.AddChild(current);
 					ok = true;
 				}
 				else {
-					Scanner.ax = position;
+					Scanner.scanPosition = position;
 					if (ParseLike()) {
 						predicate.AddChild(current);
 						ok = true;
@@ -739,7 +740,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		else {
 			current = predicate;
@@ -750,7 +751,7 @@ internal sealed partial class SqlParser {
 	private bool ParseNullTest()
 	{
 		bool ok = false;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		ParseNode test = null;
 		System.Object[] stopAt = new System.Object[1];
 		stopAt[0] = "is";
@@ -773,7 +774,7 @@ internal sealed partial class SqlParser {
 		}
 		else {
 			current = null;
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		return ok;
 	}
@@ -781,7 +782,7 @@ internal sealed partial class SqlParser {
 	private bool ParseComparison()
 	{
 		bool ok = false;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		ParseNode comparison;
 		System.Object[] operators = new System.Object[2];
 		// The left operand stops at token kind 3 or 7, which are the kinds MatchComparisonOperator
@@ -805,7 +806,7 @@ internal sealed partial class SqlParser {
 			current = comparison;
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -814,7 +815,7 @@ internal sealed partial class SqlParser {
 	private bool ParseBetween()
 	{
 		bool ok = false;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		ParseNode between;
 		System.Object[] stopAt = new System.Object[2];
 		stopAt[0] = "not";
@@ -847,7 +848,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -857,7 +858,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		ParseNode inNode = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		ParseNode list;
 		System.Object[] separators;
 		bool more;
@@ -913,7 +914,7 @@ internal sealed partial class SqlParser {
 			current = inNode;
 		}
 		else {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		return ok;
 	}
@@ -922,7 +923,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		ParseNode like = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		System.Object[] stopAt = new System.Object[2];
 		stopAt[0] = "like";
 		stopAt[1] = "not";
@@ -954,7 +955,7 @@ internal sealed partial class SqlParser {
 			current = like;
 		}
 		else {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		return ok;
 	}
@@ -963,14 +964,14 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		ParseNode expression = new ParseNode(1047);
 		if (ParseExpression(true, false, terminators)) {
 			expression.AddChild(current);
 			ok = true;
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		else {
 			current = expression;
@@ -1026,7 +1027,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (MatchFor()) {
 			ParseNode clause = new ParseNode(1040);
 			clause.AddChild(current);
@@ -1062,7 +1063,7 @@ internal sealed partial class SqlParser {
 		}
 		if (!ok) {
 			current = null;
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		return ok;
 	}
@@ -1289,7 +1290,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (MatchOpenParen()) {
 			ParseNode group = new ParseNode(1007);
 			group.AddChild(current);
@@ -1307,7 +1308,7 @@ internal sealed partial class SqlParser {
 		}
 		if (!ok) {
 			current = null;
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		return ok;
 	}
@@ -1316,7 +1317,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (MatchOpenParen()) {
 			ParseNode group = new ParseNode(1007);
 			group.AddChild(current);
@@ -1331,7 +1332,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -1343,14 +1344,14 @@ internal sealed partial class SqlParser {
 		current = null;
 		if ((mode & 2) == 0)
 			return false;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		// BeginEscape(0) is only a probe for an escape opener; the scanner is rewound before the
 		// specific escape parsers run.
 		if (BeginEscape(0)) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		else {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			return false;
 		}
 		// Escape forms are tried in this order, and the first one that matches wins.
@@ -1358,7 +1359,7 @@ internal sealed partial class SqlParser {
 			ok = true;
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -1368,7 +1369,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		// Each escape kind asks the host which opener style to use. The same value must be passed
 		// to the matching close check.
 		int kind = GetHostOption(8214);
@@ -1391,7 +1392,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -1401,7 +1402,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		int kind = GetHostOption(8193);
 		if (BeginEscape(kind)) {
 			ParseNode escape = new ParseNode(8193);
@@ -1415,7 +1416,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -1425,7 +1426,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		int kind = GetHostOption(8194);
 		if (BeginEscape(kind)) {
 			ParseNode escape = new ParseNode(8194);
@@ -1439,7 +1440,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -1449,7 +1450,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		int kind = GetHostOption(8196);
 		if (BeginEscape(kind)) {
 			ParseNode escape = new ParseNode(8196);
@@ -1463,7 +1464,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -1473,7 +1474,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		int kind = GetHostOption(8212);
 		if (BeginEscape(kind)) {
 			ParseNode escape = new ParseNode(8212);
@@ -1487,7 +1488,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -1499,7 +1500,7 @@ internal sealed partial class SqlParser {
 		current = null;
 		ParseNode escape;
 		int kind;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		kind = GetHostOption(8210);
 		if (BeginEscape(kind)) {
 			escape = new ParseNode(8210);
@@ -1519,7 +1520,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 			// If the "?=call" form fails, the plain call form is tried from the same start
 			// position with its own host option.
@@ -1537,7 +1538,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -1547,7 +1548,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		int captureCount = 0;
 		if (Captures != null) {
 			captureCount = Captures.Count;
@@ -1576,7 +1577,7 @@ internal sealed partial class SqlParser {
 			if (Captures != null) {
 				Captures.RemoveRange(captureCount, Captures.Count - captureCount);
 			}
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -1605,7 +1606,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (ParseTableName()) {
 			ParseNode table = new ParseNode(1023);
 			table.AddChild(current);
@@ -1641,7 +1642,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -1656,7 +1657,7 @@ internal sealed partial class SqlParser {
 		}
 		bool found = false;
 		ParseNode saved = current;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		// This only looks ahead: both current and the scanner position are restored whatever the
 		// result.
 		if (MatchToken(9, 1016, false)) {
@@ -1665,7 +1666,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		current = saved;
-		Scanner.ax = position;
+		Scanner.scanPosition = position;
 		return found;
 	}
 
@@ -1681,14 +1682,14 @@ internal sealed partial class SqlParser {
 		bool ok = false;
 		current = null;
 		ParseNode condition = new ParseNode(1038);
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (ParseExpression(true, false, null)) {
 			condition.AddChild(current);
 			current = condition;
 			ok = true;
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			// On failure current still holds an empty 1038 node, not null.
 			current = condition;
 		}
@@ -1700,7 +1701,7 @@ internal sealed partial class SqlParser {
 		bool ok = false;
 		current = null;
 		ParseNode group = new ParseNode(1007);
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (MatchOpenParen()) {
 			group.AddChild(current);
 			if (MatchCloseParen()) {
@@ -1724,7 +1725,7 @@ internal sealed partial class SqlParser {
 			ok = true;
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -1810,7 +1811,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if ((mode & 1) != 0) {
 			// Parameter markers are recognised only under mode bit 1. Token kinds 8, 18 and 19 map
 			// to node kinds 1018, 1049 and 1050.
@@ -1820,7 +1821,7 @@ internal sealed partial class SqlParser {
 		}
 		if (!ok) {
 			current = null;
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 		}
 		return ok;
 	}
@@ -1829,7 +1830,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (MatchKeyword("group", false)) {
 			ParseNode keyword = current;
 			if (MatchKeyword("by", false)) {
@@ -1839,7 +1840,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -1874,7 +1875,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (MatchKeyword("order", false)) {
 			ParseNode keyword = current;
 			if (MatchKeyword("by", false)) {
@@ -1884,7 +1885,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -1914,7 +1915,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (MatchKeyword("create", false)) {
 			ParseNode keyword = current;
 			if (MatchKeyword("table", false)) {
@@ -1924,7 +1925,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -2103,7 +2104,7 @@ internal sealed partial class SqlParser {
 	{
 		bool ok = false;
 		current = null;
-		int position = Scanner.ax;
+		int position = Scanner.scanPosition;
 		if (MatchKeyword("outer", false)) {
 			ParseNode keyword = current;
 			if (MatchKeyword("join", false)) {
@@ -2113,7 +2114,7 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (!ok) {
-			Scanner.ax = position;
+			Scanner.scanPosition = position;
 			current = null;
 		}
 		return ok;
@@ -2184,7 +2185,7 @@ internal sealed partial class SqlParser {
 		if (host == null) {
 			return 0;
 		}
-		return host.bz(option);
+		return host.GetCodeWidth(option);
 	}
 }
 }
