@@ -28,6 +28,7 @@ namespace Stubs.Sybase
 		static SqlSession()
 		{
 			SqliteFunction.RegisterFunction(typeof(UserIdFunction));
+			SqliteFunction.RegisterFunction(typeof(UserNameFunction));
 		}
 
 		public SqlSession(string dataFolder, TdsSession owner)
@@ -54,8 +55,10 @@ namespace Stubs.Sybase
 			transactionCount = 0;
 			Execute("CREATE TABLE IF NOT EXISTS __procedures (name TEXT PRIMARY KEY COLLATE NOCASE, parameters TEXT, body TEXT)", null);
 			// The catalog of the procedures, as the server's system tables show it.
-			Execute("CREATE VIEW IF NOT EXISTS sysobjects AS SELECT rowid AS id, name, 1 AS uid, 'U' AS type FROM sqlite_master WHERE type = 'table' AND name NOT LIKE '\\_\\_%' ESCAPE '\\' AND name NOT LIKE 'sqlite%' AND name <> 'syscolumns' " +
-				"UNION ALL SELECT -rowid, name, 1, 'P' FROM __procedures", null);
+			// A trigger's deltrig is its table's id; SQLite keeps no creation dates.
+			Execute("CREATE VIEW IF NOT EXISTS sysobjects AS SELECT rowid AS id, name, 1 AS uid, 'U' AS type, NULL AS crdate, 0 AS deltrig FROM sqlite_master WHERE type = 'table' AND name NOT LIKE '\\_\\_%' ESCAPE '\\' AND name NOT LIKE 'sqlite%' AND name <> 'syscolumns' " +
+				"UNION ALL SELECT -rowid, name, 1, 'P', NULL, 0 FROM __procedures " +
+				"UNION ALL SELECT t.rowid, t.name, 1, 'TR', NULL, (SELECT m.rowid FROM sqlite_master m WHERE m.type = 'table' AND m.name = t.tbl_name) FROM sqlite_master t WHERE t.type = 'trigger'", null);
 			Execute("CREATE VIEW IF NOT EXISTS syscomments AS SELECT -rowid AS id, 1 AS number, 'create procedure ' || name || ' ' || parameters || ' as ' || body AS text FROM __procedures", null);
 			Execute("CREATE TABLE IF NOT EXISTS syscolumns (id int, colid smallint, name varchar(30), status tinyint, usertype smallint, offset smallint, type tinyint, length int, cdefault int, size smallint, domain int, prec tinyint, scale tinyint)", null);
 			if (r != null)
@@ -340,6 +343,8 @@ namespace Stubs.Sybase
 				Call("exec " + statement, vars, r, doneToken);
 				return null;
 			}
+			// db_name() is the database in use (its name is plain: Use checks it).
+			statement = Regex.Replace(statement, @"\bdb_name\(\)", "'" + database + "'", RegexOptions.IgnoreCase);
 			Query(Translate(statement), vars, r, doneToken, first == "insert" || first == "update" || first == "delete");
 			return null;
 		}
@@ -691,7 +696,8 @@ namespace Stubs.Sybase
 			return cmd;
 		}
 
-		// Statements end at ';' or a "go" line outside quotes; a create procedure takes the rest.
+		// Statements end at ';', a "go" line or a line starting an insert, update or delete, outside
+		// quotes; a create procedure or trigger takes the rest.
 		static IEnumerable<string> Split(string text)
 		{
 			var current = new StringBuilder();
@@ -711,7 +717,7 @@ namespace Stubs.Sybase
 				// A statement also ends at a line that starts an insert, update or delete, as a
 				// batch of statements arrives one to a line.
 				bool nextStatement = c == '\n' && Regex.IsMatch(text.Substring(i + 1), @"^\s*(insert|update|delete)\b", RegexOptions.IgnoreCase);
-				if ((c == ';' || nextStatement) && !Regex.IsMatch(current.ToString(), @"^\s*create\s+proc", RegexOptions.IgnoreCase))
+				if ((c == ';' || nextStatement) && !Regex.IsMatch(current.ToString(), @"^\s*create\s+(proc|trigger)", RegexOptions.IgnoreCase))
 				{
 					if (current.ToString().Trim().Length > 0)
 						yield return current.ToString().Trim();

@@ -184,6 +184,15 @@ namespace Sybase.Client {
 		                                  "{0} {1} {2} " +
 		                                  "ORDER BY \"Catalog\" ASC, \"Schema\" ASC, \"Name\" ASC ";
 
+		/// <summary>
+		/// Restrictions: owner, name; each one given adds its condition.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder) {
+			string owner = this.GetRestriction(0) == null ? "" : "and user_name(o.uid) = " + QuoteString((string)this.GetRestriction(0));
+			string name = this.GetRestriction(1) == null ? "" : "and o.name = " + QuoteString((string)this.GetRestriction(1));
+			holder.Command = CreateCommand(String.Format(ScalarFunctionsQuery, owner, name, ""));
+		}
+
 		protected override void DefineColumns() {
 			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
 			this._MetaDataTable.Columns.Add(MetaDataNames.Schema, typeof(string));
@@ -217,6 +226,14 @@ namespace Sybase.Client {
 		                                  "WHERE o.type = 'TR' " + 
 		                                  "{2} " + "and o.deltrig = (select o3.id from sysobjects o3 where user_name(o3.uid) = {0} and o3.name = {1}) " +
 		                                  "ORDER BY \"Catalog\" ASC, \"Schema\" ASC, \"Table\" ASC, \"Name\" ASC ";
+
+		/// <summary>
+		/// Restrictions: owner, table, name; the triggers of one table.
+		/// </summary>
+		protected override void PrepareCommand(CommandHolder holder) {
+			string name = this.GetRestriction(2) == null ? "" : "and o.name = " + QuoteString((string)this.GetRestriction(2));
+			holder.Command = CreateCommand(String.Format(TriggersQuery, QuoteString((string)this.GetRestriction(0)), QuoteString((string)this.GetRestriction(1)), name));
+		}
 
 		protected override void DefineColumns() {
 			this._MetaDataTable.Columns.Add(MetaDataNames.Catalog, typeof(string));
