@@ -177,5 +177,239 @@ internal sealed partial class SqlParser {
 		}
 		return true;
 	}
+	// An escape's word (T, D, TS, FN, OJ); when the host keeps escapes for itself (kind 1) the
+	// word is read as a blank.
+	private bool MatchEscapeWord(string word, int kind)
+	{
+		if (!MatchKeyword(word, false)) {
+			return false;
+		}
+		if (kind == 1) {
+			current.get_text = " ";
+			current.get_type = 1020;
+		}
+		return true;
+	}
+
+	// The word of a time escape {t '...'}.
+	private bool ParseFunctionEscapeBody(int kind)
+	{
+		return MatchEscapeWord("T", kind);
+	}
+
+	// The word of a date escape {d '...'}.
+	private bool ParseDateTimeEscapeBody(int kind)
+	{
+		return MatchEscapeWord("D", kind);
+	}
+
+	// The word of a timestamp escape {ts '...'}.
+	private bool ParseScalarEscapeBody(int kind)
+	{
+		return MatchEscapeWord("TS", kind);
+	}
+
+	// The rest of a literal escape: its string and the closing brace when the escape is
+	// translated (kind 2); otherwise everything up to the brace, and the escape becomes plain text.
+	private bool FinishEscape(ParseNode escape, int kind)
+	{
+		current = null;
+		int position = Scanner.scanPosition;
+		if (kind != 2) {
+			SkipEscapeBody(kind);
+			escape.AddChild(current);
+			escape.get_type = 1016;
+			return true;
+		}
+		if (MatchLiteral()) {
+			escape.AddChild(current);
+			if (MatchEscapeClose(kind)) {
+				escape.AddChild(current);
+				return true;
+			}
+		}
+		Scanner.scanPosition = position;
+		current = null;
+		return false;
+	}
+
+	// The rest of a call escape: the procedure name, its parameter list and the closing brace
+	// when the escape is translated (kind 2); otherwise everything up to the brace.
+	private bool FinishCallEscape(ParseNode escape, int kind)
+	{
+		current = null;
+		int position = Scanner.scanPosition;
+		if (kind != 2) {
+			SkipEscapeBody(kind);
+			escape.AddChild(current);
+			escape.get_type = 1016;
+			return true;
+		}
+		if (ParseTableName()) {
+			escape.AddChild(current);
+			if (ParseParenthesizedTokens()) {
+				escape.AddChild(current);
+				if (MatchEscapeClose(kind)) {
+					escape.AddChild(current);
+					return true;
+				}
+			}
+		}
+		Scanner.scanPosition = position;
+		current = null;
+		return false;
+	}
+
+	// The scalar function escape {fn name(...)}.
+	private bool ParseOtherEscape()
+	{
+		current = null;
+		int position = Scanner.scanPosition;
+		int kind = GetHostOption(8200);
+		if (BeginEscape(kind)) {
+			ParseNode escape = new ParseNode(8200);
+			escape.AddChild(current);
+			if (MatchEscapeWord("FN", kind)) {
+				escape.AddChild(current);
+				if (kind != 2) {
+					SkipEscapeBody(kind);
+					escape.AddChild(current);
+					escape.get_type = 1016;
+					current = escape;
+					return true;
+				}
+				if (MatchScalarFunctionName()) {
+					escape.AddChild(current);
+					if (ParseParenthesizedTokens()) {
+						escape.AddChild(current);
+						if (MatchEscapeClose(kind)) {
+							escape.AddChild(current);
+							current = escape;
+							return true;
+						}
+					}
+				}
+			}
+		}
+		Scanner.scanPosition = position;
+		current = null;
+		return false;
+	}
+
+	// A function name; its node type tells which scalar function it is.
+	private bool MatchScalarFunctionName()
+	{
+		current = null;
+		int position = Scanner.scanPosition;
+		BaseSQLToken token = Scanner.getNextToken();
+		if (token.Type != BaseSQLToken.NAME) {
+			Scanner.scanPosition = position;
+			return false;
+		}
+		TakeToken(MiviTra.Common.CommonFunctionEscape.validateScalarFunctionName(token.Value), token.Value);
+		return true;
+	}
+
+	// The outer join escape {oj ...}: a joined table when the escape is translated (kind 2),
+	// otherwise everything up to the brace.
+	private bool ParseOuterJoinEscape()
+	{
+		current = null;
+		int position = Scanner.scanPosition;
+		int kind = GetHostOption(8208);
+		if (BeginEscape(kind)) {
+			ParseNode escape = new ParseNode(8208);
+			escape.AddChild(current);
+			if (MatchEscapeWord("OJ", kind)) {
+				escape.AddChild(current);
+				if (kind != 2) {
+					SkipEscapeBody(kind);
+					escape.AddChild(current);
+					escape.get_type = 1016;
+					current = escape;
+					return true;
+				}
+				if (ParseJoinedTable()) {
+					escape.AddChild(current);
+					if (MatchEscapeClose(kind)) {
+						escape.AddChild(current);
+						current = escape;
+						return true;
+					}
+				}
+			}
+		}
+		Scanner.scanPosition = position;
+		current = null;
+		return false;
+	}
+
+	// LEFT, RIGHT or FULL, then OUTER JOIN; the join node takes the kind of outer join.
+	private bool MatchJoinOperator(ParseNode join)
+	{
+		current = null;
+		int position = Scanner.scanPosition;
+		ParseNode words = new ParseNode(1016);
+		int type = 0;
+		if (MatchLeft()) {
+			type = 1035;
+		}
+		else if (MatchRight()) {
+			type = 1036;
+		}
+		else if (MatchFull()) {
+			type = 1037;
+		}
+		if (type != 0) {
+			words.AddChild(current);
+			if (MatchKeyword("outer", false)) {
+				words.AddChild(current);
+				if (MatchKeyword("join", false)) {
+					words.AddChild(current);
+					join.get_type = type;
+					current = words;
+					return true;
+				}
+			}
+		}
+		Scanner.scanPosition = position;
+		current = null;
+		return false;
+	}
+
+	// An extension name the escape knows.
+	private bool ParseExtensionName()
+	{
+		current = null;
+		int position = Scanner.scanPosition;
+		BaseSQLToken token = Scanner.getNextToken();
+		if (token.Type != BaseSQLToken.NAME || !MiviTra.Common.CommonExtensionEscape.validateExtensionName(token.Value)) {
+			Scanner.scanPosition = position;
+			return false;
+		}
+		TakeToken(1016, token.Value);
+		return true;
+	}
+
+	// Tokens up to the first of the given kinds (or the end), joined as one node.
+	private bool ParseTokensOf(int[] stopKinds)
+	{
+		current = null;
+		System.Text.StringBuilder text = new System.Text.StringBuilder(128);
+		while (true) {
+			int position = Scanner.scanPosition;
+			BaseSQLToken token = Scanner.getNextToken();
+			if (token.Type == BaseSQLToken.EOF || System.Array.IndexOf(stopKinds, token.Type) >= 0) {
+				Scanner.scanPosition = position;
+				break;
+			}
+			text.Append(token.Value);
+		}
+		if (text.Length == 0) {
+			return false;
+		}
+		current = new ParseNode(1016, text.ToString());
+		return true;
+	}
 }
 }
