@@ -523,13 +523,15 @@ namespace Stubs.Sybase
 			}
 			else if (procedure == "sp_pkeys")
 			{
-				// The primary key columns of a table, in key order.
+				// The primary key columns of a table, in key order; the key's name is that of the
+				// index that keeps it.
 				foreach (string table in tables)
 				{
+					object key = Scalar("SELECT name FROM pragma_index_list(@t) WHERE origin = 'pk'", new Dictionary<string, object> { { "@t", table } });
 					using (var cmd = Command("SELECT name, pk FROM pragma_table_info(@t) WHERE pk > 0 ORDER BY pk", new Dictionary<string, object> { { "@t", table } }))
 					using (SqliteDataReader reader = cmd.ExecuteReader())
 						while (reader.Read())
-							rows.Add(new object[] { database, "dbo", table, reader.GetString(0), reader.GetInt64(1), DBNull.Value });
+							rows.Add(new object[] { database, "dbo", table, reader.GetString(0), reader.GetInt64(1), key });
 				}
 				string[] names = { "table_qualifier", "table_owner", "table_name", "column_name", "key_seq", "pk_name" };
 				string[] declared = { "varchar(30)", "varchar(30)", "varchar(30)", "varchar(30)", "smallint", "varchar(30)" };

@@ -71,6 +71,7 @@ namespace Sybase.Tests
 				Assert.Equal("lines_item", Assert.Single(connection.GetSchema("VS.Indexes", new[] { "dbo", "lines" }).Rows.Cast<DataRow>())["Name"]);
 				Assert.Equal(2, connection.GetSchema("VS.IndexColumns", new[] { "dbo", "lines", "lines_item" }).Rows.Count);
 				Assert.Equal("lines_item", Assert.Single(connection.GetSchema("VS.UniqueKeys", new[] { "dbo", "lines" }).Rows.Cast<DataRow>())["Name"]);
+				Assert.True((bool)Assert.Single(connection.GetSchema("VS.UniqueKeys", new[] { "dbo", "orders" }).Rows.Cast<DataRow>())["IsPrimary"]);
 				ServerFixture.Execute(connection, "create procedure p_total @id int, @total decimal(9,2) OUTPUT as select @total = total from orders where id = @id");
 				Assert.Equal(new[] { "p_count", "p_total" }, connection.GetSchema("VS.Procedures").Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
 				Assert.Equal(new[] { "Input", "Output" }, connection.GetSchema("VS.Parameters", new[] { null, "p_total" }).Rows.Cast<DataRow>().Select(r => (string)r["Direction"]).ToArray());

@@ -665,9 +665,24 @@ namespace Sybase.Client {
 		private const string UniqueStatisticsQuery = "set ANSINULL off execute sp_statistics {0}, {1}, NULL, {2}, 'Y' set ANSINULL on";
 
 		/// <summary>
-		/// Restrictions: owner, table, index.
+		/// Restrictions: owner, table, index. The table's primary key name is read first, so
+		/// that its index can be marked.
 		/// </summary>
 		protected override void PrepareCommand(CommandHolder holder) {
+			using (DbCommand keys = CreateCommand("sp_pkeys @table, @owner")) {
+				foreach (int restriction in new int[] { 1, 0 }) {
+					DbParameter parameter = keys.CreateParameter();
+					parameter.ParameterName = restriction == 1 ? "@table" : "@owner";
+					parameter.DbType = DbType.String;
+					parameter.Value = this.GetRestriction(restriction) ?? DBNull.Value;
+					keys.Parameters.Add(parameter);
+				}
+				using (DbDataReader reader = keys.ExecuteReader()) {
+					if (reader.Read() && !reader.IsDBNull(5)) {
+						this.primaryKeyName = reader.GetString(5).TrimEnd();
+					}
+				}
+			}
 			holder.Command = CreateCommand(String.Format(UniqueStatisticsQuery, QuoteOrDefault(1, "NULL"), QuoteOrDefault(0, "NULL"), QuoteOrDefault(2, "NULL")));
 		}
 		private string lastIndexName = "";
