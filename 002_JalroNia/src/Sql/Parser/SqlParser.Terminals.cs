@@ -191,6 +191,15 @@ internal sealed partial class SqlParser {
 		return true;
 	}
 
+	// An escape the host doesn't translate: everything up to its closing brace goes below it,
+	// and it becomes plain text.
+	private void KeepEscapeAsText(ParseNode escape, int kind)
+	{
+		SkipEscapeBody(kind);
+		escape.AddChild(current);
+		escape.get_type = 1016;
+	}
+
 	// The word of a time escape {t '...'}.
 	private bool ParseFunctionEscapeBody(int kind)
 	{
@@ -216,9 +225,7 @@ internal sealed partial class SqlParser {
 		current = null;
 		int position = Scanner.scanPosition;
 		if (kind != 2) {
-			SkipEscapeBody(kind);
-			escape.AddChild(current);
-			escape.get_type = 1016;
+			KeepEscapeAsText(escape, kind);
 			return true;
 		}
 		if (MatchLiteral()) {
@@ -240,9 +247,7 @@ internal sealed partial class SqlParser {
 		current = null;
 		int position = Scanner.scanPosition;
 		if (kind != 2) {
-			SkipEscapeBody(kind);
-			escape.AddChild(current);
-			escape.get_type = 1016;
+			KeepEscapeAsText(escape, kind);
 			return true;
 		}
 		if (ParseTableName()) {
@@ -272,9 +277,7 @@ internal sealed partial class SqlParser {
 			if (MatchEscapeWord("FN", kind)) {
 				escape.AddChild(current);
 				if (kind != 2) {
-					SkipEscapeBody(kind);
-					escape.AddChild(current);
-					escape.get_type = 1016;
+					KeepEscapeAsText(escape, kind);
 					current = escape;
 					return true;
 				}
@@ -323,9 +326,7 @@ internal sealed partial class SqlParser {
 			if (MatchEscapeWord("OJ", kind)) {
 				escape.AddChild(current);
 				if (kind != 2) {
-					SkipEscapeBody(kind);
-					escape.AddChild(current);
-					escape.get_type = 1016;
+					KeepEscapeAsText(escape, kind);
 					current = escape;
 					return true;
 				}
