@@ -75,6 +75,7 @@ namespace Sybase.Tests
 				ServerFixture.Execute(connection, "create procedure p_total @id int, @total decimal(9,2) OUTPUT as select @total = total from orders where id = @id");
 				Assert.Equal(new[] { "p_count", "p_total" }, connection.GetSchema("VS.Procedures").Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
 				Assert.Equal(new[] { "Input", "Output" }, connection.GetSchema("VS.Parameters", new[] { null, "p_total" }).Rows.Cast<DataRow>().Select(r => (string)r["Direction"]).ToArray());
+				Assert.Equal(new[] { "IN", "OUT" }, connection.GetSchema("ProcedureParameters", new[] { null, null, "p_total" }).Rows.Cast<DataRow>().Select(r => (string)r["PARAMETER_TYPE"]).ToArray());
 				ServerFixture.Execute(connection, "create trigger lines_check after insert on lines begin select 1; end");
 				DataRow trigger = Assert.Single(connection.GetSchema("VS.Triggers", new[] { "dbo", "lines" }).Rows.Cast<DataRow>());
 				Assert.Equal(new object[] { "schema", "dbo", "lines", "lines_check" }, trigger.ItemArray.Take(4));

@@ -133,10 +133,13 @@ namespace Sybase.Client
 		}
 
 		/// <summary>
-		/// Restrictions: catalog, owner, procedure, parameter.
+		/// Restrictions: catalog, owner, procedure, parameter. A named procedure's text is read
+		/// first, so that its parameters' directions can be taken from it.
 		/// </summary>
 		protected override void PrepareCommand(CommandHolder holder)
 		{
+			if (GetRestriction(2) != null)
+				ReadObjectDefinition((string)GetRestriction(2));
 			holder.Command = CreateCommand(String.Format(ProcedureStatement, QuoteOrDefault(2, "NULL"), QuoteOrDefault(1, "NULL"), QuoteOrDefault(3, "NULL")));
 		}
 
@@ -154,7 +157,14 @@ namespace Sybase.Client
 			row[columns.IndexOf(CommonMetaDataColumnNames.ProcedureName)] = group < 0 ? procedure : procedure.Substring(0, group);
 			row[columns.IndexOf(CommonMetaDataColumnNames.ParameterName)] = values[MinColumnIndex];
 			row[columns.IndexOf(CommonMetaDataColumnNames.OrdinalPosition)] = Convert.ToInt32(values[MaxQualifierIndex]);
-			switch (Convert.ToInt32(values[4]))
+			// From the procedure's text where it was read, otherwise from the column type.
+			int kind = Convert.ToInt32(values[4]);
+			switch (GetParameterDirection((string)values[MinColumnIndex]))
+			{
+				case ParameterDirectionKind.Input: kind = 1; break;
+				case ParameterDirectionKind.Output: kind = 4; break;
+			}
+			switch (kind)
 			{
 				case 2: row[columns.IndexOf(CommonMetaDataColumnNames.ParameterType)] = "INOUT"; break;
 				case 4: row[columns.IndexOf(CommonMetaDataColumnNames.ParameterType)] = "OUT"; break;
