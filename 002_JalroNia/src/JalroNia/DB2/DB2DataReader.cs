@@ -927,7 +927,7 @@ namespace JalroNia.DB2
                 {
                     case DB2DbType.Double:
                         {
-                            returnValue = columnInfo.Binder.DoubleValue;
+                            returnValue = columnInfo.Binder.Double;
                             break;
                         }
                     case DB2DbType.DecimalFloat:
@@ -1006,7 +1006,7 @@ namespace JalroNia.DB2
                 {
                     case DB2DbType.Real:
                         {
-                            returnValue = columnInfo.Binder.FloatValue;
+                            returnValue = columnInfo.Binder.Float;
                             break;
                         }
                     default:
@@ -1132,7 +1132,7 @@ namespace JalroNia.DB2
                 {
                     case DB2DbType.SmallInt:
                         {
-                            returnValue = columnInfo.Binder.Int16Value;
+                            returnValue = columnInfo.Binder.Short;
                             break;
                         }
                     default:
@@ -1182,14 +1182,14 @@ namespace JalroNia.DB2
                 {
                     case DB2DbType.Integer:
                         {
-                            returnValue = columnInfo.Binder.Int32Value;
+                            returnValue = columnInfo.Binder.Int;
                             break;
                         }
                     case DB2DbType.SmallInt:
                         {
                             // SmallInt widens to Int32 without loss; GetInt64 widens Integer and
                             // SmallInt the same way.
-                            returnValue = columnInfo.Binder.Int16Value;
+                            returnValue = columnInfo.Binder.Short;
                             break;
                         }
                     default:
@@ -1239,17 +1239,17 @@ namespace JalroNia.DB2
                 {
                     case DB2DbType.BigInt:
                         {
-                            returnValue = columnInfo.Binder.Int64Value;
+                            returnValue = columnInfo.Binder.Long;
                             break;
                         }
                     case DB2DbType.Integer:
                         {
-                            returnValue = columnInfo.Binder.Int32Value;
+                            returnValue = columnInfo.Binder.Int;
                             break;
                         }
                     case DB2DbType.SmallInt:
                         {
-                            returnValue = columnInfo.Binder.Int16Value;
+                            returnValue = columnInfo.Binder.Short;
                             break;
                         }
                     default:

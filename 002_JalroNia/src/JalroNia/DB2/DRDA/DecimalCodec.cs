@@ -256,7 +256,7 @@ namespace JalroNia.DB2.DRDA
             }
             if (useDefaultLength)
             {
-                length = CodecUtil.GetDefaultLength(dbType, request.Session);
+                length = DRDAUtil.DB2DbTypeDefaultLength(dbType, request.Session.Platform);
             }
             else if (length == -1)
             {
@@ -264,11 +264,11 @@ namespace JalroNia.DB2.DRDA
                 // a long to int.
                 length = (int)dataLength;
             }
-            // A zero descriptor means none was chosen. It is then looked up by dbType in
-            // DescriptorTable and incremented by one.
+            // A zero descriptor means none was chosen. It is then the nullable FD:OCA type of
+            // dbType.
             if (((short)descriptor) == 0)
             {
-                descriptor = (DescriptorType)(short)((short)CodecUtil.DescriptorTable[(int)dbType] + 1);
+                descriptor = (DescriptorType)(short)DRDAUtil.DB2DbType2DrdaType(dbType, true);
             }
             typeInfo.DbType = dbType;
             typeInfo.Descriptor = descriptor;
