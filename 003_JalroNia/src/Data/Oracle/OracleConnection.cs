@@ -610,6 +610,23 @@ namespace JalroNia.Oracle
 				if (_connection != null)
 					throw CEM.CreateConnectionAlreadyOpen();
 
+				// The license check runs only when no license is verified yet, the settings give
+				// no license path, and no license info is already loaded.
+				if (!MiviTra.License.LicenseManager.IsLicenseValidated() && _stringConnection.LicensePath.Equals(string.Empty) &&
+                    MiviTra.License.LicenseManager.GetLicenseInfo() == null)
+				{
+					try
+					{
+						MiviTra.License.LicenseManager.VerifyLicense(Assembly.GetCallingAssembly());
+					}
+					catch (Exception e)
+					{
+						// A recoverable failure of the license check is swallowed here, and Open
+						// goes on to the factory. Any other exception is rethrown.
+						if (!global::Database.Common.ExceptionFactory.IsNotFatal(e))
+							throw;
+					}
+				}
 				// The factory checks the licence (unless this connection skips it), then hands back
 				// a pooled or new session tied to this owner. State changes only after this call
 				// succeeds, so a throw leaves the object closed with wasOpened unchanged.
@@ -667,6 +684,19 @@ namespace JalroNia.Oracle
 				if (_connection != null)
 					throw CEM.CreateConnectionAlreadyOpen();
 
+				if (!MiviTra.License.LicenseManager.IsLicenseValidated() && _stringConnection.LicensePath.Equals(string.Empty) &&
+                    MiviTra.License.LicenseManager.GetLicenseInfo() == null)
+				{
+					try
+					{
+						MiviTra.License.LicenseManager.VerifyLicense(Assembly.GetCallingAssembly());
+					}
+					catch (Exception e)
+					{
+						if (!global::Database.Common.ExceptionFactory.IsNotFatal(e))
+							throw;
+					}
+				}
 				// The session layer has no logon message that changes the password.
 				throw CEM.CreateNotSupported();
 			}

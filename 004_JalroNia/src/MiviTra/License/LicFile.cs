@@ -26,12 +26,12 @@ namespace MiviTra.License
         private const string LIC_FILE_NAME = "JALRONIA.LIC";
         private const string EVAL_EXPIRED = "The TalraRa ADO.NET Data Provider you are attempting to use is an Evaluation copy.  The Evaluation period has now expired.  If you would like to license a provider, please call TalraRa.";
         private const string BETA_EXPIRED = "Beta period has expired.  The provider is not licensed for further use.";
-        private const string NO_LICENSE = "The TalraRa ADO.NET Data Provider you are attempting to use is not licensed.  If you would like to license a provider, please call TalraRa.";
+        internal const string NO_LICENSE = "The TalraRa ADO.NET Data Provider you are attempting to use is not licensed.  If you would like to license a provider, please call TalraRa.";
         private const string LIC_FILE_NOT_FOUND = "The license file was not found.";
         private const string LIC_FILE_CORRUPT = "The license file is not valid.";
         private const string LIC_VERSION_BAD = "The license file's format is of the incorrect version.";
         private const string DEVELOPER_FAIL = "The Connect for .NET data provider that you are attempting to use is only licensed for use in a development environment.  Please call TalraRa to obtain an appropriate license for use in a production environment.";
-        private const string CONTACT_INFO = @"
+        internal const string CONTACT_INFO = @"
 USA and Canada: 800-555-0100
 United Kingdom: Toll-free: 0800 555 0101 or Tel: +44 (0) 5550-000 101 
 Benelux: Toll-free: (French) 0800 55 501, Toll-free: (Dutch) 0800 55 502, Toll-free: (Netherlands) 0800 555 0103 or Tel: +32 55 50 01 04
@@ -43,6 +43,7 @@ Internet: www.provider-support.example
 ";
 
         private const int c_licFileVersion = 3;
+        private const string DEFAULT_PASSWORD = "LICENSE_PASSWORD_PLACEHOLDER";
 
         // Fields
 
@@ -285,6 +286,29 @@ Internet: www.provider-support.example
             return licFile;
         }
 
+        // Reads and checks (format, password) the licence file before a connection asks for the
+        // provider to be unlocked: JALRONIA.LIC carried in the calling assembly's resources, else
+        // the file GetLicenseData finds (OEM file, entry assembly, local directory, registry
+        // location). Throws InvalidOperationException with the licence error when there is none or
+        // it is not valid.
+        internal static LicFile Verify(Assembly callingAssembly)
+        {
+            string password = (s_oemLicPassword != null) ? s_oemLicPassword : DEFAULT_PASSWORD;
+            if (s_oemLicFile == null && callingAssembly != null)
+            {
+                foreach (string name in callingAssembly.GetManifestResourceNames())
+                {
+                    if (name.ToUpper().EndsWith(LIC_FILE_NAME))
+                    {
+                        LicFile licFile = new LicFile(LIC_FILE_NAME);
+                        licFile.Read(callingAssembly.GetManifestResourceStream(name), password);
+                        return licFile;
+                    }
+                }
+            }
+            return GetLicenseData(String.Empty, password);
+        }
+
         internal static string GetFullLicFilePath(string file)
         {
             // 1) Test the file as it was passed in.
@@ -385,7 +409,7 @@ Internet: www.provider-support.example
             }
             else
             {
-                password = "LICENSE_PASSWORD_PLACEHOLDER";
+                password = DEFAULT_PASSWORD;
             }
 
             LicFile licFile = GetLicenseData(licFileName, password);

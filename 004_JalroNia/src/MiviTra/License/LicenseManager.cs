@@ -36,6 +36,41 @@ namespace MiviTra.License
             return LicFile.UnlockProvider(licensePath, productId, providerType);
         }
 
+        /// <summary>
+        /// The OEM licence set by SetOemLicenseInfo (its file name), or null when none is set.
+        /// </summary>
+        internal static string GetLicenseInfo()
+        {
+            string licFileName;
+            string licFilePassword;
+            LicFile.GetOEMLicenseInfo(out licFileName, out licFilePassword);
+            return licFileName;
+        }
+
+        /// <summary>
+        /// Checks the licence file before a connection asks for the provider to be unlocked: the
+        /// file carried in the calling assembly's resources, else the default places. Throws
+        /// InvalidOperationException (the licence error) when there is none or it is not valid.
+        /// </summary>
+        internal static void VerifyLicense(Assembly callingAssembly)
+        {
+            LicFile.Verify(callingAssembly);
+        }
+
+        /// <summary>
+        /// The number of rows a bulk copy may read (0: no limit). The licence file holds no row
+        /// limit, so a provider that a licence has unlocked copies without one; without such a
+        /// licence the copy is refused with the licence error.
+        /// </summary>
+        internal static int GetRowLimit()
+        {
+            if (!LicFile.Unlocked)
+            {
+                throw new InvalidOperationException(LicFile.NO_LICENSE + LicFile.CONTACT_INFO);
+            }
+            return 0;
+        }
+
         internal static bool IsCpuCountRestricted()
         {
             return LicFile.IsCpuViolation;
