@@ -75,7 +75,7 @@ namespace JalroNia.DB2
             // create an instance.
             if (_providerServices == null)
             {
-                _providerServices = AssemblyLoader.CreateInstance("JalroNia.DB2.Entity", "c84cd5c63851e072", "JalroNia.DB2.Entity.DB2ProviderServices");
+                _providerServices = Database.Common.SecurityServiceLoader.LoadInstance("JalroNia.DB2.Entity", "c84cd5c63851e072", "JalroNia.DB2.Entity.DB2ProviderServices");
             }
 
             return _providerServices;

@@ -12,6 +12,11 @@ namespace JalroNia.DB2
 	[Serializable]
 	public sealed class DB2Permission : DBDataPermission
 	{
+		/// <summary> A permission with no restriction (Unrestricted) or allowing nothing (None). </summary>
+		public DB2Permission(PermissionState state) : base(state)
+		{
+		}
+
 		internal DB2Permission(DB2ConnectionOptions options) : base(PermissionState.None)
 		{
 			// Only the string as it was given is allowed, with no further restrictions.
