@@ -10,7 +10,7 @@ namespace JalroNia.DB2
 {
 // The half of ConnectionSession that opens the DRDA link: it tries the primary server and the
 // alternate servers in turn, logs in over the new socket and tells the pool what it reached; it
-// also commits the unit of work.
+// also starts local transactions and ends the unit of work.
 internal sealed partial class ConnectionSession
 {
     internal ConnectionSession(ConnectionPoolManager manager, DB2ConnectionOptions options, int connectionId)
@@ -72,13 +72,42 @@ internal sealed partial class ConnectionSession
         connected = true;
     }
 
+    // Starts a local transaction of the connection; the session holds one at a time.
+    internal DB2Transaction BeginTransaction(DB2Connection connection, System.Data.IsolationLevel isolationLevel)
+    {
+        if (Transaction != null)
+        {
+            throw ExceptionFactory.CreateNoParallelTransactions();
+        }
+        if (isolationLevel == System.Data.IsolationLevel.Unspecified)
+        {
+            isolationLevel = ConnectionOptions.IsolationLevel;
+        }
+        DB2Transaction transaction = new DB2Transaction(connection, isolationLevel);
+        Transaction = transaction;
+        return transaction;
+    }
+
     // Commits the unit of work on the server.
     internal void Commit()
+    {
+        EndUnitOfWork(true);
+        Transaction = null;
+    }
+
+    // Rolls the unit of work back on the server.
+    internal void Rollback()
+    {
+        EndUnitOfWork(false);
+        Transaction = null;
+    }
+
+    private void EndUnitOfWork(bool commit)
     {
         DrdaRequest2 request = new DrdaRequest2(this);
         try
         {
-            request.EndUnitOfWork(true);
+            request.EndUnitOfWork(commit);
         }
         finally
         {
@@ -115,12 +144,33 @@ internal sealed partial class ConnectionSession
     // A local transaction still open when the connection goes back to the pool is rolled back.
     internal override void ResetForReuse()
     {
-        DB2Transaction pending = Transaction;
-        if (pending != null)
+        if (Transaction != null && drdaConnection != null)
         {
-            pending.Rollback();
+            Rollback();
         }
         Transaction = null;
+    }
+
+    // After the link to the server broke, opens it again (on the next server the alternate list
+    // names) so that the failed request can be sent once more; not while a local transaction
+    // holds work the server has lost.
+    internal bool Reconnect()
+    {
+        if (Transaction != null)
+        {
+            return false;
+        }
+        CloseLink();
+        try
+        {
+            OpenCore();
+            return true;
+        }
+        catch (DB2Exception e)
+        {
+            TraceLogger.TraceSwallowed(e);
+            return false;
+        }
     }
 
     // The pool hands over the licence's CPU-count warning here; it reaches the owner as an

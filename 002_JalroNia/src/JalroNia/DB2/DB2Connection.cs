@@ -443,7 +443,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
             ConnectionSession session = Session;
             lock (session)
             {
-                result = session.a(this, isolationLevel);
+                result = session.BeginTransaction(this, isolationLevel);
             }
         }
         finally
@@ -500,7 +500,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
         {
             lock (session)
             {
-            session.ae();
+            session.Rollback();
             }
         }
     }
@@ -517,7 +517,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
         {
             if (session != null)
             {
-                retryFinished = session.bp();
+                retryFinished = session.Reconnect();
             }
         }
 

@@ -20,6 +20,14 @@ public sealed class DB2Transaction : DbTransaction
     /// </summary>
     int connectionCloseCount;
 
+    // A transaction of the connection, valid while the connection stays open.
+    internal DB2Transaction(DB2Connection connection, IsolationLevel isolationLevel)
+    {
+        this.connection = connection;
+        this.isolationLevel = isolationLevel;
+        this.connectionCloseCount = connection.closeCount;
+    }
+
     /// <summary>
     /// Flushes the session once, then drops the connection. After that every CheckValid throws, and
     /// a second Dispose does nothing.
