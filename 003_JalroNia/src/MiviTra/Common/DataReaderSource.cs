@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.Common;
 using MiviTra.License;
+using Database.Common;
 
 namespace MiviTra.Common
 {
@@ -15,14 +16,14 @@ namespace MiviTra.Common
 
 		private DataTable schemaTable;
 
-		internal DataReaderSource(IDataReader dataReader, ReaderSchema readerKind)
+		internal DataReaderSource(IDataReader dataReader, CommonColumnCode readerKind)
 		{
 			kind = readerKind;
 			reader = dataReader;
 		}
 
 		internal DataReaderSource(IDataReader dataReader)
-			: this(dataReader, ReaderSchema.DataReader)
+			: this(dataReader, CommonColumnCode.Code0)
 		{
 		}
 

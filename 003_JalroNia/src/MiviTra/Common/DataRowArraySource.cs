@@ -2,7 +2,7 @@ using System.Data;
 using System.Data.Common;
 using MiviTra.License;
 using System.Data.SqlTypes;
-using Formula.Parser;
+using Database.Common;
 
 namespace MiviTra.Common
 {
@@ -17,7 +17,7 @@ namespace MiviTra.Common
 			: base((dataRows.Length > 0) ? dataRows[0].Table : new DataTable())
 		{
 			rows = dataRows;
-			kind = ReaderSchema.DataRows;
+			kind = CommonColumnCode.Code17;
 		}
 
 		internal override bool Read()

@@ -1,6 +1,7 @@
 using System;
 using System.Data.Common;
 using MiviTra.License;
+using Database.Common;
 
 namespace MiviTra.Common
 {
@@ -27,7 +28,7 @@ namespace MiviTra.Common
 
 		internal const int		UnknownProviderType			= -1;
 
-		protected ReaderSchema	kind;
+		protected CommonColumnCode	kind;
 
 		/// <summary>
 		/// Counts only rows that Read actually returned. The license check compares this count with
@@ -85,7 +86,7 @@ namespace MiviTra.Common
 		internal abstract long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length);
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal ReaderSchema Kind()
+		internal CommonColumnCode Kind()
 		{
 			return kind;
 		}

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.Common;
 using MiviTra.License;
+using Database.Common;
 
 namespace MiviTra.Common
 {
@@ -21,7 +22,7 @@ namespace MiviTra.Common
 			rowStateFilter = rowState & ~DataRowState.Deleted;
 			// Clearing the table marks this source closed, and later Reads throw.
 			table.TableCleared += OnTableCleared;
-			kind = ReaderSchema.DataTable;
+			kind = CommonColumnCode.Code16;
 		}
 
 		internal override bool Read()

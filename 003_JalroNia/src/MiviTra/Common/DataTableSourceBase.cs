@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Data.Common;
 using MiviTra.License;
-using Formula.Parser;
+using Database.Common;
 
 namespace MiviTra.Common
 {
