@@ -243,6 +243,22 @@ public sealed class DB2Parameter : DbParameter, ICloneable
         throw ExceptionFactory.CreateInvalidCast();
     }
 
+    internal string GetStringValue()
+    {
+        object current = ValueInternal;
+        if (current is char[])
+        {
+            return new string((char[])current);
+        }
+        return Convert.ToString(current, CultureInfo.InvariantCulture);
+    }
+
+    internal char[] GetCharsValue()
+    {
+        char[] chars = ValueInternal as char[];
+        return chars != null ? chars : GetStringValue().ToCharArray();
+    }
+
     internal short GetInt16Value()
     {
         return Convert.ToInt16(ValueInternal, CultureInfo.InvariantCulture);

@@ -82,7 +82,7 @@ namespace JalroNia.DB2.DRDA
                 parameter.Handler = ValueHandler.GetHandlerForParameter(parameter);
             }
             dbType = newType;
-            typeInfo.Descriptor = (DescriptorType) (CodecUtil.bvw[(int) dbType] + 1);
+            typeInfo.Descriptor = (DescriptorType)(short)DRDAUtil.DB2DbType2DrdaType(dbType, true);
             typeInfo.Length = CodecUtil.GetMaxLength(dbType, request.Session);
             typeInfo.DataLength = byteCount;
             typeInfo.Scale = 0;
@@ -94,8 +94,8 @@ namespace JalroNia.DB2.DRDA
             byte[] src = parameter.GetBytesValue();
             // Writes a 16-bit length prefix before the bytes; lengths above 32767 wrap when cast
             // to short.
-            request.Binder.a((short) src.Length);
-            request.Binder.a(src);
+            request.Binder.WriteInt16((short) src.Length);
+            request.Binder.WriteBytes(src);
         }
     }
 }

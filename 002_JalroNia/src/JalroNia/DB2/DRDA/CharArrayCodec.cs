@@ -41,11 +41,11 @@ namespace JalroNia.DB2.DRDA
         {
             if (parameter.ValueInternal is char[])
             {
-                request.Binder.c(parameter.k());
+                request.Binder.WriteCharArray(parameter.GetCharsValue());
             }
             else
             {
-                request.Binder.a(parameter.l());
+                request.Binder.WriteString(parameter.GetStringValue());
             }
         }
     }

@@ -145,7 +145,7 @@ namespace JalroNia.DB2.DRDA
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            request.Binder.a(parameter.q());
+            request.Binder.WriteInt32(parameter.GetInt32Value());
         }
     }
 }

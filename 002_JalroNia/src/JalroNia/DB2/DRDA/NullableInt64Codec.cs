@@ -150,7 +150,7 @@ namespace JalroNia.DB2.DRDA
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            request.Binder.a(parameter.e());
+            request.Binder.WriteInt64(parameter.GetInt64Value());
         }
     }
 }

@@ -98,9 +98,8 @@ namespace JalroNia.DB2.DRDA
                 }
                 dbType = type;
             }
-            // bvw maps each type to a descriptor code, and the + 1 selects the code next to it; n
-            // = true marks the descriptor as nullable-capable, unlike the fixed-width descriptors.
-            typeInfo.Descriptor = (DescriptorType) (CodecUtil.bvw[(int) dbType] + 1);
+            // The descriptor is the nullable FD:OCA type of the (possibly promoted) type.
+            typeInfo.Descriptor = (DescriptorType)(short)DRDAUtil.DB2DbType2DrdaType(dbType, true);
             typeInfo.Length = CodecUtil.GetMaxLength(dbType, request.Session);
             typeInfo.DataLength = byteCount;
             typeInfo.Scale = 0;
@@ -111,11 +110,11 @@ namespace JalroNia.DB2.DRDA
         {
             if (parameter.ValueInternal is string)
             {
-                request.Binder.b(parameter.l());
+                request.Binder.WriteLengthPrefixedString(parameter.GetStringValue());
             }
             else
             {
-                request.Binder.b(parameter.k());
+                request.Binder.WriteLengthPrefixedCharArray(parameter.GetCharsValue());
             }
         }
     }

@@ -129,13 +129,13 @@ namespace JalroNia.DB2.DRDA
             // Values that are not exactly 8 characters are cut to the eight characters beginning
             // two before the first colon and re-parsed, e.g. "1.10:20:30" yields "10:20:30". With
             // no colon, IndexOf returns -1 and Substring throws.
-            string str = parameter.o().ToString();
+            string str = parameter.ValueInternal.ToString();
             if (str.Length != 8)
             {
                 TimeSpan span = TimeSpan.Parse(str.Substring(str.IndexOf(":") - 2, 8));
                 str = span.ToString();
             }
-            request.Binder.a(str);
+            request.Binder.WriteString(str);
         }
     }
 }

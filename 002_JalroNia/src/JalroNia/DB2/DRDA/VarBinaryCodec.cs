@@ -37,7 +37,7 @@ namespace JalroNia.DB2.DRDA
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            request.Binder.a(parameter.GetBytesValue());
+            request.Binder.WriteBytes(parameter.GetBytesValue());
         }
     }
 }
