@@ -226,7 +226,7 @@ internal sealed partial class ConnectionSession : PooledConnection
         {
             if (payloadRequest == null)
             {
-                this.ba();
+                payloadRequest = new InterruptCheckedRequest(this);
             }
             return payloadRequest;
         }

@@ -925,7 +925,7 @@ namespace JalroNia.DB2.DRDA
 					if (platform == DRDAPlatform.MVS)
 						v = 32704;
 					else if (platform == DRDAPlatform.AS400)
-						v = dp;
+						v = DRDAConstants.DB2TYPE_MAX_LONGVARCHAR_SIZE_AS400;
 					else v = 32700;
 					break;
 
@@ -933,7 +933,7 @@ namespace JalroNia.DB2.DRDA
 					if (platform == DRDAPlatform.MVS)
 						v = 254;
 					else if (platform == DRDAPlatform.AS400)
-						v = c7;
+						v = DRDAConstants.DB2TYPE_MAX_GRAPHIC_SIZE_AS400;
 					else v = 254;
 					break;
 
@@ -941,7 +941,7 @@ namespace JalroNia.DB2.DRDA
 					if (platform == DRDAPlatform.MVS)
 						v = 32704;
 					else if (platform == DRDAPlatform.AS400)
-						v = dm;
+						v = DRDAConstants.DB2TYPE_MAX_VARGRAPHIC_SIZE_AS400;
 					else v = 32766;
 					break;
 
@@ -949,7 +949,7 @@ namespace JalroNia.DB2.DRDA
 					if (platform == DRDAPlatform.MVS)
 						v = 32704;
 					else if (platform == DRDAPlatform.AS400)
-						v = ds;
+						v = DRDAConstants.DB2TYPE_MAX_LONGVARGRAPHIC_SIZE_AS400;
 					else v = 32700;
 					break;
 
@@ -980,7 +980,7 @@ namespace JalroNia.DB2.DRDA
 					if (platform == DRDAPlatform.MVS)
 						v = 32704;
 					else if (platform == DRDAPlatform.AS400)
-						v = dj;
+						v = DRDAConstants.DB2TYPE_MAX_VARCHAR_SIZE_AS400;
 					else v = 32672;
 					break;
 			}

@@ -46,7 +46,7 @@ namespace JalroNia.DB2.DRDA
 							break;
 						case DRDAPlatform.AS400:
 							charBound = 32765; 
-							varcharBound = dj; 
+							varcharBound = DRDAConstants.DB2TYPE_MAX_VARCHAR_SIZE_AS400; 
 							break;
 					}
 
@@ -69,8 +69,8 @@ namespace JalroNia.DB2.DRDA
 							vargraphicBound = 16352; 
 							break;
 						case DRDAPlatform.AS400:
-							graphicBound = c7; 
-							vargraphicBound = dm; 
+							graphicBound = DRDAConstants.DB2TYPE_MAX_GRAPHIC_SIZE_AS400; 
+							vargraphicBound = DRDAConstants.DB2TYPE_MAX_VARGRAPHIC_SIZE_AS400; 
 							break;
 					}
 
@@ -92,7 +92,7 @@ namespace JalroNia.DB2.DRDA
 							break;
 						case DRDAPlatform.AS400:
 							binaryBound = 32765; 
-							varbinaryBound = dj; 
+							varbinaryBound = DRDAConstants.DB2TYPE_MAX_VARCHAR_SIZE_AS400; 
 							break;
 					}
 
