@@ -59,15 +59,10 @@ namespace MiviTra.License
 
         /// <summary>
         /// The number of rows a bulk copy may read (0: no limit). The licence file holds no row
-        /// limit, so a provider that a licence has unlocked copies without one; without such a
-        /// licence the copy is refused with the licence error.
+        /// limit; the licence itself is checked when the connection opens.
         /// </summary>
         internal static int GetRowLimit()
         {
-            if (!LicFile.Unlocked)
-            {
-                throw new InvalidOperationException(LicFile.NO_LICENSE + LicFile.CONTACT_INFO);
-            }
             return 0;
         }
 
