@@ -29,28 +29,44 @@ internal sealed partial class ConnectionSession
             settings.AlternateServers, settings.LoadBalancing,
             settings.GetConnectionRetryCount(), settings.GetConnectionRetryDelay());
 
+        // A server that can't be reached gives way to the next one the list names; once the
+        // list is used up the failure says whether any other server was tried.
         ServerEndpoint endpoint = servers.HostProperties;
-        Exception failure = null;
-        while (endpoint != null)
+        bool failedOver = false;
+        while (true)
         {
             try
             {
-                OpenLink(settings, endpoint);
-                return;
+                drdaConnection = new DrdaSession(endpoint.Host, endpoint.Port, settings.SocketBufferSize);
+                break;
             }
-            catch (DB2Exception e)
+            catch (InvalidOperationException)
             {
-                failure = e;
-                CloseLink();
+                endpoint = servers.NextHost;
+                if (endpoint == null)
+                {
+                    if (failedOver)
+                    {
+                        throw ExceptionFactory.CreateNoServersAvailableException();
+                    }
+                    throw;
+                }
+                failedOver = true;
             }
-            endpoint = servers.NextHost;
         }
-        throw failure;
+        try
+        {
+            Login(settings, endpoint);
+        }
+        catch (Exception)
+        {
+            CloseLink();
+            throw;
+        }
     }
 
-    private void OpenLink(DB2ConnectionOptions settings, ServerEndpoint endpoint)
+    private void Login(DB2ConnectionOptions settings, ServerEndpoint endpoint)
     {
-        drdaConnection = new DrdaSession(endpoint.Host, endpoint.Port, settings.SocketBufferSize);
         server = endpoint;
         hostName = endpoint.Host;
         port = endpoint.Port;
@@ -166,8 +182,10 @@ internal sealed partial class ConnectionSession
             OpenCore();
             return true;
         }
-        catch (DB2Exception e)
+        catch (Exception e)
         {
+            // The server is still out of reach (or refuses the login): the caller reports the
+            // original failure.
             TraceLogger.TraceSwallowed(e);
             return false;
         }
