@@ -180,14 +180,6 @@ namespace Database.Common
 			base.Reset();
 		}
 
-		internal override bool Read()
-		{
-			if (!m_reader.Read())
-				return false;
-			ReadCount++;
-			return true;
-		}
-
 		/// <summary>
 		/// Maps a missing column to the driver's own column-not-found error and keeps the original
 		/// as inner exception.

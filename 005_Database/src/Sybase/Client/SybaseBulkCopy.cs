@@ -5,6 +5,7 @@ using System.Data.SqlTypes;
 using System.Text;
 
 using Database.Common;
+using MiviTra.Common;
 using JalroNia.Sybase.TdsSecurity;
 
 namespace Sybase.Client
@@ -151,7 +152,7 @@ namespace Sybase.Client
 				CommonColumnCode schema = DataUtilities.DetectReaderKind(reader);
 				colMappings.WritingToServer = true;
 						
-                RecordAccessor drd = new DataReaderAccessor(reader, schema);
+                DataSourceBase drd = new DataReaderSource(reader, schema);
 				TdsConnection dbTds = conn.Session;
 				// The session is locked for the whole load, so no other command can interleave
 				// traffic on this connection during the copy.
@@ -185,7 +186,7 @@ namespace Sybase.Client
 					}
 					finally 
 					{
-						drd.Reset();
+						drd.CheckLicense();
 					}
 				}			
 			}
@@ -223,7 +224,7 @@ namespace Sybase.Client
 					this.ValidateConnection();
 					colMappings.WritingToServer = true;
 				
-					RecordAccessor drd = new DataRowArrayCursor(rows);
+					DataSourceBase drd = new DataRowArraySource(rows);
 					TdsConnection dbTds = conn.Session;
 					lock(dbTds)
 					{
@@ -252,7 +253,7 @@ namespace Sybase.Client
 						}
 						finally 
 						{
-							drd.Reset();
+							drd.CheckLicense();
 						}
 					}
 				}
@@ -297,7 +298,7 @@ namespace Sybase.Client
 				this.ValidateConnection();
 				colMappings.WritingToServer = true;
 			
-				RecordAccessor drd = new DataTableRowCursor(table, rowState);
+				DataSourceBase drd = new DataTableRowSource(table, rowState);
 				TdsConnection dbTds = conn.Session;
 				lock(dbTds)
 				{
@@ -326,7 +327,7 @@ namespace Sybase.Client
 					}
 					finally 
 					{
-						drd.Reset();
+						drd.CheckLicense();
 					}
 				}
 			}
@@ -452,7 +453,7 @@ namespace Sybase.Client
 			return sb.ToString();
 		}
 
-		private void WriteRow (TdsWriter rstream, RecordAccessor drd, ColumnMetadata destMd) 
+		private void WriteRow (TdsWriter rstream, DataSourceBase drd, ColumnMetadata destMd) 
 		{
 			// Pre-convert the values we are about to transcribe.
 			bool noStrings = true; // no non-null value found so far

@@ -5,6 +5,7 @@ using System.Data.Common;
 using System.Globalization;
 using System.Text;
 using Database.Common;
+using MiviTra.Common;
 using JalroNia.Sybase.TdsSecurity;
 
 namespace Sybase.Client
@@ -19,7 +20,7 @@ namespace Sybase.Client
 	{
 		private const int BulkPacket = 7;
 
-		private void load(RecordAccessor drd)
+		private void load(DataSourceBase drd)
 		{
 			if (destinationTable == null || destinationTable.Length == 0)
 			{
@@ -59,7 +60,7 @@ namespace Sybase.Client
 		/// The destination's columns and the source ordinal of each: by the mappings, or by
 		/// position when there are none.
 		/// </summary>
-		private ColumnMetadata LoadDestination(RecordAccessor drd)
+		private ColumnMetadata LoadDestination(DataSourceBase drd)
 		{
 			List<string> names = new List<string>();
 			List<SybaseDbType> types = new List<SybaseDbType>();
@@ -91,7 +92,7 @@ namespace Sybase.Client
 			{
 				for (int i = 0; i < ordinals.Length; i++)
 				{
-					ordinals[i] = i < drd.FieldCount ? i : -1;
+					ordinals[i] = i < drd.FieldCount() ? i : -1;
 				}
 			}
 			else
