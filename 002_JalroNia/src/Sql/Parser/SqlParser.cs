@@ -32,8 +32,9 @@ internal sealed partial class SqlParser {
 		ParseNode root = null;
 		Scanner = new BaseSQLScanner();
 		// Quote character is fixed to a single quote; only the statement delimiter varies per
-		// call. Transact-SQL style reads as SQL Server's dialect, everything else as DB2's.
-		Scanner.setup(text, '\'', delimiter, dialect == DialectOptions.TSql ? SQLDialect.SQLServer : SQLDialect.DB2);
+		// call. Transact-SQL style reads @name markers (SQL Server's dialect); DB2's reads :name
+		// markers as well (the plain dialect).
+		Scanner.setup(text, '\'', delimiter, dialect == DialectOptions.TSql ? SQLDialect.SQLServer : SQLDialect.Ansi);
 		Begin();
 		if (ParseRoot()) {
 			root = current;

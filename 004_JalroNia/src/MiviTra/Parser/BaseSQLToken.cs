@@ -33,9 +33,9 @@ namespace MiviTra.Parser
 		internal const int UNKNOWN = 16;
 		internal const int WHITESPACE = 17;
 		// @name, in the dialects that mark parameters with '@'
-		internal const int PARAMETER = 19;
+		internal const int PARAMETER = 18;
 		// :name, in the dialects that mark parameters with ':'
-		internal const int COLON_PARAMETER = 20;
+		internal const int COLON_PARAMETER = 19;
 	    /// <summary>token type
 	    /// </summary>
 		internal int Type
