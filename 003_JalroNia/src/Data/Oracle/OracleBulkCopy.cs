@@ -6,11 +6,11 @@ namespace JalroNia.Oracle
     using System.Transactions;
 
     using MiviTra.Common;
-    using Formula.Parser;
-    using Data.Oracle.Wire;
+    using Database.Common;
+    using JalroNia.Oracle.Wire;
 
     /// <include file='doc/OracleBulkCopy.uex' path='docs/doc[@for="OracleBulkCopy"]/*' />
-    public sealed class OracleBulkCopy : IDisposable
+    public sealed partial class OracleBulkCopy : IDisposable
     {
         internal const string RevisionString = "$Revision:   1.14.1.0  $";
 
@@ -38,7 +38,7 @@ namespace JalroNia.Oracle
             OracleConnection connection)
         {
             if (connection == null)
-                throw ExceptionFactory.CreateArgumentNullForParam("connection");
+                throw ExceptionFactory.CreateArgumentNullWithMessage("connection");
             this.oracleConnection = connection;
             oracleBulkCopyColumnMappingCollection = new OracleBulkCopyColumnMappingCollection();
         }
@@ -49,7 +49,7 @@ namespace JalroNia.Oracle
             string connectionString)
         {
             if (connectionString == null)
-                throw ExceptionFactory.CreateArgumentNullForParam("connectionString");
+                throw ExceptionFactory.CreateArgumentNullWithMessage("connectionString");
             this.oracleConnection = new OracleConnection(connectionString);
             bOpenedConnection = true;
             oracleBulkCopyColumnMappingCollection = new OracleBulkCopyColumnMappingCollection();
@@ -79,7 +79,7 @@ namespace JalroNia.Oracle
             // is kept and checked against the connection at execute time.
             if (externalTransaction != null &&
                 this.UseInternalTransaction )
-                throw ExceptionFactory.CreateBulkCopyConflictingTxn();
+                throw ExceptionFactory.CreateBulkCopyConflictingTransaction();
             if (!this.UseInternalTransaction )
                 this.oracleTransaction = externalTransaction;
         }
@@ -125,17 +125,17 @@ namespace JalroNia.Oracle
         public void WriteToServer(IDataReader reader)
         {
             int traceId = 0;
-            if (Tracer.TraceLevel > 0)
-                traceId = Tracer.Enter("BulkCopy::WriteToServer", this, new object[] { reader });
+            if (CommonTrace.EnableTrace > 0)
+                traceId = CommonTrace.writeEnter("BulkCopy::WriteToServer", this, new object[] { reader });
 
             try
             {
                 if (reader == null)
-                    throw ExceptionFactory.CreateArgumentNullForParam("reader");
+                    throw ExceptionFactory.CreateArgumentNullWithMessage("reader");
 
                 PrepareExecute();
 
-                ReaderSchema schema = SharedHelpers.GetReaderKind(reader);
+                CommonColumnCode schema = DataUtilities.DetectReaderKind(reader);
 
                 // This flag is raised only while a write is in progress and is always cleared in
                 // finally, even when validation throws.
@@ -145,7 +145,7 @@ namespace JalroNia.Oracle
                 DataSourceBase dataSrc = new DataReaderSource(reader, schema);
 
                 // Lock here to prevent background cleanup
-                ConnectionContext session = oracleConnection.Session;
+                OracleSession session = oracleConnection.Session;
                 // The session is locked for the whole copy so background cleanup cannot use it at
                 // the same time.
                 lock (session)
@@ -157,7 +157,7 @@ namespace JalroNia.Oracle
             {
                 oracleBulkCopyColumnMappingCollection.WritingToServer = false;
                 if (traceId != 0)
-                    Tracer.Leave("BulkCopy::WriteToServer", this, null, traceId, new object[0]);
+                    CommonTrace.writeExit("BulkCopy::WriteToServer", this, null, traceId, new object[0]);
             }
         }
 
@@ -166,13 +166,13 @@ namespace JalroNia.Oracle
         public void WriteToServer(DataRow[] rows)
         {
             int traceId = 0;
-            if (Tracer.TraceLevel > 0)
-                traceId = Tracer.Enter("BulkCopy::WriteToServer", this, rows);
+            if (CommonTrace.EnableTrace > 0)
+                traceId = CommonTrace.writeEnter("BulkCopy::WriteToServer", this, rows);
 
             try
             {
                 if (rows == null)
-                    throw ExceptionFactory.CreateArgumentNullForParam("rows");
+                    throw ExceptionFactory.CreateArgumentNullWithMessage("rows");
 
                 // An empty array returns without opening the connection or truncating the table.
                 if (rows.Length > 0)
@@ -185,7 +185,7 @@ namespace JalroNia.Oracle
                     DataSourceBase src = new DataRowArraySource(rows);
 
                     // Lock here to prevent background cleanup
-                    ConnectionContext session = oracleConnection.Session;
+                    OracleSession session = oracleConnection.Session;
                     lock (session)
                     {
                         writeToServer(src);
@@ -196,7 +196,7 @@ namespace JalroNia.Oracle
             {
                 oracleBulkCopyColumnMappingCollection.WritingToServer = false;
                 if (traceId != 0)
-                    Tracer.Leave("BulkCopy::WriteToServer", this, null, traceId, new object[0]);
+                    CommonTrace.writeExit("BulkCopy::WriteToServer", this, null, traceId, new object[0]);
             }
         }
 
@@ -215,13 +215,13 @@ namespace JalroNia.Oracle
             DataRowState rowState)
         {
             int traceId = 0;
-            if (Tracer.TraceLevel > 0)
-                traceId = Tracer.Enter("BulkCopy::WriteToServer", this, new object[] { table });
+            if (CommonTrace.EnableTrace > 0)
+                traceId = CommonTrace.writeEnter("BulkCopy::WriteToServer", this, new object[] { table });
 
             try
             {
                 if (table == null)
-                    throw ExceptionFactory.CreateArgumentNullForParam("table");
+                    throw ExceptionFactory.CreateArgumentNullWithMessage("table");
 
                 PrepareExecute();
 
@@ -231,7 +231,7 @@ namespace JalroNia.Oracle
                 DataSourceBase src = new DataTableRowSource(table, rowState);
 
                 // Lock here to prevent background cleanup
-                ConnectionContext session = oracleConnection.Session;
+                OracleSession session = oracleConnection.Session;
                 lock (session)
                 {
                     writeToServer(src);
@@ -241,7 +241,7 @@ namespace JalroNia.Oracle
             {
                 oracleBulkCopyColumnMappingCollection.WritingToServer = false;
                 if (traceId != 0)
-                    Tracer.Leave("BulkCopy::WriteToServer", this, null, traceId, new object[0]);
+                    CommonTrace.writeExit("BulkCopy::WriteToServer", this, null, traceId, new object[0]);
             }
         }
 
@@ -286,7 +286,7 @@ namespace JalroNia.Oracle
             set 
             { 
                 if (value == null)
-                    throw ExceptionFactory.CreateArgumentNullForParam("DestinationTableName");
+                    throw ExceptionFactory.CreateArgumentNullWithMessage("DestinationTableName");
                 if (value.Length == 0)
                     throw ExceptionFactory.CreateArgumentOutOfRangeWithMessage("DestinationTableName");
                 sDestinationTableName = value; 
@@ -325,32 +325,13 @@ namespace JalroNia.Oracle
         private void writeToServer(
             DataSourceBase dataSrc)
         {
-            // First check the session and servers to see if we can use
-            // the bulk copy, which isn't supported in all cases.
-            ConnectionContext session = oracleConnection.Session;
-            bool standardLoad = false;
-
-            if ( session.GetProtocol().GetBulkLoadProtocol() == CommonBulkLoadProtocol.Standard )
-                standardLoad = true;
-            else
-            {
-                bool allowTriggers = true;
-                // With an external transaction the direct path is not used. If the protocol allows
-                // only that path, the copy fails.
-                if (oracleTransaction != null)
-                    allowTriggers = false;
-
-                // NOTE option verification in constructor forbids UseInternalTransaction and externalTransaction 
-                if (!allowTriggers)
-                {
-                    if (session.GetProtocol().GetBulkLoadProtocol() == CommonBulkLoadProtocol.Bulk)
-                        throw ExceptionFactory.CreateNotSupported();
-                    standardLoad = true;
-                }
-            }
+            // The session offers only the standard load: the direct-path load protocol has no
+            // format in this build (OracleBulkCopy.DirectPathWriter.cs is left out), so every copy
+            // is written as array-bound INSERTs.
+            OracleSession session = oracleConnection.Session;
 
             // Establish a local execution context
-            CommandExecutor ec = new CommandExecutor(session);
+            OracleCommand ec = new OracleCommand(null, oracleConnection, oracleTransaction);
 
             try
             {
@@ -365,36 +346,9 @@ namespace JalroNia.Oracle
 
                 // This builds a "select * ... where 0=1" query, which returns the destination
                 // column descriptions without fetching any rows.
-                RowDescriptor desTable = GetDestinationTable(sDestinationTableName, "*");
+                OracleColumnCollection desTable = GetDestinationTable(sDestinationTableName, "*");
 
-                if (!standardLoad)
-                {
-                    bool externalOrBulk = true;
-                    // The direct path is skipped for LONG columns on server versions below 920000.
-                    // It is also skipped for CLOB columns on versions up to 1000000 when the
-                    // client character set is multi-byte. If the protocol allows only the bulk
-                    // path, this is an error rather than a fallback.
-                    if (session.GetServerVersion() < 920000 && desTable.HasLongColumn())
-                        externalOrBulk = false;
-                    else if (session.GetServerVersion() <= 1000000 && session.GetClientCharSet().IsSingleByte == false)
-                        foreach (ColumnDescriptor col in desTable.Columns)
-                            if (col.GetDbType() == OracleDbType.Clob)
-                            {
-                                externalOrBulk = false;
-                                break;
-                            }// foreach
-                    if (externalOrBulk == false)
-                    {
-                        if (session.GetProtocol().GetBulkLoadProtocol() == CommonBulkLoadProtocol.Bulk)
-                            throw ExceptionFactory.CreateNotSupported();
-                        standardLoad = true;
-                    }// if (added condition for incompatibility)
-                }
-                RowWriter bcm;
-                if (!standardLoad)
-                    bcm = new DirectPathWriter(this, ec, desTable);
-                else
-                    bcm = new ArrayBindWriter(this, ec, desTable);
+                RowWriter bcm = new ArrayBindWriter(this, ec, desTable);
                 try
                 {
                     bcm.WriteRows(dataSrc);
@@ -408,7 +362,7 @@ namespace JalroNia.Oracle
             }
             finally
             {
-                ec.Finish();
+                ec.Dispose();
             }
         }
 
@@ -450,13 +404,13 @@ namespace JalroNia.Oracle
         }
         
 
-        private RowDescriptor GetDestinationTable( 
-            CommandExecutor execCtx )
+        private OracleColumnCollection GetDestinationTable( 
+            OracleCommand execCtx )
         {
-            RowDescriptor desTable = null;
+            OracleColumnCollection desTable = null;
             try
             {
-                desTable = execCtx.GetTable(sDestinationTableName);
+                desTable = GetDestinationTable(sDestinationTableName, "*");
             }
             catch (OracleException oraEx)
             {
@@ -469,7 +423,7 @@ namespace JalroNia.Oracle
                     case 911:
                     case 933:
                     case 942:
-                        throw ExceptionFactory.CreateBulkCopyInvalidDestTable(sDestinationTableName, oraEx);
+                        throw ExceptionFactory.CreateBulkCopyInvalidDestinationWithInner(sDestinationTableName, oraEx);
                     default:
                         throw;
                 }
@@ -478,7 +432,7 @@ namespace JalroNia.Oracle
         }
 
 
-        private RowDescriptor GetDestinationTable(
+        private OracleColumnCollection GetDestinationTable(
             String desTableName,
             String colNames)
         {
@@ -487,16 +441,18 @@ namespace JalroNia.Oracle
                 String completeSql = "select " + colNames + " from ";
                 completeSql += desTableName + " where 0=1";
 
-                ConnectionContext currSession = oracleConnection.Session;
-                RequestChannel wireHandler = currSession.NewRequestChannel();
-                SessionAttributeMessage oCommand = new SessionAttributeMessage(completeSql, currSession);
-
-                wireHandler.Prepare(oCommand);
-                wireHandler.SetTimeout(0);
-                wireHandler.GetResultSetNeed().MaxRowsFetch = 0;
-                wireHandler.Execute(oCommand, true);
-
-                return oCommand.GetDescriptors();
+                OracleSession currSession = oracleConnection.Session;
+                OracleCursor cursor = currSession.GetCursor();
+                try
+                {
+                    cursor.Timeout = 0;
+                    cursor.ExecuteQuery(completeSql, null);
+                    return cursor.GatherColumnInfo();
+                }
+                finally
+                {
+                    currSession.ReleaseCursor(cursor);
+                }
             }
             catch (OracleException oraEx)
             {
@@ -506,7 +462,7 @@ namespace JalroNia.Oracle
                     case 911:
                     case 933:
                     case 942:
-                        throw ExceptionFactory.CreateBulkCopyInvalidDestTable(sDestinationTableName, oraEx);
+                        throw ExceptionFactory.CreateBulkCopyInvalidDestinationWithInner(sDestinationTableName, oraEx);
                     default:
                         throw;
                 }
@@ -515,7 +471,7 @@ namespace JalroNia.Oracle
 
 
         private void Truncate(
-            CommandExecutor ec)
+            OracleCommand ec)
         {
             if ( UseTruncate )
             {
@@ -524,8 +480,9 @@ namespace JalroNia.Oracle
                 string sqlStr = "DELETE FROM " + sDestinationTableName;
                 try
                 {
-                    ec.SetCommandTimeout(BulkCopyTimeout);
-                    ec.OpenViaCmd(sqlStr, null, null, CommandBehavior.Default, false, 0);
+                    ec.CommandTimeout = BulkCopyTimeout;
+                    ec.CommandText = sqlStr;
+                    ec.ExecuteNonQuery();
                 }
                 catch (OracleException oraEx)
                 {
@@ -535,7 +492,7 @@ namespace JalroNia.Oracle
                         case 911:
                         case 933:
                         case 942:
-                            throw ExceptionFactory.CreateBulkCopyInvalidDestTable(sDestinationTableName, oraEx);
+                            throw ExceptionFactory.CreateBulkCopyInvalidDestinationWithInner(sDestinationTableName, oraEx);
                         default:
                             throw;
                     }
@@ -551,16 +508,16 @@ namespace JalroNia.Oracle
         {
 
             protected readonly OracleBulkCopy     owner;
-            protected readonly CommandExecutor command;
-            protected readonly ConnectionContext session;
-            protected readonly RowDescriptor destinationTable;
+            protected readonly OracleCommand command;
+            protected readonly OracleSession session;
+            protected readonly OracleColumnCollection destinationTable;
 
             protected int[] columnOrdinals;
             protected int mappedCount;
 
             protected RowWriter(OracleBulkCopy bulkCopy,
-					   CommandExecutor execCtx,
-				       RowDescriptor desTable)
+					   OracleCommand execCtx,
+				       OracleColumnCollection desTable)
             {
                 this.owner = bulkCopy;
                 this.session = bulkCopy.oracleConnection.Session;
@@ -580,7 +537,7 @@ namespace JalroNia.Oracle
 
             protected void MapColumns(DataSourceBase dataSrc)
             {
-                columnOrdinals = new int[destinationTable.GetColumnCount()];
+                columnOrdinals = new int[destinationTable.Count];
 
                 // If any column mappings were specified, use those.
                 // Otherwise use the order given of the destination columns
@@ -601,7 +558,7 @@ namespace JalroNia.Oracle
                             case ColumnMappingType.ByNames:
                                 // both by name
                                 src = dataSrc.GetOrdinal(columnMap.SourceColumn);
-                                des = destinationTable.GetColumnNumber(columnMap.DestinationColumn);
+                                des = destinationTable.IndexOf(columnMap.DestinationColumn);
                                 break;
                             case ColumnMappingType.SrcByName:
                                 //use source by name, destination ordinal to assign
@@ -611,7 +568,7 @@ namespace JalroNia.Oracle
                             case ColumnMappingType.DesByName:
                                 // use source ordinal, destination name to assign
                                 src = columnMap.SourceOrdinal;
-                                des = destinationTable.GetColumnNumber(columnMap.DestinationColumn);
+                                des = destinationTable.IndexOf(columnMap.DestinationColumn);
                                 break;
                             case ColumnMappingType.ByOrdinals:
                                 src = columnMap.SourceOrdinal;
@@ -622,13 +579,13 @@ namespace JalroNia.Oracle
                         }
 
                         if (src < 0 || src >= dataSrc.FieldCount() ||
-                            des < 0 || des >= destinationTable.GetColumnCount())
-                            throw ExceptionFactory.CreateBulkCopyUndefinedMapping();
+                            des < 0 || des >= destinationTable.Count)
+                            throw ExceptionFactory.CreateBulkCopyUndefinedColumnMapping();
 
                         // Two mappings that target the same destination column are rejected, so
                         // mappedCount equals the number of entries that are not -1.
                         if (columnOrdinals[des] != -1)
-                            throw ExceptionFactory.CreateBulkCopyUndefinedMapping();
+                            throw ExceptionFactory.CreateBulkCopyUndefinedColumnMapping();
 
                         columnOrdinals[des] = src;
                         mappedCount++;
@@ -640,8 +597,8 @@ namespace JalroNia.Oracle
                     // must have at least as many fields as the destination. Extra source fields
                     // are ignored; for example, 3 destination columns and 5 fields copy fields 0
                     // to 2.
-                    if (destinationTable.GetColumnCount() > dataSrc.FieldCount())
-                        throw ExceptionFactory.CreateBulkCopyUndefinedMapping();
+                    if (destinationTable.Count > dataSrc.FieldCount())
+                        throw ExceptionFactory.CreateBulkCopyUndefinedColumnMapping();
 
                     for (int s = 0; s < columnOrdinals.Length; s++)
                         columnOrdinals[s] = s;
@@ -652,351 +609,23 @@ namespace JalroNia.Oracle
 
 
         /// <summary>
-        /// Internal class describing a copy operation based on
-        /// a protocol-level bulk copy.
-        /// </summary>
-        internal class DirectPathWriter : RowWriter
-        {
-            private const byte StatusCancel = 1;
-            private const byte StatusEnd = 2;
-            private const byte StatusContinue = 4;
-
-            private RequestChannel wireHandler;
-            private short loadSessionId;
-            private BulkLoader putter;
-            private int iNotifyAfter;
-            private long rowsCopied;
-            private bool bInBatch;
-            private RowDescriptor clonedTable;
-            private ColumnDescriptor[] dTList;
-            private LoadStatement loadStatement;
-            private DataSessionMessage dataMessage;
-            private SessionFlagsMessage flagsMessage;
-
-            private short BatchSize = 300;
-
-            internal DirectPathWriter(OracleBulkCopy bulkCopy,
-                                    CommandExecutor execCtx,
-                                    RowDescriptor desTable) : base(bulkCopy, execCtx, desTable)
-            {
-                wireHandler = session.NewRequestChannel();
-            }
-
-
-            /// <summary>
-            /// This override releases the loader.
-            /// </summary>
-            internal override void Finish()
-            {
-                if (putter != null) putter.Finish();
-                base.Finish();
-            }
-
-
-            /// <summary>
-            /// Called to copy records to the destination.
-            /// </summary>
-            /// <param name="dataSrc">the source for the records</param>
-            internal override void WriteRows(DataSourceBase dataSrc)
-            {
-                TableNameParser nameParser = new TableNameParser(session);
-                nameParser.Parse(owner.DestinationTableName);
-                loadStatement = new LoadStatement(session, nameParser.PenultimatePart(), nameParser.LastPart());
-                dataMessage = new DataSessionMessage();
-                flagsMessage = new SessionFlagsMessage();
-
-                MapColumns(dataSrc);
-
-                // Get describes of the actual columns we are using
-                dTList = new ColumnDescriptor[mappedCount];
-                int k = 0;
-                int indTransfer = -1;
-                int ltTransfer = -1;
-                int[] ind2Make = new int[mappedCount];
-                int[] conv2Make = new int[mappedCount];
-                int longCnt = 0;
-                int[] convExtra = new int[mappedCount];
-                // Destination columns are reordered for the direct path: plain columns first, then
-                // BLOB/CLOB, then at most one LONG/LONG RAW last. If several LONG columns are
-                // mapped, only the last one is kept, and dTList gets fewer entries than
-                // mappedCount.
-                for (int j = 0; j < columnOrdinals.Length; j++)
-                    if (columnOrdinals[j] != -1)
-                    {
-                        ColumnDescriptor column = destinationTable.Columns[j];
-                        if (column.GetDbType() == OracleDbType.Long ||
-                            column.GetDbType() == OracleDbType.LongRaw)
-                        {
-                            ltTransfer = j;
-                            indTransfer = columnOrdinals[j];
-                        }
-                        else if (column.GetDbType() == OracleDbType.Blob ||
-                            column.GetDbType() == OracleDbType.Clob)
-                        {
-                            ind2Make[longCnt] = j;
-                            conv2Make[longCnt] = columnOrdinals[j];
-                            longCnt++;
-                        }
-                        else
-                        {
-                            dTList[k] = column;
-                            convExtra[k] = columnOrdinals[j];
-                            k++;
-                        }
-                    }
-
-                for (int j = 0; j < longCnt; j++)
-                {
-                    dTList[k] = destinationTable.Columns[ind2Make[j]];
-                    convExtra[k] = conv2Make[j];
-                    k++;
-                }
-
-                if (ltTransfer != -1)
-                {
-                    dTList[k] = destinationTable.Columns[ltTransfer];
-                    convExtra[k] = indTransfer;
-                    k++;
-                }
-                // After this, columnOrdinals is indexed by position in dTList, not by destination
-                // column number, and it maps each position to a source field.
-                columnOrdinals = convExtra;
-
-                int batchSize = owner.BatchSize;
-
-                try
-                {
-                    this.setupFirstBatch();
-                    this.bInBatch = true;
-
-                    this.iNotifyAfter = owner.NotifyAfter;
-                    putter = BulkLoader.Create(
-                        session,
-                        clonedTable,
-                        dataSrc,
-                        columnOrdinals,
-                        batchSize,
-                        BatchSize);
-
-                    while ( true )
-                    {
-                        // After a batch is closed with StatusEnd, a new load session has to be
-                        // prepared before more rows can be sent.
-                        if ( !bInBatch )
-                        {
-                            setupFirstBatch();
-                            this.bInBatch = true;
-                        }
-
-                        bool continueCopying = this.writeRecords(dataSrc, batchSize);
-
-                        // A batch is closed with StatusEnd when the source is exhausted, when the
-                        // loader is an ArrayLoader, or when the server changed the chunk size away
-                        // from 300; otherwise it stays open with StatusContinue and the next pass
-                        // reuses the same load session.
-                        if ( !continueCopying || putter.GetType() == typeof(ArrayLoader) || ( this.BatchSize != 300 ) )
-                        {
-                            bInBatch = false;
-                            endBatch(StatusEnd);
-                        }
-                        else
-                            endBatch(StatusContinue);
-                        if ( !continueCopying ) break;
-                    }
-                }
-                catch (Exception e)
-                {
-                    // If a batch is still open when a recoverable error occurs, the load is
-                    // cancelled on the server first. A further recoverable failure during the
-                    // cancel is only logged, so the first exception is the one rethrown.
-                    if ( ExceptionFactory.IsRecoverable( e ) )
-                        if ( bInBatch )
-                        {
-                            try
-                            {
-                                endBatch(StatusCancel);
-                            }
-                            catch (Exception ee)
-                            {
-                                if (!ExceptionFactory.IsRecoverable(ee))
-                                    throw;
-                                Tracer.LogException(ee);
-                            }
-                        }
-                    throw;
-                }
-            }
-
-
-            private bool writeRecords(DataSourceBase reader, int batchSize)
-            {
-                bool continueCopying = true;
-                int rowsPerBatch = 0;
-
-                // A batch size of zero means no limit, so the whole source goes into one batch.
-                if ( batchSize == 0 )
-                    batchSize = int.MaxValue;
-
-                // rowsPerBatch keeps counting across loader refills, so a batch may end a little
-                // past batchSize. The check is made only after the inner loop drains the loader.
-                while ( rowsPerBatch < batchSize && continueCopying )
-                {
-                    // write this batch and possibly continue
-                    putter.PutMany();
-
-                    while ( putter.More() && continueCopying == true )
-                    {
-                        try
-                        {
-                            putter.ConvertNext();
-                        }
-                        catch (InvalidCastException ex)
-                        {
-                            throw ExceptionFactory.CreateBulkCopyConversionFailed(ex);
-                        }
-                        catch (OverflowException ex)
-                        {
-                            throw ExceptionFactory.CreateBulkCopyConversionFailed(ex);
-                        }
-                        putter.PutNext();
-
-                        rowsCopied++;
-                        rowsPerBatch++;
-
-                        if ( owner.NotifyAfter > 0 && iNotifyAfter > 0 )
-                        {
-                            iNotifyAfter--;
-                            if ( iNotifyAfter == 0 )
-                            {
-                                // Notify the user that some number of rows has been copied, and stop if they want
-                                Exception iSqlException = null;
-                                bool shouldAbort;
-                                try
-                                {
-                                    shouldAbort = this.owner.notifyAbort(this.rowsCopied);
-                                }
-                                catch (Exception e)
-                                {
-                                    // A recoverable exception from a handler is treated as a
-                                    // request to abort, and it becomes the inner exception.
-                                    // Non-recoverable ones propagate unchanged.
-                                    if ( !ExceptionFactory.IsRecoverable(e) )
-                                        throw;
-                                    iSqlException = e;
-                                    shouldAbort = true;
-                                }
-                                // The handler may have closed the connection or the reader, so
-                                // both are checked before any more I/O.
-                                if ( owner.oracleConnection.State != ConnectionState.Open )
-                                    throw ExceptionFactory.CreateBadConnection();
-                                if ( reader.IsClosed() )
-                                    throw ExceptionFactory.CreateInvalidOperation();
-
-                                if ( shouldAbort )
-                                {
-                                    // With an internal transaction the abort throws without
-                                    // sending buffered rows. Otherwise the rows already converted
-                                    // are sent and the batch is closed, so they stay loaded before
-                                    // the abort exception is raised.
-                                    if (owner.UseInternalTransaction)
-                                        throw ExceptionFactory.CreateBulkCopyAbortedWithInner(iSqlException);
-                                    // Rows converted since the last flush are still in the loader
-                                    // and would be lost if the batch were ended without this send.
-                                    sendData();
-                                    bInBatch = false;
-                                    endBatch(StatusEnd);
-                                    throw ExceptionFactory.CreateBulkCopyAbortedWithInner(iSqlException);
-                                }
-                                else 
-                                    iNotifyAfter = owner.NotifyAfter;
-                            }
-                        }
-                        // This keeps the countdown within range if a handler lowers NotifyAfter
-                        // during the copy.
-                        if ( iNotifyAfter > owner.NotifyAfter ) iNotifyAfter = owner.NotifyAfter;
-
-                        continueCopying = reader.Read();
-                    }
-
-                    // flush if appropriate
-                    if ( putter.RecordCount() > 0 ) sendData();
-                }
-
-                return continueCopying;
-            }
-
-
-            private void setupFirstBatch()
-            {
-                // This request group stays open across data messages until endBatch is called with
-                // any status other than StatusContinue.
-                session.EnterRequestGroup(false);
-
-                loadStatement.SetColumns(dTList);
-                loadStatement.SetRowsPerChunk(BatchSize);
-
-                wireHandler.Prepare(loadStatement);
-                wireHandler.SetTimeout(owner.BulkCopyTimeout);
-                wireHandler.Execute(loadStatement, true);
-
-                // Gather any information that's needed for the following chunks
-                clonedTable = loadStatement.GetRowDescriptor();
-                loadSessionId = loadStatement.GetSessionId();
-                // The server may return a different rows-per-chunk value than 300. Later data
-                // messages use it, and the loop in WriteRows compares against 300 to decide
-                // whether a batch can stay open.
-                BatchSize = loadStatement.GetRowsPerChunk();
-            }
-
-
-            private void sendData()
-            {
-                dataMessage.set_SessionId(loadSessionId);
-                dataMessage.set_DataSource(putter);
-                dataMessage.set_Window(BatchSize);
-
-                wireHandler.Prepare(dataMessage);
-                wireHandler.SetTimeout(owner.BulkCopyTimeout);
-                wireHandler.Execute(dataMessage, true);
-            }
-
-
-            private void endBatch(
-                byte batchStatus)
-            {
-                // The load session id goes into the flags message so the server ends or cancels
-                // the right load.
-                flagsMessage.set_Timeout(loadSessionId);
-                flagsMessage.set_Level(batchStatus);
-
-                wireHandler.Prepare(flagsMessage);
-                wireHandler.SetTimeout(owner.BulkCopyTimeout);
-                wireHandler.Execute(flagsMessage, true);
-
-                if (batchStatus != StatusContinue)
-                    session.LeaveRequestGroup();
-            }
-        }       // DirectPathWriter class
-
-
-        /// <summary>
         /// Internal class describing a copy operation based on parameterized DML.
         /// </summary>
         internal class ArrayBindWriter : RowWriter
         {
             private OracleParameterCollection oracleParameterCollection;
-            private ParameterBatch parameters;
+            private bool parametersBound;
             private string strInsert;
-            private SqlStatement insertParser;
             private long rowsCopied;
             private object[][] values;
             private int iNotifyAfter;
 
             internal ArrayBindWriter(OracleBulkCopy bulkCopy,
-                CommandExecutor ec,
-                RowDescriptor desTable) : base(bulkCopy, ec, desTable)
+                OracleCommand ec,
+                OracleColumnCollection desTable) : base(bulkCopy, ec, desTable)
             {
-                oracleParameterCollection = new OracleParameterCollection();
+                // The executing command's own parameters carry the value arrays.
+                oracleParameterCollection = ec.Parameters;
             }
 
 
@@ -1023,6 +652,7 @@ namespace JalroNia.Oracle
                         if (this.owner.UseInternalTransaction)
                         {
                             ot = owner.oracleConnection.BeginTransaction();
+                            command.Transaction = ot;
                         }
                         res = writeRecords(dataSrc, iBatchSize, iRowsPerBatch);
                         if (ot != null)
@@ -1101,7 +731,7 @@ namespace JalroNia.Oracle
                                 }
                                 catch (Exception e)
                                 {
-                                    if (!ExceptionFactory.IsRecoverable(e))
+                                    if (!ExceptionFactory.IsNotFatal(e))
                                         throw;
                                     iSqlException = e;
                                     shouldAbort = true;
@@ -1155,13 +785,13 @@ namespace JalroNia.Oracle
 
             private int calcBatch(int iBatchSize)
             {
-                // The buffer size is GetProcs() times 1024 bytes. For example, a 64 KB buffer with
+                // The buffer size is the session's packet buffer size. For example, a 64 KB buffer with
                 // 200-byte rows gives 327 rows, which is then capped by BatchSize and by 32767,
                 // and is never less than 1.
-                int maxBufferSize = session.GetProtocol().GetProcs() * 1024;
+                int maxBufferSize = session.PacketBufferSize;
 
                 // calc row length
-                int rowLength = destinationTable.GetStorageBytesNeededPerRow(null);  // calc default byte length
+                int rowLength = destinationTable.FixedRowSize;  // calc default byte length
                 if (rowLength == 0)
                     rowLength = 1;      // possibility of no columns
 
@@ -1189,16 +819,17 @@ namespace JalroNia.Oracle
                     {
                         // Parameter binding is built on the first insert and only refreshed after
                         // that. values is the same array every time, so each chunk overwrites the
-                        // previous data.
-                        if (parameters == null)
+                        // previous data; the command binds its first rows as an array.
+                        if (!parametersBound)
                         {
                             for (var i = 0; i < oracleParameterCollection.Count; i++)
                                 oracleParameterCollection[i].Value = values[i];
-                            parameters = oracleParameterCollection.GetParameters(session, oracleParameterCollection.Count,
-                                insertParser, rows, owner.BulkCopyTimeout, false, false);
+                            command.CommandText = strInsert;
+                            parametersBound = true;
                         }
-                        else
-                            oracleParameterCollection.SetParameters(parameters, session, rows, owner.BulkCopyTimeout);
+                        command.ArrayBindCount = rows;
+                        command.CommandTimeout = owner.BulkCopyTimeout;
+                        command.ExecuteNonQuery();
                     }
                     catch (InvalidCastException e)
                     {
@@ -1208,8 +839,6 @@ namespace JalroNia.Oracle
                     {
                         throw ExceptionFactory.CreateBulkCopyConversionFailed(e);
                     }
-
-                    command.OpenViaCmd(strInsert, parameters, null, CommandBehavior.Default, false, 0);
                 }
             }
 
@@ -1232,7 +861,7 @@ namespace JalroNia.Oracle
                         // Column names are quoted so their case and any special characters are
                         // kept. The table name is inserted as given, without quoting.
                         selectListValue.Append("\"");
-                        selectListValue.Append(destinationTable.GetColumn(i).GetName());
+                        selectListValue.Append(destinationTable[i].ColumnName);
                         selectListValue.Append("\"");
                         skip = false;
                     }
@@ -1251,9 +880,6 @@ namespace JalroNia.Oracle
                 selectListValue.Append(")");
 
                 strInsert = selectListValue.ToString();
-
-                // for use by GetParameters
-                insertParser = new SqlStatement(strInsert, 4, '\"', false, session.GetSqlTraits(), SqlDialect.RemoveLiteralMarkers);
             }
 
 
@@ -1267,10 +893,10 @@ namespace JalroNia.Oracle
                 for (int j = 0; j < columnOrdinals.Length; j++)
                     if (columnOrdinals[j] != -1)
                     {
-                        ColumnDescriptor column = destinationTable.GetColumn(j);
+                        OracleColumn column = destinationTable[j];
 
-                        oracleParameterCollection.Add(column.GetName(), column.GetDbType(),
-                            column.GetColumnSize());
+                        oracleParameterCollection.Add(column.ColumnName, column.ProviderType,
+                            column.ColumnSize);
                     }
             }
         }     // ArrayBindWriter class
