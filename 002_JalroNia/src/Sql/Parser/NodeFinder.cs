@@ -21,5 +21,18 @@ namespace Sql.Parser
 			walker.walk( root );
 			return found;
 		}
+
+		/// <summary>
+		/// The first node of the kind sought ends the walk.
+		/// </summary>
+		internal override bool Visit( ParseNode node, int depth )
+		{
+			if( node.get_type == targetKind )
+			{
+				found = node;
+				return false;
+			}
+			return true;
+		}
 	}
 }

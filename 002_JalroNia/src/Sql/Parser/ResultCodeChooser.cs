@@ -29,5 +29,25 @@ namespace Sql.Parser
 			}
 		}
 
+		/// <summary>
+		/// The parameter markers of the chosen kind, in the order of the text.
+		/// </summary>
+		internal ArrayList GetParameterNodes( ParseNode root )
+		{
+			NodeVisitor walker = new NodeVisitor();
+			walker.Attach( this );
+			walker.walk( root );
+			return _Items;
+		}
+
+		internal override bool Visit( ParseNode node, int depth )
+		{
+			if( node.get_type == _TypeName )
+			{
+				_Items.Add( node );
+			}
+			return true;
+		}
+
 	}
 }

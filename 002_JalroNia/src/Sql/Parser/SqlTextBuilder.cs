@@ -79,5 +79,49 @@ namespace Sql.Parser
 			_IsAnsi = true;
 			return RenderSql( root, false );
 		}
+
+		/// <summary>
+		/// Appends each node's text. With _IsAnsi the first WHERE clause is rendered as
+		/// " where 0 = 1 " and its subtree left out; when only the first word is wanted, the walk
+		/// stops at the first text other than whitespace, CREATE or "(".
+		/// </summary>
+		internal override bool Visit( ParseNode node, int depth )
+		{
+			string text = node.get_text;
+			if( _IsAnsi && node.get_type == ParseNode.Code1009 && _Position == -1 )
+			{
+				Emit( " where 0 = 1 " );
+				_Position = depth;
+			}
+			else
+			{
+				if( _Position >= depth )
+				{
+					_Position = -1;
+				}
+				if( _Position == -1 && text != null )
+				{
+					Emit( text );
+				}
+			}
+			if( _PeekAtFirstWordOnly && text != null && node.get_type != ParseNode.Code1020
+				&& !node.MatchesText( "create" ) && !node.MatchesText( "(" ) )
+			{
+				return false;
+			}
+			return true;
+		}
+
+		private void Emit( string text )
+		{
+			if( _Sql != null )
+			{
+				_Sql.Append( text );
+			}
+			else
+			{
+				_Streamer.Write( text, _Encoding );
+			}
+		}
 	}
 }

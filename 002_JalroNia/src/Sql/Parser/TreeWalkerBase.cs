@@ -23,5 +23,17 @@ namespace Sql.Parser
 		internal TreeWalkerBase()
 		{
 		}
+
+		/// <summary>
+		/// Hands the node to the attached listener; with none, the walk goes on.
+		/// </summary>
+		protected bool summarizeSubtree(ParseNode node, int depth)
+		{
+			if (_Control == null)
+			{
+				return true;
+			}
+			return _Control.Visit(node, depth);
+		}
 	}
 }
