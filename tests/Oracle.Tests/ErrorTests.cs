@@ -18,6 +18,9 @@ namespace Oracle.Tests
 				OracleException e = Assert.Throws<OracleException>(() => command.ExecuteReader());
 				Assert.Equal(942, e.Number);
 				Assert.Contains("ORA-00942", e.Message);
+				// The client's own error text comes from the provider's string table.
+				command.CommandText = "SELECT :a FROM DUAL";
+				Assert.Contains("ORACLE_PARAMETER_COUNT_MISMATCH", Assert.Throws<InvalidOperationException>(() => command.ExecuteScalar()).Message);
 
 				// The server reports a procedure it keeps but cannot compile as a warning.
 				List<OracleInfoMessageEventArgs> messages = new List<OracleInfoMessageEventArgs>();
