@@ -110,12 +110,18 @@ namespace Stubs.Oracle
 				"CASE TYPE_PART(p.type, 0) WHEN 'NUMBER' THEN coalesce(TYPE_PART(p.type, 2), CASE WHEN TYPE_PART(p.type, 1) IS NOT NULL THEN 0 END) END AS DATA_SCALE, " +
 				"CASE WHEN TYPE_PART(p.type, 0) LIKE '%CHAR%' THEN 'CHAR_CS' END AS CHARACTER_SET_NAME " +
 				"FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%' AND upper(m.name) <> 'DUAL' AND upper(m.name) NOT LIKE 'STANDIN%'", null);
+			// Foreign keys are FK_<table>_<n> (SQLite's key id), referring to the other table's PK_<table>.
 			Run("CREATE TEMP VIEW ALL_CONSTRAINTS AS SELECT DISTINCT " + owner + " AS OWNER, 'PK_' || upper(m.name) AS CONSTRAINT_NAME, 'P' AS CONSTRAINT_TYPE, " +
-				"upper(m.name) AS TABLE_NAME FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND p.pk > 0", null);
+				"upper(m.name) AS TABLE_NAME, NULL AS R_OWNER, NULL AS R_CONSTRAINT_NAME, NULL AS DELETE_RULE, 'NOT DEFERRABLE' AS \"DEFERRABLE\" " +
+				"FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND p.pk > 0 " +
+				"UNION ALL SELECT DISTINCT " + owner + ", 'FK_' || upper(m.name) || '_' || f.id, 'R', upper(m.name), " + owner + ", 'PK_' || upper(f.[table]), " +
+				"upper(f.on_delete), 'NOT DEFERRABLE' FROM sqlite_master m JOIN pragma_foreign_key_list(m.name) f WHERE m.type = 'table'", null);
 			Run("CREATE TEMP VIEW ALL_CONS_COLUMNS AS SELECT " + owner + " AS OWNER, 'PK_' || upper(m.name) AS CONSTRAINT_NAME, upper(m.name) AS TABLE_NAME, " +
-				"upper(p.name) AS COLUMN_NAME, p.pk AS POSITION FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND p.pk > 0", null);
+				"upper(p.name) AS COLUMN_NAME, p.pk AS POSITION FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND p.pk > 0 " +
+				"UNION ALL SELECT " + owner + ", 'FK_' || upper(m.name) || '_' || f.id, upper(m.name), upper(f.[from]), f.seq + 1 " +
+				"FROM sqlite_master m JOIN pragma_foreign_key_list(m.name) f WHERE m.type = 'table'", null);
 			Run("CREATE TEMP VIEW ALL_INDEXES AS SELECT " + owner + " AS OWNER, upper(i.name) AS INDEX_NAME, " + owner + " AS TABLE_OWNER, upper(m.name) AS TABLE_NAME, " +
-				"CASE WHEN i.[unique] THEN 'UNIQUE' ELSE 'NONUNIQUE' END AS UNIQUENESS FROM sqlite_master m JOIN pragma_index_list(m.name) i WHERE m.type = 'table'", null);
+				"CASE WHEN i.[unique] THEN 'UNIQUE' ELSE 'NONUNIQUE' END AS UNIQUENESS, NULL AS INITIAL_EXTENT FROM sqlite_master m JOIN pragma_index_list(m.name) i WHERE m.type = 'table'", null);
 			Run("CREATE TEMP VIEW ALL_IND_COLUMNS AS SELECT " + owner + " AS INDEX_OWNER, upper(i.name) AS INDEX_NAME, " + owner + " AS TABLE_OWNER, upper(m.name) AS TABLE_NAME, " +
 				"upper(c.name) AS COLUMN_NAME, c.seqno + 1 AS COLUMN_POSITION FROM sqlite_master m JOIN pragma_index_list(m.name) i JOIN pragma_index_info(i.name) c " +
 				"WHERE m.type = 'table' AND i.[unique]", null);
@@ -220,18 +226,27 @@ namespace Stubs.Oracle
 			}
 		}
 
-		// The SQL as SQLite takes it: USER and SYSDATE (outside quotes) become values.
+		// The SQL as SQLite takes it: USER and SYSDATE (outside quotes) become values; a name
+		// after a dot is quoted, so a column named like an SQLite keyword (DEFERRABLE) is read.
 		string Translate(string sql)
 		{
 			var sb = new System.Text.StringBuilder();
 			bool skipDot = false;
+			bool afterDot = false;
 			foreach (Match m in Regex.Matches(sql, @"'(?:[^']|'')*'|""[^""]*""|[A-Za-z_][A-Za-z0-9_$#]*|\.|[^'""A-Za-z_.]+"))
 			{
 				string token = m.Value;
+				bool quote = afterDot && char.IsLetter(token[0]);
+				afterDot = token == ".";
 				if (string.Equals(token, "SYS", StringComparison.OrdinalIgnoreCase) && m.Index + 3 < sql.Length && sql[m.Index + 3] == '.')
 					skipDot = true;
 				else if (skipDot && token == ".")
+				{
 					skipDot = false;
+					afterDot = false;
+				}
+				else if (quote)
+					sb.Append('"').Append(token).Append('"');
 				else if (string.Equals(token, "USER", StringComparison.OrdinalIgnoreCase))
 					sb.Append("'").Append(user).Append("'");
 				else if (string.Equals(token, "SYSDATE", StringComparison.OrdinalIgnoreCase))

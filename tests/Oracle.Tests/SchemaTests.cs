@@ -33,5 +33,30 @@ namespace Oracle.Tests
 				Assert.Equal(typeof(string), columns.Rows[1]["DATA_TYPE"]);
 			}
 		}
+
+		// The collections the design tools ask for, with their restrictions in the tools' order.
+		[Fact]
+		public void ServesTheDesignToolCollections()
+		{
+			using (StandIn server = new StandIn())
+			using (OracleConnection connection = server.Open())
+			{
+				OracleCommand command = connection.CreateCommand();
+				command.CommandText = "CREATE TABLE BOOKS (ID NUMBER(10) PRIMARY KEY, TITLE VARCHAR2(40) NOT NULL)";
+				command.ExecuteNonQuery();
+				command.CommandText = "CREATE TABLE LOANS (ID NUMBER(10), BOOK NUMBER(10) REFERENCES BOOKS(ID))";
+				command.ExecuteNonQuery();
+
+				DataTable columns = connection.GetSchema("VS.Columns", new string[] { "SCOTT", "BOOKS", null });
+				Assert.Equal(new object[] { "TITLE", 2, "VARCHAR2", 40 }, new object[] { columns.Rows[1]["Name"], columns.Rows[1]["Ordinal"], columns.Rows[1]["NativeDataType"], columns.Rows[1]["Length"] });
+				DataRow foreignKey = Assert.Single(connection.GetSchema("VS.ForeignKeys", new string[] { "SCOTT", "LOANS", null }).Rows.Cast<DataRow>());
+				Assert.Equal("BOOKS", foreignKey["ReferencedTableName"]);
+				Assert.Equal(true, Assert.Single(connection.GetSchema("VS.UniqueKeys", new string[] { "SCOTT", "BOOKS" }).Rows.Cast<DataRow>())["IsPrimary"]);
+				Assert.Equal("ID", Assert.Single(connection.GetSchema("PrimaryKeys", new string[] { "SCOTT", "BOOKS" }).Rows.Cast<DataRow>())["COLUMN_NAME"]);
+				Assert.Equal("BOOK", Assert.Single(connection.GetSchema("ForeignKeys", new string[] { null, null, "SCOTT", "LOANS" }).Rows.Cast<DataRow>())["FK_COLUMN_NAME"]);
+				Assert.Equal("ID", Assert.Single(connection.GetSchema("Indexes", new string[] { "SCOTT", null, "BOOKS" }).Rows.Cast<DataRow>())["COLUMN_NAME"]);
+				Assert.Equal("SCOTT", Assert.Single(connection.GetSchema("Schemata").Rows.Cast<DataRow>())["SCHEMA_NAME"]);
+			}
+		}
 	}
 }
