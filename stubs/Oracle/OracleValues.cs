@@ -33,6 +33,7 @@ namespace Stubs.Oracle
 				case SqlRunner.RAW:
 				case 15:
 				case 24:
+				case SqlRunner.BLOB:
 					return bytes;
 				default:
 					return Encoding.UTF8.GetString(bytes);

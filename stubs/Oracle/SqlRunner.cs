@@ -44,7 +44,7 @@ namespace Stubs.Oracle
 
 	sealed class SqlRunner : IDisposable
 	{
-		public const int VARCHAR2 = 1, NUMBER = 2, DATE = 12, RAW = 23, CHAR = 96;
+		public const int VARCHAR2 = 1, NUMBER = 2, DATE = 12, RAW = 23, CHAR = 96, CLOB = 112, BLOB = 113;
 
 		readonly SqliteConnection db;
 		readonly string user;
@@ -283,7 +283,13 @@ namespace Stubs.Oracle
 						break;
 				}
 			}
-			if (type.Contains("CHAR") || type.Contains("CLOB") || type.Contains("TEXT") || type.Length == 0)
+			if (type.Contains("LOB"))
+			{
+				// Fetched as a locator; the value is read through LOB operations.
+				column.Type = type.Contains("CLOB") ? CLOB : BLOB;
+				column.MaxLength = 4000;
+			}
+			else if (type.Contains("CHAR") || type.Contains("TEXT") || type.Length == 0)
 			{
 				column.Type = type.StartsWith("CHAR") || type.StartsWith("NCHAR") ? CHAR : VARCHAR2;
 				column.MaxLength = first > 0 ? first : 4000;

@@ -21,7 +21,8 @@ namespace Stubs.Oracle
 	sealed class TnsSession : IDisposable
 	{
 		const int CONNECT = 1, ACCEPT = 2, REFUSE = 4, DATA = 6, MARKER = 12;
-		const int PRO = 1, DTY = 2, FUN = 3, OER = 4, RXH = 6, RXD = 7, RPA = 8, IOV = 11, DCB = 16;
+		const int PRO = 1, DTY = 2, FUN = 3, OER = 4, RXH = 6, RXD = 7, RPA = 8, IOV = 11, LOBD = 14, DCB = 16;
+		const int LocatorLength = 86;
 		const int MaxPacket = 2048;
 		const int Charset = 871;	// UTF8
 		const string Version = "Oracle8i Enterprise Edition Release 8.1.7.0.0 - Production";
@@ -39,6 +40,8 @@ namespace Stubs.Oracle
 		readonly NetworkStream stream;
 		readonly Dictionary<int, ServerCursor> cursors = new Dictionary<int, ServerCursor>();
 		int nextCursor = 1;
+		// The values behind the LOB locators this session handed out (the locator holds the index).
+		readonly List<object> lobs = new List<object>();
 		string database;
 		string user;
 		byte[] sessionKey;
@@ -375,6 +378,9 @@ namespace Stubs.Oracle
 						throw new ServerError(1002, "fetch out of sequence");
 					Rows(w, cursor, arraySize, true);
 					return false;
+				case 96:	// LOB operation
+					LobOperation(r, w);
+					return false;
 				case 98:	// describe
 					Describe(r, w);
 					return false;
@@ -523,20 +529,26 @@ namespace Stubs.Oracle
 					r.Byte();
 				}
 			}
-			// The bind values: one row message per execution of an array bind.
+			// The bind values: one row message per execution of an array bind. Binds longer than
+			// 4000 bytes come after all the others, in their order.
 			var rows = new List<List<object>>();
 			while (bindCount > 0 && !r.AtEnd)
 			{
 				if (r.Byte() != RXD)
 					throw new IOException("bind values expected");
-				var row = new List<object>();
+				var row = new List<object>(new object[bindCount]);
 				for (int i = 0; i < bindCount; i++)
 				{
+					if (bindLengths[i] > 4000)
+						continue;
 					if (bindTypes[i] == 112 || bindTypes[i] == 113)
 						r.Int();
 					// A bind of length 0 (a null without a size) sends no value.
-					row.Add(bindLengths[i] == 0 ? null : OracleValues.FromBind(bindTypes[i], r.Clr()));
+					row[i] = bindLengths[i] == 0 ? null : OracleValues.FromBind(bindTypes[i], r.Clr());
 				}
+				for (int i = 0; i < bindCount; i++)
+					if (bindLengths[i] > 4000)
+						row[i] = OracleValues.FromBind(bindTypes[i], r.Clr());
 				rows.Add(row);
 			}
 
@@ -708,7 +720,7 @@ namespace Stubs.Oracle
 				w.Byte(0);
 			foreach (ResultColumn column in columns)
 			{
-				bool text = column.Type == SqlRunner.VARCHAR2 || column.Type == SqlRunner.CHAR;
+				bool text = column.Type == SqlRunner.VARCHAR2 || column.Type == SqlRunner.CHAR || column.Type == SqlRunner.CLOB;
 				w.Byte(column.Type);
 				w.Byte(0);
 				w.Byte(column.Precision);
@@ -758,7 +770,7 @@ namespace Stubs.Oracle
 		// Up to count rows of a result: a header, one message per row, then the status (1403
 		// once the result is exhausted). OALL8 row values carry an indicator and a length,
 		// OALL7 ones an indicator.
-		static void Rows(TtcWriter w, ServerCursor cursor, int count, bool oall8)
+		void Rows(TtcWriter w, ServerCursor cursor, int count, bool oall8)
 		{
 			List<object[]> rows = cursor.Result.Rows;
 			List<ResultColumn> columns = cursor.Result.Columns;
@@ -779,6 +791,18 @@ namespace Stubs.Oracle
 				for (int c = 0; c < columns.Count; c++)
 				{
 					int type = cursor.DefineTypes != null && c < cursor.DefineTypes.Length ? cursor.DefineTypes[c] : columns[c].Type;
+					if (type == SqlRunner.CLOB || type == SqlRunner.BLOB)
+					{
+						// A LOB column carries a locator: its length, the locator, the indicator.
+						byte[] locator = row[c] == null || row[c] == DBNull.Value ? null : Locator(row[c]);
+						w.Int(locator == null ? 0 : locator.Length);
+						if (locator != null)
+							w.Clr(locator);
+						w.Int(locator == null ? -1 : 0);
+						if (oall8)
+							w.Int(locator == null ? 0 : locator.Length);
+						continue;
+					}
 					byte[] value = OracleValues.ToWire(type, row[c]);
 					w.Clr(value);
 					w.Int(value == null ? -1 : 0);
@@ -788,6 +812,82 @@ namespace Stubs.Oracle
 			}
 			bool done = cursor.Position >= rows.Count;
 			Status(w, done ? 1403 : 0, "no data found", cursor.Position, 0);
+		}
+
+		// A locator for a value fetched from a LOB column: the value's index in this session.
+		byte[] Locator(object value)
+		{
+			byte[] locator = new byte[LocatorLength];
+			int index = lobs.Count;
+			lobs.Add(value);
+			for (int i = 0; i < 4; i++)
+				locator[2 + i] = (byte)(index >> (24 - 8 * i));
+			return locator;
+		}
+
+		// A LOB operation: the length (in characters for a CLOB) or a read of an amount from a
+		// 1-based offset, the data sent ahead of the reply; then the locator and the amount.
+		void LobOperation(TtcReader r, TtcWriter w)
+		{
+			r.Boolean();
+			int sourceLength = r.Int();
+			bool hasDestination = r.Boolean();
+			int destinationLength = r.Int();
+			int offset = r.Int();
+			r.Int();						// destination offset
+			bool hasCharset = r.Boolean();
+			bool wantsAmount = r.Boolean();
+			bool wantsNull = r.Boolean();
+			int operation = r.Int();
+			r.Boolean();
+			r.Int();						// scn
+			byte[] locator = r.Bytes(sourceLength);
+			if (hasDestination)
+				r.Bytes(destinationLength);
+			int charset = hasCharset ? r.Int() : 0;
+			int amount = wantsAmount ? r.Int() : 0;
+
+			int index = sourceLength == LocatorLength ? (locator[2] << 24) | (locator[3] << 16) | (locator[4] << 8) | locator[5] : -1;
+			if (index < 0 || index >= lobs.Count)
+				throw new ServerError(22275, "invalid LOB locator specified");
+			object value = lobs[index];
+			string text = value as string;
+			byte[] bytes = text == null ? value as byte[] ?? OracleValues.ToWire(SqlRunner.RAW, value) : null;
+			int length = text != null ? text.Length : bytes.Length;
+			switch (operation)
+			{
+				case 1:		// length
+					amount = length;
+					break;
+				case 2:		// read
+					int start = Math.Min(Math.Max(offset - 1, 0), length);
+					amount = Math.Min(amount, length - start);
+					if (amount > 0)
+					{
+						byte[] data;
+						if (text != null)
+							data = Encoding.UTF8.GetBytes(text.Substring(start, amount));
+						else
+						{
+							data = new byte[amount];
+							Array.Copy(bytes, start, data, 0, amount);
+						}
+						w.Byte(LOBD);
+						w.Clr(data);
+					}
+					break;
+				default:
+					throw new ServerError(3115, "unsupported LOB operation " + operation);
+			}
+			w.Byte(RPA);
+			w.Bytes(locator);
+			if (hasCharset)
+				w.Int(charset);
+			if (wantsAmount)
+				w.Int(amount);
+			if (wantsNull)
+				w.Int(0);
+			Status(w, 0, null, 0, 0);
 		}
 
 		public void Dispose()
