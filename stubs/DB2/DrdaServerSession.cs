@@ -85,6 +85,9 @@ namespace Stubs.DB2
 			case 0x200F:
 				EndUnitOfWork(command, command.CodePoint == 0x200E);
 				return true;
+			case 0x200A:
+				ExecuteImmediate(command);
+				return true;
 			default:
 				// CMDNSPRM: the command isn't supported.
 				reply.BeginDss(2, command.Correlation);
@@ -215,6 +218,99 @@ namespace Stubs.DB2
 			reply.Byte(0xFF);
 			reply.End();
 			reply.EndDss();
+		}
+
+		// EXCSQLIMM: the statement (SQLSTT) runs in SQLite; the SQLCARD tells the rows it changed
+		// (SQLERRD3), or the error SQLite gave.
+		void ExecuteImmediate(Command command)
+		{
+			string sql = Statement(command);
+			int rows = 0;
+			SqliteException failure = null;
+			try
+			{
+				using (SqliteCommand statement = new SqliteCommand(sql, db, transaction))
+					rows = statement.ExecuteNonQuery();
+			}
+			catch (SqliteException e)
+			{
+				failure = e;
+			}
+			reply.BeginDss(3, command.Correlation);
+			SqlCard(failure, rows);
+			reply.EndDss();
+		}
+
+		// SQLCARD: SQLCODE, SQLSTATE and, in SQLCAXGRP, SQLERRD (ints in the x86 byte order that
+		// ACCRDBRM named) and the message; no SQLDIAGGRP. SQLite's error gives the code: a
+		// missing table -204 (42704), a syntax error -104 (42601), a constraint -803 (23505),
+		// anything else -901 (58004).
+		void SqlCard(SqliteException failure, int rows)
+		{
+			int code = 0;
+			string state = "00000";
+			string message = "";
+			if (failure != null)
+			{
+				message = failure.Message;
+				if (message.IndexOf("no such table", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					code = -204;
+					state = "42704";
+				}
+				else if (message.IndexOf("syntax error", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					code = -104;
+					state = "42601";
+				}
+				else if (message.IndexOf("constraint", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					code = -803;
+					state = "23505";
+				}
+				else
+				{
+					code = -901;
+					state = "58004";
+				}
+			}
+			reply.Begin(0x2408);
+			reply.Byte(0);
+			reply.Bytes(BitConverter.GetBytes(code));
+			reply.Bytes(System.Text.Encoding.UTF8.GetBytes(state));
+			reply.Bytes(System.Text.Encoding.UTF8.GetBytes("STANDIN "));
+			reply.Byte(0);
+			for (int i = 0; i < 6; i++)
+				reply.Bytes(BitConverter.GetBytes(i == 2 ? rows : 0));
+			reply.Bytes(System.Text.Encoding.UTF8.GetBytes("           "));
+			VariableString("");
+			VariableString(message);
+			VariableString("");
+			reply.Byte(0xFF);
+			reply.End();
+		}
+
+		void VariableString(string text)
+		{
+			byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text);
+			reply.Short(bytes.Length);
+			reply.Bytes(bytes);
+		}
+
+		// The SQL text of the SQLSTT object sent after the command: from SQLAM 7 a null byte, a
+		// 4-byte length and the text (UTF-8, the code page ACCRDBRM named) and a null indicator
+		// for the single-byte form.
+		static string Statement(Command command)
+		{
+			foreach (KeyValuePair<int, byte[]> item in command.Objects)
+			{
+				if (item.Key != 0x2414)
+					continue;
+				byte[] value = item.Value;
+				int length = value[1] << 24 | value[2] << 16 | value[3] << 8 | value[4];
+				return System.Text.Encoding.UTF8.GetString(value, 5, length);
+			}
+			return "";
 		}
 
 		static int Short(Dictionary<int, byte[]> parameters, int codePoint)
