@@ -1457,7 +1457,7 @@ namespace JalroNia.DB2
                                 byte[] tempBytes = ((byte[])(value));
                                 // Binary values are shown as 0x followed by hex, for example bytes
                                 // 0A FF give "0x0AFF".
-                                returnValue = "0x" + ByteFormatter.ConvertBinaryToHex(tempBytes, tempBytes.Length);
+                                returnValue = "0x" + DataUtilities.ToHex(tempBytes, tempBytes.Length);
                             }
                             else
                             {

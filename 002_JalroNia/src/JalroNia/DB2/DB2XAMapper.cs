@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Database.Common;
 
 namespace JalroNia.DB2
 {
@@ -18,6 +19,13 @@ namespace JalroNia.DB2
             // A missing rmid yields null, because Hashtable returns null for an absent key. A
             // value of another type would throw InvalidCastException here.
             return (XaMappingEntry) xaList[rmid];
+        }
+
+        /// <summary>The XA handler registered for the resource id, null when none is.</summary>
+        private static XaRequestHandler GetXAInfo(int rmid)
+        {
+            XaMappingEntry entry = GetMappingEntry(rmid);
+            return entry == null ? null : entry.Handler;
         }
 
         /// <summary>
@@ -48,7 +56,7 @@ namespace JalroNia.DB2
             {
                 // Any parse failure, whatever its type, ends up here. The whole array is dumped,
                 // so a 16-byte input becomes a hex string of 16 bytes.
-                s = MiviTra.Utility.ByteFormatter.ToHexString(b, b.Length);
+                s = Database.Common.DataUtilities.ToHex(b, b.Length);
             }
 
             return s;
@@ -483,7 +491,7 @@ namespace JalroNia.DB2
             // The message carries the operation name and the native code, for example "XaEnd: DB2
             // XA Error Occurred. Native Error = -5".
             string message = operation + ": DB2 XA Error Occurred. Native Error = " + errorCode;
-            DB2Trace.Write(message);
+            TraceLogger.WriteTrace("{0}", message);
             // This is an ordinary string comparison, so the caller must pass the exact name
             // "XaStart" for the throw to happen.
             if (operation == "XaStart")

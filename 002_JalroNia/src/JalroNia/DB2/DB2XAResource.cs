@@ -77,6 +77,15 @@ namespace JalroNia.DB2
             }
         }
 
+        /// <summary>The connection the session serves.</summary>
+        internal DB2Connection Connection
+        {
+            get
+            {
+                return (DB2Connection)session.GetOwner();
+            }
+        }
+
         internal bool AutoClose
         {
             get

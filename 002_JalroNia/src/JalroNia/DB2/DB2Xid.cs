@@ -28,7 +28,7 @@ namespace JalroNia.DB2
         {
             // gtrid and bqual must not be null, because their Length is read here and a null array
             // throws.
-            return string.Format("fmtID:{0},gtrid:0x{1},bqual:0x{2}", formatID, MiviTra.Utility.ByteFormatter.ToHexString(gtrid, gtrid.Length), MiviTra.Utility.ByteFormatter.ToHexString(bqual, bqual.Length));
+            return string.Format("fmtID:{0},gtrid:0x{1},bqual:0x{2}", formatID, Database.Common.DataUtilities.ToHex(gtrid, gtrid.Length), Database.Common.DataUtilities.ToHex(bqual, bqual.Length));
         }
     }
 }

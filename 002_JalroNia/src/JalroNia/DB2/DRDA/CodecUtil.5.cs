@@ -459,6 +459,30 @@ namespace JalroNia.DB2.DRDA
 		}
 
 		// Pre: none
+		// Post: Returns true if and only if the DB2DbType is an integer or floating-point number.
+		internal static bool IsNumericType(DB2DbType type)
+		{
+			switch (type)
+			{
+				case DB2DbType.SmallInt:
+				case DB2DbType.Integer:
+				case DB2DbType.BigInt:
+				case DB2DbType.Real:
+				case DB2DbType.Double:
+					return true;
+				default:
+					return false;
+			}
+		}
+
+		// Pre: none
+		// Post: Returns true if and only if the DB2DbType has a precision and a scale of its own.
+		internal static bool IsPrecisionType(DB2DbType type)
+		{
+			return type == DB2DbType.Decimal || type == DB2DbType.DecimalFloat;
+		}
+
+		// Pre: none
 		// Post: Returns true if and only if the input code maps to a 
 		// byte array.
 		internal static bool IsBinaryCode(DescriptorType typeCode)
