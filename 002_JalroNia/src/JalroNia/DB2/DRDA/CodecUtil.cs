@@ -52,5 +52,23 @@ namespace JalroNia.DB2.DRDA {
         internal static bool IsNullIndicator(byte indicator) {
             return (indicator & 0x80) != 0;
         }
+
+        /// <summary>
+        /// The bits of a 4-byte IBM hexadecimal float (as an MVS server sends a REAL) turned into
+        /// the bits of the IEEE float of the same value, by DRDAUtil's conversion.
+        /// </summary>
+        internal static int FromIbmFloat(int bits) {
+            byte[] hfp = { (byte)(bits >> 24), (byte)(bits >> 16), (byte)(bits >> 8), (byte)bits };
+            return BitConverter.ToInt32(BitConverter.GetBytes(DRDAUtil.ibm2IeeeSingleFloat(hfp)), 0);
+        }
+
+        /// <summary> The same for an 8-byte IBM hexadecimal float (a DOUBLE). </summary>
+        internal static long FromIbmFloat(long bits) {
+            byte[] hfp = new byte[8];
+            for (int i = 0; i < 8; i++) {
+                hfp[i] = (byte)(bits >> (56 - 8 * i));
+            }
+            return BitConverter.DoubleToInt64Bits(DRDAUtil.ibm2IeeeDoubleFloat(hfp));
+        }
     }
 }

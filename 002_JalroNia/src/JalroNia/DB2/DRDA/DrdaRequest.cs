@@ -108,7 +108,7 @@ namespace JalroNia.DB2.DRDA
 		{
 			if (Context != null)
 			{
-				Context.c();
+				Context.CloseQuery();
 			}
 			if (reset)
 			{

@@ -105,7 +105,7 @@ namespace JalroNia.DB2.DRDA
 			Binder.WriteBigEndianShortFromInt(Math.Max(22, ObjectName.Length + 4));
 			Binder.WriteInt16BigEndian(8464);
 			Binder.WriteString(ObjectName.PadRight(Math.Max(18, ObjectName.Length)));
-			Binder.b(Context);
+			Binder.WritePackageSection(Context);
 			if (maxRows > 0)
 			{
 				Binder.WriteBigEndianShortFromInt(6);

@@ -64,8 +64,8 @@ namespace JalroNia.DB2.DRDA
 				ReadSections(length);
 				break;
 			case 8539:
-				Sections[0].i = new byte[length];
-				Buffer.ReadBytes(Sections[0].i, 0, length);
+				Sections[0].QueryInstanceId = new byte[length];
+				Buffer.ReadBytes(Sections[0].QueryInstanceId, 0, length);
 				break;
 			case 16:
 				ReadResultData(length, true);

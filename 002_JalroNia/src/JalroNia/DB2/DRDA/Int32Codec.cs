@@ -64,7 +64,7 @@ namespace JalroNia.DB2.DRDA
             // The MVS conversion is always applied after either path.
             if (resultSet.Session.Platform == DRDAPlatform.MVS)
             {
-                column.Binder.Int = CodecUtil.a(column.Binder.Int);
+                column.Binder.Int = CodecUtil.FromIbmFloat(column.Binder.Int);
             }
         }
 

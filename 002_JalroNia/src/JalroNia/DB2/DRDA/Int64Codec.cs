@@ -71,7 +71,7 @@ namespace JalroNia.DB2.DRDA
             }
             if (resultSet.Session.Platform == DRDAPlatform.MVS)
             {
-                column.Binder.Long = CodecUtil.a(column.Binder.Long);
+                column.Binder.Long = CodecUtil.FromIbmFloat(column.Binder.Long);
             }
         }
 

@@ -1201,11 +1201,43 @@ namespace JalroNia.DB2.DRDA
         {
             int start = BeginTypedSection((short) 8458);	// write command header and make up length
 
-            WriteCharArray(value);
+            WritePackageToken(value);
             EndLongSection(start);	// write length into command
 
             return;
         }	// end writeTypedef()
+
+        /// <summary>
+        /// The database, collection and package names of a package section, in EBCDIC, each
+        /// padded to 18; from agent level 7, names that together run past 62 bytes go each with
+        /// a 2-byte length.
+        /// </summary>
+        internal void WritePackageToken(ErrorContext value)
+        {
+            this.Encoding = this.Connection.EbcdicEncoding;
+            string[] names = { value.DatabaseName, value.CollectionId, value.PackageName };
+            int length = 8;
+            for (int i = 0; i < names.Length; i++) {
+                names[i] = (names[i] ?? System.String.Empty).PadRight(18);
+                length += System.Math.Min(18, names[i].Length);
+            }
+            for (int i = 0; i < names.Length; i++) {
+                if (this.Connection.AgentLevel > 6 && length > 62)
+                    WriteLengthPrefixedString(names[i]);
+                else
+                    WriteString(names[i]);
+            }
+        }
+
+        /// <summary> PKGNAMCSN: the package token, the consistency token and the section number. </summary>
+        internal void WritePackageSection(ErrorContext value)
+        {
+            int start = BeginTypedSection((short) 8467);
+            WritePackageToken(value);
+            WriteBytes(value.ConsistencyToken);
+            WriteIntAsInt16(value.SectionNumber);
+            EndLongSection(start);
+        }
 
         /// -------------------------------------------------------------------------
         /// <summary>

@@ -85,11 +85,11 @@ namespace JalroNia.DB2.DRDA
                 }
                 resultSet.EndRead();
             }
-            // On MVS the decoded value goes through one more conversion with CodecUtil.a. This
+            // On MVS the decoded value goes through one more conversion, from the IBM float. This
             // step also runs when the value is null.
             if (resultSet.Session.Platform == DRDAPlatform.MVS)
             {
-                column.Binder.Int = CodecUtil.a(column.Binder.Int);
+                column.Binder.Int = CodecUtil.FromIbmFloat(column.Binder.Int);
             }
         }
 

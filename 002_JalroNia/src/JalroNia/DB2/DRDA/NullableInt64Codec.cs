@@ -94,7 +94,7 @@ namespace JalroNia.DB2.DRDA
             // The MVS conversion runs after every path, including a null value.
             if (resultSet.Session.Platform == DRDAPlatform.MVS)
             {
-                column.Binder.Long = CodecUtil.a(column.Binder.Long);
+                column.Binder.Long = CodecUtil.FromIbmFloat(column.Binder.Long);
             }
         }
 
