@@ -72,7 +72,7 @@ namespace JalroNia.DB2
 			if (pCommandHash.Contains(cmd.CommandText) == false)
 			{
 				// parser hasn't been cached
-				cmd.Prepare(false);
+				cmd.PrepareStatement(false);
 				pCommandHash.Add(cmd.CommandText, cmd.ParserObject);
 				parserObj = cmd.ParserObject;
 			}
@@ -120,6 +120,17 @@ namespace JalroNia.DB2
 			// Clears the EBCDIC/ASCII flag along with the cached entries, so a reset batch starts
 			// from nothing.
 			pEncoding = 0;
+		}
+
+		/**
+		 * The parameter of a stored entry, as the data adapter asks for it.
+		 *
+		 * @param commandIdentifier The location AddBatchItem returned for the entry
+		 * @param parameterIndex The index of the parameter in the entry
+		 */
+		internal DB2Parameter GetParameter(int commandIdentifier, int parameterIndex)
+		{
+			return pArray[commandIdentifier].boundParameters[parameterIndex];
 		}
 
 		/**

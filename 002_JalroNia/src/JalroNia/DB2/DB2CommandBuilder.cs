@@ -92,7 +92,7 @@ public sealed class DB2CommandBuilder: DbCommandBuilder
 
             Type type = (Type) obj_type;
 
-            parameter.DB2DbType = bo.a((object)type, 0).g;
+            parameter.DB2DbType = DB2MetaType.GetMetaTypeForObject(type, 0).DB2DbType;
         }
         else
         {

@@ -402,6 +402,26 @@ namespace JalroNia.DB2
 			return CreateConnectionIOException(session, message, ioException, false);
 		}
 
+		/// <summary>
+		/// An I/O failure on the session's link (message names the operation). A timed-out
+		/// receive is marked IsTimeoutException, so the connection doesn't reconnect for it; any
+		/// other failure carries SQLCODE -30081 (communication error), for which it does.
+		/// </summary>
+		internal static Exception CreateConnectionIOException(ConnectionSession session, string message,
+			IOException ioException, bool timedOut)
+		{
+			if (timedOut)
+			{
+				DB2Exception timeout = (DB2Exception)CreateReasonExceptionWithCause(DB2ExceptionReason.RECEIVE_TIMEOUT, ioException, message);
+				timeout.IsTimeoutException = true;
+				return timeout;
+			}
+			DB2Exception failure = new DB2Exception(BuildReasonMessage(DB2ExceptionReason.COMMUNICATION_LINK_FAILURE, message),
+				-30081, "08001", 0, ioException);
+			TraceLogger.TraceError(failure);
+			return failure;
+		}
+
 		internal static Exception CreateServerException(ConnectionSession session, int code, string sqlState,
 			string[] vars)
 		{

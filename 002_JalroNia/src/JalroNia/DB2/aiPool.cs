@@ -65,6 +65,22 @@ namespace JalroNia.DB2
         {
             return new PooledValueBuffer(this, stream, len, encoding);
         }
+
+        /// <summary>
+        /// Takes a released buffer back onto the stack it came from (a stream-backed one onto
+        /// the encoded stack), up to cMaxCached each.
+        /// </summary>
+        internal void Return(PooledValueBuffer buffer)
+        {
+            Stack<PooledValueBuffer> stack = buffer.IsStreamBacked ? altercached : cached;
+            lock (stack)
+            {
+                if (stack.Count < cMaxCached)
+                {
+                    stack.Push(buffer);
+                }
+            }
+        }
     }
 
     //High performance message for .NET.
