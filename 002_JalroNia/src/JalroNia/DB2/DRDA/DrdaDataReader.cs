@@ -197,6 +197,20 @@ namespace JalroNia.DB2.DRDA
 			return text;
 		}
 
+		/// <summary>
+		/// A string with a 2-byte length in front (in the current byte order); an empty one gives
+		/// the value passed in.
+		/// </summary>
+		private string ReadStringCore(string value)
+		{
+			int length = ReadInt16();
+			if (length <= 0)
+			{
+				return value;
+			}
+			return ReadString(length);
+		}
+
 		internal int ReadBytes(byte[] buffer, int offset, int count)
 		{
 			return ReadBytesInto(buffer, offset, count, true);
