@@ -224,6 +224,12 @@ internal sealed partial class ConnectionSession
         connection.OnInfoMessage(args);
     }
 
+    // Whether the server has sent something that hasn't been read yet.
+    internal bool ReceiveReply()
+    {
+        return drdaConnection != null && drdaConnection.Socket.Available > 0;
+    }
+
     internal override string GetDataSource()
     {
         return hostName;

@@ -51,16 +51,10 @@ namespace JalroNia.DB2.DRDA
             BytesAvailable = Buffer.AvailableBytes();
         }
 
-        /// <summary>
-        /// Makes count bytes readable through the reader. The reader itself crosses DSS segment
-        /// headers; what lies beyond the end of the reply can't be read.
-        /// </summary>
+        /// <summary> Makes count bytes readable through the reader (see EnsureAvailable). </summary>
         internal void Fill(int count)
         {
-            if (Buffer.IsAtEnd)
-            {
-                throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.END_OF_STREAM).Message);
-            }
+            EnsureAvailable(count);
         }
     }
 }

@@ -689,6 +689,18 @@ namespace JalroNia.DB2.DRDA
 			return Buffer.ReadStringWithEncoding(length, encoding);
 		}
 
+		/// <summary>
+		/// Makes count bytes of the reply readable. The reader itself crosses DSS segment headers
+		/// and reads on from the network; what lies beyond the end of the reply can't be read.
+		/// </summary>
+		internal void EnsureAvailable(int count)
+		{
+			if (Buffer.IsAtEnd)
+			{
+				throw ExceptionFactory.CreateGenericException(new UtilException(UtilExceptionReason.END_OF_STREAM).Message);
+			}
+		}
+
 		internal void ExecuteNoFlush()
 		{
 			// The session's byte order is used for the SQLCA only; the reader's own setting is put
