@@ -18,7 +18,7 @@ internal sealed partial class ConnectionSession : PooledConnection
     internal DrdaSession drdaConnection;
     private WeakReference target;
     private bool dead;
-    private CommandCache commandCache;
+    private DrdaTextRequest commandCache;
     private DB2XAResource xaResource;
     private bool enlisted;
     private bool released;
