@@ -9,6 +9,11 @@ namespace JalroNia.DB2.DRDA
 	{
 		private const string RevisionId = "$Revision:   1.53.4.0  $";
 		private string cursorName;
+		internal DrdaTextRequest(ConnectionSession session, ErrorContext context, DB2Command command)
+			: base(session, context)
+		{
+			Command = command;
+		}
 		internal string CursorName
 		{
 			get
