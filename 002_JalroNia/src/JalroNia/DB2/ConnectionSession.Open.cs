@@ -20,6 +20,7 @@ internal sealed partial class ConnectionSession
         this.dead = true;
         this.rwl1 = new ReaderWriterLock();
         this.parameterCache = new Dictionary<Db2Parameter[], int>();
+        this.statementCache = new ValueBufferPool();
     }
 
     protected override void OpenCore()

@@ -349,9 +349,9 @@ namespace JalroNia.DB2.DRDA
             }
             if (!column.IsResolved)
             {
-                // Character LOBs take the locator or streaming path only when the session streams
-                // character LOBs. Otherwise they are read inline as variable-length data below.
-                if ((column.DbType != DB2DbType.Clob && column.DbType != DB2DbType.DbClob) || resultSet.Session.StreamsCharacterLobs)
+                // Character LOBs take the locator or streaming path only when the server serves
+                // full-size LOBs. Otherwise they are read inline as variable-length data below.
+                if ((column.DbType != DB2DbType.Clob && column.DbType != DB2DbType.DbClob) || resultSet.Session.SupportsFullSizeLobs)
                 {
                     column.IsDirty = false;
                     // On a closed reply the value arrives as a 4-byte locator, and the full
@@ -410,7 +410,7 @@ namespace JalroNia.DB2.DRDA
                         {
                             column.Converter.Release();
                         }
-                        column.Converter = ((ReplyProcessor)resultSet).Owner.ConverterFactory.Create(data, data.Length, column.Encoding);
+                        column.Converter = ((ReplyProcessor)resultSet).Owner.statementCache.CreateFromBytes(data, data.Length, column.Encoding);
                     }
                     else
                     {
@@ -525,7 +525,7 @@ namespace JalroNia.DB2.DRDA
             }
             if (!column.IsResolved)
             {
-                if ((column.DbType != DB2DbType.Clob && column.DbType != DB2DbType.DbClob) || resultSet.Session.StreamsCharacterLobs)
+                if ((column.DbType != DB2DbType.Clob && column.DbType != DB2DbType.DbClob) || resultSet.Session.SupportsFullSizeLobs)
                 {
                     // On a closed reply the 4-byte locator is just stepped over. No content is
                     // fetched.
