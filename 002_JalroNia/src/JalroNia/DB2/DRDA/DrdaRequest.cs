@@ -499,7 +499,7 @@ namespace JalroNia.DB2.DRDA
 					// leaves the message without parameter detail.
 					if (errorOffset == offsets[index])
 					{
-						DB2DbType dataType = CodecUtil.g(types[index]);
+						DB2DbType dataType = CodecUtil.ToDbType(types[index]);
 						details = details + "The data type of parameter number " + (index + 1) + ", " + dataType + ", may not be supported by the DRDA listener. ";
 						break;
 					}
