@@ -105,6 +105,29 @@ internal sealed partial class ConnectionSession
         return transaction;
     }
 
+    // A session with a local transaction open can't join a System.Transactions transaction.
+    private void CheckEnlistable()
+    {
+        if (Transaction != null)
+        {
+            throw ExceptionFactory.CreateNoParallelTransactions();
+        }
+    }
+
+    // Joins a System.Transactions transaction: the session's work becomes a transaction of the
+    // owning connection, which the outcome commits or rolls back (TransactionEnlistment); the
+    // commands of the connection take it up until the transaction has completed.
+    private void EnlistScope(System.Transactions.Transaction value)
+    {
+        System.Data.IsolationLevel isolationLevel = (System.Data.IsolationLevel)Enum.Parse(
+            typeof(System.Data.IsolationLevel), value.IsolationLevel.ToString());
+        DB2Transaction transaction = new DB2Transaction((DB2Connection)GetOwner(), isolationLevel);
+        Transaction = transaction;
+        stateFlags = new TransactionEnlistment();
+        stateFlags.Enlist(value, transaction, this);
+        value.TransactionCompleted += delegate { stateFlags = null; };
+    }
+
     // Commits the unit of work on the server.
     internal void Commit()
     {

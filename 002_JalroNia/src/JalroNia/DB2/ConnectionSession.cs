@@ -370,8 +370,8 @@ internal sealed partial class ConnectionSession : PooledConnection
 
     internal void Enlist(System.Transactions.Transaction value)
     {
-        this.ah();
-        this.a(value);
+        this.CheckEnlistable();
+        this.EnlistScope(value);
     }
 
     //--------------------

@@ -264,9 +264,9 @@ namespace JalroNia.DB2
         {
             // A pending scoped transaction replaces whatever Transaction the caller set, before
             // the checks below run.
-            if (db2Connection.Session.scopeTransaction != null && db2Connection.Session.scopeTransaction.Data != null)
+            if (db2Connection.Session.stateFlags != null && db2Connection.Session.stateFlags.db2Transaction != null)
                 // if there is a scoped transaction pending on the session, assign it to the connection transaction
-                Transaction = db2Connection.Session.scopeTransaction.Data;
+                Transaction = db2Connection.Session.stateFlags.db2Transaction;
 
             // When the connection has a transaction, the command must take part in it.
             if (transaction == null && db2Connection.Transaction != null)
