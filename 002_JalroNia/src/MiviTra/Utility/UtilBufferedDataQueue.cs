@@ -24,7 +24,7 @@ namespace MiviTra.Utility
 		internal const string footprint = "$Revision:   1.3  $";
 		private const int MAX_BUFFER_SIZE = 2147483647;
 
-		private UtilPagedTempBuffer buffer;
+		private PagedTempBuffer buffer;
 		private int currentPos;
 		private int endOfDataPos;
 		private bool isEmpty;
@@ -56,7 +56,7 @@ namespace MiviTra.Utility
 		/// <param name="length">
 		/// Length, in bytes, of the data contained in the buffer.
 		/// </param>
-		internal UtilBufferedDataQueue(UtilPagedTempBuffer buffer, int length)
+		internal UtilBufferedDataQueue(PagedTempBuffer buffer, int length)
 		{
 			this.buffer = buffer;
 			this.endOfDataPos = length;
@@ -85,16 +85,16 @@ namespace MiviTra.Utility
 		/// <summary>
 		/// Read all bytes from a dataProvider, and store them in this queue's buffer.
 		/// </summary>
-		internal void bufferAllData(UtilDataProvider dataProvider)
+		internal void bufferAllData(DataSource dataProvider)
 		{
 			// if no buffer, create one.
 			if (buffer == null)
 			{
-				buffer = new UtilPagedTempBuffer();
+				buffer = new PagedTempBuffer();
 			}
 
 			// add all data in the stream to the buffer
-			int bytesBuffered = buffer.write(endOfDataPos, dataProvider);
+			int bytesBuffered = buffer.ReadFrom(endOfDataPos, dataProvider);
 
 			// if any bytes were buffered, mark the queue as non-empty
 			if (bytesBuffered != 0)
@@ -121,11 +121,11 @@ namespace MiviTra.Utility
 			// if no buffer, create one.
 			if (buffer == null)
 			{
-				buffer = new UtilPagedTempBuffer();
+				buffer = new PagedTempBuffer();
 			}
 
 			// add all data in the stream to the buffer
-			buffer.write(endOfDataPos, b, offset, len);
+			buffer.WriteRange(endOfDataPos, b, offset, len);
 			if (len != 0)
 			{
 				endOfDataPos += len;
@@ -177,7 +177,7 @@ namespace MiviTra.Utility
 			// if the buffer hasn't wrapped len = length
 			if (currentPos < endOfDataPos)
 			{
-				bytesRead = buffer.read(currentPos, returnBuffer,
+				bytesRead = buffer.ReadRange(currentPos, returnBuffer,
 										returnBufferOffset, length);
 				currentPos += bytesRead;
 			}
@@ -195,7 +195,7 @@ namespace MiviTra.Utility
 				}
 
 				// Get first half of data
-				int tempRead = buffer.read(currentPos, returnBuffer,
+				int tempRead = buffer.ReadRange(currentPos, returnBuffer,
 											returnBufferOffset, copyLen);
 
 				length -= tempRead;
@@ -209,7 +209,7 @@ namespace MiviTra.Utility
 				}
 				if (length > 0)
 				{
-					tempRead = buffer.read(currentPos, returnBuffer,
+					tempRead = buffer.ReadRange(currentPos, returnBuffer,
 											returnBufferOffset + tempRead,
 											length);
 					currentPos += tempRead;
@@ -250,7 +250,7 @@ namespace MiviTra.Utility
 			{
 				try
 				{
-					buffer.truncate(true);
+					buffer.Reset(true);
 				}
 				catch (UtilException)
 				{	// ignore - we are just trying to clean up

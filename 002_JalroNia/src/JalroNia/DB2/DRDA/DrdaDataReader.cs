@@ -38,6 +38,26 @@ namespace JalroNia.DB2.DRDA
 			return read;
 		}
 
+		/// <summary>
+		/// Queues what the socket already holds beyond the stream buffer (without waiting), so that
+		/// the buffer's refills take it from the queue before the network.
+		/// </summary>
+		private void ReadAhead()
+		{
+			int available = tcpClient.Available;
+			if (available <= 0)
+			{
+				return;
+			}
+			byte[] bytes = new byte[available];
+			int read = ReadFromNetwork(bytes, 0, available);
+			if (read > 0)
+			{
+				readAheadBuffer = new MiviTra.Utility.UtilBufferedDataQueue();
+				readAheadBuffer.write(bytes, 0, read);
+			}
+		}
+
 		/// <summary> Drops what is left unread of the current reply. </summary>
 		private void FlushPending(bool fromNetwork)
 		{
@@ -558,7 +578,7 @@ namespace JalroNia.DB2.DRDA
 			Flush();
 			if (readAheadBuffer != null)
 			{
-				readAheadBuffer.c();
+				readAheadBuffer.close();
 				readAheadBuffer = null;
 			}
 			if (streamBuffer != null)
@@ -598,9 +618,9 @@ namespace JalroNia.DB2.DRDA
 
 		private void RefillStreamBuffer()
 		{
-			if (readAheadBuffer != null && readAheadBuffer.b() > 0)
+			if (readAheadBuffer != null && readAheadBuffer.numBufferedBytes() > 0)
 			{
-				streamBufferLength = readAheadBuffer.b(streamBuffer, 0, readBufferSize);
+				streamBufferLength = readAheadBuffer.read(streamBuffer, 0, readBufferSize);
 				streamBufferPosition = 0;
 				return;
 			}
@@ -615,9 +635,9 @@ namespace JalroNia.DB2.DRDA
 
 		private void FillStreamBuffer(int minimum, bool fromNetwork)
 		{
-			if (!fromNetwork && readAheadBuffer != null && readAheadBuffer.b() > 0)
+			if (!fromNetwork && readAheadBuffer != null && readAheadBuffer.numBufferedBytes() > 0)
 			{
-				streamBufferLength = readAheadBuffer.b(streamBuffer, 0, readBufferSize);
+				streamBufferLength = readAheadBuffer.read(streamBuffer, 0, readBufferSize);
 				streamBufferPosition = 0;
 				return;
 			}
@@ -979,13 +999,13 @@ namespace JalroNia.DB2.DRDA
 				ReadAhead();
 				if (readAheadBuffer != null)
 				{
-					return readAheadBuffer.b();
+					return readAheadBuffer.numBufferedBytes();
 				}
 				return 0;
 			}
 			else
 			{
-				return readAheadBuffer.b();
+				return readAheadBuffer.numBufferedBytes();
 			}
 		}
 
@@ -1735,7 +1755,7 @@ namespace JalroNia.DB2.DRDA
 
 		private byte[] streamBuffer;
 
-		private MiviTra.Utility.d readAheadBuffer;
+		private MiviTra.Utility.UtilBufferedDataQueue readAheadBuffer;
 
 		private int receiveTimeoutMs;
 

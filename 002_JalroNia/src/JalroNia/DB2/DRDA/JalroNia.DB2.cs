@@ -1827,17 +1827,17 @@ namespace JalroNia.DB2.DRDA
 
             case ProtocolCode.Code464:
             case ProtocolCode.Code472:
-                return DbClobCodec.a;
+                return DbClobCodec.Instance;
 
             case ProtocolCode.Code465:
             case ProtocolCode.Code473:
-                return az.a;
+                return NullableVarGraphicCodec.Instance;
 
             case ProtocolCode.Code468:
-                return a4.a;
+                return GraphicCodec.Instance;
 
             case ProtocolCode.Code469:
-                return aj.a;
+                return NullableGraphicCodec.Instance;
 
             // any of the lobs
             case ProtocolCode.Code404:
@@ -1910,9 +1910,9 @@ namespace JalroNia.DB2.DRDA
                 return LongVarLengthCodec.Instance;
             case DB2DbType.LongVarGraphic:
             case DB2DbType.VarGraphic:
-                return az.a;
+                return NullableVarGraphicCodec.Instance;
             case DB2DbType.Graphic:
-                return aj.a;
+                return NullableGraphicCodec.Instance;
             case DB2DbType.Blob:
             case DB2DbType.Clob:
             case DB2DbType.DbClob:
