@@ -218,17 +218,34 @@ namespace JalroNia.DB2.DRDA
 		}
 
 		/// <summary>
-		/// A string with a 2-byte length in front (in the current byte order); an empty one gives
-		/// the value passed in.
+		/// A name as the descriptor groups carry it (as the older reader's
+		/// readEncodedMutExStringWithLen16 reads it): a mixed-byte string in the server's mixed
+		/// code page and a single-byte string in its single-byte code page, each with a 2-byte
+		/// length, of which one is empty; an empty pair gives the value passed in.
 		/// </summary>
 		private string ReadStringCore(string value)
 		{
 			int length = ReadInt16();
+			if (length > 0)
+			{
+				string text = null;
+				if (Connection.ServerMBCS > 0)
+				{
+					text = ReadStringWithEncoding(length, Encoding.GetEncoding(DRDAUtil.GetCodePageIANAName(Connection.ServerMBCS)));
+				}
+				else
+				{
+					Skip(length);
+				}
+				Skip(2);
+				return text;
+			}
+			length = ReadInt16();
 			if (length <= 0)
 			{
 				return value;
 			}
-			return ReadString(length);
+			return ReadStringWithEncoding(length, Connection.ServerEncoding);
 		}
 
 		internal int ReadBytes(byte[] buffer, int offset, int count)

@@ -697,11 +697,181 @@ namespace JalroNia.DB2.DRDA
 			// Servers at level 7 or higher send an extra section before the code point.
 			if (Session.SqlamLevel >= 7)
 			{
-				n();
+				ReadDescriptorHeader();
 			}
 			int codePoint = Buffer.ReadInt16();
-			d(codePoint);
+			ReadColumnDescriptors(codePoint);
 			Buffer.IsBigEndian = savedBigEndian;
+		}
+		/// <summary>
+		/// SQLDHGRP: six 2-byte fields, a skipped string and the collection id, all ignored. 0xFF
+		/// marks the group absent.
+		/// </summary>
+		private void ReadDescriptorHeader()
+		{
+			if (Buffer.ReadUnsignedByte() != byte.MaxValue)
+			{
+				Buffer.Skip(12);
+				Buffer.Skip(Buffer.ReadInt16());
+				Buffer.ReadStringBigEndian(null);
+			}
+		}
+		/// <summary>
+		/// The SQLDAGRPs of an SQLDARD, one a column (as the older DRDAStatementRequest's
+		/// processSQLDA reads them): precision, scale, length (64-bit from SQLAM 6), SQL type and
+		/// CCSID, then the names (SQLDOPTGRP from SQLAM 7) with the user-defined type and the
+		/// extended description. The columns go to ColumnDescriptors.
+		/// </summary>
+		private void ReadColumnDescriptors(int count)
+		{
+			ColumnDescriptors = new Db2Parameter[count];
+			for (int i = 0; i < count; i++)
+			{
+				Db2Parameter column = new Db2Parameter();
+				int precision = Buffer.ReadInt16();
+				int scale = Buffer.ReadInt16();
+				long length = (Session.SqlamLevel >= 6) ? Buffer.ReadInt64() : Buffer.ReadInt32();
+				short sqlType = Buffer.ReadInt16();
+				// The CCSID is read big-endian whatever the server's byte order; 65535 marks bit
+				// data.
+				bool savedBigEndian = Buffer.IsBigEndian;
+				Buffer.IsBigEndian = true;
+				int ccsid = Buffer.ReadInt16() & 0xFFFF;
+				Buffer.IsBigEndian = savedBigEndian;
+				bool isBinary = ccsid == 65535;
+				column.Handler = (ProtocolCode)sqlType;
+				column.DbType = CodecUtil.ToDb2DbTypeFromColumn(column.Handler, isBinary, (int)length);
+				if (column.DbType == DB2DbType.Unknown)
+				{
+					column.DbType = DB2DbType.VarChar;
+				}
+				column.Comment = CodecUtil.SqlTypeName(column.Handler, isBinary, (int)length);
+				if (isBinary)
+				{
+					column.Encoding = null;
+				}
+				else if (ccsid > 0)
+				{
+					column.Encoding = Encoding.GetEncoding(DRDAUtil.GetCodePageIANAName(ccsid));
+				}
+				else
+				{
+					column.Encoding = Session.ServerEncoding;
+				}
+				// An odd SQL type allows nulls.
+				column.IsInput = (sqlType % 2) != 0;
+				column.Length = (int)length;
+				column.Size = (int)length;
+				column.Precision = 0;
+				column.Scale = 0;
+				switch (column.DbType)
+				{
+				case DB2DbType.Blob:
+					column.IsReturn = true;
+					column.Encoding = null;
+					column.ValueType = typeof(byte[]);
+					break;
+				case DB2DbType.RowID:
+				case DB2DbType.Binary:
+				case DB2DbType.LongVarBinary:
+				case DB2DbType.VarBinary:
+					column.ValueType = typeof(byte[]);
+					break;
+				case DB2DbType.Decimal:
+					column.Precision = (byte)precision;
+					column.Scale = (short)scale;
+					column.Size = precision;
+					column.ValueType = typeof(decimal);
+					break;
+				case DB2DbType.SmallInt:
+					column.Precision = 5;
+					column.Size = 2;
+					column.ValueType = typeof(short);
+					break;
+				case DB2DbType.Integer:
+					column.Precision = 10;
+					column.Size = 4;
+					column.ValueType = typeof(int);
+					break;
+				case DB2DbType.BigInt:
+					column.Precision = 19;
+					column.Size = 8;
+					column.ValueType = typeof(long);
+					break;
+				case DB2DbType.Real:
+					column.Precision = 7;
+					column.Size = 4;
+					column.ValueType = typeof(float);
+					break;
+				case DB2DbType.Double:
+					column.Precision = 15;
+					column.Size = 8;
+					column.ValueType = typeof(double);
+					break;
+				case DB2DbType.Date:
+					column.Size = 4;
+					column.ValueType = typeof(DateTime);
+					break;
+				case DB2DbType.Time:
+					column.Size = 3;
+					column.ValueType = typeof(TimeSpan);
+					break;
+				case DB2DbType.Timestamp:
+					column.Scale = 6;
+					column.Size = 10;
+					column.ValueType = typeof(DateTime);
+					break;
+				case DB2DbType.Clob:
+				case DB2DbType.DbClob:
+					column.IsReturn = true;
+					column.ValueType = typeof(string);
+					break;
+				default:
+					column.ValueType = typeof(string);
+					break;
+				}
+				if (Session.SqlamLevel < 7)
+				{
+					ReadColumnNames(column, i);
+					if (Session.SqlamLevel >= 6)
+					{
+						SkipColumnDescriptor(column);
+					}
+				}
+				else if (Buffer.ReadUnsignedByte() != byte.MaxValue)
+				{
+					if (Buffer.ReadInt16() != 0)
+					{
+						column.OutputMode = MiviTra.Common.CommonTertiary.TRUE;
+					}
+					ReadColumnNames(column, i);
+					SkipColumnDescriptor(column);
+					ReadColumnDescription(column);
+				}
+				// Without a base column name from the extended description, the column's own name
+				// is used.
+				if (column.SourceName == null && column.ParameterName != null)
+				{
+					column.SourceName = column.ParameterName.Trim();
+				}
+				ColumnDescriptors[i] = column;
+			}
+		}
+		/// <summary>
+		/// The column's name (an unnamed column is an expression named by its position), its
+		/// label, its update name and heading; only the name is kept.
+		/// </summary>
+		private void ReadColumnNames(Db2Parameter column, int index)
+		{
+			column.ParameterName = Buffer.ReadStringBigEndian(string.Empty);
+			if (column.ParameterName == null || column.ParameterName.Length == 0)
+			{
+				column.OutputMode = MiviTra.Common.CommonTertiary.TRUE;
+				column.ParameterName = (index + 1).ToString();
+			}
+			Buffer.ReadStringBigEndian(column.ParameterName);
+			Buffer.Skip(Buffer.ReadInt16());
+			Buffer.Skip(Buffer.ReadInt16());
 		}
 		public void SkipColumnDescriptor(Db2Parameter column)
 		{
