@@ -145,7 +145,7 @@ namespace JalroNia.DB2
 			this.ResultSet = resultSet;
 			if (this.ResultSet != null)
 			{
-				this.Columns = this.ResultSet.columnInfo_;
+				this.Columns = this.ResultSet.Columns;
 			}
 			else
 			{
@@ -1756,7 +1756,7 @@ namespace JalroNia.DB2
 
                         if (this.ResultSet != null)
                         {
-                            Columns = this.ResultSet.columnInfo_;
+                            Columns = this.ResultSet.Columns;
                             returnValue = true;
                         }
                         else
@@ -1840,7 +1840,7 @@ namespace JalroNia.DB2
                             // are taken from it.
                             if (ResultSet != null)
                             {
-                                this.Columns = ResultSet.columnInfo_;
+                                this.Columns = ResultSet.Columns;
                             }
                             else
                             {

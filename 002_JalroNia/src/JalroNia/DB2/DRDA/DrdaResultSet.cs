@@ -18,6 +18,10 @@ namespace JalroNia.DB2.DRDA
         internal int BytesAvailable;
         internal byte[] ValueBuffer;
         internal int ValueBufferOffset;
+        // The query's columns, which the data reader reads the row through.
+        internal Db2Parameter[] Columns;
+        // A LOB column of the current row has its data still to come after the row.
+        internal bool HasPendingLob;
 
         // The reader position RowBuffer's window started from.
         private int windowStart;
