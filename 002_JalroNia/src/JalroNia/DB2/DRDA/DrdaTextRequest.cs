@@ -42,7 +42,34 @@ namespace JalroNia.DB2.DRDA
 		}
 		internal void SendStatement(string statement)
 		{
-			a(statement, false);
+			WriteExecuteImmediate(statement, false);
+		}
+		/// <summary>
+		/// EXCSQLIMM in the request's package section with the statement (SQLSTT) as its object
+		/// and, with commit, an RDBCMM chained after it (as the older DRDAExecuteStatementRequest's
+		/// writeEXCSQLIMM); the reply is read into this request.
+		/// </summary>
+		private void WriteExecuteImmediate(string sql, bool commit)
+		{
+			int dssStart = Binder.BeginDssHeader((short)1, (short)80);
+			int sectionStart = Binder.BeginTypedSection((short)0x200A);
+			Binder.WritePackageSection(Context);
+			Binder.EndLongSection(sectionStart);
+			Binder.FinishChainedLength(dssStart);
+			dssStart = Binder.BeginDssHeader((short)3, commit ? (short)64 : (short)0);
+			Binder.WriteSqlString(sql);
+			Binder.FinishChainedLength(dssStart);
+			if (commit)
+			{
+				dssStart = Binder.BeginDssHeader((short)1, (short)0);
+				sectionStart = Binder.BeginTypedSection((short)0x200E);
+				Binder.EndLongSection(sectionStart);
+				Binder.FinishChainedLength(dssStart);
+			}
+			Binder.Flush();
+			Buffer.StartChain();
+			ProcessReplyStream();
+			Buffer.Flush();
 		}
 		internal override bool HandleCodepoint(short length, short codePoint)
 		{

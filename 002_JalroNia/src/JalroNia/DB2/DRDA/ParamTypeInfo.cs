@@ -20,6 +20,19 @@ namespace JalroNia.DB2.DRDA
 		internal bool m;
 		private object state;
 
+		/// <summary>
+		/// The double-byte types (graphic and DBCLOB) measure their length in characters, the
+		/// others in bytes.
+		/// </summary>
+		internal bool IsCharacterLength
+		{
+			get
+			{
+				return DbType == DB2DbType.DbClob || DbType == DB2DbType.Graphic
+					|| DbType == DB2DbType.VarGraphic || DbType == DB2DbType.LongVarGraphic;
+			}
+		}
+
 		// The type starts as the parameter's own DB2 type; the handler works out the rest.
 		internal ParamTypeInfo(DB2Parameter parameter)
 		{
