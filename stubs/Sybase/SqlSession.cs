@@ -353,9 +353,12 @@ namespace Stubs.Sybase
 		static string Translate(string statement)
 		{
 			statement = Regex.Replace(statement, @"\bgetdate\(\)", "CURRENT_TIMESTAMP", RegexOptions.IgnoreCase);
-			// The one owner the stand-in reports (ROWFMT2): its tables are the database's own.
-			statement = Regex.Replace(statement, @"(?<![\w.])dbo\.", "", RegexOptions.IgnoreCase);
+			// The one owner the stand-in reports (ROWFMT2), plain or quoted and after a database
+			// name or not: its tables are the database's own.
+			statement = Regex.Replace(statement, @"(?<![\w.\]""])(?:(?:\w+|\[\w+\]|""\w+"")\.)?(?:dbo|\[dbo\]|""dbo"")\.", "", RegexOptions.IgnoreCase);
 			statement = Regex.Replace(statement, @"\b(\w+)\s+identity\b", "$1 PRIMARY KEY AUTOINCREMENT", RegexOptions.IgnoreCase);
+			// A key added to a table: SQLite adds no constraint to a table, its unique index keeps it.
+			statement = Regex.Replace(statement, @"^\s*alter\s+table\s+(\S+)\s+add\s+constraint\s+(\S+)\s+(?:primary\s+key|unique)\s*(\(.*\))\s*$", "CREATE UNIQUE INDEX $2 ON $1 $3", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 			return statement;
 		}
 
