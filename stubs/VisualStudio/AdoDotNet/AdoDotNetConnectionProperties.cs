@@ -1,6 +1,9 @@
 // Stand-in for Visual Studio's data-designer type Microsoft.VisualStudio.Data.AdoDotNet.AdoDotNetConnectionProperties:
 // the properties live in the connection string builder of the ADO.NET provider registered under
-// the invariant name, so their types (an int Port, a bool Persist Security Info) are the provider's.
+// the invariant name, so their types (an int Port, a bool Persist Security Info) are the provider's:
+// a property the builder types (by its display name) is read through the builder's property.
+using System;
+using System.ComponentModel;
 using System.Data.Common;
 
 namespace Microsoft.VisualStudio.Data.AdoDotNet
@@ -24,6 +27,13 @@ namespace Microsoft.VisualStudio.Data.AdoDotNet
 		{
 			get
 			{
+				foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(ConnectionStringBuilder.GetType()))
+				{
+					if (String.Equals(property.DisplayName.Replace(" ", ""), propertyName.Replace(" ", ""), StringComparison.OrdinalIgnoreCase))
+					{
+						return property.GetValue(ConnectionStringBuilder);
+					}
+				}
 				object value;
 				return ConnectionStringBuilder.TryGetValue(propertyName, out value) ? value : null;
 			}

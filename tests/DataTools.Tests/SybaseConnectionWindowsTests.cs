@@ -1,0 +1,72 @@
+using System.Linq;
+using System.Windows.Forms;
+using JalroNia.VisualStudio.DataTools.Sybase;
+using Microsoft.VisualStudio.Data;
+using Xunit;
+
+namespace DataTools.Tests
+{
+	[Collection("Display")]
+	public class SybaseConnectionWindowsTests
+	{
+		const string Given = "Host=127.0.0.1;Port=5001;Database Name=sales;User ID=tester;Password=secret";
+
+		static TextBox Box(Control window, string name)
+		{
+			return (TextBox)window.Controls.Find(name, true).Single();
+		}
+
+		/// <summary>
+		/// The Add Connection page shows the connection string's settings, and an edit on the page
+		/// goes back into the connection properties.
+		/// </summary>
+		[Fact(Skip = SybaseServer.NeedsPersistSecurityInfo)]
+		public void ConnectionPageShowsAndWritesBackTheString()
+		{
+			SybaseDataProviderObjectFactory factory = new SybaseDataProviderObjectFactory();
+			DataConnectionUIControl page = (DataConnectionUIControl)factory.CreateObject(typeof(DataConnectionUIControl));
+			page.ConnectionProperties = (DataConnectionProperties)factory.CreateObject(typeof(DataConnectionProperties));
+			page.ConnectionProperties.Parse(Given);
+			using (Form addConnection = new Form())
+			{
+				addConnection.Controls.Add(page);
+				page.LoadProperties();
+				addConnection.Show();
+				Assert.Equal("127.0.0.1", Box(page, "hostTextBox").Text);
+				Assert.Equal("5001", Box(page, "portTextBox").Text);
+				Assert.Equal("sales", Box(page, "databaseTextBox").Text);
+				Box(page, "portTextBox").Text = "5002";
+			}
+			Assert.Equal(5002, page.ConnectionProperties["Port"]);
+			Assert.Equal("127.0.0.1", page.ConnectionProperties["Host"]);
+		}
+
+		/// <summary>
+		/// The prompt dialog shows the connection's string and, the string being complete, asks
+		/// only for the password, which on OK goes into the connection's string.
+		/// </summary>
+		[Fact(Skip = SybaseServer.NeedsPersistSecurityInfo)]
+		public void PromptDialogWritesThePasswordBack()
+		{
+			SybaseDataProviderObjectFactory factory = new SybaseDataProviderObjectFactory();
+			DataConnection connection = new DataConnection(factory, "Host=127.0.0.1;Port=5001;Database Name=sales;User ID=tester");
+			using (DataConnectionPromptDialog prompt = (DataConnectionPromptDialog)factory.CreateObject(typeof(DataConnectionPromptDialog)))
+			{
+				prompt.ConnectionSupport = connection.ConnectionSupport;
+				prompt.Shown += delegate
+				{
+					Assert.Equal("tester", Box(prompt, "userIDTextBox").Text);
+					Assert.True(Box(prompt, "userIDTextBox").ReadOnly);
+					Assert.Equal("5001", Box(prompt, "portTextBox").Text);
+					Box(prompt, "passwordTextBox").Text = "secret";
+					prompt.AcceptButton.PerformClick();
+				};
+				Assert.Equal(DialogResult.OK, prompt.ShowDialog());
+			}
+			SybaseConnectionProperties written = new SybaseConnectionProperties(connection.ConnectionSupport.ConnectionString);
+			Assert.Equal("secret", written.Password);
+			Assert.Equal("sales", written.DatabaseName);
+			Assert.Equal("5001", written.Port);
+		}
+	}
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using JalroNia.VisualStudio.DataTools.Common;
+using Microsoft.VisualStudio.Data;
+using Microsoft.VisualStudio.Shell.Interop;
+using Xunit;
+
+namespace DataTools.Tests
+{
+	[Collection("Display")]
+	public class SybaseWizardTests
+	{
+		static readonly Guid CommandSet = CommonDataViewCommands.guidVSPackageBasedProviderCmdSet;
+		readonly SybaseServer server;
+
+		public SybaseWizardTests(SybaseServer server)
+		{
+			this.server = server;
+		}
+
+		sealed class Hierarchy : IVsUIHierarchy
+		{
+			public int ExecCommand(uint itemid, ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut)
+			{
+				return 0;
+			}
+		}
+
+		static void Next(Form wizard)
+		{
+			Windows.Find<Button>(wizard, "next").PerformClick();
+			Application.DoEvents();
+		}
+
+		static void Select(ComboBox box, string text)
+		{
+			box.SelectedIndex = box.FindStringExact(text);
+		}
+
+		/// <summary>Adds a column on the Add Column step: Add, then its name, type and nullability.</summary>
+		static void AddColumn(Form wizard, string name, string type, bool allowNull)
+		{
+			Select(Windows.Find<ComboBox>(wizard, "comboDataType"), type);
+			Windows.Find<Button>(wizard, "btnAdd").PerformClick();
+			Windows.Find<TextBox>(wizard, "txtColName").Text = name;
+			Windows.Find<CheckBox>(wizard, "checkBoxAllowNull").Checked = allowNull;
+		}
+
+		static CommonDataViewCommandHandler Commands(DataConnection connection, Dictionary<int, object[]> nodes)
+		{
+			CommonDataViewCommandHandler commands = new CommonDataViewCommandHandler();
+			commands.DataViewHierarchyAccessor = new DataViewHierarchyAccessor(connection, nodes, new Hierarchy());
+			return commands;
+		}
+
+		/// <summary>
+		/// Create Table: the wizard's steps (name, columns, primary key) build the table, and its
+		/// CREATE TABLE and the ALTER TABLE that adds the key run.
+		/// </summary>
+		[Fact(Skip = SybaseServer.NeedsProductName)]
+		public void AddTableWizardCreatesTheTable()
+		{
+			DataConnection connection = server.Open("addtable");
+			CommonDataViewCommandHandler commands = Commands(connection, new Dictionary<int, object[]>());
+			using (new Windows(wizard =>
+			{
+				Next(wizard);
+				Select(Windows.Find<ComboBox>(wizard, "comboBoxTableSchema"), "dbo");
+				Windows.Find<TextBox>(wizard, "textBoxTableName").Text = "customers";
+				Next(wizard);
+				AddColumn(wizard, "id", "Int", false);
+				AddColumn(wizard, "name", "VarChar", true);
+				Next(wizard);
+				Windows.Find<RadioButton>(wizard, "radioButtonCreatePrimaryKey").Checked = true;
+				Windows.Find<ListBox>(wizard, "listBoxAvailableColumn").SelectedIndex = 0;
+				Windows.Find<Button>(wizard, "buttonSelect").PerformClick();
+				for (int step = 0; step < 4; step++)
+				{
+					Next(wizard);
+				}
+			}))
+			{
+				commands.ExecuteCommand(0, new OleCommand(CommandSet, CommonDataViewCommands.cmdidCreateTable), OleCommandExecutionOption.DoDefault, null);
+			}
+			SybaseCommandTests.Query(connection, "insert into customers (id, name) values (1, 'one')");
+			Assert.Equal(new[] { "id", "name" }, SybaseCommandTests.Query(connection, "select * from customers").Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+			Assert.ThrowsAny<System.Data.Common.DbException>(() => SybaseCommandTests.Query(connection, "insert into customers (id, name) values (1, 'again')"));
+			connection.Close();
+		}
+
+		/// <summary>
+		/// Add View: the view's name and the table picked in the tree give a CREATE VIEW, which runs.
+		/// </summary>
+		[Fact(Skip = SybaseServer.NeedsProductName)]
+		public void AddViewWizardCreatesTheView()
+		{
+			DataConnection connection = server.Open("addview");
+			SybaseCommandTests.Query(connection, "create table items (id int not null, title varchar(20) null)");
+			SybaseCommandTests.Query(connection, "insert into items values (1, 'one')");
+			using (new Windows(wizard =>
+			{
+				Next(wizard);
+				Select(Windows.Find<ComboBox>(wizard, "comboBoxViewSchema"), "dbo");
+				Windows.Find<TextBox>(wizard, "textBoxViewName").Text = "item_titles";
+				Next(wizard);
+				TreeView tables = Windows.Find<TreeView>(wizard, "treeViewTableColumns");
+				tables.SelectedNode = tables.Nodes.Cast<TreeNode>().Single(n => n.Text == "items");
+				Windows.Find<Button>(wizard, "buttonSelectTables").PerformClick();
+				Next(wizard);
+				Next(wizard);
+			}))
+			{
+				Commands(connection, new Dictionary<int, object[]>()).ExecuteCommand(0, new OleCommand(CommandSet, CommonDataViewCommands.cmdidAddNewView), OleCommandExecutionOption.DoDefault, null);
+			}
+			Assert.Equal("one", SybaseCommandTests.Query(connection, "select title from item_titles").Rows[0][0]);
+			connection.Close();
+		}
+	}
+}
