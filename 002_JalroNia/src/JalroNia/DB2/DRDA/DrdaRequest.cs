@@ -859,7 +859,8 @@ namespace JalroNia.DB2.DRDA
 		}
 		/// <summary>
 		/// The column's name (an unnamed column is an expression named by its position), its
-		/// label, its update name and heading; only the name is kept.
+		/// label (the name instead when the connection says UseColumnLabels), its update name and
+		/// heading.
 		/// </summary>
 		private void ReadColumnNames(Db2Parameter column, int index)
 		{
@@ -869,7 +870,11 @@ namespace JalroNia.DB2.DRDA
 				column.OutputMode = MiviTra.Common.CommonTertiary.TRUE;
 				column.ParameterName = (index + 1).ToString();
 			}
-			Buffer.ReadStringBigEndian(column.ParameterName);
+			string label = Buffer.ReadStringBigEndian(column.ParameterName);
+			if (Owner != null && Owner.ConnectionOptions.UseColumnLabels && label != null)
+			{
+				column.ParameterName = label;
+			}
 			Buffer.Skip(Buffer.ReadInt16());
 			Buffer.Skip(Buffer.ReadInt16());
 		}
