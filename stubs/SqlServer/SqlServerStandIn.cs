@@ -10,7 +10,7 @@ using System.Threading;
 
 namespace Stubs.SqlServer
 {
-	public sealed class SqlServerStandIn : IDisposable
+	public sealed partial class SqlServerStandIn : IDisposable
 	{
 		readonly string dataFolder;
 		readonly Dictionary<string, string> logins = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -89,6 +89,7 @@ namespace Stubs.SqlServer
 		{
 			if (listener != null)
 				listener.Stop();
+			StopBrowser();
 			List<TdsSession> open;
 			lock (sessions)
 				open = new List<TdsSession>(sessions);

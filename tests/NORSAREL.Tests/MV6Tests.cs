@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Net.Sockets;
 using NORSAREL.DataAccess.MV6;
 using Xunit;
 
@@ -34,6 +35,41 @@ namespace NORSAREL.Tests
 			DataTable links = db.Execute("SELECT PID, TID FROM TagToPosts ORDER BY PID, TID");
 			Assert.Equal(new[] { first + ":" + linq, second + ":" + mono, second + ":" + linq },
 				links.Rows.Cast<DataRow>().Select(r => r["PID"] + ":" + r["TID"]).ToArray());
+		}
+
+		[Fact]
+		public void UtilsReportThroughTheNamedInstance()
+		{
+			// The reports connect to "(local)\SQLEXPRESS", whose port the client asks of the SQL
+			// Server Browser on UDP 1434, a port the code fixes.
+			try
+			{
+				db.server.AnswerInstance("SQLEXPRESS");
+			}
+			catch (SocketException e)
+			{
+				throw new InvalidOperationException("UDP 127.0.0.1:1434 (SQL Server Browser) is taken: " + e.Message, e);
+			}
+			string visit = "INSERT INTO Activities (Referrer, [DateTime]) VALUES (@p0, @p1)";
+			db.Execute(visit, "http://www.friend.example/a", new DateTime(2020, 1, 5));
+			db.Execute(visit, "http://www.google.com/search?q=mono", new DateTime(2020, 1, 6));
+			db.Execute(visit, "http://www.sampledomain3.example/", new DateTime(2020, 1, 6));
+			db.Execute(visit, "http://spam.example/x", new DateTime(2020, 1, 7));
+			db.Execute(visit, "http://blog.example/casino", new DateTime(2020, 1, 7));
+			db.Execute(visit, "http://WWW.FRIEND.EXAMPLE/a", new DateTime(2020, 2, 1));
+			db.Execute(visit, "https://www.friend.example/b?q=%3Cb%3E", new DateTime(2020, 2, 2));
+			db.Execute("INSERT INTO Blacklist (domain) VALUES ('spam.example')");
+			db.Execute("INSERT INTO BannedWords (word) VALUES ('casino')");
+			db.Execute("INSERT INTO SearchResults (Engine, Query) VALUES ('google', 'linq'), ('google', 'mono'), ('bing', 'mono')");
+
+			Assert.Equal(new[] { "2020-2:2", "2020-1:5" }, utils.GetMonthlyHits().Rows.Cast<DataRow>()
+				.Select(r => r["Year"] + "-" + r["Month"] + ":" + r["Hits"]).ToArray());
+			DataRow popular = utils.GetPopularSearchQueries().Rows[0];
+			Assert.Equal("mono:2", popular["Query"] + ":" + popular["Searches"]);
+			// Newest first, decoded and HTML-encoded; search-engine, own, blacklisted and banned
+			// referrers out; case-insensitive duplicates dropped.
+			Assert.Equal(new[] { "www.friend.example/b?q=&lt;b&gt;", "WWW.FRIEND.EXAMPLE/a" },
+				utils.GetRecentReferrers().Rows.Cast<DataRow>().Select(r => (string)r[0]).ToArray());
 		}
 	}
 }

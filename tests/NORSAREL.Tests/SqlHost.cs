@@ -15,7 +15,7 @@ namespace NORSAREL.Tests
 	public abstract class SqlHost : IDisposable
 	{
 		private readonly string folder = Path.Combine(Path.GetTempPath(), "norsarel-sql-" + Guid.NewGuid().ToString("N"));
-		private readonly SqlServerStandIn server;
+		internal readonly SqlServerStandIn server;
 		public readonly string ConnectionString;
 
 		protected SqlHost(string database)
