@@ -81,7 +81,16 @@ namespace DataToolsHost
 			prompt.ShowDialog();
 			Console.WriteLine("prompt dialog: " + connection.ConnectionSupport.ConnectionString);
 
-			connection.Open();
+			try
+			{
+				connection.Open();
+			}
+			catch (InvalidOperationException e)
+			{
+				// The provider's licence check is in force for the host as for any program.
+				Console.WriteLine("connection refused: " + e.Message);
+				return;
+			}
 			DataObjectSupport objects = (DataObjectSupport)connection.GetService(typeof(DataObjectSupport));
 			List<object[]> tables = new List<object[]>();
 			using (DataReader reader = objects.EnumerateObjects(connection, "Table", null))
