@@ -7,7 +7,7 @@ namespace JalroNia.DB2
 {
     /// <summary>
     /// Holds one statement's target, its bound parameters and its result. The target is either a
-    /// ParseListener or a ProcedureInfo.
+    /// ParseListener or a DB2StoredProcedureInfo.
     /// </summary>
     internal sealed class CommandSource
     {
@@ -22,7 +22,7 @@ namespace JalroNia.DB2
         {
             get
             {
-                // This returns null when the target is a ProcedureInfo; SpInfo below does the
+                // This returns null when the target is a DB2StoredProcedureInfo; SpInfo below does the
                 // reverse.
                 return commandTarget as ParseListener;
             }
@@ -31,11 +31,11 @@ namespace JalroNia.DB2
                 commandTarget = value;
             }
         }
-        internal ProcedureInfo SpInfo
+        internal DB2StoredProcedureInfo SpInfo
         {
             get
             {
-                return commandTarget as ProcedureInfo;
+                return commandTarget as DB2StoredProcedureInfo;
             }
             set
             {

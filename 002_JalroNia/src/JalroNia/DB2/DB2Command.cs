@@ -51,7 +51,7 @@ namespace JalroNia.DB2
         private DrdaDataReader dataReader;
         private ParseListener parser;
         private LiteralFormatter literalFormatter;
-        private ProcedureInfo spInfo;
+        private DB2StoredProcedureInfo spInfo;
         private string cachedCommandText;
         internal bool bindFlag;
         private bool prepareModeEnabled;
@@ -152,7 +152,7 @@ namespace JalroNia.DB2
             }
         }
         /// <summary>Returns/Sets information about the stored procedure being prepared.</summary>
-        internal ProcedureInfo SpInfo
+        internal DB2StoredProcedureInfo SpInfo
         {
             get
             {
@@ -194,7 +194,7 @@ namespace JalroNia.DB2
                 }
                 else
                 {
-                    spInfo = (ProcedureInfo)value;
+                    spInfo = (DB2StoredProcedureInfo)value;
                     parser = null;
                 }
             }
@@ -543,6 +543,37 @@ namespace JalroNia.DB2
                     return flags[i].IsTarget();
             }
             return flag;
+        }
+
+        /// <summary>
+        /// The number of markers in the command text, or the procedure call's parameters (as the
+        /// older command counted them).
+        /// </summary>
+        private int CommandTextParameterCount
+        {
+            get
+            {
+                if (Parser != null)
+                    return Parser.ParameterCount();
+                return SpInfo.ParameterCount;
+            }
+        }
+
+        /// <summary>The text sent to the server: the parsed text, or the procedure call.</summary>
+        private string NativeCommandText
+        {
+            get
+            {
+                if (Parser != null)
+                    return Parser.GetText();
+                return SpInfo.NativeProcedureCall;
+            }
+        }
+
+        /// <summary>Only a SELECT gets a select text of its own (as the older command had it).</summary>
+        private bool mkSelectTextNeeded(ParseListener parser)
+        {
+            return parser.StatementType == ParseNode.Code1003;
         }
 
         private bool HasCommandChanged

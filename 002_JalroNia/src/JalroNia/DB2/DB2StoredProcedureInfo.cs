@@ -46,7 +46,7 @@ namespace JalroNia.DB2
             {
                 int parameterCount = ParameterCount;
                 if (parameterCount > totalParameters)
-                    throw DB2Exception.create(DB2ExceptionReason.PARAMETER_COUNT_MISMATCH);
+                    throw DB2Exception.CreateReasonException(DB2ExceptionReason.PARAMETER_COUNT_MISMATCH, new string[0]);
                 for (int i = parameterCount; i < totalParameters; i++)
                     addArgument("?");
             }
@@ -87,9 +87,9 @@ namespace JalroNia.DB2
                 // A quoted name keeps its case once the quotes are trimmed; an unquoted name is
                 // folded to upper case.
                 if (procedureName.StartsWith("\""))
-                    procedureName = procedureName.Trim(DRDAConstants.Quote);
+                    procedureName = procedureName.Trim(DrdaConstants.QuoteChars);
                 else if (procedureName.StartsWith("'"))
-                    procedureName = procedureName.Trim(DRDAConstants.Apost);
+                    procedureName = procedureName.Trim(DrdaConstants.SingleQuoteChars);
                 else 
                     procedureName = procedureName.ToUpper();
 

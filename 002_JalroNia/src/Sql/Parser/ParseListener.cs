@@ -98,7 +98,7 @@ namespace Sql.Parser
 		}
 
 		/// <summary>The kind of the first statement (1003 select, 1004 insert, 1005 update ...).</summary>
-		private int StatementType
+		internal int StatementType
 		{
 			get
 			{
