@@ -570,6 +570,26 @@ namespace JalroNia.DB2
             }
         }
 
+        /// <summary>
+        /// What a statement runs as, made from its text alone (as the older command's parse of its
+        /// text): a stored procedure's call information, or the text parsed with positional
+        /// markers (a table's name read whole for TableDirect).
+        /// </summary>
+        internal static object CreateCommandTarget(string sql, CommandType type, DB2Parameter[] parameters)
+        {
+            if (type == CommandType.StoredProcedure && !sql.Trim().StartsWith("{"))
+            {
+                // A return value isn't one of the call's arguments.
+                int count = (parameters != null) ? parameters.Length : 0;
+                if (parameters != null && DB2ParameterCollection.IndexOfReturnValue(parameters) >= 0)
+                    count--;
+                return new DB2StoredProcedureInfo(sql, count, true);
+            }
+            if (type == CommandType.TableDirect)
+                sql = "SELECT * FROM " + sql;
+            return new ParseListener(sql.TrimStart(), 4, '"', false, new LiteralFormatter(), DialectOptions.None);
+        }
+
         /// <summary>Only a SELECT gets a select text of its own (as the older command had it).</summary>
         private bool mkSelectTextNeeded(ParseListener parser)
         {
