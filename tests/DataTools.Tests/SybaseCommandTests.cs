@@ -49,7 +49,7 @@ namespace DataTools.Tests
 		/// On a table's node the commands open the Add/Open/Edit Table, Add View and Performance
 		/// Tuning wizards, Copy Definition creates the copy, and Drop (answered Yes) drops it.
 		/// </summary>
-		[Fact(Skip = SybaseServer.NeedsProductName)]
+		[Fact]
 		public void TableCommandsReachTheirWizardsAndStatements()
 		{
 			DataConnection connection = server.Open("commands");

@@ -20,7 +20,7 @@ namespace DataTools.Tests
 		/// The Add Connection page shows the connection string's settings, and an edit on the page
 		/// goes back into the connection properties.
 		/// </summary>
-		[Fact(Skip = SybaseServer.NeedsPersistSecurityInfo)]
+		[Fact]
 		public void ConnectionPageShowsAndWritesBackTheString()
 		{
 			SybaseDataProviderObjectFactory factory = new SybaseDataProviderObjectFactory();
@@ -45,7 +45,7 @@ namespace DataTools.Tests
 		/// The prompt dialog shows the connection's string and, the string being complete, asks
 		/// only for the password, which on OK goes into the connection's string.
 		/// </summary>
-		[Fact(Skip = SybaseServer.NeedsPersistSecurityInfo)]
+		[Fact]
 		public void PromptDialogWritesThePasswordBack()
 		{
 			SybaseDataProviderObjectFactory factory = new SybaseDataProviderObjectFactory();

@@ -14,10 +14,6 @@ namespace DataTools.Tests
 	/// </summary>
 	public sealed class SybaseServer : IDisposable
 	{
-		// What the jobs below still wait for from JalroNia.Sybase (see the README).
-		internal const string NeedsProductName = "JalroNia.Sybase's DataSourceInformation has no DataSourceProductName (\"Sybase SQL Server\", the name every command and wizard keys on)";
-		internal const string NeedsPersistSecurityInfo = "SybaseConnectionStringBuilder has no typed Persist Security Info (bool, default false) for the connection page and prompt dialog";
-
 		readonly string folder = Path.Combine(Path.GetTempPath(), "datatools-sybase-" + Guid.NewGuid().ToString("N"));
 		readonly SybaseStandIn server;
 		internal readonly int Port;

@@ -60,7 +60,7 @@ namespace DataTools.Tests
 		/// Create Table: the wizard's steps (name, columns, primary key) build the table, and its
 		/// CREATE TABLE and the ALTER TABLE that adds the key run.
 		/// </summary>
-		[Fact(Skip = SybaseServer.NeedsProductName)]
+		[Fact]
 		public void AddTableWizardCreatesTheTable()
 		{
 			DataConnection connection = server.Open("addtable");
@@ -94,7 +94,7 @@ namespace DataTools.Tests
 		/// <summary>
 		/// Add View: the view's name and the table picked in the tree give a CREATE VIEW, which runs.
 		/// </summary>
-		[Fact(Skip = SybaseServer.NeedsProductName)]
+		[Fact]
 		public void AddViewWizardCreatesTheView()
 		{
 			DataConnection connection = server.Open("addview");

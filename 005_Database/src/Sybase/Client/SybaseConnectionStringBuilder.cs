@@ -57,6 +57,13 @@ namespace Sybase.Client
 			set { this["password"] = value; }
 		}
 
+		[DisplayName("Persist Security Info")]
+		public bool PersistSecurityInfo
+		{
+			get { return GetBool("persist security info", false); }
+			set { this["persist security info"] = value; }
+		}
+
 		[DisplayName("Pooling")]
 		public bool Pooling
 		{
