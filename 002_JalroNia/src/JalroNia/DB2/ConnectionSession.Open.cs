@@ -85,8 +85,43 @@ internal sealed partial class ConnectionSession
             login.AttachLink(null);
         }
         token = login.InterruptToken;
+        interruptHost = login.InterruptHost;
+        interruptPort = login.InterruptPort;
         cuser = usr;
         connected = true;
+    }
+
+    /// <summary>
+    /// Asks the server to interrupt this session's running request, over a link of its own to the
+    /// interrupt address the login gave (this session's server when it gave none), as the older
+    /// connection's cancel did; false when the server gave no interrupt token or the request
+    /// could not be made.
+    /// </summary>
+    internal bool SendCancel()
+    {
+        if (token == null)
+        {
+            return false;
+        }
+        DrdaSession link = null;
+        try
+        {
+            link = new DrdaSession(interruptHost ?? hostName, interruptPort > 0 ? interruptPort : port, 0);
+            new DrdaRequest2(null).Interrupt(link, databaseName, token);
+            return true;
+        }
+        catch (Exception e)
+        {
+            TraceLogger.TraceSwallowed(e);
+            return false;
+        }
+        finally
+        {
+            if (link != null)
+            {
+                link.Close();
+            }
+        }
     }
 
     // Starts a local transaction of the connection; the session holds one at a time.

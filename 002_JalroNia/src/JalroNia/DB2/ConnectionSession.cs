@@ -27,6 +27,8 @@ internal sealed partial class ConnectionSession : PooledConnection
     private bool contextual;
     private ServerEndpoint server;
     private byte[] token;
+    private string interruptHost;
+    private int interruptPort;
     private string hostName;
     private int port;
     private string productVersion;

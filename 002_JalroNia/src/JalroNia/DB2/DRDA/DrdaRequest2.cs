@@ -97,6 +97,27 @@ namespace JalroNia.DB2.DRDA
             }
         }
 
+        /// <summary>
+        /// INTRDBRQS on a link of its own (as the older DRDACancelRequest): the attributes
+        /// exchange, then the interrupt request with the session's interrupt token and the
+        /// database; returns once the server has answered.
+        /// </summary>
+        internal void Interrupt(DrdaSession link, string database, byte[] interruptToken)
+        {
+            BindSession(link);
+            this.ObjectName = database;
+            WriteExchangeAttributes(true);
+            int dssStart = Binder.BeginDssHeader((short)1, (short)0);
+            int sectionStart = Binder.BeginTypedSection((short)0x2003);
+            int tokenStart = Binder.BeginTypedSection((short)0x2103);
+            Binder.WriteBytes(interruptToken);
+            Binder.EndLongSection(tokenStart);
+            WriteDatabaseName();
+            Binder.EndLongSection(sectionStart);
+            Binder.FinishChainedLength(dssStart);
+            SendAndReceive(true);
+        }
+
         /// <summary> Sends what the writer holds and, when asked, reads and handles the reply. </summary>
         internal void SendAndReceive(bool readReply)
         {
