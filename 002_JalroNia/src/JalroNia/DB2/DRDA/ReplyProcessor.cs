@@ -147,6 +147,34 @@ namespace JalroNia.DB2.DRDA
 			return ReadResultCore(length);
 		}
 
+		/// <summary> Sends the request the writer holds. </summary>
+		private void BeginRead()
+		{
+			Binder.Flush();
+		}
+
+		/// <summary>
+		/// Waits for the reply, at most the given seconds (0: the link's own limit), and starts
+		/// reading it; true once it has come.
+		/// </summary>
+		protected virtual bool ReadResultCore(int timeout)
+		{
+			int savedTimeout = Buffer.ReceiveTimeout;
+			if (timeout > 0)
+			{
+				Buffer.ReceiveTimeout = timeout;
+			}
+			try
+			{
+				Buffer.StartChain();
+			}
+			finally
+			{
+				Buffer.ReceiveTimeout = savedTimeout;
+			}
+			return true;
+		}
+
 		internal bool TryProcessReplies()
 		{
 			bool received = Owner.ReceiveReply();
