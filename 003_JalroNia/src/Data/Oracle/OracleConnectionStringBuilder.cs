@@ -87,6 +87,13 @@ namespace JalroNia.Oracle
 			set { this["password"] = value; }
 		}
 
+		[DisplayName("Persist Security Info")]
+		public bool PersistSecurityInfo
+		{
+			get { return GetBoolean("persist security info", false); }
+			set { this["persist security info"] = value; }
+		}
+
 		[DisplayName("Pooling")]
 		public bool Pooling
 		{
