@@ -142,7 +142,7 @@ namespace JalroNia.DB2.DRDA
 		internal byte[] GetSharedSessionKey()
 		{
 			if (ServerPublicKey == 0)
-				throw DB2Exception.create(DB2ExceptionReason.SECMEC_NOT_SUPPORTED);
+				throw DB2Exception.CreateReasonException(DB2ExceptionReason.SECMEC_NOT_SUPPORTED, new string[0]);
 
 			// Diffie-Hellman key exchange - using Diffie-Hellman algorithm we calculate a shared secret
 			m_sharedSecret = ServerPublicKey.modPow(ClientPrivateKey, m_largePrime);

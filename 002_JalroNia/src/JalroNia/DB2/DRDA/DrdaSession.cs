@@ -23,6 +23,9 @@ namespace JalroNia.DB2.DRDA
 		/// <summary> The connection statistics, or null while statistics are off. </summary>
 		internal DefaultSessionHandler Statistics;
 
+		/// <summary> The key exchange and DES cipher of the encrypting security mechanisms. </summary>
+		internal DRDACrypto Crypto = new DRDACrypto();
+
 		internal Encoding EbcdicEncoding;
 		internal Encoding ClientEncoding;
 		internal Encoding ClientMBCSEncoding;

@@ -1422,14 +1422,13 @@ namespace JalroNia.DB2.DRDA
 
             this.WritePosition = start;
 
-            // The data after the 6-byte header is passed to bl.bty with the same array and offset
-            // as source and destination. Capacity is requested from bl.a for the data length
-            // before that call.
+            // The data after the 6-byte header is encrypted in place (the same array and offset as
+            // source and destination), after room is made for the encrypted length.
             int dataStart = start + 6;
             int dataLength = end - (start + 6);
-            this.EnsureCapacity(this.Connection.bl.a(dataLength));
+            this.EnsureCapacity(this.Connection.Crypto.GetOutputSize(dataLength));
 
-            int length = this.Connection.bl.bty(this.Buffer, dataStart, dataLength, this.Buffer, dataStart);
+            int length = this.Connection.Crypto.DESEncrypt(this.Buffer, dataStart, dataLength, this.Buffer, dataStart);
 
             // The returned data length is made to include the header. Splitting over 32767 bytes
             // then follows the same segment scheme as FinishChainedLength.
@@ -1590,7 +1589,7 @@ namespace JalroNia.DB2.DRDA
             Binder.WriteInt16BigEndian((short)8464);
             Binder.WriteString(this.ObjectName.PadRight(System.Math.Max(18, this.ObjectName.Length)));
 
-            // Only these mechanisms add a token section with the bytes from bl.c(). Other
+            // Only these mechanisms add a token section with the client's public key. Other
             // mechanisms send just the mechanism and the name.
             switch (this.securityMechanism) {
             case DRDASecMec.USRENCPWD:
@@ -1600,7 +1599,7 @@ namespace JalroNia.DB2.DRDA
             case DRDASecMec.EUSRPWDDTA:
             case DRDASecMec.EUSRNPWDDTA:
                 int tokenStart = this.Binder.BeginTypedSection((short)4572);
-                Binder.WriteBytes(this.Session.bl.c());
+                Binder.WriteBytes(this.Session.Crypto.GetConnectionKey());
                 Binder.EndLongSection(tokenStart);
                 break;
             }
