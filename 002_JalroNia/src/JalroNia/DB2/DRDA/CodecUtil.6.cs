@@ -1235,6 +1235,103 @@ namespace JalroNia.DB2.DRDA
 		}
 
 		/// <summary>
+		/// Encodes a number's text ("-12.5", "1.5E-3", "NaN", "Infinity") as a 16-byte DECFLOAT
+		/// (IEEE 754 decimal128, densely packed decimal), the form DecodeDecimal128 reads: the
+		/// sign, the combination field (exponent's top two bits and the first digit), the
+		/// exponent continuation (bias 6176) and eleven declets of three digits each. A
+		/// coefficient of more than 34 digits is rounded half up to 34.
+		/// </summary>
+		internal static byte[] EncodeDecimalFloat( string text )
+		{
+			text = text.Trim();
+			bool negative = text.StartsWith( "-" );
+			if ( negative || text.StartsWith( "+" ) )
+				text = text.Substring( 1 );
+			byte[] result = new byte[ 16 ];
+			if ( text.Equals( "NaN", StringComparison.OrdinalIgnoreCase ) )
+			{
+				result[ 0 ] = 0x7C;
+				return result;
+			}
+			if ( text.StartsWith( "Inf", StringComparison.OrdinalIgnoreCase ) )
+			{
+				result[ 0 ] = (byte)( negative ? 0xF8 : 0x78 );
+				return result;
+			}
+			int exponent = 0;
+			int e = text.IndexOfAny( new char[] { 'e', 'E' } );
+			if ( e >= 0 )
+			{
+				exponent = int.Parse( text.Substring( e + 1 ), System.Globalization.CultureInfo.InvariantCulture );
+				text = text.Substring( 0, e );
+			}
+			int point = text.IndexOf( '.' );
+			if ( point >= 0 )
+			{
+				exponent -= text.Length - point - 1;
+				text = text.Remove( point, 1 );
+			}
+			string digits = text.TrimStart( '0' );
+			if ( digits.Length > 34 )
+			{
+				bool roundUp = digits[ 34 ] >= '5';
+				exponent += digits.Length - 34;
+				digits = digits.Substring( 0, 34 );
+				if ( roundUp )
+				{
+					System.Numerics.BigInteger rounded = System.Numerics.BigInteger.Parse( digits ) + 1;
+					digits = rounded.ToString();
+					if ( digits.Length > 34 )
+					{
+						digits = digits.Substring( 0, 34 );
+						exponent++;
+					}
+				}
+			}
+			digits = digits.PadLeft( 34, '0' );
+			int biased = exponent + 6176;
+			int first = digits[ 0 ] - '0';
+			int high = biased >> 12;
+			int combination = ( first < 8 ) ? ( ( high << 3 ) | first ) : ( 0x18 | ( high << 1 ) | ( first & 1 ) );
+			// The 128 bits are built from the last declet upwards, ten bits at a time.
+			System.Numerics.BigInteger bits = ( negative ? 1 : 0 );
+			bits = ( bits << 5 ) | combination;
+			bits = ( bits << 12 ) | ( biased & 0xFFF );
+			for ( int i = 1; i < 34; i += 3 )
+			{
+				bits = ( bits << 10 ) | EncodeDeclet( digits[ i ] - '0', digits[ i + 1 ] - '0', digits[ i + 2 ] - '0' );
+			}
+			byte[] little = bits.ToByteArray();
+			for ( int i = 0; i < 16 && i < little.Length; i++ )
+				result[ 15 - i ] = little[ i ];
+			return result;
+		}
+
+		/// <summary> Three decimal digits as one densely packed declet (ten bits). </summary>
+		private static int EncodeDeclet( int d1, int d2, int d3 )
+		{
+			int a = d1 >> 3, b = ( d1 >> 2 ) & 1, c = ( d1 >> 1 ) & 1, d = d1 & 1;
+			int e = d2 >> 3, f = ( d2 >> 2 ) & 1, g = ( d2 >> 1 ) & 1, h = d2 & 1;
+			int i = d3 >> 3, j = ( d3 >> 2 ) & 1, k = ( d3 >> 1 ) & 1, m = d3 & 1;
+			int[] p;
+			switch ( ( a << 2 ) | ( e << 1 ) | i )
+			{
+				case 0: p = new int[] { b, c, d, f, g, h, 0, j, k, m }; break;
+				case 1: p = new int[] { b, c, d, f, g, h, 1, 0, 0, m }; break;
+				case 2: p = new int[] { b, c, d, j, k, h, 1, 0, 1, m }; break;
+				case 4: p = new int[] { j, k, d, f, g, h, 1, 1, 0, m }; break;
+				case 6: p = new int[] { j, k, d, 0, 0, h, 1, 1, 1, m }; break;
+				case 5: p = new int[] { f, g, d, 0, 1, h, 1, 1, 1, m }; break;
+				case 3: p = new int[] { b, c, d, 1, 0, h, 1, 1, 1, m }; break;
+				default: p = new int[] { 0, 0, d, 1, 1, h, 1, 1, 1, m }; break;
+			}
+			int declet = 0;
+			for ( int n = 0; n < 10; n++ )
+				declet = ( declet << 1 ) | p[ n ];
+			return declet;
+		}
+
+		/// <summary>
 		/// Munges DECFLOAT encoded data of any length into a Decimal struct
 		/// representing the value
 		/// </summary>
