@@ -1192,6 +1192,21 @@ namespace JalroNia.DB2.DRDA
             this.WritePosition = end;        // jump back to where we were
         }	// end writeLengthPlaceHolder()
 
+        /// <summary>
+        /// The byte ahead of a LOB's 8-byte length in the long (0x8009) form of its length,
+        /// which the result side reads as one skipped byte and a 64-bit length.
+        /// </summary>
+        internal void WriteLengthPrefix(int value)
+        {
+            AppendByte((byte)value);
+        }
+
+        /// <summary> A LOB's length in the 4-byte form, big-endian as the result side reads it. </summary>
+        internal void WriteLength(int length)
+        {
+            WriteInt32BigEndian(length);
+        }
+
         /// -------------------------------------------------------------------------
         /// <summary>
         /// Writes the given value as a typed section.
