@@ -571,6 +571,39 @@ namespace JalroNia.DB2
         }
 
         /// <summary>
+        /// Parses the command once per change of its text, type or behavior (as the older
+        /// command's parseCommand did): a stored procedure named by the text gets its call
+        /// information, any other text is parsed (TableDirect reads the whole table); the text's
+        /// markers may not outnumber the parameters unless the procedure's parameters are being
+        /// derived.
+        /// </summary>
+        internal void PrepareStatement(bool deriveParameters)
+        {
+            if (!HasCommandChanged)
+                return;
+            CloseStatementInPrep();
+            lastCommandText = commandText;
+            lastCommandType = commandType;
+            lastCommandBehavior = commandBehavior;
+
+            if (commandType == CommandType.StoredProcedure && !commandText.Trim().StartsWith("{"))
+            {
+                // A return value isn't one of the call's arguments.
+                int count = parameterCollection.Count;
+                if (parameterCollection.IndexOfReturnValue() >= 0)
+                    count--;
+                SpInfo = new DB2StoredProcedureInfo(commandText, count, !deriveParameters);
+                return;
+            }
+            literalFormatter = new LiteralFormatter();
+            literalFormatter.Session = Session;
+            ParseListener parsed = CreateParser(commandType == CommandType.TableDirect ? "SELECT * FROM " + commandText : commandText);
+            if (!deriveParameters && parsed.ParameterCount() > parameterCollection.Count)
+                throw DB2Exception.CreateReasonException(DB2ExceptionReason.PARAMETER_COUNT_MISMATCH, new string[0]);
+            Parser = parsed;
+        }
+
+        /// <summary>
         /// What a statement runs as, made from its text alone (as the older command's parse of its
         /// text): a stored procedure's call information, or the text parsed with positional
         /// markers (a table's name read whole for TableDirect).
