@@ -150,28 +150,54 @@ namespace JalroNia.DB2.DRDA
             int sectionStart = Binder.BeginTypedSection((short)0x1041);
             WriteStringParameter((short)0x115E, this.ProductPrefix.PadRight(8));
 
-            int levels = Binder.BeginTypedSection((short)0x1404);
-            Binder.WriteInt16BigEndian((short)0x1403);
-            Binder.WriteInt16BigEndian((short)7);
-            Binder.WriteInt16BigEndian((short)0x2407);
-            Binder.WriteInt16BigEndian((short)7);
-            Binder.WriteInt16BigEndian((short)0x1474);
-            Binder.WriteInt16BigEndian((short)5);
-            Binder.WriteInt16BigEndian((short)0x240F);
-            Binder.WriteInt16BigEndian((short)7);
-            Binder.WriteInt16BigEndian((short)0x1440);
-            Binder.WriteInt16BigEndian((short)7);
-            if (useXAManager) {
-                Binder.WriteInt16BigEndian((short)0x1C01);
-                Binder.WriteInt16BigEndian((short)7);
-            }
-            Binder.EndLongSection(levels);
-
-            WriteStringParameter((short)0x1147, DrdaConstants.ServiceName + ".NET");
-            WriteStringParameter((short)0x116D, this.ProductPrefix.PadRight(8));
-            WriteStringParameter((short)0x115A, this.ProductId);
+            Binder.WriteBytes(this.ManClassLevel);
+            Binder.WriteBytes(this.ServerAttributes);
             Binder.EndLongSection(sectionStart);
             Binder.FinishChainedLength(dssStart);
+        }
+
+        /// <summary>
+        /// MGRLVLLS: the managers the client asks for, each with its level (the XA manager too
+        /// when the connection enlists).
+        /// </summary>
+        private void BuildManagerLevels()
+        {
+            short[] levels = useXAManager
+                ? new short[] { 0x1403, 7, 0x2407, 7, 0x1474, 5, 0x240F, 7, 0x1440, 7, 0x1C01, 7 }
+                : new short[] { 0x1403, 7, 0x2407, 7, 0x1474, 5, 0x240F, 7, 0x1440, 7 };
+            byte[] bytes = new byte[4 + levels.Length * 2];
+            PutInt16(bytes, 0, (short)bytes.Length);
+            PutInt16(bytes, 2, (short)0x1404);
+            for (int i = 0; i < levels.Length; i++) {
+                PutInt16(bytes, 4 + i * 2, levels[i]);
+            }
+            this.manClassLevel = bytes;
+        }
+
+        /// <summary>
+        /// The client's own attributes sent with EXCSAT: its class name (SRVCLSNM), name (SRVNAM)
+        /// and product release level (SRVRLSLV), in EBCDIC.
+        /// </summary>
+        private void BuildServerAttributes()
+        {
+            string[] values = { DrdaConstants.ServiceName + ".NET", this.ProductPrefix.PadRight(8), this.ProductId };
+            short[] codePoints = { 0x1147, 0x116D, 0x115A };
+            System.IO.MemoryStream stream = new System.IO.MemoryStream();
+            for (int i = 0; i < values.Length; i++) {
+                byte[] text = Session.EbcdicEncoding.GetBytes(values[i]);
+                byte[] header = new byte[4];
+                PutInt16(header, 0, (short)(text.Length + 4));
+                PutInt16(header, 2, codePoints[i]);
+                stream.Write(header, 0, 4);
+                stream.Write(text, 0, text.Length);
+            }
+            this.serverAttributes = stream.ToArray();
+        }
+
+        private static void PutInt16(byte[] bytes, int offset, short value)
+        {
+            bytes[offset] = (byte)(value >> 8);
+            bytes[offset + 1] = (byte)value;
         }
 
         /// <summary> SECCHK: the database, the mechanism and the user's credentials. </summary>

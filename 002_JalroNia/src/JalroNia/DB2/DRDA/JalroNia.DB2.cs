@@ -1630,7 +1630,7 @@ namespace JalroNia.DB2.DRDA
             get {
                 // Built on first access and kept afterwards.
                 if (this.manClassLevel == null)
-                    this.e();
+                    this.BuildManagerLevels();
                 return this.manClassLevel;
             }
         }
@@ -1640,7 +1640,7 @@ namespace JalroNia.DB2.DRDA
             get {
                 // Built on first access and kept afterwards.
                 if (this.serverAttributes == null)
-                    this.a();
+                    this.BuildServerAttributes();
                 return this.serverAttributes;
             }
         }
