@@ -1,6 +1,7 @@
 // Stand-in for an Oracle server: runs the SQL of one session on its SQLite database. The few
 // Oracle forms the provider sends are mapped (DUAL is a real one-row table, USER and SYSDATE
-// become values, SYS. is dropped, ALTER SESSION is accepted and ignored); binds, numbered :v0,
+// become values, SYS. and the session user's own schema prefix are dropped, a key added by ALTER
+// TABLE becomes a unique index, ALTER SESSION is accepted and ignored); binds, numbered :v0,
 // :v1, ... in the order they first appear, go to SQLite as named parameters; stored code and
 // PL/SQL blocks go to PlSql. Autocommit follows the session's commit mode; SQLite errors come back as
 // the server's error numbers.
@@ -226,8 +227,9 @@ namespace Stubs.Oracle
 			}
 		}
 
-		// The SQL as SQLite takes it: USER and SYSDATE (outside quotes) become values; a name
-		// after a dot is quoted, so a column named like an SQLite keyword (DEFERRABLE) is read.
+		// The SQL as SQLite takes it: USER and SYSDATE (outside quotes) become values; SYS. and the
+		// user's own schema (its tables are this database's) are dropped; a name after a dot is
+		// quoted, so a column named like an SQLite keyword (DEFERRABLE) is read.
 		string Translate(string sql)
 		{
 			var sb = new System.Text.StringBuilder();
@@ -238,7 +240,8 @@ namespace Stubs.Oracle
 				string token = m.Value;
 				bool quote = afterDot && char.IsLetter(token[0]);
 				afterDot = token == ".";
-				if (string.Equals(token, "SYS", StringComparison.OrdinalIgnoreCase) && m.Index + 3 < sql.Length && sql[m.Index + 3] == '.')
+				bool owner = string.Equals(token, "SYS", StringComparison.OrdinalIgnoreCase) || string.Equals(token, user, StringComparison.OrdinalIgnoreCase) || token == "\"" + user + "\"";
+				if (owner && m.Index + token.Length < sql.Length && sql[m.Index + token.Length] == '.')
 					skipDot = true;
 				else if (skipDot && token == ".")
 				{
@@ -254,8 +257,11 @@ namespace Stubs.Oracle
 				else
 					sb.Append(token);
 			}
-			return sb.ToString();
+			// SQLite adds no key to a table it holds: a key added later is its unique index.
+			return AddKey.Replace(sb.ToString(), "CREATE UNIQUE INDEX $2 ON $1 $3");
 		}
+
+		static readonly Regex AddKey = new Regex(@"^\s*ALTER\s+TABLE\s+(\S+)\s+ADD\s+CONSTRAINT\s+(\S+)\s+(?:PRIMARY\s+KEY|UNIQUE)\s*(\(.*\))\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
 		static readonly Regex Sized = new Regex(@"\(\s*(\d+)\s*(?:,\s*(-?\d+)\s*)?\)");
 

@@ -33,6 +33,8 @@ namespace Stubs.Oracle
 			public StatementResult Result;
 			public int Position;
 			public int[] DefineTypes;
+			// Executed by OALL8: its rows, fetched later too, carry each value's length.
+			public bool Oall8;
 		}
 
 		readonly OracleStandIn server;
@@ -376,7 +378,7 @@ namespace Stubs.Oracle
 					ServerCursor cursor;
 					if (!cursors.TryGetValue(fetched, out cursor) || cursor.Result == null || cursor.Result.Rows == null)
 						throw new ServerError(1002, "fetch out of sequence");
-					Rows(w, cursor, arraySize, true);
+					Rows(w, cursor, arraySize, cursor.Oall8);
 					return false;
 				case 96:	// LOB operation
 					LobOperation(r, w);
@@ -564,6 +566,7 @@ namespace Stubs.Oracle
 			if (cursor.Sql == null)
 				throw new ServerError(1003, "no statement parsed");
 			cursor.DefineTypes = defineTypes;
+			cursor.Oall8 = oall8;
 			cursor.Position = 0;
 
 			if (bindCount > 0 && rows.Count == 1 && Block(w, cursor, cursorId, rows[0], bindTypes, oall8))

@@ -79,7 +79,7 @@ namespace DataTools.Tests
 			connection.Close();
 		}
 
-		static List<string> Columns(DataConnection connection, string table)
+		internal static List<string> Columns(DataConnection connection, string table)
 		{
 			List<string> names = new List<string>();
 			foreach (DataRow row in ((DbConnection)connection.ConnectionSupport.ProviderObject).GetSchema("Columns", new[] { null, null, table }).Rows)

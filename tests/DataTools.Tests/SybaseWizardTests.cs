@@ -29,19 +29,19 @@ namespace DataTools.Tests
 			}
 		}
 
-		static void Next(Form wizard)
+		internal static void Next(Form wizard)
 		{
 			Windows.Find<Button>(wizard, "next").PerformClick();
 			Application.DoEvents();
 		}
 
-		static void Select(ComboBox box, string text)
+		internal static void Select(ComboBox box, string text)
 		{
 			box.SelectedIndex = box.FindStringExact(text);
 		}
 
 		/// <summary>Adds a column on the Add Column step: Add, then its name, type and nullability.</summary>
-		static void AddColumn(Form wizard, string name, string type, bool allowNull)
+		internal static void AddColumn(Form wizard, string name, string type, bool allowNull)
 		{
 			Select(Windows.Find<ComboBox>(wizard, "comboDataType"), type);
 			Windows.Find<Button>(wizard, "btnAdd").PerformClick();
@@ -49,7 +49,7 @@ namespace DataTools.Tests
 			Windows.Find<CheckBox>(wizard, "checkBoxAllowNull").Checked = allowNull;
 		}
 
-		static CommonDataViewCommandHandler Commands(DataConnection connection, Dictionary<int, object[]> nodes)
+		internal static CommonDataViewCommandHandler Commands(DataConnection connection, Dictionary<int, object[]> nodes)
 		{
 			CommonDataViewCommandHandler commands = new CommonDataViewCommandHandler();
 			commands.DataViewHierarchyAccessor = new DataViewHierarchyAccessor(connection, nodes, new Hierarchy());

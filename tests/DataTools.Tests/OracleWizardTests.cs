@@ -1,0 +1,130 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Linq;
+using System.Windows.Forms;
+using JalroNia.VisualStudio.DataTools.Common;
+using Microsoft.VisualStudio.Data;
+using Xunit;
+
+namespace DataTools.Tests
+{
+	[Collection("Display")]
+	public class OracleWizardTests
+	{
+		readonly OracleServer server;
+
+		public OracleWizardTests(OracleServer server)
+		{
+			this.server = server;
+		}
+
+		static void Execute(CommonDataViewCommandHandler commands, int item, int command)
+		{
+			commands.ExecuteCommand(item, new OleCommand(CommonDataViewCommands.guidVSPackageBasedProviderCmdSet, command), OleCommandExecutionOption.DoDefault, null);
+		}
+
+		static string[] Columns(DataConnection connection, string table)
+		{
+			return ((DbConnection)connection.ConnectionSupport.ProviderObject).GetSchema("Columns", new[] { null, table }).Rows.Cast<DataRow>().Select(row => (string)row["COLUMN_NAME"]).ToArray();
+		}
+
+		/// <summary>
+		/// On an Oracle table's node (schema, table) the commands open their wizards, Copy
+		/// Definition creates the copy, and Drop (answered Yes) drops it.
+		/// </summary>
+		[Fact]
+		public void TableCommandsReachTheirWizardsAndStatements()
+		{
+			DataConnection connection = server.Open();
+			SybaseCommandTests.Query(connection, "CREATE TABLE ORDERS (ID NUMBER(10) NOT NULL, CUSTOMER VARCHAR2(40), CONSTRAINT ORDERS_PK PRIMARY KEY (ID))");
+			CommonDataViewCommandHandler commands = SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "SCOTT", "ORDERS" } }, { 2, new object[] { "SCOTT", "ORDERS_2" } } });
+			using (Windows windows = new Windows())
+			{
+				foreach (int command in new[] { CommonDataViewCommands.cmdidCreateTable, CommonDataViewCommands.cmdidOpenDefinition, CommonDataViewCommands.cmdidUpdateDefinition,
+					CommonDataViewCommands.cmdidAddNewView, CommonDataViewCommands.cmdidPerformanceTuning, CommonDataViewCommands.cmdidCopyDefinition })
+				{
+					Execute(commands, 1, command);
+				}
+				Assert.Equal(new[] { "AddTableWizard", "AddTableWizard", "AddTableWizard", "AddViewWizard", "PerformanceTuningWizard" }, windows.Opened);
+			}
+			Assert.Equal(new[] { "ID", "CUSTOMER" }, Columns(connection, "ORDERS_2"));
+			using (new Windows(Windows.Answer(DialogResult.Yes)))
+			{
+				Execute(commands, 2, CommonDataViewCommands.cmdidDropTable);
+			}
+			Assert.Empty(Columns(connection, "ORDERS_2"));
+			connection.Close();
+		}
+
+		/// <summary>
+		/// Create Table: name, columns and primary key give Oracle's CREATE TABLE and the key's
+		/// ALTER TABLE, which run.
+		/// </summary>
+		[Fact]
+		public void AddTableWizardCreatesTheTable()
+		{
+			DataConnection connection = server.Open();
+			using (new Windows(wizard =>
+			{
+				SybaseWizardTests.Next(wizard);
+				SybaseWizardTests.Select(Windows.Find<ComboBox>(wizard, "comboBoxTableSchema"), "SCOTT");
+				Windows.Find<TextBox>(wizard, "textBoxTableName").Text = "CUSTOMERS";
+				SybaseWizardTests.Next(wizard);
+				SybaseWizardTests.AddColumn(wizard, "ID", "Number", false);
+				SybaseWizardTests.Select(Windows.Find<ComboBox>(wizard, "comboDataType"), "VarChar2");
+				Windows.Find<TextBox>(wizard, "textBoxLength").Text = "40";
+				SybaseWizardTests.AddColumn(wizard, "NAME", "VarChar2", true);
+				SybaseWizardTests.Next(wizard);
+				Windows.Find<RadioButton>(wizard, "radioButtonCreatePrimaryKey").Checked = true;
+				Windows.Find<ListBox>(wizard, "listBoxAvailableColumn").SelectedIndex = 0;
+				Windows.Find<Button>(wizard, "buttonSelect").PerformClick();
+				for (int step = 0; step < 4; step++)
+				{
+					SybaseWizardTests.Next(wizard);
+				}
+			}))
+			{
+				Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]>()), 0, CommonDataViewCommands.cmdidCreateTable);
+			}
+			SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (1, 'one')");
+			Assert.Equal(new[] { "ID", "NAME" }, Columns(connection, "CUSTOMERS"));
+			Assert.ThrowsAny<System.Data.Common.DbException>(() => SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (1, 'again')"));
+			connection.Close();
+		}
+
+		/// <summary>
+		/// Add View: the view's name and the table picked give Oracle's CREATE VIEW, which runs.
+		/// </summary>
+		[Fact]
+		public void AddViewWizardCreatesTheView()
+		{
+			DataConnection connection = server.Open();
+			SybaseCommandTests.Query(connection, "CREATE TABLE ITEMS (ID NUMBER(10) NOT NULL, TITLE VARCHAR2(20))");
+			SybaseCommandTests.Query(connection, "INSERT INTO ITEMS VALUES (1, 'one')");
+			using (new Windows(wizard =>
+			{
+				SybaseWizardTests.Next(wizard);
+				SybaseWizardTests.Select(Windows.Find<ComboBox>(wizard, "comboBoxViewSchema"), "SCOTT");
+				Windows.Find<TextBox>(wizard, "textBoxViewName").Text = "ITEM_TITLES";
+				SybaseWizardTests.Next(wizard);
+				TreeView tables = Windows.Find<TreeView>(wizard, "treeViewTableColumns");
+				foreach (TreeNode node in tables.Nodes)
+				{
+					if (node.Text == "ITEMS")
+					{
+						tables.SelectedNode = node;
+					}
+				}
+				Windows.Find<Button>(wizard, "buttonSelectTables").PerformClick();
+				SybaseWizardTests.Next(wizard);
+				SybaseWizardTests.Next(wizard);
+			}))
+			{
+				Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]>()), 0, CommonDataViewCommands.cmdidAddNewView);
+			}
+			Assert.Equal("one", SybaseCommandTests.Query(connection, "SELECT TITLE FROM ITEM_TITLES").Rows[0][0]);
+			connection.Close();
+		}
+	}
+}
