@@ -94,6 +94,35 @@ namespace DataTools.Tests
 		}
 
 		/// <summary>
+		/// Edit Table: a column added to a table read from the catalog gives Oracle's ALTER TABLE
+		/// ... ADD, which runs.
+		/// </summary>
+		[Fact]
+		public void EditTableWizardAltersTheTable()
+		{
+			DataConnection connection = server.Open();
+			SybaseCommandTests.Query(connection, "CREATE TABLE NOTES (ID NUMBER(10) NOT NULL)");
+			using (new Windows(wizard =>
+			{
+				SybaseWizardTests.Next(wizard);
+				SybaseWizardTests.Next(wizard);
+				Windows.Find<ListBox>(wizard, "listBoxColumn").SelectedIndex = -1;
+				SybaseWizardTests.Select(Windows.Find<ComboBox>(wizard, "comboDataType"), "VarChar2");
+				Windows.Find<TextBox>(wizard, "textBoxLength").Text = "30";
+				SybaseWizardTests.AddColumn(wizard, "TEXT", "VarChar2", true);
+				for (int step = 0; step < 5; step++)
+				{
+					SybaseWizardTests.Next(wizard);
+				}
+			}, Windows.Answer(DialogResult.Yes)))
+			{
+				Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "SCOTT", "NOTES" } } }), 1, CommonDataViewCommands.cmdidUpdateDefinition);
+			}
+			Assert.Equal(new[] { "ID", "TEXT" }, Columns(connection, "NOTES"));
+			connection.Close();
+		}
+
+		/// <summary>
 		/// Add View: the view's name and the table picked give Oracle's CREATE VIEW, which runs.
 		/// </summary>
 		[Fact]
