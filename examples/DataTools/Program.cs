@@ -93,11 +93,13 @@ namespace DataToolsHost
 			}
 			DataObjectSupport objects = (DataObjectSupport)connection.GetService(typeof(DataObjectSupport));
 			List<object[]> tables = new List<object[]>();
+			// An Oracle table's node is named by its schema and name, the others' by their catalog too.
+			string[] parts = factory.GetType().Name.StartsWith("Oracle") ? new[] { "TABLE_SCHEMA", "TABLE_NAME" } : new[] { "TABLE_CATALOG", "TABLE_SCHEMA", "TABLE_NAME" };
 			using (DataReader reader = objects.EnumerateObjects(connection, "Table", null))
 			{
 				while (reader.Read())
 				{
-					object[] identifier = { reader.GetItem("TABLE_CATALOG"), reader.GetItem("TABLE_SCHEMA"), reader.GetItem("TABLE_NAME") };
+					object[] identifier = Array.ConvertAll(parts, reader.GetItem);
 					tables.Add(identifier);
 					Console.WriteLine("table " + String.Join(".", Array.ConvertAll(identifier, Convert.ToString)));
 				}
