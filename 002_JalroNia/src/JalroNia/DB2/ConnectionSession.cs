@@ -58,6 +58,19 @@ internal sealed partial class ConnectionSession : PooledConnection
     private bool closePending;
     internal PackageManager eventSource;
 
+    /// <summary>The sections of the connection's packages, made on first use.</summary>
+    internal PackageManager Contexts
+    {
+        get
+        {
+            if (eventSource == null)
+            {
+                eventSource = new PackageManager(this);
+            }
+            return eventSource;
+        }
+    }
+
     internal bool LockReleased
     {
         get

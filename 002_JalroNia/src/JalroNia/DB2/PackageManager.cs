@@ -147,6 +147,17 @@ namespace JalroNia.DB2
 			return 1;
 		}
 
+		/// <summary>
+		/// The section of set C that a built-in statement runs in: the section number is the
+		/// statement's kind, the package is the one of the connection's isolation level (as the
+		/// older GetStaticPackageSectionObject).
+		/// </summary>
+		internal ErrorContext Create(CursorKind kind)
+		{
+			DB2ConnectionOptions options = session.ConnectionOptions;
+			return new ErrorContext(options.Database, options.PackageCollection, BuildPackageName(options.IsolationLevel, packageSetNames[2]), (int)kind, null);
+		}
+
 		private ConnectionSession session;
 	} // internal sealed class PackageManager
 } // namespace JalroNia.DB2

@@ -10,6 +10,11 @@ namespace JalroNia.DB2.DRDA
 		Absolute = (short)0x0005,
 		Relative = (short)0x0006,
 		Dynamic = (short)0x0007,
-		Static = (short)0x0008
+		Static = (short)0x0008,
+		/// <summary>
+		/// A locator's value read back as binary: the section of the older READ_BLOB statement
+		/// ("VALUES (:H) INTO :H :H"), the one LobLocator's binary parameter fits.
+		/// </summary>
+		Locator = Absolute
 	}
 }

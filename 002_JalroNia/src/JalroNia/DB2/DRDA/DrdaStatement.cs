@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using JalroNia.DB2;
+namespace JalroNia.DB2.DRDA
+{
+	/// <summary>
+	/// A statement bound in one of the connection's package sections, run with EXCSQLSTT and its
+	/// input data (SQLDTA) without a command of its own (as the older
+	/// DRDAExecuteStaticStatementRequest, which LobLocator's locator reads used). The reply is
+	/// read as a text request reads it; values that come back go to OutputParameters (the older
+	/// IntoParameters).
+	/// </summary>
+	internal class DrdaStatement : DrdaTextRequest
+	{
+		internal DB2Parameter[] OutputParameters;
+		internal bool HasCursor;
+		internal ParamTypeInfo LocatorTypeInfo;
+		internal int StatementKind;
+		private int maxRows = -1;
+		internal DrdaStatement(ConnectionSession session, DrdaDataReader reader, ErrorContext context)
+			: base(session, context, null)
+		{
+			Buffer = reader;
+		}
+		/// <summary>
+		/// Makes the statement ready to run: the section it runs in is its only one, and no
+		/// output has been read yet.
+		/// </summary>
+		internal void Initialize()
+		{
+			OutputParameters = null;
+			Sections = new List<ErrorContext>();
+			Sections.Add(Context);
+			if (DrdaEncodings == null)
+			{
+				DrdaEncodings = new List<ParamTypeInfo>();
+			}
+		}
+		/// <summary>The rows a cursor of this statement fetches at most; -1 fetches them all.</summary>
+		internal void SetMaxRows(int rows)
+		{
+			maxRows = rows;
+		}
+		internal int MaxRows
+		{
+			get
+			{
+				return maxRows;
+			}
+		}
+		/// <summary>
+		/// EXCSQLSTT in the statement's section, OUTEXP set (its values come back), then the input
+		/// descriptor and data (SQLDTA: FDODSC and FDODTA) chained after it; no commit follows.
+		/// The reply is read into this request.
+		/// </summary>
+		internal void Execute()
+		{
+			int dssStart = Binder.BeginDssHeader((short)1, (short)80);
+			int sectionStart = Binder.BeginTypedSection((short)0x200B);
+			Binder.WritePackageSection(Context);
+			Binder.WriteInt16BigEndian((short)5);
+			Binder.WriteInt16BigEndian((short)0x2111);
+			Binder.WriteByte((byte)0xF1);
+			Binder.EndLongSection(sectionStart);
+			Binder.FinishChainedLength(dssStart);
+			if (Parameters != null && Parameters.Length > 0)
+			{
+				dssStart = Binder.BeginDssHeader((short)3, (short)0);
+				int dataStart = Binder.BeginTypedSection((short)0x2412);
+				int descriptorStart = Binder.BeginTypedSection((short)0x0010);
+				BuildBatchPackage(false, -1);
+				Binder.EndLongSection(descriptorStart);
+				int valuesStart = Binder.BeginTypedSection((short)0x147A);
+				WriteParameterValues();
+				Binder.EndLongSection(valuesStart);
+				Binder.EndLongSection(dataStart);
+				Binder.FinishChainedLength(dssStart);
+			}
+			Binder.Flush();
+			Buffer.StartChain();
+			ProcessReplyStream();
+			Buffer.Flush();
+		}
+	}
+}
