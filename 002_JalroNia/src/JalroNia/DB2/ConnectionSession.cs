@@ -155,7 +155,30 @@ internal sealed partial class ConnectionSession : PooledConnection
 
     internal  int ExecuteStatement(string value)
     {
-        return this.a(value, (ErrorContext)null);
+        return this.ExecuteImmediate(value, (ErrorContext)null);
+    }
+
+    /// <summary>
+    /// Runs the statement with EXCSQLIMM through the connection's own text request, in the
+    /// given section or, with none, in the next section of the connection's packages.
+    /// </summary>
+    internal int ExecuteImmediate(string sql, ErrorContext context)
+    {
+        if (context == null)
+        {
+            context = Contexts.CreateDynamic();
+        }
+        if (commandCache == null)
+        {
+            commandCache = new DrdaTextRequest(this, context, null);
+        }
+        else
+        {
+            commandCache.ResetState();
+            commandCache.Context = context;
+        }
+        commandCache.SendStatement(sql);
+        return commandCache.RowCount;
     }
 
     internal bool ConsumePendingClose()
@@ -255,6 +278,16 @@ internal sealed partial class ConnectionSession : PooledConnection
         }
     }
 
+    /// <summary>
+    /// Reads the server's CURRENT PATH (the list of schemas, as the older procedure lookup read
+    /// it); only servers other than MVS and AS/400 get here, so SYSIBM.SYSDUMMY1 serves.
+    /// </summary>
+    private void ReadCurrentPath(DB2Connection connection)
+    {
+        DB2Command command = new DB2Command("SELECT CURRENT_PATH FROM SYSIBM.SYSDUMMY1 FOR FETCH ONLY", connection);
+        cfunctionpath = (string)command.ExecuteScalar();
+    }
+
     private bool checkForNewAuth (DB2Connection p_connection)
     {
         bool contextChanged = false;
@@ -303,7 +336,7 @@ internal sealed partial class ConnectionSession : PooledConnection
             if (cfp.Equals(DB2Connection.UserPlaceholder, StringComparison.InvariantCultureIgnoreCase))
             {
                 if (cfunctionpath == null)
-                    this.a3();
+                    this.ReadCurrentPath(p_connection);
 
                     cfp = (cfunctionpath.Replace("\"" + cuser + "\"", "\"" + cu + "\""));
             }

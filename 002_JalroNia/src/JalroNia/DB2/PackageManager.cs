@@ -158,6 +158,16 @@ namespace JalroNia.DB2
 			return new ErrorContext(options.Database, options.PackageCollection, BuildPackageName(options.IsolationLevel, packageSetNames[2]), (int)kind, null);
 		}
 
+		/// <summary>
+		/// The next section of set A for a statement the connection runs itself (as the older
+		/// getFreePackageSectionObject gave setAllRegisters); the sections are taken in turn.
+		/// </summary>
+		internal ErrorContext CreateDynamic()
+		{
+			DB2ConnectionOptions options = session.ConnectionOptions;
+			return new ErrorContext(options.Database, options.PackageCollection, BuildPackageName(options.IsolationLevel, packageSetNames[0]), NextPackageNumber(packageSetNames[0]), null);
+		}
+
 		private ConnectionSession session;
 	} // internal sealed class PackageManager
 } // namespace JalroNia.DB2
