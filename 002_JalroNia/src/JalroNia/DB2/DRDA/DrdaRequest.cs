@@ -225,7 +225,6 @@ namespace JalroNia.DB2.DRDA
 				}
 				else
 				{
-					parameter.s.a = aa.a;
 					if (parameter.ArrayBindStatus != null && parameter.ArrayBindStatus[rowIndex] == DB2ParameterStatus.Null)
 					{
 						parameter.ValueInternal = DBNull.Value;
@@ -327,7 +326,6 @@ namespace JalroNia.DB2.DRDA
 				}
 				else
 				{
-					parameter.s.a = aa.a;
 					if (parameter.ArrayBindStatus != null && parameter.ArrayBindStatus[rowIndex] == DB2ParameterStatus.Null)
 					{
 						parameter.ValueInternal = DBNull.Value;
@@ -557,11 +555,11 @@ namespace JalroNia.DB2.DRDA
 						{
 							byte[] block = new byte[blockLength];
 							Buffer.ReadBytes(block, 0, blockLength);
-							remaining -= ck(block, 0, blockLength, ref offset);
+							remaining -= ReadParameterDescriptions(block, 0, blockLength, ref offset);
 						}
 						else
 						{
-							int consumed = ck(Buffer.GetActiveBuffer(), Buffer.GetActivePosition(), blockLength, ref offset);
+							int consumed = ReadParameterDescriptions(Buffer.GetActiveBuffer(), Buffer.GetActivePosition(), blockLength, ref offset);
 							Buffer.Advance(consumed);
 							remaining -= consumed;
 						}
@@ -573,11 +571,11 @@ namespace JalroNia.DB2.DRDA
 						{
 							byte[] block = new byte[blockLength];
 							Buffer.ReadBytes(block, 0, blockLength);
-							remaining -= a(block, 0, blockLength, ref offset);
+							remaining -= ReadColumnDescriptions(block, 0, blockLength);
 						}
 						else
 						{
-							int consumed = a(Buffer.GetActiveBuffer(), Buffer.GetActivePosition(), blockLength, ref offset);
+							int consumed = ReadColumnDescriptions(Buffer.GetActiveBuffer(), Buffer.GetActivePosition(), blockLength);
 							Buffer.Advance(consumed);
 							remaining -= consumed;
 						}
@@ -595,11 +593,11 @@ namespace JalroNia.DB2.DRDA
 						{
 							byte[] block = new byte[blockLength];
 							Buffer.ReadBytes(block, 0, blockLength);
-							remaining -= ck(block, 0, blockLength, ref offset);
+							remaining -= ReadParameterDescriptions(block, 0, blockLength, ref offset);
 						}
 						else
 						{
-							int consumed = ck(Buffer.GetActiveBuffer(), Buffer.GetActivePosition(), blockLength, ref offset);
+							int consumed = ReadParameterDescriptions(Buffer.GetActiveBuffer(), Buffer.GetActivePosition(), blockLength, ref offset);
 							Buffer.Advance(consumed);
 							remaining -= consumed;
 						}
@@ -608,11 +606,11 @@ namespace JalroNia.DB2.DRDA
 					{
 						byte[] block = new byte[blockLength];
 						Buffer.ReadBytes(block, 0, blockLength);
-						remaining -= a(block, 0, blockLength, ref offset);
+						remaining -= ReadColumnDescriptions(block, 0, blockLength);
 					}
 					else
 					{
-						int consumed = a(Buffer.GetActiveBuffer(), Buffer.GetActivePosition(), blockLength, ref offset);
+						int consumed = ReadColumnDescriptions(Buffer.GetActiveBuffer(), Buffer.GetActivePosition(), blockLength);
 						Buffer.Advance(consumed);
 						remaining -= consumed;
 					}
@@ -682,6 +680,78 @@ namespace JalroNia.DB2.DRDA
 					break;
 				}
 			}
+		}
+		/// <summary>
+		/// The entries of an output descriptor (SQLDTARD's FDODSC, as the older
+		/// updateParameterDescriptions): one 3-byte entry per parameter sent, the return value
+		/// aside, in order: the FD:OCA type (a late descriptor's replacement where one names it),
+		/// then precision and scale for a decimal, else a 2-byte length. Each becomes an entry of
+		/// DrdaEncodings; count carries the number read, so a continued group goes on with the next
+		/// parameter. Returns the bytes used.
+		/// </summary>
+		private int ReadParameterDescriptions(byte[] block, int start, int length, ref int count)
+		{
+			if (DrdaEncodings == null)
+			{
+				DrdaEncodings = new List<ParamTypeInfo>();
+			}
+			int returnIndex = DB2ParameterCollection.IndexOfReturnValue(Parameters);
+			int position = start;
+			while (position + 3 <= start + length)
+			{
+				int index = count;
+				if (returnIndex != -1 && index >= returnIndex)
+				{
+					index++;
+				}
+				DescriptorType descriptor = ReadDescriptorType(block[position]);
+				int scale = 0;
+				int size;
+				if (descriptor == DescriptorType.Type0E || descriptor == DescriptorType.Type0F)
+				{
+					size = block[position + 1];
+					scale = block[position + 2];
+				}
+				else
+				{
+					size = (block[position + 1] << 8) | block[position + 2];
+				}
+				DrdaEncodings.Add(new ParamTypeInfo(Parameters[index], descriptor, size, scale, false, null));
+				count++;
+				position += 3;
+			}
+			return position - start;
+		}
+		/// <summary>
+		/// The entries of a query's descriptor (QRYDSC, as the older updateColumnDescriptions):
+		/// one 3-byte entry per column from ColumnIndex on, giving the column its FD:OCA type, its
+		/// 2-byte length word (Offset) and the codec that reads it. Returns the bytes used.
+		/// </summary>
+		private int ReadColumnDescriptions(byte[] block, int start, int length)
+		{
+			int position = start;
+			while (position + 3 <= start + length && ColumnDescriptors != null && ColumnIndex < ColumnDescriptors.Length)
+			{
+				Db2Parameter column = ColumnDescriptors[ColumnIndex++];
+				column.WireType = ReadDescriptorType(block[position]);
+				column.Offset = (block[position + 1] << 8) | block[position + 2];
+				column.SectionInfo = ValueHandler.GetHandlerForColumn(column);
+				position += 3;
+			}
+			return position - start;
+		}
+		/// <summary>
+		/// A descriptor's type, or the type a late descriptor group (DescriptorsById) puts in its
+		/// place.
+		/// </summary>
+		private DescriptorType ReadDescriptorType(int type)
+		{
+			int[] late;
+			if (HasDescriptors && DescriptorsById.TryGetValue(type, out late))
+			{
+				type = late[1];
+			}
+			return (DescriptorType)(short)type;
 		}
 		internal void CopyColumnInfo(Db2Parameter column, DB2Parameter parameter)
 		{
