@@ -518,7 +518,7 @@ namespace JalroNia.DB2.DRDA
 		}
 		protected void SendPackage(ParamTypeInfo section, bool flag)
 		{
-			a(section, flag, 0, 0);
+			ReadExtendedData(section, flag);
 		}
 		/// <summary>
 		/// Walks type-tagged blocks until exactly length bytes are consumed. A miscount skips past
@@ -679,6 +679,61 @@ namespace JalroNia.DB2.DRDA
 				{
 					break;
 				}
+			}
+		}
+		/// <summary>
+		/// An output parameter's large value sent after the data (EXTDTA, as the older
+		/// processEXTDTAParam): a 2-byte length (0x8008: two bytes more, then a 4-byte length;
+		/// else the length less the 4-byte header), a null indicator at SQLAM 7 and above for a
+		/// nullable type, then the data, which becomes the parameter's value (bytes for a BLOB,
+		/// text otherwise), or is skipped with discard. DataLength 0 means no object follows.
+		/// </summary>
+		private void ReadExtendedData(ParamTypeInfo section, bool discard)
+		{
+			int index = DrdaEncodings.IndexOf(section);
+			int returnIndex = DB2ParameterCollection.IndexOfReturnValue(Parameters);
+			if (returnIndex != -1 && index >= returnIndex)
+			{
+				index++;
+			}
+			DB2Parameter parameter = Parameters[index];
+			section.m = true;
+			if (section.DataLength == 0)
+			{
+				parameter.Value = DBNull.Value;
+				return;
+			}
+			bool savedBigEndian = Buffer.IsBigEndian;
+			Buffer.IsBigEndian = true;
+			int header = Buffer.ReadUInt16();
+			Buffer.Skip(2);
+			int length = (header == 0x8008) ? Buffer.ReadInt32() : header - 4;
+			Buffer.IsBigEndian = savedBigEndian;
+			bool isNull = false;
+			if ((short)section.Descriptor % 2 != 0 && Session.SqlamLevel >= 7)
+			{
+				isNull = Buffer.ReadUnsignedByte() == 0xFF;
+				length--;
+			}
+			if (discard)
+			{
+				Buffer.Skip(section.DataLength);
+				return;
+			}
+			if (isNull)
+			{
+				parameter.Value = DBNull.Value;
+				return;
+			}
+			byte[] data = new byte[length];
+			Buffer.ReadBytes(data, 0, length);
+			if (section.DbType == DB2DbType.Blob)
+			{
+				parameter.Value = data;
+			}
+			else
+			{
+				parameter.Value = Session.ServerEncoding.GetString(data);
 			}
 		}
 		/// <summary>
