@@ -682,6 +682,110 @@ namespace JalroNia.DB2.DRDA
 			}
 		}
 		/// <summary>
+		/// The data of an output reply (SQLDTARD's FDODTA, as the older processSQLCA and
+		/// updateParameterData): the SQLCA, a presence byte (0xFF: the whole row is null), then
+		/// per entry of DrdaEncodings a null byte for a nullable type (255 null, 128 no output, and
+		/// the parameter is then no output) and the value. A large value gives only its length
+		/// here (DataLength, flagged l); its data follows as EXTDTA.
+		/// </summary>
+		internal void ReadOutputValues()
+		{
+			ParseSqlca();
+			int returnIndex = DB2ParameterCollection.IndexOfReturnValue(Parameters);
+			bool allNull = Buffer.ReadByte() == 0xFF;
+			for (int count = 0; count < DrdaEncodings.Count; count++)
+			{
+				ParamTypeInfo section = DrdaEncodings[count];
+				int index = (returnIndex != -1 && count >= returnIndex) ? count + 1 : count;
+				DB2Parameter parameter = Parameters[index];
+				bool isOutput = parameter.Direction != ParameterDirection.Input;
+				bool isNull = allNull;
+				if (!allNull && (short)section.Descriptor % 2 != 0)
+				{
+					int indicator = Buffer.ReadUnsignedByte();
+					isNull = indicator == 255 || indicator == 128;
+					if (indicator == 128)
+					{
+						isOutput = false;
+					}
+				}
+				if (isNull)
+				{
+					if (isOutput)
+					{
+						parameter.Value = DBNull.Value;
+					}
+					continue;
+				}
+				Encoding encoding = Session.ServerEncoding;
+				int length;
+				byte[] bytes;
+				switch (CodecUtil.ToDbType(section.Descriptor))
+				{
+				case DB2DbType.Char:
+					parameter.Value = Buffer.ReadStringWithEncoding(section.Length, encoding);
+					break;
+				case DB2DbType.VarChar:
+				case DB2DbType.LongVarChar:
+					length = Buffer.ReadInt16();
+					parameter.Value = Buffer.ReadStringWithEncoding(length, encoding);
+					break;
+				case DB2DbType.Clob:
+				case DB2DbType.DbClob:
+				case DB2DbType.Blob:
+					section.DataLength = (int)Buffer.ReadUInt32();
+					section.l = true;
+					break;
+				case DB2DbType.BigInt:
+					Buffer.IsBigEndian = Session.IsBigEndian;
+					parameter.Value = Buffer.ReadInt64();
+					break;
+				case DB2DbType.SmallInt:
+					Buffer.IsBigEndian = Session.IsBigEndian;
+					parameter.Value = Buffer.ReadInt16();
+					break;
+				case DB2DbType.Integer:
+					Buffer.IsBigEndian = Session.IsBigEndian;
+					parameter.Value = Buffer.ReadInt32();
+					break;
+				case DB2DbType.Double:
+					Buffer.IsBigEndian = Session.IsBigEndian;
+					parameter.Value = Buffer.ReadDouble();
+					break;
+				case DB2DbType.Real:
+					Buffer.IsBigEndian = Session.IsBigEndian;
+					parameter.Value = Buffer.ReadSingle();
+					break;
+				case DB2DbType.Decimal:
+					parameter.Value = Buffer.ReadPackedDecimal(section.Length / 2 + 1, section.Scale);
+					break;
+				case DB2DbType.Date:
+					parameter.Value = Buffer.ReadDate(encoding);
+					break;
+				case DB2DbType.Time:
+					parameter.Value = Buffer.ReadTime(encoding);
+					break;
+				case DB2DbType.Timestamp:
+					parameter.Value = Buffer.ReadTimestamp(encoding);
+					break;
+				case DB2DbType.Binary:
+					bytes = new byte[section.Length];
+					Buffer.ReadBytes(bytes, 0, bytes.Length);
+					parameter.Value = bytes;
+					break;
+				case DB2DbType.VarBinary:
+				case DB2DbType.LongVarBinary:
+					length = Buffer.ReadInt16();
+					bytes = new byte[length];
+					Buffer.ReadBytes(bytes, 0, length);
+					parameter.Value = bytes;
+					break;
+				}
+				// Lengths and text around the values are big-endian.
+				Buffer.IsBigEndian = true;
+			}
+		}
+		/// <summary>
 		/// An output parameter's large value sent after the data (EXTDTA, as the older
 		/// processEXTDTAParam): a 2-byte length (0x8008: two bytes more, then a 4-byte length;
 		/// else the length less the 4-byte header), a null indicator at SQLAM 7 and above for a

@@ -115,7 +115,7 @@ namespace JalroNia.DB2.DRDA
 					}
 				}
 				AdvanceBatch();
-				cl();
+				ReadOutputValues();
 				if (ColumnCount > 0)
 				{
 					break;
