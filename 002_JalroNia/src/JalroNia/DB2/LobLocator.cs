@@ -24,6 +24,19 @@ namespace JalroNia.DB2
             encoding = textEncoding;
         }
 
+        /// <summary>
+        /// A large value already read (an output parameter's EXTDTA): it holds its data, so it
+        /// needs no describe.
+        /// </summary>
+        internal LobLocator(ConnectionSession session, MiviTra.Utility.PagedTempBuffer valueData, int valueLength, Encoding textEncoding)
+        {
+            Connection = session;
+            data = valueData;
+            length = valueLength;
+            encoding = textEncoding;
+            described = true;
+        }
+
         // Asks the server for the data and length behind this locator
         private void Describe()
         {

@@ -682,6 +682,15 @@ namespace JalroNia.DB2.DRDA
 			}
 		}
 		/// <summary>
+		/// The parameter the count-th entry of an output descriptor describes: the parameters sent,
+		/// in order, the return value aside.
+		/// </summary>
+		protected virtual DB2Parameter DescribedParameter(int count, DescriptorType descriptor)
+		{
+			int returnIndex = DB2ParameterCollection.IndexOfReturnValue(Parameters);
+			return Parameters[(returnIndex != -1 && count >= returnIndex) ? count + 1 : count];
+		}
+		/// <summary>
 		/// The data of an output reply (SQLDTARD's FDODTA, as the older processSQLCA and
 		/// updateParameterData): the SQLCA, a presence byte (0xFF: the whole row is null), then
 		/// per entry of DrdaEncodings a null byte for a nullable type (255 null, 128 no output, and
@@ -691,13 +700,11 @@ namespace JalroNia.DB2.DRDA
 		internal void ReadOutputValues()
 		{
 			ParseSqlca();
-			int returnIndex = DB2ParameterCollection.IndexOfReturnValue(Parameters);
 			bool allNull = Buffer.ReadByte() == 0xFF;
 			for (int count = 0; count < DrdaEncodings.Count; count++)
 			{
 				ParamTypeInfo section = DrdaEncodings[count];
-				int index = (returnIndex != -1 && count >= returnIndex) ? count + 1 : count;
-				DB2Parameter parameter = Parameters[index];
+				DB2Parameter parameter = DescribedParameter(count, section.Descriptor);
 				bool isOutput = parameter.Direction != ParameterDirection.Input;
 				bool isNull = allNull;
 				if (!allNull && (short)section.Descriptor % 2 != 0)
@@ -789,18 +796,13 @@ namespace JalroNia.DB2.DRDA
 		/// An output parameter's large value sent after the data (EXTDTA, as the older
 		/// processEXTDTAParam): a 2-byte length (0x8008: two bytes more, then a 4-byte length;
 		/// else the length less the 4-byte header), a null indicator at SQLAM 7 and above for a
-		/// nullable type, then the data, which becomes the parameter's value (bytes for a BLOB,
-		/// text otherwise), or is skipped with discard. DataLength 0 means no object follows.
+		/// nullable type, then the data, which becomes the parameter's value (a
+		/// LobLocator holding its data), or is skipped with discard. DataLength 0 means no object
+		/// follows.
 		/// </summary>
 		private void ReadExtendedData(ParamTypeInfo section, bool discard)
 		{
-			int index = DrdaEncodings.IndexOf(section);
-			int returnIndex = DB2ParameterCollection.IndexOfReturnValue(Parameters);
-			if (returnIndex != -1 && index >= returnIndex)
-			{
-				index++;
-			}
-			DB2Parameter parameter = Parameters[index];
+			DB2Parameter parameter = DescribedParameter(DrdaEncodings.IndexOf(section), section.Descriptor);
 			section.m = true;
 			if (section.DataLength == 0)
 			{
@@ -829,16 +831,20 @@ namespace JalroNia.DB2.DRDA
 				parameter.Value = DBNull.Value;
 				return;
 			}
-			byte[] data = new byte[length];
-			Buffer.ReadBytes(data, 0, length);
-			if (section.DbType == DB2DbType.Blob)
+			// Copied in pieces, so a large value is never held in one array.
+			MiviTra.Utility.PagedTempBuffer data = new MiviTra.Utility.PagedTempBuffer();
+			byte[] piece = new byte[16384];
+			int written = 0;
+			while (length > 0)
 			{
-				parameter.Value = data;
+				int read = Buffer.ReadBytes(piece, 0, Math.Min(piece.Length, length));
+				data.WriteRange(written, piece, 0, read);
+				written += read;
+				length -= read;
 			}
-			else
-			{
-				parameter.Value = Session.ServerEncoding.GetString(data);
-			}
+			// A DBCLOB's length counts characters of two bytes.
+			int valueLength = (section.DbType == DB2DbType.DbClob) ? section.DataLength * 2 : section.DataLength;
+			parameter.Value = new LobLocator(Owner, data, valueLength, Session.ServerEncoding);
 		}
 		/// <summary>
 		/// The entries of an output descriptor (SQLDTARD's FDODSC, as the older
@@ -854,15 +860,9 @@ namespace JalroNia.DB2.DRDA
 			{
 				DrdaEncodings = new List<ParamTypeInfo>();
 			}
-			int returnIndex = DB2ParameterCollection.IndexOfReturnValue(Parameters);
 			int position = start;
 			while (position + 3 <= start + length)
 			{
-				int index = count;
-				if (returnIndex != -1 && index >= returnIndex)
-				{
-					index++;
-				}
 				DescriptorType descriptor = ReadDescriptorType(block[position]);
 				int scale = 0;
 				int size;
@@ -875,7 +875,7 @@ namespace JalroNia.DB2.DRDA
 				{
 					size = (block[position + 1] << 8) | block[position + 2];
 				}
-				DrdaEncodings.Add(new ParamTypeInfo(Parameters[index], descriptor, size, scale, false, null));
+				DrdaEncodings.Add(new ParamTypeInfo(DescribedParameter(count, descriptor), descriptor, size, scale, false, null));
 				count++;
 				position += 3;
 			}

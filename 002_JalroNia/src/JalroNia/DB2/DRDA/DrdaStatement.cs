@@ -36,6 +36,30 @@ namespace JalroNia.DB2.DRDA
 				DrdaEncodings = new List<ParamTypeInfo>();
 			}
 		}
+		/// <summary>
+		/// The values a statement returns go to parameters of its own (OutputParameters, the
+		/// older IntoParameters), one output parameter of the described type per entry.
+		/// </summary>
+		protected override DB2Parameter DescribedParameter(int count, DescriptorType descriptor)
+		{
+			if (OutputParameters == null || OutputParameters.Length <= count)
+			{
+				DB2Parameter[] grown = new DB2Parameter[count + 1];
+				if (OutputParameters != null)
+				{
+					Array.Copy(OutputParameters, grown, OutputParameters.Length);
+				}
+				OutputParameters = grown;
+			}
+			if (OutputParameters[count] == null)
+			{
+				DB2Parameter parameter = new DB2Parameter();
+				parameter.Direction = System.Data.ParameterDirection.Output;
+				parameter.DB2DbType = CodecUtil.ToDbType(descriptor);
+				OutputParameters[count] = parameter;
+			}
+			return OutputParameters[count];
+		}
 		/// <summary>The rows a cursor of this statement fetches at most; -1 fetches them all.</summary>
 		internal void SetMaxRows(int rows)
 		{
