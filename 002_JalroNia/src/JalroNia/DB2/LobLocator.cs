@@ -37,6 +37,20 @@ namespace JalroNia.DB2
             described = true;
         }
 
+        /// <summary>
+        /// The data and length behind the locator, asked of the server on first use; no data
+        /// (null, length 0) where the server returned none.
+        /// </summary>
+        internal void Read(out MiviTra.Utility.PagedTempBuffer valueData, out int valueLength)
+        {
+            if (!described)
+            {
+                Describe();
+            }
+            valueData = data;
+            valueLength = length;
+        }
+
         // Asks the server for the data and length behind this locator
         private void Describe()
         {

@@ -26,6 +26,14 @@ namespace JalroNia.DB2
             isReaded = false;
         }
 
+        /// <summary>Reads the value behind the locator (lobBytes) through a LobLocator.</summary>
+        private void ReadLob()
+        {
+            LobLocator locator = new LobLocator(session, lobBytes, null);
+            locator.Read(out lobStream, out len);
+            isReaded = true;
+        }
+
         internal object GetValue()
         {
             object objData = null;
