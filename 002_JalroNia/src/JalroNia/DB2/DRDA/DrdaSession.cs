@@ -26,6 +26,12 @@ namespace JalroNia.DB2.DRDA
 		/// <summary> The key exchange and DES cipher of the encrypting security mechanisms. </summary>
 		internal DRDACrypto Crypto = new DRDACrypto();
 
+		/// <summary>
+		/// Set, a text parameter keeps its declared type whatever its length; clear (as nothing
+		/// sets it, and as the older AdjustTypeIfNeeded always did), a long value is promoted.
+		/// </summary>
+		internal bool KeepDeclaredTypes;
+
 		internal Encoding EbcdicEncoding;
 		internal Encoding ClientEncoding;
 		internal Encoding ClientMBCSEncoding;

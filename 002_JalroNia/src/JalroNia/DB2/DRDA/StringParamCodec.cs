@@ -85,10 +85,10 @@ namespace JalroNia.DB2.DRDA
                 byteCount = 0;
             }
             DB2DbType dbType = typeInfo.DbType;
-            // Unless the session flag ba is set, the declared type may be changed according to
+            // Unless the session's KeepDeclaredTypes is set, the declared type may be changed according to
             // byte count and platform; when it changes, the handler is chosen again so that later
             // calls use the codec for the new type.
-            if (!request.Session.ba)
+            if (!request.Session.KeepDeclaredTypes)
             {
                 DB2DbType type = CodecUtil.PromoteColumnType(dbType, byteCount, request.Session.Platform);
                 if (type != dbType)
