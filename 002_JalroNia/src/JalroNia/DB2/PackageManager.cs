@@ -155,7 +155,7 @@ namespace JalroNia.DB2
 		internal ErrorContext Create(CursorKind kind)
 		{
 			DB2ConnectionOptions options = session.ConnectionOptions;
-			return new ErrorContext(options.Database, options.PackageCollection, BuildPackageName(options.IsolationLevel, packageSetNames[2]), (int)kind, null);
+			return new ErrorContext(options.Database, options.PackageCollection, BuildPackageName(options.IsolationLevel, packageSetNames[2]), (int)kind, DefaultToken());
 		}
 
 		/// <summary>
@@ -165,7 +165,16 @@ namespace JalroNia.DB2
 		internal ErrorContext CreateDynamic()
 		{
 			DB2ConnectionOptions options = session.ConnectionOptions;
-			return new ErrorContext(options.Database, options.PackageCollection, BuildPackageName(options.IsolationLevel, packageSetNames[0]), NextPackageNumber(packageSetNames[0]), null);
+			return new ErrorContext(options.Database, options.PackageCollection, BuildPackageName(options.IsolationLevel, packageSetNames[0]), NextPackageNumber(packageSetNames[0]), DefaultToken());
+		}
+
+		/// <summary>
+		/// The consistency token of the sections made here: the older DRDAPkgNamCsn's default for
+		/// a section given none, in the EBCDIC the package names go in.
+		/// </summary>
+		private byte[] DefaultToken()
+		{
+			return session.drdaConnection.EbcdicEncoding.GetBytes("ADO.NET ");
 		}
 
 		private ConnectionSession session;

@@ -55,6 +55,50 @@ namespace JalroNia.DB2.DRDA
             BytesAvailable = Buffer.AvailableBytes();
         }
 
+        /// <summary>
+        /// Closes the query on the server (CLSQRY in its section, with its instance id from SQLAM
+        /// 7 on, as the older closeQuery); with commit, outside a transaction, an RDBCMM is
+        /// chained after it. A query already closed sends nothing.
+        /// </summary>
+        internal void CloseReader(bool commit)
+        {
+            if (!IsOpen)
+            {
+                return;
+            }
+            IsOpen = false;
+            bool chainCommit = commit && Owner.Transaction == null;
+            int dssStart = Binder.BeginDssHeader((short)1, chainCommit ? (short)64 : (short)0);
+            int sectionStart = Binder.BeginTypedSection((short)0x2005);
+            Binder.WritePackageSection(Context);
+            if (Session.SqlamLevel >= 7 && Context.QueryInstanceId != null)
+            {
+                int idStart = Binder.BeginTypedSection((short)0x215B);
+                Binder.WriteBytes(Context.QueryInstanceId);
+                Binder.EndLongSection(idStart);
+            }
+            Binder.EndLongSection(sectionStart);
+            Binder.FinishChainedLength(dssStart);
+            if (chainCommit)
+            {
+                dssStart = Binder.BeginDssHeader((short)1, (short)0);
+                sectionStart = Binder.BeginTypedSection((short)0x200E);
+                Binder.EndLongSection(sectionStart);
+                Binder.FinishChainedLength(dssStart);
+            }
+            Binder.Flush();
+            Buffer.StartChain();
+            ProcessReplyStream();
+            Buffer.Flush();
+            Context.CloseQuery();
+        }
+
+        /// <summary> Lets go of a result set that is done with: what its reader holds is flushed. </summary>
+        internal static void ReleaseDrdaResult(DrdaResultSet resultSet)
+        {
+            resultSet.Release();
+        }
+
         /// <summary> Makes count bytes readable through the reader (see EnsureAvailable). </summary>
         internal void Fill(int count)
         {
