@@ -1016,6 +1016,358 @@ namespace JalroNia.DB2
         /// <summary>
         /// Fills the parameter collection with the return value and the parameters of the stored procedure.
         /// </summary>
+        /// <summary>
+        /// The parameters of the named procedure from the server's catalog (as the older
+        /// doDeriveParameters): a one-part name is looked for in each schema on CURRENT PATH, a
+        /// two-part name in its schema; three parts are refused, and a name found in no schema
+        /// fails.
+        /// </summary>
+        private List<ProcedureColumnInfo> GetProcedureColumns(DB2StoredProcedureInfo spInfo)
+        {
+            string[] schemaName = null;
+            List<ProcedureColumnInfo> columns = new List<ProcedureColumnInfo>();
+            // The catalog queries run on a separate command over the same connection, so this
+            // command's text, parameters and section are left alone.
+            DB2Command dummyCommand = new DB2Command();
+            dummyCommand.Connection = Connection;
+
+            // A one-part name is searched for in every schema on CURRENT PATH. A two-part name
+            // uses its schema directly. Three-part names are rejected.
+            if (spInfo.IdentifiersCount < 2)
+            {
+                char[] discriminator = { ',' };
+
+                dummyCommand.CommandText
+                    = (Session.drdaConnection.Platform == DRDAPlatform.AS400)
+                        ? "SELECT CURRENT_PATH FROM QSYS2.QSQPTABL FOR FETCH ONLY"
+                        : "SELECT CURRENT_PATH FROM SYSIBM.SYSDUMMY1 FOR FETCH ONLY";
+
+                string currentPath = (string)dummyCommand.ExecuteScalar();
+                
+                // CURRENT_PATH has list of schema delimited by comma.
+                // Resultant components is an array, we loop thru to check where sp is exists
+                schemaName = currentPath.Split(discriminator);
+            } 
+            else if (spInfo.IdentifiersCount > 2)
+            {
+                throw DB2Exception.CreateReasonException(DB2ExceptionReason.THREEPARTNAME_NOT_SUPPORTED);
+            }
+            else 
+            {
+                // m_spinfo.IdentifiersCount == 2
+                // prepare array of strings from spinfo
+                string[] sa = new string[2];
+                spInfo.Identifiers.CopyTo( sa , 0 );
+
+                // save the first parameter, based on command magic
+                schemaName = new string[1];
+                schemaName[0] = sa[0];
+            }
+
+            bool found = false;
+            string foundSchema = "";
+            int i;
+            // assume upper case names unless quoted identifiers
+            for (i = 0; i < schemaName.Length; i++)
+            {                    
+                // A quoted schema keeps its case with the quotes stripped; an unquoted one is
+                // upper-cased to match catalog storage.
+                schemaName[i] = schemaName[i].Trim();
+                if (schemaName[i].StartsWith("\""))
+                    schemaName[i] = schemaName[i].Trim(DRDAConstants.Quote);
+                else if (schemaName[i].StartsWith("'"))
+                    schemaName[i] = schemaName[i].Trim(DRDAConstants.Apost);
+                else
+                    schemaName[i] = schemaName[i].ToUpper();
+
+                switch (Session.drdaConnection.Platform)
+                {
+                    // Query stored procedures count by schema and sp name
+                    case DRDAPlatform.AS400:
+                        dummyCommand.CommandText =
+                            String.Format("SELECT COUNT(*) FROM QSYS2.SYSPROCS WHERE SPECIFIC_SCHEMA = '{0}' AND SPECIFIC_NAME = '{1}'",
+                                EscapeLiteral(schemaName[i]), EscapeLiteral(spInfo.ProcedureName));
+                        break;
+                    case DRDAPlatform.MVS:
+                        dummyCommand.CommandText =
+                            String.Format("SELECT COUNT(*) FROM SYSIBM.SYSROUTINES WHERE ROUTINETYPE = 'P' AND SCHEMA = '{0}' AND SPECIFICNAME = '{1}'",
+                                EscapeLiteral(schemaName[i]), EscapeLiteral(spInfo.ProcedureName));
+                        break;
+                    default:
+                        dummyCommand.CommandText =
+                            String.Format("SELECT COUNT(*) FROM SYSCAT.PROCEDURES WHERE PROCSCHEMA = '{0}' AND PROCNAME = '{1}'",
+                                EscapeLiteral(schemaName[i]), EscapeLiteral(spInfo.ProcedureName));
+                        break;
+                }
+                // COUNT(*) returns an INTEGER, so the scalar is cast straight to int.
+                int spcount = (int)dummyCommand.ExecuteScalar();
+                
+                // There can be only one sp name
+                if (spcount == 1)
+                {
+                    foundSchema = schemaName[i];
+                    found = true;
+                    break;
+                }
+            }
+            // Reaching here with no match means no listed schema had exactly one procedure of
+            // that name.
+            if (! found)
+                throw DB2Exception.CreateReasonException(DB2ExceptionReason.DERIVEPARAMS_FAILED_SP_NOTFOUND, spInfo.FullProcedureName);
+
+            // We use a reader here to process the resultset of this derive params
+            // query against the catalog. Besides potentially saving us from doing
+            // anything to the underlying parameters (the reader pipeline executes as
+            // we get data), we actually prefer it to a dataset since we can control
+            // the rowsize and we wouldn't be using the cursor declaration cache.
+
+            // prepare command for listing sp parameters
+            switch (Session.drdaConnection.Platform)
+            {
+                case DRDAPlatform.AS400:
+                    // Each platform's catalog query must return the same nine columns in the
+                    // same order. The reader below reads them as name, type id, nullable,
+                    // direction, precision, scale, size, char type and type name.
+                    dummyCommand.CommandText =
+                        String.Format(
+                            "SELECT SPP.PARAMETER_NAME, " +
+                            "       CAST (CASE WHEN SPP.DATA_TYPE = 'INTEGER' THEN 496 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'SMALLINT' THEN 500 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'BIGINT' THEN 492 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'DECIMAL' THEN 484 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'NUMERIC' THEN 488 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'DOUBLE PRECISION' THEN 480 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'REAL' THEN 480 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'BINARY LARGE OBJECT' THEN 404 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'BINARY LARGE OBJECT LOCATOR' THEN 960 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'CHARACTER' THEN 452 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'CHARACTER VARYING' THEN 448 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'CHARACTER LARGE OBJECT' THEN 408 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'CHARACTER LARGE OBJECT LOCATOR' THEN 964 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'GRAPHIC' THEN 468 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'GRAPHIC VARYING' THEN 464 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'DOUBLE-BYTE CHARACTER LARGE OBJECT' THEN 412 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'DOUBLE-BYTE CHARACTER LARGE OBJECT LOCATOR' THEN 968 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'DATE' THEN 384 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'TIME' THEN 388 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'TIMESTAMP' THEN 392 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'DATALINK' THEN 396 " +
+                            "                  ELSE 0 END AS INTEGER) AS TYPE_ID, " +
+                            "       CASE WHEN SPP.IS_NULLABLE = 'YES' THEN 1 ELSE 0 END AS NULLABLE, " +
+                            "       CASE WHEN SPP.PARAMETER_MODE = 'INOUT' THEN 'IO' " + 
+                            "            WHEN SPP.PARAMETER_MODE = 'OUT' THEN 'O' " +
+                            "            WHEN SPP.PARAMETER_MODE = 'IN' THEN 'I' ELSE '' END AS DIRECTION, " +
+                            "       CAST (VALUE( SPP.NUMERIC_PRECISION, 0) AS SMALLINT) AS PRECISION, " +
+                            "       CAST (VALUE( SPP.NUMERIC_SCALE, 0) AS SMALLINT) AS SCALE,  " + 
+                            "       CAST (CASE WHEN SPP.DATA_TYPE = 'INTEGER' THEN 4 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'SMALLINT' THEN 2 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'BIGINT' THEN 8 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'DECIMAL' THEN (SPP.NUMERIC_PRECISION/2) +1 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'NUMERIC' THEN SPP.NUMERIC_PRECISION " + 
+                            "                  WHEN SPP.DATA_TYPE = 'DOUBLE PRECISION' THEN 8 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'REAL' THEN 4 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'BINARY LARGE OBJECT' THEN SPP.CHARACTER_MAXIMUM_LENGTH " + 
+                            "                  WHEN SPP.DATA_TYPE = 'BINARY LARGE OBJECT LOCATOR' THEN 4 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'CHARACTER' THEN SPP.CHARACTER_MAXIMUM_LENGTH " + 
+                            "                  WHEN SPP.DATA_TYPE = 'CHARACTER VARYING' THEN SPP.CHARACTER_MAXIMUM_LENGTH " + 
+                            "                  WHEN SPP.DATA_TYPE = 'CHARACTER LARGE OBJECT' THEN SPP.CHARACTER_MAXIMUM_LENGTH " + 
+                            "                  WHEN SPP.DATA_TYPE = 'CHARACTER LARGE OBJECT LOCATOR' THEN 4 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'GRAPHIC' THEN SPP.CHARACTER_OCTET_LENGTH " + 
+                            "                  WHEN SPP.DATA_TYPE = 'GRAPHIC VARYING' THEN SPP.CHARACTER_OCTET_LENGTH " + 
+                            "                  WHEN SPP.DATA_TYPE = 'DOUBLE-BYTE CHARACTER LARGE OBJECT' THEN SPP.CHARACTER_OCTET_LENGTH " + 
+                            "                  WHEN SPP.DATA_TYPE = 'DOUBLE-BYTE CHARACTER LARGE OBJECT LOCATOR' THEN 4 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'DATE' THEN 10 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'TIME' THEN 8 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'TIMESTAMP' THEN 26 " + 
+                            "                  WHEN SPP.DATA_TYPE = 'DATALINK' THEN 254 ELSE SPP.CHARACTER_OCTET_LENGTH END AS INTEGER) AS SIZE, " +
+                            "       CAST (CASE WHEN SPP.DATA_TYPE = 'CHAR' AND SPP.CCSID = 0 THEN 'B' " +
+                            "                  WHEN SPP.DATA_TYPE = 'VARCHAR' AND SPP.CCSID = 0 THEN 'B' " +
+                            "                  WHEN SPP.DATA_TYPE = 'CHAR' AND SPP.CCSID IS NULL THEN 'B' " +
+                            "                  WHEN SPP.DATA_TYPE = 'VARCHAR' AND SPP.CCSID IS NULL THEN 'B' " +
+                            "                  ELSE ' ' END AS CHAR(1))AS CHARTYPE, " +
+                            "       SPP.DATA_TYPE AS TYPENAME " +
+                            "FROM   QSYS2.SYSPARMS SPP " +
+                            "WHERE  SPP.SPECIFIC_SCHEMA = '{0}' AND SPP.SPECIFIC_NAME = '{1}' " +
+                            "ORDER BY SPP.ORDINAL_POSITION",
+                                EscapeLiteral(foundSchema), EscapeLiteral(spInfo.ProcedureName) );
+                    break;
+                case DRDAPlatform.MVS:
+                    // Nullability on this platform comes from the procedure's PARAMETER_STYLE,
+                    // not from a per-parameter flag. Any other style gives -1, which the
+                    // reader treats as not nullable.
+                    dummyCommand.CommandText =
+                        String.Format(
+                            "SELECT SPP.PARMNAME, " +
+                            "       CASE WHEN SPP.SOURCETYPEID = 0 THEN SPP.DATATYPEID ELSE SPP.SOURCETYPEID END AS TYPE_ID, " +
+                            "       CASE WHEN SP.PARAMETER_STYLE = 'D' THEN 1 " +
+                            "            WHEN SP.PARAMETER_STYLE = 'N' THEN 1 " +
+                            "            WHEN SP.PARAMETER_STYLE = 'J' THEN 1 " +
+                            "            WHEN SP.PARAMETER_STYLE = 'G' THEN 0 " +
+                            "            ELSE -1 END AS NULLABLE, " +
+                            "       CASE WHEN SPP.ROWTYPE = 'P' THEN 'I' " +
+                            "            WHEN SPP.ROWTYPE = 'O' THEN 'O' " +
+                            "            WHEN SPP.ROWTYPE = 'B' THEN 'IO' " +
+                            "             ELSE '' END AS DIRECTION, " +
+                            "       CAST (CASE WHEN SPP.TYPENAME = 'INTEGER' THEN 10 " +
+                            "                  WHEN SPP.TYPENAME = 'SMALLINT' THEN 5 " +
+                            "                  WHEN SPP.TYPENAME = 'FLOAT' AND LENGTH = 4 THEN 21 " +
+                            "                  WHEN SPP.TYPENAME = 'FLOAT' AND LENGTH = 8 THEN 53 " +
+                            "                  WHEN SPP.TYPENAME = 'REAL' THEN 21 " +
+                            "                  WHEN SPP.TYPENAME = 'DOUBLE' THEN 53 " +
+                            "                  WHEN SPP.TYPENAME = 'FLOAT' AND LENGTH = 4 THEN 7 " +
+                            "                  WHEN SPP.TYPENAME = 'FLOAT' AND LENGTH = 8 THEN 15 " +
+                            "                  WHEN SPP.TYPENAME = 'REAL' THEN 7 " +
+                            "                  WHEN SPP.TYPENAME = 'DOUBLE' THEN 15 " +
+                            "                  WHEN SPP.TYPENAME = 'DATE' THEN 10 " +
+                            "                  WHEN SPP.TYPENAME = 'TIME' THEN 8 " +
+                            "                  WHEN SPP.TYPENAME = 'TIMESTAMP' THEN 26 ELSE SPP.LENGTH END AS SMALLINT) AS PRECISION, " +
+                            "       CAST (CASE WHEN SPP.TYPENAME = 'DECIMAL' THEN SPP.SCALE " +
+                            "                  WHEN SPP.TYPENAME = 'INTEGER' THEN 0 " +
+                            "                  WHEN SPP.TYPENAME = 'SMALLINT' THEN 0 " +
+                            "                  WHEN SPP.TYPENAME = 'TIME' THEN 0 " +
+                            "                  WHEN SPP.TYPENAME = 'TIMESTAMP' THEN 6 ELSE 0 END AS SMALLINT) AS SCALE, " +
+                            "       CAST (CASE WHEN SPP.TYPENAME = 'INTEGER' THEN 4 " +
+                            "                  WHEN SPP.TYPENAME = 'SMALLINT' THEN 2 " +
+                            "                  WHEN SPP.TYPENAME = 'CHAR' THEN SPP.LENGTH " +
+                            "                  WHEN SPP.TYPENAME = 'VARCHAR' THEN SPP.LENGTH " +
+                            "                  WHEN SPP.TYPENAME = 'DECIMAL' THEN SPP.LENGTH+2 " +
+                            "                  WHEN SPP.TYPENAME = 'GRAPHIC' THEN SPP.LENGTH " +
+                            "                  WHEN SPP.TYPENAME = 'VARG' THEN SPP.LENGTH*2 " +
+                            "                  WHEN SPP.TYPENAME = 'VARGAPHIC' THEN SPP.LENGTH " +
+                            "                  WHEN SPP.TYPENAME = 'LONG VARGRAPHIC' THEN SPP.LENGTH " +
+                            "                  WHEN SPP.TYPENAME = 'BLOB' THEN SPP.LENGTH " +
+                            "                  WHEN SPP.TYPENAME = 'CLOB' THEN SPP.LENGTH " +
+                            "                  WHEN SPP.TYPENAME = 'DBCLOB' THEN SPP.LENGTH " +
+                            "                  WHEN SPP.TYPENAME = 'DATE' THEN 10 " +
+                            "                  WHEN SPP.TYPENAME = 'TIME' THEN 8 " +
+                            "                  WHEN SPP.TYPENAME = 'TIMESTAMP' THEN 26 " +
+                            "                  WHEN SPP.TYPENAME = 'ROWID' THEN SPP.LENGTH ELSE SPP.LENGTH END AS INTEGER) AS SIZE, " +
+                            "       SPP.SUBTYPE AS CHARTYPE, " +
+                            "       SPP.TYPENAME AS TYPENAME " +
+                            "FROM   SYSIBM.SYSROUTINES SP RIGHT JOIN SYSIBM.SYSPARMS SPP ON SP.ROUTINEID = SPP.ROUTINEID " +
+                            "WHERE  SP.ROUTINETYPE = 'P' AND SP.SCHEMA = '{0}' AND SP.SPECIFICNAME = '{1}' " +
+                            "ORDER BY SPP.ORDINAL",
+                                EscapeLiteral(foundSchema), EscapeLiteral(spInfo.ProcedureName) );
+                    break;
+                default:
+                    // Type names are compared by prefix with SUBSTR, so longer names that
+                    // begin with a listed name fall into the same branch.
+                    dummyCommand.CommandText =
+                        String.Format(
+                            "SELECT SPP.PARMNAME, " +
+                            "       CAST(VALUE( SPP.SOURCETYPEID, SPP.TYPEID) AS INTEGER) AS TYPE_ID, " +
+                            "       CASE WHEN SPP.NULLS = 'Y' THEN 1 ELSE 0 END AS NULLABLE, " +
+                            "       CASE WHEN SPP.PARM_MODE = 'INOUT' THEN 'IO' " +
+                            "            WHEN SUBSTR(SPP.PARM_MODE,1,3) = 'OUT' THEN 'O' " +
+                            "            WHEN SUBSTR(SPP.PARM_MODE,1,2) = 'IN' THEN 'I' ELSE '' END AS DIRECTION, " +
+                            "       CAST( CASE WHEN SUBSTR(SPP.TYPENAME,1,7) = 'INTEGER' THEN 10 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,8) = 'SMALLINT' THEN 5 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,6) = 'BIGINT' THEN 19 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,5) = 'FLOAT' AND LENGTH = 4 THEN 21 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,5) = 'FLOAT' AND LENGTH = 8 THEN 53 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,4) = 'REAL' THEN 21 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,6) = 'DOUBLE' THEN 53 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,5) = 'FLOAT' AND LENGTH = 4 THEN 7 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,5) = 'FLOAT' AND LENGTH = 8 THEN 15 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,4) = 'REAL' THEN 7 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,6) = 'DOUBLE' THEN 15 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,4) = 'DATE' THEN 10 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,9) = 'TIMESTAMP' THEN 26 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,4) = 'TIME' THEN 8 ELSE SPP.LENGTH END AS SMALLINT) AS PRECISION, " +
+                            "       CAST (CASE WHEN SUBSTR(SPP.TYPENAME,1,7) = 'DECIMAL' THEN SPP.SCALE " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,7) = 'INTEGER' THEN 0 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,8) = 'SMALLINT' THEN 0 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,6) = 'BIGINT' THEN 0 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,9) = 'TIMESTAMP' THEN 6 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,4) = 'TIME' THEN 0 ELSE 0 END AS SMALLINT) AS SCALE, " +
+                            "       CAST (CASE WHEN SUBSTR(SPP.TYPENAME,1,7) = 'INTEGER' THEN 4 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,8) = 'SMALLINT' THEN 2 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,6) = 'BIGINT' THEN 8 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,4) = 'CHAR' THEN SPP.LENGTH " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,6) = 'VARCHAR' THEN SPP.LENGTH " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,7) = 'DECIMAL' THEN SPP.LENGTH+2 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,7) = 'GRAPHIC' THEN SPP.LENGTH*2 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,4) = 'VARG' THEN SPP.LENGTH*2 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,15) = 'LONG VARGRAPHIC' THEN SPP.LENGTH " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,4) = 'BLOB' THEN SPP.LENGTH " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,4) = 'CLOB' THEN SPP.LENGTH " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,6) = 'DBCLOB' THEN SPP.LENGTH " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,4) = 'DATE' THEN 10 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,9) = 'TIMESTAMP' THEN 26 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,4) = 'TIME' THEN 8 " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,5) = 'ROWID' THEN SPP.LENGTH " +
+                            "                  ELSE SPP.LENGTH END AS INTEGER) AS SIZE, " +
+                            "       CAST (CASE WHEN SUBSTR(SPP.TYPENAME,1,4) = 'CHAR' AND SPP.CODEPAGE = 0 THEN 'B' " +
+                            "                  WHEN SUBSTR(SPP.TYPENAME,1,7) = 'VARCHAR' AND SPP.CODEPAGE = 0 THEN 'B' " +
+                            "                  ELSE ' ' END AS CHAR(1))AS CHARTYPE, " +
+                            "       SPP.TYPENAME AS TYPENAME " +
+                            "FROM   SYSCAT.PROCPARMS SPP " +
+                            "WHERE  SPP.PROCSCHEMA = '{0}' AND SPP.PROCNAME = '{1}' " +
+                            "ORDER BY SPP.ORDINAL",
+                                EscapeLiteral(foundSchema), EscapeLiteral(spInfo.ProcedureName) );
+                    break;
+            }
+
+            // loop thru the parameters and create them
+            DB2DataReader reader = dummyCommand.ExecuteReader();
+            while (reader.Read())
+            {
+                ProcedureColumnInfo newParm = new ProcedureColumnInfo();
+
+                // could probably optimize the use of indexers, but we need to control
+                // ordering the calls to reader since the order of data isn't guaranteed
+                // for derived parameters
+                newParm.Name = reader.GetString(0).Trim();
+                bool charTypeSBCS = false;
+                // Column 7 is 'B' when character data has no code page, and it is mapped as
+                // single-byte binary character data.
+                if (reader.GetString(7).Equals("B"))
+                    charTypeSBCS = true;
+                if (!reader.IsDBNull(1))
+                {
+                    // When the numeric type id has no mapping, or is null, the textual type
+                    // name in column 8 decides the type.
+                    DB2DbType db2dbtype = DRDAUtil.DB2Type2DB2DbType((DB2Type)reader.GetInt32(1), charTypeSBCS, reader.GetInt32(6));
+                    if (db2dbtype == DB2DbType.Unknown)
+                        newParm.DbType = DRDAUtil.SQLTypeName2DB2DbType(reader.GetString(8));
+                    else
+                        newParm.DbType = db2dbtype;
+                }
+                else
+                    newParm.DbType = DRDAUtil.SQLTypeName2DB2DbType(reader.GetString(8));
+
+                if (reader.GetInt32(2) == 1)
+                    newParm.IsNullable = true;
+                else
+                    newParm.IsNullable = false;
+
+                string inout = reader.GetString(3).Trim();
+                if (inout.Equals("O"))
+                    newParm.Direction = ParameterDirection.Output;
+                else if (inout.Equals("IO"))
+                    newParm.Direction = ParameterDirection.InputOutput;
+                else if (inout.Equals("I"))
+                    newParm.Direction = ParameterDirection.Input;
+                else
+                    newParm.Direction = ParameterDirection.ReturnValue;
+
+                newParm.Precision = (byte)reader.GetInt16(4);
+                newParm.Scale = (byte)reader.GetInt16(5);
+                newParm.Size = reader.GetInt32(6);
+                columns.Add(newParm);
+            }
+            // The reader is closed only after all rows are read; an exception in the loop
+            // leaves it open.
+            reader.Close();		// close the reader
+            return columns;
+        }
+
+        // Double single quotes so that a value can be placed inside an SQL string literal.
+        private static string EscapeLiteral(string value)
+        {
+            return (value == null) ? null : value.Replace("'", "''");
+        }
+
         internal void DeriveProcedureParameters()
         {
             // Preparing first fills SpInfo when the text names a procedure; for any other text, no
