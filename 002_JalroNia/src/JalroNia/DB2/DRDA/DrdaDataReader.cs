@@ -1096,6 +1096,35 @@ namespace JalroNia.DB2.DRDA
 			}
 		}
 
+		/// <summary>
+		/// An encrypted segment (the header's type 4): the bytes after its header, encrypted with
+		/// the session's DES cipher as the writer encrypts what follows the 6-byte header
+		/// (PacketWriter.EndCompressedBlock), are read whole and decrypted, and the reader then
+		/// serves the plaintext (mode 2) as this segment's data.
+		/// </summary>
+		private void DecryptSegment()
+		{
+			int cipherLength = SegmentLength - headerLength;
+			byte[] cipher = new byte[cipherLength];
+			int copied = 0;
+			while (copied < cipherLength)
+			{
+				if (streamBufferPosition == streamBufferLength)
+				{
+					RefillStreamBuffer();
+				}
+				int chunk = Math.Min(cipherLength - copied, streamBufferLength - streamBufferPosition);
+				Array.Copy(streamBuffer, streamBufferPosition, cipher, copied, chunk);
+				streamBufferPosition += chunk;
+				copied += chunk;
+			}
+			bufferedData = Connection.Crypto.Decryptor.TransformFinalBlock(cipher, 0, cipherLength);
+			bufferedPosition = 0;
+			bufferedLength = bufferedData.Length;
+			SegmentLength = headerLength + bufferedLength;
+			currentMode = 2;
+		}
+
 		protected void ResetSegment()
 		{
 			BytesConsumed = 0;
