@@ -71,6 +71,13 @@ namespace JalroNia.DB2.DRDA
 			ProcessReplyStream();
 			Buffer.Flush();
 		}
+		/// <summary>
+		/// One statement's reply data has come: a single statement has nothing to move on to; a
+		/// batch (DrdaBatchCommand) goes on to its next statement here.
+		/// </summary>
+		public virtual void AdvanceBatch()
+		{
+		}
 		internal override bool HandleCodepoint(short length, short codePoint)
 		{
 			switch (codePoint)
