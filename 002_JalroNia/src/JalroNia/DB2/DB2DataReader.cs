@@ -297,6 +297,25 @@ namespace JalroNia.DB2
 		#region internal methods and properties
 
 		/// <summary>
+		/// Moves to the command's next result (as the older doNextResult): the current one is
+		/// closed on the server and the next of ResultSets becomes current; past the last, or with
+		/// a single result, there is none.
+		/// </summary>
+		private void ExecuteNextQuery()
+		{
+			if (ResultSet != null)
+			{
+				ResultSet.CloseReader(false);
+			}
+			ResultSet = null;
+			ResultSetIndex++;
+			if (ResultSets != null && ResultSetIndex <= ResultSets.Length)
+			{
+				ResultSet = ResultSets[ResultSetIndex - 1];
+			}
+		}
+
+		/// <summary>
 		/// send Reader close to server
 		/// </summary>
 		internal void CloseResultSets(bool promote)
