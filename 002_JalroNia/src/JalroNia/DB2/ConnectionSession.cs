@@ -444,6 +444,25 @@ internal sealed partial class ConnectionSession : PooledConnection
         return new SessionAdapter(this);
     }
 
+    // Whether a reader closed with a commit may promote the session (DB2DataReader.CloseResultSets);
+    // nothing sets it yet, so the session stays as it is.
+    internal bool Promote;
+
+    // The session is promoted only while it is read-only.
+    internal bool IsReadOnlyPromote
+    {
+        get
+        {
+            return isReadOnly;
+        }
+    }
+
+    // The promotion is taken: the session is no longer waiting for one.
+    internal void SetPromote()
+    {
+        Promote = false;
+    }
+
     // Callback for the handlers registered on a session.
     internal delegate void SessionEventHandler(ConnectionSession p, ReplyPhase args);
 }

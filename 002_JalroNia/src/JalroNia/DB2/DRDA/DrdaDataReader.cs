@@ -132,8 +132,8 @@ namespace JalroNia.DB2.DRDA
 				break;
 			}
 			// The result is capped at what is left in the current segment, so callers never read
-			// into the next header.
-			if (SegmentLength - BytesConsumed < available)
+			// into the next header; a block holds no headers (its segment is already reset).
+			if (currentMode != 3 && SegmentLength - BytesConsumed < available)
 			{
 				return SegmentLength - BytesConsumed;
 			}
