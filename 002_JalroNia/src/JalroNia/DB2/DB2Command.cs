@@ -55,7 +55,6 @@ namespace JalroNia.DB2
         private string cachedCommandText;
         internal bool bindFlag;
         private bool prepareModeEnabled;
-        private DrdaColumnSet columnSet;
         private DrdaStatement statement;
         private DrdaTextRequest textRequest;
         private readonly long commandId;
@@ -1892,6 +1891,64 @@ namespace JalroNia.DB2
                 }
             }
 
+            return reader;
+        }
+
+        /// <summary>
+        /// Runs the command (as the older doExecuteReader) in a section of the connection: a
+        /// query is prepared (its columns described) and opened, and the reader reads its rows;
+        /// another statement with parameters or a procedure call is prepared and executed
+        /// (EXCSQLSTT), one without runs at once (EXCSQLIMM). The rows it changed are the
+        /// command's recordsAffected. With returnReader false (ExecuteNonQuery) no reader is made.
+        /// </summary>
+        private DB2DataReader ExecuteReader(CommandBehavior behavior, bool returnReader)
+        {
+            PrepareStatement(false);
+            DB2Parameter[] parameters = (CommandTextParameterCount > 0 || SpInfo != null) ? GetBoundParameters(false) : null;
+            if (textRequest == null)
+            {
+                textRequest = new DrdaTextRequest(Session, Session.Contexts.CreateDynamic(), this);
+            }
+            textRequest.ResetState();
+            textRequest.Parameters = parameters;
+            DrdaResultSet resultSet = null;
+            ReplyProcessor request = textRequest;
+            if (Parser != null && Parser.StatementType == ParseNode.Code1003)
+            {
+                textRequest.PrepareStatement(NativeCommandText);
+                resultSet = textRequest.OpenQuery();
+            }
+            else if (parameters == null)
+            {
+                textRequest.SendStatement(NativeCommandText);
+            }
+            else
+            {
+                if (statement == null)
+                {
+                    statement = new DrdaStatement(Session, Session.drdaConnection.Reader, textRequest.Context);
+                }
+                statement.ResetState();
+                statement.Parameters = parameters;
+                statement.PrepareStatement(NativeCommandText);
+                statement.Execute();
+                request = statement;
+                if (statement.Rows != null)
+                {
+                    resultSet = statement.Rows[0];
+                }
+            }
+            recordsAffected = request.RowsChanged;
+            if (!returnReader)
+            {
+                if (resultSet != null)
+                {
+                    resultSet.CloseReader(false);
+                }
+                return null;
+            }
+            DB2DataReader reader = new DB2DataReader(resultSet, db2Connection, this, behavior);
+            OpenReader = reader;
             return reader;
         }
 

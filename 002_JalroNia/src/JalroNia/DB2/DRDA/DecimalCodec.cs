@@ -622,6 +622,35 @@ namespace JalroNia.DB2.DRDA
         }
 
         /// <summary>
+        /// Describes a LOB parameter: its DRDA type, the length of its length on the server's
+        /// platform (0x8009 selects the 64-bit form ReadParameter writes) and its data length, in
+        /// characters or encoded bytes as the type measures it.
+        /// </summary>
+        internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
+        {
+            ParamTypeInfo typeInfo = parameter.TypeInfo;
+            if (typeInfo == null)
+            {
+                parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
+            }
+            object value = parameter.ValueInternal;
+            int length = 0;
+            if (value is byte[])
+            {
+                length = ((byte[])value).Length;
+            }
+            else if (value is string)
+            {
+                length = typeInfo.IsCharacterLength ? ((string)value).Length : parameter.EncodingInternal.GetByteCount((string)value);
+            }
+            typeInfo.Descriptor = (DescriptorType)(short)DRDAUtil.DB2DbType2DrdaType(typeInfo.DbType, true);
+            typeInfo.Length = CodecUtil.GetMaxLength(typeInfo.DbType, request.Session);
+            typeInfo.DataLength = length;
+            typeInfo.Scale = 0;
+            typeInfo.IsVariableLength = true;
+        }
+
+        /// <summary>
         /// Writes the LOB length header for a parameter. Inside a package context, an int32 is
         /// written instead.
         /// </summary>
@@ -1700,6 +1729,20 @@ namespace JalroNia.DB2.DRDA
                     resultSet.EndRead();
                 }
             }
+        }
+
+        /// <summary> Describes the parameter as a nullable timestamp of 26 characters. </summary>
+        internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
+        {
+            ParamTypeInfo typeInfo = parameter.TypeInfo;
+            if (typeInfo == null)
+            {
+                parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
+            }
+            typeInfo.Descriptor = DescriptorType.Type25;
+            typeInfo.Length = 26;
+            typeInfo.Scale = 0;
+            typeInfo.IsVariableLength = false;
         }
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)

@@ -162,7 +162,8 @@ namespace JalroNia.DB2.DRDA
                         BytesAvailable = blockLength;
                         continue;
                     case 0x241A:
-                        // QRYDSC: the columns are already described.
+                    case 0x240B:
+                        // QRYDSC and SQLCINRD: the columns are already described.
                         Buffer.Skip(length);
                         break;
                     case 0x215B:

@@ -72,6 +72,122 @@ namespace JalroNia.DB2.DRDA
 			Buffer.Flush();
 		}
 		/// <summary>
+		/// PRPSQLSTT in the request's section with RTNSQLDA set and the statement (SQLSTT) chained
+		/// after it (as the older writePRPSQLSTT); the reply's SQLDARD describes the columns
+		/// (ColumnDescriptors).
+		/// </summary>
+		internal void PrepareStatement(string sql)
+		{
+			int dssStart = Binder.BeginDssHeader((short)1, (short)80);
+			int sectionStart = Binder.BeginTypedSection((short)0x200D);
+			Binder.WritePackageSection(Context);
+			Binder.WriteInt16BigEndian((short)5);
+			Binder.WriteInt16BigEndian((short)0x2116);
+			Binder.WriteByte((byte)0xF1);
+			Binder.EndLongSection(sectionStart);
+			Binder.FinishChainedLength(dssStart);
+			dssStart = Binder.BeginDssHeader((short)3, (short)0);
+			Binder.WriteSqlString(sql);
+			Binder.FinishChainedLength(dssStart);
+			Binder.Flush();
+			Buffer.StartChain();
+			ProcessReplyStream();
+			Buffer.Flush();
+		}
+		/// <summary>
+		/// OPNQRY in the request's section with the block size, and the input values (SQLDTA)
+		/// chained after it when there are parameters (as the older openQuery). The reply is read
+		/// up to the OPNQRYRM, whose query instance id the section keeps; the rows that follow
+		/// are the returned result set's to read.
+		/// </summary>
+		internal DrdaResultSet OpenQuery()
+		{
+			bool hasParameters = Parameters != null && Parameters.Length > 0;
+			int dssStart = Binder.BeginDssHeader((short)1, hasParameters ? (short)80 : (short)0);
+			int sectionStart = Binder.BeginTypedSection((short)0x200C);
+			Binder.WritePackageSection(Context);
+			int sizeStart = Binder.BeginTypedSection((short)0x2114);
+			Binder.WriteInt32BigEndian(MaxQueryBlockSize);
+			Binder.EndLongSection(sizeStart);
+			Binder.EndLongSection(sectionStart);
+			Binder.FinishChainedLength(dssStart);
+			if (hasParameters)
+			{
+				dssStart = Binder.BeginDssHeader((short)3, (short)0);
+				int dataStart = Binder.BeginTypedSection((short)0x2412);
+				int descriptorStart = Binder.BeginTypedSection((short)0x0010);
+				BuildBatchPackage(false, -1);
+				Binder.EndLongSection(descriptorStart);
+				int valuesStart = Binder.BeginTypedSection((short)0x147A);
+				WriteParameterValues();
+				Binder.EndLongSection(valuesStart);
+				Binder.EndLongSection(dataStart);
+				Binder.FinishChainedLength(dssStart);
+			}
+			Binder.Flush();
+			Buffer.StartChain();
+			while (true)
+			{
+				Buffer.IsBigEndian = true;
+				int length = Buffer.ReadInt16BigEndian() - 4;
+				short codePoint = Buffer.ReadInt16BigEndian();
+				if (codePoint == 0x2205)
+				{
+					Session.ResetOverrides();
+					ReadOpenQueryReply(length, Context);
+					DrdaResultSet resultSet = new DrdaResultSet(Owner);
+					resultSet.Context = Context;
+					resultSet.Columns = ColumnDescriptors;
+					resultSet.IsOpen = true;
+					return resultSet;
+				}
+				if (codePoint == 0x2212)
+				{
+					// OPNQFLRM: the SQLCARD that follows throws the server's error.
+					Buffer.Skip(length);
+					continue;
+				}
+				HandleCodepoint((short)length, codePoint);
+			}
+		}
+		/// <summary> OPNQRYRM's parameters: the query instance id is kept, the rest passed over. </summary>
+		private void ReadOpenQueryReply(int length, ErrorContext section)
+		{
+			while (length > 0)
+			{
+				int partLength = Buffer.ReadInt16BigEndian() - 4;
+				short partCodePoint = Buffer.ReadInt16BigEndian();
+				length -= partLength + 4;
+				if (partCodePoint == 0x215B)
+				{
+					section.QueryInstanceId = new byte[partLength];
+					Buffer.ReadBytes(section.QueryInstanceId, 0, partLength);
+				}
+				else
+				{
+					Buffer.Skip(partLength);
+				}
+			}
+		}
+		/// <summary>
+		/// The result sets a procedure returned, one a section of the PKGSNLST, each open in its
+		/// section (as the older createResultSetCaches made them); the first one's rows follow in
+		/// the reply (after the parameters of its OPNQRYRM, of length bytes), with its columns as
+		/// described.
+		/// </summary>
+		private void CreateResultSets(int length)
+		{
+			ReadOpenQueryReply(length, Sections[0]);
+			for (int i = 0; i < ColumnCount; i++)
+			{
+				DrdaResultSet resultSet = new DrdaResultSet(Owner);
+				resultSet.Context = Sections[i];
+				resultSet.IsOpen = true;
+				Rows[i] = resultSet;
+			}
+			Rows[0].Columns = ColumnDescriptors;
+		}
+		/// <summary>
 		/// One statement's reply data has come: a single statement has nothing to move on to; a
 		/// batch (DrdaBatchCommand) goes on to its next statement here.
 		/// </summary>
@@ -89,7 +205,7 @@ namespace JalroNia.DB2.DRDA
 				if (ColumnCount >= 1)
 				{
 					Rows = new DrdaResultSet[ColumnCount];
-					a();
+					CreateResultSets(length);
 				}
 				IsDescribed = true;
 				IsBound = true;
@@ -101,6 +217,10 @@ namespace JalroNia.DB2.DRDA
 				return false;
 			case 8505:
 				ReadSections(length);
+				break;
+			case 9233:
+				// SQLDARD: the prepared statement's columns.
+				ProcessResponse();
 				break;
 			case 8539:
 				Sections[0].QueryInstanceId = new byte[length];

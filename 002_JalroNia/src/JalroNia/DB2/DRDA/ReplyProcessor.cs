@@ -57,6 +57,8 @@ namespace JalroNia.DB2.DRDA
 		protected short Codepoint;
 		protected short ReplyLength;
 		internal int ArgumentCount;
+		// The rows the last statement changed, from its SQLCA (SQLERRD3).
+		internal int RowsChanged;
 
 		protected ReplyProcessor()
 		{
@@ -643,6 +645,7 @@ namespace JalroNia.DB2.DRDA
 		internal virtual void ResetState()
 		{
 			PendingException = null;
+			RowsChanged = 0;
 			SqlState = null;
 			MessageText = null;
 			MessageNumber = 0;
@@ -673,7 +676,12 @@ namespace JalroNia.DB2.DRDA
 				Buffer.IsBigEndian = Session.IsBigEndian;
 				for (int i = 0; i < 6; i++)
 				{
-					Buffer.ReadInt32();
+					int errd = Buffer.ReadInt32();
+					// SQLERRD3: the rows the statement changed.
+					if (i == 2)
+					{
+						RowsChanged = errd;
+					}
 				}
 				Buffer.IsBigEndian = savedBigEndian;
 				Buffer.Skip(11);
