@@ -1,0 +1,61 @@
+using System;
+using System.Data;
+using System.IO;
+using JalroNia.DB2;
+using Stubs.DB2;
+using Xunit;
+
+namespace DB2.Tests
+{
+	/// <summary>The connection against the DRDA stand-in: open and close behind the licence check, and the check's refusal.</summary>
+	public class ConnectionTests
+	{
+		static string ConnectionString(int port)
+		{
+			return "host=127.0.0.1;port=" + port + ";database name=TESTDB;user id=tester;password=secret";
+		}
+
+		static DrdaStandIn StartServer(out int port)
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "db2tests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			DrdaStandIn server = new DrdaStandIn(folder);
+			server.AddUser("tester", "secret");
+			port = server.Start();
+			return server;
+		}
+
+		[Fact]
+		public void OpensRunsAStatementAndCloses()
+		{
+			int port;
+			using (StartServer(out port))
+			{
+				DB2Connection connection = new DB2Connection(ConnectionString(port));
+				connection.SkipLicCheck = true;
+				connection.Open();
+				Assert.Equal(ConnectionState.Open, connection.State);
+				DB2Command command = connection.CreateCommand();
+				command.CommandText = "CREATE TABLE t (id INTEGER)";
+				command.ExecuteNonQuery();
+				command.CommandText = "INSERT INTO t VALUES (1)";
+				Assert.Equal(1, command.ExecuteNonQuery());
+				connection.Close();
+				Assert.Equal(ConnectionState.Closed, connection.State);
+			}
+		}
+
+		[Fact]
+		public void OpenWithoutLicenceIsRefused()
+		{
+			int port;
+			using (StartServer(out port))
+			{
+				DB2Connection connection = new DB2Connection(ConnectionString(port));
+				// The licence check's own error: no licence file.
+				Assert.Throws<InvalidOperationException>(() => connection.Open());
+				Assert.Equal(ConnectionState.Closed, connection.State);
+			}
+		}
+	}
+}
