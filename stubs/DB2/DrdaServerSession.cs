@@ -28,6 +28,10 @@ namespace Stubs.DB2
 		SqliteTransaction transaction;
 		string user;
 		bool authenticated;
+		// The statement PRPSQLSTT prepared, which OPNQRY opens; and the queries opened so far
+		// (each one's instance id).
+		string preparedSql;
+		long queryCount;
 
 		internal DrdaServerSession(DrdaStandIn server, TcpClient client, string dataFolder)
 		{
@@ -87,6 +91,12 @@ namespace Stubs.DB2
 				return true;
 			case 0x200A:
 				ExecuteImmediate(command);
+				return true;
+			case 0x200D:
+				Prepare(command);
+				return true;
+			case 0x200C:
+				OpenQuery(command);
 				return true;
 			default:
 				// CMDNSPRM: the command isn't supported.
@@ -241,6 +251,157 @@ namespace Stubs.DB2
 			reply.EndDss();
 		}
 
+		// PRPSQLSTT: the statement (SQLSTT) is kept for OPNQRY, and SQLite's statement describes
+		// its columns in an SQLDARD (or its error comes in an SQLCARD).
+		void Prepare(Command command)
+		{
+			preparedSql = Statement(command);
+			reply.BeginDss(3, command.Correlation);
+			try
+			{
+				using (SqliteCommand statement = new SqliteCommand(preparedSql, db, transaction))
+				using (SqliteDataReader reader = statement.ExecuteReader(System.Data.CommandBehavior.SchemaOnly))
+				{
+					reply.Begin(0x2411);
+					reply.Byte(0xFF);
+					reply.Byte(0xFF);
+					reply.Bytes(BitConverter.GetBytes((short)reader.FieldCount));
+					for (int i = 0; i < reader.FieldCount; i++)
+					{
+						bool integer = IsInteger(reader, i);
+						// SQLDAGRP: precision, scale, length, SQL type (nullable INTEGER 497 or
+						// VARCHAR 449) in the x86 order, the CCSID (UTF-8) big-endian.
+						reply.Bytes(BitConverter.GetBytes((short)(integer ? 10 : 0)));
+						reply.Bytes(BitConverter.GetBytes((short)0));
+						reply.Bytes(BitConverter.GetBytes((long)(integer ? 4 : 32672)));
+						reply.Bytes(BitConverter.GetBytes((short)(integer ? 497 : 449)));
+						reply.Short(integer ? 0 : 1208);
+						// SQLDOPTGRP: unnamed 0, the name and label in the mixed code page, no
+						// comments; no SQLUDTGRP or SQLDXGRP.
+						reply.Byte(0);
+						reply.Short(0);
+						MixedString(reader.GetName(i));
+						MixedString(reader.GetName(i));
+						reply.Short(0);
+						reply.Short(0);
+						reply.Byte(0xFF);
+						reply.Byte(0xFF);
+					}
+					reply.End();
+				}
+			}
+			catch (SqliteException e)
+			{
+				SqlCard(e, 0);
+			}
+			reply.EndDss();
+		}
+
+		// OPNQRY: the prepared query runs; OPNQRYRM, then its rows in one QRYDTA (each a null
+		// SQLCA and a row of nullable values: INTEGER as 4 x86 bytes, the rest as UTF-8 text
+		// with a 2-byte length), ended by an SQLCA of SQLCODE 100, then ENDQRYRM and a null
+		// SQLCARD.
+		void OpenQuery(Command command)
+		{
+			var rows = new MemoryStream();
+			SqliteException failure = null;
+			try
+			{
+				using (SqliteCommand statement = new SqliteCommand(preparedSql, db, transaction))
+				using (SqliteDataReader reader = statement.ExecuteReader())
+				{
+					while (reader.Read())
+					{
+						rows.WriteByte(0xFF);
+						rows.WriteByte(0);
+						for (int i = 0; i < reader.FieldCount; i++)
+						{
+							if (reader.IsDBNull(i))
+							{
+								rows.WriteByte(0xFF);
+								continue;
+							}
+							rows.WriteByte(0);
+							byte[] value;
+							if (IsInteger(reader, i))
+							{
+								value = BitConverter.GetBytes(Convert.ToInt32(reader.GetValue(i)));
+							}
+							else
+							{
+								byte[] text = System.Text.Encoding.UTF8.GetBytes(Convert.ToString(reader.GetValue(i), System.Globalization.CultureInfo.InvariantCulture));
+								value = new byte[text.Length + 2];
+								value[0] = (byte)(text.Length >> 8);
+								value[1] = (byte)text.Length;
+								Array.Copy(text, 0, value, 2, text.Length);
+							}
+							rows.Write(value, 0, value.Length);
+						}
+					}
+				}
+			}
+			catch (SqliteException e)
+			{
+				failure = e;
+			}
+			if (failure != null)
+			{
+				// OPNQFLRM and the error's SQLCARD.
+				reply.BeginDss(2, command.Correlation);
+				reply.Begin(0x2212);
+				reply.ShortParameter(0x1149, 8);
+				reply.End();
+				reply.EndDss();
+				reply.BeginDss(3, command.Correlation);
+				SqlCard(failure, 0);
+				reply.EndDss();
+				return;
+			}
+			reply.BeginDss(2, command.Correlation);
+			reply.Begin(0x2205);
+			reply.ShortParameter(0x1149, 0);
+			reply.ShortParameter(0x2102, 0x2417);
+			reply.Begin(0x215B);
+			reply.Bytes(BitConverter.GetBytes(++queryCount));
+			reply.End();
+			reply.End();
+			reply.EndDss();
+			reply.BeginDss(3, command.Correlation);
+			reply.Begin(0x241B);
+			reply.Bytes(rows.ToArray());
+			SqlCa(100, "02000", "", 0);
+			reply.Byte(0xFF);
+			reply.End();
+			reply.EndDss();
+			reply.BeginDss(2, command.Correlation);
+			reply.Begin(0x220B);
+			reply.ShortParameter(0x1149, 4);
+			reply.End();
+			reply.EndDss();
+			reply.BeginDss(3, command.Correlation);
+			reply.Begin(0x2408);
+			reply.Byte(0xFF);
+			reply.End();
+			reply.EndDss();
+		}
+
+		// A column SQLite declares (or, undeclared, holds) as an integer.
+		static bool IsInteger(SqliteDataReader reader, int i)
+		{
+			string type = reader.GetDataTypeName(i);
+			return type != null && type.ToUpperInvariant().Contains("INT");
+		}
+
+		// A name as the descriptor groups carry it: in the mixed code page with its length, then
+		// an empty single-byte form.
+		void MixedString(string text)
+		{
+			byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text);
+			reply.Short(bytes.Length);
+			reply.Bytes(bytes);
+			reply.Short(0);
+		}
+
 		// SQLCARD: SQLCODE, SQLSTATE and, in SQLCAXGRP, SQLERRD (ints in the x86 byte order that
 		// ACCRDBRM named) and the message; no SQLDIAGGRP. SQLite's error gives the code: a
 		// missing table -204 (42704), a syntax error -104 (42601), a constraint -803 (23505),
@@ -275,6 +436,14 @@ namespace Stubs.DB2
 				}
 			}
 			reply.Begin(0x2408);
+			SqlCa(code, state, message, rows);
+			reply.End();
+		}
+
+		// The SQLCA's groups (SQLCAGRP, SQLCAXGRP, a null SQLDIAGGRP), as an SQLCARD or a row of
+		// QRYDTA carries them.
+		void SqlCa(int code, string state, string message, int rows)
+		{
 			reply.Byte(0);
 			reply.Bytes(BitConverter.GetBytes(code));
 			reply.Bytes(System.Text.Encoding.UTF8.GetBytes(state));
@@ -287,7 +456,6 @@ namespace Stubs.DB2
 			VariableString(message);
 			VariableString("");
 			reply.Byte(0xFF);
-			reply.End();
 		}
 
 		void VariableString(string text)

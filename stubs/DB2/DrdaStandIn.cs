@@ -2,9 +2,10 @@
 // server, the DRDA server Debian offers, accepts only its own client's product id (ACCRDB PRDID
 // "DNC...") and refuses the statement delimiters DB2 clients send, so the provider's own login
 // can't reach it. This one answers the provider's requests: the login (EXCSAT, ACCSEC, SECCHK,
-// ACCRDB), a statement run at once (EXCSQLIMM, answered with its SQLCARD) and the end of a unit
-// of work (RDBCMM, RDBRLLBCK). Database NAME is the SQLite file <dataFolder>/<NAME>.db, opened
-// on ACCRDB.
+// ACCRDB), a statement run at once (EXCSQLIMM, answered with its SQLCARD), a query prepared
+// (PRPSQLSTT, its columns in an SQLDARD) and opened (OPNQRY, its rows in one QRYDTA; no QRYDSC,
+// which the provider doesn't read) and the end of a unit of work (RDBCMM, RDBRLLBCK). Database
+// NAME is the SQLite file <dataFolder>/<NAME>.db, opened on ACCRDB.
 //   mono DrdaStandIn.exe <dataFolder> [port]
 using System;
 using System.Collections.Generic;

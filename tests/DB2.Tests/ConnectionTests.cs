@@ -46,6 +46,35 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void QueryReadsItsRows()
+		{
+			int port;
+			using (StartServer(out port))
+			{
+				DB2Connection connection = new DB2Connection(ConnectionString(port));
+				connection.SkipLicCheck = true;
+				connection.Open();
+				DB2Command command = connection.CreateCommand();
+				command.CommandText = "CREATE TABLE t (id INTEGER, name VARCHAR(20))";
+				command.ExecuteNonQuery();
+				command.CommandText = "INSERT INTO t VALUES (1, 'one'), (2, NULL)";
+				command.ExecuteNonQuery();
+				command.CommandText = "SELECT id, name FROM t ORDER BY id";
+				using (DB2DataReader reader = command.ExecuteReader())
+				{
+					Assert.True(reader.Read());
+					Assert.Equal(1, reader.GetInt32(0));
+					Assert.Equal("one", reader.GetString(1));
+					Assert.True(reader.Read());
+					Assert.Equal(2, reader.GetInt32(0));
+					Assert.True(reader.IsDBNull(1));
+					Assert.False(reader.Read());
+				}
+				connection.Close();
+			}
+		}
+
+		[Fact]
 		public void OpenWithoutLicenceIsRefused()
 		{
 			int port;

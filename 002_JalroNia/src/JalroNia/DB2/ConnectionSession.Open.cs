@@ -38,7 +38,8 @@ internal sealed partial class ConnectionSession
         {
             try
             {
-                drdaConnection = new DrdaSession(endpoint.Host, endpoint.Port, settings.SocketBufferSize);
+                // The option is in Kb (1 to 2048); the session's buffers are sized in bytes.
+                drdaConnection = new DrdaSession(endpoint.Host, endpoint.Port, settings.SocketBufferSize * 1024);
                 break;
             }
             catch (InvalidOperationException)

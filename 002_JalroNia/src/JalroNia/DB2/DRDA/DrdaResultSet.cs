@@ -156,6 +156,12 @@ namespace JalroNia.DB2.DRDA
                             Buffer.Skip(length & 0x7FFF);
                         }
                         int blockLength = Buffer.FillBlock();
+                        // A row's values are copied out of the block, so the value buffer holds
+                        // at least a block.
+                        if (ValueBuffer.Length < blockLength)
+                        {
+                            ValueBuffer = new byte[blockLength];
+                        }
                         Buffer.BeginBlockMode();
                         RowBuffer = Buffer.GetActiveBuffer();
                         ReadOffset = windowStart = Buffer.GetActivePosition();
@@ -218,6 +224,7 @@ namespace JalroNia.DB2.DRDA
             {
                 return false;
             }
+            ValueBufferOffset = 0;
             for (int i = 0; i < Columns.Length; i++)
             {
                 Db2Parameter column = Columns[i];
