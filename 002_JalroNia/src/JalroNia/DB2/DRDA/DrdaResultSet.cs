@@ -73,12 +73,7 @@ namespace JalroNia.DB2.DRDA
             int dssStart = Binder.BeginDssHeader((short)1, chainCommit ? (short)64 : (short)0);
             int sectionStart = Binder.BeginTypedSection((short)0x2005);
             Binder.WritePackageSection(Context);
-            if (Session.SqlamLevel >= 7 && Context.QueryInstanceId != null)
-            {
-                int idStart = Binder.BeginTypedSection((short)0x215B);
-                Binder.WriteBytes(Context.QueryInstanceId);
-                Binder.EndLongSection(idStart);
-            }
+            WriteQueryInstanceId();
             Binder.EndLongSection(sectionStart);
             Binder.FinishChainedLength(dssStart);
             if (chainCommit)
@@ -248,16 +243,22 @@ namespace JalroNia.DB2.DRDA
             int sizeStart = Binder.BeginTypedSection((short)0x2114);
             Binder.WriteInt32BigEndian(MaxQueryBlockSize);
             Binder.EndLongSection(sizeStart);
+            WriteQueryInstanceId();
+            Binder.EndLongSection(sectionStart);
+            Binder.FinishChainedLength(dssStart);
+            Binder.Flush();
+            Buffer.StartChain();
+        }
+
+        /// <summary> The query's instance id (QRYINSID), which the server takes from SQLAM 7. </summary>
+        private void WriteQueryInstanceId()
+        {
             if (Session.SqlamLevel >= 7 && Context.QueryInstanceId != null)
             {
                 int idStart = Binder.BeginTypedSection((short)0x215B);
                 Binder.WriteBytes(Context.QueryInstanceId);
                 Binder.EndLongSection(idStart);
             }
-            Binder.EndLongSection(sectionStart);
-            Binder.FinishChainedLength(dssStart);
-            Binder.Flush();
-            Buffer.StartChain();
         }
 
         /// <summary>

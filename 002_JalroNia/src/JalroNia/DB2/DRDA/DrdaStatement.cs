@@ -89,16 +89,7 @@ namespace JalroNia.DB2.DRDA
 			Binder.FinishChainedLength(dssStart);
 			if (Parameters != null && Parameters.Length > 0)
 			{
-				dssStart = Binder.BeginDssHeader((short)3, (short)0);
-				int dataStart = Binder.BeginTypedSection((short)0x2412);
-				int descriptorStart = Binder.BeginTypedSection((short)0x0010);
-				BuildBatchPackage(false, -1);
-				Binder.EndLongSection(descriptorStart);
-				int valuesStart = Binder.BeginTypedSection((short)0x147A);
-				WriteParameterValues();
-				Binder.EndLongSection(valuesStart);
-				Binder.EndLongSection(dataStart);
-				Binder.FinishChainedLength(dssStart);
+				WriteInputData();
 			}
 			Binder.Flush();
 			Buffer.StartChain();

@@ -113,16 +113,7 @@ namespace JalroNia.DB2.DRDA
 			Binder.FinishChainedLength(dssStart);
 			if (hasParameters)
 			{
-				dssStart = Binder.BeginDssHeader((short)3, (short)0);
-				int dataStart = Binder.BeginTypedSection((short)0x2412);
-				int descriptorStart = Binder.BeginTypedSection((short)0x0010);
-				BuildBatchPackage(false, -1);
-				Binder.EndLongSection(descriptorStart);
-				int valuesStart = Binder.BeginTypedSection((short)0x147A);
-				WriteParameterValues();
-				Binder.EndLongSection(valuesStart);
-				Binder.EndLongSection(dataStart);
-				Binder.FinishChainedLength(dssStart);
+				WriteInputData();
 			}
 			Binder.Flush();
 			Buffer.StartChain();
@@ -149,6 +140,23 @@ namespace JalroNia.DB2.DRDA
 				}
 				HandleCodepoint((short)length, codePoint);
 			}
+		}
+		/// <summary>
+		/// The input values chained after a command: SQLDTA with their descriptor (FDODSC) and
+		/// data (FDODTA).
+		/// </summary>
+		protected void WriteInputData()
+		{
+			int dssStart = Binder.BeginDssHeader((short)3, (short)0);
+			int dataStart = Binder.BeginTypedSection((short)0x2412);
+			int descriptorStart = Binder.BeginTypedSection((short)0x0010);
+			BuildBatchPackage(false, -1);
+			Binder.EndLongSection(descriptorStart);
+			int valuesStart = Binder.BeginTypedSection((short)0x147A);
+			WriteParameterValues();
+			Binder.EndLongSection(valuesStart);
+			Binder.EndLongSection(dataStart);
+			Binder.FinishChainedLength(dssStart);
 		}
 		/// <summary> OPNQRYRM's parameters: the query instance id is kept, the rest passed over. </summary>
 		private void ReadOpenQueryReply(int length, ErrorContext section)
