@@ -62,6 +62,7 @@ namespace DB2.Tests
 				command.CommandText = "SELECT id, name FROM t ORDER BY id";
 				using (DB2DataReader reader = command.ExecuteReader())
 				{
+					Assert.Equal(2, reader.FieldCount);
 					Assert.True(reader.Read());
 					Assert.Equal(1, reader.GetInt32(0));
 					Assert.Equal("one", reader.GetString(1));
@@ -70,6 +71,13 @@ namespace DB2.Tests
 					Assert.True(reader.IsDBNull(1));
 					Assert.False(reader.Read());
 				}
+				// The server's error comes back as the provider's exception, and the connection
+				// goes on.
+				command.CommandText = "SELECT id FROM missing";
+				DB2Exception e = Assert.Throws<DB2Exception>(() => command.ExecuteReader());
+				Assert.Equal(-204, e.Number);
+				command.CommandText = "INSERT INTO t VALUES (3, 'three')";
+				Assert.Equal(1, command.ExecuteNonQuery());
 				connection.Close();
 			}
 		}

@@ -1947,9 +1947,7 @@ namespace JalroNia.DB2
                 }
                 return null;
             }
-            DB2DataReader reader = new DB2DataReader(resultSet, db2Connection, this, behavior);
-            OpenReader = reader;
-            return reader;
+            return new DB2DataReader(resultSet, db2Connection, this, behavior);
         }
 
         /// <summary>Reads result set from database.</summary>

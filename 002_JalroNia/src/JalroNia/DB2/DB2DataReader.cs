@@ -162,7 +162,40 @@ namespace JalroNia.DB2
 		}
 
 		/// <summary>
-		/// Close DataReader.
+		/// Close DataReader: its queries are closed on the server (with a commit when the
+		/// connection has no transaction, as the older doClose), the command no longer holds it,
+		/// and with CommandBehavior.CloseConnection the connection is closed as well.
+		/// </summary>
+		public override void Close()
+		{
+			if (this.IsClosed)
+			{
+				return;
+			}
+			DB2Connection connection = conn;
+			Monitor.Enter(session);
+			try
+			{
+				CloseResultSets(true);
+			}
+			finally
+			{
+				Monitor.Exit(session);
+			}
+			DB2Command command = Command;
+			if (command != null && command.OpenReader == this)
+			{
+				command.OpenReader = null;
+			}
+			conn = null;
+			if ((behavior & CommandBehavior.CloseConnection) == CommandBehavior.CloseConnection)
+			{
+				connection.Close();
+			}
+		}
+
+		/// <summary>
+		/// Checks that the reader and its connection are still open.
 		/// </summary>
 		private void CheckDataReader()
 		{
