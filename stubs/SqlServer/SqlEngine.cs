@@ -14,7 +14,7 @@ namespace Stubs.SqlServer
 {
 	sealed class SqlEngine : IDisposable
 	{
-		static readonly string[] Starters = { "DECLARE", "IF", "ELSE", "BEGIN", "END", "RETURN", "EXEC", "EXECUTE", "CREATE", "DROP", "ALTER", "USE",
+		static readonly string[] Starters = { "WAITFOR", "DECLARE", "IF", "ELSE", "BEGIN", "END", "RETURN", "EXEC", "EXECUTE", "CREATE", "DROP", "ALTER", "USE",
 			"WHILE", "PRINT", "COMMIT", "ROLLBACK", "TRUNCATE", "GRANT", "DENY", "REVOKE", "SAVE", "RAISERROR" };
 
 		readonly string dataFolder;
@@ -38,6 +38,36 @@ namespace Stubs.SqlServer
 		}
 
 		public string Database { get; private set; }
+
+		// Browse mode (SET NO_BROWSETABLE ON): results from one table carry TABNAME and COLINFO.
+		bool browse;
+
+		// Asks the session whether the client sent an attention (cancel); checked while waiting.
+		public Func<bool> Cancelled;
+
+		// The table of the last INSERT BULK, which the bulk load data that follows fills.
+		string bulkTable;
+
+		public void BulkInsert(List<string> columns, List<object[]> rows, TdsResponse r)
+		{
+			response = r;
+			if (bulkTable == null)
+				throw Fail(4804, "The bulk load data has no INSERT BULK before it.");
+			using (var cmd = db.CreateCommand())
+			{
+				cmd.CommandText = "INSERT INTO \"" + bulkTable + "\" (" + string.Join(", ", columns.Select(c => "\"" + c + "\"")) + ") VALUES ("
+					+ string.Join(", ", columns.Select((c, i) => "@b" + i)) + ")";
+				foreach (object[] row in rows)
+				{
+					cmd.Parameters.Clear();
+					for (int i = 0; i < row.Length; i++)
+						cmd.Parameters.Add(new SqliteParameter("@b" + i, ToSqlite(row[i])));
+					cmd.ExecuteNonQuery();
+				}
+			}
+			bulkTable = null;
+			r.StatementDone(TdsResponse.CmdInsert, rows.Count, InTransaction);
+		}
 
 		public bool InTransaction
 		{
@@ -111,6 +141,8 @@ namespace Stubs.SqlServer
 				outputs = vars;
 				r.ReturnStatus(0);
 			}
+			else if (shortName.Equals("sp_procedure_params_rowset", StringComparison.OrdinalIgnoreCase))
+				r.ReturnStatus(ProcedureParameters(Convert.ToString(parameters[0].Value), out outputs));
 			else
 			{
 				var args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
@@ -320,6 +352,38 @@ namespace Stubs.SqlServer
 				}
 				Assign(second.Text, Evaluate(value));
 			}
+			else if (first == "SET" && second != null && second.Is("NO_BROWSETABLE"))
+			{
+				browse = st.Count > 2 && st[2].Is("ON");
+				response.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
+			}
+			else if (first == "WAITFOR" && second != null && second.Is("DELAY") && st.Count > 2)
+			{
+				DateTime end = DateTime.UtcNow + TimeSpan.Parse(st[2].Text, CultureInfo.InvariantCulture);
+				while (DateTime.UtcNow < end)
+				{
+					if (Cancelled != null && Cancelled())
+					{
+						var ex = new InvalidOperationException("cancelled");
+						ex.Data["Attention"] = true;
+						throw ex;
+					}
+					System.Threading.Thread.Sleep(20);
+				}
+				response.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
+			}
+			else if (st[0].Kind == SqlToken.Kinds.Word && st[0].Text.StartsWith("sp_", StringComparison.OrdinalIgnoreCase))
+			{
+				// a batch may call a procedure by its name alone
+				var call = new List<SqlToken> { new SqlToken(SqlToken.Kinds.Word, "EXEC") };
+				call.AddRange(st);
+				Exec(call);
+			}
+			else if (first == "INSERT" && second != null && second.Is("BULK") && st.Count > 2)
+			{
+				bulkTable = st[2].Text;
+				response.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
+			}
 			else if (first == "SET" || first == "GRANT" || first == "DENY" || first == "REVOKE" || first == "SAVE"
 				|| (first == "ALTER" && st.Any(x => x.Is("CONSTRAINT"))))
 			{
@@ -463,6 +527,8 @@ namespace Stubs.SqlServer
 		{
 			var cmd = db.CreateCommand();
 			cmd.CommandText = SqlTranslator.Translate(st, IsStringVariable);
+			if (cmd.CommandText.Contains("@__trancount"))
+				cmd.Parameters.Add(new SqliteParameter("@__trancount", (long)transactionCount));
 			foreach (SqlToken tok in st)
 			{
 				if (tok.Kind != SqlToken.Kinds.Variable || tok.Text.StartsWith("@@") || cmd.Parameters.Contains(tok.Text))
@@ -499,6 +565,34 @@ namespace Stubs.SqlServer
 			}
 		}
 
+		// Browse mode (SET NO_BROWSETABLE ON): for a SELECT from one table, the table and, for
+		// each result column, its table column and whether it is part of the primary key.
+		TdsResponse.BrowseInfo BrowseInfo(List<SqlToken> st, List<TdsColumn> columns)
+		{
+			int from = st.FindIndex(x => x.Is("FROM"));
+			if (from < 0 || from + 1 >= st.Count || !st[from + 1].IsName
+				|| (from + 2 < st.Count && !st[from + 2].Is("WHERE") && !st[from + 2].Is("ORDER")))
+				return null;
+			string table = st[from + 1].Text;
+			var keys = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+			var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+			using (var cmd = db.CreateCommand())
+			{
+				cmd.CommandText = "PRAGMA table_info(\"" + table.Replace("\"", "\"\"") + "\")";
+				using (var reader = cmd.ExecuteReader())
+					while (reader.Read())
+					{
+						names.Add(reader.GetString(1));
+						if (Convert.ToInt64(reader.GetValue(5)) > 0)
+							keys.Add(reader.GetString(1));
+					}
+			}
+			var info = new TdsResponse.BrowseInfo { Table = table, Columns = new byte[columns.Count] };
+			for (int i = 0; i < columns.Count; i++)
+				info.Columns[i] = (byte)(!names.Contains(columns[i].Name) ? 0x04 : keys.Contains(columns[i].Name) ? 0x08 : 0);
+			return info;
+		}
+
 		// Runs a statement in SQLite: a result set, or a row count for INSERT, UPDATE and DELETE.
 		void Execute(List<SqlToken> st)
 		{
@@ -518,12 +612,15 @@ namespace Stubs.SqlServer
 					}
 					var columns = new List<TdsColumn>();
 					List<bool> named = Named(st);
+					List<string> converted = Converted(st);
 					for (int i = 0; i < reader.FieldCount; i++)
 					{
 						string name = named == null || named.Count != reader.FieldCount || named[i] || reader.GetDataTypeName(i).Length > 0 ? reader.GetName(i) : "";
-						columns.Add(TdsColumn.For(name, reader.GetDataTypeName(i), rows.Select(x => x[i])));
+						string declared = reader.GetDataTypeName(i).Length == 0 && converted != null && converted.Count == reader.FieldCount && converted[i] != null
+							? converted[i] : reader.GetDataTypeName(i);
+						columns.Add(TdsColumn.For(name, declared, rows.Select(x => x[i])));
 					}
-					response.ResultSet(columns, rows);
+					response.ResultSet(columns, rows, browse ? BrowseInfo(st, columns) : null);
 					response.StatementDone(TdsResponse.CmdSelect, rows.Count, InTransaction);
 					return;
 				}
@@ -549,6 +646,38 @@ namespace Stubs.SqlServer
 					|| before.Kind == SqlToken.Kinds.String || before.Kind == SqlToken.Kinds.Number || before.Kind == SqlToken.Kinds.Variable));
 			}
 			return named;
+		}
+
+		// For each item of a SELECT list that is CONVERT(type, x) or CAST(x AS type), that type, which
+		// SQL Server gives the column; null for the other items. Null where the list has a *.
+		static List<string> Converted(List<SqlToken> st)
+		{
+			if (!st[0].Is("SELECT"))
+				return null;
+			var types = new List<string>();
+			foreach (int[] p in SelectList(st))
+			{
+				string type = null;
+				int a = p[0];
+				if (st[a].Is("*") || st[p[1] - 1].Is("*"))
+					return null;
+				if (p[1] - a > 3 && (st[a].Is("CONVERT") || st[a].Is("CAST")) && st[a + 1].Is("("))
+				{
+					int close = SqlTranslator.Match(st, a + 1);
+					if (st[a].Is("CONVERT"))
+						type = st[a + 2].Text.ToLowerInvariant();
+					else
+					{
+						int asAt = close - 1;
+						while (asAt > a + 2 && !st[asAt].Is("AS"))
+							asAt--;
+						if (st[asAt].Is("AS"))
+							type = string.Join("", st.Skip(asAt + 1).Take(close - asAt - 1).Select(x => x.Text)).ToLowerInvariant();
+					}
+				}
+				types.Add(type);
+			}
+			return types;
 		}
 
 		// The items of a SELECT's list, as token ranges.
@@ -730,6 +859,14 @@ namespace Stubs.SqlServer
 			}
 			string name = st[i].Text;
 			i++;
+			if (name.Equals("sp_tables", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_columns", StringComparison.OrdinalIgnoreCase))
+			{
+				var values = SqlTranslator.Split(st, i, st.Count).Select(p => Evaluate(st.GetRange(p[0], p[1] - p[0]))).ToList();
+				Catalog(name.ToLowerInvariant(), values);
+				response.ReturnStatus(0);
+				response.ProcedureDone(-1, InTransaction);
+				return;
+			}
 			var definitionText = ParameterNames(name);
 			var args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 			var outputs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -760,6 +897,144 @@ namespace Stubs.SqlServer
 				Assign(statusVariable, (long)status);
 			response.ReturnStatus(status);
 			response.ProcedureDone(-1, InTransaction);
+		}
+
+		// sp_tables (name, owner, qualifier, type list) and sp_columns (table, owner, qualifier,
+		// column): the tables and views of the database and their columns, in the ODBC layouts.
+		void Catalog(string name, List<object> a)
+		{
+			Func<int, string> arg = i => i < a.Count && a[i] != null ? Convert.ToString(a[i]) : null;
+			Func<string, string, bool> like = (value, pattern) => pattern == null || Regex.IsMatch(value, "^" + Regex.Replace(pattern,
+				@"\[(.)\]|%|_|[^\[%_]+", m => m.Groups[1].Success ? Regex.Escape(m.Groups[1].Value) : m.Value == "%" ? ".*" : m.Value == "_" ? "." : Regex.Escape(m.Value)) + "$",
+				RegexOptions.IgnoreCase | RegexOptions.Singleline);
+			var tables = new List<string[]>();
+			using (var cmd = db.CreateCommand())
+			{
+				cmd.CommandText = "SELECT name, type FROM sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite%' AND name NOT LIKE '\\_\\_%' ESCAPE '\\' ORDER BY type, name";
+				using (var reader = cmd.ExecuteReader())
+					while (reader.Read())
+						tables.Add(new[] { reader.GetString(0), reader.GetString(1) == "view" ? "VIEW" : "TABLE" });
+			}
+			tables = tables.Where(t => like(t[0], arg(0)) && like("dbo", arg(1))).ToList();
+			var rows = new List<object[]>();
+			List<TdsColumn> columns;
+			if (name == "sp_tables")
+			{
+				string types = arg(3);
+				foreach (string[] t in tables)
+					if (types == null || types.ToUpperInvariant().Contains("'" + t[1] + "'"))
+						rows.Add(new object[] { Database, "dbo", t[0], t[1], null });
+				columns = Columns(rows, "TABLE_QUALIFIER:nvarchar(128) TABLE_OWNER:nvarchar(128) TABLE_NAME:nvarchar(128) TABLE_TYPE:varchar(32) REMARKS:varchar(254)");
+			}
+			else
+			{
+				foreach (string[] t in tables)
+					using (var cmd = db.CreateCommand())
+					{
+						cmd.CommandText = "PRAGMA table_info(\"" + t[0].Replace("\"", "\"\"") + "\")";
+						using (var reader = cmd.ExecuteReader())
+							while (reader.Read())
+							{
+								string column = reader.GetString(1);
+								if (!like(column, arg(3)))
+									continue;
+								string declared = reader.GetString(2).ToLowerInvariant();
+								string type = declared.Split('(')[0].Trim();
+								int size = 0, scale = 0;
+								Match m = Regex.Match(declared, @"\((\d+)(?:\s*,\s*(\d+))?\)");
+								if (m.Success)
+								{
+									size = int.Parse(m.Groups[1].Value);
+									if (m.Groups[2].Success)
+										scale = int.Parse(m.Groups[2].Value);
+								}
+								bool nullable = reader.GetInt64(3) == 0;
+								rows.Add(new object[] { Database, "dbo", t[0], column, (short)0, type, size, size, (short)scale, (short)10,
+									(short)(nullable ? 1 : 0), null, reader.IsDBNull(4) ? null : reader.GetString(4), (short)0, null, size,
+									(int)reader.GetInt64(0) + 1, nullable ? "YES" : "NO", (byte)0 });
+							}
+					}
+				columns = Columns(rows, "TABLE_QUALIFIER:nvarchar(128) TABLE_OWNER:nvarchar(128) TABLE_NAME:nvarchar(128) COLUMN_NAME:nvarchar(128) DATA_TYPE:smallint TYPE_NAME:nvarchar(128)"
+					+ " PRECISION:int LENGTH:int SCALE:smallint RADIX:smallint NULLABLE:smallint REMARKS:varchar(254) COLUMN_DEF:nvarchar(4000) SQL_DATA_TYPE:smallint"
+					+ " SQL_DATETIME_SUB:smallint CHAR_OCTET_LENGTH:int ORDINAL_POSITION:int IS_NULLABLE:varchar(254) SS_DATA_TYPE:tinyint");
+			}
+			response.ResultSet(columns, rows);
+			response.StatementDone(TdsResponse.CmdSelect, rows.Count, InTransaction);
+		}
+
+		static List<TdsColumn> Columns(List<object[]> rows, string layout)
+		{
+			return layout.Split(' ').Select((c, i) => TdsColumn.For(c.Split(':')[0], c.Split(':')[1], rows.Select(r => r[i]))).ToList();
+		}
+
+		// sp_procedure_params_rowset @procedure_name: the return value and the parameters of a
+		// procedure, in the OLE DB PROCEDURE_PARAMETERS layout.
+		int ProcedureParameters(string name, out Dictionary<string, object> outputs)
+		{
+			outputs = vars;
+			string text;
+			using (var cmd = db.CreateCommand())
+			{
+				cmd.CommandText = "SELECT definition FROM __procedures WHERE name = @name";
+				cmd.Parameters.Add(new SqliteParameter("@name", name.Substring(name.LastIndexOf('.') + 1).Trim('[', ']')));
+				text = cmd.ExecuteScalar() as string;
+			}
+			var rows = new List<object[]>();
+			if (text != null)
+			{
+				var definition = SqlTokenizer.Tokenize(text);
+				int at;
+				ProcedureName(definition, out at);
+				int asAt = at;
+				while (asAt < definition.Count && !definition[asAt].Is("AS"))
+					asAt = definition[asAt].Is("(") ? SqlTranslator.Match(definition, asAt) + 1 : asAt + 1;
+				int from = at, to = asAt;
+				if (from < to && definition[from].Is("("))
+				{
+					to = SqlTranslator.Match(definition, from);
+					from++;
+				}
+				rows.Add(ParameterRow(name, "@RETURN_VALUE", 0, 4, "int"));
+				foreach (int[] p in SqlTranslator.Split(definition, from, to))
+				{
+					int eq = definition.FindIndex(p[0], p[1] - p[0], x => x.Is("="));
+					var range = definition.Skip(p[0] + 1).Take((eq < 0 ? p[1] : eq) - p[0] - 1).ToList();
+					bool output = definition.Skip(p[0]).Take(p[1] - p[0]).Any(x => x.Is("OUTPUT") || x.Is("OUT"));
+					string type = string.Join("", range.Where(x => !x.Is("AS") && !x.Is("OUTPUT") && !x.Is("OUT") && !x.Is("READONLY")).Select(x => x.Text)).ToLowerInvariant();
+					rows.Add(ParameterRow(name, definition[p[0]].Text, rows.Count, output ? 2 : 1, type));
+				}
+			}
+			string[] names = { "PROCEDURE_CATALOG", "PROCEDURE_SCHEMA", "PROCEDURE_NAME", "PARAMETER_NAME", "ORDINAL_POSITION", "PARAMETER_TYPE",
+				"PARAMETER_HASDEFAULT", "PARAMETER_DEFAULT", "IS_NULLABLE", "DATA_TYPE", "CHARACTER_MAXIMUM_LENGTH", "CHARACTER_OCTET_LENGTH",
+				"NUMERIC_PRECISION", "NUMERIC_SCALE", "DESCRIPTION", "TYPE_NAME" };
+			string[] types = { "nvarchar(128)", "nvarchar(128)", "nvarchar(128)", "nvarchar(128)", "smallint", "smallint", "bit", "nvarchar(255)",
+				"bit", "smallint", "int", "int", "smallint", "smallint", "nvarchar(255)", "nvarchar(128)" };
+			var columns = new List<TdsColumn>();
+			for (int i = 0; i < names.Length; i++)
+				columns.Add(TdsColumn.For(names[i], types[i], rows.Select(x => x[i])));
+			response.ResultSet(columns, rows);
+			response.StatementDone(TdsResponse.CmdSelect, rows.Count, InTransaction);
+			return 0;
+		}
+
+		static object[] ParameterRow(string procedure, string parameter, int ordinal, int direction, string type)
+		{
+			string baseType = type.Split('(')[0];
+			int size = 0, precision = 0, scale = 0;
+			if (type.Contains("("))
+			{
+				string[] args = type.Substring(type.IndexOf('(') + 1).TrimEnd(')').Split(',');
+				int.TryParse(args[0], out size);
+				if (baseType == "decimal" || baseType == "numeric")
+				{
+					precision = size;
+					size = 0;
+					if (args.Length > 1)
+						int.TryParse(args[1], out scale);
+				}
+			}
+			return new object[] { null, "dbo", procedure, parameter, (short)ordinal, (short)direction, false, null, true, (short)0,
+				size, size, (short)precision, (short)scale, null, baseType };
 		}
 
 		// The parameter names of a stored procedure, in order (for positional EXEC arguments).

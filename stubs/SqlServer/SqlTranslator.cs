@@ -15,7 +15,7 @@ namespace Stubs.SqlServer
 		// The T-SQL functions that SQLite knows under another name or form.
 		static readonly HashSet<string> Mapped = new HashSet<string> { "getdate", "sysdatetime", "getutcdate", "sysutcdatetime", "scope_identity",
 			"isnull", "len", "datalength", "charindex", "substring", "left", "right", "count_big", "newid", "year", "month", "day",
-			"datepart", "datename", "dateadd", "datediff", "convert", "object_id" };
+			"datepart", "datename", "dateadd", "datediff", "convert", "object_id", "schema_name", "user_name", "serverproperty" };
 
 		readonly List<SqlToken> t;
 		readonly Func<string, bool> isStringVariable;
@@ -188,6 +188,8 @@ namespace Stubs.SqlServer
 							return "0";
 						case "@@VERSION":
 							return "'Microsoft SQL Server stand-in over SQLite'";
+						case "@@TRANCOUNT":
+							return "@__trancount";
 					}
 					return tok.Text;
 			}
@@ -254,6 +256,12 @@ namespace Stubs.SqlServer
 					return DateDiff(part, a[1], a[2]);
 				case "convert":
 					return Cast(a.Count > 2 ? Style(a[1], a[2]) : a[1], parts[0][0], parts[0][1]);
+				case "schema_name":
+				case "user_name":
+					return "'dbo'";
+				case "serverproperty":
+					// a default instance (no name) with the default collation
+					return "(CASE lower(" + a[0] + ") WHEN 'collation' THEN 'SQL_Latin1_General_CP1_CI_AS' END)";
 				case "object_id":
 					return "(SELECT 1 FROM sqlite_master WHERE lower(name) = replace(replace(replace(lower(" + a[0] + "), 'dbo.', ''), '[', ''), ']', '')"
 						+ " UNION SELECT 1 FROM __procedures WHERE lower(name) = replace(replace(replace(lower(" + a[0] + "), 'dbo.', ''), '[', ''), ']', ''))";

@@ -10,7 +10,7 @@ namespace Stubs.SqlServer
 {
 	sealed class TdsResponse
 	{
-		public const ushort DoneMore = 0x01, DoneError = 0x02, DoneInTransaction = 0x04, DoneCount = 0x10;
+		public const ushort DoneMore = 0x01, DoneError = 0x02, DoneInTransaction = 0x04, DoneCount = 0x10, DoneAttention = 0x20;
 		public const ushort CmdSelect = 0xC1, CmdInsert = 0xC3, CmdDelete = 0xC4, CmdUpdate = 0xC5, CmdOther = 0xC6;
 		const byte Done = 0xFD, DoneProc = 0xFE, DoneInProc = 0xFF;
 
@@ -104,7 +104,21 @@ namespace Stubs.SqlServer
 				w.Write((ushort)1);
 		}
 
+		// The base table of a browse-mode result and the COLINFO status of each column (0x04
+		// expression, 0x08 key).
+		public sealed class BrowseInfo
+		{
+			public string Table;
+			public byte[] Columns;
+		}
+
 		public void ResultSet(List<TdsColumn> columns, List<object[]> rows)
+		{
+			ResultSet(columns, rows, null);
+		}
+
+		// With browse information (SET NO_BROWSETABLE ON), TABNAME and COLINFO follow COLMETADATA.
+		public void ResultSet(List<TdsColumn> columns, List<object[]> rows, BrowseInfo browse)
 		{
 			w.Write((byte)0x81);
 			w.Write((ushort)columns.Count);
@@ -119,6 +133,21 @@ namespace Stubs.SqlServer
 				string name = c.Name.Length > 127 ? c.Name.Substring(0, 127) : c.Name;
 				w.Write((byte)name.Length);
 				w.Write(Encoding.Unicode.GetBytes(name));
+			}
+			if (browse != null)
+			{
+				w.Write((byte)0xA4);
+				w.Write((ushort)(2 + browse.Table.Length * 2));
+				w.Write((ushort)browse.Table.Length);
+				w.Write(Encoding.Unicode.GetBytes(browse.Table));
+				w.Write((byte)0xA5);
+				w.Write((ushort)(browse.Columns.Length * 3));
+				for (int i = 0; i < browse.Columns.Length; i++)
+				{
+					w.Write((byte)(i + 1));
+					w.Write((byte)((browse.Columns[i] & 0x04) != 0 ? 0 : 1));
+					w.Write(browse.Columns[i]);
+				}
 			}
 			foreach (object[] row in rows)
 			{
@@ -166,8 +195,18 @@ namespace Stubs.SqlServer
 			DoneToken(procedure ? DoneProc : Done, CmdOther, -1, false, DoneError);
 		}
 
+		public void AttentionDone()
+		{
+			DoneToken(Done, CmdOther, -1, false, DoneAttention);
+		}
+
+		// Set while the RPCs of a batch run: their DONEPROC carries DONE_RPCINBATCH.
+		public bool RpcInBatch;
+
 		void DoneToken(byte token, ushort command, long count, bool inTransaction, ushort status)
 		{
+			if (RpcInBatch && token == DoneProc && ProcedureDepth == 0)
+				status |= 0x80;
 			status |= DoneMore;
 			if (count >= 0)
 				status |= DoneCount;

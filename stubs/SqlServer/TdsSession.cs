@@ -2,6 +2,7 @@
 // One client connection: reads TDS messages (PRELOGIN, LOGIN7, SQL batch, RPC, transaction
 // manager requests), runs them through a SqlEngine and sends the replies in packets.
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
@@ -12,7 +13,7 @@ namespace Stubs.SqlServer
 {
 	sealed class TdsSession : IDisposable
 	{
-		const byte SqlBatch = 0x01, Rpc = 0x03, Reply = 0x04, TransactionManager = 0x0E, Login7 = 0x10, PreLogin = 0x12;
+		const byte SqlBatch = 0x01, Rpc = 0x03, Reply = 0x04, Attention = 0x06, BulkLoad = 0x07, TransactionManager = 0x0E, Login7 = 0x10, PreLogin = 0x12;
 
 		readonly SqlServerStandIn server;
 		readonly TcpClient client;
@@ -27,6 +28,7 @@ namespace Stubs.SqlServer
 			this.client = client;
 			stream = client.GetStream();
 			engine = new SqlEngine(dataFolder);
+			engine.Cancelled = AttentionArrived;
 		}
 
 		public void Run()
@@ -46,6 +48,8 @@ namespace Stubs.SqlServer
 					}
 					else if (version == 0)
 						break;
+					else if (type == Attention)
+						Send(AttentionAcknowledged());
 					else
 						Send(Execute(type, message));
 				}
@@ -188,8 +192,14 @@ namespace Stubs.SqlServer
 					RunRpc(r, response);
 				else if (type == TransactionManager)
 					RunTransactionRequest(r, response);
+				else if (type == BulkLoad)
+					RunBulkLoad(r, m, response);
 				else
 					throw SqlEngine.Fail(50000, "TDS message type 0x" + type.ToString("X2") + " is not supported.");
+			}
+			catch (Exception ex) when (ex.Data.Contains("Attention"))
+			{
+				return AttentionAcknowledged();
 			}
 			catch (Exception ex)
 			{
@@ -221,8 +231,20 @@ namespace Stubs.SqlServer
 			return 50000;
 		}
 
-		// RPC: the procedure (by name, or 10 = sp_executesql) and its parameters.
+		// RPC: the procedure (by name, or 10 = sp_executesql) and its parameters; a batch of RPCs
+		// has a separator byte (0x80, or 0xFF) between them.
 		void RunRpc(TdsReader r, TdsResponse response)
+		{
+			while (true)
+			{
+				RunOneRpc(r, response);
+				if (r.AtEnd)
+					break;
+				r.ReadByte();
+			}
+		}
+
+		void RunOneRpc(TdsReader r, TdsResponse response)
 		{
 			int nameLength = r.ReadUInt16();
 			string name;
@@ -237,7 +259,7 @@ namespace Stubs.SqlServer
 				name = r.ReadUnicode(nameLength);
 			r.ReadUInt16();
 			var parameters = new List<RpcParameter>();
-			while (!r.AtEnd)
+			while (!r.AtEnd && !IsRpcSeparator(r))
 			{
 				var p = new RpcParameter();
 				p.Name = r.ReadBVarChar();
@@ -245,7 +267,88 @@ namespace Stubs.SqlServer
 				p.Value = TdsColumn.ReadParameter(r, out p.Declared);
 				parameters.Add(p);
 			}
+			response.RpcInBatch = response.RpcInBatch || !r.AtEnd;
 			engine.RunRpc(name, parameters, response);
+		}
+
+		static bool IsRpcSeparator(TdsReader r)
+		{
+			byte next = r.ReadByte();
+			r.Position--;
+			return next == 0x80 || next == 0xFF;
+		}
+
+		// An attention message (the client cancels its request) that came while a statement waits.
+		bool AttentionArrived()
+		{
+			if (client.Available < 8)
+				return false;
+			var header = new byte[8];
+			return Fill(header) && header[0] == Attention;
+		}
+
+		// The reply to an attention: DONE with its attention flag.
+		byte[] AttentionAcknowledged()
+		{
+			var response = new TdsResponse(version >= 0x72000000);
+			response.AttentionDone();
+			response.Finish();
+			return response.ToArray();
+		}
+
+		// Bulk load data after INSERT BULK: COLMETADATA, ROW tokens, DONE. Each value is read as an
+		// RPC parameter value of its column's TYPE_INFO (the same bytes in both).
+		void RunBulkLoad(TdsReader r, byte[] m, TdsResponse response)
+		{
+			var names = new List<string>();
+			var types = new List<byte[]>();
+			var rows = new List<object[]>();
+			while (!r.AtEnd)
+			{
+				byte token = r.ReadByte();
+				if (token == 0x81)
+				{
+					int count = r.ReadUInt16();
+					for (int i = 0; i < count; i++)
+					{
+						r.ReadBytes(response.Tds72 ? 4 : 2);
+						r.ReadUInt16();
+						int start = r.Position;
+						SkipTypeInfo(r);
+						types.Add(m.Skip(start).Take(r.Position - start).ToArray());
+						names.Add(r.ReadBVarChar());
+					}
+				}
+				else if (token == 0xD1)
+				{
+					var row = new object[types.Count];
+					for (int i = 0; i < types.Count; i++)
+					{
+						var value = new TdsReader(types[i].Concat(m.Skip(r.Position)).ToArray());
+						string declared;
+						row[i] = TdsColumn.ReadParameter(value, out declared);
+						r.Position += value.Position - types[i].Length;
+					}
+					rows.Add(row);
+				}
+				else
+					break;
+			}
+			engine.BulkInsert(names, rows, response);
+		}
+
+		// Steps over a TYPE_INFO of the fixed, numeric, character and binary types.
+		static void SkipTypeInfo(TdsReader r)
+		{
+			byte t = r.ReadByte();
+			if (t == 0x26 || t == 0x68 || t == 0x6D || t == 0x6E || t == 0x6F || t == 0x24)
+				r.ReadByte();
+			else if (t == 0x6A || t == 0x6C)
+				r.ReadBytes(3);
+			else if (t == 0xE7 || t == 0xEF || t == 0xA7 || t == 0xAF)
+				r.ReadBytes(7);
+			else if (t == 0xA5 || t == 0xAD)
+				r.ReadUInt16();
 		}
 
 		// Transaction manager request: 5 begin, 7 commit, 8 rollback.
