@@ -37,5 +37,23 @@ namespace SQLServer.Tests
 				Assert.Equal(1, Convert.ToInt32(command.ExecuteScalar()));
 			}
 		}
+
+		[Fact]
+		public void CancelStopsARunningCommand()
+		{
+			using (SQLServerConnection connection = server.Open("cancel"))
+			{
+				SQLServerCommand command = new SQLServerCommand("WAITFOR DELAY '00:00:20'", connection);
+				Timer timer = new Timer(state => command.Cancel(), null, 500, Timeout.Infinite);
+				DateTime start = DateTime.UtcNow;
+				Assert.Throws<SQLServerException>(() => command.ExecuteNonQuery());
+				Assert.True(DateTime.UtcNow - start < TimeSpan.FromSeconds(10));
+				timer.Dispose();
+
+				// the connection goes on after the cancel
+				command.CommandText = "SELECT 5";
+				Assert.Equal(5, Convert.ToInt32(command.ExecuteScalar()));
+			}
+		}
 	}
 }

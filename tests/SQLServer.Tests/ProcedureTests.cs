@@ -38,5 +38,27 @@ namespace SQLServer.Tests
 				Assert.Equal(7, result.Value);
 			}
 		}
+
+		[Fact]
+		public void DerivesTheParametersOfAProcedure()
+		{
+			using (SQLServerConnection connection = server.Open("derive"))
+			{
+				new SQLServerCommand("CREATE PROCEDURE half @x int, @name varchar(20), @y int OUTPUT AS SET @y = @x / 2", connection).ExecuteNonQuery();
+				SQLServerCommand command = new SQLServerCommand("half", connection);
+				command.CommandType = CommandType.StoredProcedure;
+				SQLServerCommandBuilder.DeriveParameters(command);
+				Assert.Equal(4, command.Parameters.Count);
+				Assert.Equal(ParameterDirection.ReturnValue, command.Parameters[0].Direction);
+				Assert.Equal(SQLServerDbType.VarChar, command.Parameters["@name"].SQLServerDbType);
+				Assert.Equal(20, command.Parameters["@name"].Size);
+				Assert.Equal(ParameterDirection.InputOutput, command.Parameters["@y"].Direction);
+				command.Parameters["@x"].Value = 42;
+				command.Parameters["@name"].Value = "n";
+				command.Parameters["@y"].Value = DBNull.Value;
+				command.ExecuteNonQuery();
+				Assert.Equal(21, command.Parameters["@y"].Value);
+			}
+		}
 	}
 }

@@ -30,6 +30,25 @@ namespace SQLServer.Tests
 
 				DataTable restrictions = connection.GetSchema(DbMetaDataCollectionNames.Restrictions);
 				Assert.Equal(3, restrictions.Select("CollectionName = 'Columns'").Length);
+
+				DataTable information = connection.GetSchema(DbMetaDataCollectionNames.DataSourceInformation);
+				Assert.Equal(connection.ServerVersion, information.Rows[0][DbMetaDataColumnNames.DataSourceProductVersionNormalized]);
+				Assert.Equal("dbo", information.Rows[0]["DefaultSchema"]);
+			}
+		}
+
+		[Fact]
+		public void AnswersTablesAndColumns()
+		{
+			using (SQLServerConnection connection = server.Open("catalog"))
+			{
+				new SQLServerCommand("CREATE TABLE parts (id int NOT NULL, label varchar(30), cost decimal(9,2))", connection).ExecuteNonQuery();
+				DataTable tables = connection.GetSchema(SQLServerMetaDataCollectionNames.Tables, new string[] { null, "parts" });
+				Assert.Equal(1, tables.Rows.Count);
+				DataTable columns = connection.GetSchema(SQLServerMetaDataCollectionNames.Columns, new string[] { null, "parts" });
+				Assert.Equal(new[] { "id", "label", "cost" }, columns.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
+				Assert.Equal(30, columns.Rows[1]["CHARACTER_MAXIMUM_LENGTH"]);
+				Assert.Equal(false, columns.Rows[0]["IS_NULLABLE"]);
 			}
 		}
 	}
