@@ -166,6 +166,17 @@ namespace JalroNia.SQLServer
 		}
 
 		[SQLServerCategory("Category_Misc")]
+		public bool PersistSecurityInfo
+		{
+			get
+			{
+				object value;
+				return TryGetValue(CommonConnectionOptions.KeyName.PersistSecurityInfo, out value) ? CommonUtility.ConvertToBoolean(value) : CommonConnectionOptions.Default.PersistSecurityInfo;
+			}
+			set { base[CommonConnectionOptions.KeyName.PersistSecurityInfo] = value; }
+		}
+
+		[SQLServerCategory("Category_Misc")]
 		[SQLServerDescription("Description_Port")]
 		public int Port
 		{
