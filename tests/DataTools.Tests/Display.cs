@@ -25,7 +25,7 @@ namespace DataTools.Tests
 	}
 
 	[CollectionDefinition("Display")]
-	public class DisplayCollection : ICollectionFixture<Display>, ICollectionFixture<SybaseServer>, ICollectionFixture<OracleServer>
+	public class DisplayCollection : ICollectionFixture<Display>, ICollectionFixture<SybaseServer>, ICollectionFixture<OracleServer>, ICollectionFixture<SQLServerServer>
 	{
 	}
 }

@@ -115,6 +115,10 @@ namespace MiviTra.Common {
 
         private static Hashtable s_validKeys;
 
+		// The providers share this class in one assembly; each provider's own keys go to a table of
+		// its assembly, so two providers in one process don't add the same key twice.
+		private static readonly Hashtable s_providerKeys = new Hashtable();
+
 		/// <summary>
 		/// When false, a key given again later replaces the earlier value; when true, the first
 		/// value wins. Synonyms count as the same key, so "pwd" after "password" is a repeat.
@@ -186,12 +190,27 @@ namespace MiviTra.Common {
 		/// Hashtable.Add throws if the name is already present, including a key or synonym a
 		/// subclass adds twice.
 		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected static void AddKey(string keyName) {
-			s_validKeys.Add(keyName, keyName);
+			KeysOf(System.Reflection.Assembly.GetCallingAssembly()).Add(keyName, keyName);
 		}
 
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected static void AddSynonym(string synonym, string keyName) {
-			s_validKeys.Add(synonym, keyName);
+			KeysOf(System.Reflection.Assembly.GetCallingAssembly()).Add(synonym, keyName);
+		}
+
+		private static Hashtable KeysOf(System.Reflection.Assembly provider) {
+			if (provider == typeof(CommonConnectionOptions).Assembly)
+				return s_validKeys;
+			lock (s_providerKeys) {
+				Hashtable keys = (Hashtable)s_providerKeys[provider];
+				if (keys == null) {
+					keys = new Hashtable();
+					s_providerKeys[provider] = keys;
+				}
+				return keys;
+			}
 		}
 
 		[Obsolete("Use correct spelled ValidateParameterMode")]
@@ -248,7 +267,7 @@ namespace MiviTra.Common {
 
                     // A pair with an empty key is not looked up, but its text is still copied.
                     if (0 < key.Length) {
-                        string syvalue = (string)s_validKeys[key];
+                        string syvalue = (string)(s_validKeys[key] ?? KeysOf(GetType().Assembly)[key]);
                         if (null == syvalue) {
                             // Unknown keys are rejected rather than ignored.
                             throw CEM.CreateKeywordNotSupported(key);
