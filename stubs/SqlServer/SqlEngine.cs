@@ -899,6 +899,8 @@ namespace Stubs.SqlServer
 			response.ProcedureDone(-1, InTransaction);
 		}
 
+		const string TablesLayout = "TABLE_QUALIFIER:nvarchar(128) TABLE_OWNER:nvarchar(128) TABLE_NAME:nvarchar(128) TABLE_TYPE:varchar(32) REMARKS:varchar(254)";
+
 		// sp_tables (name, owner, qualifier, type list) and sp_columns (table, owner, qualifier,
 		// column): the tables and views of the database and their columns, in the ODBC layouts.
 		void Catalog(string name, List<object> a)
@@ -918,13 +920,27 @@ namespace Stubs.SqlServer
 			tables = tables.Where(t => like(t[0], arg(0)) && like("dbo", arg(1))).ToList();
 			var rows = new List<object[]>();
 			List<TdsColumn> columns;
-			if (name == "sp_tables")
+			if (name == "sp_tables" && arg(0) == "" && arg(1) == "%" && arg(2) == "")
+			{
+				// The ODBC form that lists the owners (schemas): SQLite's databases but temp, each
+				// as the one owner the stand-in has.
+				using (var cmd = db.CreateCommand())
+				{
+					cmd.CommandText = "PRAGMA database_list";
+					using (var reader = cmd.ExecuteReader())
+						while (reader.Read())
+							if (reader.GetString(1) != "temp")
+								rows.Add(new object[] { null, reader.GetString(1) == "main" ? "dbo" : reader.GetString(1), null, null, null });
+				}
+				columns = Columns(rows, TablesLayout);
+			}
+			else if (name == "sp_tables")
 			{
 				string types = arg(3);
 				foreach (string[] t in tables)
 					if (types == null || types.ToUpperInvariant().Contains("'" + t[1] + "'"))
 						rows.Add(new object[] { Database, "dbo", t[0], t[1], null });
-				columns = Columns(rows, "TABLE_QUALIFIER:nvarchar(128) TABLE_OWNER:nvarchar(128) TABLE_NAME:nvarchar(128) TABLE_TYPE:varchar(32) REMARKS:varchar(254)");
+				columns = Columns(rows, TablesLayout);
 			}
 			else
 			{

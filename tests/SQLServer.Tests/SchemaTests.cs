@@ -49,6 +49,8 @@ namespace SQLServer.Tests
 				Assert.Equal(new[] { "id", "label", "cost" }, columns.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
 				Assert.Equal(30, columns.Rows[1]["CHARACTER_MAXIMUM_LENGTH"]);
 				Assert.Equal(false, columns.Rows[0]["IS_NULLABLE"]);
+				DataTable schemata = connection.GetSchema(SQLServerMetaDataCollectionNames.Schemata);
+				Assert.Equal(new[] { "dbo" }, schemata.Rows.Cast<DataRow>().Select(r => (string)r[0]));
 			}
 		}
 	}
