@@ -1,7 +1,8 @@
 // Stand-in for an Oracle server: runs the SQL of one session on its SQLite database. The few
 // Oracle forms the provider sends are mapped (DUAL is a real one-row table, USER and SYSDATE
 // become values, SYS. and the session user's own schema prefix are dropped, a key added by ALTER
-// TABLE becomes a unique index, ALTER SESSION is accepted and ignored); binds, numbered :v0,
+// TABLE becomes a unique index, ALTER TABLE ... MODIFY and DROP CONSTRAINT rebuild the table
+// (TableRebuild), ALTER SESSION is accepted and ignored); binds, numbered :v0,
 // :v1, ... in the order they first appear, go to SQLite as named parameters; stored code and
 // PL/SQL blocks go to PlSql. Autocommit follows the session's commit mode; SQLite errors come back as
 // the server's error numbers.
@@ -185,7 +186,10 @@ namespace Stubs.Oracle
 				transaction = db.BeginTransaction();
 			try
 			{
-				return Run(Translate(sql), binds);
+				string translated = Translate(sql);
+				if (TableRebuild.Run(db, transaction, translated))
+					return new StatementResult();
+				return Run(translated, binds);
 			}
 			catch (SqliteException e)
 			{
