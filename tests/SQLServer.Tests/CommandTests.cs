@@ -101,5 +101,21 @@ namespace SQLServer.Tests
 				Assert.Equal("x", select.ExecuteScalar());
 			}
 		}
+
+		[Fact]
+		public void ArrayBoundParametersRunOnceARow()
+		{
+			using (SQLServerConnection connection = server.Open("arrays"))
+			{
+				new SQLServerCommand("CREATE TABLE a (id int PRIMARY KEY, name nvarchar(10))", connection).ExecuteNonQuery();
+				SQLServerCommand insert = new SQLServerCommand("INSERT INTO a VALUES (?, ?)", connection);
+				insert.ArrayBindCount = 3;
+				insert.Parameters.Add(new SQLServerParameter("id", new[] { 1, 2, 3 }));
+				insert.Parameters.Add(new SQLServerParameter("name", new[] { "a", null, "c" }));
+				Assert.Equal(3, insert.ExecuteNonQuery());
+				Assert.Equal(new[] { SQLServerRowStatus.OK, SQLServerRowStatus.OK, SQLServerRowStatus.OK }, insert.ArrayBindStatus);
+				Assert.Equal("c", new SQLServerCommand("SELECT name FROM a WHERE id = 3 AND (SELECT name FROM a WHERE id = 2) IS NULL", connection).ExecuteScalar());
+			}
+		}
 	}
 }

@@ -53,6 +53,13 @@ namespace JalroNia.SQLServer
 				// sp_cursorfetch, sp_cursorclose).
 				request = new SQLServerTDSCursorRequest(comm);
 			}
+			else if (!isProcedure && numParamMarkers > 0 && this.arrayBindCount > 0)
+			{
+				// ArrayBindCount rows of parameter values: one sp_executesql a row, in one batch
+				// request, which marks each row in its row status.
+				request = new SQLServerTDSBatchRequest(comm);
+				request.rowStatus = new SQLServerRowStatus[this.arrayBindCount];
+			}
 			else if (isProcedure || numParamMarkers > 0)
 			{
 				request = new SQLServerTDSRPCRequest(comm);
@@ -64,7 +71,12 @@ namespace JalroNia.SQLServer
 			}
 			request.sql = nativeSql;
 			Parameters.createTdsParameters(session, 0);
-			Parameters.prepareTdsData(-1);
+			// An array-bound batch takes each row's values as it writes the row.
+			Parameters.bindCount = request.rowStatus == null ? 1 : this.arrayBindCount;
+			if (request.rowStatus == null)
+			{
+				Parameters.prepareTdsData(-1);
+			}
 			request.parameters = Parameters;
 			request.timeout = this.commandTimeout;
 			request.processMode = forReader ? ProcessMode.ResultSet : ProcessMode.Full;
@@ -78,9 +90,30 @@ namespace JalroNia.SQLServer
 				ReleaseRequest();
 				throw;
 			}
+			finally
+			{
+				SetRowStatuses(request.rowStatus);
+			}
 			if (!forReader)
 			{
 				ReleaseRequest();
+			}
+		}
+
+		/// <summary>
+		/// The rows of an array-bound execution, as the batch request marked them, in
+		/// ArrayBindStatus.
+		/// </summary>
+		private void SetRowStatuses(SQLServerRowStatus[] rowStatus)
+		{
+			if (rowStatus == null)
+			{
+				return;
+			}
+			this.arrayBindStatus = null;
+			for (int row = 0; row < rowStatus.Length; row++)
+			{
+				SetRowStatus(row, rowStatus[row] == SQLServerRowStatus.OK);
 			}
 		}
 

@@ -33,6 +33,8 @@ namespace JalroNia.SQLServer
 		internal int m_userParameterIndex = -1;
 		/// <summary>A return value parameter that is sent as an output parameter.</summary>
 		internal bool m_tdsReturnMadeOutput;
+		/// <summary>The row of an array-bound value (ArrayBindCount) being sent, or -1.</summary>
+		internal int m_bindRow = -1;
 
 		public SQLServerParameter()
 		{
@@ -180,7 +182,7 @@ namespace JalroNia.SQLServer
 				}
 				if (m_value != null && m_value != DBNull.Value)
 				{
-					return SQLServerMetaType.GetMetaTypeForObject(m_value, 0);
+					return SQLServerMetaType.GetMetaTypeForObject(m_value, BoundArray == null ? 0 : BoundArray.Length);
 				}
 				return SQLServerMetaType.GetDefaultMetaType();
 			}
@@ -194,24 +196,33 @@ namespace JalroNia.SQLServer
 		{
 			get
 			{
-				if (m_value == null || m_value == DBNull.Value || m_metaType == null)
+				object value = BoundArray == null ? m_value : BoundArray.GetValue(m_bindRow);
+				if (value == null || value == DBNull.Value || m_metaType == null)
 				{
-					return m_value;
+					return value;
 				}
 				Type target = m_metaType.BaseType;
-				if (target == null || target.IsInstanceOfType(m_value) || !(m_value is IConvertible) || target == typeof(byte[]) || target == typeof(Guid))
+				if (target == null || target.IsInstanceOfType(value) || !(value is IConvertible) || target == typeof(byte[]) || target == typeof(Guid))
 				{
-					return m_value;
+					return value;
 				}
 				try
 				{
-					return Convert.ChangeType(m_value, target, CultureInfo.InvariantCulture);
+					return Convert.ChangeType(value, target, CultureInfo.InvariantCulture);
 				}
 				catch (Exception)
 				{
 					throw CEM.CreateInvalidCast();
 				}
 			}
+		}
+
+		/// <summary>
+		/// The array value whose elements are sent a row each while an array-bound row is sent.
+		/// </summary>
+		private Array BoundArray
+		{
+			get { return m_bindRow >= 0 ? m_value as Array : null; }
 		}
 
 		internal bool IsInput

@@ -235,7 +235,8 @@ namespace JalroNia.SQLServer
 		}
 
 		/// <summary>
-		/// Takes the parameters' current values into their TDS form.
+		/// Takes the parameters' current values into their TDS form: for row 0 or more (array
+		/// binding) the row's element of each array value, for -1 the values themselves.
 		/// </summary>
 		internal void prepareTdsData(int row)
 		{
@@ -245,7 +246,16 @@ namespace JalroNia.SQLServer
 			}
 			foreach (SQLServerTDSData data in tdsParams)
 			{
-				data.parToTds(m_items[data.UserParamIndex]);
+				SQLServerParameter parameter = m_items[data.UserParamIndex];
+				parameter.m_bindRow = row;
+				try
+				{
+					data.parToTds(parameter);
+				}
+				finally
+				{
+					parameter.m_bindRow = -1;
+				}
 			}
 		}
 
