@@ -1,8 +1,11 @@
 namespace NORSAREL.DataAccess.MV6
 {
+	using NORSAREL.DataAccess.MV;
+	
 	/// <summary>
 	/// The MV6 blog database. The parameterless constructor reads the connection string "MV6"
-	/// of the application configuration.
+	/// of the application configuration. Its Posts, Tags and TagToPosts are mapped by the MV8
+	/// entity classes: the columns they map are the same in both databases.
 	/// </summary>
 	[global::System.Data.Linq.Mapping.DatabaseAttribute(Name="MV6")]
 	public partial class MV6DataContext : System.Data.Linq.DataContext

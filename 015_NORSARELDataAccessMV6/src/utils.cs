@@ -10,6 +10,7 @@ namespace NORSAREL.DataAccess.MV6
     using System.Linq;
     using System.Web;
     using NORSAREL.Constants;
+    using NORSAREL.DataAccess.MV;
     public static class utils
     {
         public static string GetNextAvailableFriendlyName(string Title)
