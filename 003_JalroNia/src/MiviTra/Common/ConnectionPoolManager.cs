@@ -327,8 +327,10 @@ namespace MiviTra.Common
                     throw;
                 }
             }
-            // text is non-null only after a CPU-count warning, and the warning text is what gets
-            // passed to SwitchDatabase.
+            // text is non-null only after a CPU-count warning. SwitchDatabase is the slot that hands
+            // a message to the connection's owner (CommonSessionFactory.GetSession sends the same
+            // warning, at the same point, to SendEventInfoMessage); it comes after the enlistment,
+            // where an exception can no longer break the connection.
             if (text != null)
             {
                 connection.SwitchDatabase(text);

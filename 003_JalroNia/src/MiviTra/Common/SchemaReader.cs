@@ -377,6 +377,11 @@ namespace MiviTra.Common
 			}
 			return array;
 		}
+		/// <summary>
+		/// GetDataSource and GetServerName carry the server's version and its normalized form,
+		/// whatever their names say: CompareVersion tests GetServerName against the version limits,
+		/// and Oracle's reader (JalroNia.Oracle.cs) fills these columns the same way.
+		/// </summary>
 		protected virtual void SetVersionColumns(DataTable table, PooledConnection pooledConnection)
 		{
 			DataRow dataRow = table.Rows[0];
