@@ -42,5 +42,34 @@ namespace Oracle.Tests
 				}
 			}
 		}
+
+		/// <summary>
+		/// With UpdateBatchSize above 1 the adapter's rows go to the server together: the new rows
+		/// as one array-bound INSERT.
+		/// </summary>
+		[Fact]
+		public void UpdatesInBatches()
+		{
+			using (StandIn server = new StandIn())
+			using (OracleConnection connection = server.Open())
+			{
+				OracleCommand command = connection.CreateCommand();
+				command.CommandText = "CREATE TABLE ITEMS (ID NUMBER(10) PRIMARY KEY, NAME VARCHAR2(20))";
+				command.ExecuteNonQuery();
+
+				OracleDataAdapter adapter = new OracleDataAdapter("SELECT ID, NAME FROM ITEMS", connection);
+				OracleCommandBuilder builder = new OracleCommandBuilder(adapter);
+				adapter.UpdateBatchSize = 10;
+				DataTable table = new DataTable();
+				adapter.Fill(table);
+				table.Rows.Add(1m, "one");
+				table.Rows.Add(2m, "two");
+				table.Rows.Add(3m, "three");
+				Assert.Equal(3, adapter.Update(table));
+
+				command.CommandText = "SELECT COUNT(*) || ':' || MAX(NAME) FROM ITEMS";
+				Assert.Equal("3:two", command.ExecuteScalar());
+			}
+		}
 	}
 }

@@ -2,18 +2,22 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using System.Data.Common;
+using MiviTra.Common;
 
 namespace JalroNia.Oracle
 {
 	/// <summary>
-	/// Fills a DataSet from the server and sends its changes back, row by row, through the
-	/// insert, update and delete commands (which an <see cref="OracleCommandBuilder"/> can make).
+	/// Fills a DataSet from the server and sends its changes back through the insert, update and
+	/// delete commands (which an <see cref="OracleCommandBuilder"/> can make): row by row, or with
+	/// UpdateBatchSize above 1 in batches (OracleBatchCommand).
 	/// </summary>
 	[DefaultEvent("RowUpdated")]
 	public sealed class OracleDataAdapter : DbDataAdapter, ICloneable
 	{
 		private static readonly object EventRowUpdated = new object();
 		private static readonly object EventRowUpdating = new object();
+		private int m_updateBatchSize = 1;
+		private OracleBatchCommand m_batch;
 
 		public OracleDataAdapter()
 		{
@@ -72,6 +76,59 @@ namespace JalroNia.Oracle
 		{
 			add { Events.AddHandler(EventRowUpdating, value); }
 			remove { Events.RemoveHandler(EventRowUpdating, value); }
+		}
+
+		/// <summary>
+		/// Rows sent in one request when Update runs; 0 sends them all at once.
+		/// </summary>
+		public override int UpdateBatchSize
+		{
+			get { return m_updateBatchSize; }
+			set
+			{
+				if (value < 0)
+					throw CEM.CreateArgumentOutOfRangeWithMessage("UpdateBatchSize");
+				m_updateBatchSize = value;
+			}
+		}
+
+		protected override void InitializeBatching()
+		{
+			m_batch = new OracleBatchCommand(SelectCommand);
+		}
+
+		protected override int AddToBatch(IDbCommand command)
+		{
+			return m_batch.AddCommand((OracleCommand)command);
+		}
+
+		protected override int ExecuteBatch()
+		{
+			return m_batch.Execute();
+		}
+
+		protected override void ClearBatch()
+		{
+			m_batch.Clear();
+		}
+
+		protected override void TerminateBatching()
+		{
+			if (m_batch != null)
+			{
+				m_batch.Dispose();
+				m_batch = null;
+			}
+		}
+
+		protected override bool GetBatchedRecordsAffected(int commandIdentifier, out int recordsAffected, out Exception error)
+		{
+			return m_batch.GetRecordsAffected(commandIdentifier, out recordsAffected, out error);
+		}
+
+		protected override IDataParameter GetBatchedParameter(int commandIdentifier, int parameterIndex)
+		{
+			return m_batch.GetParameter(commandIdentifier, parameterIndex);
 		}
 
 		object ICloneable.Clone()

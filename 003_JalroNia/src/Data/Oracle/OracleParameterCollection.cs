@@ -226,6 +226,18 @@ namespace JalroNia.Oracle
 			return IndexOf(parameterName);
 		}
 
+		/// <summary>The index of the parameter with the name among the parameters, or -1.</summary>
+		internal static int IndexOfInternal(OracleParameter[] parameters, string parameterName)
+		{
+			string name = TrimMarker(parameterName);
+			for (int i = 0; i < parameters.Length; i++)
+			{
+				if (String.Compare(TrimMarker(parameters[i].ParameterName), name, true, CultureInfo.InvariantCulture) == 0)
+					return i;
+			}
+			return -1;
+		}
+
 		/// <summary>The index of the parameter in the collection.</summary>
 		internal int getParameterOrdinal(OracleParameter parameter)
 		{

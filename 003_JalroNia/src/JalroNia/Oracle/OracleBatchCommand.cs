@@ -315,8 +315,9 @@ namespace JalroNia.Oracle
           // Parse the command to see what dialect it is, the parser may have escape
           // conversion enabled.
           //
-          NGOraSession session = m_connection.Session;
-          sqlObject = new BaseSQL(command.CommandText, BaseSQL.PROCESS_PARAMS | BaseSQL.PROCESS_ESCAPES, '"', false, session.GetEscapeTranslator(), session.ParserDialect);
+          OracleEscapeTranslator translator = new OracleEscapeTranslator();
+          translator.Command = command;
+          sqlObject = new BaseSQL(command.CommandText, BaseSQL.PROCESS_PARAMS | BaseSQL.PROCESS_ESCAPES, '"', false, translator, command.ParserDialect);
           if (sqlObject.getType() == BaseSQL.SQL_DML_CALL) {
             //
             // Looks like an embedded procedure call, check whether it is a function
@@ -621,13 +622,12 @@ namespace JalroNia.Oracle
         // and then ask it to return it's values back to us upon
         // execution.
         //
-        ipc = m_parameters.CreateInternalParameterCollection(
+        ipc = m_parameters.createInternalParameterCollection(
           session,
-          m_parameters.Count,
-          null,
+          OCIParameterCollectionType.Internal,
+          BaseSQL.SQL_DML_CALL,
           0,
-          m_commandTimeout,
-          false
+          m_commandTimeout
           );
 
         //
@@ -635,7 +635,7 @@ namespace JalroNia.Oracle
         // error messages
         //
         cursor.Execute(m_commandText, ipc, null, System.Data.CommandBehavior.Default, false, 0);
-        ipc.CopyBackOutputParams(session, m_parameters);
+        ipc.copyBackOutputParams(session, m_parameters);
 
         m_rowCounts = (int[])m_parameters[c_rowCountsName].Value;
         m_errorCodes = (int[])m_parameters[c_errorCodesName].Value;
@@ -643,7 +643,7 @@ namespace JalroNia.Oracle
       }
       finally {
         if (ipc != null && ipc.ContainsLobBindings) {
-          ipc.FreeTemporaryLOBs(session, m_commandTimeout);
+          ipc.freeTemporaryLOBs(session, m_commandTimeout);
         }
         session.ReleaseCursor(cursor);
       }
@@ -833,7 +833,7 @@ namespace JalroNia.Oracle
           // current bind position.
           //
           if (binding)
-            rhsParam = commandInfo.Parameters[OracleParameterCollection.IndexOf(commandInfo.Parameters, lhsParam.ParameterName)];
+            rhsParam = commandInfo.Parameters[OracleParameterCollection.IndexOfInternal(commandInfo.Parameters, lhsParam.ParameterName)];
           else
             rhsParam = commandInfo.Parameters[j];
 
@@ -854,13 +854,12 @@ namespace JalroNia.Oracle
       // batch marked as failed.
       m_arrayBindFailed = true;
       try {
-        ipc = m_parameters.CreateInternalParameterCollection(
+        ipc = m_parameters.createInternalParameterCollection(
           session,
-          m_parameters.Count,
-          null,
+          OCIParameterCollectionType.Internal,
+          m_commandInfoList[0].IsProcedure ? BaseSQL.SQL_DML_CALL : m_commandInfoList[0].Parser.getType(),
           m_commandInfoList.Count,
-          m_commandTimeout,
-          false
+          m_commandTimeout
           );
 
         try {
@@ -877,7 +876,7 @@ namespace JalroNia.Oracle
       }
       finally {
         if (ipc != null && ipc.ContainsLobBindings) {
-          ipc.FreeTemporaryLOBs(session, m_commandTimeout);
+          ipc.freeTemporaryLOBs(session, m_commandTimeout);
         }
         session.ReleaseCursor(cursor);
       }

@@ -28,11 +28,13 @@ namespace JalroNia.Oracle
 		private string				m_initializationString;
 		private int					m_wireProtocolMode;
 		private TnsDescriptionList	m_descriptionList;
+		private OracleBatchUpdateBehavior m_batchUpdateBehavior;
 
 		static OracleConnectionOptions()
 		{
 			// Create sorted array of valid keys.
 			AddKey(OracleConnectionOptions.KeyName.AlternateServers);
+			AddKey(OracleConnectionOptions.KeyName.BatchUpdateBehavior);
 			AddKey(OracleConnectionOptions.KeyName.CursorDescriptionCache);
 			AddKey(OracleConnectionOptions.KeyName.DataSource);
 			AddKey(OracleConnectionOptions.KeyName.FetchArraySize);
@@ -92,6 +94,7 @@ namespace JalroNia.Oracle
 			m_tnsnamesFile					= ConvertValueToString	(KeyName.TNSNamesFile,			Default.TNSNamesFile);
 			m_initializationString			= ConvertValueToString	(KeyName.InitializationString,	Default.InitializationString);
 
+			m_batchUpdateBehavior			= ConvertValueToBatchUpdateBehavior();
 			m_wireProtocolMode				= ConvertValueToInt32(KeyName.WireProtocolMode, Default.WireProtocolMode);
 			// Only the Thin and OCI values are accepted. Any other integer, including a valid
 			// number that is out of range, is rejected.
@@ -137,6 +140,22 @@ namespace JalroNia.Oracle
 				// using the retry count and delay that the base options have already read.
 				m_descriptionList		= TnsFile.CreateDescriptorList (dataSourceKeyword, m_tnsnamesFile, ConnectionRetryCount, ConnectionRetryDelay);
 			}
+		}
+
+		// The option's text names a behavior (in any case) or gives its number.
+		private OracleBatchUpdateBehavior ConvertValueToBatchUpdateBehavior()
+		{
+			string text = ConvertValueToString(KeyName.BatchUpdateBehavior, Default.BatchUpdateBehavior);
+			try
+			{
+				object value = Enum.Parse(typeof(OracleBatchUpdateBehavior), text, true);
+				if (Enum.IsDefined(typeof(OracleBatchUpdateBehavior), value))
+					return (OracleBatchUpdateBehavior)value;
+			}
+			catch (ArgumentException)
+			{
+			}
+			throw CEM.CreateInvalidConnectionOption(KeyName.BatchUpdateBehavior);
 		}
 
 		protected internal override PermissionSet CreatePermissionSet()
@@ -191,6 +210,10 @@ namespace JalroNia.Oracle
 		{
 			get { return m_wireProtocolMode; }
 		}
+		internal OracleBatchUpdateBehavior BatchUpdateBehavior
+		{
+			get { return m_batchUpdateBehavior; }
+		}
 
 		internal string InitializationString
 		{
@@ -227,6 +250,7 @@ namespace JalroNia.Oracle
 		internal sealed class Default
 		{
 			internal const string	AlternateServers		= "";
+			internal const string	BatchUpdateBehavior		= "ArrayBindWhenPossible";
 			internal const bool		CursorDescriptionCache	= true; 
 			internal const string	DataSource				= "";
 			/// <summary>
@@ -261,6 +285,7 @@ namespace JalroNia.Oracle
 		internal sealed class KeyName
 		{
 			internal const string AlternateServers			= "alternate servers";
+			internal const string BatchUpdateBehavior		= "batch update behavior";
 			internal const string CursorDescriptionCache	= "cursor description cache";
 			internal const string DataSource				= "data source";
 			internal const string FetchArraySize			= "fetch array size";

@@ -32,6 +32,9 @@ namespace JalroNia.Oracle
 		// The parser which has cracked the procedure call that we are building.
 		private OracleProcedureParser m_procedureParser;
 
+		// The user's parameters the arguments are lined up with.
+		private OracleParameterCollection m_userParameters;
+
 		// The number of cursors which we will need the generate
 		private int m_cursorCount;
 
@@ -53,6 +56,7 @@ namespace JalroNia.Oracle
 			// into the call text.
 			m_bindByName = bindByName;
 			m_procedureParser = procedureParser;
+			m_userParameters = userParameters;
 
 			// Pass #1. Set up possible ? for each argument
 			for (int index = 0; index < m_procedureParser.Count; index++)
@@ -378,6 +382,30 @@ namespace JalroNia.Oracle
 			nativeCall.Append("); END;");
 
 			return nativeCall.ToString();
+		}
+
+		// The call as one statement of a batch, whose binds are the batch's parameters in order:
+		// this command's parameters follow the earlier commands' from currentIndex on, so each
+		// argument and the return value is written :V<currentIndex + its ordinal>, and
+		// currentIndex moves past this command's parameters.
+		internal void GenerateNativeProcedureCall(StringBuilder batchText, ref int currentIndex)
+		{
+			int userArgNumber = 0;
+			for (int argNumber = 0; argNumber < m_arguments.Count; argNumber++)
+			{
+				OracleArgument argument = getArgument(argNumber);
+				if (argument.Type != OracleArgumentType.USER_PARAMETER || argument.ExplicitDefault)
+					continue;
+				OracleParameter userParameter = m_userParameters.getNthNonReturnValueParameter(userArgNumber++);
+				if (userParameter == null)
+					throw OEM.ProcedureParameterCountMismatch();
+				argument.Text = ":V" + (currentIndex + m_userParameters.getParameterOrdinal(userParameter));
+			}
+			OracleParameter returnValue = m_userParameters.ReturnValueParameter;
+			if (returnValue != null && m_returnValue != null)
+				m_returnValue = ":V" + (currentIndex + m_userParameters.getParameterOrdinal(returnValue));
+			batchText.Append(GenerateNativeProcedureCall());
+			currentIndex += m_userParameters.Count;
 		}
 
 		private OracleArgument getArgument(int argumentIndex)
