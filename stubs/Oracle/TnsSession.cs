@@ -1,9 +1,9 @@
 // Stand-in for an Oracle server: one client connection. TNS: CONNECT is answered with ACCEPT,
 // or REFUSE (ERR=12505) for a database the stand-in does not serve; then each request (DATA
 // packets, two bytes of flags each, 0x20 while more follow) gets one reply. TTC: protocol and
-// data type negotiation, then function calls (version, two-step logon, open/parse/execute/fetch/
-// describe/cancel/close of cursors, commit modes, commit, rollback, logoff), each answered with
-// its return parameters and a status message (TTIOER). Of PL/SQL it runs blocks of statements
+// data type negotiation, then function calls (version, two-step logon, which may change the
+// password, open/parse/execute/fetch/describe/cancel/close of cursors, commit modes, commit,
+// rollback, logoff), each answered with its return parameters and a status message (TTIOER). Of PL/SQL it runs blocks of statements
 // and assignments to bind variables, which return those binds as output values. The stand-in reports server version
 // 8.1.7, whose message forms are the shortest the provider reads. A break (MARKER packet) that
 // comes while a statement runs interrupts it: the statement ends with ORA-01013.
@@ -436,6 +436,9 @@ namespace Stubs.Oracle
 			pairs.TryGetValue("AUTH_PASSWORD", out sent);
 			if (password == null || sessionKey == null || name != user || LogonCipher.DecryptPassword(sessionKey, sent) != password)
 				throw new ServerError(1017, "invalid username/password; logon denied");
+			// The password change mode: the new password, sent as the password is, replaces it.
+			if (pairs.TryGetValue("AUTH_NEWPASSWORD", out sent))
+				server.AddLogin(name, LogonCipher.DecryptPassword(sessionKey, sent));
 			runner = new SqlRunner(database, name);
 			loggedOn = true;
 			w.Byte(RPA);

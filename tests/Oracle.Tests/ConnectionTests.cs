@@ -56,6 +56,22 @@ namespace Oracle.Tests
 		}
 
 		[Fact]
+		public void OpenWithNewPasswordChangesThePasswordAtLogon()
+		{
+			using (StandIn server = new StandIn())
+			{
+				using (OracleConnection connection = new OracleConnection(server.ConnectionString))
+				{
+					connection.SkipLicCheck = true;
+					connection.OpenWithNewPassword("lion");
+					Assert.Equal(ConnectionState.Open, connection.State);
+				}
+				Open(server.ConnectionString.Replace("Password=tiger", "Password=lion"));
+				Assert.Equal(1017, Assert.Throws<OracleException>(() => Open(server.ConnectionString)).Number);
+			}
+		}
+
+		[Fact]
 		public void StatisticsCountTheTrafficWhileEnabled()
 		{
 			using (StandIn server = new StandIn())

@@ -697,8 +697,19 @@ namespace JalroNia.Oracle
 							throw;
 					}
 				}
-				// The session layer has no logon message that changes the password.
-				throw CEM.CreateNotSupported();
+				// Rebuild the options from a fresh parse of the current string rather than
+				// editing the shared parsed object, which the factory may have cached and handed
+				// to other connections. The new password then goes only into this connection's
+				// private copy, and is held nowhere else, so each password change needs its own
+				// call to this method; the copy never pools its session.
+				_stringConnection = new OracleConnectionOptions(_stringConnection.UsersConnectionString(false));
+				_stringConnection.SetNewPassword(newPassword);
+
+				_connection = (OracleSession)_factory.GetSession(this, _stringConnection, skipLicenseCheck);
+				if (statisticsEnabled)
+					_connection.Statistics = _statistics;
+				wasOpened = true;
+				OnStateChange(CommonSession.StateChangeOpen);
 			}
 			finally
 			{

@@ -29,6 +29,7 @@ namespace JalroNia.Oracle
 		private int					m_wireProtocolMode;
 		private TnsDescriptionList	m_descriptionList;
 		private OracleBatchUpdateBehavior m_batchUpdateBehavior;
+		private string				m_newPassword;
 
 		static OracleConnectionOptions()
 		{
@@ -213,6 +214,25 @@ namespace JalroNia.Oracle
 		internal OracleBatchUpdateBehavior BatchUpdateBehavior
 		{
 			get { return m_batchUpdateBehavior; }
+		}
+
+		/// <summary>
+		/// The password the logon changes to (OpenWithNewPassword, on its own copy of the
+		/// options); null for a plain logon.
+		/// </summary>
+		internal string NewPassword
+		{
+			get { return m_newPassword; }
+		}
+
+		/// <summary>
+		/// Sets the new password; the session opened with it never goes to a pool, so no later
+		/// Open that expects the old password is handed it.
+		/// </summary>
+		internal void SetNewPassword(string newPassword)
+		{
+			m_newPassword = newPassword;
+			m_pooling = false;
 		}
 
 		internal string InitializationString

@@ -240,6 +240,8 @@ using JalroNia.Oracle.TNS;
                     m_NSPTDAPacket.submit(m_options.ConnectionTimeout);
                     m_NSPTDAPacket.processReply(oauth, true);
                     oauth.EncryptedPassword = GetString(Encoding.ASCII, encryptPassword(m_options.UserID, m_options.Password, oauth.EncryptionKey));
+                    if (Options.NewPassword != null)
+                        oauth.EncryptedNewPassword = GetString(Encoding.ASCII, encryptPassword(m_options.UserID, m_options.Password, oauth.EncryptionKey, Options.NewPassword));
                     m_NSPTDAPacket.appendTTISubPacket(oauth);
                     m_NSPTDAPacket.submit(m_options.ConnectionTimeout);
                     m_NSPTDAPacket.processReply(oauth, true);
@@ -1048,7 +1050,14 @@ using JalroNia.Oracle.TNS;
 
         private byte[] encryptPassword(string uid, string pwd, byte[] key)
         {
-            int pwdLength = pwd.Length;
+            return encryptPassword(uid, pwd, key, pwd);
+        }
+
+        // The text (the password, or a new one) encrypted with the session key that the user's
+        // password opens.
+        private byte[] encryptPassword(string uid, string pwd, byte[] key, string text)
+        {
+            int pwdLength = text.Length;
             // Pads the password up to a multiple of 8 bytes for the cipher. For example, a
             // 13-character password gets 3 pad bytes and becomes 16.
             int padLength = pwdLength % 8 > 0 ? (8 - pwdLength % 8) : 0;
@@ -1062,7 +1071,7 @@ using JalroNia.Oracle.TNS;
 
             // The ASCII encoding gives one byte per character, so pwdLength bytes fill the buffer.
             // The pad bytes stay zero.
-            System.Array.Copy(e.GetBytes(pwd), 0, pwdBytesPad, 0, pwdLength);
+            System.Array.Copy(e.GetBytes(text), 0, pwdBytesPad, 0, pwdLength);
 
             byte[] encryptedPwd = cipher.c(rkey1, pwdBytesPad);
 

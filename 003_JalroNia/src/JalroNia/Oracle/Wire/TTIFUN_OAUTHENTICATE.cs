@@ -8,7 +8,8 @@ namespace JalroNia.Oracle.Wire
 	/// The two-step logon. The first call (function 118) sends the user and the client's
 	/// identity (terminal, program, machine, OS user, process) and gets back AUTH_SESSKEY, the
 	/// key the password is encrypted with; once EncryptedPassword is set, the second call
-	/// (function 115) sends it as AUTH_PASSWORD. Each key/value pair goes out as the key's
+	/// (function 115) sends it as AUTH_PASSWORD, and a new password, when one is set, as
+	/// AUTH_NEWPASSWORD (the password change mode). Each key/value pair goes out as the key's
 	/// length and bytes, the value's length and bytes, and a flag; the reply is a count of
 	/// pairs in the same form.
 	/// </summary>
@@ -18,12 +19,14 @@ namespace JalroNia.Oracle.Wire
 
 		private const int AUTH_MODE_LOGON = 1;
 		private const int AUTH_MODE_PASSWORD = 0x101;
+		private const int AUTH_MODE_NEW_PASSWORD = 0x102;
 
 		private readonly string m_user;
 		private readonly string m_localIpAddress;
 		private readonly bool m_wireCSMatchesOracleCS;
 		private readonly bool m_optOutForJavaXA;
 		private string m_encryptedPassword;
+		private string m_encryptedNewPassword;
 		private byte[] m_encryptionKey;
 		private readonly Hashtable m_sessionValues = new Hashtable();
 
@@ -47,6 +50,13 @@ namespace JalroNia.Oracle.Wire
 			}
 		}
 
+		/// <summary>The new password encrypted with the session key, as hex text; the logon then changes the password.</summary>
+		internal string EncryptedNewPassword
+		{
+			get { return m_encryptedNewPassword; }
+			set { m_encryptedNewPassword = value; }
+		}
+
 		/// <summary>The session key the server sent in reply to the first call.</summary>
 		internal byte[] EncryptionKey
 		{
@@ -66,6 +76,8 @@ namespace JalroNia.Oracle.Wire
 			if (logon)
 			{
 				pairs.Add(new string[] { "AUTH_PASSWORD", m_encryptedPassword });
+				if (m_encryptedNewPassword != null)
+					pairs.Add(new string[] { "AUTH_NEWPASSWORD", m_encryptedNewPassword });
 			}
 			else
 			{
@@ -83,7 +95,7 @@ namespace JalroNia.Oracle.Wire
 			byte[] user = writer.Encoding.GetBytes(m_user);
 			writer.writeBoolean(true);
 			writer.writeSB4(m_wireCSMatchesOracleCS ? user.Length : m_user.Length);
-			writer.writeUB4((uint)(logon ? AUTH_MODE_PASSWORD : AUTH_MODE_LOGON));
+			writer.writeUB4((uint)(!logon ? AUTH_MODE_LOGON : m_encryptedNewPassword != null ? AUTH_MODE_NEW_PASSWORD : AUTH_MODE_PASSWORD));
 			writer.writeBoolean(true);
 			writer.writeSB4(pairs.Count);
 			writer.writeBoolean(true);
