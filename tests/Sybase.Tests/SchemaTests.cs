@@ -28,7 +28,8 @@ namespace Sybase.Tests
 				ServerFixture.Execute(connection, "create procedure p_count @min int as select count(*) from orders where total > @min");
 				DataTable collections = connection.GetSchema();
 				Assert.Contains("Tables", collections.Rows.Cast<DataRow>().Select(r => (string)r[DbMetaDataColumnNames.CollectionName]));
-				Assert.Single(connection.GetSchema(DbMetaDataCollectionNames.DataSourceInformation).Rows);
+				DataRow information = Assert.Single(connection.GetSchema(DbMetaDataCollectionNames.DataSourceInformation).Rows.Cast<DataRow>());
+				Assert.Equal(new object[] { "15.0.0.0", "15.00.00.00" }, new[] { information[DbMetaDataColumnNames.DataSourceProductVersion], information[DbMetaDataColumnNames.DataSourceProductVersionNormalized] });
 				Assert.Contains("varchar", connection.GetSchema(DbMetaDataCollectionNames.DataTypes).Rows.Cast<DataRow>().Select(r => (string)r["TypeName"]));
 				Assert.Equal(4, connection.GetSchema(DbMetaDataCollectionNames.Restrictions).Select("CollectionName = 'Columns'").Length);
 

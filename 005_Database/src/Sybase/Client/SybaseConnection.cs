@@ -85,7 +85,7 @@ namespace Sybase.Client
 			{
 				if (m_session == null)
 					throw ExceptionFactory.CreateBadConnection();
-				return m_session.GetServerVersion();
+				return m_session.GetDataSource();
 			}
 		}
 
@@ -161,7 +161,7 @@ namespace Sybase.Client
 		{
 			if (databaseName == null || databaseName.Trim().Length == 0)
 				throw ExceptionFactory.CreateEmptyDatabaseName();
-			Session.SwitchDatabase(databaseName);
+			Session.UseDatabase(databaseName);
 		}
 
 		public new SybaseTransaction BeginTransaction()

@@ -113,7 +113,7 @@ namespace Sybase.Client
 				}
 				if (m_options.DatabaseName.Length > 0)
 				{
-					SwitchDatabase(m_options.DatabaseName);
+					UseDatabase(m_options.DatabaseName);
 				}
 				if (m_options.InitializationString.Length > 0)
 				{
@@ -188,24 +188,32 @@ namespace Sybase.Client
 			}
 		}
 
+		// The shared slots: GetDataSource is the server's version, GetServerName its normalized
+		// form, GetServerVersion the current schema (SchemaReader reads them so), and
+		// SwitchDatabase hands the pool's message to the owner.
 		internal override string GetDataSource()
 		{
-			return m_options.Host;
+			return m_serverVersion;
 		}
 
 		internal override string GetServerName()
 		{
-			return m_options.ServerName;
+			return string.Join(".", Array.ConvertAll(m_serverVersion.Split('.'), part => part.PadLeft(2, '0')));
 		}
 
-		internal override void SwitchDatabase(string database)
+		internal override void SwitchDatabase(string message)
+		{
+			FireInfoMessage(new SybaseInfoMessageEventArgs(message));
+		}
+
+		internal void UseDatabase(string database)
 		{
 			m_tds.ExecuteCommand("use " + database);
 		}
 
 		internal override string GetServerVersion()
 		{
-			return m_serverVersion;
+			return m_tds.ExecuteScalar("select user_name()") as string;
 		}
 
 		internal void BeginTransaction()
@@ -302,7 +310,7 @@ namespace Sybase.Client
 
 		internal void FireInfoMessage(SybaseInfoMessageEventArgs e)
 		{
-			SybaseConnection owner = m_owner;
+			SybaseConnection owner = GetOwner() as SybaseConnection;
 			if (owner != null)
 			{
 				owner.OnInfoMessage(e);
