@@ -3,7 +3,10 @@
 // ALL_ARGUMENTS shows); code whose body is made of SQL statements, NULL, assignments and (for a
 // function) RETURN is valid, any other is kept as created with compilation errors. A block
 // (BEGIN ... END;) runs statements, assignments to bind variables, calls of the valid code and
-// DBMS_UTILITY.NAME_RESOLVE; the binds it assigns are its output values.
+// DBMS_UTILITY.NAME_RESOLVE; the binds it assigns are its output values. A block may declare
+// variables and tables (TABLE OF ... INDEX BY) first, and hold inner blocks whose errors an
+// EXCEPTION WHEN OTHERS handler takes (SQLCODE, SQLERRM; SQL%ROWCOUNT is the last statement's
+// row count); a table assigned to a bind goes out as an array.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,8 +27,19 @@ namespace Stubs.Oracle
 		static readonly Regex Call = new Regex(@"^\s*([A-Za-z0-9_$#.]+)\s*(?:\((.*)\))?\s*$", RegexOptions.Singleline);
 		static readonly Regex Sql = new Regex(@"^\s*(INSERT|UPDATE|DELETE|SELECT|WITH|CREATE|DROP|ALTER|MERGE|COMMIT|ROLLBACK)\b", RegexOptions.IgnoreCase);
 		static readonly Regex Bind = new Regex(@"'(?:[^']|'')*'|:(?!=)([A-Za-z_][A-Za-z0-9_$#]*)");
+		static readonly Regex Declared = new Regex(@"^\s*DECLARE\s+(.*?)\bBEGIN\s+(.*?)\s*END\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+		static readonly Regex TableType = new Regex(@"^\s*TYPE\s+([A-Za-z0-9_$#]+)\s+IS\s+TABLE\b", RegexOptions.IgnoreCase);
+		static readonly Regex Variable = new Regex(@"^\s*([A-Za-z_][A-Za-z0-9_$#]*)\s+([A-Za-z_][A-Za-z0-9_]*)\s*(?:\([^)]*\))?\s*(?::=\s*(.+))?$", RegexOptions.Singleline);
+		static readonly Regex LocalAssignment = new Regex(@"^\s*([A-Za-z_][A-Za-z0-9_$#]*)\s*(?:\(\s*(.+?)\s*\))?\s*:=\s*(.+)$", RegexOptions.Singleline);
+		static readonly Regex Handler = new Regex(@"\bEXCEPTION\s+WHEN\s+OTHERS\s+THEN\b", RegexOptions.IgnoreCase);
 
 		readonly SqlRunner runner;
+		// The running block's variables (a table is a SortedDictionary by index), the last
+		// statement's row count and the error an exception handler sees.
+		Dictionary<string, object> locals;
+		long rowCount;
+		long sqlCode;
+		string sqlErrm;
 
 		public PlSql(SqlRunner runner)
 		{
@@ -101,13 +115,75 @@ namespace Stubs.Oracle
 		// Runs a block; the binds it assigned, or null when the text is not a block.
 		public bool[] RunBlock(string sql, List<object> binds)
 		{
-			Match block = Body.Match(sql);
+			locals = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+			Match declared = Declared.Match(sql);
+			Match block = declared.Success ? declared : Body.Match(sql);
 			if (!block.Success)
 				return null;
 			bool[] assigned = new bool[binds == null ? 0 : binds.Count];
+			if (declared.Success)
+				Declare(declared.Groups[1].Value, binds);
 			object ignored;
-			Run(block.Groups[1].Value, binds, assigned, 0, out ignored);
+			Run(block.Groups[declared.Success ? 2 : 1].Value, binds, assigned, 0, out ignored);
 			return assigned;
+		}
+
+		// The declarations: table types, then variables (tables start empty).
+		void Declare(string declarations, List<object> binds)
+		{
+			var tableTypes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+			foreach (string declaration in SplitTopLevel(declarations, ';'))
+			{
+				Match type = TableType.Match(declaration);
+				Match variable = Variable.Match(declaration);
+				if (type.Success)
+					tableTypes.Add(type.Groups[1].Value);
+				else if (variable.Success && tableTypes.Contains(variable.Groups[2].Value))
+					locals[variable.Groups[1].Value] = new SortedDictionary<long, object>();
+				else if (variable.Success)
+					locals[variable.Groups[1].Value] = variable.Groups[3].Success ? Evaluate(variable.Groups[3].Value, binds, 0) : null;
+				else if (declaration.Trim().Length > 0)
+					throw new ServerError(6550, "PL/SQL: declaration ignored: " + declaration.Trim());
+			}
+		}
+
+		// An inner block: its statements, and on an error its handler (if it has one).
+		void RunInner(string block, List<object> binds, bool[] assigned, int depth)
+		{
+			Match handler = Handler.Match(block);
+			object ignored;
+			try
+			{
+				Run(handler.Success ? block.Substring(0, handler.Index) : block, binds, assigned, depth, out ignored);
+			}
+			catch (ServerError e)
+			{
+				if (!handler.Success)
+					throw;
+				sqlCode = -e.Number;
+				sqlErrm = e.Message;
+				Run(block.Substring(handler.Index + handler.Length), binds, assigned, depth, out ignored);
+			}
+		}
+
+		// Statements apart at their semicolons, an inner BEGIN ... END; kept whole.
+		static List<string> Statements(string text)
+		{
+			var statements = new List<string>();
+			int depth = 0;
+			foreach (string part in SplitTopLevel(text, ';'))
+			{
+				string trimmed = part.Trim();
+				if (depth > 0)
+					statements[statements.Count - 1] += ";" + part;
+				else
+					statements.Add(part);
+				if (Regex.IsMatch(trimmed, @"^BEGIN\b", RegexOptions.IgnoreCase))
+					depth++;
+				if (depth > 0 && Regex.IsMatch(trimmed, @"^END(\s+[A-Za-z0-9_$#]+)?$", RegexOptions.IgnoreCase))
+					depth--;
+			}
+			return statements;
 		}
 
 		// Runs statements; true when a RETURN ended them (its value in returned).
@@ -116,11 +192,17 @@ namespace Stubs.Oracle
 			returned = null;
 			if (depth > MaxDepth)
 				throw new ServerError(6550, "PL/SQL: too many nested calls");
-			foreach (string part in SplitTopLevel(statements, ';'))
+			foreach (string part in Statements(statements))
 			{
 				string statement = part.Trim();
 				if (statement.Length == 0 || statement.Equals("NULL", StringComparison.OrdinalIgnoreCase))
 					continue;
+				Match inner = Body.Match(statement);
+				if (inner.Success && Regex.IsMatch(statement, @"^BEGIN\b", RegexOptions.IgnoreCase))
+				{
+					RunInner(inner.Groups[1].Value, binds, assigned, depth);
+					continue;
+				}
 				Match returning = Regex.Match(statement, @"^RETURN\s+(.+)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 				if (returning.Success)
 				{
@@ -137,9 +219,20 @@ namespace Stubs.Oracle
 					assigned[index] = true;
 					continue;
 				}
+				Match local = LocalAssignment.Match(statement);
+				if (local.Success && locals != null && locals.ContainsKey(local.Groups[1].Value))
+				{
+					object value = Evaluate(local.Groups[3].Value, binds, depth);
+					var table = locals[local.Groups[1].Value] as SortedDictionary<long, object>;
+					if (local.Groups[2].Success && table != null)
+						table[Convert.ToInt64(Evaluate(local.Groups[2].Value, binds, depth), CultureInfo.InvariantCulture)] = value;
+					else
+						locals[local.Groups[1].Value] = value;
+					continue;
+				}
 				if (Sql.IsMatch(statement))
 				{
-					runner.ExecuteNumbered(statement, binds);
+					rowCount = runner.ExecuteNumbered(statement, binds).RowsAffected;
 					continue;
 				}
 				Match call = Call.Match(statement);
@@ -157,9 +250,21 @@ namespace Stubs.Oracle
 			return false;
 		}
 
-		// An expression: a call of a stored function, else SQL's value of it.
+		// An expression: a table (its elements in index order), a call of a stored function, else
+		// SQL's value of it with the block's variables, SQL%ROWCOUNT, SQLCODE and SQLERRM as values.
 		object Evaluate(string expression, List<object> binds, int depth)
 		{
+			object local;
+			if (locals != null && locals.TryGetValue(expression.Trim(), out local) && local is SortedDictionary<long, object>)
+				return new List<object>(((SortedDictionary<long, object>)local).Values).ToArray();
+			if (locals != null)
+			{
+				expression = Regex.Replace(expression, @"\bSQL%ROWCOUNT\b", rowCount.ToString(CultureInfo.InvariantCulture), RegexOptions.IgnoreCase);
+				expression = ReplaceName(expression, "SQLCODE", sqlCode.ToString(CultureInfo.InvariantCulture));
+				expression = ReplaceName(expression, "SQLERRM", Literal(sqlErrm));
+				foreach (KeyValuePair<string, object> variable in locals)
+					expression = ReplaceName(expression, variable.Key, Literal(variable.Value));
+			}
 			Match call = Call.Match(expression);
 			if (call.Success && call.Groups[2].Success && Lookup(call.Groups[1].Value) != null)
 			{
@@ -296,6 +401,16 @@ namespace Stubs.Oracle
 				case "CHAR": case "NCHAR": return SqlRunner.CHAR;
 				default: return SqlRunner.VARCHAR2;
 			}
+		}
+
+		// A value as SQL text.
+		static string Literal(object value)
+		{
+			if (value == null || value == DBNull.Value)
+				return "NULL";
+			if (value is string)
+				return "'" + ((string)value).Replace("'", "''") + "'";
+			return Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
 
 		static int Slot(string argument)

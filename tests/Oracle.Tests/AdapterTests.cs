@@ -44,8 +44,8 @@ namespace Oracle.Tests
 		}
 
 		/// <summary>
-		/// With UpdateBatchSize above 1 the adapter's rows go to the server together: the new rows
-		/// as one array-bound INSERT.
+		/// With UpdateBatchSize above 1 the adapter's rows go to the server together: new rows
+		/// alone as one array-bound INSERT, mixed changes as one PL/SQL block.
 		/// </summary>
 		[Fact]
 		public void UpdatesInBatches()
@@ -67,8 +67,21 @@ namespace Oracle.Tests
 				table.Rows.Add(3m, "three");
 				Assert.Equal(3, adapter.Update(table));
 
-				command.CommandText = "SELECT COUNT(*) || ':' || MAX(NAME) FROM ITEMS";
-				Assert.Equal("3:two", command.ExecuteScalar());
+				table.Rows[0]["NAME"] = "uno";
+				table.Rows[1].Delete();
+				table.Rows.Add(4m, "four");
+				Assert.Equal(3, adapter.Update(table));
+
+				command.CommandText = "SELECT ID || ':' || NAME FROM ITEMS ORDER BY ID";
+				using (OracleDataReader reader = command.ExecuteReader())
+				{
+					foreach (string row in new[] { "1:uno", "3:three", "4:four" })
+					{
+						Assert.True(reader.Read());
+						Assert.Equal(row, reader.GetString(0));
+					}
+					Assert.False(reader.Read());
+				}
 			}
 		}
 	}
