@@ -96,9 +96,11 @@ namespace Stubs.SqlServer
 			using (var cmd = db.CreateCommand())
 			{
 				// Foreign keys hold, as in SQL Server.
-				cmd.CommandText = "PRAGMA foreign_keys = ON; CREATE TABLE IF NOT EXISTS __procedures (name TEXT PRIMARY KEY COLLATE NOCASE, definition TEXT)";
+				cmd.CommandText = "PRAGMA foreign_keys = ON; CREATE TABLE IF NOT EXISTS __procedures (name TEXT PRIMARY KEY COLLATE NOCASE, definition TEXT);"
+					+ " CREATE TABLE IF NOT EXISTS __parameters (procedure TEXT COLLATE NOCASE, ordinal INTEGER, name TEXT, type TEXT, output INTEGER)";
 				cmd.ExecuteNonQuery();
 			}
+			SqlCatalog.CreateViews(db);
 			string old = Database ?? "master";
 			Database = name;
 			if (r != null)
@@ -141,8 +143,12 @@ namespace Stubs.SqlServer
 				outputs = vars;
 				r.ReturnStatus(0);
 			}
-			else if (shortName.Equals("sp_procedure_params_rowset", StringComparison.OrdinalIgnoreCase))
-				r.ReturnStatus(ProcedureParameters(Convert.ToString(parameters[0].Value), out outputs));
+			else if (SqlCatalog.Procedures.Contains(shortName.ToLowerInvariant()))
+			{
+				new SqlCatalog(db, Database).Run(shortName.ToLowerInvariant(), parameters.Select(p => p.Value).ToList(), r, InTransaction);
+				outputs = vars;
+				r.ReturnStatus(0);
+			}
 			else
 			{
 				var args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
@@ -422,7 +428,7 @@ namespace Stubs.SqlServer
 			else if (first == "DROP" && (second.Is("PROC") || second.Is("PROCEDURE")))
 			{
 				SqlToken name = st.Last(x => x.IsName);
-				NonQuery("DELETE FROM __procedures WHERE name = @name", name.Text);
+				NonQuery("DELETE FROM __procedures WHERE name = @v0; DELETE FROM __parameters WHERE procedure = @v0", name.Text);
 				response.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
 			}
 			else if (first == "EXEC" || first == "EXECUTE")
@@ -560,7 +566,7 @@ namespace Stubs.SqlServer
 			{
 				cmd.CommandText = sql;
 				for (int i = 0; i < values.Length; i++)
-					cmd.Parameters.Add(new SqliteParameter(new[] { "@name", "@definition" }[i], values[i]));
+					cmd.Parameters.Add(new SqliteParameter("@v" + i, values[i]));
 				cmd.ExecuteNonQuery();
 			}
 		}
@@ -763,7 +769,15 @@ namespace Stubs.SqlServer
 				if (!replace && Convert.ToInt64(cmd.ExecuteScalar()) > 0)
 					throw Fail(2714, "There is already an object named '" + name + "' in the database.");
 			}
-			NonQuery("INSERT OR REPLACE INTO __procedures (name, definition) VALUES (@name, @definition)", name, string.Join(" ", definition.Select(x => x.ToSql())));
+			NonQuery("INSERT OR REPLACE INTO __procedures (name, definition) VALUES (@v0, @v1); DELETE FROM __parameters WHERE procedure = @v0",
+				name, string.Join(" ", definition.Select(x => x.ToSql())));
+			var parameters = ParameterRanges(definition, out at);
+			for (int i = 0; i < parameters.Count; i++)
+			{
+				int[] p = parameters[i];
+				NonQuery("INSERT INTO __parameters (procedure, ordinal, name, type, output) VALUES (@v0, @v1, @v2, @v3, @v4)", name, i + 1, definition[p[0]].Text,
+					ParameterType(definition, p), definition.Skip(p[0]).Take(p[1] - p[0]).Any(x => x.Is("OUTPUT") || x.Is("OUT")));
+			}
 			response.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
 		}
 
@@ -775,6 +789,33 @@ namespace Stubs.SqlServer
 				i += 2;
 			after = i + 1;
 			return definition[i].Text;
+		}
+
+		// The parameter declarations of a procedure's definition (name [AS] type [= default]
+		// [OUTPUT]), as token ranges; asAt is the index of the AS that begins the body.
+		static List<int[]> ParameterRanges(List<SqlToken> definition, out int asAt)
+		{
+			int at;
+			ProcedureName(definition, out at);
+			asAt = at;
+			while (asAt < definition.Count && !definition[asAt].Is("AS"))
+				asAt = definition[asAt].Is("(") ? SqlTranslator.Match(definition, asAt) + 1 : asAt + 1;
+			int from = at, to = asAt;
+			if (from < to && definition[from].Is("("))
+			{
+				to = SqlTranslator.Match(definition, from);
+				from++;
+			}
+			return SqlTranslator.Split(definition, from, to);
+		}
+
+		// The declared type of parameter declaration p, e.g. varchar(30).
+		static string ParameterType(List<SqlToken> definition, int[] p)
+		{
+			int eq = definition.FindIndex(p[0], p[1] - p[0], x => x.Is("="));
+			var typeTokens = definition.Skip(p[0] + 1).Take((eq < 0 ? p[1] : eq) - p[0] - 1)
+				.Where(x => !x.Is("AS") && !x.Is("OUTPUT") && !x.Is("OUT") && !x.Is("READONLY") && !x.Is("WITH"));
+			return string.Join("", typeTokens.Select(x => x.Text)).ToLowerInvariant();
 		}
 
 		// Runs a stored procedure in a scope of its own; outputs are its parameters' values at the end.
@@ -790,27 +831,16 @@ namespace Stubs.SqlServer
 			if (text == null)
 				throw Fail(2812, "Could not find stored procedure '" + name + "'.");
 			var definition = SqlTokenizer.Tokenize(text);
-			int at;
-			ProcedureName(definition, out at);
-			int asAt = at;
-			while (asAt < definition.Count && !definition[asAt].Is("AS"))
-				asAt = definition[asAt].Is("(") ? SqlTranslator.Match(definition, asAt) + 1 : asAt + 1;
-			int from = at, to = asAt;
-			if (from < to && definition[from].Is("("))
-			{
-				to = SqlTranslator.Match(definition, from);
-				from++;
-			}
+			int asAt;
+			var parameters = ParameterRanges(definition, out asAt);
 			var callerVars = vars;
 			var callerTypes = types;
 			NewScope();
-			foreach (int[] p in SqlTranslator.Split(definition, from, to))
+			foreach (int[] p in parameters)
 			{
 				string param = definition[p[0]].Text;
 				int eq = definition.FindIndex(p[0], p[1] - p[0], x => x.Is("="));
-				var typeTokens = definition.Skip(p[0] + 1).Take((eq < 0 ? p[1] : eq) - p[0] - 1)
-					.Where(x => !x.Is("AS") && !x.Is("OUTPUT") && !x.Is("OUT") && !x.Is("READONLY") && !x.Is("WITH"));
-				types[param] = string.Join("", typeTokens.Select(x => x.Text)).ToLowerInvariant();
+				types[param] = ParameterType(definition, p);
 				vars[param] = null;
 				object value;
 				if (args.TryGetValue(param, out value))
@@ -859,10 +889,10 @@ namespace Stubs.SqlServer
 			}
 			string name = st[i].Text;
 			i++;
-			if (name.Equals("sp_tables", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_columns", StringComparison.OrdinalIgnoreCase))
+			if (SqlCatalog.Procedures.Contains(name.ToLowerInvariant()))
 			{
 				var values = SqlTranslator.Split(st, i, st.Count).Select(p => Evaluate(st.GetRange(p[0], p[1] - p[0]))).ToList();
-				Catalog(name.ToLowerInvariant(), values);
+				new SqlCatalog(db, Database).Run(name.ToLowerInvariant(), values, response, InTransaction);
 				response.ReturnStatus(0);
 				response.ProcedureDone(-1, InTransaction);
 				return;
@@ -897,160 +927,6 @@ namespace Stubs.SqlServer
 				Assign(statusVariable, (long)status);
 			response.ReturnStatus(status);
 			response.ProcedureDone(-1, InTransaction);
-		}
-
-		const string TablesLayout = "TABLE_QUALIFIER:nvarchar(128) TABLE_OWNER:nvarchar(128) TABLE_NAME:nvarchar(128) TABLE_TYPE:varchar(32) REMARKS:varchar(254)";
-
-		// sp_tables (name, owner, qualifier, type list) and sp_columns (table, owner, qualifier,
-		// column): the tables and views of the database and their columns, in the ODBC layouts.
-		void Catalog(string name, List<object> a)
-		{
-			Func<int, string> arg = i => i < a.Count && a[i] != null ? Convert.ToString(a[i]) : null;
-			Func<string, string, bool> like = (value, pattern) => pattern == null || Regex.IsMatch(value, "^" + Regex.Replace(pattern,
-				@"\[(.)\]|%|_|[^\[%_]+", m => m.Groups[1].Success ? Regex.Escape(m.Groups[1].Value) : m.Value == "%" ? ".*" : m.Value == "_" ? "." : Regex.Escape(m.Value)) + "$",
-				RegexOptions.IgnoreCase | RegexOptions.Singleline);
-			var tables = new List<string[]>();
-			using (var cmd = db.CreateCommand())
-			{
-				cmd.CommandText = "SELECT name, type FROM sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite%' AND name NOT LIKE '\\_\\_%' ESCAPE '\\' ORDER BY type, name";
-				using (var reader = cmd.ExecuteReader())
-					while (reader.Read())
-						tables.Add(new[] { reader.GetString(0), reader.GetString(1) == "view" ? "VIEW" : "TABLE" });
-			}
-			tables = tables.Where(t => like(t[0], arg(0)) && like("dbo", arg(1))).ToList();
-			var rows = new List<object[]>();
-			List<TdsColumn> columns;
-			if (name == "sp_tables" && arg(0) == "" && arg(1) == "%" && arg(2) == "")
-			{
-				// The ODBC form that lists the owners (schemas): SQLite's databases but temp, each
-				// as the one owner the stand-in has.
-				using (var cmd = db.CreateCommand())
-				{
-					cmd.CommandText = "PRAGMA database_list";
-					using (var reader = cmd.ExecuteReader())
-						while (reader.Read())
-							if (reader.GetString(1) != "temp")
-								rows.Add(new object[] { null, reader.GetString(1) == "main" ? "dbo" : reader.GetString(1), null, null, null });
-				}
-				columns = Columns(rows, TablesLayout);
-			}
-			else if (name == "sp_tables")
-			{
-				string types = arg(3);
-				foreach (string[] t in tables)
-					if (types == null || types.ToUpperInvariant().Contains("'" + t[1] + "'"))
-						rows.Add(new object[] { Database, "dbo", t[0], t[1], null });
-				columns = Columns(rows, TablesLayout);
-			}
-			else
-			{
-				foreach (string[] t in tables)
-					using (var cmd = db.CreateCommand())
-					{
-						cmd.CommandText = "PRAGMA table_info(\"" + t[0].Replace("\"", "\"\"") + "\")";
-						using (var reader = cmd.ExecuteReader())
-							while (reader.Read())
-							{
-								string column = reader.GetString(1);
-								if (!like(column, arg(3)))
-									continue;
-								string declared = reader.GetString(2).ToLowerInvariant();
-								string type = declared.Split('(')[0].Trim();
-								int size = 0, scale = 0;
-								Match m = Regex.Match(declared, @"\((\d+)(?:\s*,\s*(\d+))?\)");
-								if (m.Success)
-								{
-									size = int.Parse(m.Groups[1].Value);
-									if (m.Groups[2].Success)
-										scale = int.Parse(m.Groups[2].Value);
-								}
-								bool nullable = reader.GetInt64(3) == 0;
-								rows.Add(new object[] { Database, "dbo", t[0], column, (short)0, type, size, size, (short)scale, (short)10,
-									(short)(nullable ? 1 : 0), null, reader.IsDBNull(4) ? null : reader.GetString(4), (short)0, null, size,
-									(int)reader.GetInt64(0) + 1, nullable ? "YES" : "NO", (byte)0 });
-							}
-					}
-				columns = Columns(rows, "TABLE_QUALIFIER:nvarchar(128) TABLE_OWNER:nvarchar(128) TABLE_NAME:nvarchar(128) COLUMN_NAME:nvarchar(128) DATA_TYPE:smallint TYPE_NAME:nvarchar(128)"
-					+ " PRECISION:int LENGTH:int SCALE:smallint RADIX:smallint NULLABLE:smallint REMARKS:varchar(254) COLUMN_DEF:nvarchar(4000) SQL_DATA_TYPE:smallint"
-					+ " SQL_DATETIME_SUB:smallint CHAR_OCTET_LENGTH:int ORDINAL_POSITION:int IS_NULLABLE:varchar(254) SS_DATA_TYPE:tinyint");
-			}
-			response.ResultSet(columns, rows);
-			response.StatementDone(TdsResponse.CmdSelect, rows.Count, InTransaction);
-		}
-
-		static List<TdsColumn> Columns(List<object[]> rows, string layout)
-		{
-			return layout.Split(' ').Select((c, i) => TdsColumn.For(c.Split(':')[0], c.Split(':')[1], rows.Select(r => r[i]))).ToList();
-		}
-
-		// sp_procedure_params_rowset @procedure_name: the return value and the parameters of a
-		// procedure, in the OLE DB PROCEDURE_PARAMETERS layout.
-		int ProcedureParameters(string name, out Dictionary<string, object> outputs)
-		{
-			outputs = vars;
-			string text;
-			using (var cmd = db.CreateCommand())
-			{
-				cmd.CommandText = "SELECT definition FROM __procedures WHERE name = @name";
-				cmd.Parameters.Add(new SqliteParameter("@name", name.Substring(name.LastIndexOf('.') + 1).Trim('[', ']')));
-				text = cmd.ExecuteScalar() as string;
-			}
-			var rows = new List<object[]>();
-			if (text != null)
-			{
-				var definition = SqlTokenizer.Tokenize(text);
-				int at;
-				ProcedureName(definition, out at);
-				int asAt = at;
-				while (asAt < definition.Count && !definition[asAt].Is("AS"))
-					asAt = definition[asAt].Is("(") ? SqlTranslator.Match(definition, asAt) + 1 : asAt + 1;
-				int from = at, to = asAt;
-				if (from < to && definition[from].Is("("))
-				{
-					to = SqlTranslator.Match(definition, from);
-					from++;
-				}
-				rows.Add(ParameterRow(name, "@RETURN_VALUE", 0, 4, "int"));
-				foreach (int[] p in SqlTranslator.Split(definition, from, to))
-				{
-					int eq = definition.FindIndex(p[0], p[1] - p[0], x => x.Is("="));
-					var range = definition.Skip(p[0] + 1).Take((eq < 0 ? p[1] : eq) - p[0] - 1).ToList();
-					bool output = definition.Skip(p[0]).Take(p[1] - p[0]).Any(x => x.Is("OUTPUT") || x.Is("OUT"));
-					string type = string.Join("", range.Where(x => !x.Is("AS") && !x.Is("OUTPUT") && !x.Is("OUT") && !x.Is("READONLY")).Select(x => x.Text)).ToLowerInvariant();
-					rows.Add(ParameterRow(name, definition[p[0]].Text, rows.Count, output ? 2 : 1, type));
-				}
-			}
-			string[] names = { "PROCEDURE_CATALOG", "PROCEDURE_SCHEMA", "PROCEDURE_NAME", "PARAMETER_NAME", "ORDINAL_POSITION", "PARAMETER_TYPE",
-				"PARAMETER_HASDEFAULT", "PARAMETER_DEFAULT", "IS_NULLABLE", "DATA_TYPE", "CHARACTER_MAXIMUM_LENGTH", "CHARACTER_OCTET_LENGTH",
-				"NUMERIC_PRECISION", "NUMERIC_SCALE", "DESCRIPTION", "TYPE_NAME" };
-			string[] types = { "nvarchar(128)", "nvarchar(128)", "nvarchar(128)", "nvarchar(128)", "smallint", "smallint", "bit", "nvarchar(255)",
-				"bit", "smallint", "int", "int", "smallint", "smallint", "nvarchar(255)", "nvarchar(128)" };
-			var columns = new List<TdsColumn>();
-			for (int i = 0; i < names.Length; i++)
-				columns.Add(TdsColumn.For(names[i], types[i], rows.Select(x => x[i])));
-			response.ResultSet(columns, rows);
-			response.StatementDone(TdsResponse.CmdSelect, rows.Count, InTransaction);
-			return 0;
-		}
-
-		static object[] ParameterRow(string procedure, string parameter, int ordinal, int direction, string type)
-		{
-			string baseType = type.Split('(')[0];
-			int size = 0, precision = 0, scale = 0;
-			if (type.Contains("("))
-			{
-				string[] args = type.Substring(type.IndexOf('(') + 1).TrimEnd(')').Split(',');
-				int.TryParse(args[0], out size);
-				if (baseType == "decimal" || baseType == "numeric")
-				{
-					precision = size;
-					size = 0;
-					if (args.Length > 1)
-						int.TryParse(args[1], out scale);
-				}
-			}
-			return new object[] { null, "dbo", procedure, parameter, (short)ordinal, (short)direction, false, null, true, (short)0,
-				size, size, (short)precision, (short)scale, null, baseType };
 		}
 
 		// The parameter names of a stored procedure, in order (for positional EXEC arguments).

@@ -1,6 +1,7 @@
 // Stand-in for a SQL Server, serving TDS to the project's clients over SQLite.
 // Rewrites one T-SQL statement into the SQLite dialect: [names], N'..', TOP n, '+' on strings,
-// the T-SQL functions the clients send, dbo. prefixes and the DDL of CREATE TABLE.
+// the T-SQL functions the clients send, dbo. and INFORMATION_SCHEMA. prefixes and the DDL of
+// CREATE TABLE.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -15,7 +16,7 @@ namespace Stubs.SqlServer
 		// The T-SQL functions that SQLite knows under another name or form.
 		static readonly HashSet<string> Mapped = new HashSet<string> { "getdate", "sysdatetime", "getutcdate", "sysutcdatetime", "scope_identity",
 			"isnull", "len", "datalength", "charindex", "substring", "left", "right", "count_big", "newid", "year", "month", "day",
-			"datepart", "datename", "dateadd", "datediff", "convert", "object_id", "schema_name", "user_name", "serverproperty" };
+			"datepart", "datename", "dateadd", "datediff", "convert", "object_id", "schema_name", "user_name", "serverproperty", "db_name" };
 
 		readonly List<SqlToken> t;
 		readonly Func<string, bool> isStringVariable;
@@ -99,6 +100,12 @@ namespace Stubs.SqlServer
 					&& (tok.Text.Equals("dbo", StringComparison.OrdinalIgnoreCase) || (i + 3 < to && t[i + 3].Is(".") && t[i + 2].Text.Equals("dbo", StringComparison.OrdinalIgnoreCase))))
 				{
 					i++;
+				}
+				else if (tok.Is("INFORMATION_SCHEMA") && next != null && next.Is(".") && i + 2 < to && t[i + 2].IsName)
+				{
+					// the views of SqlCatalog
+					Append(sb, Token(new SqlToken(SqlToken.Kinds.Quoted, "INFORMATION_SCHEMA." + t[i + 2].Text.ToUpperInvariant())));
+					i += 2;
 				}
 				else if (tok.Is("SELECT") && limit == null && Top(i + 1, to, next) >= 0)
 				{
@@ -256,6 +263,8 @@ namespace Stubs.SqlServer
 					return DateDiff(part, a[1], a[2]);
 				case "convert":
 					return Cast(a.Count > 2 ? Style(a[1], a[2]) : a[1], parts[0][0], parts[0][1]);
+				case "db_name":
+					return SqlCatalog.DatabaseName;
 				case "schema_name":
 				case "user_name":
 					return "'dbo'";

@@ -53,5 +53,56 @@ namespace SQLServer.Tests
 				Assert.Equal(new[] { "dbo" }, schemata.Rows.Cast<DataRow>().Select(r => (string)r[0]));
 			}
 		}
+
+		[Fact]
+		public void AnswersKeysIndexesPrivilegesAndProcedures()
+		{
+			using (SQLServerConnection connection = server.Open("keys"))
+			{
+				new SQLServerCommand("CREATE TABLE owners (id int PRIMARY KEY, name varchar(20))", connection).ExecuteNonQuery();
+				new SQLServerCommand("CREATE TABLE pets (id int, owner int REFERENCES owners (id))", connection).ExecuteNonQuery();
+				new SQLServerCommand("CREATE UNIQUE INDEX pets_owner ON pets (owner, id)", connection).ExecuteNonQuery();
+				new SQLServerCommand("CREATE PROCEDURE feed @pet int, @amount decimal(5,2) OUTPUT AS SET @amount = 1", connection).ExecuteNonQuery();
+
+				DataTable keys = connection.GetSchema(SQLServerMetaDataCollectionNames.PrimaryKeys, new string[] { null, "owners" });
+				Assert.Equal("id", Assert.Single(keys.Rows.Cast<DataRow>())["COLUMN_NAME"]);
+				DataRow foreign = Assert.Single(connection.GetSchema(SQLServerMetaDataCollectionNames.ForeignKeys, new string[] { null, null, null, "pets" }).Rows.Cast<DataRow>());
+				Assert.Equal(new object[] { "owners", "id", "pets", "owner" }, new[] { foreign["PK_TABLE_NAME"], foreign["PK_COLUMN_NAME"], foreign["FK_TABLE_NAME"], foreign["FK_COLUMN_NAME"] });
+				// restrictions: schema, index, table (as the design tools give them)
+				DataTable indexes = connection.GetSchema(SQLServerMetaDataCollectionNames.Indexes, new string[] { null, null, "pets" });
+				Assert.Equal(new[] { "owner", "id" }, indexes.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
+				Assert.Equal(true, indexes.Rows[0]["UNIQUE"]);
+				DataTable privileges = connection.GetSchema(SQLServerMetaDataCollectionNames.TablePrivileges, new string[] { null, "owners" });
+				Assert.Contains(privileges.Rows.Cast<DataRow>(), r => (string)r["PRIVILEGE_TYPE"] == "SELECT" && (bool)r["IS_GRANTABLE"]);
+
+				Assert.Equal("feed", Assert.Single(connection.GetSchema(SQLServerMetaDataCollectionNames.Procedures).Rows.Cast<DataRow>())["PROCEDURE_NAME"]);
+				DataTable parameters = connection.GetSchema(SQLServerMetaDataCollectionNames.ProcedureParameters, new string[] { null, "feed" });
+				Assert.Equal(new[] { "@RETURN_VALUE:RETURNVALUE", "@pet:INPUT", "@amount:INPUTOUTPUT" },
+					parameters.Rows.Cast<DataRow>().Select(r => r["PARAMETER_NAME"] + ":" + r["PARAMETER_TYPE"]));
+				Assert.Equal(5, parameters.Rows[2]["NUMERIC_PRECISION"]);
+			}
+		}
+
+		[Fact]
+		public void AnswersTheDesignToolsCollections()
+		{
+			using (SQLServerConnection connection = server.Open("design"))
+			{
+				new SQLServerCommand("CREATE TABLE kinds (id int PRIMARY KEY, label nvarchar(12) NOT NULL)", connection).ExecuteNonQuery();
+				new SQLServerCommand("CREATE TABLE things (id int, kind int REFERENCES kinds (id))", connection).ExecuteNonQuery();
+				new SQLServerCommand("CREATE INDEX things_kind ON things (kind)", connection).ExecuteNonQuery();
+				new SQLServerCommand("CREATE PROCEDURE rename @id int, @label nvarchar(12) AS UPDATE kinds SET label = @label WHERE id = @id", connection).ExecuteNonQuery();
+
+				DataTable columns = connection.GetSchema("VS.Columns", new string[] { "dbo", "kinds" });
+				Assert.Equal(new[] { "id", "label" }, columns.Rows.Cast<DataRow>().Select(r => (string)r["Name"]));
+				Assert.Equal(new object[] { "design", "nvarchar", 12, false }, new[] { columns.Rows[1]["Catalog"], columns.Rows[1]["NativeDataType"], columns.Rows[1]["Length"], columns.Rows[1]["Nullable"] });
+				DataTable parameters = connection.GetSchema("VS.Parameters", new string[] { "dbo", "rename" });
+				Assert.Equal(new[] { "@id:IN", "@label:IN" }, parameters.Rows.Cast<DataRow>().Select(r => r["Name"] + ":" + r["Direction"]));
+				DataRow index = Assert.Single(connection.GetSchema("VS.Indexes", new string[] { "dbo", "things" }).Rows.Cast<DataRow>());
+				Assert.Equal(new object[] { "things_kind", false }, new[] { index["Name"], index["IsUnique"] });
+				DataRow foreign = Assert.Single(connection.GetSchema("VS.ForeignKeyColumns", new string[] { "dbo", "things" }).Rows.Cast<DataRow>());
+				Assert.Equal(new object[] { "kind", "id" }, new[] { foreign["Name"], foreign["ReferencedTableColumn"] });
+			}
+		}
 	}
 }
