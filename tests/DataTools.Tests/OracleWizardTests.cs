@@ -19,12 +19,12 @@ namespace DataTools.Tests
 			this.server = server;
 		}
 
-		static void Execute(CommonDataViewCommandHandler commands, int item, int command)
+		internal static void Execute(CommonDataViewCommandHandler commands, int item, int command)
 		{
 			commands.ExecuteCommand(item, new OleCommand(CommonDataViewCommands.guidVSPackageBasedProviderCmdSet, command), OleCommandExecutionOption.DoDefault, null);
 		}
 
-		static string[] Columns(DataConnection connection, string table)
+		internal static string[] Columns(DataConnection connection, string table)
 		{
 			return ((DbConnection)connection.ConnectionSupport.ProviderObject).GetSchema("Columns", new[] { null, table }).Rows.Cast<DataRow>().Select(row => (string)row["COLUMN_NAME"]).ToArray();
 		}
@@ -65,25 +65,7 @@ namespace DataTools.Tests
 		public void AddTableWizardCreatesTheTable()
 		{
 			DataConnection connection = server.Open();
-			using (new Windows(wizard =>
-			{
-				SybaseWizardTests.Next(wizard);
-				SybaseWizardTests.Select(Windows.Find<ComboBox>(wizard, "comboBoxTableSchema"), "SCOTT");
-				Windows.Find<TextBox>(wizard, "textBoxTableName").Text = "CUSTOMERS";
-				SybaseWizardTests.Next(wizard);
-				SybaseWizardTests.AddColumn(wizard, "ID", "Number", false);
-				SybaseWizardTests.Select(Windows.Find<ComboBox>(wizard, "comboDataType"), "VarChar2");
-				Windows.Find<TextBox>(wizard, "textBoxLength").Text = "40";
-				SybaseWizardTests.AddColumn(wizard, "NAME", "VarChar2", true);
-				SybaseWizardTests.Next(wizard);
-				Windows.Find<RadioButton>(wizard, "radioButtonCreatePrimaryKey").Checked = true;
-				Windows.Find<ListBox>(wizard, "listBoxAvailableColumn").SelectedIndex = 0;
-				Windows.Find<Button>(wizard, "buttonSelect").PerformClick();
-				for (int step = 0; step < 4; step++)
-				{
-					SybaseWizardTests.Next(wizard);
-				}
-			}))
+			using (new Windows(SybaseWizardTests.AddTableSteps("SCOTT", "CUSTOMERS", "Number", "VarChar2", "40", true)))
 			{
 				Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]>()), 0, CommonDataViewCommands.cmdidCreateTable);
 			}
@@ -131,24 +113,7 @@ namespace DataTools.Tests
 			DataConnection connection = server.Open();
 			SybaseCommandTests.Query(connection, "CREATE TABLE ITEMS (ID NUMBER(10) NOT NULL, TITLE VARCHAR2(20))");
 			SybaseCommandTests.Query(connection, "INSERT INTO ITEMS VALUES (1, 'one')");
-			using (new Windows(wizard =>
-			{
-				SybaseWizardTests.Next(wizard);
-				SybaseWizardTests.Select(Windows.Find<ComboBox>(wizard, "comboBoxViewSchema"), "SCOTT");
-				Windows.Find<TextBox>(wizard, "textBoxViewName").Text = "ITEM_TITLES";
-				SybaseWizardTests.Next(wizard);
-				TreeView tables = Windows.Find<TreeView>(wizard, "treeViewTableColumns");
-				foreach (TreeNode node in tables.Nodes)
-				{
-					if (node.Text == "ITEMS")
-					{
-						tables.SelectedNode = node;
-					}
-				}
-				Windows.Find<Button>(wizard, "buttonSelectTables").PerformClick();
-				SybaseWizardTests.Next(wizard);
-				SybaseWizardTests.Next(wizard);
-			}))
+			using (new Windows(SybaseWizardTests.AddViewSteps("SCOTT", "ITEM_TITLES", "ITEMS")))
 			{
 				Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]>()), 0, CommonDataViewCommands.cmdidAddNewView);
 			}

@@ -49,6 +49,56 @@ namespace DataTools.Tests
 			Windows.Find<CheckBox>(wizard, "checkBoxAllowNull").Checked = allowNull;
 		}
 
+		/// <summary>
+		/// The Add Table wizard's steps: schema and name, a not-null ID and a nullable NAME column
+		/// (of the given length, if any), ID as primary key if asked, then on to Finish.
+		/// </summary>
+		internal static Action<Form> AddTableSteps(string schema, string table, string idType, string textType, string length, bool primaryKey)
+		{
+			return wizard =>
+			{
+				Next(wizard);
+				Select(Windows.Find<ComboBox>(wizard, "comboBoxTableSchema"), schema);
+				Windows.Find<TextBox>(wizard, "textBoxTableName").Text = table;
+				Next(wizard);
+				AddColumn(wizard, "ID", idType, false);
+				if (length != null)
+				{
+					Select(Windows.Find<ComboBox>(wizard, "comboDataType"), textType);
+					Windows.Find<TextBox>(wizard, "textBoxLength").Text = length;
+				}
+				AddColumn(wizard, "NAME", textType, true);
+				Next(wizard);
+				if (primaryKey)
+				{
+					Windows.Find<RadioButton>(wizard, "radioButtonCreatePrimaryKey").Checked = true;
+					Windows.Find<ListBox>(wizard, "listBoxAvailableColumn").SelectedIndex = 0;
+					Windows.Find<Button>(wizard, "buttonSelect").PerformClick();
+				}
+				for (int step = 0; step < 4; step++)
+				{
+					Next(wizard);
+				}
+			};
+		}
+
+		/// <summary>The Add View wizard's steps: schema and name, the table picked in the tree, then Finish.</summary>
+		internal static Action<Form> AddViewSteps(string schema, string view, string table)
+		{
+			return wizard =>
+			{
+				Next(wizard);
+				Select(Windows.Find<ComboBox>(wizard, "comboBoxViewSchema"), schema);
+				Windows.Find<TextBox>(wizard, "textBoxViewName").Text = view;
+				Next(wizard);
+				TreeView tables = Windows.Find<TreeView>(wizard, "treeViewTableColumns");
+				tables.SelectedNode = tables.Nodes.Cast<TreeNode>().Single(n => n.Text == table);
+				Windows.Find<Button>(wizard, "buttonSelectTables").PerformClick();
+				Next(wizard);
+				Next(wizard);
+			};
+		}
+
 		internal static CommonDataViewCommandHandler Commands(DataConnection connection, Dictionary<int, object[]> nodes)
 		{
 			CommonDataViewCommandHandler commands = new CommonDataViewCommandHandler();
@@ -65,28 +115,12 @@ namespace DataTools.Tests
 		{
 			DataConnection connection = server.Open("addtable");
 			CommonDataViewCommandHandler commands = Commands(connection, new Dictionary<int, object[]>());
-			using (new Windows(wizard =>
-			{
-				Next(wizard);
-				Select(Windows.Find<ComboBox>(wizard, "comboBoxTableSchema"), "dbo");
-				Windows.Find<TextBox>(wizard, "textBoxTableName").Text = "customers";
-				Next(wizard);
-				AddColumn(wizard, "id", "Int", false);
-				AddColumn(wizard, "name", "VarChar", true);
-				Next(wizard);
-				Windows.Find<RadioButton>(wizard, "radioButtonCreatePrimaryKey").Checked = true;
-				Windows.Find<ListBox>(wizard, "listBoxAvailableColumn").SelectedIndex = 0;
-				Windows.Find<Button>(wizard, "buttonSelect").PerformClick();
-				for (int step = 0; step < 4; step++)
-				{
-					Next(wizard);
-				}
-			}))
+			using (new Windows(AddTableSteps("dbo", "customers", "Int", "VarChar", null, true)))
 			{
 				commands.ExecuteCommand(0, new OleCommand(CommandSet, CommonDataViewCommands.cmdidCreateTable), OleCommandExecutionOption.DoDefault, null);
 			}
 			SybaseCommandTests.Query(connection, "insert into customers (id, name) values (1, 'one')");
-			Assert.Equal(new[] { "id", "name" }, SybaseCommandTests.Query(connection, "select * from customers").Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+			Assert.Equal(new[] { "ID", "NAME" }, SybaseCommandTests.Query(connection, "select * from customers").Columns.Cast<DataColumn>().Select(c => c.ColumnName));
 			Assert.ThrowsAny<System.Data.Common.DbException>(() => SybaseCommandTests.Query(connection, "insert into customers (id, name) values (1, 'again')"));
 			connection.Close();
 		}
@@ -100,18 +134,7 @@ namespace DataTools.Tests
 			DataConnection connection = server.Open("addview");
 			SybaseCommandTests.Query(connection, "create table items (id int not null, title varchar(20) null)");
 			SybaseCommandTests.Query(connection, "insert into items values (1, 'one')");
-			using (new Windows(wizard =>
-			{
-				Next(wizard);
-				Select(Windows.Find<ComboBox>(wizard, "comboBoxViewSchema"), "dbo");
-				Windows.Find<TextBox>(wizard, "textBoxViewName").Text = "item_titles";
-				Next(wizard);
-				TreeView tables = Windows.Find<TreeView>(wizard, "treeViewTableColumns");
-				tables.SelectedNode = tables.Nodes.Cast<TreeNode>().Single(n => n.Text == "items");
-				Windows.Find<Button>(wizard, "buttonSelectTables").PerformClick();
-				Next(wizard);
-				Next(wizard);
-			}))
+			using (new Windows(AddViewSteps("dbo", "item_titles", "items")))
 			{
 				Commands(connection, new Dictionary<int, object[]>()).ExecuteCommand(0, new OleCommand(CommandSet, CommonDataViewCommands.cmdidAddNewView), OleCommandExecutionOption.DoDefault, null);
 			}

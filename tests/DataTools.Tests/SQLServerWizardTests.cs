@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Linq;
+using System.Windows.Forms;
+using JalroNia.VisualStudio.DataTools.Common;
+using Microsoft.VisualStudio.Data;
+using Xunit;
+
+namespace DataTools.Tests
+{
+	[Collection("Display")]
+	public class SQLServerWizardTests
+	{
+		readonly SQLServerServer server;
+
+		public SQLServerWizardTests(SQLServerServer server)
+		{
+			this.server = server;
+		}
+
+		/// <summary>
+		/// On a SQL Server table's node (database, schema, table) the commands open their wizards,
+		/// and Drop (answered Yes) drops the table.
+		/// </summary>
+		[Fact]
+		public void TableCommandsReachTheirWizardsAndStatements()
+		{
+			DataConnection connection = server.Open();
+			SybaseCommandTests.Query(connection, "CREATE TABLE ORDERS (ID INT NOT NULL, CUSTOMER VARCHAR(40) NULL)");
+			CommonDataViewCommandHandler commands = SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "tools", "dbo", "ORDERS" } } });
+			using (Windows windows = new Windows())
+			{
+				foreach (int command in new[] { CommonDataViewCommands.cmdidCreateTable, CommonDataViewCommands.cmdidOpenDefinition, CommonDataViewCommands.cmdidUpdateDefinition,
+					CommonDataViewCommands.cmdidAddNewView, CommonDataViewCommands.cmdidPerformanceTuning })
+				{
+					OracleWizardTests.Execute(commands, 1, command);
+				}
+				Assert.Equal(new[] { "AddTableWizard", "AddTableWizard", "AddTableWizard", "AddViewWizard", "PerformanceTuningWizard" }, windows.Opened);
+			}
+			using (new Windows(Windows.Answer(DialogResult.Yes)))
+			{
+				OracleWizardTests.Execute(commands, 1, CommonDataViewCommands.cmdidDropTable);
+			}
+			Assert.Empty(OracleWizardTests.Columns(connection, "ORDERS"));
+			connection.Close();
+		}
+
+		/// <summary>
+		/// Create Table: schema, name and columns give SQL Server's CREATE TABLE, which runs (the
+		/// stand-in keeps no key that ALTER TABLE adds, so the key step is passed over).
+		/// </summary>
+		[Fact]
+		public void AddTableWizardCreatesTheTable()
+		{
+			DataConnection connection = server.Open();
+			using (new Windows(SybaseWizardTests.AddTableSteps("dbo", "CUSTOMERS", "Int", "VarChar", "40", false)))
+			{
+				OracleWizardTests.Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]>()), 0, CommonDataViewCommands.cmdidCreateTable);
+			}
+			SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (1, NULL)");
+			Assert.Equal(new[] { "ID", "NAME" }, OracleWizardTests.Columns(connection, "CUSTOMERS"));
+			Assert.ThrowsAny<DbException>(() => SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (NULL, 'none')"));
+			connection.Close();
+		}
+
+		/// <summary>
+		/// Add View: the view's name and the table picked give SQL Server's CREATE VIEW, which runs.
+		/// </summary>
+		[Fact]
+		public void AddViewWizardCreatesTheView()
+		{
+			DataConnection connection = server.Open();
+			SybaseCommandTests.Query(connection, "CREATE TABLE ITEMS (ID INT NOT NULL, TITLE VARCHAR(20) NULL)");
+			SybaseCommandTests.Query(connection, "INSERT INTO ITEMS VALUES (1, 'one')");
+			using (new Windows(SybaseWizardTests.AddViewSteps("dbo", "ITEM_TITLES", "ITEMS")))
+			{
+				OracleWizardTests.Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]>()), 0, CommonDataViewCommands.cmdidAddNewView);
+			}
+			Assert.Equal("one", SybaseCommandTests.Query(connection, "SELECT TITLE FROM ITEM_TITLES").Rows[0][0]);
+			connection.Close();
+		}
+	}
+}
