@@ -313,6 +313,9 @@ namespace Stubs.Oracle
 				if (index < 0 || index >= actual.Length)
 					throw new ServerError(6550, "PLS-00306: wrong number or types of arguments in call to '" + code[0] + "'");
 				actual[index] = (named.Success ? named.Groups[2].Value : arguments[i]).Trim();
+				// PL/SQL has no ? markers.
+				if (actual[index] == "?")
+					throw new ServerError(6550, "PLS-00103: Encountered the symbol \"?\"");
 			}
 			string body = Body.Match(header.Groups[5].Value).Groups[1].Value;
 			for (int i = 0; i < parameters.Count; i++)

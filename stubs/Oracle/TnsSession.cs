@@ -585,7 +585,11 @@ namespace Stubs.Oracle
 				for (int i = 0; i < rows.Count; i++)
 				{
 					failedRow = i;
-					cursor.Result = running.Execute(cursor.Sql, rows[i]);
+					// A block runs once per row of values, and counts as one row.
+					if (running.RunBlock(cursor.Sql, rows[i]) != null)
+						cursor.Result = new StatementResult { RowsAffected = 1 };
+					else
+						cursor.Result = running.Execute(cursor.Sql, rows[i]);
 					affected += cursor.Result.RowsAffected;
 				}
 			}

@@ -84,5 +84,39 @@ namespace Oracle.Tests
 				}
 			}
 		}
+
+		/// <summary>
+		/// A procedure as the adapter's InsertCommand, batched: the rows' calls go as one
+		/// array-bound call of the procedure.
+		/// </summary>
+		[Fact]
+		public void BatchesProcedureCalls()
+		{
+			using (StandIn server = new StandIn())
+			using (OracleConnection connection = server.Open())
+			{
+				OracleCommand command = connection.CreateCommand();
+				command.CommandText = "CREATE TABLE ITEMS (ID NUMBER(10) PRIMARY KEY, NAME VARCHAR2(20))";
+				command.ExecuteNonQuery();
+				command.CommandText = "CREATE PROCEDURE ADD_ITEM (I IN NUMBER, M IN VARCHAR2) AS BEGIN INSERT INTO ITEMS VALUES (I, M); END;";
+				command.ExecuteNonQuery();
+
+				OracleDataAdapter adapter = new OracleDataAdapter("SELECT ID, NAME FROM ITEMS", connection);
+				adapter.InsertCommand = new OracleCommand("ADD_ITEM", connection);
+				adapter.InsertCommand.CommandType = CommandType.StoredProcedure;
+				adapter.InsertCommand.Parameters.Add("I", OracleDbType.Int32).SourceColumn = "ID";
+				adapter.InsertCommand.Parameters.Add("M", OracleDbType.VarChar, 20).SourceColumn = "NAME";
+				adapter.InsertCommand.UpdatedRowSource = UpdateRowSource.None;
+				adapter.UpdateBatchSize = 10;
+				DataTable table = new DataTable();
+				adapter.Fill(table);
+				table.Rows.Add(1m, "one");
+				table.Rows.Add(2m, "two");
+				Assert.Equal(2, adapter.Update(table));
+
+				command.CommandText = "SELECT COUNT(*) || ':' || MAX(NAME) FROM ITEMS";
+				Assert.Equal("2:two", command.ExecuteScalar());
+			}
+		}
 	}
 }

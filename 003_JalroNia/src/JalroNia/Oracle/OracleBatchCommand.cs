@@ -788,8 +788,14 @@ namespace JalroNia.Oracle
       //
       // Now build the command text from the first command we have.
       //
-      if (commandInfo.IsProcedure)
-        m_commandText = commandInfo.ProcedureBuilder.GenerateNativeProcedureCall();
+      if (commandInfo.IsProcedure) {
+        // The call's arguments are written with the batch's bind names (from :V0), which follow
+        // the command's parameters as the array-bound ones above do.
+        StringBuilder call = new StringBuilder();
+        int firstIndex = 0;
+        commandInfo.ProcedureBuilder.GenerateNativeProcedureCall(call, ref firstIndex);
+        m_commandText = call.ToString();
+      }
       else {
         int paramCount = commandInfo.Parameters.Length;
         for (int j = 0; j < paramCount; j++) {
