@@ -76,23 +76,29 @@ namespace DataTools.Tests
 		}
 
 		/// <summary>
-		/// Edit Table: a column added to a table read from the catalog gives Oracle's ALTER TABLE
-		/// ... ADD, which runs.
+		/// Edit Table: on a table read from the catalog, a NOT NULL column made nullable, a column
+		/// added and the primary key given up give Oracle's ALTER TABLE ... DROP CONSTRAINT,
+		/// MODIFY and ADD, which run.
 		/// </summary>
 		[Fact]
 		public void EditTableWizardAltersTheTable()
 		{
 			DataConnection connection = server.Open();
-			SybaseCommandTests.Query(connection, "CREATE TABLE NOTES (ID NUMBER(10) NOT NULL)");
+			SybaseCommandTests.Query(connection, "CREATE TABLE NOTES (ID NUMBER(10) NOT NULL, BODY VARCHAR2(10) NOT NULL, CONSTRAINT NOTES_PK PRIMARY KEY (ID))");
 			using (new Windows(wizard =>
 			{
 				SybaseWizardTests.Next(wizard);
 				SybaseWizardTests.Next(wizard);
-				Windows.Find<ListBox>(wizard, "listBoxColumn").SelectedIndex = -1;
+				ListBox columns = Windows.Find<ListBox>(wizard, "listBoxColumn");
+				columns.SelectedIndex = columns.FindStringExact("BODY");
+				Windows.Find<CheckBox>(wizard, "checkBoxAllowNull").Checked = true;
+				columns.SelectedIndex = -1;
 				SybaseWizardTests.Select(Windows.Find<ComboBox>(wizard, "comboDataType"), "VarChar2");
 				Windows.Find<TextBox>(wizard, "textBoxLength").Text = "30";
 				SybaseWizardTests.AddColumn(wizard, "TEXT", "VarChar2", true);
-				for (int step = 0; step < 5; step++)
+				SybaseWizardTests.Next(wizard);
+				Windows.Find<RadioButton>(wizard, "radioButtonNoPrimaryKey").Checked = true;
+				for (int step = 0; step < 4; step++)
 				{
 					SybaseWizardTests.Next(wizard);
 				}
@@ -100,7 +106,9 @@ namespace DataTools.Tests
 			{
 				Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "SCOTT", "NOTES" } } }), 1, CommonDataViewCommands.cmdidUpdateDefinition);
 			}
-			Assert.Equal(new[] { "ID", "TEXT" }, Columns(connection, "NOTES"));
+			Assert.Equal(new[] { "ID", "BODY", "TEXT" }, Columns(connection, "NOTES"));
+			SybaseCommandTests.Query(connection, "INSERT INTO NOTES (ID, BODY) VALUES (1, NULL)");
+			SybaseCommandTests.Query(connection, "INSERT INTO NOTES (ID, BODY) VALUES (1, 'again')");
 			connection.Close();
 		}
 
