@@ -124,25 +124,15 @@ namespace Stubs.SqlServer
 			Dictionary<string, object> outputs;
 			if (shortName.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
 			{
-				var definitions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-				if (parameters.Count > 1 && parameters[1].Value is string)
-				{
-					var tokens = SqlTokenizer.Tokenize((string)parameters[1].Value);
-					foreach (int[] p in SqlTranslator.Split(tokens, 0, tokens.Count))
-						definitions[tokens[p[0]].Text] = string.Join(" ", tokens.Skip(p[0] + 1).Take(p[1] - p[0] - 1).Where(x => !x.Is("OUTPUT") && !x.Is("OUT")).Select(x => x.Text)).Replace(" (", "(");
-				}
-				foreach (RpcParameter p in parameters.Skip(2))
-				{
-					string declared;
-					vars[p.Name] = p.Value;
-					types[p.Name] = definitions.TryGetValue(p.Name, out declared) ? declared : p.Declared;
-				}
+				Bind(parameters.ElementAtOrDefault(1), parameters.Skip(2));
 				response.ProcedureDepth++;
 				Run(Statements(SqlTokenizer.Tokenize((string)parameters[0].Value)));
 				response.ProcedureDepth--;
 				outputs = vars;
 				r.ReturnStatus(0);
 			}
+			else if (shortName.StartsWith("sp_cursor", StringComparison.OrdinalIgnoreCase))
+				outputs = Cursor(shortName.ToLowerInvariant(), parameters);
 			else if (SqlCatalog.Procedures.Contains(shortName.ToLowerInvariant()))
 			{
 				new SqlCatalog(db, Database).Run(shortName.ToLowerInvariant(), parameters.Select(p => p.Value).ToList(), r, InTransaction);
@@ -174,6 +164,86 @@ namespace Stubs.SqlServer
 				r.ReturnValue(i, p.Name, TdsColumn.For(p.Name, declared, new[] { value }), Coerce(p.Declared, value));
 			}
 			r.ProcedureDone(-1, InTransaction);
+		}
+
+		// The parameters of sp_executesql and of a parameterised cursor: their declarations, then
+		// their values.
+		void Bind(RpcParameter declarations, IEnumerable<RpcParameter> values)
+		{
+			var definitions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			if (declarations != null && declarations.Value is string)
+			{
+				var tokens = SqlTokenizer.Tokenize((string)declarations.Value);
+				foreach (int[] p in SqlTranslator.Split(tokens, 0, tokens.Count))
+					definitions[tokens[p[0]].Text] = string.Join(" ", tokens.Skip(p[0] + 1).Take(p[1] - p[0] - 1).Where(x => !x.Is("OUTPUT") && !x.Is("OUT")).Select(x => x.Text)).Replace(" (", "(");
+			}
+			foreach (RpcParameter p in values)
+			{
+				string declared;
+				vars[p.Name] = p.Value;
+				types[p.Name] = definitions.TryGetValue(p.Name, out declared) ? declared : p.Declared;
+			}
+		}
+
+		// Server cursors: the rows of a statement kept by handle and handed out a fetch at a time.
+		readonly Dictionary<int, KeyValuePair<List<TdsColumn>, Queue<object[]>>> cursors = new Dictionary<int, KeyValuePair<List<TdsColumn>, Queue<object[]>>>();
+		int lastCursor;
+
+		// While a cursor opens, the result sets its statement gives, instead of being sent.
+		List<KeyValuePair<List<TdsColumn>, List<object[]>>> captured;
+
+		// sp_cursoropen @cursor OUTPUT, @stmt, @scrollopt OUTPUT, @ccopt OUTPUT, @rowcount OUTPUT
+		// [, @params, values]: the result's columns and (the fetch that comes with the open) its
+		// first @rowcount rows; sp_cursorfetch @cursor, @fetchtype, @rownum, @nrows: the next
+		// @nrows rows (no column metadata); sp_cursorclose @cursor. Returns the output values.
+		Dictionary<string, object> Cursor(string name, List<RpcParameter> parameters)
+		{
+			string[] names = name == "sp_cursoropen" ? new[] { "@cursor", "@stmt", "@scrollopt", "@ccopt", "@rowcount" } : new[] { "@cursor", "@fetchtype", "@rownum", "@nrows" };
+			var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+			for (int i = 0; i < parameters.Count && i < names.Length; i++)
+			{
+				if (parameters[i].Name.Length == 0)
+					parameters[i].Name = names[i];
+				values[parameters[i].Name] = parameters[i].Value;
+			}
+			int handle = Convert.ToInt32(values["@cursor"]);
+			KeyValuePair<List<TdsColumn>, Queue<object[]>> cursor;
+			if (name == "sp_cursoropen")
+			{
+				Bind(parameters.ElementAtOrDefault(5), parameters.Skip(6));
+				captured = new List<KeyValuePair<List<TdsColumn>, List<object[]>>>();
+				var results = captured;
+				try
+				{
+					Run(Statements(SqlTokenizer.Tokenize((string)values["@stmt"])));
+				}
+				finally
+				{
+					captured = null;
+				}
+				if (results.Count != 1)
+					throw Fail(16937, "A server cursor cannot be opened on the given statement or statements.");
+				handle = ++lastCursor;
+				values["@cursor"] = handle;
+				cursor = cursors[handle] = new KeyValuePair<List<TdsColumn>, Queue<object[]>>(results[0].Key, new Queue<object[]>(results[0].Value));
+				response.ResultSet(cursor.Key, new List<object[]>());
+			}
+			else if (!cursors.TryGetValue(handle, out cursor))
+				throw Fail(16916, "A cursor with the handle " + handle + " does not exist.");
+			if (name == "sp_cursorclose")
+				cursors.Remove(handle);
+			else
+			{
+				var rows = new List<object[]>();
+				for (int n = Convert.ToInt32(values[name == "sp_cursoropen" ? "@rowcount" : "@nrows"]); n > 0 && cursor.Value.Count > 0; n--)
+					rows.Add(cursor.Value.Dequeue());
+				response.Rows(cursor.Key, rows);
+				response.ProcedureDepth++;
+				response.StatementDone(TdsResponse.CmdSelect, rows.Count, InTransaction);
+				response.ProcedureDepth--;
+			}
+			response.ReturnStatus(0);
+			return values;
 		}
 
 		void NewScope()
@@ -626,8 +696,13 @@ namespace Stubs.SqlServer
 							? converted[i] : reader.GetDataTypeName(i);
 						columns.Add(TdsColumn.For(name, declared, rows.Select(x => x[i])));
 					}
-					response.ResultSet(columns, rows, browse ? BrowseInfo(st, columns) : null);
-					response.StatementDone(TdsResponse.CmdSelect, rows.Count, InTransaction);
+					if (captured != null)
+						captured.Add(new KeyValuePair<List<TdsColumn>, List<object[]>>(columns, rows));
+					else
+					{
+						response.ResultSet(columns, rows, browse ? BrowseInfo(st, columns) : null);
+						response.StatementDone(TdsResponse.CmdSelect, rows.Count, InTransaction);
+					}
 					return;
 				}
 				ushort command = st[0].Is("INSERT") ? TdsResponse.CmdInsert : st[0].Is("UPDATE") ? TdsResponse.CmdUpdate : st[0].Is("DELETE") ? TdsResponse.CmdDelete : TdsResponse.CmdOther;

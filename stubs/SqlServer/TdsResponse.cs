@@ -149,6 +149,12 @@ namespace Stubs.SqlServer
 					w.Write(browse.Columns[i]);
 				}
 			}
+			Rows(columns, rows);
+		}
+
+		// ROW tokens of a result whose COLMETADATA went before.
+		public void Rows(List<TdsColumn> columns, List<object[]> rows)
+		{
 			foreach (object[] row in rows)
 			{
 				w.Write((byte)0xD1);

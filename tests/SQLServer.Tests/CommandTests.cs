@@ -85,10 +85,7 @@ namespace SQLServer.Tests
 		[Fact]
 		public void NamedParameterMarkersBindByName()
 		{
-			SQLServerConnection connection = new SQLServerConnection(server.ConnectionString("named") + ";Parameter Mode=NativeByName");
-			connection.SkipLicCheck = true;
-			connection.Open();
-			using (connection)
+			using (SQLServerConnection connection = server.Open("named", ";Parameter Mode=NativeByName"))
 			{
 				new SQLServerCommand("CREATE TABLE n (id int, name varchar(10))", connection).ExecuteNonQuery();
 				// in collection order other than the markers', with and without the prefix
@@ -99,6 +96,29 @@ namespace SQLServer.Tests
 				SQLServerCommand select = new SQLServerCommand("SELECT name FROM n WHERE id = @id AND id = @id", connection);
 				select.Parameters.Add(new SQLServerParameter("@id", 3));
 				Assert.Equal("x", select.ExecuteScalar());
+			}
+		}
+
+		[Fact]
+		public void ReadsThroughAServerCursor()
+		{
+			using (SQLServerConnection connection = server.Open("cursors", ";Select Method=cursor"))
+			{
+				new SQLServerCommand("CREATE TABLE c (id int)", connection).ExecuteNonQuery();
+				new SQLServerCommand("INSERT INTO c VALUES (1); INSERT INTO c VALUES (2); INSERT INTO c VALUES (3); INSERT INTO c VALUES (4)", connection).ExecuteNonQuery();
+				// one row a fetch: sp_cursoropen, sp_cursorfetch until no row comes, sp_cursorclose
+				SQLServerCommand select = new SQLServerCommand("SELECT id FROM c WHERE id > ? ORDER BY id", connection);
+				select.Parameters.Add(new SQLServerParameter("min", 1));
+				using (SQLServerDataReader reader = select.ExecuteReader())
+				{
+					var ids = new System.Collections.Generic.List<int>();
+					while (reader.Read())
+					{
+						ids.Add(reader.GetInt32(0));
+					}
+					Assert.Equal(new[] { 2, 3, 4 }, ids);
+				}
+				Assert.Equal(4, Convert.ToInt32(new SQLServerCommand("SELECT COUNT(*) FROM c", connection).ExecuteScalar()));
 			}
 		}
 

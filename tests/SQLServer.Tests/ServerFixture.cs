@@ -34,9 +34,9 @@ namespace SQLServer.Tests
 			return "Host=127.0.0.1;Port=" + Port + ";Database=" + database + ";User ID=" + User + ";Password=" + Password;
 		}
 
-		internal SQLServerConnection Open(string database)
+		internal SQLServerConnection Open(string database, string options = "")
 		{
-			SQLServerConnection connection = new SQLServerConnection(ConnectionString(database));
+			SQLServerConnection connection = new SQLServerConnection(ConnectionString(database) + options);
 			connection.SkipLicCheck = true;
 			connection.Open();
 			return connection;
