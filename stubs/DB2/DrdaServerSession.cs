@@ -8,7 +8,7 @@ using Mono.Data.Sqlite;
 
 namespace Stubs.DB2
 {
-	sealed class DrdaServerSession : IDisposable
+	sealed class DrdaServerSession : IStandInSession
 	{
 		// A DDM command of the chain, with its parameters and the objects sent after it.
 		sealed class Command
@@ -41,7 +41,7 @@ namespace Stubs.DB2
 			this.dataFolder = dataFolder;
 		}
 
-		internal void Run()
+		public void Run()
 		{
 			try
 			{

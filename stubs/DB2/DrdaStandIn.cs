@@ -15,19 +15,15 @@ using System.Threading;
 
 namespace Stubs.DB2
 {
-	public sealed class DrdaStandIn : IDisposable
+	public sealed class DrdaStandIn : StandInListener
 	{
 		readonly string dataFolder;
 		readonly Dictionary<string, string> users = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-		readonly List<DrdaServerSession> sessions = new List<DrdaServerSession>();
-		TcpListener listener;
 
 		public DrdaStandIn(string dataFolder)
 		{
 			this.dataFolder = dataFolder;
 		}
-
-		public int Port { get; private set; }
 
 		// With no user added any user id and password are accepted; with some, only those.
 		public void AddUser(string user, string password)
@@ -51,60 +47,9 @@ namespace Stubs.DB2
 			}
 		}
 
-		public int Start()
+		internal override IStandInSession Open(TcpClient client)
 		{
-			return Start(0);
-		}
-
-		int Start(int port)
-		{
-			listener = new TcpListener(IPAddress.Loopback, port);
-			listener.Start();
-			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			var thread = new Thread(Accept);
-			thread.IsBackground = true;
-			thread.Start();
-			return Port;
-		}
-
-		void Accept()
-		{
-			try
-			{
-				while (true)
-				{
-					TcpClient client = listener.AcceptTcpClient();
-					var session = new DrdaServerSession(this, client, dataFolder);
-					lock (sessions)
-						sessions.Add(session);
-					var thread = new Thread(session.Run);
-					thread.IsBackground = true;
-					thread.Start();
-				}
-			}
-			catch (SocketException)
-			{
-			}
-			catch (ObjectDisposedException)
-			{
-			}
-		}
-
-		internal void Remove(DrdaServerSession session)
-		{
-			lock (sessions)
-				sessions.Remove(session);
-		}
-
-		public void Dispose()
-		{
-			if (listener != null)
-				listener.Stop();
-			List<DrdaServerSession> open;
-			lock (sessions)
-				open = new List<DrdaServerSession>(sessions);
-			foreach (DrdaServerSession session in open)
-				session.Dispose();
+			return new DrdaServerSession(this, client, dataFolder);
 		}
 
 		static void Main(string[] args)

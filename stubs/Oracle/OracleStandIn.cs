@@ -12,21 +12,17 @@ using System.Threading;
 
 namespace Stubs.Oracle
 {
-	public sealed class OracleStandIn : IDisposable
+	public sealed class OracleStandIn : StandInListener
 	{
 		readonly string dataFolder;
 		readonly Dictionary<string, string> logins = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		readonly HashSet<string> databases = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-		readonly List<TnsSession> sessions = new List<TnsSession>();
-		TcpListener listener;
 
 		public OracleStandIn(string dataFolder)
 		{
 			this.dataFolder = dataFolder;
 			Directory.CreateDirectory(dataFolder);
 		}
-
-		public int Port { get; private set; }
 
 		public void AddLogin(string user, string password)
 		{
@@ -60,60 +56,9 @@ namespace Stubs.Oracle
 			return Path.Combine(dataFolder, name.ToUpperInvariant() + ".db");
 		}
 
-		public int Start()
+		internal override IStandInSession Open(TcpClient client)
 		{
-			return Start(0);
-		}
-
-		int Start(int port)
-		{
-			listener = new TcpListener(IPAddress.Loopback, port);
-			listener.Start();
-			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			var thread = new Thread(Accept);
-			thread.IsBackground = true;
-			thread.Start();
-			return Port;
-		}
-
-		void Accept()
-		{
-			try
-			{
-				while (true)
-				{
-					TcpClient client = listener.AcceptTcpClient();
-					var session = new TnsSession(this, client);
-					lock (sessions)
-						sessions.Add(session);
-					var thread = new Thread(session.Run);
-					thread.IsBackground = true;
-					thread.Start();
-				}
-			}
-			catch (SocketException)
-			{
-			}
-			catch (ObjectDisposedException)
-			{
-			}
-		}
-
-		internal void Remove(TnsSession session)
-		{
-			lock (sessions)
-				sessions.Remove(session);
-		}
-
-		public void Dispose()
-		{
-			if (listener != null)
-				listener.Stop();
-			List<TnsSession> open;
-			lock (sessions)
-				open = new List<TnsSession>(sessions);
-			foreach (TnsSession session in open)
-				session.Dispose();
+			return new TnsSession(this, client);
 		}
 
 		static void Main(string[] args)

@@ -18,7 +18,7 @@ using System.Threading;
 
 namespace Stubs.Oracle
 {
-	sealed class TnsSession : IDisposable
+	sealed class TnsSession : IStandInSession
 	{
 		const int CONNECT = 1, ACCEPT = 2, REFUSE = 4, DATA = 6, MARKER = 12;
 		const int PRO = 1, DTY = 2, FUN = 3, OER = 4, RXH = 6, RXD = 7, RPA = 8, IOV = 11, LOBD = 14, DCB = 16;

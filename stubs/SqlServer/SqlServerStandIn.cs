@@ -10,19 +10,15 @@ using System.Threading;
 
 namespace Stubs.SqlServer
 {
-	public sealed partial class SqlServerStandIn : IDisposable
+	public sealed partial class SqlServerStandIn : StandInListener
 	{
 		readonly string dataFolder;
 		readonly Dictionary<string, string> logins = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-		readonly List<TdsSession> sessions = new List<TdsSession>();
-		TcpListener listener;
 
 		public SqlServerStandIn(string dataFolder)
 		{
 			this.dataFolder = dataFolder;
 		}
-
-		public int Port { get; private set; }
 
 		// With no login added any SQL login is accepted; with some, only those.
 		public void AddLogin(string user, string password)
@@ -40,61 +36,15 @@ namespace Stubs.SqlServer
 			}
 		}
 
-		public int Start()
+		internal override IStandInSession Open(TcpClient client)
 		{
-			return Start(0);
+			return new TdsSession(this, client, dataFolder);
 		}
 
-		int Start(int port)
+		public override void Dispose()
 		{
-			listener = new TcpListener(IPAddress.Loopback, port);
-			listener.Start();
-			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			var thread = new Thread(Accept);
-			thread.IsBackground = true;
-			thread.Start();
-			return Port;
-		}
-
-		void Accept()
-		{
-			try
-			{
-				while (true)
-				{
-					TcpClient client = listener.AcceptTcpClient();
-					var session = new TdsSession(this, client, dataFolder);
-					lock (sessions)
-						sessions.Add(session);
-					var thread = new Thread(session.Run);
-					thread.IsBackground = true;
-					thread.Start();
-				}
-			}
-			catch (SocketException)
-			{
-			}
-			catch (ObjectDisposedException)
-			{
-			}
-		}
-
-		internal void Remove(TdsSession session)
-		{
-			lock (sessions)
-				sessions.Remove(session);
-		}
-
-		public void Dispose()
-		{
-			if (listener != null)
-				listener.Stop();
+			base.Dispose();
 			StopBrowser();
-			List<TdsSession> open;
-			lock (sessions)
-				open = new List<TdsSession>(sessions);
-			foreach (TdsSession session in open)
-				session.Dispose();
 		}
 
 		static void Main(string[] args)

@@ -11,7 +11,7 @@ using Mono.Data.Sqlite;
 
 namespace Stubs.SqlServer
 {
-	sealed class TdsSession : IDisposable
+	sealed class TdsSession : IStandInSession
 	{
 		const byte SqlBatch = 0x01, Rpc = 0x03, Reply = 0x04, Attention = 0x06, BulkLoad = 0x07, TransactionManager = 0x0E, Login7 = 0x10, PreLogin = 0x12;
 

@@ -10,19 +10,15 @@ using System.Threading;
 
 namespace Stubs.Sybase
 {
-	public sealed class SybaseStandIn : IDisposable
+	public sealed class SybaseStandIn : StandInListener
 	{
 		readonly string dataFolder;
 		readonly Dictionary<string, string> logins = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-		readonly List<TdsSession> sessions = new List<TdsSession>();
-		TcpListener listener;
 
 		public SybaseStandIn(string dataFolder)
 		{
 			this.dataFolder = dataFolder;
 		}
-
-		public int Port { get; private set; }
 
 		// The number of logins accepted so far (a pooled connection logs in once).
 		public int LoginCount { get; private set; }
@@ -46,60 +42,9 @@ namespace Stubs.Sybase
 			}
 		}
 
-		public int Start()
+		internal override IStandInSession Open(TcpClient client)
 		{
-			return Start(0);
-		}
-
-		int Start(int port)
-		{
-			listener = new TcpListener(IPAddress.Loopback, port);
-			listener.Start();
-			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			var thread = new Thread(Accept);
-			thread.IsBackground = true;
-			thread.Start();
-			return Port;
-		}
-
-		void Accept()
-		{
-			try
-			{
-				while (true)
-				{
-					TcpClient client = listener.AcceptTcpClient();
-					var session = new TdsSession(this, client, dataFolder);
-					lock (sessions)
-						sessions.Add(session);
-					var thread = new Thread(session.Run);
-					thread.IsBackground = true;
-					thread.Start();
-				}
-			}
-			catch (SocketException)
-			{
-			}
-			catch (ObjectDisposedException)
-			{
-			}
-		}
-
-		internal void Remove(TdsSession session)
-		{
-			lock (sessions)
-				sessions.Remove(session);
-		}
-
-		public void Dispose()
-		{
-			if (listener != null)
-				listener.Stop();
-			List<TdsSession> open;
-			lock (sessions)
-				open = new List<TdsSession>(sessions);
-			foreach (TdsSession session in open)
-				session.Dispose();
+			return new TdsSession(this, client, dataFolder);
 		}
 
 		static void Main(string[] args)

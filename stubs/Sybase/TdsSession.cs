@@ -11,7 +11,7 @@ using System.Threading;
 
 namespace Stubs.Sybase
 {
-	sealed class TdsSession : IDisposable
+	sealed class TdsSession : IStandInSession
 	{
 		readonly SybaseStandIn server;
 		readonly TcpClient client;
