@@ -293,7 +293,8 @@ namespace Stubs.SqlServer
 					else if (word == "WITH")
 						start = next != null && next.IsName && !next.Is("CHECK") && !next.Is("NOCHECK") && !next.Is("TIES") && i + 2 < tokens.Count && (tokens[i + 2].Is("AS") || tokens[i + 2].Is("("));
 					else if (Starters.Contains(word))
-						start = !(word == "EXEC" || word == "EXECUTE") || !insertPending;
+						start = (!(word == "EXEC" || word == "EXECUTE") || !insertPending)
+							&& !((word == "ALTER" || word == "DROP") && cur.Count > 1 && cur[0].Is("ALTER") && cur[1].Is("TABLE"));
 					if (start)
 					{
 						Flush(list, ref cur);
@@ -460,6 +461,8 @@ namespace Stubs.SqlServer
 				bulkTable = st[2].Text;
 				response.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
 			}
+			else if (first == "ALTER" && second != null && second.Is("TABLE") && AlterAt(st) > 0)
+				AlterTable(st, AlterAt(st));
 			else if (first == "SET" || first == "GRANT" || first == "DENY" || first == "REVOKE" || first == "SAVE"
 				|| (first == "ALTER" && st.Any(x => x.Is("CONSTRAINT"))))
 			{
@@ -521,6 +524,117 @@ namespace Stubs.SqlServer
 				Execute(SqlTokenizer.Tokenize("DELETE FROM").Concat(st.Skip(2)).ToList());
 			else
 				Execute(st);
+		}
+
+		// In ALTER TABLE name ADD columns or keys, ... DROP CONSTRAINT c, ... DROP COLUMN c or ...
+		// ALTER COLUMN c definition, the index of ADD, DROP or ALTER; -1 for the other forms.
+		static int AlterAt(List<SqlToken> st)
+		{
+			int at = st.FindIndex(2, x => x.Is("ADD") || x.Is("DROP") || x.Is("ALTER"));
+			if (at < 0 || at + 2 >= st.Count)
+				return -1;
+			SqlToken next = st[at + 1];
+			return st[at].Is("ADD") || (st[at].Is("DROP") && (next.Is("CONSTRAINT") || next.Is("COLUMN"))) || next.Is("COLUMN") ? at : -1;
+		}
+
+		// ALTER TABLE's forms, run as SQLite's own procedure for them does it: the table is made
+		// again with its definition changed (columns or keys added, a key or column taken out, a
+		// column's definition replaced), the rows copied, the old table dropped, the new one
+		// renamed, its indexes and triggers made again (the date triggers for its new columns).
+		void AlterTable(List<SqlToken> st, int at)
+		{
+			string table = st[at - 1].Text, definition = null;
+			var others = new List<string>();
+			using (var cmd = db.CreateCommand())
+			{
+				cmd.CommandText = "SELECT type, name, sql FROM sqlite_master WHERE tbl_name = @table COLLATE NOCASE AND sql IS NOT NULL";
+				cmd.Parameters.Add(new SqliteParameter("@table", table));
+				using (var reader = cmd.ExecuteReader())
+					while (reader.Read())
+						if (reader.GetString(0) == "table")
+							definition = reader.GetString(2);
+						else if (!(reader.GetString(0) == "trigger" && reader.GetString(1).StartsWith("__")))
+							others.Add(reader.GetString(2));
+			}
+			if (definition == null)
+				throw Fail(4902, "Cannot find the object \"" + table + "\" because it does not exist or you do not have permissions.");
+			List<string> parts = Definitions(definition.Substring(definition.IndexOf('(') + 1));
+			// The columns (name, type) of a definition list.
+			Func<List<string>, List<KeyValuePair<string, string>>> columnsOf = list => list.Select(p => SqlTokenizer.Tokenize(p)).Where(p => p.Count > 1
+				&& !(p[0].Is("CONSTRAINT") || p[0].Is("PRIMARY") || p[0].Is("FOREIGN") || p[0].Is("UNIQUE") || p[0].Is("CHECK")))
+				.Select(p => new KeyValuePair<string, string>(p[0].Text, p[1].Text)).ToList();
+			var kept = columnsOf(parts).Select(c => c.Key).ToList();
+			// The definitions given from token i on (after ADD, or ALTER COLUMN), translated as CREATE TABLE's.
+			Func<int, List<string>> given = i =>
+			{
+				var create = SqlTokenizer.Tokenize("CREATE TABLE t (");
+				create.AddRange(st.Skip(i));
+				create.Add(new SqlToken(SqlToken.Kinds.Symbol, ")"));
+				string translated = SqlTranslator.Translate(create, IsStringVariable);
+				return Definitions(translated.Substring(translated.IndexOf('(') + 1));
+			};
+			// The definition that begins with these words (a column's name, or CONSTRAINT and its name).
+			Func<string[], int> find = words => parts.FindIndex(p => SqlTokenizer.Tokenize(p).Take(words.Length).Select(x => x.Text).SequenceEqual(words, StringComparer.OrdinalIgnoreCase));
+			string name = st[at + 2].Text;
+			if (st[at].Is("ADD"))
+				parts.AddRange(given(at + 1));
+			else if (st[at].Is("ALTER") && find(new[] { name }) >= 0)
+				parts[find(new[] { name })] = given(at + 2)[0];
+			else if (st[at + 1].Is("COLUMN") && find(new[] { name }) >= 0)
+				parts.RemoveAt(find(new[] { name }));
+			else if (st[at + 1].Is("CONSTRAINT") && find(new[] { "CONSTRAINT", name }) >= 0)
+				parts.RemoveAt(find(new[] { "CONSTRAINT", name }));
+			else
+				throw Fail(4924, "ALTER TABLE failed because '" + name + "' does not exist in table '" + table + "'.");
+			var columns = columnsOf(parts);
+			string copied = string.Join(", ", kept.Where(k => columns.Any(c => string.Equals(c.Key, k, StringComparison.OrdinalIgnoreCase))).Select(k => "[" + k.Replace("]", "]]") + "]"));
+			// Foreign keys are not checked while the table is away (a pragma that holds outside a transaction).
+			if (!InTransaction)
+				NonQuery("PRAGMA foreign_keys = OFF");
+			try
+			{
+				NonQuery("SAVEPOINT rebuild; CREATE TABLE __rebuild (" + string.Join(", ", parts) + "); INSERT INTO __rebuild (" + copied + ") SELECT " + copied + " FROM [" + table
+					+ "]; DROP TABLE [" + table + "]; ALTER TABLE __rebuild RENAME TO [" + table + "]" + SqlTranslator.DateTriggers("\"" + table.Replace("\"", "\"\"") + "\"", columns)
+					+ "; " + string.Join("; ", others.Concat(new[] { "RELEASE rebuild" })));
+			}
+			catch
+			{
+				NonQuery("ROLLBACK TO rebuild; RELEASE rebuild");
+				throw;
+			}
+			finally
+			{
+				if (!InTransaction)
+					NonQuery("PRAGMA foreign_keys = ON");
+			}
+			response.StatementDone(TdsResponse.CmdOther, -1, InTransaction);
+		}
+
+		// The column and constraint definitions of a CREATE TABLE's list (the text after its "("),
+		// split at its top-level commas (outside parentheses and quotes) up to its ")".
+		static List<string> Definitions(string list)
+		{
+			var parts = new List<string>();
+			int depth = 0, start = 0;
+			char quote = '\0';
+			for (int i = 0; i < list.Length; i++)
+			{
+				char c = list[i];
+				if (quote != '\0')
+					quote = c == quote ? '\0' : quote;
+				else if (c == '\'' || c == '"' || c == '[')
+					quote = c == '[' ? ']' : c;
+				else if (c == '(')
+					depth++;
+				else if ((c == ')' && --depth < 0) || (c == ',' && depth == 0))
+				{
+					parts.Add(list.Substring(start, i - start).Trim());
+					start = i + 1;
+					if (depth < 0)
+						break;
+				}
+			}
+			return parts;
 		}
 
 		void Assign(string name, object value)
@@ -654,13 +768,14 @@ namespace Stubs.SqlServer
 			var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 			using (var cmd = db.CreateCommand())
 			{
-				cmd.CommandText = "PRAGMA table_info(\"" + table.Replace("\"", "\"\"") + "\")";
+				cmd.CommandText = "SELECT name, pk FROM pragma_table_info(@table)";
+				cmd.Parameters.Add(new SqliteParameter("@table", table));
 				using (var reader = cmd.ExecuteReader())
 					while (reader.Read())
 					{
-						names.Add(reader.GetString(1));
-						if (Convert.ToInt64(reader.GetValue(5)) > 0)
-							keys.Add(reader.GetString(1));
+						names.Add(reader.GetString(0));
+						if (reader.GetInt64(1) > 0)
+							keys.Add(reader.GetString(0));
 					}
 			}
 			var info = new TdsResponse.BrowseInfo { Table = table, Columns = new byte[columns.Count] };

@@ -423,7 +423,7 @@ namespace Stubs.SqlServer
 			var defs = Split(t, open + 1, close);
 			string identity = null;
 			var columns = new List<string>();
-			var dates = new List<string>();
+			var types = new List<KeyValuePair<string, string>>();
 			foreach (int[] d in defs)
 			{
 				if (t[d[0]].Is("CONSTRAINT") || t[d[0]].Is("PRIMARY") || t[d[0]].Is("FOREIGN") || t[d[0]].Is("UNIQUE") || t[d[0]].Is("CHECK"))
@@ -445,14 +445,24 @@ namespace Stubs.SqlServer
 					continue;
 				}
 				columns.Add(Column(d[0], d[1], identity));
-				string type = t[d[0] + 1].Text.ToLowerInvariant();
-				if (type.Contains("date"))
-					dates.Add(Token(new SqlToken(SqlToken.Kinds.Quoted, t[d[0]].Text)) + " = ifnull(strftime('" + (type == "date" ? "%Y-%m-%d" : "%Y-%m-%d %H:%M:%f") + "', "
-						+ Token(new SqlToken(SqlToken.Kinds.Quoted, t[d[0]].Text)) + "), " + Token(new SqlToken(SqlToken.Kinds.Quoted, t[d[0]].Text)) + ")");
+				types.Add(new KeyValuePair<string, string>(t[d[0]].Text, t[d[0] + 1].Text));
 			}
 			string table = Range(2, open);
-			string sql = "CREATE TABLE " + table + " (" + string.Join(", ", columns) + ")";
-			// Dates are kept in one text form (as SQL Server keeps them as dates), so that they compare rightly.
+			return "CREATE TABLE " + table + " (" + string.Join(", ", columns) + ")" + DateTriggers(table, types);
+		}
+
+		// The triggers that keep a table's date columns (name, type) in one text form (as SQL
+		// Server keeps them as dates), so that they compare rightly; "" for a table without one.
+		public static string DateTriggers(string table, IEnumerable<KeyValuePair<string, string>> columns)
+		{
+			var dates = new List<string>();
+			foreach (KeyValuePair<string, string> c in columns)
+			{
+				string type = c.Value.ToLowerInvariant(), name = "\"" + c.Key.Replace("\"", "\"\"") + "\"";
+				if (type.Contains("date"))
+					dates.Add(name + " = ifnull(strftime('" + (type == "date" ? "%Y-%m-%d" : "%Y-%m-%d %H:%M:%f") + "', " + name + "), " + name + ")");
+			}
+			string sql = "";
 			if (dates.Count > 0)
 				foreach (string e in new[] { "INSERT", "UPDATE" })
 					sql += "; CREATE TRIGGER \"__" + e + "_" + table.Trim('"') + "\" AFTER " + e + " ON " + table + " BEGIN UPDATE " + table + " SET "
