@@ -105,6 +105,33 @@ namespace Stubs.SqlServer
 			return rows;
 		}
 
+		// The name a key was given in its table's definition (CONSTRAINT name PRIMARY KEY, FOREIGN
+		// KEY or REFERENCES), found by the key's kind and its first column; null where it has none.
+		string KeyName(string table, string column, params string[] kinds)
+		{
+			foreach (object[] d in Query("SELECT sql FROM main.sqlite_master WHERE type = 'table' AND name = @v0", table))
+				foreach (string part in SqlEngine.Definitions(((string)d[0]).Substring(((string)d[0]).IndexOf('(') + 1)))
+				{
+					List<SqlToken> t = SqlTokenizer.Tokenize(part);
+					int at = t.FindIndex(x => x.Is("CONSTRAINT"));
+					if (at < 0 || at + 2 >= t.Count || !kinds.Any(k => t[at + 2].Is(k)))
+						continue;
+					int open = t.FindIndex(at, x => x.Is("("));
+					string first = at > 0 ? t[0].Text : open > 0 && open + 1 < t.Count ? t[open + 1].Text : null;
+					if (string.Equals(first, column, StringComparison.OrdinalIgnoreCase))
+						return t[at + 1].Text;
+				}
+			return null;
+		}
+
+		// The name of a table's primary key: as its definition names it, else that of the index
+		// SQLite keeps it in (none for a rowid key).
+		object PrimaryKeyName(string table)
+		{
+			object[] key = Query("SELECT name, (SELECT name FROM pragma_index_list(@v0) WHERE origin = 'pk') FROM pragma_table_info(@v0) WHERE pk = 1", table).FirstOrDefault();
+			return key == null ? null : KeyName(table, (string)key[0], "PRIMARY") ?? key[1];
+		}
+
 		// Runs a catalog procedure on its arguments (by position) and sends its result set.
 		public void Run(string name, List<object> a, TdsResponse response, bool inTransaction)
 		{
@@ -145,22 +172,23 @@ namespace Stubs.SqlServer
 						+ " SQL_DATETIME_SUB:smallint CHAR_OCTET_LENGTH:int ORDINAL_POSITION:int IS_NULLABLE:varchar(254) SS_DATA_TYPE:tinyint";
 					break;
 				case "sp_pkeys":
-					// The key's name is that of the index SQLite keeps it in (none for a rowid key).
 					foreach (string t in named(0, 1))
-						foreach (object[] c in Query("SELECT name, pk, (SELECT name FROM pragma_index_list(@v0) WHERE origin = 'pk') FROM pragma_table_info(@v0) WHERE pk > 0 ORDER BY pk", t))
-							rows.Add(new object[] { database, "dbo", t, c[0], c[1], c[2] });
+						foreach (object[] c in Query("SELECT name, pk FROM pragma_table_info(@v0) WHERE pk > 0 ORDER BY pk", t))
+							rows.Add(new object[] { database, "dbo", t, c[0], c[1], PrimaryKeyName(t) });
 					layout = "TABLE_QUALIFIER:nvarchar(128) TABLE_OWNER:nvarchar(128) TABLE_NAME:nvarchar(128) COLUMN_NAME:nvarchar(128) KEY_SEQ:smallint PK_NAME:nvarchar(128)";
 					break;
 				case "sp_fkeys":
 					// The keys of the referencing tables (4th and 5th arguments) on the referenced
-					// ones (1st and 2nd), with ODBC's rule codes; SQLite keeps no key names.
+					// ones (1st and 2nd), with ODBC's rule codes.
 					string[] rules = { "CASCADE", "NO ACTION", "SET NULL", "SET DEFAULT" };
 					Func<object, int> rule = r => Array.IndexOf(rules, r) < 0 ? 1 : Array.IndexOf(rules, r);
 					foreach (string t in named(3, 4))
 						foreach (object[] k in Query("SELECT f.\"table\", ifnull(f.\"to\", (SELECT name FROM pragma_table_info(f.\"table\") WHERE pk = f.seq + 1)), f.\"from\", f.seq + 1,"
-							+ " upper(f.on_update), upper(f.on_delete), (SELECT name FROM pragma_index_list(f.\"table\") WHERE origin = 'pk') FROM pragma_foreign_key_list(@v0) f ORDER BY f.id, f.seq", t))
+							+ " upper(f.on_update), upper(f.on_delete), (SELECT g.\"from\" FROM pragma_foreign_key_list(@v0) g WHERE g.id = f.id AND g.seq = 0)"
+							+ " FROM pragma_foreign_key_list(@v0) f ORDER BY f.id, f.seq", t))
 							if (like(k[0], arg(0)) && like("dbo", arg(1)))
-								rows.Add(new object[] { database, "dbo", k[0], k[1], database, "dbo", t, k[2], k[3], rule(k[4]), rule(k[5]), null, k[6], 7 });
+								rows.Add(new object[] { database, "dbo", k[0], k[1], database, "dbo", t, k[2], k[3], rule(k[4]), rule(k[5]),
+									KeyName(t, (string)k[6], "FOREIGN", "REFERENCES"), PrimaryKeyName((string)k[0]), 7 });
 					layout = "PKTABLE_QUALIFIER:nvarchar(128) PKTABLE_OWNER:nvarchar(128) PKTABLE_NAME:nvarchar(128) PKCOLUMN_NAME:nvarchar(128) FKTABLE_QUALIFIER:nvarchar(128)"
 						+ " FKTABLE_OWNER:nvarchar(128) FKTABLE_NAME:nvarchar(128) FKCOLUMN_NAME:nvarchar(128) KEY_SEQ:smallint UPDATE_RULE:smallint DELETE_RULE:smallint"
 						+ " FK_NAME:nvarchar(128) PK_NAME:nvarchar(128) DEFERRABILITY:smallint";

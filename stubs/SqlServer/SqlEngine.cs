@@ -612,7 +612,7 @@ namespace Stubs.SqlServer
 
 		// The column and constraint definitions of a CREATE TABLE's list (the text after its "("),
 		// split at its top-level commas (outside parentheses and quotes) up to its ")".
-		static List<string> Definitions(string list)
+		public static List<string> Definitions(string list)
 		{
 			var parts = new List<string>();
 			int depth = 0, start = 0;

@@ -59,15 +59,16 @@ namespace SQLServer.Tests
 		{
 			using (SQLServerConnection connection = server.Open("keys"))
 			{
-				new SQLServerCommand("CREATE TABLE owners (id int PRIMARY KEY, name varchar(20))", connection).ExecuteNonQuery();
-				new SQLServerCommand("CREATE TABLE pets (id int, owner int REFERENCES owners (id))", connection).ExecuteNonQuery();
+				new SQLServerCommand("CREATE TABLE owners (id int CONSTRAINT owners_pk PRIMARY KEY, name varchar(20))", connection).ExecuteNonQuery();
+				new SQLServerCommand("CREATE TABLE pets (id int, owner int CONSTRAINT pets_owner_fk REFERENCES owners (id))", connection).ExecuteNonQuery();
 				new SQLServerCommand("CREATE UNIQUE INDEX pets_owner ON pets (owner, id)", connection).ExecuteNonQuery();
 				new SQLServerCommand("CREATE PROCEDURE feed @pet int, @amount decimal(5,2) OUTPUT AS SET @amount = 1", connection).ExecuteNonQuery();
 
 				DataTable keys = connection.GetSchema(SQLServerMetaDataCollectionNames.PrimaryKeys, new string[] { null, "owners" });
 				Assert.Equal("id", Assert.Single(keys.Rows.Cast<DataRow>())["COLUMN_NAME"]);
 				DataRow foreign = Assert.Single(connection.GetSchema(SQLServerMetaDataCollectionNames.ForeignKeys, new string[] { null, null, null, "pets" }).Rows.Cast<DataRow>());
-				Assert.Equal(new object[] { "owners", "id", "pets", "owner" }, new[] { foreign["PK_TABLE_NAME"], foreign["PK_COLUMN_NAME"], foreign["FK_TABLE_NAME"], foreign["FK_COLUMN_NAME"] });
+				Assert.Equal(new object[] { "owners", "id", "owners_pk", "pets", "owner", "pets_owner_fk" },
+					new[] { foreign["PK_TABLE_NAME"], foreign["PK_COLUMN_NAME"], foreign["PK_NAME"], foreign["FK_TABLE_NAME"], foreign["FK_COLUMN_NAME"], foreign["FK_NAME"] });
 				// restrictions: schema, index, table (as the design tools give them)
 				DataTable indexes = connection.GetSchema(SQLServerMetaDataCollectionNames.Indexes, new string[] { null, null, "pets" });
 				Assert.Equal(new[] { "owner", "id" }, indexes.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
