@@ -203,13 +203,19 @@ namespace Stubs.SqlServer
 			}
 			catch (Exception ex)
 			{
-				int number = ex.Data.Contains("Number") ? (int)ex.Data["Number"] : Number(ex);
-				response.ProcedureDepth = 0;
-				response.Error(number, 16, ex is SqliteException ? ex.Message.Substring(ex.Message.IndexOf('\n') + 1) : ex.Message);
-				response.ErrorDone(type == Rpc);
+				Error(ex, response, type == Rpc);
 			}
 			response.Finish();
 			return response.ToArray();
+		}
+
+		// A failed request (or RPC of a batch) ends with the ERROR token and its DONE.
+		static void Error(Exception ex, TdsResponse response, bool procedure)
+		{
+			int number = ex.Data.Contains("Number") ? (int)ex.Data["Number"] : Number(ex);
+			response.ProcedureDepth = 0;
+			response.Error(number, 16, ex is SqliteException ? ex.Message.Substring(ex.Message.IndexOf('\n') + 1) : ex.Message);
+			response.ErrorDone(procedure);
 		}
 
 		// The SQL Server error numbers for the SQLite errors a client may look for.
@@ -268,7 +274,15 @@ namespace Stubs.SqlServer
 				parameters.Add(p);
 			}
 			response.RpcInBatch = response.RpcInBatch || !r.AtEnd;
-			engine.RunRpc(name, parameters, response);
+			// A failed RPC ends with its error, and the batch goes on with the next one.
+			try
+			{
+				engine.RunRpc(name, parameters, response);
+			}
+			catch (Exception ex) when (!ex.Data.Contains("Attention"))
+			{
+				Error(ex, response, true);
+			}
 		}
 
 		static bool IsRpcSeparator(TdsReader r)

@@ -135,6 +135,11 @@ namespace SQLServer.Tests
 				Assert.Equal(3, insert.ExecuteNonQuery());
 				Assert.Equal(new[] { SQLServerRowStatus.OK, SQLServerRowStatus.OK, SQLServerRowStatus.OK }, insert.ArrayBindStatus);
 				Assert.Equal("c", new SQLServerCommand("SELECT name FROM a WHERE id = 3 AND (SELECT name FROM a WHERE id = 2) IS NULL", connection).ExecuteScalar());
+				// a failed row is marked, the others run, and the server's error reaches the caller
+				insert.Parameters[0].Value = new[] { 4, 1, 5 };
+				Assert.Equal(2627, Assert.Throws<SQLServerException>(() => insert.ExecuteNonQuery()).Number);
+				Assert.Equal(new[] { SQLServerRowStatus.OK, SQLServerRowStatus.Failed, SQLServerRowStatus.OK }, insert.ArrayBindStatus);
+				Assert.Equal(5, Convert.ToInt32(new SQLServerCommand("SELECT COUNT(*) FROM a", connection).ExecuteScalar()));
 			}
 		}
 	}
