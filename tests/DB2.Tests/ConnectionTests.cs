@@ -83,6 +83,33 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void PoolReusesTheSessionAndRefusalsAreProviderErrors()
+		{
+			int port;
+			using (StartServer(out port))
+			{
+				DB2Connection connection = new DB2Connection(ConnectionString(port));
+				connection.SkipLicCheck = true;
+				connection.Open();
+				ConnectionSession first = connection.Session;
+				connection.Close();
+				connection.Open();
+				Assert.Same(first, connection.Session);
+				connection.Close();
+
+				DB2Connection wrong = new DB2Connection(ConnectionString(port).Replace("secret", "wrong"));
+				wrong.SkipLicCheck = true;
+				Assert.Throws<DB2Exception>(() => wrong.Open());
+				Assert.Equal(ConnectionState.Closed, wrong.State);
+			}
+			// The port closed (another string: the first one's pool still holds its session): the
+			// provider's NO_SOCKET reason, which it raises as an InvalidOperationException.
+			DB2Connection closed = new DB2Connection(ConnectionString(port).Replace("TESTDB", "OTHERDB"));
+			closed.SkipLicCheck = true;
+			Assert.Contains("NO_SOCKET", Assert.Throws<InvalidOperationException>(() => closed.Open()).Message);
+		}
+
+		[Fact]
 		public void OpenWithoutLicenceIsRefused()
 		{
 			int port;
