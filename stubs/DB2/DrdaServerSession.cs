@@ -98,6 +98,15 @@ namespace Stubs.DB2
 			case 0x200C:
 				OpenQuery(command);
 				return true;
+			case 0x2005:
+				// CLSQRY: the rows went out whole with OPNQRY, so the query is closed already; a
+				// null SQLCARD.
+				reply.BeginDss(3, command.Correlation);
+				reply.Begin(0x2408);
+				reply.Byte(0xFF);
+				reply.End();
+				reply.EndDss();
+				return true;
 			default:
 				// CMDNSPRM: the command isn't supported.
 				reply.BeginDss(2, command.Correlation);
@@ -190,7 +199,7 @@ namespace Stubs.DB2
 			Directory.CreateDirectory(dataFolder);
 			db = new SqliteConnection("Data Source=" + Path.Combine(dataFolder, name + ".db") + ";Version=3;Default Timeout=30");
 			db.Open();
-			transaction = db.BeginTransaction();
+			transaction = db.BeginTransaction(true);
 
 			reply.BeginDss(2, command.Correlation);
 			reply.Begin(0x2201);
@@ -215,7 +224,7 @@ namespace Stubs.DB2
 					transaction.Commit();
 				else
 					transaction.Rollback();
-				transaction = db.BeginTransaction();
+				transaction = db.BeginTransaction(true);
 			}
 			reply.BeginDss(2, command.Correlation);
 			reply.Begin(0x220C);

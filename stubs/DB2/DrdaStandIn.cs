@@ -4,8 +4,9 @@
 // can't reach it. This one answers the provider's requests: the login (EXCSAT, ACCSEC, SECCHK,
 // ACCRDB), a statement run at once (EXCSQLIMM, answered with its SQLCARD), a query prepared
 // (PRPSQLSTT, its columns in an SQLDARD) and opened (OPNQRY, its rows in one QRYDTA; no QRYDSC,
-// which the provider doesn't read) and the end of a unit of work (RDBCMM, RDBRLLBCK). Database
-// NAME is the SQLite file <dataFolder>/<NAME>.db, opened on ACCRDB.
+// which the provider doesn't read), its close (CLSQRY) and the end of a unit of work (RDBCMM,
+// RDBRLLBCK: each session's work is a deferred SQLite transaction, committed or rolled back
+// there). Database NAME is the SQLite file <dataFolder>/<NAME>.db, opened on ACCRDB.
 //   mono DrdaStandIn.exe <dataFolder> [port]
 using System;
 using System.Collections.Generic;

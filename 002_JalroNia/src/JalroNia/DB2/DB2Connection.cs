@@ -53,7 +53,11 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
         set { skipLicCheck = value; }
     }
 
-    internal DB2Transaction Transaction {get;}
+    // The local transaction the session holds (set by BeginTransaction, cleared by its end).
+    internal DB2Transaction Transaction
+    {
+        get { return session == null ? null : session.Transaction; }
+    }
 
     // Special version for IDbConnection.Cloned
     internal DB2Connection (DB2Connection clonee)

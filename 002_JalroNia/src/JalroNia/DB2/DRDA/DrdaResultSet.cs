@@ -27,6 +27,8 @@ namespace JalroNia.DB2.DRDA
         private int windowStart;
         // The server has said the rows are done (SQLCODE 100 or ENDQRYRM).
         private bool endOfData;
+        // CloseReader is reading the rest of the reply: no CNTQRY for more rows.
+        private bool draining;
 
         internal DrdaResultSet(ConnectionSession session)
             : base(session)
@@ -64,6 +66,17 @@ namespace JalroNia.DB2.DRDA
         /// </summary>
         internal void CloseReader(bool commit)
         {
+            if (!IsOpen)
+            {
+                return;
+            }
+            // The rest of the reply comes off the wire first (as the older close: the rows left
+            // read past, the reply read to its end); an ENDQRYRM in it has closed the query.
+            draining = true;
+            while (IsOpen && ReadData())
+            {
+            }
+            draining = false;
             if (!IsOpen)
             {
                 return;
@@ -131,7 +144,7 @@ namespace JalroNia.DB2.DRDA
                 BeginRead();
                 if (Buffer.AvailableBytes() < 4 && !Buffer.IsChained)
                 {
-                    if (!IsOpen || endOfData)
+                    if (!IsOpen || endOfData || draining)
                     {
                         EndRead();
                         return false;
