@@ -31,6 +31,7 @@ namespace Stubs.DB2
 		// The statement PRPSQLSTT prepared, which OPNQRY opens; and the queries opened so far
 		// (each one's instance id).
 		string preparedSql;
+		List<ColumnType> preparedColumns = new List<ColumnType>();
 		long queryCount;
 
 		internal DrdaServerSession(DrdaStandIn server, TcpClient client, string dataFolder)
@@ -90,13 +91,16 @@ namespace Stubs.DB2
 				EndUnitOfWork(command, command.CodePoint == 0x200E);
 				return true;
 			case 0x200A:
-				ExecuteImmediate(command);
+				Execute(command, new SqliteCommand(Statement(command), db, transaction));
 				return true;
 			case 0x200D:
 				Prepare(command);
 				return true;
 			case 0x200C:
 				OpenQuery(command);
+				return true;
+			case 0x200B:
+				Execute(command, Bound(preparedSql, command));
 				return true;
 			case 0x2005:
 				// CLSQRY: the rows went out whole with OPNQRY, so the query is closed already; a
@@ -239,16 +243,16 @@ namespace Stubs.DB2
 			reply.EndDss();
 		}
 
-		// EXCSQLIMM: the statement (SQLSTT) runs in SQLite; the SQLCARD tells the rows it changed
-		// (SQLERRD3), or the error SQLite gave.
-		void ExecuteImmediate(Command command)
+		// EXCSQLIMM (the statement, SQLSTT) or EXCSQLSTT (the prepared statement with its input
+		// values) runs in SQLite; the SQLCARD tells the rows it changed (SQLERRD3), or the error
+		// SQLite gave.
+		void Execute(Command command, SqliteCommand statement)
 		{
-			string sql = Statement(command);
 			int rows = 0;
 			SqliteException failure = null;
 			try
 			{
-				using (SqliteCommand statement = new SqliteCommand(sql, db, transaction))
+				using (statement)
 					rows = statement.ExecuteNonQuery();
 			}
 			catch (SqliteException e)
@@ -268,29 +272,28 @@ namespace Stubs.DB2
 			reply.BeginDss(3, command.Correlation);
 			try
 			{
-				using (SqliteCommand statement = new SqliteCommand(preparedSql, db, transaction))
-				using (SqliteDataReader reader = statement.ExecuteReader(System.Data.CommandBehavior.SchemaOnly))
+				preparedColumns = Describe(preparedSql);
 				{
 					reply.Begin(0x2411);
 					reply.Byte(0xFF);
 					reply.Byte(0xFF);
-					reply.Bytes(BitConverter.GetBytes((short)reader.FieldCount));
-					for (int i = 0; i < reader.FieldCount; i++)
+					reply.Bytes(BitConverter.GetBytes((short)preparedColumns.Count));
+					for (int i = 0; i < preparedColumns.Count; i++)
 					{
-						bool integer = IsInteger(reader, i);
-						// SQLDAGRP: precision, scale, length, SQL type (nullable INTEGER 497 or
-						// VARCHAR 449) in the x86 order, the CCSID (UTF-8) big-endian.
-						reply.Bytes(BitConverter.GetBytes((short)(integer ? 10 : 0)));
-						reply.Bytes(BitConverter.GetBytes((short)0));
-						reply.Bytes(BitConverter.GetBytes((long)(integer ? 4 : 32672)));
-						reply.Bytes(BitConverter.GetBytes((short)(integer ? 497 : 449)));
-						reply.Short(integer ? 0 : 1208);
+						ColumnType type = preparedColumns[i];
+						// SQLDAGRP: precision, scale, length, SQL type (nullable, see ColumnType)
+						// in the x86 order, the CCSID big-endian.
+						reply.Bytes(BitConverter.GetBytes((short)type.Precision));
+						reply.Bytes(BitConverter.GetBytes((short)type.Scale));
+						reply.Bytes(BitConverter.GetBytes(type.Length));
+						reply.Bytes(BitConverter.GetBytes((short)type.SqlType));
+						reply.Short(type.Ccsid);
 						// SQLDOPTGRP: unnamed 0, the name and label in the mixed code page, no
 						// comments; no SQLUDTGRP or SQLDXGRP.
 						reply.Byte(0);
 						reply.Short(0);
-						MixedString(reader.GetName(i));
-						MixedString(reader.GetName(i));
+						MixedString(type.Name);
+						MixedString(type.Name);
 						reply.Short(0);
 						reply.Short(0);
 						reply.Byte(0xFF);
@@ -306,17 +309,16 @@ namespace Stubs.DB2
 			reply.EndDss();
 		}
 
-		// OPNQRY: the prepared query runs; OPNQRYRM, then its rows in one QRYDTA (each a null
-		// SQLCA and a row of nullable values: INTEGER as 4 x86 bytes, the rest as UTF-8 text
-		// with a 2-byte length), ended by an SQLCA of SQLCODE 100, then ENDQRYRM and a null
-		// SQLCARD.
+		// OPNQRY: the prepared query runs with its input values; OPNQRYRM, the QRYDSC, then its
+		// rows in one QRYDTA (each a null SQLCA and a row of nullable values as ColumnType writes
+		// them), ended by an SQLCA of SQLCODE 100, then ENDQRYRM and a null SQLCARD.
 		void OpenQuery(Command command)
 		{
 			var rows = new MemoryStream();
 			SqliteException failure = null;
 			try
 			{
-				using (SqliteCommand statement = new SqliteCommand(preparedSql, db, transaction))
+				using (SqliteCommand statement = Bound(preparedSql, command))
 				using (SqliteDataReader reader = statement.ExecuteReader())
 				{
 					while (reader.Read())
@@ -331,20 +333,7 @@ namespace Stubs.DB2
 								continue;
 							}
 							rows.WriteByte(0);
-							byte[] value;
-							if (IsInteger(reader, i))
-							{
-								value = BitConverter.GetBytes(Convert.ToInt32(reader.GetValue(i)));
-							}
-							else
-							{
-								byte[] text = System.Text.Encoding.UTF8.GetBytes(Convert.ToString(reader.GetValue(i), System.Globalization.CultureInfo.InvariantCulture));
-								value = new byte[text.Length + 2];
-								value[0] = (byte)(text.Length >> 8);
-								value[1] = (byte)text.Length;
-								Array.Copy(text, 0, value, 2, text.Length);
-							}
-							rows.Write(value, 0, value.Length);
+							preparedColumns[i].WriteValue(rows, reader, i);
 						}
 					}
 				}
@@ -375,6 +364,17 @@ namespace Stubs.DB2
 			reply.End();
 			reply.End();
 			reply.EndDss();
+			// QRYDSC: the columns' FD:OCA triplets (SQLDTAGRP) and the row layout.
+			reply.BeginDss(3, command.Correlation);
+			reply.Begin(0x241A);
+			reply.Byte(3 + 3 * preparedColumns.Count);
+			reply.Byte(0x76);
+			reply.Byte(0xD0);
+			foreach (ColumnType type in preparedColumns)
+				type.WriteTriplet(reply);
+			reply.Bytes(new byte[] { 6, 0x71, 0xE4, 0xD0, 0, 1 });
+			reply.End();
+			reply.EndDss();
 			reply.BeginDss(3, command.Correlation);
 			reply.Begin(0x241B);
 			reply.Bytes(rows.ToArray());
@@ -394,11 +394,65 @@ namespace Stubs.DB2
 			reply.EndDss();
 		}
 
-		// A column SQLite declares (or, undeclared, holds) as an integer.
-		static bool IsInteger(SqliteDataReader reader, int i)
+		// The columns of a statement as ColumnType describes them; an undeclared one (an
+		// expression) by the type of its first value. SQLite runs a statement to describe it, so
+		// it runs in a savepoint that is rolled back.
+		List<ColumnType> Describe(string sql)
 		{
-			string type = reader.GetDataTypeName(i);
-			return type != null && type.ToUpperInvariant().Contains("INT");
+			var columns = new List<ColumnType>();
+			Run("SAVEPOINT describe");
+			try
+			{
+				using (SqliteCommand statement = Unbound(sql))
+				using (SqliteDataReader reader = statement.ExecuteReader())
+				{
+					bool row = reader.FieldCount > 0 && reader.Read();
+					for (int i = 0; i < reader.FieldCount; i++)
+						columns.Add(ColumnType.Of(reader, i, row ? reader.GetFieldType(i) : null));
+				}
+			}
+			finally
+			{
+				Run("ROLLBACK TO describe");
+				Run("RELEASE describe");
+			}
+			return columns;
+		}
+
+		void Run(string sql)
+		{
+			using (SqliteCommand statement = new SqliteCommand(sql, db, transaction))
+				statement.ExecuteNonQuery();
+		}
+
+		// The statement with a null for each "?" marker outside a quoted literal, as PRPSQLSTT
+		// has it before its values come.
+		SqliteCommand Unbound(string sql)
+		{
+			var statement = new SqliteCommand(sql, db, transaction);
+			bool quoted = false;
+			foreach (char c in sql)
+			{
+				if (c == '\'')
+					quoted = !quoted;
+				else if (c == '?' && !quoted)
+					statement.Parameters.Add(new SqliteParameter { Value = DBNull.Value });
+			}
+			return statement;
+		}
+
+		// The prepared statement with the input values that came with the command (SQLDTA).
+		SqliteCommand Bound(string sql, Command command)
+		{
+			var statement = new SqliteCommand(sql, db, transaction);
+			foreach (KeyValuePair<int, byte[]> item in command.Objects)
+			{
+				if (item.Key != 0x2412)
+					continue;
+				foreach (object value in InputData.Read(item.Value))
+					statement.Parameters.Add(new SqliteParameter { Value = value });
+			}
+			return statement;
 		}
 
 		// A name as the descriptor groups carry it: in the mixed code page with its length, then
@@ -564,7 +618,7 @@ namespace Stubs.DB2
 		}
 
 		// One DDM object: its length (extended when the high bit is set), code point and data.
-		static byte[] ReadObject(byte[] data, ref int position, out int codePoint)
+		internal static byte[] ReadObject(byte[] data, ref int position, out int codePoint)
 		{
 			int length = data[position] << 8 | data[position + 1];
 			codePoint = data[position + 2] << 8 | data[position + 3];

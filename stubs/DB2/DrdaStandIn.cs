@@ -2,9 +2,10 @@
 // server, the DRDA server Debian offers, accepts only its own client's product id (ACCRDB PRDID
 // "DNC...") and refuses the statement delimiters DB2 clients send, so the provider's own login
 // can't reach it. This one answers the provider's requests: the login (EXCSAT, ACCSEC, SECCHK,
-// ACCRDB), a statement run at once (EXCSQLIMM, answered with its SQLCARD), a query prepared
-// (PRPSQLSTT, its columns in an SQLDARD) and opened (OPNQRY, its rows in one QRYDTA; no QRYDSC,
-// which the provider doesn't read), its close (CLSQRY) and the end of a unit of work (RDBCMM,
+// ACCRDB), a statement run at once (EXCSQLIMM, answered with its SQLCARD), a statement prepared
+// (PRPSQLSTT, its columns in an SQLDARD) and run with its input values (EXCSQLSTT and SQLDTA,
+// see InputData), a query opened (OPNQRY, its QRYDSC and its rows in one QRYDTA; the types in
+// ColumnType), its close (CLSQRY) and the end of a unit of work (RDBCMM,
 // RDBRLLBCK: each session's work is a deferred SQLite transaction, committed or rolled back
 // there). Database NAME is the SQLite file <dataFolder>/<NAME>.db, opened on ACCRDB.
 //   mono DrdaStandIn.exe <dataFolder> [port]

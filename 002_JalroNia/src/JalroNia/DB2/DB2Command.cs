@@ -600,6 +600,8 @@ namespace JalroNia.DB2
             if (!deriveParameters && parsed.ParameterCount() > parameterCollection.Count)
                 throw DB2Exception.CreateReasonException(DB2ExceptionReason.PARAMETER_COUNT_MISMATCH, new string[0]);
             Parser = parsed;
+            // The server takes "?" markers; the names stay for binding (GetBoundParameters).
+            ReplaceParameterMarkers();
         }
 
         /// <summary>

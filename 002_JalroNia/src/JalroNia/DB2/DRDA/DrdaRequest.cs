@@ -894,6 +894,12 @@ namespace JalroNia.DB2.DRDA
 				Db2Parameter column = ColumnDescriptors[ColumnIndex++];
 				column.WireType = ReadDescriptorType(block[position]);
 				column.Offset = (block[position + 1] << 8) | block[position + 2];
+				if (column.WireType == DescriptorType.Type0E || column.WireType == DescriptorType.Type0F)
+				{
+					// A packed decimal's entry gives precision and scale: two digits a byte and
+					// the sign make its width (as the older updateColumnDescriptions).
+					column.Offset = block[position + 1] / 2 + 1;
+				}
 				column.SectionInfo = ValueHandler.GetHandlerForColumn(column);
 				position += 3;
 			}

@@ -20,6 +20,8 @@ namespace JalroNia.DB2.DRDA
         internal int ValueBufferOffset;
         // The query's columns, which the data reader reads the row through.
         internal Db2Parameter[] Columns;
+        // The request that opened the query and described its columns.
+        internal DrdaRequest Describer;
         // A LOB column of the current row has its data still to come after the row.
         internal bool HasPendingLob;
 
@@ -176,8 +178,12 @@ namespace JalroNia.DB2.DRDA
                         BytesAvailable = blockLength;
                         continue;
                     case 0x241A:
+                        // QRYDSC: each column's FD:OCA type and width in the row, read into the
+                        // columns by the request that opened the query.
+                        Describer.ReadResultData(length, false);
+                        break;
                     case 0x240B:
-                        // QRYDSC and SQLCINRD: the columns are already described.
+                        // SQLCINRD: the columns are already described.
                         Buffer.Skip(length);
                         break;
                     case 0x215B:

@@ -129,6 +129,7 @@ namespace JalroNia.DB2.DRDA
 					DrdaResultSet resultSet = new DrdaResultSet(Owner);
 					resultSet.Context = Context;
 					resultSet.Columns = ColumnDescriptors;
+					resultSet.Describer = this;
 					resultSet.IsOpen = true;
 					return resultSet;
 				}
@@ -190,6 +191,7 @@ namespace JalroNia.DB2.DRDA
 			{
 				DrdaResultSet resultSet = new DrdaResultSet(Owner);
 				resultSet.Context = Sections[i];
+				resultSet.Describer = this;
 				resultSet.IsOpen = true;
 				Rows[i] = resultSet;
 			}

@@ -1,0 +1,166 @@
+// Part of the DB2 (DRDA) stand-in (see DrdaStandIn.cs): the DB2 type a column of a SQLite result
+// is described and sent as, from the type SQLite declares for it (or, undeclared, the type of
+// its value): its nullable SQL type and length in the SQLDARD, its FD:OCA triplet in the QRYDSC,
+// and its value in a row of QRYDTA (numbers in the x86 order that ACCRDBRM named, lengths
+// big-endian, text in UTF-8).
+using System;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using Mono.Data.Sqlite;
+
+namespace Stubs.DB2
+{
+	sealed class ColumnType
+	{
+		internal string Name;
+		internal int SqlType;
+		internal long Length;
+		internal int Precision;
+		internal int Scale;
+		internal int Ccsid;
+
+		internal static ColumnType Of(SqliteDataReader reader, int i, Type valueType)
+		{
+			string declared = (reader.GetDataTypeName(i) ?? "").ToUpperInvariant();
+			var type = new ColumnType { Name = reader.GetName(i), SqlType = 449, Length = 32672, Ccsid = 1208 };
+			if (declared.Length == 0)
+			{
+				if (valueType == typeof(long) || valueType == typeof(int))
+					declared = "INTEGER";
+				else if (valueType == typeof(double))
+					declared = "DOUBLE";
+				else if (valueType == typeof(byte[]))
+					declared = "BLOB";
+			}
+			if (declared.Contains("INT"))
+				type.Set(497, 4, 10, 0);
+			else if (declared.StartsWith("DEC") || declared.StartsWith("NUMERIC"))
+			{
+				// DECIMAL(p,s); DB2's default DECIMAL is (5,0).
+				int precision = 5, scale = 0;
+				int open = declared.IndexOf('(');
+				if (open >= 0)
+				{
+					string[] parts = declared.Substring(open + 1).TrimEnd(')', ' ').Split(',');
+					precision = int.Parse(parts[0].Trim(), CultureInfo.InvariantCulture);
+					if (parts.Length > 1)
+						scale = int.Parse(parts[1].Trim(), CultureInfo.InvariantCulture);
+				}
+				type.Set(485, precision / 2 + 1, precision, scale);
+			}
+			else if (declared.Contains("DOUBLE") || declared.Contains("FLOAT") || declared.Contains("REAL"))
+				type.Set(481, 8, 15, 0);
+			else if (declared == "DATE")
+				type.Set(385, 10, 0, 0);
+			else if (declared == "TIME")
+				type.Set(389, 8, 0, 0);
+			else if (declared.StartsWith("TIMESTAMP"))
+				type.Set(393, 26, 0, 0);
+			else if (declared.Contains("BLOB") || declared.Contains("BINARY"))
+			{
+				type.Set(909, 32672, 0, 0);
+				type.Ccsid = 65535;
+			}
+			return type;
+		}
+
+		void Set(int sqlType, long length, int precision, int scale)
+		{
+			SqlType = sqlType;
+			Length = length;
+			Precision = precision;
+			Scale = scale;
+			Ccsid = 0;
+		}
+
+		// The FD:OCA triplet of the QRYDSC: the nullable type, then precision and scale for a
+		// packed decimal, else the length.
+		internal void WriteTriplet(DdmWriter reply)
+		{
+			switch (SqlType)
+			{
+			case 497: reply.Byte(0x03); break;
+			case 485: reply.Byte(0x0F); reply.Byte(Precision); reply.Byte(Scale); return;
+			case 481: reply.Byte(0x0B); break;
+			case 385: reply.Byte(0x21); break;
+			case 389: reply.Byte(0x23); break;
+			case 393: reply.Byte(0x25); break;
+			case 909: reply.Byte(0x29); break;
+			default: reply.Byte(0x33); break;
+			}
+			reply.Short((int)Length);
+		}
+
+		// A value of the row, after its null indicator.
+		internal void WriteValue(Stream row, SqliteDataReader reader, int i)
+		{
+			byte[] value;
+			switch (SqlType)
+			{
+			case 497:
+				value = BitConverter.GetBytes(Convert.ToInt32(reader.GetValue(i)));
+				break;
+			case 481:
+				value = BitConverter.GetBytes(Convert.ToDouble(reader.GetValue(i)));
+				break;
+			case 485:
+				value = Packed(Convert.ToDecimal(reader.GetValue(i)), Precision, Scale);
+				break;
+			case 385:
+				value = Encoding.ASCII.GetBytes(reader.GetDateTime(i).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+				break;
+			case 389:
+				value = Encoding.ASCII.GetBytes(reader.GetDateTime(i).ToString("HH.mm.ss", CultureInfo.InvariantCulture));
+				break;
+			case 393:
+				value = Encoding.ASCII.GetBytes(reader.GetDateTime(i).ToString("yyyy-MM-dd-HH.mm.ss.ffffff", CultureInfo.InvariantCulture));
+				break;
+			case 909:
+				value = Prefixed((byte[])reader.GetValue(i));
+				break;
+			default:
+				value = Prefixed(Encoding.UTF8.GetBytes(Convert.ToString(reader.GetValue(i), CultureInfo.InvariantCulture)));
+				break;
+			}
+			row.Write(value, 0, value.Length);
+		}
+
+		static byte[] Prefixed(byte[] data)
+		{
+			byte[] value = new byte[data.Length + 2];
+			value[0] = (byte)(data.Length >> 8);
+			value[1] = (byte)data.Length;
+			Array.Copy(data, 0, value, 2, data.Length);
+			return value;
+		}
+
+		// A packed decimal of precision digits (two a byte, the last half-byte the sign: C plus,
+		// D minus), scale of them after the point.
+		static byte[] Packed(decimal number, int precision, int scale)
+		{
+			int size = precision / 2 + 1;
+			decimal scaled = Math.Round(Math.Abs(number) * (decimal)Math.Pow(10, scale));
+			string digits = scaled.ToString("0", CultureInfo.InvariantCulture).PadLeft(size * 2 - 1, '0');
+			digits = digits.Substring(digits.Length - (size * 2 - 1)) + (number < 0 ? "D" : "C");
+			byte[] value = new byte[size];
+			for (int k = 0; k < size; k++)
+				value[k] = byte.Parse(digits.Substring(k * 2, 2), NumberStyles.HexNumber);
+			return value;
+		}
+
+		// The value of a packed decimal parameter (see Packed).
+		internal static decimal Unpacked(byte[] data, int offset, int precision, int scale)
+		{
+			int size = precision / 2 + 1;
+			var digits = new StringBuilder();
+			for (int k = 0; k < size; k++)
+				digits.Append(data[offset + k].ToString("X2"));
+			bool negative = digits[digits.Length - 1] == 'D' || digits[digits.Length - 1] == 'B';
+			decimal value = decimal.Parse(digits.ToString(0, digits.Length - 1), CultureInfo.InvariantCulture);
+			for (int k = 0; k < scale; k++)
+				value /= 10;
+			return negative ? -value : value;
+		}
+	}
+}
