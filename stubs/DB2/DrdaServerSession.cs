@@ -32,6 +32,8 @@ namespace Stubs.DB2
 		// (each one's instance id).
 		string preparedSql;
 		List<ColumnType> preparedColumns = new List<ColumnType>();
+		// The rows of the open query not sent yet.
+		readonly Queue<byte[]> pendingRows = new Queue<byte[]>();
 		long queryCount;
 
 		internal DrdaServerSession(DrdaStandIn server, TcpClient client, string dataFolder)
@@ -102,9 +104,13 @@ namespace Stubs.DB2
 			case 0x200B:
 				Execute(command, Bound(preparedSql, command));
 				return true;
+			case 0x2006:
+				// CNTQRY: the next block of the open query's rows.
+				SendBlock(command);
+				return true;
 			case 0x2005:
-				// CLSQRY: the rows went out whole with OPNQRY, so the query is closed already; a
-				// null SQLCARD.
+				// CLSQRY: the rows not sent are dropped; a null SQLCARD.
+				pendingRows.Clear();
 				reply.BeginDss(3, command.Correlation);
 				reply.Begin(0x2408);
 				reply.Byte(0xFF);
@@ -314,7 +320,7 @@ namespace Stubs.DB2
 		// them), ended by an SQLCA of SQLCODE 100, then ENDQRYRM and a null SQLCARD.
 		void OpenQuery(Command command)
 		{
-			var rows = new MemoryStream();
+			pendingRows.Clear();
 			SqliteException failure = null;
 			try
 			{
@@ -323,6 +329,7 @@ namespace Stubs.DB2
 				{
 					while (reader.Read())
 					{
+						var rows = new MemoryStream();
 						rows.WriteByte(0xFF);
 						rows.WriteByte(0);
 						for (int i = 0; i < reader.FieldCount; i++)
@@ -335,6 +342,7 @@ namespace Stubs.DB2
 							rows.WriteByte(0);
 							preparedColumns[i].WriteValue(rows, reader, i);
 						}
+						pendingRows.Enqueue(rows.ToArray());
 					}
 				}
 			}
@@ -375,9 +383,32 @@ namespace Stubs.DB2
 			reply.Bytes(new byte[] { 6, 0x71, 0xE4, 0xD0, 0, 1 });
 			reply.End();
 			reply.EndDss();
+			SendBlock(command);
+		}
+
+		// A QRYDTA of the rows left, as many as fit the block size the command asked for
+		// (QRYBLKSZ, with room for the end); when none are left, the end of the rows (an SQLCA of
+		// SQLCODE 100), then ENDQRYRM and a null SQLCARD. Otherwise the query stays open for
+		// CNTQRY.
+		void SendBlock(Command command)
+		{
+			byte[] size;
+			int blockSize = command.Parameters.TryGetValue(0x2114, out size) && size.Length == 4
+				? size[0] << 24 | size[1] << 16 | size[2] << 8 | size[3] : 32767;
+			int room = Math.Min(blockSize, 32767) - 256;
 			reply.BeginDss(3, command.Correlation);
 			reply.Begin(0x241B);
-			reply.Bytes(rows.ToArray());
+			for (bool first = true; pendingRows.Count > 0 && (first || room >= pendingRows.Peek().Length); first = false)
+			{
+				room -= pendingRows.Peek().Length;
+				reply.Bytes(pendingRows.Dequeue());
+			}
+			if (pendingRows.Count > 0)
+			{
+				reply.End();
+				reply.EndDss();
+				return;
+			}
 			SqlCa(100, "02000", "", 0);
 			reply.Byte(0xFF);
 			reply.End();

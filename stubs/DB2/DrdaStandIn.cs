@@ -4,8 +4,8 @@
 // can't reach it. This one answers the provider's requests: the login (EXCSAT, ACCSEC, SECCHK,
 // ACCRDB), a statement run at once (EXCSQLIMM, answered with its SQLCARD), a statement prepared
 // (PRPSQLSTT, its columns in an SQLDARD) and run with its input values (EXCSQLSTT and SQLDTA,
-// see InputData), a query opened (OPNQRY, its QRYDSC and its rows in one QRYDTA; the types in
-// ColumnType), its close (CLSQRY) and the end of a unit of work (RDBCMM,
+// see InputData), a query opened (OPNQRY, its QRYDSC and its rows in QRYDTA blocks of the size
+// asked for, the next one on CNTQRY; the types in ColumnType), its close (CLSQRY) and the end of a unit of work (RDBCMM,
 // RDBRLLBCK: each session's work is a deferred SQLite transaction, committed or rolled back
 // there). Database NAME is the SQLite file <dataFolder>/<NAME>.db, opened on ACCRDB.
 //   mono DrdaStandIn.exe <dataFolder> [port]

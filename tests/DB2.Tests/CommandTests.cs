@@ -79,6 +79,27 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void RowsOverSeveralBlocksAreAllRead()
+		{
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server))
+			{
+				Run(connection, null, "CREATE TABLE t (id INTEGER, name VARCHAR(40))");
+				Run(connection, null, "INSERT INTO t VALUES (1, 'a row of some forty bytes of text.....')");
+				// 1024 rows of about 50 bytes: more than one query block (32 KB).
+				for (int i = 0; i < 10; i++)
+					Run(connection, null, "INSERT INTO t SELECT id + (SELECT MAX(id) FROM t), name FROM t");
+				using (DB2DataReader reader = new DB2Command("SELECT id, name FROM t ORDER BY id", connection).ExecuteReader())
+				{
+					int count = 0;
+					while (reader.Read())
+						Assert.Equal(++count, reader.GetInt32(0));
+					Assert.Equal(1024, count);
+				}
+			}
+		}
+
+		[Fact]
 		public void CommitKeepsRowsAndRollbackUndoesThem()
 		{
 			using (DrdaStandIn server = StartServer())
