@@ -256,6 +256,7 @@ namespace Stubs.DB2
 		{
 			int rows = 0;
 			SqliteException failure = null;
+			string sql = statement.CommandText;
 			try
 			{
 				using (statement)
@@ -266,8 +267,25 @@ namespace Stubs.DB2
 				failure = e;
 			}
 			reply.BeginDss(3, command.Correlation);
-			SqlCard(failure, rows);
+			if (failure == null && WholeTable(sql))
+			{
+				// DB2's warning SQL0513W (SQLSTATE 01504): the statement changed a whole table.
+				reply.Begin(0x2408);
+				SqlCa(513, "01504", "", rows);
+				reply.End();
+			}
+			else
+			{
+				SqlCard(failure, rows);
+			}
 			reply.EndDss();
+		}
+
+		// An UPDATE or DELETE without a WHERE clause.
+		static bool WholeTable(string sql)
+		{
+			string text = sql.TrimStart().ToUpperInvariant();
+			return (text.StartsWith("UPDATE ") || text.StartsWith("DELETE ")) && !text.Contains(" WHERE ");
 		}
 
 		// PRPSQLSTT: the statement (SQLSTT) is kept for OPNQRY, and SQLite's statement describes

@@ -2,7 +2,8 @@
 // server, the DRDA server Debian offers, accepts only its own client's product id (ACCRDB PRDID
 // "DNC...") and refuses the statement delimiters DB2 clients send, so the provider's own login
 // can't reach it. This one answers the provider's requests: the login (EXCSAT, ACCSEC, SECCHK,
-// ACCRDB), a statement run at once (EXCSQLIMM, answered with its SQLCARD), a statement prepared
+// ACCRDB), a statement run at once (EXCSQLIMM, answered with its SQLCARD; an UPDATE or DELETE
+// without WHERE with DB2's warning SQLCODE +513, SQLSTATE 01504), a statement prepared
 // (PRPSQLSTT, its columns in an SQLDARD) and run with its input values (EXCSQLSTT and SQLDTA,
 // see InputData), a query opened (OPNQRY, its QRYDSC and its rows in QRYDTA blocks of the size
 // asked for, the next one on CNTQRY; the types in ColumnType), its close (CLSQRY) and the end of a unit of work (RDBCMM,

@@ -100,6 +100,23 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void ServerWarningsReachInfoMessage()
+		{
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server))
+			{
+				DB2InfoMessageEventArgs message = null;
+				connection.InfoMessage += (sender, e) => message = e;
+				Run(connection, null, "CREATE TABLE t (id INTEGER)");
+				Run(connection, null, "INSERT INTO t VALUES (1)");
+				Assert.Null(message);
+				Assert.Equal(1, Run(connection, null, "DELETE FROM t"));
+				Assert.Equal(513, message.Errors[0].Number);
+				Assert.Equal("01504", message.Errors[0].SQLState);
+			}
+		}
+
+		[Fact]
 		public void CommitKeepsRowsAndRollbackUndoesThem()
 		{
 			using (DrdaStandIn server = StartServer())
