@@ -32,6 +32,8 @@ namespace Stubs.DB2
 		// (each one's instance id).
 		string preparedSql;
 		List<ColumnType> preparedColumns = new List<ColumnType>();
+		static long sessionCount;
+		internal readonly byte[] InterruptToken = BitConverter.GetBytes(System.Threading.Interlocked.Increment(ref sessionCount));
 		// The rows of the open query not sent yet.
 		readonly Queue<byte[]> pendingRows = new Queue<byte[]>();
 		long queryCount;
@@ -103,6 +105,11 @@ namespace Stubs.DB2
 				return true;
 			case 0x200B:
 				Execute(command, Bound(preparedSql, command));
+				return true;
+			case 0x2003:
+				// INTRRDBRQS (on a connection of its own): the session the token names stops the
+				// statement it runs; no reply.
+				server.Interrupt(command.Parameters.ContainsKey(0x2103) ? command.Parameters[0x2103] : null);
 				return true;
 			case 0x2006:
 				// CNTQRY: the next block of the open query's rows.
@@ -220,6 +227,10 @@ namespace Stubs.DB2
 			reply.ShortParameter(0x119C, 1208);
 			reply.ShortParameter(0x119D, 1200);
 			reply.ShortParameter(0x119E, 1208);
+			reply.End();
+			// RDBINTTKN: the token a cancel (INTRRDBRQS) names this session by.
+			reply.Begin(0x2103);
+			reply.Bytes(InterruptToken);
 			reply.End();
 			reply.End();
 			reply.EndDss();
@@ -526,7 +537,13 @@ namespace Stubs.DB2
 			if (failure != null)
 			{
 				message = failure.Message;
-				if (message.IndexOf("no such table", StringComparison.OrdinalIgnoreCase) >= 0)
+				if (message.IndexOf("interrupt", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					// Cancelled (INTRRDBRQS).
+					code = -952;
+					state = "57014";
+				}
+				else if (message.IndexOf("no such table", StringComparison.OrdinalIgnoreCase) >= 0)
 				{
 					code = -204;
 					state = "42704";
@@ -703,6 +720,19 @@ namespace Stubs.DB2
 				read += n;
 			}
 			return buffer;
+		}
+
+		// Stops the statement that runs: sqlite3_interrupt, which Mono.Data.Sqlite keeps to its
+		// connection's SQLite3.Cancel (SqliteCommand.Cancel only marks its reader); the statement
+		// fails with SQLITE_INTERRUPT.
+		internal void Interrupt()
+		{
+			SqliteConnection connection = db;
+			if (connection == null)
+				return;
+			const System.Reflection.BindingFlags inside = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			object sqlite = typeof(SqliteConnection).GetField("_sql", inside).GetValue(connection);
+			sqlite.GetType().GetMethod("Cancel", inside).Invoke(sqlite, null);
 		}
 
 		public void Dispose()

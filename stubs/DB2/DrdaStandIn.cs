@@ -8,7 +8,9 @@
 // see InputData), a query opened (OPNQRY, its QRYDSC and its rows in QRYDTA blocks of the size
 // asked for, the next one on CNTQRY; the types in ColumnType), its close (CLSQRY) and the end of a unit of work (RDBCMM,
 // RDBRLLBCK: each session's work is a deferred SQLite transaction, committed or rolled back
-// there). Database NAME is the SQLite file <dataFolder>/<NAME>.db, opened on ACCRDB.
+// there) and a cancel (INTRRDBRQS on a connection of its own, naming the session by the
+// RDBINTTKN its ACCRDBRM gave: SQLite interrupts the session's statement, which fails with
+// SQLCODE -952). Database NAME is the SQLite file <dataFolder>/<NAME>.db, opened on ACCRDB.
 //   mono DrdaStandIn.exe <dataFolder> [port]
 using System;
 using System.Collections.Generic;
@@ -90,6 +92,19 @@ namespace Stubs.DB2
 			}
 			catch (ObjectDisposedException)
 			{
+			}
+		}
+
+		// A cancel: the session the interrupt token names stops its statement.
+		internal void Interrupt(byte[] token)
+		{
+			lock (sessions)
+			{
+				foreach (DrdaServerSession session in sessions)
+				{
+					if (token != null && Convert.ToBase64String(session.InterruptToken) == Convert.ToBase64String(token))
+						session.Interrupt();
+				}
 			}
 		}
 

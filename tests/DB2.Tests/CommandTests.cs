@@ -117,6 +117,26 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void CancelStopsTheRunningStatement()
+		{
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server))
+			{
+				Run(connection, null, "CREATE TABLE t (id INTEGER)");
+				Run(connection, null, "INSERT INTO t VALUES (1)");
+				for (int i = 0; i < 10; i++)
+					Run(connection, null, "INSERT INTO t SELECT id + (SELECT MAX(id) FROM t) FROM t");
+				// 1024 cubed rows: far longer than the test waits.
+				DB2Command command = new DB2Command("SELECT COUNT(*) FROM t a, t b, t c", connection);
+				var running = System.Threading.Tasks.Task.Run(() => command.ExecuteScalar());
+				System.Threading.Thread.Sleep(500);
+				command.Cancel();
+				var e = Assert.Throws<AggregateException>(() => running.Wait(10000));
+				Assert.Equal(-952, ((DB2Exception)e.InnerException).Number);
+			}
+		}
+
+		[Fact]
 		public void CommitKeepsRowsAndRollbackUndoesThem()
 		{
 			using (DrdaStandIn server = StartServer())
