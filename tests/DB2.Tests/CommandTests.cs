@@ -32,6 +32,15 @@ namespace DB2.Tests
 			return command.ExecuteNonQuery();
 		}
 
+		// Table t: id 1 to 1024 and the column given, its value in every row.
+		static void Create1024Rows(DB2Connection connection, string column, string value)
+		{
+			Run(connection, null, "CREATE TABLE t (id INTEGER, " + column + ")");
+			Run(connection, null, "INSERT INTO t VALUES (1, " + value + ")");
+			for (int i = 0; i < 10; i++)
+				Run(connection, null, "INSERT INTO t SELECT id + (SELECT MAX(id) FROM t), " + column.Split(' ')[0] + " FROM t");
+		}
+
 		[Fact]
 		public void ParametersGoInAndRowsComeBackTyped()
 		{
@@ -84,11 +93,8 @@ namespace DB2.Tests
 			using (DrdaStandIn server = StartServer())
 			using (DB2Connection connection = Open(server))
 			{
-				Run(connection, null, "CREATE TABLE t (id INTEGER, name VARCHAR(40))");
-				Run(connection, null, "INSERT INTO t VALUES (1, 'a row of some forty bytes of text.....')");
 				// 1024 rows of about 50 bytes: more than one query block (32 KB).
-				for (int i = 0; i < 10; i++)
-					Run(connection, null, "INSERT INTO t SELECT id + (SELECT MAX(id) FROM t), name FROM t");
+				Create1024Rows(connection, "name VARCHAR(40)", "'a row of some forty bytes of text.....'");
 				using (DB2DataReader reader = new DB2Command("SELECT id, name FROM t ORDER BY id", connection).ExecuteReader())
 				{
 					int count = 0;
@@ -122,10 +128,7 @@ namespace DB2.Tests
 			using (DrdaStandIn server = StartServer())
 			using (DB2Connection connection = Open(server))
 			{
-				Run(connection, null, "CREATE TABLE t (id INTEGER)");
-				Run(connection, null, "INSERT INTO t VALUES (1)");
-				for (int i = 0; i < 10; i++)
-					Run(connection, null, "INSERT INTO t SELECT id + (SELECT MAX(id) FROM t) FROM t");
+				Create1024Rows(connection, "name VARCHAR(1)", "'x'");
 				// 1024 cubed rows: far longer than the test waits.
 				DB2Command command = new DB2Command("SELECT COUNT(*) FROM t a, t b, t c", connection);
 				var running = System.Threading.Tasks.Task.Run(() => command.ExecuteScalar());
