@@ -22,8 +22,14 @@ namespace Stubs.DB2
 
 		internal static ColumnType Of(SqliteDataReader reader, int i, Type valueType)
 		{
-			string declared = (reader.GetDataTypeName(i) ?? "").ToUpperInvariant();
-			var type = new ColumnType { Name = reader.GetName(i), SqlType = 449, Length = 32672, Ccsid = 1208 };
+			return Of(reader.GetDataTypeName(i), reader.GetName(i), valueType);
+		}
+
+		// The type of a value declared as the text says (a column's or a procedure parameter's).
+		internal static ColumnType Of(string declaredType, string name, Type valueType)
+		{
+			string declared = (declaredType ?? "").Trim().ToUpperInvariant();
+			var type = new ColumnType { Name = name, SqlType = 449, Length = 32672, Ccsid = 1208 };
 			if (declared.Length == 0)
 			{
 				if (valueType == typeof(long) || valueType == typeof(int))
@@ -95,32 +101,37 @@ namespace Stubs.DB2
 		// A value of the row, after its null indicator.
 		internal void WriteValue(Stream row, SqliteDataReader reader, int i)
 		{
+			WriteValue(row, reader.GetValue(i));
+		}
+
+		internal void WriteValue(Stream row, object data)
+		{
 			byte[] value;
 			switch (SqlType)
 			{
 			case 497:
-				value = BitConverter.GetBytes(Convert.ToInt32(reader.GetValue(i)));
+				value = BitConverter.GetBytes(Convert.ToInt32(data, CultureInfo.InvariantCulture));
 				break;
 			case 481:
-				value = BitConverter.GetBytes(Convert.ToDouble(reader.GetValue(i)));
+				value = BitConverter.GetBytes(Convert.ToDouble(data, CultureInfo.InvariantCulture));
 				break;
 			case 485:
-				value = Packed(Convert.ToDecimal(reader.GetValue(i)), Precision, Scale);
+				value = Packed(Convert.ToDecimal(data, CultureInfo.InvariantCulture), Precision, Scale);
 				break;
 			case 385:
-				value = Encoding.ASCII.GetBytes(reader.GetDateTime(i).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+				value = Encoding.ASCII.GetBytes(Convert.ToDateTime(data, CultureInfo.InvariantCulture).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
 				break;
 			case 389:
-				value = Encoding.ASCII.GetBytes(reader.GetDateTime(i).ToString("HH.mm.ss", CultureInfo.InvariantCulture));
+				value = Encoding.ASCII.GetBytes(Convert.ToDateTime(data, CultureInfo.InvariantCulture).ToString("HH.mm.ss", CultureInfo.InvariantCulture));
 				break;
 			case 393:
-				value = Encoding.ASCII.GetBytes(reader.GetDateTime(i).ToString("yyyy-MM-dd-HH.mm.ss.ffffff", CultureInfo.InvariantCulture));
+				value = Encoding.ASCII.GetBytes(Convert.ToDateTime(data, CultureInfo.InvariantCulture).ToString("yyyy-MM-dd-HH.mm.ss.ffffff", CultureInfo.InvariantCulture));
 				break;
 			case 909:
-				value = Prefixed((byte[])reader.GetValue(i));
+				value = Prefixed((byte[])data);
 				break;
 			default:
-				value = Prefixed(Encoding.UTF8.GetBytes(Convert.ToString(reader.GetValue(i), CultureInfo.InvariantCulture)));
+				value = Prefixed(Encoding.UTF8.GetBytes(Convert.ToString(data, CultureInfo.InvariantCulture)));
 				break;
 			}
 			row.Write(value, 0, value.Length);

@@ -95,7 +95,8 @@ namespace Stubs.DB2
 				EndUnitOfWork(command, command.CodePoint == 0x200E);
 				return true;
 			case 0x200A:
-				Execute(command, new SqliteCommand(Statement(command), db, transaction));
+				if (!DefineProcedure(command))
+					Execute(command, new SqliteCommand(Statement(command), db, transaction));
 				return true;
 			case 0x200D:
 				Prepare(command);
@@ -104,7 +105,10 @@ namespace Stubs.DB2
 				OpenQuery(command);
 				return true;
 			case 0x200B:
-				Execute(command, Bound(preparedSql, command));
+				if (Procedures.IsCall(preparedSql))
+					CallProcedure(command);
+				else
+					Execute(command, Bound(preparedSql, command));
 				return true;
 			case 0x2003:
 				// INTRRDBRQS (on a connection of its own): the session the token names stops the
@@ -403,14 +407,7 @@ namespace Stubs.DB2
 			reply.EndDss();
 			// QRYDSC: the columns' FD:OCA triplets (SQLDTAGRP) and the row layout.
 			reply.BeginDss(3, command.Correlation);
-			reply.Begin(0x241A);
-			reply.Byte(3 + 3 * preparedColumns.Count);
-			reply.Byte(0x76);
-			reply.Byte(0xD0);
-			foreach (ColumnType type in preparedColumns)
-				type.WriteTriplet(reply);
-			reply.Bytes(new byte[] { 6, 0x71, 0xE4, 0xD0, 0, 1 });
-			reply.End();
+			Descriptor(0x241A, preparedColumns);
 			reply.EndDss();
 			SendBlock(command);
 		}
@@ -454,12 +451,28 @@ namespace Stubs.DB2
 			reply.EndDss();
 		}
 
+		// A descriptor object (QRYDSC, FDODSC): a group of the values' FD:OCA triplets
+		// (SQLDTAGRP) and the row layout.
+		void Descriptor(int codePoint, List<ColumnType> types)
+		{
+			reply.Begin(codePoint);
+			reply.Byte(3 + 3 * types.Count);
+			reply.Byte(0x76);
+			reply.Byte(0xD0);
+			foreach (ColumnType type in types)
+				type.WriteTriplet(reply);
+			reply.Bytes(new byte[] { 6, 0x71, 0xE4, 0xD0, 0, 1 });
+			reply.End();
+		}
+
 		// The columns of a statement as ColumnType describes them; an undeclared one (an
 		// expression) by the type of its first value. SQLite runs a statement to describe it, so
 		// it runs in a savepoint that is rolled back.
 		List<ColumnType> Describe(string sql)
 		{
 			var columns = new List<ColumnType>();
+			if (Procedures.IsCall(sql))
+				return columns;
 			Run("SAVEPOINT describe");
 			try
 			{
@@ -505,14 +518,89 @@ namespace Stubs.DB2
 		SqliteCommand Bound(string sql, Command command)
 		{
 			var statement = new SqliteCommand(sql, db, transaction);
+			foreach (object value in Inputs(command))
+				statement.Parameters.Add(new SqliteParameter { Value = value });
+			return statement;
+		}
+
+		// The input values that came with the command (SQLDTA).
+		static List<object> Inputs(Command command)
+		{
 			foreach (KeyValuePair<int, byte[]> item in command.Objects)
 			{
-				if (item.Key != 0x2412)
-					continue;
-				foreach (object value in InputData.Read(item.Value))
-					statement.Parameters.Add(new SqliteParameter { Value = value });
+				if (item.Key == 0x2412)
+					return InputData.Read(item.Value);
 			}
-			return statement;
+			return new List<object>();
+		}
+
+		// EXCSQLIMM of a CREATE PROCEDURE: the procedure is kept (see Procedures), a null
+		// SQLCARD or SQLite's error answers. False for any other statement.
+		bool DefineProcedure(Command command)
+		{
+			SqliteException failure = null;
+			try
+			{
+				if (!Procedures.Define(db, transaction, Statement(command)))
+					return false;
+			}
+			catch (SqliteException e)
+			{
+				failure = e;
+			}
+			reply.BeginDss(3, command.Correlation);
+			SqlCard(failure, 0);
+			reply.EndDss();
+			return true;
+		}
+
+		// EXCSQLSTT of a CALL: the procedure runs with the input values; SQLDTARD gives back its
+		// parameters: their FD:OCA triplets (FDODSC) and the data (FDODTA: a null SQLCA, the
+		// row, for each parameter 128 when it is IN only (no output), else its null indicator and
+		// value as ColumnType writes it).
+		void CallProcedure(Command command)
+		{
+			List<Procedures.Parameter> parameters;
+			reply.BeginDss(3, command.Correlation);
+			try
+			{
+				parameters = Procedures.Invoke(db, transaction, preparedSql, Inputs(command));
+			}
+			catch (SqliteException e)
+			{
+				SqlCard(e, 0);
+				reply.EndDss();
+				return;
+			}
+			var types = new List<ColumnType>();
+			foreach (Procedures.Parameter parameter in parameters)
+				types.Add(ColumnType.Of(parameter.Type, parameter.Name, null));
+			reply.Begin(0x2413);
+			Descriptor(0x0010, types);
+			reply.Begin(0x147A);
+			reply.Byte(0xFF);
+			reply.Byte(0);
+			for (int i = 0; i < parameters.Count; i++)
+			{
+				if (parameters[i].Mode == "IN")
+				{
+					reply.Byte(128);
+				}
+				else if (parameters[i].Value is DBNull)
+				{
+					reply.Byte(0xFF);
+				}
+				else
+				{
+					reply.Byte(0);
+					var value = new MemoryStream();
+					types[i].WriteValue(value, parameters[i].Value);
+					reply.Bytes(value.ToArray());
+				}
+			}
+			reply.End();
+			reply.End();
+			reply.EndDss();
 		}
 
 		// A name as the descriptor groups carry it: in the mixed code page with its length, then
@@ -537,7 +625,12 @@ namespace Stubs.DB2
 			if (failure != null)
 			{
 				message = failure.Message;
-				if (message.IndexOf("interrupt", StringComparison.OrdinalIgnoreCase) >= 0)
+				if (message.IndexOf("no such procedure", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					code = -440;
+					state = "42884";
+				}
+				else if (message.IndexOf("interrupt", StringComparison.OrdinalIgnoreCase) >= 0)
 				{
 					// Cancelled (INTRRDBRQS).
 					code = -952;

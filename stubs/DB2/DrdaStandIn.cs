@@ -5,7 +5,8 @@
 // ACCRDB), a statement run at once (EXCSQLIMM, answered with its SQLCARD; an UPDATE or DELETE
 // without WHERE with DB2's warning SQLCODE +513, SQLSTATE 01504), a statement prepared
 // (PRPSQLSTT, its columns in an SQLDARD) and run with its input values (EXCSQLSTT and SQLDTA,
-// see InputData), a query opened (OPNQRY, its QRYDSC and its rows in QRYDTA blocks of the size
+// see InputData; a CALL of a procedure kept by CREATE PROCEDURE, its parameters given back in
+// SQLDTARD, see Procedures), a query opened (OPNQRY, its QRYDSC and its rows in QRYDTA blocks of the size
 // asked for, the next one on CNTQRY; the types in ColumnType), its close (CLSQRY) and the end of a unit of work (RDBCMM,
 // RDBRLLBCK: each session's work is a deferred SQLite transaction, committed or rolled back
 // there) and a cancel (INTRRDBRQS on a connection of its own, naming the session by the

@@ -88,6 +88,33 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void ProcedureGivesBackOutputParameters()
+		{
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server))
+			{
+				Run(connection, null, "CREATE TABLE t (id INTEGER)");
+				Run(connection, null, "CREATE PROCEDURE ADD_ROW (IN a INTEGER, OUT doubled INTEGER, OUT label VARCHAR(20), INOUT total DECIMAL(10,2)) "
+					+ "LANGUAGE SQL BEGIN INSERT INTO t VALUES (a); SET doubled = a * 2; SET label = 'row ' || a; SET total = total + a; END");
+				DB2Command call = new DB2Command("ADD_ROW", connection);
+				call.CommandType = CommandType.StoredProcedure;
+				call.Parameters.Add(new DB2Parameter("a", DB2DbType.Integer)).Value = 21;
+				DB2Parameter doubled = call.Parameters.Add(new DB2Parameter("doubled", DB2DbType.Integer));
+				doubled.Direction = ParameterDirection.Output;
+				DB2Parameter label = call.Parameters.Add(new DB2Parameter("label", DB2DbType.VarChar));
+				label.Direction = ParameterDirection.Output;
+				DB2Parameter total = call.Parameters.Add(new DB2Parameter("total", DB2DbType.Decimal));
+				total.Direction = ParameterDirection.InputOutput;
+				total.Value = 1.5m;
+				call.ExecuteNonQuery();
+				Assert.Equal(42, doubled.Value);
+				Assert.Equal("row 21", label.Value);
+				Assert.Equal(22.5m, total.Value);
+				Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", connection).ExecuteScalar()));
+			}
+		}
+
+		[Fact]
 		public void RowsOverSeveralBlocksAreAllRead()
 		{
 			using (DrdaStandIn server = StartServer())

@@ -1929,6 +1929,7 @@ namespace JalroNia.DB2
                 if (statement == null)
                 {
                     statement = new DrdaStatement(Session, Session.drdaConnection.Reader, textRequest.Context);
+                    statement.ReturnsToParameters = true;
                 }
                 statement.ResetState();
                 statement.Parameters = parameters;

@@ -13,6 +13,8 @@ namespace JalroNia.DB2.DRDA
 	internal class DrdaStatement : DrdaTextRequest
 	{
 		internal DB2Parameter[] OutputParameters;
+		// A command's statement: the values it returns go to the command's parameters.
+		internal bool ReturnsToParameters;
 		internal bool HasCursor;
 		internal ParamTypeInfo LocatorTypeInfo;
 		internal int StatementKind;
@@ -42,6 +44,10 @@ namespace JalroNia.DB2.DRDA
 		/// </summary>
 		protected override DB2Parameter DescribedParameter(int count, DescriptorType descriptor)
 		{
+			if (ReturnsToParameters)
+			{
+				return base.DescribedParameter(count, descriptor);
+			}
 			if (OutputParameters == null || OutputParameters.Length <= count)
 			{
 				DB2Parameter[] grown = new DB2Parameter[count + 1];
