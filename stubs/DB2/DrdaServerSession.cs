@@ -96,7 +96,7 @@ namespace Stubs.DB2
 				return true;
 			case 0x200A:
 				if (!DefineProcedure(command))
-					Execute(command, new SqliteCommand(Statement(command), db, transaction));
+					Execute(command, new SqliteCommand(Statement(command), db, Work(Statement(command))));
 				return true;
 			case 0x200D:
 				Prepare(command);
@@ -220,7 +220,6 @@ namespace Stubs.DB2
 			Directory.CreateDirectory(dataFolder);
 			db = new SqliteConnection("Data Source=" + Path.Combine(dataFolder, name + ".db") + ";Version=3;Default Timeout=30");
 			db.Open();
-			transaction = db.BeginTransaction(true);
 
 			reply.BeginDss(2, command.Correlation);
 			reply.Begin(0x2201);
@@ -249,7 +248,7 @@ namespace Stubs.DB2
 					transaction.Commit();
 				else
 					transaction.Rollback();
-				transaction = db.BeginTransaction(true);
+				transaction = null;
 			}
 			reply.BeginDss(2, command.Correlation);
 			reply.Begin(0x220C);
@@ -473,6 +472,7 @@ namespace Stubs.DB2
 			var columns = new List<ColumnType>();
 			if (Procedures.IsCall(sql))
 				return columns;
+			Work(sql);
 			Run("SAVEPOINT describe");
 			try
 			{
@@ -492,6 +492,16 @@ namespace Stubs.DB2
 			return columns;
 		}
 
+		// The unit of work's SQLite transaction, begun by its first statement that isn't a
+		// query: a query outside it takes no lasting lock (as a read under DB2's cursor
+		// stability holds none once its cursor closes).
+		SqliteTransaction Work(string sql)
+		{
+			if (transaction == null && !sql.TrimStart().StartsWith("SELECT", StringComparison.OrdinalIgnoreCase))
+				transaction = db.BeginTransaction(true);
+			return transaction;
+		}
+
 		void Run(string sql)
 		{
 			using (SqliteCommand statement = new SqliteCommand(sql, db, transaction))
@@ -502,7 +512,7 @@ namespace Stubs.DB2
 		// has it before its values come.
 		SqliteCommand Unbound(string sql)
 		{
-			var statement = new SqliteCommand(sql, db, transaction);
+			var statement = new SqliteCommand(sql, db, Work(sql));
 			bool quoted = false;
 			foreach (char c in sql)
 			{
@@ -517,7 +527,7 @@ namespace Stubs.DB2
 		// The prepared statement with the input values that came with the command (SQLDTA).
 		SqliteCommand Bound(string sql, Command command)
 		{
-			var statement = new SqliteCommand(sql, db, transaction);
+			var statement = new SqliteCommand(sql, db, Work(sql));
 			foreach (object value in Inputs(command))
 				statement.Parameters.Add(new SqliteParameter { Value = value });
 			return statement;
@@ -541,7 +551,7 @@ namespace Stubs.DB2
 			SqliteException failure = null;
 			try
 			{
-				if (!Procedures.Define(db, transaction, Statement(command)))
+				if (!Procedures.Define(db, Work(Statement(command)), Statement(command)))
 					return false;
 			}
 			catch (SqliteException e)
@@ -564,7 +574,7 @@ namespace Stubs.DB2
 			reply.BeginDss(3, command.Correlation);
 			try
 			{
-				parameters = Procedures.Invoke(db, transaction, preparedSql, Inputs(command));
+				parameters = Procedures.Invoke(db, Work(preparedSql), preparedSql, Inputs(command));
 			}
 			catch (SqliteException e)
 			{

@@ -6,12 +6,14 @@
 // without WHERE with DB2's warning SQLCODE +513, SQLSTATE 01504), a statement prepared
 // (PRPSQLSTT, its columns in an SQLDARD) and run with its input values (EXCSQLSTT and SQLDTA,
 // see InputData; a CALL of a procedure kept by CREATE PROCEDURE, its parameters given back in
-// SQLDTARD, see Procedures), a query opened (OPNQRY, its QRYDSC and its rows in QRYDTA blocks of the size
-// asked for, the next one on CNTQRY; the types in ColumnType), its close (CLSQRY) and the end of a unit of work (RDBCMM,
-// RDBRLLBCK: each session's work is a deferred SQLite transaction, committed or rolled back
-// there) and a cancel (INTRRDBRQS on a connection of its own, naming the session by the
-// RDBINTTKN its ACCRDBRM gave: SQLite interrupts the session's statement, which fails with
-// SQLCODE -952). Database NAME is the SQLite file <dataFolder>/<NAME>.db, opened on ACCRDB.
+// SQLDTARD, see Procedures), a query opened (OPNQRY, its QRYDSC and its rows in QRYDTA blocks
+// of the size asked for, the next one on CNTQRY; the types in ColumnType), its close (CLSQRY),
+// the end of a unit of work (RDBCMM, RDBRLLBCK: a session's work is a SQLite transaction begun
+// by its first statement that isn't a query, committed or rolled back there; a query outside
+// it holds no lock, as under DB2's cursor stability) and a cancel (INTRRDBRQS on a connection
+// of its own, naming the session by the RDBINTTKN its ACCRDBRM gave: SQLite interrupts the
+// session's statement, which fails with SQLCODE -952). Database NAME is the SQLite file
+// <dataFolder>/<NAME>.db, opened on ACCRDB.
 //   mono DrdaStandIn.exe <dataFolder> [port]
 using System;
 using System.Collections.Generic;

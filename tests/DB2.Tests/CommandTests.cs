@@ -60,6 +60,9 @@ namespace DB2.Tests
 				for (int i = 1; i < 6; i++)
 					insert.Parameters[i].Value = DBNull.Value;
 				Assert.Equal(1, insert.ExecuteNonQuery());
+				// Committed at once (no transaction): another connection sees the rows.
+				using (DB2Connection other = Open(server))
+					Assert.Equal(2, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", other).ExecuteScalar()));
 
 				DB2Command count = new DB2Command("SELECT COUNT(*) FROM t WHERE id > :id", connection);
 				count.Parameters.Add(new DB2Parameter("id", DB2DbType.Integer)).Value = 0;
@@ -173,6 +176,11 @@ namespace DB2.Tests
 			using (DB2Connection connection = Open(server))
 			{
 				Run(connection, null, "CREATE TABLE t (id INTEGER)");
+				// Outside a transaction a statement's work is committed at once.
+				Run(connection, null, "INSERT INTO t VALUES (0)");
+				using (DB2Connection other = Open(server))
+					Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", other).ExecuteScalar()));
+				Run(connection, null, "DELETE FROM t WHERE id = 0");
 				DB2Transaction transaction = connection.BeginTransaction(IsolationLevel.ReadCommitted);
 				Run(connection, transaction, "INSERT INTO t VALUES (1)");
 				transaction.Commit();

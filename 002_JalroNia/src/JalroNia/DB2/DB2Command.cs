@@ -1934,11 +1934,19 @@ namespace JalroNia.DB2
                 statement.ResetState();
                 statement.Parameters = parameters;
                 statement.PrepareStatement(NativeCommandText);
-                statement.Execute();
+                // Outside a transaction the work is committed: a statement's with an RDBCMM
+                // chained, a procedure's once it has returned no result set (its reader's close
+                // commits otherwise), as the older command did under auto-commit.
+                bool autoCommit = Session.Transaction == null;
+                statement.Execute(autoCommit && SpInfo == null);
                 request = statement;
                 if (statement.Rows != null)
                 {
                     resultSet = statement.Rows[0];
+                }
+                else if (autoCommit && SpInfo != null)
+                {
+                    Session.Commit();
                 }
             }
             recordsAffected = request.RowsChanged;

@@ -80,12 +80,14 @@ namespace JalroNia.DB2.DRDA
 		}
 		/// <summary>
 		/// EXCSQLSTT in the statement's section, OUTEXP set (its values come back), then the input
-		/// descriptor and data (SQLDTA: FDODSC and FDODTA) chained after it; no commit follows.
-		/// The reply is read into this request.
+		/// descriptor and data (SQLDTA: FDODSC and FDODTA) chained after it; with commit an
+		/// RDBCMM follows (as the older request under auto-commit). The reply is read into this
+		/// request.
 		/// </summary>
-		internal void Execute()
+		internal void Execute(bool commit = false)
 		{
-			int dssStart = Binder.BeginDssHeader((short)1, (short)80);
+			bool hasInput = Parameters != null && Parameters.Length > 0;
+			int dssStart = Binder.BeginDssHeader((short)1, (short)(hasInput ? 80 : (commit ? 64 : 0)));
 			int sectionStart = Binder.BeginTypedSection((short)0x200B);
 			Binder.WritePackageSection(Context);
 			Binder.WriteInt16BigEndian((short)5);
@@ -93,9 +95,16 @@ namespace JalroNia.DB2.DRDA
 			Binder.WriteByte((byte)0xF1);
 			Binder.EndLongSection(sectionStart);
 			Binder.FinishChainedLength(dssStart);
-			if (Parameters != null && Parameters.Length > 0)
+			if (hasInput)
 			{
-				WriteInputData();
+				WriteInputData(commit ? (short)64 : (short)0);
+			}
+			if (commit)
+			{
+				dssStart = Binder.BeginDssHeader((short)1, (short)0);
+				sectionStart = Binder.BeginTypedSection((short)0x200E);
+				Binder.EndLongSection(sectionStart);
+				Binder.FinishChainedLength(dssStart);
 			}
 			Binder.Flush();
 			Buffer.StartChain();

@@ -40,9 +40,11 @@ namespace JalroNia.DB2.DRDA
 			base.ResetState();
 			CursorName = "";
 		}
+		// Outside a transaction the statement's work is committed at once (RDBCMM chained, as the
+		// older request did under auto-commit).
 		internal void SendStatement(string statement)
 		{
-			WriteExecuteImmediate(statement, false);
+			WriteExecuteImmediate(statement, Owner.Transaction == null);
 		}
 		/// <summary>
 		/// EXCSQLIMM in the request's package section with the statement (SQLSTT) as its object
@@ -146,9 +148,9 @@ namespace JalroNia.DB2.DRDA
 		/// The input values chained after a command: SQLDTA with their descriptor (FDODSC) and
 		/// data (FDODTA).
 		/// </summary>
-		protected void WriteInputData()
+		protected void WriteInputData(short chain = 0)
 		{
-			int dssStart = Binder.BeginDssHeader((short)3, (short)0);
+			int dssStart = Binder.BeginDssHeader((short)3, chain);
 			int dataStart = Binder.BeginTypedSection((short)0x2412);
 			int descriptorStart = Binder.BeginTypedSection((short)0x0010);
 			BuildBatchPackage(false, -1);

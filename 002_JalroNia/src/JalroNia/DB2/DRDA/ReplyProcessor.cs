@@ -541,6 +541,12 @@ namespace JalroNia.DB2.DRDA
 					Buffer.Skip(length);
 					throw DB2Exception.CreateReasonException(DB2ExceptionReason.TARGET_NOT_SUPPORTED, new string[0]);
 
+				case 0x220C:
+					// ENDUOWRM: the unit of work that an RDBCMM chained after the request ended.
+					Session.ResetOverrides();
+					Buffer.Skip(length);
+					break;
+
 				case 0x2203:
 					Session.ResetOverrides();
 					Buffer.Skip(length);
