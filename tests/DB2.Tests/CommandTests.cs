@@ -162,9 +162,14 @@ namespace DB2.Tests
 				// 1024 cubed rows: far longer than the test waits.
 				DB2Command command = new DB2Command("SELECT COUNT(*) FROM t a, t b, t c", connection);
 				var running = System.Threading.Tasks.Task.Run(() => command.ExecuteScalar());
-				System.Threading.Thread.Sleep(500);
-				command.Cancel();
-				var e = Assert.Throws<AggregateException>(() => running.Wait(10000));
+				// A cancel stops the statement the server is running (one sent before it runs
+				// stops nothing).
+				for (int i = 0; i < 30 && !running.IsCompleted; i++)
+				{
+					System.Threading.Thread.Sleep(300);
+					command.Cancel();
+				}
+				var e = Assert.Throws<AggregateException>(() => running.Wait());
 				Assert.Equal(-952, ((DB2Exception)e.InnerException).Number);
 			}
 		}
