@@ -10,9 +10,9 @@ namespace DB2.Tests
 	/// <summary>Commands, parameters, transactions and server messages against the DRDA stand-in.</summary>
 	public class CommandTests
 	{
-		static DB2Connection Open(DrdaStandIn server)
+		static DB2Connection Open(DrdaStandIn server, string options = "")
 		{
-			DB2Connection connection = new DB2Connection("host=127.0.0.1;port=" + server.Port + ";database name=TESTDB;user id=tester;password=secret");
+			DB2Connection connection = new DB2Connection("host=127.0.0.1;port=" + server.Port + ";database name=TESTDB;user id=tester;password=secret" + options);
 			connection.SkipLicCheck = true;
 			connection.Open();
 			return connection;
@@ -120,8 +120,9 @@ namespace DB2.Tests
 		[Fact]
 		public void RowsOverSeveralBlocksAreAllRead()
 		{
+			// Blocks of 32 KB read through a socket buffer of 4 KB.
 			using (DrdaStandIn server = StartServer())
-			using (DB2Connection connection = Open(server))
+			using (DB2Connection connection = Open(server, ";socket buffer size=4"))
 			{
 				// 1024 rows of about 50 bytes: more than one query block (32 KB).
 				Create1024Rows(connection, "name VARCHAR(40)", "'a row of some forty bytes of text.....'");

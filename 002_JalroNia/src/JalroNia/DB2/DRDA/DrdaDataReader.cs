@@ -190,6 +190,12 @@ namespace JalroNia.DB2.DRDA
 			{
 				blockBuffer = Connection.RentBuffer();
 			}
+			// A segment longer than the socket buffer (a smaller socket buffer size) needs a
+			// block buffer of its own length.
+			if (blockBuffer.Length < SegmentLength - BytesConsumed)
+			{
+				blockBuffer = new byte[SegmentLength - BytesConsumed];
+			}
 			// Reads the rest of the current segment into the block buffer and then resets the
 			// segment. The block can then be read with no header processing.
 			blockLength = ReadBytes(blockBuffer, 0, SegmentLength - BytesConsumed);
@@ -823,9 +829,11 @@ namespace JalroNia.DB2.DRDA
 					else
 					{
 						// Data is split across the buffer end. The buffered tail is copied first,
-						// because refilling overwrites streamBuffer from index 0.
+						// because refilling overwrites streamBuffer from index 0; more than the
+						// buffer holds comes a buffer at a time.
 						int inBuffer = streamBufferLength - streamBufferPosition;
 						Array.Copy(streamBuffer, streamBufferPosition, buffer, offset, inBuffer);
+						chunk = inBuffer + Math.Min(chunk - inBuffer, readBufferSize);
 						FillStreamBuffer(chunk - inBuffer, false);
 						Array.Copy(streamBuffer, streamBufferPosition, buffer, offset + inBuffer, chunk - inBuffer);
 						streamBufferPosition += chunk - inBuffer;
