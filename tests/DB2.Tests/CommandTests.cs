@@ -188,6 +188,8 @@ namespace DB2.Tests
 					Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", other).ExecuteScalar()));
 				Run(connection, null, "DELETE FROM t WHERE id = 0");
 				DB2Transaction transaction = connection.BeginTransaction(IsolationLevel.ReadCommitted);
+				// While it is open, a command must take part in it.
+				Assert.Throws<InvalidOperationException>(() => Run(connection, null, "INSERT INTO t VALUES (9)"));
 				Run(connection, transaction, "INSERT INTO t VALUES (1)");
 				transaction.Commit();
 				transaction = connection.BeginTransaction(IsolationLevel.ReadCommitted);
