@@ -32,8 +32,10 @@ namespace Stubs.DB2
 		// (each one's instance id).
 		string preparedSql;
 		List<ColumnType> preparedColumns = new List<ColumnType>();
+		// The sessions a cancel can name, by the interrupt token each was given (RDBINTTKN).
+		static readonly Dictionary<long, DrdaServerSession> interruptible = new Dictionary<long, DrdaServerSession>();
 		static long sessionCount;
-		internal readonly byte[] InterruptToken = BitConverter.GetBytes(System.Threading.Interlocked.Increment(ref sessionCount));
+		readonly long interruptToken = System.Threading.Interlocked.Increment(ref sessionCount);
 		// The rows of the open query not sent yet.
 		readonly Queue<byte[]> pendingRows = new Queue<byte[]>();
 		long queryCount;
@@ -113,7 +115,7 @@ namespace Stubs.DB2
 			case 0x2003:
 				// INTRRDBRQS (on a connection of its own): the session the token names stops the
 				// statement it runs; no reply.
-				server.Interrupt(command.Parameters.ContainsKey(0x2103) ? command.Parameters[0x2103] : null);
+				Interrupt(command.Parameters.ContainsKey(0x2103) ? command.Parameters[0x2103] : null);
 				return true;
 			case 0x2006:
 				// CNTQRY: the next block of the open query's rows.
@@ -233,7 +235,9 @@ namespace Stubs.DB2
 			reply.End();
 			// RDBINTTKN: the token a cancel (INTRRDBRQS) names this session by.
 			reply.Begin(0x2103);
-			reply.Bytes(InterruptToken);
+			reply.Bytes(BitConverter.GetBytes(interruptToken));
+			lock (interruptible)
+				interruptible[interruptToken] = this;
 			reply.End();
 			reply.End();
 			reply.EndDss();
@@ -825,6 +829,19 @@ namespace Stubs.DB2
 			return buffer;
 		}
 
+		// A cancel: the session the interrupt token names stops its statement.
+		static void Interrupt(byte[] token)
+		{
+			DrdaServerSession session = null;
+			if (token != null && token.Length == 8)
+			{
+				lock (interruptible)
+					interruptible.TryGetValue(BitConverter.ToInt64(token, 0), out session);
+			}
+			if (session != null)
+				session.Interrupt();
+		}
+
 		// Stops the statement that runs: sqlite3_interrupt, which Mono.Data.Sqlite keeps to its
 		// connection's SQLite3.Cancel (SqliteCommand.Cancel only marks its reader); the statement
 		// fails with SQLITE_INTERRUPT.
@@ -840,6 +857,8 @@ namespace Stubs.DB2
 
 		public void Dispose()
 		{
+			lock (interruptible)
+				interruptible.Remove(interruptToken);
 			try
 			{
 				if (transaction != null)

@@ -98,19 +98,6 @@ namespace Stubs.DB2
 			}
 		}
 
-		// A cancel: the session the interrupt token names stops its statement.
-		internal void Interrupt(byte[] token)
-		{
-			lock (sessions)
-			{
-				foreach (DrdaServerSession session in sessions)
-				{
-					if (token != null && Convert.ToBase64String(session.InterruptToken) == Convert.ToBase64String(token))
-						session.Interrupt();
-				}
-			}
-		}
-
 		internal void Remove(DrdaServerSession session)
 		{
 			lock (sessions)
