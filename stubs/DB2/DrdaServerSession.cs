@@ -31,6 +31,13 @@ namespace Stubs.DB2
 		// The statement PRPSQLSTT prepared, which OPNQRY opens; and the queries opened so far
 		// (each one's instance id).
 		string preparedSql;
+		List<ColumnType> preparedColumns = new List<ColumnType>();
+		// The sessions a cancel can name, by the interrupt token each was given (RDBINTTKN).
+		static readonly Dictionary<long, DrdaServerSession> interruptible = new Dictionary<long, DrdaServerSession>();
+		static long sessionCount;
+		readonly long interruptToken = System.Threading.Interlocked.Increment(ref sessionCount);
+		// The rows of the open query not sent yet.
+		readonly Queue<byte[]> pendingRows = new Queue<byte[]>();
 		long queryCount;
 
 		internal DrdaServerSession(DrdaStandIn server, TcpClient client, string dataFolder)
@@ -90,13 +97,38 @@ namespace Stubs.DB2
 				EndUnitOfWork(command, command.CodePoint == 0x200E);
 				return true;
 			case 0x200A:
-				ExecuteImmediate(command);
+				if (!DefineProcedure(command))
+					Execute(command, new SqliteCommand(Statement(command), db, Work(Statement(command))));
 				return true;
 			case 0x200D:
 				Prepare(command);
 				return true;
 			case 0x200C:
 				OpenQuery(command);
+				return true;
+			case 0x200B:
+				if (Procedures.IsCall(preparedSql))
+					CallProcedure(command);
+				else
+					Execute(command, Bound(preparedSql, command));
+				return true;
+			case 0x2003:
+				// INTRRDBRQS (on a connection of its own): the session the token names stops the
+				// statement it runs; no reply.
+				Interrupt(command.Parameters.ContainsKey(0x2103) ? command.Parameters[0x2103] : null);
+				return true;
+			case 0x2006:
+				// CNTQRY: the next block of the open query's rows.
+				SendBlock(command);
+				return true;
+			case 0x2005:
+				// CLSQRY: the rows not sent are dropped; a null SQLCARD.
+				pendingRows.Clear();
+				reply.BeginDss(3, command.Correlation);
+				reply.Begin(0x2408);
+				reply.Byte(0xFF);
+				reply.End();
+				reply.EndDss();
 				return true;
 			default:
 				// CMDNSPRM: the command isn't supported.
@@ -190,7 +222,6 @@ namespace Stubs.DB2
 			Directory.CreateDirectory(dataFolder);
 			db = new SqliteConnection("Data Source=" + Path.Combine(dataFolder, name + ".db") + ";Version=3;Default Timeout=30");
 			db.Open();
-			transaction = db.BeginTransaction();
 
 			reply.BeginDss(2, command.Correlation);
 			reply.Begin(0x2201);
@@ -201,6 +232,12 @@ namespace Stubs.DB2
 			reply.ShortParameter(0x119C, 1208);
 			reply.ShortParameter(0x119D, 1200);
 			reply.ShortParameter(0x119E, 1208);
+			reply.End();
+			// RDBINTTKN: the token a cancel (INTRRDBRQS) names this session by.
+			reply.Begin(0x2103);
+			reply.Bytes(BitConverter.GetBytes(interruptToken));
+			lock (interruptible)
+				interruptible[interruptToken] = this;
 			reply.End();
 			reply.End();
 			reply.EndDss();
@@ -215,7 +252,7 @@ namespace Stubs.DB2
 					transaction.Commit();
 				else
 					transaction.Rollback();
-				transaction = db.BeginTransaction();
+				transaction = null;
 			}
 			reply.BeginDss(2, command.Correlation);
 			reply.Begin(0x220C);
@@ -230,16 +267,17 @@ namespace Stubs.DB2
 			reply.EndDss();
 		}
 
-		// EXCSQLIMM: the statement (SQLSTT) runs in SQLite; the SQLCARD tells the rows it changed
-		// (SQLERRD3), or the error SQLite gave.
-		void ExecuteImmediate(Command command)
+		// EXCSQLIMM (the statement, SQLSTT) or EXCSQLSTT (the prepared statement with its input
+		// values) runs in SQLite; the SQLCARD tells the rows it changed (SQLERRD3), or the error
+		// SQLite gave.
+		void Execute(Command command, SqliteCommand statement)
 		{
-			string sql = Statement(command);
 			int rows = 0;
 			SqliteException failure = null;
+			string sql = statement.CommandText;
 			try
 			{
-				using (SqliteCommand statement = new SqliteCommand(sql, db, transaction))
+				using (statement)
 					rows = statement.ExecuteNonQuery();
 			}
 			catch (SqliteException e)
@@ -247,8 +285,25 @@ namespace Stubs.DB2
 				failure = e;
 			}
 			reply.BeginDss(3, command.Correlation);
-			SqlCard(failure, rows);
+			if (failure == null && WholeTable(sql))
+			{
+				// DB2's warning SQL0513W (SQLSTATE 01504): the statement changed a whole table.
+				reply.Begin(0x2408);
+				SqlCa(513, "01504", "", rows);
+				reply.End();
+			}
+			else
+			{
+				SqlCard(failure, rows);
+			}
 			reply.EndDss();
+		}
+
+		// An UPDATE or DELETE without a WHERE clause.
+		static bool WholeTable(string sql)
+		{
+			string text = sql.TrimStart().ToUpperInvariant();
+			return (text.StartsWith("UPDATE ") || text.StartsWith("DELETE ")) && !text.Contains(" WHERE ");
 		}
 
 		// PRPSQLSTT: the statement (SQLSTT) is kept for OPNQRY, and SQLite's statement describes
@@ -259,29 +314,28 @@ namespace Stubs.DB2
 			reply.BeginDss(3, command.Correlation);
 			try
 			{
-				using (SqliteCommand statement = new SqliteCommand(preparedSql, db, transaction))
-				using (SqliteDataReader reader = statement.ExecuteReader(System.Data.CommandBehavior.SchemaOnly))
+				preparedColumns = Describe(preparedSql);
 				{
 					reply.Begin(0x2411);
 					reply.Byte(0xFF);
 					reply.Byte(0xFF);
-					reply.Bytes(BitConverter.GetBytes((short)reader.FieldCount));
-					for (int i = 0; i < reader.FieldCount; i++)
+					reply.Bytes(BitConverter.GetBytes((short)preparedColumns.Count));
+					for (int i = 0; i < preparedColumns.Count; i++)
 					{
-						bool integer = IsInteger(reader, i);
-						// SQLDAGRP: precision, scale, length, SQL type (nullable INTEGER 497 or
-						// VARCHAR 449) in the x86 order, the CCSID (UTF-8) big-endian.
-						reply.Bytes(BitConverter.GetBytes((short)(integer ? 10 : 0)));
-						reply.Bytes(BitConverter.GetBytes((short)0));
-						reply.Bytes(BitConverter.GetBytes((long)(integer ? 4 : 32672)));
-						reply.Bytes(BitConverter.GetBytes((short)(integer ? 497 : 449)));
-						reply.Short(integer ? 0 : 1208);
+						ColumnType type = preparedColumns[i];
+						// SQLDAGRP: precision, scale, length, SQL type (nullable, see ColumnType)
+						// in the x86 order, the CCSID big-endian.
+						reply.Bytes(BitConverter.GetBytes((short)type.Precision));
+						reply.Bytes(BitConverter.GetBytes((short)type.Scale));
+						reply.Bytes(BitConverter.GetBytes(type.Length));
+						reply.Bytes(BitConverter.GetBytes((short)type.SqlType));
+						reply.Short(type.Ccsid);
 						// SQLDOPTGRP: unnamed 0, the name and label in the mixed code page, no
 						// comments; no SQLUDTGRP or SQLDXGRP.
 						reply.Byte(0);
 						reply.Short(0);
-						MixedString(reader.GetName(i));
-						MixedString(reader.GetName(i));
+						MixedString(type.Name);
+						MixedString(type.Name);
 						reply.Short(0);
 						reply.Short(0);
 						reply.Byte(0xFF);
@@ -297,21 +351,21 @@ namespace Stubs.DB2
 			reply.EndDss();
 		}
 
-		// OPNQRY: the prepared query runs; OPNQRYRM, then its rows in one QRYDTA (each a null
-		// SQLCA and a row of nullable values: INTEGER as 4 x86 bytes, the rest as UTF-8 text
-		// with a 2-byte length), ended by an SQLCA of SQLCODE 100, then ENDQRYRM and a null
-		// SQLCARD.
+		// OPNQRY: the prepared query runs with its input values; OPNQRYRM, the QRYDSC, then its
+		// rows in one QRYDTA (each a null SQLCA and a row of nullable values as ColumnType writes
+		// them), ended by an SQLCA of SQLCODE 100, then ENDQRYRM and a null SQLCARD.
 		void OpenQuery(Command command)
 		{
-			var rows = new MemoryStream();
+			pendingRows.Clear();
 			SqliteException failure = null;
 			try
 			{
-				using (SqliteCommand statement = new SqliteCommand(preparedSql, db, transaction))
+				using (SqliteCommand statement = Bound(preparedSql, command))
 				using (SqliteDataReader reader = statement.ExecuteReader())
 				{
 					while (reader.Read())
 					{
+						var rows = new MemoryStream();
 						rows.WriteByte(0xFF);
 						rows.WriteByte(0);
 						for (int i = 0; i < reader.FieldCount; i++)
@@ -322,21 +376,9 @@ namespace Stubs.DB2
 								continue;
 							}
 							rows.WriteByte(0);
-							byte[] value;
-							if (IsInteger(reader, i))
-							{
-								value = BitConverter.GetBytes(Convert.ToInt32(reader.GetValue(i)));
-							}
-							else
-							{
-								byte[] text = System.Text.Encoding.UTF8.GetBytes(Convert.ToString(reader.GetValue(i), System.Globalization.CultureInfo.InvariantCulture));
-								value = new byte[text.Length + 2];
-								value[0] = (byte)(text.Length >> 8);
-								value[1] = (byte)text.Length;
-								Array.Copy(text, 0, value, 2, text.Length);
-							}
-							rows.Write(value, 0, value.Length);
+							preparedColumns[i].WriteValue(rows, reader, i);
 						}
+						pendingRows.Enqueue(rows.ToArray());
 					}
 				}
 			}
@@ -366,9 +408,36 @@ namespace Stubs.DB2
 			reply.End();
 			reply.End();
 			reply.EndDss();
+			// QRYDSC: the columns' FD:OCA triplets (SQLDTAGRP) and the row layout.
+			reply.BeginDss(3, command.Correlation);
+			Descriptor(0x241A, preparedColumns);
+			reply.EndDss();
+			SendBlock(command);
+		}
+
+		// A QRYDTA of the rows left, as many as fit the block size the command asked for
+		// (QRYBLKSZ, with room for the end); when none are left, the end of the rows (an SQLCA of
+		// SQLCODE 100), then ENDQRYRM and a null SQLCARD. Otherwise the query stays open for
+		// CNTQRY.
+		void SendBlock(Command command)
+		{
+			byte[] size;
+			int blockSize = command.Parameters.TryGetValue(0x2114, out size) && size.Length == 4
+				? size[0] << 24 | size[1] << 16 | size[2] << 8 | size[3] : 32767;
+			int room = Math.Min(blockSize, 32767) - 256;
 			reply.BeginDss(3, command.Correlation);
 			reply.Begin(0x241B);
-			reply.Bytes(rows.ToArray());
+			for (bool first = true; pendingRows.Count > 0 && (first || room >= pendingRows.Peek().Length); first = false)
+			{
+				room -= pendingRows.Peek().Length;
+				reply.Bytes(pendingRows.Dequeue());
+			}
+			if (pendingRows.Count > 0)
+			{
+				reply.End();
+				reply.EndDss();
+				return;
+			}
 			SqlCa(100, "02000", "", 0);
 			reply.Byte(0xFF);
 			reply.End();
@@ -385,11 +454,167 @@ namespace Stubs.DB2
 			reply.EndDss();
 		}
 
-		// A column SQLite declares (or, undeclared, holds) as an integer.
-		static bool IsInteger(SqliteDataReader reader, int i)
+		// A descriptor object (QRYDSC, FDODSC): a group of the values' FD:OCA triplets
+		// (SQLDTAGRP) and the row layout.
+		void Descriptor(int codePoint, List<ColumnType> types)
 		{
-			string type = reader.GetDataTypeName(i);
-			return type != null && type.ToUpperInvariant().Contains("INT");
+			reply.Begin(codePoint);
+			reply.Byte(3 + 3 * types.Count);
+			reply.Byte(0x76);
+			reply.Byte(0xD0);
+			foreach (ColumnType type in types)
+				type.WriteTriplet(reply);
+			reply.Bytes(new byte[] { 6, 0x71, 0xE4, 0xD0, 0, 1 });
+			reply.End();
+		}
+
+		// The columns of a statement as ColumnType describes them; an undeclared one (an
+		// expression) by the type of its first value. SQLite runs a statement to describe it, so
+		// it runs in a savepoint that is rolled back.
+		List<ColumnType> Describe(string sql)
+		{
+			var columns = new List<ColumnType>();
+			if (Procedures.IsCall(sql))
+				return columns;
+			Work(sql);
+			Run("SAVEPOINT describe");
+			try
+			{
+				using (SqliteCommand statement = Unbound(sql))
+				using (SqliteDataReader reader = statement.ExecuteReader())
+				{
+					bool row = reader.FieldCount > 0 && reader.Read();
+					for (int i = 0; i < reader.FieldCount; i++)
+						columns.Add(ColumnType.Of(reader, i, row ? reader.GetFieldType(i) : null));
+				}
+			}
+			finally
+			{
+				Run("ROLLBACK TO describe");
+				Run("RELEASE describe");
+			}
+			return columns;
+		}
+
+		// The unit of work's SQLite transaction, begun by its first statement that isn't a
+		// query: a query outside it takes no lasting lock (as a read under DB2's cursor
+		// stability holds none once its cursor closes).
+		SqliteTransaction Work(string sql)
+		{
+			if (transaction == null && !sql.TrimStart().StartsWith("SELECT", StringComparison.OrdinalIgnoreCase))
+				transaction = db.BeginTransaction(true);
+			return transaction;
+		}
+
+		void Run(string sql)
+		{
+			using (SqliteCommand statement = new SqliteCommand(sql, db, transaction))
+				statement.ExecuteNonQuery();
+		}
+
+		// The statement with a null for each "?" marker outside a quoted literal, as PRPSQLSTT
+		// has it before its values come.
+		SqliteCommand Unbound(string sql)
+		{
+			var statement = new SqliteCommand(sql, db, Work(sql));
+			bool quoted = false;
+			foreach (char c in sql)
+			{
+				if (c == '\'')
+					quoted = !quoted;
+				else if (c == '?' && !quoted)
+					statement.Parameters.Add(new SqliteParameter { Value = DBNull.Value });
+			}
+			return statement;
+		}
+
+		// The prepared statement with the input values that came with the command (SQLDTA).
+		SqliteCommand Bound(string sql, Command command)
+		{
+			var statement = new SqliteCommand(sql, db, Work(sql));
+			foreach (object value in Inputs(command))
+				statement.Parameters.Add(new SqliteParameter { Value = value });
+			return statement;
+		}
+
+		// The input values that came with the command (SQLDTA).
+		static List<object> Inputs(Command command)
+		{
+			foreach (KeyValuePair<int, byte[]> item in command.Objects)
+			{
+				if (item.Key == 0x2412)
+					return InputData.Read(item.Value);
+			}
+			return new List<object>();
+		}
+
+		// EXCSQLIMM of a CREATE PROCEDURE: the procedure is kept (see Procedures), a null
+		// SQLCARD or SQLite's error answers. False for any other statement.
+		bool DefineProcedure(Command command)
+		{
+			SqliteException failure = null;
+			try
+			{
+				if (!Procedures.Define(db, Work(Statement(command)), Statement(command)))
+					return false;
+			}
+			catch (SqliteException e)
+			{
+				failure = e;
+			}
+			reply.BeginDss(3, command.Correlation);
+			SqlCard(failure, 0);
+			reply.EndDss();
+			return true;
+		}
+
+		// EXCSQLSTT of a CALL: the procedure runs with the input values; SQLDTARD gives back its
+		// parameters: their FD:OCA triplets (FDODSC) and the data (FDODTA: a null SQLCA, the
+		// row, for each parameter 128 when it is IN only (no output), else its null indicator and
+		// value as ColumnType writes it).
+		void CallProcedure(Command command)
+		{
+			List<Procedures.Parameter> parameters;
+			reply.BeginDss(3, command.Correlation);
+			try
+			{
+				parameters = Procedures.Invoke(db, Work(preparedSql), preparedSql, Inputs(command));
+			}
+			catch (SqliteException e)
+			{
+				SqlCard(e, 0);
+				reply.EndDss();
+				return;
+			}
+			var types = new List<ColumnType>();
+			foreach (Procedures.Parameter parameter in parameters)
+				types.Add(ColumnType.Of(parameter.Type, parameter.Name, null));
+			reply.Begin(0x2413);
+			Descriptor(0x0010, types);
+			reply.Begin(0x147A);
+			reply.Byte(0xFF);
+			reply.Byte(0);
+			for (int i = 0; i < parameters.Count; i++)
+			{
+				if (parameters[i].Mode == "IN")
+				{
+					reply.Byte(128);
+				}
+				else if (parameters[i].Value is DBNull)
+				{
+					reply.Byte(0xFF);
+				}
+				else
+				{
+					reply.Byte(0);
+					var value = new MemoryStream();
+					types[i].WriteValue(value, parameters[i].Value);
+					reply.Bytes(value.ToArray());
+				}
+			}
+			reply.End();
+			reply.End();
+			reply.EndDss();
 		}
 
 		// A name as the descriptor groups carry it: in the mixed code page with its length, then
@@ -414,7 +639,18 @@ namespace Stubs.DB2
 			if (failure != null)
 			{
 				message = failure.Message;
-				if (message.IndexOf("no such table", StringComparison.OrdinalIgnoreCase) >= 0)
+				if (message.IndexOf("no such procedure", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					code = -440;
+					state = "42884";
+				}
+				else if (message.IndexOf("interrupt", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					// Cancelled (INTRRDBRQS).
+					code = -952;
+					state = "57014";
+				}
+				else if (message.IndexOf("no such table", StringComparison.OrdinalIgnoreCase) >= 0)
 				{
 					code = -204;
 					state = "42704";
@@ -555,7 +791,7 @@ namespace Stubs.DB2
 		}
 
 		// One DDM object: its length (extended when the high bit is set), code point and data.
-		static byte[] ReadObject(byte[] data, ref int position, out int codePoint)
+		internal static byte[] ReadObject(byte[] data, ref int position, out int codePoint)
 		{
 			int length = data[position] << 8 | data[position + 1];
 			codePoint = data[position + 2] << 8 | data[position + 3];
@@ -593,8 +829,36 @@ namespace Stubs.DB2
 			return buffer;
 		}
 
+		// A cancel: the session the interrupt token names stops its statement.
+		static void Interrupt(byte[] token)
+		{
+			DrdaServerSession session = null;
+			if (token != null && token.Length == 8)
+			{
+				lock (interruptible)
+					interruptible.TryGetValue(BitConverter.ToInt64(token, 0), out session);
+			}
+			if (session != null)
+				session.Interrupt();
+		}
+
+		// Stops the statement that runs: sqlite3_interrupt, which Mono.Data.Sqlite keeps to its
+		// connection's SQLite3.Cancel (SqliteCommand.Cancel only marks its reader); the statement
+		// fails with SQLITE_INTERRUPT.
+		internal void Interrupt()
+		{
+			SqliteConnection connection = db;
+			if (connection == null)
+				return;
+			const System.Reflection.BindingFlags inside = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			object sqlite = typeof(SqliteConnection).GetField("_sql", inside).GetValue(connection);
+			sqlite.GetType().GetMethod("Cancel", inside).Invoke(sqlite, null);
+		}
+
 		public void Dispose()
 		{
+			lock (interruptible)
+				interruptible.Remove(interruptToken);
 			try
 			{
 				if (transaction != null)

@@ -600,6 +600,8 @@ namespace JalroNia.DB2
             if (!deriveParameters && parsed.ParameterCount() > parameterCollection.Count)
                 throw DB2Exception.CreateReasonException(DB2ExceptionReason.PARAMETER_COUNT_MISMATCH, new string[0]);
             Parser = parsed;
+            // The server takes "?" markers; the names stay for binding (GetBoundParameters).
+            ReplaceParameterMarkers();
         }
 
         /// <summary>
@@ -1927,15 +1929,24 @@ namespace JalroNia.DB2
                 if (statement == null)
                 {
                     statement = new DrdaStatement(Session, Session.drdaConnection.Reader, textRequest.Context);
+                    statement.ReturnsToParameters = true;
                 }
                 statement.ResetState();
                 statement.Parameters = parameters;
                 statement.PrepareStatement(NativeCommandText);
-                statement.Execute();
+                // Outside a transaction the work is committed: a statement's with an RDBCMM
+                // chained, a procedure's once it has returned no result set (its reader's close
+                // commits otherwise), as the older command did under auto-commit.
+                bool autoCommit = Session.Transaction == null;
+                statement.Execute(autoCommit && SpInfo == null);
                 request = statement;
                 if (statement.Rows != null)
                 {
                     resultSet = statement.Rows[0];
+                }
+                else if (autoCommit && SpInfo != null)
+                {
+                    Session.Commit();
                 }
             }
             recordsAffected = request.RowsChanged;

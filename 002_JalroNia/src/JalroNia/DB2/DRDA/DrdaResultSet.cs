@@ -20,6 +20,8 @@ namespace JalroNia.DB2.DRDA
         internal int ValueBufferOffset;
         // The query's columns, which the data reader reads the row through.
         internal Db2Parameter[] Columns;
+        // The request that opened the query and described its columns.
+        internal DrdaRequest Describer;
         // A LOB column of the current row has its data still to come after the row.
         internal bool HasPendingLob;
 
@@ -27,6 +29,8 @@ namespace JalroNia.DB2.DRDA
         private int windowStart;
         // The server has said the rows are done (SQLCODE 100 or ENDQRYRM).
         private bool endOfData;
+        // CloseReader is reading the rest of the reply: no CNTQRY for more rows.
+        private bool draining;
 
         internal DrdaResultSet(ConnectionSession session)
             : base(session)
@@ -64,6 +68,17 @@ namespace JalroNia.DB2.DRDA
         /// </summary>
         internal void CloseReader(bool commit)
         {
+            if (!IsOpen)
+            {
+                return;
+            }
+            // The rest of the reply comes off the wire first (as the older close: the rows left
+            // read past, the reply read to its end); an ENDQRYRM in it has closed the query.
+            draining = true;
+            while (IsOpen && ReadData())
+            {
+            }
+            draining = false;
             if (!IsOpen)
             {
                 return;
@@ -131,7 +146,7 @@ namespace JalroNia.DB2.DRDA
                 BeginRead();
                 if (Buffer.AvailableBytes() < 4 && !Buffer.IsChained)
                 {
-                    if (!IsOpen || endOfData)
+                    if (!IsOpen || endOfData || draining)
                     {
                         EndRead();
                         return false;
@@ -163,8 +178,12 @@ namespace JalroNia.DB2.DRDA
                         BytesAvailable = blockLength;
                         continue;
                     case 0x241A:
+                        // QRYDSC: each column's FD:OCA type and width in the row, read into the
+                        // columns by the request that opened the query.
+                        Describer.ReadResultData(length, false);
+                        break;
                     case 0x240B:
-                        // QRYDSC and SQLCINRD: the columns are already described.
+                        // SQLCINRD: the columns are already described.
                         Buffer.Skip(length);
                         break;
                     case 0x215B:

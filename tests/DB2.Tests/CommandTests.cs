@@ -1,0 +1,205 @@
+using System;
+using System.Data;
+using System.IO;
+using JalroNia.DB2;
+using Stubs.DB2;
+using Xunit;
+
+namespace DB2.Tests
+{
+	/// <summary>Commands, parameters, transactions and server messages against the DRDA stand-in.</summary>
+	public class CommandTests
+	{
+		static DB2Connection Open(DrdaStandIn server, string options = "")
+		{
+			DB2Connection connection = new DB2Connection("host=127.0.0.1;port=" + server.Port + ";database name=TESTDB;user id=tester;password=secret" + options);
+			connection.SkipLicCheck = true;
+			connection.Open();
+			return connection;
+		}
+
+		static DrdaStandIn StartServer()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "db2tests-" + Guid.NewGuid().ToString("N"));
+			DrdaStandIn server = new DrdaStandIn(folder);
+			server.Start();
+			return server;
+		}
+
+		static int Run(DB2Connection connection, DB2Transaction transaction, string sql)
+		{
+			DB2Command command = new DB2Command(sql, connection, transaction);
+			return command.ExecuteNonQuery();
+		}
+
+		// Table t: id 1 to 1024 and the column given, its value in every row.
+		static void Create1024Rows(DB2Connection connection, string column, string value)
+		{
+			Run(connection, null, "CREATE TABLE t (id INTEGER, " + column + ")");
+			Run(connection, null, "INSERT INTO t VALUES (1, " + value + ")");
+			for (int i = 0; i < 10; i++)
+				Run(connection, null, "INSERT INTO t SELECT id + (SELECT MAX(id) FROM t), " + column.Split(' ')[0] + " FROM t");
+		}
+
+		[Fact]
+		public void ParametersGoInAndRowsComeBackTyped()
+		{
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server))
+			{
+				Run(connection, null, "CREATE TABLE t (id INTEGER, price DECIMAL(10,2), name VARCHAR(20), day DATE, at TIMESTAMP, data BLOB)");
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (:id, :price, :name, :day, :at, :data)", connection);
+				insert.Parameters.Add(new DB2Parameter("id", DB2DbType.Integer)).Value = 1;
+				insert.Parameters.Add(new DB2Parameter("price", DB2DbType.Decimal)).Value = -12.5m;
+				insert.Parameters.Add(new DB2Parameter("name", DB2DbType.VarChar)).Value = "one";
+				insert.Parameters.Add(new DB2Parameter("day", DB2DbType.Date)).Value = new DateTime(2024, 1, 5);
+				insert.Parameters.Add(new DB2Parameter("at", DB2DbType.Timestamp)).Value = new DateTime(2024, 1, 5, 13, 45, 30, 123);
+				insert.Parameters.Add(new DB2Parameter("data", DB2DbType.VarBinary)).Value = new byte[] { 1, 2, 3 };
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				insert.Parameters[0].Value = 2;
+				for (int i = 1; i < 6; i++)
+					insert.Parameters[i].Value = DBNull.Value;
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				// Committed at once (no transaction): another connection sees the rows.
+				using (DB2Connection other = Open(server))
+					Assert.Equal(2, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", other).ExecuteScalar()));
+
+				DB2Command count = new DB2Command("SELECT COUNT(*) FROM t WHERE id > :id", connection);
+				count.Parameters.Add(new DB2Parameter("id", DB2DbType.Integer)).Value = 0;
+				Assert.Equal(2, count.ExecuteScalar());
+
+				DB2Command query = new DB2Command("SELECT id, price, name, day, at, data FROM t ORDER BY id", connection);
+				using (DB2DataReader reader = query.ExecuteReader())
+				{
+					DataTable schema = reader.GetSchemaTable();
+					Assert.Equal("PRICE", ((string)schema.Rows[1]["ColumnName"]).ToUpperInvariant());
+					Assert.Equal(typeof(decimal), schema.Rows[1]["DataType"]);
+					Assert.True(reader.Read());
+					Assert.Equal(1, reader.GetInt32(0));
+					Assert.Equal(-12.5m, reader.GetDecimal(1));
+					Assert.Equal("one", reader.GetString(2));
+					Assert.Equal(new DateTime(2024, 1, 5), reader.GetDateTime(3));
+					Assert.Equal(new DateTime(2024, 1, 5, 13, 45, 30, 123), reader.GetDateTime(4));
+					Assert.Equal(new byte[] { 1, 2, 3 }, (byte[])reader.GetValue(5));
+					Assert.True(reader.Read());
+					for (int i = 1; i < 6; i++)
+						Assert.True(reader.IsDBNull(i));
+					Assert.False(reader.Read());
+					Assert.False(reader.NextResult());
+				}
+			}
+		}
+
+		[Fact]
+		public void ProcedureGivesBackOutputParameters()
+		{
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server))
+			{
+				Run(connection, null, "CREATE TABLE t (id INTEGER)");
+				Run(connection, null, "CREATE PROCEDURE ADD_ROW (IN a INTEGER, OUT doubled INTEGER, OUT label VARCHAR(20), INOUT total DECIMAL(10,2)) "
+					+ "LANGUAGE SQL BEGIN INSERT INTO t VALUES (a); SET doubled = a * 2; SET label = 'row ' || a; SET total = total + a; END");
+				DB2Command call = new DB2Command("ADD_ROW", connection);
+				call.CommandType = CommandType.StoredProcedure;
+				call.Parameters.Add(new DB2Parameter("a", DB2DbType.Integer)).Value = 21;
+				DB2Parameter doubled = call.Parameters.Add(new DB2Parameter("doubled", DB2DbType.Integer));
+				doubled.Direction = ParameterDirection.Output;
+				DB2Parameter label = call.Parameters.Add(new DB2Parameter("label", DB2DbType.VarChar));
+				label.Direction = ParameterDirection.Output;
+				DB2Parameter total = call.Parameters.Add(new DB2Parameter("total", DB2DbType.Decimal));
+				total.Direction = ParameterDirection.InputOutput;
+				total.Value = 1.5m;
+				call.ExecuteNonQuery();
+				Assert.Equal(42, doubled.Value);
+				Assert.Equal("row 21", label.Value);
+				Assert.Equal(22.5m, total.Value);
+				Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", connection).ExecuteScalar()));
+			}
+		}
+
+		[Fact]
+		public void RowsOverSeveralBlocksAreAllRead()
+		{
+			// Blocks of 32 KB read through a socket buffer of 4 KB.
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server, ";socket buffer size=4"))
+			{
+				// 1024 rows of about 50 bytes: more than one query block (32 KB).
+				Create1024Rows(connection, "name VARCHAR(40)", "'a row of some forty bytes of text.....'");
+				using (DB2DataReader reader = new DB2Command("SELECT id, name FROM t ORDER BY id", connection).ExecuteReader())
+				{
+					int count = 0;
+					while (reader.Read())
+						Assert.Equal(++count, reader.GetInt32(0));
+					Assert.Equal(1024, count);
+				}
+			}
+		}
+
+		[Fact]
+		public void ServerWarningsReachInfoMessage()
+		{
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server))
+			{
+				DB2InfoMessageEventArgs message = null;
+				connection.InfoMessage += (sender, e) => message = e;
+				Run(connection, null, "CREATE TABLE t (id INTEGER)");
+				Run(connection, null, "INSERT INTO t VALUES (1)");
+				Assert.Null(message);
+				Assert.Equal(1, Run(connection, null, "DELETE FROM t"));
+				Assert.Equal(513, message.Errors[0].Number);
+				Assert.Equal("01504", message.Errors[0].SQLState);
+			}
+		}
+
+		[Fact]
+		public void CancelStopsTheRunningStatement()
+		{
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server))
+			{
+				Create1024Rows(connection, "name VARCHAR(1)", "'x'");
+				// 1024 cubed rows: far longer than the test waits.
+				DB2Command command = new DB2Command("SELECT COUNT(*) FROM t a, t b, t c", connection);
+				var running = System.Threading.Tasks.Task.Run(() => command.ExecuteScalar());
+				// A cancel stops the statement the server is running (one sent before it runs
+				// stops nothing).
+				for (int i = 0; i < 30 && !running.IsCompleted; i++)
+				{
+					System.Threading.Thread.Sleep(300);
+					command.Cancel();
+				}
+				var e = Assert.Throws<AggregateException>(() => running.Wait());
+				Assert.Equal(-952, ((DB2Exception)e.InnerException).Number);
+			}
+		}
+
+		[Fact]
+		public void CommitKeepsRowsAndRollbackUndoesThem()
+		{
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server))
+			{
+				Run(connection, null, "CREATE TABLE t (id INTEGER)");
+				// Outside a transaction a statement's work is committed at once.
+				Run(connection, null, "INSERT INTO t VALUES (0)");
+				using (DB2Connection other = Open(server))
+					Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", other).ExecuteScalar()));
+				Run(connection, null, "DELETE FROM t WHERE id = 0");
+				DB2Transaction transaction = connection.BeginTransaction(IsolationLevel.ReadCommitted);
+				// While it is open, a command must take part in it.
+				Assert.Throws<InvalidOperationException>(() => Run(connection, null, "INSERT INTO t VALUES (9)"));
+				Run(connection, transaction, "INSERT INTO t VALUES (1)");
+				transaction.Commit();
+				transaction = connection.BeginTransaction(IsolationLevel.ReadCommitted);
+				Run(connection, transaction, "INSERT INTO t VALUES (2)");
+				transaction.Rollback();
+				Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", connection).ExecuteScalar()));
+				// Another connection sees what was committed.
+				using (DB2Connection other = Open(server))
+					Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", other).ExecuteScalar()));
+			}
+		}
+	}
+}
