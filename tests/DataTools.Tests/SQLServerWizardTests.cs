@@ -47,20 +47,20 @@ namespace DataTools.Tests
 		}
 
 		/// <summary>
-		/// Create Table: schema, name and columns give SQL Server's CREATE TABLE, which runs (the
-		/// stand-in keeps no key that ALTER TABLE adds, so the key step is passed over).
+		/// Create Table: schema, name, columns and primary key give SQL Server's CREATE TABLE and
+		/// the key's ALTER TABLE, which run.
 		/// </summary>
 		[Fact]
 		public void AddTableWizardCreatesTheTable()
 		{
 			DataConnection connection = server.Open();
-			using (new Windows(SybaseWizardTests.AddTableSteps("dbo", "CUSTOMERS", "Int", "VarChar", "40", false)))
+			using (new Windows(SybaseWizardTests.AddTableSteps("dbo", "CUSTOMERS", "Int", "VarChar", "40", true)))
 			{
 				OracleWizardTests.Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]>()), 0, CommonDataViewCommands.cmdidCreateTable);
 			}
 			SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (1, NULL)");
 			Assert.Equal(new[] { "ID", "NAME" }, OracleWizardTests.Columns(connection, "CUSTOMERS"));
-			Assert.ThrowsAny<DbException>(() => SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (NULL, 'none')"));
+			Assert.ThrowsAny<DbException>(() => SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (1, 'again')"));
 			connection.Close();
 		}
 
