@@ -1,0 +1,34 @@
+using System.Data;
+using System.Linq;
+using JalroNia.DB2;
+using Xunit;
+
+namespace DB2.Tests
+{
+	/// <summary>GetSchema: the static collections from the provider's metadata, and the catalog collections from the server's catalog with their restrictions.</summary>
+	public class SchemaTests
+	{
+		[Fact]
+		public void GetSchemaServesStaticAndCatalogCollections()
+		{
+			int port;
+			using (StandIn.Start(out port))
+			using (DB2Connection connection = StandIn.Open(port))
+			{
+				StandIn.Run(connection, "CREATE TABLE fruit (id INTEGER, name VARCHAR(20))");
+				StandIn.Run(connection, "CREATE TABLE other (x INTEGER)");
+				DataTable collections = connection.GetSchema();
+				Assert.Contains(collections.Rows.Cast<DataRow>(), r => (string)r["CollectionName"] == "Tables");
+				Assert.Equal(1, connection.GetSchema("DataSourceInformation").Rows.Count);
+				Assert.Contains(connection.GetSchema("DataTypes").Rows.Cast<DataRow>(), r => (string)r["TypeName"] == "INTEGER");
+				Assert.Contains(connection.GetSchema("Restrictions").Rows.Cast<DataRow>(), r => (string)r["CollectionName"] == "Columns");
+				DataTable tables = connection.GetSchema("Tables", new[] { "TESTER", null, "TABLE" });
+				Assert.Equal(new[] { "fruit", "other" }, tables.Rows.Cast<DataRow>().Select(r => (string)r["TABLE_NAME"]));
+				DataTable columns = connection.GetSchema("Columns", new[] { null, "fruit" });
+				Assert.Equal(new[] { "id", "name" }, columns.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
+				Assert.Equal("VARCHAR", columns.Rows[1]["NATIVE_DATA_TYPE"]);
+				Assert.Throws<System.ArgumentException>(() => connection.GetSchema("Tables", new[] { "a", "b", "c", "d" }));
+			}
+		}
+	}
+}
