@@ -1017,9 +1017,9 @@ namespace JalroNia.DB2
         /// </summary>
         /// <summary>
         /// The parameters of the named procedure from the server's catalog (as the older
-        /// doDeriveParameters): a one-part name is looked for in each schema on CURRENT PATH, a
-        /// two-part name in its schema; three parts are refused, and a name found in no schema
-        /// fails.
+        /// doDeriveParameters, moved here): a one-part name is looked for in each schema on
+        /// CURRENT PATH, a two-part name in its schema; three parts are refused, and a name found
+        /// in no schema fails.
         /// </summary>
         private List<ProcedureColumnInfo> GetProcedureColumns(DB2StoredProcedureInfo spInfo)
         {
