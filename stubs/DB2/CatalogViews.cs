@@ -4,7 +4,12 @@
 // DB2 forms of a statement SQLite doesn't know turned into SQLite's: SYSCAT.X becomes SYSCAT_X,
 // the CURRENT SQLID register the session's user, C.DEFAULT a quoted column, and a trailing
 // FOR READ ONLY / WITH UR is dropped. The tables belong to the schema named after the user who
-// opened the database (DB2's default schema), who holds every privilege on them.
+// opened the database (DB2's default schema), who holds every privilege on them. A described
+// column's base table and column and whether it is a key (SQLite's column metadata) go in its
+// SQLDXGRP.
+using System;
+using System.Data;
+using System.Text;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
@@ -55,6 +60,68 @@ namespace Stubs.DB2
 			sql = Regex.Replace(sql, @"\bCURRENT\s+SQLID\b", "(SELECT GRANTEE FROM SYSCAT_DBAUTH)", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\b(\w+)\.DEFAULT\b", "$1.\"DEFAULT\"", RegexOptions.IgnoreCase);
 			return Regex.Replace(sql, @"\s+FOR\s+READ\s+ONLY(\s+WITH\s+UR)?\s*$|\s+WITH\s+UR\s*$", "", RegexOptions.IgnoreCase);
+		}
+
+		// The base table, base column and key flag ("1") of each of the statement's first count
+		// columns; nulls for an expression, or where SQLite can't tell. Asking runs the statement
+		// (SQLite steps it once), so it runs in a savepoint that is rolled back.
+		internal static string[][] BaseColumns(SqliteCommand statement, int count)
+		{
+			var bases = new string[count][];
+			Run(statement, "SAVEPOINT base_columns");
+			try
+			{
+				using (SqliteDataReader reader = statement.ExecuteReader(CommandBehavior.SchemaOnly | CommandBehavior.KeyInfo))
+				{
+					DataTable schema = reader.GetSchemaTable();
+					for (int i = 0; i < count && i < schema.Rows.Count; i++)
+					{
+						DataRow row = schema.Rows[i];
+						bases[i] = new[] { row["BaseTableName"] as string, row["BaseColumnName"] as string, true.Equals(row["IsKey"]) ? "1" : "0" };
+					}
+				}
+			}
+			catch (SqliteException)
+			{
+			}
+			finally
+			{
+				Run(statement, "ROLLBACK TO base_columns");
+				Run(statement, "RELEASE base_columns");
+				statement.Dispose();
+			}
+			return bases;
+		}
+
+		static void Run(SqliteCommand on, string sql)
+		{
+			using (SqliteCommand command = new SqliteCommand(sql, on.Connection, on.Transaction))
+				command.ExecuteNonQuery();
+		}
+
+		// SQLDXGRP: key member, updatable, generated and parameter status (x86 order), then
+		// big-endian an empty RDB name, correlation name, the base table, no schema (SQLite's
+		// tables have none a statement may name) and the base column; null for an expression.
+		internal static void ExtendedDescription(DdmWriter reply, string[] columnBase)
+		{
+			if (columnBase == null || columnBase[0] == null)
+			{
+				reply.Byte(0xFF);
+				return;
+			}
+			reply.Byte(0);
+			reply.Bytes(BitConverter.GetBytes((short)(columnBase[2] == "1" ? 1 : 0)));
+			reply.Bytes(BitConverter.GetBytes((short)1));
+			reply.Bytes(BitConverter.GetBytes((short)0));
+			reply.Bytes(BitConverter.GetBytes((short)0));
+			reply.Short(0);
+			foreach (string name in new[] { "", columnBase[0], "", columnBase[1] })
+			{
+				byte[] bytes = Encoding.UTF8.GetBytes(name);
+				reply.Short(bytes.Length);
+				reply.Bytes(bytes);
+				reply.Short(0);
+			}
 		}
 	}
 }

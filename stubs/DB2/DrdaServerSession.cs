@@ -274,6 +274,7 @@ namespace Stubs.DB2
 			try
 			{
 				preparedColumns = Describe(preparedSql);
+				string[][] bases = CatalogViews.BaseColumns(Unbound(preparedSql), preparedColumns.Count);
 				{
 					reply.Begin(0x2411);
 					reply.Byte(0xFF);
@@ -290,7 +291,7 @@ namespace Stubs.DB2
 						reply.Bytes(BitConverter.GetBytes((short)type.SqlType));
 						reply.Short(type.Ccsid);
 						// SQLDOPTGRP: unnamed 0, the name and label in the mixed code page, no
-						// comments; no SQLUDTGRP or SQLDXGRP.
+						// comments; no SQLUDTGRP; the SQLDXGRP (CatalogViews).
 						reply.Byte(0);
 						reply.Short(0);
 						MixedString(type.Name);
@@ -298,7 +299,7 @@ namespace Stubs.DB2
 						reply.Short(0);
 						reply.Short(0);
 						reply.Byte(0xFF);
-						reply.Byte(0xFF);
+						CatalogViews.ExtendedDescription(reply, bases[i]);
 					}
 					reply.End();
 				}

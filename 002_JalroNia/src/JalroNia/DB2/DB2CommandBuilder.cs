@@ -159,6 +159,18 @@ public sealed class DB2CommandBuilder: DbCommandBuilder
         }
     }
 
+    // The builder's commands bind their "?" placeholders (GetParameterPlaceholder, when the
+    // connection uses markers) by position.
+    protected override DbCommand InitializeCommand(DbCommand command)
+    {
+        DB2Command db2Command = (DB2Command) base.InitializeCommand(command);
+        if(ParameterMarkerMode.Marker == DataAdapter.SelectCommand.Connection.ParameterMode)
+        {
+            db2Command.ParameterMode = ParameterMarkerMode.Positional;
+        }
+        return db2Command;
+    }
+
     // Retrieves a schema table for the command argument and keeps it.
     protected override DataTable GetSchemaTable(DbCommand srcCommand)
     {

@@ -1,0 +1,36 @@
+using System.Data;
+using JalroNia.DB2;
+using Xunit;
+
+namespace DB2.Tests
+{
+	/// <summary>The data adapter fills a table from a query, and its command builder's INSERT, UPDATE and DELETE write the changes back.</summary>
+	public class AdapterTests
+	{
+		[Fact]
+		public void FillsAndUpdatesThroughTheCommandBuilder()
+		{
+			int port;
+			using (StandIn.Start(out port))
+			using (DB2Connection connection = StandIn.Open(port))
+			{
+				StandIn.Run(connection, "CREATE TABLE fruit (id INTEGER PRIMARY KEY, name VARCHAR(20))");
+				StandIn.Run(connection, "INSERT INTO fruit VALUES (1, 'apple'), (2, 'pear')");
+				var adapter = new DB2DataAdapter(new DB2Command("SELECT id, name FROM fruit ORDER BY id", connection));
+				var builder = new DB2CommandBuilder(adapter);
+				var table = new DataTable();
+				Assert.Equal(2, adapter.Fill(table));
+				Assert.Equal("pear", table.Rows[1]["name"]);
+				table.Rows[0]["name"] = "quince";
+				table.Rows[1].Delete();
+				table.Rows.Add(3, "plum");
+				Assert.Equal(3, adapter.Update(table));
+				var check = new DataTable();
+				adapter.Fill(check);
+				Assert.Equal(2, check.Rows.Count);
+				Assert.Equal(new object[] { 1, "quince" }, check.Rows[0].ItemArray);
+				Assert.Equal(new object[] { 3, "plum" }, check.Rows[1].ItemArray);
+			}
+		}
+	}
+}
