@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Text;
 using Database.Common;
+using MiviTra.Common;
 using JalroNia.DB2.DRDA;
 
 namespace JalroNia.DB2 {
@@ -73,7 +74,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
         private int notifyAfter;
         private bool ownsConnection;
         private bool closed = true;
-        private AbstractData dataSource;
+        private DataSourceBase dataSource;
 
         internal bool abortRequested;
         internal Exception callbackException;
@@ -180,7 +181,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                         // The mapping collection is flagged while a copy runs; the finally block
                         // always clears it, even when validation or the copy throws.
                         columnMappings.WritingToServer = true;
-                        dataSource = new DataReaderAdapter(reader, kind);
+                        dataSource = new DataReaderSource(reader, kind);
                         ConnectionSession session = connection.Session;
                         // Locks the session so no other operation can interleave on the same
                         // connection during the copy.
@@ -205,7 +206,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                         }
                         ValidateState();
                         columnMappings.WritingToServer = true;
-                        dataSource = new DataRowsAdapter(rows);
+                        dataSource = new DataRowArraySource(rows);
                         ConnectionSession session = connection.Session;
                         lock (session) {
                                 CopyRows();
@@ -235,7 +236,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                         }
                         ValidateState();
                         columnMappings.WritingToServer = true;
-                        dataSource = new DataTableAdapter(table, rowState);
+                        dataSource = new DataTableRowSource(table, rowState);
                         ConnectionSession session = connection.Session;
                         lock (session) {
                                 CopyRows();
@@ -337,7 +338,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                 //*******************
                 //***** Prepare *****
                 //*******************
-                internal abstract void Prepare(AbstractData data);
+                internal abstract void Prepare(DataSourceBase data);
 
 
                 //***************
@@ -505,9 +506,9 @@ public sealed partial class DB2BulkCopy : IDisposable {
                                 }
                         }
                 }
-                internal void ReadValue(AbstractData data, int ordinal, int row) {
+                internal void ReadValue(DataSourceBase data, int ordinal, int row) {
                         //***** Check for a null value *****
-                        if (data.IsNull(ordinal)) {
+                        if (data.IsDBNull(ordinal)) {
                                 statuses[row] = DB2ParameterStatus.Null;
                                 return;
                         }
@@ -760,7 +761,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                 }
 
                 protected abstract void ExecuteBatch(bool rollback);
-                protected abstract void AddRow(AbstractData data);
+                protected abstract void AddRow(DataSourceBase data);
         }
 
         internal partial class DrdaBatchWriter : StatementWriter {
@@ -799,7 +800,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                         if (useInternalTransaction) {
                                 // useInternalTransaction is never assigned in this class, so it
                                 // stays false unless set elsewhere in the partial class.
-                                transaction = owner.connection.BeginTransaction();
+                                transaction = (DB2Transaction) owner.connection.BeginTransaction();
                         }
                         try {
                                 batchCommand.ReadResult(owner.BulkCopyTimeout);
@@ -824,7 +825,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                 //*********************
                 //***** Addrow ********
                 //*********************
-                protected override void AddRow(AbstractData data) {
+                protected override void AddRow(DataSourceBase data) {
                         int parameterIndex=0;
                         CommandSource statement=null;
                         DB2Parameter[] rowParameters;
@@ -873,7 +874,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
         internal partial class DrdaRowWriter : StatementWriter {
                 private DrdaInsertStatement insertStatement;
                 private DrdaColumnDescriptor[] descriptors;
-                private AbstractData currentData;
+                private DataSourceBase currentData;
                 private bool prepared;
 
                 //****************
@@ -886,7 +887,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                 //*********************
                 //***** Addrow ********
                 //*********************
-                protected override void AddRow(AbstractData data) {
+                protected override void AddRow(DataSourceBase data) {
                         insertStatement.WriteRow();
                         rowsWritten++;
                         batchRows++;
@@ -1042,7 +1043,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                 //*********************
                 //***** Addrow ********
                 //*********************
-                protected override void AddRow(AbstractData data) {
+                protected override void AddRow(DataSourceBase data) {
                         //***** For each column, get the data into the buffer *****
                         int bufferIndex = 0;
                         for (int index = 0; index < columnOrdinals.Length; index++) {
@@ -1069,7 +1070,7 @@ public sealed partial class DB2BulkCopy : IDisposable {
                         // The transaction is started after the rows are buffered, so only the
                         // insert runs inside it.
                         if (owner.HasOption(DB2BulkCopyOptions.UseInternalTransaction)) {
-                                transaction =owner.connection.BeginTransaction();
+                                transaction =(DB2Transaction) owner.connection.BeginTransaction();
                         }
 
                         try {

@@ -1010,5 +1010,45 @@ namespace JalroNia.DB2.DRDA
 			}
 			return v;
 		}
+
+		/// <summary>
+		/// The bytes a value of a fixed-length wire type takes (a bulk copy's row descriptors):
+		/// a locator 4, else by its DB2 type: SMALLINT 2, INTEGER and REAL 4, BIGINT and DOUBLE
+		/// 8, DECFLOAT 16, DATE 10, TIME 8, TIMESTAMP 26, ROWID 40; 0 for the others.
+		/// </summary>
+		internal static int GetFixedLength(DescriptorType typeCode)
+		{
+			if (IsLocatorCode(typeCode))
+			{
+				return 4;
+			}
+			switch (ToDbType(typeCode))
+			{
+				case DB2DbType.SmallInt:
+					return 2;
+				case DB2DbType.Integer:
+				case DB2DbType.Real:
+					return 4;
+				case DB2DbType.BigInt:
+				case DB2DbType.Double:
+				case DB2DbType.Time:
+					return 8;
+				case DB2DbType.DecimalFloat:
+					return 16;
+				case DB2DbType.Date:
+					return 10;
+				case DB2DbType.Timestamp:
+					return 26;
+				case DB2DbType.RowID:
+					return 40;
+			}
+			return 0;
+		}
+
+		/// <summary> A length in characters as bytes of an encoding of the given bytes per character. </summary>
+		internal static int ScaleLength(int length, int encodingFactor)
+		{
+			return length * encodingFactor;
+		}
 	}
 }

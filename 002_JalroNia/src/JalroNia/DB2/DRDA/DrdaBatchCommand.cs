@@ -19,6 +19,10 @@ namespace JalroNia.DB2.DRDA
 			isActive = true;
 			NamedCursors = new Dictionary<string, ErrorContext>();
 		}
+		internal void AddStatement(CommandSource statement)
+		{
+			Statements.Add(statement);
+		}
 		internal void RemoveStatement(int index)
 		{
 			Statements.RemoveAt(index);
