@@ -8,7 +8,7 @@ using Mono.Data.Sqlite;
 
 namespace Stubs.DB2
 {
-	sealed class DrdaServerSession : IDisposable
+	sealed partial class DrdaServerSession : IDisposable
 	{
 		// A DDM command of the chain, with its parameters and the objects sent after it.
 		sealed class Command
@@ -101,6 +101,9 @@ namespace Stubs.DB2
 				return true;
 			case 0x200B:
 				Execute(command, Bound(preparedSql, command));
+				return true;
+			case 0x1055:
+				SyncControl(command);
 				return true;
 			case 0x2005:
 				// CLSQRY: the rows went out whole with OPNQRY, so the query is closed already; a

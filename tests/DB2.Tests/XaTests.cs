@@ -1,0 +1,41 @@
+using System.Collections;
+using System.Data;
+using System.Linq;
+using JalroNia.DB2;
+using Xunit;
+
+namespace DB2.Tests
+{
+	/// <summary>XA through DB2XAResource: a branch's work is kept by commit after prepare and undone by rollback; recover lists a prepared branch.</summary>
+	public class XaTests
+	{
+		[Fact]
+		public void BranchesCommitAndRollBack()
+		{
+			int port;
+			using (StandIn.Start(out port))
+			using (DB2Connection connection = StandIn.Open(port))
+			using (DB2Connection other = StandIn.Open(port))
+			{
+				var xa = new DB2XAResource(connection);
+				var kept = new DB2Xid(1, new byte[] { 1, 2 }, new byte[] { 3 });
+				Assert.Equal(0, xa.xaStart(kept, 0));
+				StandIn.Run(connection, "CREATE TABLE fruit (id INTEGER)");
+				StandIn.Run(connection, "INSERT INTO fruit VALUES (1)");
+				Assert.Equal(0, xa.xaEnd(kept, 0));
+				Assert.Equal(0, xa.xaPrepare(kept, 0));
+				ArrayList prepared = xa.xaRecover(10);
+				Assert.Equal(new byte[] { 1, 2 }, ((DB2Xid)Assert.Single(prepared)).gtrid);
+				Assert.Equal(0, xa.xaCommit(kept, 0));
+				var undone = new DB2Xid(1, new byte[] { 4 }, new byte[] { 5 });
+				xa.xaStart(undone, 0);
+				StandIn.Run(connection, "INSERT INTO fruit VALUES (2)");
+				xa.xaEnd(undone, 0);
+				Assert.Equal(0, xa.xaRollback(undone, 0));
+				var rows = new DataTable();
+				new DB2DataAdapter(new DB2Command("SELECT id FROM fruit", other)).Fill(rows);
+				Assert.Equal(1, Assert.Single(rows.Rows.Cast<DataRow>())[0]);
+			}
+		}
+	}
+}
