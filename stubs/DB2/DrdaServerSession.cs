@@ -32,6 +32,10 @@ namespace Stubs.DB2
 		// (each one's instance id).
 		string preparedSql;
 		List<ColumnType> preparedColumns = new List<ColumnType>();
+		static long sessionCount;
+		internal readonly byte[] InterruptToken = BitConverter.GetBytes(System.Threading.Interlocked.Increment(ref sessionCount));
+		// The rows of the open query not sent yet.
+		readonly Queue<byte[]> pendingRows = new Queue<byte[]>();
 		long queryCount;
 
 		internal DrdaServerSession(DrdaStandIn server, TcpClient client, string dataFolder)
@@ -91,7 +95,8 @@ namespace Stubs.DB2
 				EndUnitOfWork(command, command.CodePoint == 0x200E);
 				return true;
 			case 0x200A:
-				Execute(command, new SqliteCommand(Statement(command), db, transaction));
+				if (!DefineProcedure(command))
+					Execute(command, new SqliteCommand(Statement(command), db, Work(Statement(command))));
 				return true;
 			case 0x200D:
 				Prepare(command);
@@ -100,14 +105,26 @@ namespace Stubs.DB2
 				OpenQuery(command);
 				return true;
 			case 0x200B:
-				Execute(command, Bound(preparedSql, command));
+				if (Procedures.IsCall(preparedSql))
+					CallProcedure(command);
+				else
+					Execute(command, Bound(preparedSql, command));
+				return true;
+			case 0x2003:
+				// INTRRDBRQS (on a connection of its own): the session the token names stops the
+				// statement it runs; no reply.
+				server.Interrupt(command.Parameters.ContainsKey(0x2103) ? command.Parameters[0x2103] : null);
+				return true;
+			case 0x2006:
+				// CNTQRY: the next block of the open query's rows.
+				SendBlock(command);
 				return true;
 			case 0x1055:
 				SyncControl(command);
 				return true;
 			case 0x2005:
-				// CLSQRY: the rows went out whole with OPNQRY, so the query is closed already; a
-				// null SQLCARD.
+				// CLSQRY: the rows not sent are dropped; a null SQLCARD.
+				pendingRows.Clear();
 				reply.BeginDss(3, command.Correlation);
 				reply.Begin(0x2408);
 				reply.Byte(0xFF);
@@ -207,7 +224,6 @@ namespace Stubs.DB2
 			db = new SqliteConnection("Data Source=" + Path.Combine(dataFolder, name + ".db") + ";Version=3;Default Timeout=30");
 			db.Open();
 			CatalogViews.Create(db, user);
-			transaction = db.BeginTransaction(true);
 
 			reply.BeginDss(2, command.Correlation);
 			reply.Begin(0x2201);
@@ -218,6 +234,10 @@ namespace Stubs.DB2
 			reply.ShortParameter(0x119C, 1208);
 			reply.ShortParameter(0x119D, 1200);
 			reply.ShortParameter(0x119E, 1208);
+			reply.End();
+			// RDBINTTKN: the token a cancel (INTRRDBRQS) names this session by.
+			reply.Begin(0x2103);
+			reply.Bytes(InterruptToken);
 			reply.End();
 			reply.End();
 			reply.EndDss();
@@ -232,7 +252,7 @@ namespace Stubs.DB2
 					transaction.Commit();
 				else
 					transaction.Rollback();
-				transaction = db.BeginTransaction(true);
+				transaction = null;
 			}
 			reply.BeginDss(2, command.Correlation);
 			reply.Begin(0x220C);
@@ -254,6 +274,7 @@ namespace Stubs.DB2
 		{
 			int rows = 0;
 			SqliteException failure = null;
+			string sql = statement.CommandText;
 			try
 			{
 				using (statement)
@@ -264,8 +285,25 @@ namespace Stubs.DB2
 				failure = e;
 			}
 			reply.BeginDss(3, command.Correlation);
-			SqlCard(failure, rows);
+			if (failure == null && WholeTable(sql))
+			{
+				// DB2's warning SQL0513W (SQLSTATE 01504): the statement changed a whole table.
+				reply.Begin(0x2408);
+				SqlCa(513, "01504", "", rows);
+				reply.End();
+			}
+			else
+			{
+				SqlCard(failure, rows);
+			}
 			reply.EndDss();
+		}
+
+		// An UPDATE or DELETE without a WHERE clause.
+		static bool WholeTable(string sql)
+		{
+			string text = sql.TrimStart().ToUpperInvariant();
+			return (text.StartsWith("UPDATE ") || text.StartsWith("DELETE ")) && !text.Contains(" WHERE ");
 		}
 
 		// PRPSQLSTT: the statement (SQLSTT) is kept for OPNQRY, and SQLite's statement describes
@@ -319,7 +357,7 @@ namespace Stubs.DB2
 		// them), ended by an SQLCA of SQLCODE 100, then ENDQRYRM and a null SQLCARD.
 		void OpenQuery(Command command)
 		{
-			var rows = new MemoryStream();
+			pendingRows.Clear();
 			SqliteException failure = null;
 			try
 			{
@@ -328,6 +366,7 @@ namespace Stubs.DB2
 				{
 					while (reader.Read())
 					{
+						var rows = new MemoryStream();
 						rows.WriteByte(0xFF);
 						rows.WriteByte(0);
 						for (int i = 0; i < reader.FieldCount; i++)
@@ -340,6 +379,7 @@ namespace Stubs.DB2
 							rows.WriteByte(0);
 							preparedColumns[i].WriteValue(rows, reader, i);
 						}
+						pendingRows.Enqueue(rows.ToArray());
 					}
 				}
 			}
@@ -371,18 +411,34 @@ namespace Stubs.DB2
 			reply.EndDss();
 			// QRYDSC: the columns' FD:OCA triplets (SQLDTAGRP) and the row layout.
 			reply.BeginDss(3, command.Correlation);
-			reply.Begin(0x241A);
-			reply.Byte(3 + 3 * preparedColumns.Count);
-			reply.Byte(0x76);
-			reply.Byte(0xD0);
-			foreach (ColumnType type in preparedColumns)
-				type.WriteTriplet(reply);
-			reply.Bytes(new byte[] { 6, 0x71, 0xE4, 0xD0, 0, 1 });
-			reply.End();
+			Descriptor(0x241A, preparedColumns);
 			reply.EndDss();
+			SendBlock(command);
+		}
+
+		// A QRYDTA of the rows left, as many as fit the block size the command asked for
+		// (QRYBLKSZ, with room for the end); when none are left, the end of the rows (an SQLCA of
+		// SQLCODE 100), then ENDQRYRM and a null SQLCARD. Otherwise the query stays open for
+		// CNTQRY.
+		void SendBlock(Command command)
+		{
+			byte[] size;
+			int blockSize = command.Parameters.TryGetValue(0x2114, out size) && size.Length == 4
+				? size[0] << 24 | size[1] << 16 | size[2] << 8 | size[3] : 32767;
+			int room = Math.Min(blockSize, 32767) - 256;
 			reply.BeginDss(3, command.Correlation);
 			reply.Begin(0x241B);
-			reply.Bytes(rows.ToArray());
+			for (bool first = true; pendingRows.Count > 0 && (first || room >= pendingRows.Peek().Length); first = false)
+			{
+				room -= pendingRows.Peek().Length;
+				reply.Bytes(pendingRows.Dequeue());
+			}
+			if (pendingRows.Count > 0)
+			{
+				reply.End();
+				reply.EndDss();
+				return;
+			}
 			SqlCa(100, "02000", "", 0);
 			reply.Byte(0xFF);
 			reply.End();
@@ -399,12 +455,29 @@ namespace Stubs.DB2
 			reply.EndDss();
 		}
 
+		// A descriptor object (QRYDSC, FDODSC): a group of the values' FD:OCA triplets
+		// (SQLDTAGRP) and the row layout.
+		void Descriptor(int codePoint, List<ColumnType> types)
+		{
+			reply.Begin(codePoint);
+			reply.Byte(3 + 3 * types.Count);
+			reply.Byte(0x76);
+			reply.Byte(0xD0);
+			foreach (ColumnType type in types)
+				type.WriteTriplet(reply);
+			reply.Bytes(new byte[] { 6, 0x71, 0xE4, 0xD0, 0, 1 });
+			reply.End();
+		}
+
 		// The columns of a statement as ColumnType describes them; an undeclared one (an
 		// expression) by the type of its first value. SQLite runs a statement to describe it, so
 		// it runs in a savepoint that is rolled back.
 		List<ColumnType> Describe(string sql)
 		{
 			var columns = new List<ColumnType>();
+			if (Procedures.IsCall(sql))
+				return columns;
+			Work(sql);
 			Run("SAVEPOINT describe");
 			try
 			{
@@ -424,6 +497,16 @@ namespace Stubs.DB2
 			return columns;
 		}
 
+		// The unit of work's SQLite transaction, begun by its first statement that isn't a
+		// query: a query outside it takes no lasting lock (as a read under DB2's cursor
+		// stability holds none once its cursor closes).
+		SqliteTransaction Work(string sql)
+		{
+			if (transaction == null && !sql.TrimStart().StartsWith("SELECT", StringComparison.OrdinalIgnoreCase))
+				transaction = db.BeginTransaction(true);
+			return transaction;
+		}
+
 		void Run(string sql)
 		{
 			using (SqliteCommand statement = new SqliteCommand(sql, db, transaction))
@@ -434,7 +517,7 @@ namespace Stubs.DB2
 		// has it before its values come.
 		SqliteCommand Unbound(string sql)
 		{
-			var statement = new SqliteCommand(sql, db, transaction);
+			var statement = new SqliteCommand(sql, db, Work(sql));
 			bool quoted = false;
 			foreach (char c in sql)
 			{
@@ -449,15 +532,90 @@ namespace Stubs.DB2
 		// The prepared statement with the input values that came with the command (SQLDTA).
 		SqliteCommand Bound(string sql, Command command)
 		{
-			var statement = new SqliteCommand(sql, db, transaction);
+			var statement = new SqliteCommand(sql, db, Work(sql));
+			foreach (object value in Inputs(command))
+				statement.Parameters.Add(new SqliteParameter { Value = value });
+			return statement;
+		}
+
+		// The input values that came with the command (SQLDTA).
+		static List<object> Inputs(Command command)
+		{
 			foreach (KeyValuePair<int, byte[]> item in command.Objects)
 			{
-				if (item.Key != 0x2412)
-					continue;
-				foreach (object value in InputData.Read(item.Value))
-					statement.Parameters.Add(new SqliteParameter { Value = value });
+				if (item.Key == 0x2412)
+					return InputData.Read(item.Value);
 			}
-			return statement;
+			return new List<object>();
+		}
+
+		// EXCSQLIMM of a CREATE PROCEDURE: the procedure is kept (see Procedures), a null
+		// SQLCARD or SQLite's error answers. False for any other statement.
+		bool DefineProcedure(Command command)
+		{
+			SqliteException failure = null;
+			try
+			{
+				if (!Procedures.Define(db, Work(Statement(command)), Statement(command)))
+					return false;
+			}
+			catch (SqliteException e)
+			{
+				failure = e;
+			}
+			reply.BeginDss(3, command.Correlation);
+			SqlCard(failure, 0);
+			reply.EndDss();
+			return true;
+		}
+
+		// EXCSQLSTT of a CALL: the procedure runs with the input values; SQLDTARD gives back its
+		// parameters: their FD:OCA triplets (FDODSC) and the data (FDODTA: a null SQLCA, the
+		// row, for each parameter 128 when it is IN only (no output), else its null indicator and
+		// value as ColumnType writes it).
+		void CallProcedure(Command command)
+		{
+			List<Procedures.Parameter> parameters;
+			reply.BeginDss(3, command.Correlation);
+			try
+			{
+				parameters = Procedures.Invoke(db, Work(preparedSql), preparedSql, Inputs(command));
+			}
+			catch (SqliteException e)
+			{
+				SqlCard(e, 0);
+				reply.EndDss();
+				return;
+			}
+			var types = new List<ColumnType>();
+			foreach (Procedures.Parameter parameter in parameters)
+				types.Add(ColumnType.Of(parameter.Type, parameter.Name, null));
+			reply.Begin(0x2413);
+			Descriptor(0x0010, types);
+			reply.Begin(0x147A);
+			reply.Byte(0xFF);
+			reply.Byte(0);
+			for (int i = 0; i < parameters.Count; i++)
+			{
+				if (parameters[i].Mode == "IN")
+				{
+					reply.Byte(128);
+				}
+				else if (parameters[i].Value is DBNull)
+				{
+					reply.Byte(0xFF);
+				}
+				else
+				{
+					reply.Byte(0);
+					var value = new MemoryStream();
+					types[i].WriteValue(value, parameters[i].Value);
+					reply.Bytes(value.ToArray());
+				}
+			}
+			reply.End();
+			reply.End();
+			reply.EndDss();
 		}
 
 		// A name as the descriptor groups carry it: in the mixed code page with its length, then
@@ -482,7 +640,18 @@ namespace Stubs.DB2
 			if (failure != null)
 			{
 				message = failure.Message;
-				if (message.IndexOf("no such table", StringComparison.OrdinalIgnoreCase) >= 0)
+				if (message.IndexOf("no such procedure", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					code = -440;
+					state = "42884";
+				}
+				else if (message.IndexOf("interrupt", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					// Cancelled (INTRRDBRQS).
+					code = -952;
+					state = "57014";
+				}
+				else if (message.IndexOf("no such table", StringComparison.OrdinalIgnoreCase) >= 0)
 				{
 					code = -204;
 					state = "42704";
@@ -659,6 +828,19 @@ namespace Stubs.DB2
 				read += n;
 			}
 			return buffer;
+		}
+
+		// Stops the statement that runs: sqlite3_interrupt, which Mono.Data.Sqlite keeps to its
+		// connection's SQLite3.Cancel (SqliteCommand.Cancel only marks its reader); the statement
+		// fails with SQLITE_INTERRUPT.
+		internal void Interrupt()
+		{
+			SqliteConnection connection = db;
+			if (connection == null)
+				return;
+			const System.Reflection.BindingFlags inside = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			object sqlite = typeof(SqliteConnection).GetField("_sql", inside).GetValue(connection);
+			sqlite.GetType().GetMethod("Cancel", inside).Invoke(sqlite, null);
 		}
 
 		public void Dispose()

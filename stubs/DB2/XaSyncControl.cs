@@ -2,7 +2,7 @@
 // SQLite transaction is the branch: a new unit of work (NEW_UOW) takes it on, END and PREPARE
 // answer XA_OK (a prepared branch is listed by LIST_XIDS_TO_RECOVER until it ends, but only to
 // its own session: SQLite holds no transaction past its connection), UOW_COMMITED commits it and
-// UOW_ROLLEDBACK rolls it back, each starting the next. The reply is SYNCCRD with XARETVAL and,
+// UOW_ROLLEDBACK rolls it back. The reply is SYNCCRD with XARETVAL and,
 // for a recover, PRPHRCLST.
 namespace Stubs.DB2
 {
@@ -25,11 +25,14 @@ namespace Stubs.DB2
 				break;
 			case 3:
 			case 4:
-				if (type[0] == 3)
-					transaction.Commit();
-				else
-					transaction.Rollback();
-				transaction = db.BeginTransaction(true);
+				if (transaction != null)
+				{
+					if (type[0] == 3)
+						transaction.Commit();
+					else
+						transaction.Rollback();
+					transaction = null;
+				}
 				preparedXid = null;
 				break;
 			case 6:

@@ -32,6 +32,15 @@ namespace DB2.Tests
 			return command.ExecuteNonQuery();
 		}
 
+		// Table t: id 1 to 1024 and the column given, its value in every row.
+		static void Create1024Rows(DB2Connection connection, string column, string value)
+		{
+			Run(connection, null, "CREATE TABLE t (id INTEGER, " + column + ")");
+			Run(connection, null, "INSERT INTO t VALUES (1, " + value + ")");
+			for (int i = 0; i < 10; i++)
+				Run(connection, null, "INSERT INTO t SELECT id + (SELECT MAX(id) FROM t), " + column.Split(' ')[0] + " FROM t");
+		}
+
 		[Fact]
 		public void ParametersGoInAndRowsComeBackTyped()
 		{
@@ -51,6 +60,9 @@ namespace DB2.Tests
 				for (int i = 1; i < 6; i++)
 					insert.Parameters[i].Value = DBNull.Value;
 				Assert.Equal(1, insert.ExecuteNonQuery());
+				// Committed at once (no transaction): another connection sees the rows.
+				using (DB2Connection other = Open(server))
+					Assert.Equal(2, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", other).ExecuteScalar()));
 
 				DB2Command count = new DB2Command("SELECT COUNT(*) FROM t WHERE id > :id", connection);
 				count.Parameters.Add(new DB2Parameter("id", DB2DbType.Integer)).Value = 0;
@@ -79,12 +91,101 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void ProcedureGivesBackOutputParameters()
+		{
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server))
+			{
+				Run(connection, null, "CREATE TABLE t (id INTEGER)");
+				Run(connection, null, "CREATE PROCEDURE ADD_ROW (IN a INTEGER, OUT doubled INTEGER, OUT label VARCHAR(20), INOUT total DECIMAL(10,2)) "
+					+ "LANGUAGE SQL BEGIN INSERT INTO t VALUES (a); SET doubled = a * 2; SET label = 'row ' || a; SET total = total + a; END");
+				DB2Command call = new DB2Command("ADD_ROW", connection);
+				call.CommandType = CommandType.StoredProcedure;
+				call.Parameters.Add(new DB2Parameter("a", DB2DbType.Integer)).Value = 21;
+				DB2Parameter doubled = call.Parameters.Add(new DB2Parameter("doubled", DB2DbType.Integer));
+				doubled.Direction = ParameterDirection.Output;
+				DB2Parameter label = call.Parameters.Add(new DB2Parameter("label", DB2DbType.VarChar));
+				label.Direction = ParameterDirection.Output;
+				DB2Parameter total = call.Parameters.Add(new DB2Parameter("total", DB2DbType.Decimal));
+				total.Direction = ParameterDirection.InputOutput;
+				total.Value = 1.5m;
+				call.ExecuteNonQuery();
+				Assert.Equal(42, doubled.Value);
+				Assert.Equal("row 21", label.Value);
+				Assert.Equal(22.5m, total.Value);
+				Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", connection).ExecuteScalar()));
+			}
+		}
+
+		[Fact]
+		public void RowsOverSeveralBlocksAreAllRead()
+		{
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server))
+			{
+				// 1024 rows of about 50 bytes: more than one query block (32 KB).
+				Create1024Rows(connection, "name VARCHAR(40)", "'a row of some forty bytes of text.....'");
+				using (DB2DataReader reader = new DB2Command("SELECT id, name FROM t ORDER BY id", connection).ExecuteReader())
+				{
+					int count = 0;
+					while (reader.Read())
+						Assert.Equal(++count, reader.GetInt32(0));
+					Assert.Equal(1024, count);
+				}
+			}
+		}
+
+		[Fact]
+		public void ServerWarningsReachInfoMessage()
+		{
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server))
+			{
+				DB2InfoMessageEventArgs message = null;
+				connection.InfoMessage += (sender, e) => message = e;
+				Run(connection, null, "CREATE TABLE t (id INTEGER)");
+				Run(connection, null, "INSERT INTO t VALUES (1)");
+				Assert.Null(message);
+				Assert.Equal(1, Run(connection, null, "DELETE FROM t"));
+				Assert.Equal(513, message.Errors[0].Number);
+				Assert.Equal("01504", message.Errors[0].SQLState);
+			}
+		}
+
+		[Fact]
+		public void CancelStopsTheRunningStatement()
+		{
+			using (DrdaStandIn server = StartServer())
+			using (DB2Connection connection = Open(server))
+			{
+				Create1024Rows(connection, "name VARCHAR(1)", "'x'");
+				// 1024 cubed rows: far longer than the test waits.
+				DB2Command command = new DB2Command("SELECT COUNT(*) FROM t a, t b, t c", connection);
+				var running = System.Threading.Tasks.Task.Run(() => command.ExecuteScalar());
+				// A cancel stops the statement the server is running (one sent before it runs
+				// stops nothing).
+				for (int i = 0; i < 30 && !running.IsCompleted; i++)
+				{
+					System.Threading.Thread.Sleep(300);
+					command.Cancel();
+				}
+				var e = Assert.Throws<AggregateException>(() => running.Wait());
+				Assert.Equal(-952, ((DB2Exception)e.InnerException).Number);
+			}
+		}
+
+		[Fact]
 		public void CommitKeepsRowsAndRollbackUndoesThem()
 		{
 			using (DrdaStandIn server = StartServer())
 			using (DB2Connection connection = Open(server))
 			{
 				Run(connection, null, "CREATE TABLE t (id INTEGER)");
+				// Outside a transaction a statement's work is committed at once.
+				Run(connection, null, "INSERT INTO t VALUES (0)");
+				using (DB2Connection other = Open(server))
+					Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", other).ExecuteScalar()));
+				Run(connection, null, "DELETE FROM t WHERE id = 0");
 				DB2Transaction transaction = connection.BeginTransaction(IsolationLevel.ReadCommitted);
 				Run(connection, transaction, "INSERT INTO t VALUES (1)");
 				transaction.Commit();

@@ -1929,15 +1929,24 @@ namespace JalroNia.DB2
                 if (statement == null)
                 {
                     statement = new DrdaStatement(Session, Session.drdaConnection.Reader, textRequest.Context);
+                    statement.ReturnsToParameters = true;
                 }
                 statement.ResetState();
                 statement.Parameters = parameters;
                 statement.PrepareStatement(NativeCommandText);
-                statement.Execute();
+                // Outside a transaction the work is committed: a statement's with an RDBCMM
+                // chained, a procedure's once it has returned no result set (its reader's close
+                // commits otherwise), as the older command did under auto-commit.
+                bool autoCommit = Session.Transaction == null;
+                statement.Execute(autoCommit && SpInfo == null);
                 request = statement;
                 if (statement.Rows != null)
                 {
                     resultSet = statement.Rows[0];
+                }
+                else if (autoCommit && SpInfo != null)
+                {
+                    Session.Commit();
                 }
             }
             recordsAffected = request.RowsChanged;
