@@ -1937,7 +1937,7 @@ namespace JalroNia.DB2
                 // Outside a transaction the work is committed: a statement's with an RDBCMM
                 // chained, a procedure's once it has returned no result set (its reader's close
                 // commits otherwise), as the older command did under auto-commit.
-                bool autoCommit = Session.Transaction == null;
+                bool autoCommit = Session.Transaction == null && Session.IsAutoCommit;
                 statement.Execute(autoCommit && SpInfo == null);
                 request = statement;
                 if (statement.Rows != null)

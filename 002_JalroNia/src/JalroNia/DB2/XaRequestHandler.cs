@@ -44,6 +44,7 @@ namespace JalroNia.DB2
                 CheckError("XaStart", State);
                 Pending = true;
                 active = true;
+                subsystem.IsAutoCommit = false;
             }
             return State;
         }
@@ -59,6 +60,7 @@ namespace JalroNia.DB2
                 State = Send(DRDASyncType.END_ASSOC_WITH_UOW, xid, flags);
                 CheckError("XaEnd", State);
                 active = false;
+                subsystem.IsAutoCommit = true;
             }
             return State;
         }

@@ -44,7 +44,7 @@ namespace JalroNia.DB2.DRDA
 		// older request did under auto-commit).
 		internal void SendStatement(string statement)
 		{
-			WriteExecuteImmediate(statement, Owner.Transaction == null);
+			WriteExecuteImmediate(statement, Owner.Transaction == null && Owner.IsAutoCommit);
 		}
 		/// <summary>
 		/// EXCSQLIMM in the request's package section with the statement (SQLSTT) as its object
