@@ -1,13 +1,17 @@
 // Part of the DB2 (DRDA) stand-in (see DrdaStandIn.cs): the DB2 catalog views the provider's
-// schema queries read (SYSCAT.TABLES, SYSCAT.COLUMNS, SYSCAT.TABAUTH, SYSCAT.DBAUTH), made as
-// temporary SQLite views over SQLite's own catalog (sqlite_master, pragma_table_info), and the
-// DB2 forms of a statement SQLite doesn't know turned into SQLite's: SYSCAT.X becomes SYSCAT_X,
-// the CURRENT SQLID register the session's user, C.DEFAULT a quoted column, and a trailing
-// FOR READ ONLY / WITH UR is dropped. The tables belong to the schema named after the user who
+// catalog queries read (SYSCAT.TABLES, COLUMNS, TABAUTH, DBAUTH, PROCEDURES, PROCPARMS and
+// SYSIBM.SYSDUMMY1), made as temporary SQLite views over SQLite's own catalog (sqlite_master,
+// pragma_table_info) and the stand-in's procedures (Procedures), and the DB2 forms of a
+// statement SQLite doesn't know turned into SQLite's: SYSCAT.X and SYSIBM.X become SYSCAT_X and
+// SYSIBM_X, the CURRENT SQLID register the session's user, CURRENT PATH the system schemas and
+// the user's, VALUE( COALESCE(, C.DEFAULT a quoted column, and a trailing FOR READ ONLY / FOR
+// FETCH ONLY / WITH UR is dropped. The tables belong to the schema named after the user who
 // opened the database (DB2's default schema), who holds every privilege on them. A described
 // column's base table and column and whether it is a key (SQLite's column metadata) go in its
-// SQLDXGRP.
+// SQLDXGRP; a column the select list casts (CAST (... AS type) AS name) is described as that
+// type, which SQLite doesn't keep for an expression.
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -17,28 +21,44 @@ namespace Stubs.DB2
 {
 	static class CatalogViews
 	{
-		const string DeclaredType = "upper(trim(substr(p.type, 1, instr(p.type || '(', '(') - 1)))";
+		// A declared type (e.g. "varchar(20)", "DECIMAL(6,2)") in the named column: its name,
+		// length (4 for an integer, 0 when none is given), scale and code page (UTF-8 for text).
+		static string TypeName(string type)
+		{
+			return "upper(trim(substr(" + type + ", 1, instr(" + type + " || '(', '(') - 1)))";
+		}
+
+		static string TypeDetails(string type)
+		{
+			return " CASE WHEN instr(" + type + ", '(') > 0 THEN CAST(substr(" + type + ", instr(" + type + ", '(') + 1) AS INTEGER)"
+				+ " WHEN " + TypeName(type) + " LIKE '%INT%' THEN 4 ELSE 0 END AS LENGTH,"
+				+ " CASE WHEN instr(" + type + ", ',') > 0 THEN CAST(substr(" + type + ", instr(" + type + ", ',') + 1) AS INTEGER) ELSE 0 END AS SCALE,"
+				+ " CASE WHEN " + TypeName(type) + " LIKE '%CHAR%' OR " + TypeName(type) + " = 'CLOB' THEN 1208 ELSE 0 END AS CODEPAGE";
+		}
 
 		static readonly string[] Views =
 		{
 			"CREATE TEMP TABLE STANDIN_USER (NAME VARCHAR(128))",
 			"INSERT INTO STANDIN_USER VALUES (upper(@user))",
+			"CREATE TEMP VIEW SYSIBM_SYSDUMMY1 AS SELECT 'Y' AS IBMREQD",
 			"CREATE TEMP VIEW SYSCAT_DBAUTH AS SELECT (SELECT NAME FROM STANDIN_USER) AS GRANTEE, 'U' AS GRANTEETYPE, 'Y' AS DBADMAUTH",
 			"CREATE TEMP VIEW SYSCAT_TABLES AS SELECT (SELECT NAME FROM STANDIN_USER) AS TABSCHEMA, m.name AS TABNAME,"
 				+ " CASE m.type WHEN 'view' THEN 'V' ELSE 'T' END AS TYPE, NULL AS REMARKS,"
 				+ " NULL AS BASE_TABSCHEMA, NULL AS BASE_TABNAME"
-				+ " FROM main.sqlite_master m WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%'",
+				+ " FROM main.sqlite_master m WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%' AND m.name NOT LIKE 'STANDIN%'",
 			"CREATE TEMP VIEW SYSCAT_TABAUTH AS SELECT (SELECT NAME FROM STANDIN_USER) AS GRANTEE, 'U' AS GRANTEETYPE,"
 				+ " TABSCHEMA, TABNAME, 'Y' AS SELECTAUTH FROM SYSCAT_TABLES",
 			"CREATE TEMP VIEW SYSCAT_COLUMNS AS SELECT t.TABSCHEMA AS TABSCHEMA, t.TABNAME AS TABNAME,"
-				+ " p.name AS COLNAME, p.cid AS COLNO, " + DeclaredType + " AS TYPENAME,"
-				+ " CASE WHEN instr(p.type, '(') > 0 THEN CAST(substr(p.type, instr(p.type, '(') + 1) AS INTEGER)"
-				+ " WHEN " + DeclaredType + " LIKE '%INT%' THEN 4 ELSE 0 END AS LENGTH,"
-				+ " CASE WHEN instr(p.type, ',') > 0 THEN CAST(substr(p.type, instr(p.type, ',') + 1) AS INTEGER) ELSE 0 END AS SCALE,"
-				+ " CASE WHEN p.\"notnull\" THEN 'N' ELSE 'Y' END AS NULLS, p.dflt_value AS \"DEFAULT\","
-				+ " CASE WHEN " + DeclaredType + " LIKE '%CHAR%' OR " + DeclaredType + " = 'CLOB' THEN 1208 ELSE 0 END AS CODEPAGE,"
-				+ " NULL AS REMARKS"
+				+ " p.name AS COLNAME, p.cid AS COLNO, " + TypeName("p.type") + " AS TYPENAME," + TypeDetails("p.type") + ","
+				+ " CASE WHEN p.\"notnull\" THEN 'N' ELSE 'Y' END AS NULLS, p.dflt_value AS \"DEFAULT\", NULL AS REMARKS"
 				+ " FROM SYSCAT_TABLES t, pragma_table_info(t.TABNAME) p",
+			// The procedures the stand-in keeps (Procedures), in the user's schema.
+			"CREATE TEMP VIEW SYSCAT_PROCEDURES AS SELECT (SELECT NAME FROM STANDIN_USER) AS PROCSCHEMA, upper(NAME) AS PROCNAME"
+				+ " FROM main.STANDIN_PROCEDURES",
+			"CREATE TEMP VIEW SYSCAT_PROCPARMS AS SELECT (SELECT NAME FROM STANDIN_USER) AS PROCSCHEMA, upper(p.PROCEDURE) AS PROCNAME,"
+				+ " p.NAME AS PARMNAME, p.ORDINAL AS ORDINAL, upper(p.MODE) AS PARM_MODE, NULL AS TYPEID, NULL AS SOURCETYPEID,"
+				+ " 'Y' AS NULLS, " + TypeName("p.TYPE") + " AS TYPENAME," + TypeDetails("p.TYPE")
+				+ " FROM main.STANDIN_PROCEDURE_PARAMETERS p",
 		};
 
 		// Made on the connection when the user opens the database.
@@ -56,10 +76,12 @@ namespace Stubs.DB2
 
 		internal static string Rewrite(string sql)
 		{
-			sql = Regex.Replace(sql, @"\bSYSCAT\.(\w+)", "SYSCAT_$1", RegexOptions.IgnoreCase);
+			sql = Regex.Replace(sql, @"\b(SYSCAT|SYSIBM)\.(\w+)", "$1_$2", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\bCURRENT\s+SQLID\b", "(SELECT GRANTEE FROM SYSCAT_DBAUTH)", RegexOptions.IgnoreCase);
+			sql = Regex.Replace(sql, @"\bCURRENT[_ ]PATH\b", "('\"SYSIBM\",\"SYSFUN\",\"SYSPROC\",\"' || (SELECT NAME FROM STANDIN_USER) || '\"')", RegexOptions.IgnoreCase);
+			sql = Regex.Replace(sql, @"\bVALUE\s*\(", "COALESCE(", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\b(\w+)\.DEFAULT\b", "$1.\"DEFAULT\"", RegexOptions.IgnoreCase);
-			return Regex.Replace(sql, @"\s+FOR\s+READ\s+ONLY(\s+WITH\s+UR)?\s*$|\s+WITH\s+UR\s*$", "", RegexOptions.IgnoreCase);
+			return Regex.Replace(sql, @"\s+FOR\s+(READ|FETCH)\s+ONLY(\s+WITH\s+UR)?\s*$|\s+WITH\s+UR\s*$", "", RegexOptions.IgnoreCase);
 		}
 
 		// The base table, base column and key flag ("1") of each of the statement's first count
@@ -121,6 +143,22 @@ namespace Stubs.DB2
 				reply.Short(bytes.Length);
 				reply.Bytes(bytes);
 				reply.Short(0);
+			}
+		}
+
+		static readonly Regex Cast = new Regex(@"\bCAST\s*\((?:[^()]|\((?<d>)|\)(?<-d>))*?(?(d)(?!))\s+AS\s+(?<type>\w+)\s*(\([^()]*\))?\s*\)\s*AS\s+""?(?<name>\w+)""?",
+			RegexOptions.IgnoreCase);
+
+		// Each column the statement's select list names after a cast gets the cast's type.
+		internal static void ApplyCasts(string sql, List<ColumnType> columns)
+		{
+			foreach (Match match in Cast.Matches(sql))
+			{
+				for (int i = 0; i < columns.Count; i++)
+				{
+					if (string.Equals(columns[i].Name, match.Groups["name"].Value, StringComparison.OrdinalIgnoreCase))
+						columns[i] = ColumnType.Of(match.Groups["type"].Value, columns[i].Name, null);
+				}
 			}
 		}
 	}

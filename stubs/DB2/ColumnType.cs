@@ -39,7 +39,9 @@ namespace Stubs.DB2
 				else if (valueType == typeof(byte[]))
 					declared = "BLOB";
 			}
-			if (declared.Contains("INT"))
+			if (declared.StartsWith("SMALLINT"))
+				type.Set(501, 2, 5, 0);
+			else if (declared.Contains("INT"))
 				type.Set(497, 4, 10, 0);
 			else if (declared.StartsWith("DEC") || declared.StartsWith("NUMERIC"))
 			{
@@ -87,6 +89,7 @@ namespace Stubs.DB2
 			switch (SqlType)
 			{
 			case 497: reply.Byte(0x03); break;
+			case 501: reply.Byte(0x05); break;
 			case 485: reply.Byte(0x0F); reply.Byte(Precision); reply.Byte(Scale); return;
 			case 481: reply.Byte(0x0B); break;
 			case 385: reply.Byte(0x21); break;
@@ -111,6 +114,9 @@ namespace Stubs.DB2
 			{
 			case 497:
 				value = BitConverter.GetBytes(Convert.ToInt32(data, CultureInfo.InvariantCulture));
+				break;
+			case 501:
+				value = BitConverter.GetBytes(Convert.ToInt16(data, CultureInfo.InvariantCulture));
 				break;
 			case 481:
 				value = BitConverter.GetBytes(Convert.ToDouble(data, CultureInfo.InvariantCulture));

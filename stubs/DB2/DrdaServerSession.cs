@@ -315,6 +315,7 @@ namespace Stubs.DB2
 			try
 			{
 				preparedColumns = Describe(preparedSql);
+				CatalogViews.ApplyCasts(preparedSql, preparedColumns);
 				string[][] bases = CatalogViews.BaseColumns(Unbound(preparedSql), preparedColumns.Count);
 				{
 					reply.Begin(0x2411);

@@ -1862,9 +1862,10 @@ internal sealed partial class SqlParser {
 		return MatchKeyword("of", false);
 	}
 
+	// FOR READ ONLY, or DB2's FOR FETCH ONLY (the same clause).
 	private bool MatchRead()
 	{
-		return MatchKeyword("read", false);
+		return MatchKeyword("read", false) || MatchKeyword("fetch", false);
 	}
 
 	private bool MatchOnly()

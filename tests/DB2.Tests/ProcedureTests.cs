@@ -1,0 +1,37 @@
+using System.Data;
+using JalroNia.DB2;
+using Xunit;
+
+namespace DB2.Tests
+{
+	/// <summary>DeriveParameters reads a procedure's parameters from the server's catalog, and the derived command runs.</summary>
+	public class ProcedureTests
+	{
+		[Fact]
+		public void DerivedParametersCallTheProcedure()
+		{
+			int port;
+			using (StandIn.Start(out port))
+			using (DB2Connection connection = StandIn.Open(port))
+			{
+				StandIn.Run(connection, "CREATE PROCEDURE ADD_ONE (IN a INTEGER, OUT b INTEGER, INOUT note VARCHAR(20)) "
+					+ "LANGUAGE SQL BEGIN SET b = a + 1; SET note = note || '!'; END");
+				var call = new DB2Command("ADD_ONE", connection);
+				call.CommandType = CommandType.StoredProcedure;
+				DB2CommandBuilder.DeriveParameters(call);
+				Assert.Equal(4, call.Parameters.Count);
+				Assert.Equal(ParameterDirection.ReturnValue, call.Parameters[0].Direction);
+				Assert.Equal("B", call.Parameters[2].ParameterName.ToUpperInvariant());
+				Assert.Equal(ParameterDirection.Output, call.Parameters[2].Direction);
+				Assert.Equal(DB2DbType.VarChar, call.Parameters[3].DB2DbType);
+				Assert.Equal(ParameterDirection.InputOutput, call.Parameters[3].Direction);
+				call.Parameters.RemoveAt(0);
+				call.Parameters[0].Value = 41;
+				call.Parameters[2].Value = "hi";
+				call.ExecuteNonQuery();
+				Assert.Equal(42, call.Parameters[1].Value);
+				Assert.Equal("hi!", call.Parameters[2].Value);
+			}
+		}
+	}
+}
