@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.IO;
 using System.Data;
 using System.Linq;
 using JalroNia.DB2;
@@ -6,7 +8,7 @@ using Xunit;
 
 namespace DB2.Tests
 {
-	/// <summary>XA through DB2XAResource: a branch's work is kept by commit after prepare and undone by rollback; recover lists a prepared branch.</summary>
+	/// <summary>XA through DB2XAResource: a branch's work is kept by commit after prepare and undone by rollback; recover lists a prepared branch. Statistics and trace.</summary>
 	public class XaTests
 	{
 		[Fact]
@@ -35,6 +37,36 @@ namespace DB2.Tests
 				var rows = new DataTable();
 				new DB2DataAdapter(new DB2Command("SELECT id FROM fruit", other)).Fill(rows);
 				Assert.Equal(1, Assert.Single(rows.Rows.Cast<DataRow>())[0]);
+			}
+		}
+
+		[Fact]
+		public void StatisticsCountTheWireAndTraceWritesTheCalls()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "db2-trace-" + Guid.NewGuid().ToString("N") + ".txt");
+			int port;
+			using (StandIn.Start(out port))
+			using (DB2Connection connection = StandIn.Open(port))
+			{
+				connection.StatisticsEnabled = true;
+				Environment.SetEnvironmentVariable("JalroNia_Trace_File", file);
+				DB2Trace.EnableTrace = 1;
+				try
+				{
+					StandIn.Run(connection, "CREATE TABLE traced (id INTEGER)");
+				}
+				finally
+				{
+					DB2Trace.EnableTrace = 0;
+				}
+				IDictionary statistics = connection.RetrieveStatistics();
+				Assert.Equal(1L, statistics["ServerRoundTrips"]);
+				Assert.True((long)statistics["PacketsSent"] > 0);
+				connection.StatisticsEnabled = false;
+				StandIn.Run(connection, "DROP TABLE traced");
+				Assert.Equal(1L, connection.RetrieveStatistics()["ServerRoundTrips"]);
+				using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+					Assert.Contains("Command::ExecuteNonQuery", reader.ReadToEnd());
 			}
 		}
 	}

@@ -541,6 +541,20 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
         {
             return this.enableStatistics_;
         }
+        // The counters (kept across off and on until ResetStatistics) go to the open session's
+        // wire, which counts into them (DrdaSession.Statistics), or are taken from it.
+        set
+        {
+            this.enableStatistics_ = value;
+            if (value && this.stat == null)
+            {
+                this.stat = new DefaultSessionHandler();
+            }
+            if (this.session != null && this.session.drdaConnection != null)
+            {
+                this.session.drdaConnection.Statistics = value ? this.stat : null;
+            }
+        }
     }
 
     ///<include file='Member/Method/Reset_Stat.xdoc'
