@@ -54,17 +54,19 @@ namespace DB2.Tests
 				try
 				{
 					StandIn.Run(connection, "CREATE TABLE traced (id INTEGER)");
+					// A failed execute's own error comes through the trace of its missing reader.
+					Assert.Throws<DB2Exception>(() => new DB2Command("SELECT id FROM missing", connection).ExecuteReader());
 				}
 				finally
 				{
 					DB2Trace.EnableTrace = 0;
 				}
 				IDictionary statistics = connection.RetrieveStatistics();
-				Assert.Equal(1L, statistics["ServerRoundTrips"]);
+				Assert.Equal(2L, statistics["ServerRoundTrips"]);
 				Assert.True((long)statistics["PacketsSent"] > 0);
 				connection.StatisticsEnabled = false;
 				StandIn.Run(connection, "DROP TABLE traced");
-				Assert.Equal(1L, connection.RetrieveStatistics()["ServerRoundTrips"]);
+				Assert.Equal(2L, connection.RetrieveStatistics()["ServerRoundTrips"]);
 				using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
 					Assert.Contains("Command::ExecuteNonQuery", reader.ReadToEnd());
 			}

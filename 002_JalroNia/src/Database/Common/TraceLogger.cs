@@ -513,9 +513,10 @@ namespace Database.Common
 		}
 
 		/// <summary> The shape of a data reader a command returned. </summary>
+		// No reader (the execute failed) is not traced.
 		internal static void TraceReader(DbDataReader reader)
 		{
-			if (Level <= 0)
+			if (Level <= 0 || reader == null)
 			{
 				return;
 			}
