@@ -4,7 +4,7 @@ using Xunit;
 
 namespace DB2.Tests
 {
-	/// <summary>Bulk copy of a DataTable and of another connection's data reader into a table, nulls included.</summary>
+	/// <summary>Bulk copy of a DataTable and of another connection's data reader into a table, nulls included; an aborted copy's batch is undone.</summary>
 	public class BulkCopyTests
 	{
 		[Fact]
@@ -32,6 +32,12 @@ namespace DB2.Tests
 				bulkCopy.ColumnMappings.Add("name", "name");
 				using (IDataReader reader = new DB2Command("SELECT name, id FROM basket ORDER BY id", source).ExecuteReader())
 					bulkCopy.WriteToServer(reader);
+				// Aborted from DB2RowsCopied: the batch's own transaction is rolled back.
+				var aborted = new DB2BulkCopy(connection, DB2BulkCopyOptions.UseInternalTransaction, null);
+				aborted.DestinationTableName = "fruit";
+				aborted.NotifyAfter = 1;
+				aborted.DB2RowsCopied += (sender, e) => e.Abort = true;
+				Assert.Throws<System.OperationCanceledException>(() => aborted.WriteToServer(table));
 				var copied = new DataTable();
 				new DB2DataAdapter(new DB2Command("SELECT id, name FROM fruit ORDER BY id", connection)).Fill(copied);
 				Assert.Equal(4, copied.Rows.Count);

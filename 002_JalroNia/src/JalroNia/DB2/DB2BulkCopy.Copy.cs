@@ -54,19 +54,22 @@ public sealed partial class DB2BulkCopy {
         }
 
         /// <summary>
-        /// Reads every row into the writer (add), sending a batch (flush) each time it holds
-        /// BatchSize rows and at the end, and raises DB2RowsCopied every NotifyAfter rows; an
-        /// abort there stops the copy with the rows of the open batch not sent.
+        /// Reads every row into the writer (add), ending a batch (endBatch(false)) each time it
+        /// holds BatchSize rows and at the end, and raises DB2RowsCopied every NotifyAfter rows;
+        /// an abort there ends the open batch rolled back (endBatch(true)) and stops the copy.
         /// </summary>
-        private void CopyAll(DataSourceBase data, Action<DataSourceBase> add, Func<int> pending, Action flush) {
+        private void CopyAll(DataSourceBase data, Action<DataSourceBase> add, Func<int> pending, Action<bool> endBatch) {
                 long copied = 0;
                 while (data.Read()) {
                         add(data);
                         copied++;
                         if (pending() == BatchRows) {
-                                flush();
+                                endBatch(false);
                         }
                         if (notifyAfter > 0 && copied % notifyAfter == 0 && RaiseRowsCopied(copied)) {
+                                if (pending() > 0) {
+                                        endBatch(true);
+                                }
                                 if (callbackException != null) {
                                         throw ExceptionFactory.CreateBulkCopyAbortedWithInner(callbackException);
                                 }
@@ -74,7 +77,7 @@ public sealed partial class DB2BulkCopy {
                         }
                 }
                 if (pending() > 0) {
-                        flush();
+                        endBatch(false);
                 }
         }
 
@@ -101,7 +104,7 @@ public sealed partial class DB2BulkCopy {
                                 }
                         }
                         columnBuffers = buffers.ToArray();
-                        owner.CopyAll(data, AddRow, () => batchRows, Flush);
+                        owner.CopyAll(data, AddRow, () => batchRows, ExecuteBatch);
                 }
         }
 
@@ -112,7 +115,7 @@ public sealed partial class DB2BulkCopy {
                         columnOrdinals = owner.MapColumns(data, columns);
                         BuildInsertStatement();
                         parameters = TemplateParameters(columns, columnOrdinals);
-                        owner.CopyAll(data, AddRow, () => batchRows, Flush);
+                        owner.CopyAll(data, AddRow, () => batchRows, ExecuteBatch);
                 }
         }
 
@@ -133,7 +136,18 @@ public sealed partial class DB2BulkCopy {
                         currentData = data;
                         insertStatement = new DrdaInsertStatement(command, data, Array.FindAll(columnOrdinals, ordinal => ordinal != -1));
                         prepared = true;
-                        owner.CopyAll(data, AddRow, () => batchRows, Flush);
+                        rowCommand = command;
+                        owner.CopyAll(data, row => { BeginBatch(); AddRow(row); }, () => batchRows, ExecuteBatch);
+                }
+
+                private DB2Command rowCommand;
+
+                // With UseInternalTransaction a batch's rows go in a transaction of their own.
+                private void BeginBatch() {
+                        if (batchRows == 0 && owner.HasOption(DB2BulkCopyOptions.UseInternalTransaction)) {
+                                transaction = (DB2Transaction) owner.connection.BeginTransaction();
+                                rowCommand.Transaction = transaction;
+                        }
                 }
 
                 // The rows are sent already: the batch ends by ending the internal transaction.
@@ -143,6 +157,7 @@ public sealed partial class DB2BulkCopy {
                                 if (rollback) transaction.Rollback();
                                 else transaction.Commit();
                                 transaction = null;
+                                rowCommand.Transaction = owner.connection.Transaction;
                         }
                 }
         }
