@@ -1,15 +1,15 @@
 // Part of the DB2 (DRDA) stand-in (see DrdaStandIn.cs): the DB2 catalog views the provider's
-// catalog queries read (SYSCAT.TABLES, COLUMNS, TABAUTH, DBAUTH, PROCEDURES, PROCPARMS and
-// SYSIBM.SYSDUMMY1), made as temporary SQLite views over SQLite's own catalog (sqlite_master,
-// pragma_table_info) and the stand-in's procedures (Procedures), and the DB2 forms of a
-// statement SQLite doesn't know turned into SQLite's: SYSCAT.X and SYSIBM.X become SYSCAT_X and
-// SYSIBM_X, the CURRENT SQLID register the session's user, CURRENT PATH the system schemas and
-// the user's, VALUE( COALESCE(, C.DEFAULT a quoted column, and a trailing FOR READ ONLY / FOR
-// FETCH ONLY / WITH UR is dropped. The tables belong to the schema named after the user who
-// opened the database (DB2's default schema), who holds every privilege on them. A described
-// column's base table and column and whether it is a key (SQLite's column metadata) go in its
-// SQLDXGRP; a column the select list casts (CAST (... AS type) AS name) is described as that
-// type, which SQLite doesn't keep for an expression.
+// catalog queries read (SYSCAT.TABLES, COLUMNS, VIEWS, TABAUTH, DBAUTH, PROCEDURES, PROCPARMS,
+// FUNCTIONS and SYSIBM.SYSDUMMY1), made as temporary SQLite views over SQLite's own catalog
+// (sqlite_master, pragma_table_info) and the stand-in's procedures (Procedures), and the DB2
+// forms of a statement SQLite doesn't know turned into SQLite's: SYSCAT.X and SYSIBM.X become
+// SYSCAT_X and SYSIBM_X, the CURRENT SQLID register the session's user, CURRENT PATH the system
+// schemas and the user's, VALUE( COALESCE(, CLOB(n) CLOB, C.DEFAULT a quoted column, and a
+// trailing FOR READ ONLY / FOR FETCH ONLY / WITH UR is dropped. The tables belong to the schema
+// named after the user who opened the database (DB2's default schema), who holds every
+// privilege on them. A described column's base table and column and whether it is a key
+// (SQLite's column metadata) go in its SQLDXGRP; a column the select list casts (CAST (... AS
+// type) AS name) is described as that type, which SQLite doesn't keep for an expression.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -44,8 +44,10 @@ namespace Stubs.DB2
 			"CREATE TEMP VIEW SYSCAT_DBAUTH AS SELECT (SELECT NAME FROM STANDIN_USER) AS GRANTEE, 'U' AS GRANTEETYPE, 'Y' AS DBADMAUTH",
 			"CREATE TEMP VIEW SYSCAT_TABLES AS SELECT (SELECT NAME FROM STANDIN_USER) AS TABSCHEMA, m.name AS TABNAME,"
 				+ " CASE m.type WHEN 'view' THEN 'V' ELSE 'T' END AS TYPE, NULL AS REMARKS,"
-				+ " NULL AS BASE_TABSCHEMA, NULL AS BASE_TABNAME"
+				+ " NULL AS BASE_TABSCHEMA, NULL AS BASE_TABNAME, NULL AS CREATE_TIME"
 				+ " FROM main.sqlite_master m WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%' AND m.name NOT LIKE 'STANDIN%'",
+			"CREATE TEMP VIEW SYSCAT_VIEWS AS SELECT (SELECT NAME FROM STANDIN_USER) AS VIEWSCHEMA, m.name AS VIEWNAME,"
+				+ " m.sql AS TEXT, 'N' AS VIEWCHECK, 'Y' AS READONLY FROM main.sqlite_master m WHERE m.type = 'view'",
 			"CREATE TEMP VIEW SYSCAT_TABAUTH AS SELECT (SELECT NAME FROM STANDIN_USER) AS GRANTEE, 'U' AS GRANTEETYPE,"
 				+ " TABSCHEMA, TABNAME, 'Y' AS SELECTAUTH FROM SYSCAT_TABLES",
 			"CREATE TEMP VIEW SYSCAT_COLUMNS AS SELECT t.TABSCHEMA AS TABSCHEMA, t.TABNAME AS TABNAME,"
@@ -53,8 +55,11 @@ namespace Stubs.DB2
 				+ " CASE WHEN p.\"notnull\" THEN 'N' ELSE 'Y' END AS NULLS, p.dflt_value AS \"DEFAULT\", NULL AS REMARKS"
 				+ " FROM SYSCAT_TABLES t, pragma_table_info(t.TABNAME) p",
 			// The procedures the stand-in keeps (Procedures), in the user's schema.
-			"CREATE TEMP VIEW SYSCAT_PROCEDURES AS SELECT (SELECT NAME FROM STANDIN_USER) AS PROCSCHEMA, upper(NAME) AS PROCNAME"
-				+ " FROM main.STANDIN_PROCEDURES",
+			"CREATE TEMP VIEW SYSCAT_PROCEDURES AS SELECT (SELECT NAME FROM STANDIN_USER) AS PROCSCHEMA, upper(NAME) AS PROCNAME,"
+				+ " 'SQL' AS LANGUAGE, BODY AS TEXT, NULL AS REMARKS FROM main.STANDIN_PROCEDURES",
+			// No functions: SQLite's are its own built-ins.
+			"CREATE TEMP VIEW SYSCAT_FUNCTIONS AS SELECT NULL AS FUNCSCHEMA, NULL AS FUNCNAME, NULL AS LANGUAGE, NULL AS BODY,"
+				+ " NULL AS REMARKS WHERE 0",
 			"CREATE TEMP VIEW SYSCAT_PROCPARMS AS SELECT (SELECT NAME FROM STANDIN_USER) AS PROCSCHEMA, upper(p.PROCEDURE) AS PROCNAME,"
 				+ " p.NAME AS PARMNAME, p.ORDINAL AS ORDINAL, upper(p.MODE) AS PARM_MODE, NULL AS TYPEID, NULL AS SOURCETYPEID,"
 				+ " 'Y' AS NULLS, " + TypeName("p.TYPE") + " AS TYPENAME," + TypeDetails("p.TYPE")
@@ -80,6 +85,7 @@ namespace Stubs.DB2
 			sql = Regex.Replace(sql, @"\bCURRENT\s+SQLID\b", "(SELECT GRANTEE FROM SYSCAT_DBAUTH)", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\bCURRENT[_ ]PATH\b", "('\"SYSIBM\",\"SYSFUN\",\"SYSPROC\",\"' || (SELECT NAME FROM STANDIN_USER) || '\"')", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\bVALUE\s*\(", "COALESCE(", RegexOptions.IgnoreCase);
+			sql = Regex.Replace(sql, @"\bCLOB\s*\(\s*\d+\s*[KMG]?\s*\)", "CLOB", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\b(\w+)\.DEFAULT\b", "$1.\"DEFAULT\"", RegexOptions.IgnoreCase);
 			return Regex.Replace(sql, @"\s+FOR\s+(READ|FETCH)\s+ONLY(\s+WITH\s+UR)?\s*$|\s+WITH\s+UR\s*$", "", RegexOptions.IgnoreCase);
 		}

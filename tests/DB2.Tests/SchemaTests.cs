@@ -27,6 +27,11 @@ namespace DB2.Tests
 				DataTable columns = connection.GetSchema("Columns", new[] { null, "fruit" });
 				Assert.Equal(new[] { "id", "name" }, columns.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
 				Assert.Equal("VARCHAR", columns.Rows[1]["NATIVE_DATA_TYPE"]);
+				StandIn.Run(connection, "CREATE VIEW cheap AS SELECT name FROM fruit");
+				StandIn.Run(connection, "CREATE PROCEDURE PICK (IN a INTEGER, OUT b INTEGER) LANGUAGE SQL BEGIN SET b = a; END");
+				Assert.Equal("cheap", connection.GetSchema("Views").Rows[0]["TABLE_NAME"]);
+				Assert.Equal("PROCEDURE", Assert.Single(connection.GetSchema("Procedures", new[] { "TESTER", "PICK" }).Rows.Cast<DataRow>())["PROCEDURE_TYPE"]);
+				Assert.Equal(new[] { "INPUT", "OUTPUT" }, connection.GetSchema("ProcedureParameters").Rows.Cast<DataRow>().Select(r => (string)r["PARAMETER_TYPE"]));
 				Assert.Throws<System.ArgumentException>(() => connection.GetSchema("Tables", new[] { "a", "b", "c", "d" }));
 			}
 		}
