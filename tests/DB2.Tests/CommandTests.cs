@@ -10,9 +10,9 @@ namespace DB2.Tests
 	/// <summary>Commands, parameters, transactions and server messages against the DRDA stand-in.</summary>
 	public class CommandTests
 	{
-		static DB2Connection Open(DrdaStandIn server)
+		static DB2Connection Open(DrdaStandIn server, string options = "")
 		{
-			DB2Connection connection = new DB2Connection("host=127.0.0.1;port=" + server.Port + ";database name=TESTDB;user id=tester;password=secret");
+			DB2Connection connection = new DB2Connection("host=127.0.0.1;port=" + server.Port + ";database name=TESTDB;user id=tester;password=secret" + options);
 			connection.SkipLicCheck = true;
 			connection.Open();
 			return connection;
@@ -120,8 +120,9 @@ namespace DB2.Tests
 		[Fact]
 		public void RowsOverSeveralBlocksAreAllRead()
 		{
+			// Blocks of 32 KB read through a socket buffer of 4 KB.
 			using (DrdaStandIn server = StartServer())
-			using (DB2Connection connection = Open(server))
+			using (DB2Connection connection = Open(server, ";socket buffer size=4"))
 			{
 				// 1024 rows of about 50 bytes: more than one query block (32 KB).
 				Create1024Rows(connection, "name VARCHAR(40)", "'a row of some forty bytes of text.....'");
@@ -187,6 +188,8 @@ namespace DB2.Tests
 					Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", other).ExecuteScalar()));
 				Run(connection, null, "DELETE FROM t WHERE id = 0");
 				DB2Transaction transaction = connection.BeginTransaction(IsolationLevel.ReadCommitted);
+				// While it is open, a command must take part in it.
+				Assert.Throws<InvalidOperationException>(() => Run(connection, null, "INSERT INTO t VALUES (9)"));
 				Run(connection, transaction, "INSERT INTO t VALUES (1)");
 				transaction.Commit();
 				transaction = connection.BeginTransaction(IsolationLevel.ReadCommitted);
