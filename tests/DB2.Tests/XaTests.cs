@@ -8,7 +8,7 @@ using Xunit;
 
 namespace DB2.Tests
 {
-	/// <summary>XA through DB2XAResource: a branch's work is kept by commit after prepare and undone by rollback; recover lists a prepared branch. Statistics and trace.</summary>
+	/// <summary>XA through DB2XAResource and DB2XAMapper: a branch's work is kept by commit after prepare and undone by rollback; recover lists a prepared branch. Statistics and trace.</summary>
 	public class XaTests
 	{
 		[Fact]
@@ -29,11 +29,17 @@ namespace DB2.Tests
 				ArrayList prepared = xa.xaRecover(10);
 				Assert.Equal(new byte[] { 1, 2 }, ((DB2Xid)Assert.Single(prepared)).gtrid);
 				Assert.Equal(0, xa.xaCommit(kept, 0));
+				// The same through the static mapper a transaction manager calls, the connection
+				// registered as resource manager 7.
 				var undone = new DB2Xid(1, new byte[] { 4 }, new byte[] { 5 });
-				xa.xaStart(undone, 0);
+				Assert.Equal(0, DB2XAMapper.xa_open(connection, 7, 0));
+				Assert.Equal(-1, DB2XAMapper.xa_open(connection, 7, 0));
+				Assert.Equal(0, DB2XAMapper.xa_start(undone, 7, 0));
 				StandIn.Run(connection, "INSERT INTO fruit VALUES (2)");
-				xa.xaEnd(undone, 0);
-				Assert.Equal(0, xa.xaRollback(undone, 0));
+				Assert.Equal(0, DB2XAMapper.xa_end(undone, 7, 0));
+				Assert.Equal(0, DB2XAMapper.xa_rollback(undone, 7, 0));
+				Assert.Equal(0, DB2XAMapper.xa_close(7, 0));
+				Assert.Equal(-1, DB2XAMapper.xa_start(undone, 7, 0));
 				var rows = new DataTable();
 				new DB2DataAdapter(new DB2Command("SELECT id FROM fruit", other)).Fill(rows);
 				Assert.Equal(1, Assert.Single(rows.Rows.Cast<DataRow>())[0]);
