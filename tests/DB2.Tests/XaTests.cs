@@ -3,12 +3,13 @@ using System.Collections;
 using System.IO;
 using System.Data;
 using System.Linq;
+using System.Transactions;
 using JalroNia.DB2;
 using Xunit;
 
 namespace DB2.Tests
 {
-	/// <summary>XA through DB2XAResource and DB2XAMapper: a branch's work is kept by commit after prepare and undone by rollback; recover lists a prepared branch. Statistics and trace.</summary>
+	/// <summary>XA through DB2XAResource and DB2XAMapper: a branch's work is kept by commit after prepare and undone by rollback; recover lists a prepared branch. System.Transactions, statistics and trace.</summary>
 	public class XaTests
 	{
 		[Fact]
@@ -75,6 +76,37 @@ namespace DB2.Tests
 				Assert.Equal(2L, connection.RetrieveStatistics()["ServerRoundTrips"]);
 				using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
 					Assert.Contains("Command::ExecuteNonQuery", reader.ReadToEnd());
+			}
+		}
+
+		[Fact]
+		public void TransactionScopeDecidesTheWorkOfItsConnections()
+		{
+			int port;
+			using (StandIn.Start(out port))
+			using (DB2Connection other = StandIn.Open(port))
+			{
+				StandIn.Run(other, "CREATE TABLE fruit (id INTEGER)");
+				foreach (int id in new[] { 1, 2 })
+				{
+					using (var scope = new TransactionScope())
+					{
+						// Closed inside the scope: its work waits for the scope's outcome.
+						using (var connection = new DB2Connection(StandIn.ConnectionString(port) + ";enlist=true"))
+						{
+							connection.SkipLicCheck = true;
+							connection.Open();
+							StandIn.Run(connection, "INSERT INTO fruit VALUES (" + id + ")");
+						}
+						if (id == 1)
+							scope.Complete();
+					}
+				}
+				// Written by another session: no transaction of the scopes holds the table.
+				StandIn.Run(other, "INSERT INTO fruit VALUES (3)");
+				var rows = new DataTable();
+				new DB2DataAdapter(new DB2Command("SELECT id FROM fruit ORDER BY id", other)).Fill(rows);
+				Assert.Equal(new object[] { 1, 3 }, rows.Rows.Cast<DataRow>().Select(r => r[0]));
 			}
 		}
 	}

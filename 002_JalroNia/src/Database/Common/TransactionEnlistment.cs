@@ -42,6 +42,15 @@ namespace Database.Common
         public void Rollback(System.Transactions.Enlistment enlistment)
         {
             this.db2Transaction.FinishRollback();
+            // A connection closed inside the transaction has left its session to it (the
+            // connection's own rollback no longer reaches it): the session is rolled back here.
+            if (this.session.Transaction != null)
+            {
+                lock (this.session)
+                {
+                    this.session.Rollback();
+                }
+            }
         }
     }
 }

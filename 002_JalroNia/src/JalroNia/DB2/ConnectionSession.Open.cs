@@ -162,6 +162,9 @@ internal sealed partial class ConnectionSession
         stateFlags = new TransactionEnlistment();
         stateFlags.Enlist(value, transaction, this);
         value.TransactionCompleted += delegate { stateFlags = null; };
+        // The pool keeps the session for the transaction until its outcome (a connection closed
+        // inside the scope leaves its work to it).
+        SetTransaction(value);
     }
 
     // Commits the unit of work on the server.
@@ -209,17 +212,23 @@ internal sealed partial class ConnectionSession
         connected = false;
     }
 
+    // A session the pool kept for the transaction is in it already.
     internal override void EnlistTransaction(System.Transactions.Transaction transaction)
     {
-        if (transaction != null)
+        if (transaction != null && !transaction.Equals(GetTransaction()))
         {
             Enlist(transaction);
         }
     }
 
-    // A local transaction still open when the connection goes back to the pool is rolled back.
+    // A local transaction still open when the connection goes back to the pool is rolled back;
+    // an enlisted one is left to the transaction's outcome.
     internal override void ResetForReuse()
     {
+        if (stateFlags != null)
+        {
+            return;
+        }
         if (Transaction != null && drdaConnection != null)
         {
             Rollback();
