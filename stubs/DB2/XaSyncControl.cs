@@ -2,8 +2,8 @@
 // SQLite transaction is the branch: a new unit of work (NEW_UOW) takes it on, END and PREPARE
 // answer XA_OK (a prepared branch is listed by LIST_XIDS_TO_RECOVER until it ends, but only to
 // its own session: SQLite holds no transaction past its connection), UOW_COMMITED commits it and
-// UOW_ROLLEDBACK rolls it back. The reply is SYNCCRD with XARETVAL and,
-// for a recover, PRPHRCLST.
+// UOW_ROLLEDBACK rolls it back. The reply is SYNCCRD with XARETVAL and, for a recover,
+// PRPHRCLST.
 namespace Stubs.DB2
 {
 	sealed partial class DrdaServerSession
