@@ -1,15 +1,16 @@
 // Part of the DB2 (DRDA) stand-in (see DrdaStandIn.cs): the DB2 catalog views the provider's
-// catalog queries read (SYSCAT.TABLES, COLUMNS, VIEWS, TABAUTH, DBAUTH, PROCEDURES, PROCPARMS,
-// FUNCTIONS and SYSIBM.SYSDUMMY1), made as temporary SQLite views over SQLite's own catalog
-// (sqlite_master, pragma_table_info) and the stand-in's procedures (Procedures), and the DB2
-// forms of a statement SQLite doesn't know turned into SQLite's: SYSCAT.X and SYSIBM.X become
-// SYSCAT_X and SYSIBM_X, the CURRENT SQLID register the session's user, CURRENT PATH the system
-// schemas and the user's, VALUE( COALESCE(, CLOB(n) CLOB, C.DEFAULT a quoted column, and a
-// trailing FOR READ ONLY / FOR FETCH ONLY / WITH UR is dropped. The tables belong to the schema
-// named after the user who opened the database (DB2's default schema), who holds every
-// privilege on them. A described column's base table and column and whether it is a key
-// (SQLite's column metadata) go in its SQLDXGRP; a column the select list casts (CAST (... AS
-// type) AS name) is described as that type, which SQLite doesn't keep for an expression.
+// catalog queries read (SYSCAT.TABLES, COLUMNS, VIEWS, INDEXES, INDEXCOLUSE, KEYCOLUSE, TABAUTH,
+// DBAUTH, PROCEDURES, PROCPARMS, FUNCTIONS and SYSIBM.SYSDUMMY1), made as temporary SQLite views
+// over SQLite's own catalog (sqlite_master, pragma_table_info, pragma_index_list) and the
+// stand-in's procedures (Procedures), and the DB2 forms of a statement SQLite doesn't know
+// turned into SQLite's: SYSCAT.X and SYSIBM.X become SYSCAT_X and SYSIBM_X, the CURRENT SQLID
+// register the session's user, CURRENT PATH the system schemas and the user's, VALUE(
+// COALESCE(, CLOB(n) CLOB, C.DEFAULT a quoted column, and a trailing FOR READ ONLY / FOR FETCH
+// ONLY / WITH UR is dropped. The tables belong to the schema named after the user who opened
+// the database (DB2's default schema), who holds every privilege on them. A described column's
+// base table and column and whether it is a key (SQLite's column metadata) go in its SQLDXGRP;
+// a column the select list casts (CAST (... AS type) AS name) is described as that type, which
+// SQLite doesn't keep for an expression.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -54,6 +55,20 @@ namespace Stubs.DB2
 				+ " p.name AS COLNAME, p.cid AS COLNO, " + TypeName("p.type") + " AS TYPENAME," + TypeDetails("p.type") + ","
 				+ " CASE WHEN p.\"notnull\" THEN 'N' ELSE 'Y' END AS NULLS, p.dflt_value AS \"DEFAULT\", NULL AS REMARKS"
 				+ " FROM SYSCAT_TABLES t, pragma_table_info(t.TABNAME) p",
+			// SQLite's indexes (a unique constraint's too) and, as an index of its own named
+			// PK_<table>, each table's primary key (SQLite keeps no index for an INTEGER one).
+			"CREATE TEMP VIEW SYSCAT_INDEXES AS SELECT t.TABSCHEMA AS TABSCHEMA, t.TABNAME AS TABNAME, t.TABSCHEMA AS INDSCHEMA,"
+				+ " il.name AS INDNAME, CASE WHEN il.\"unique\" THEN 'U' ELSE 'D' END AS UNIQUERULE, 'REG' AS INDEXTYPE"
+				+ " FROM SYSCAT_TABLES t, pragma_index_list(t.TABNAME) il WHERE il.origin <> 'pk'"
+				+ " UNION SELECT t.TABSCHEMA, t.TABNAME, t.TABSCHEMA, 'PK_' || t.TABNAME, 'P', 'REG'"
+				+ " FROM SYSCAT_TABLES t, pragma_table_info(t.TABNAME) p WHERE p.pk > 0",
+			"CREATE TEMP VIEW SYSCAT_INDEXCOLUSE AS SELECT t.TABSCHEMA AS INDSCHEMA, il.name AS INDNAME, ix.name AS COLNAME,"
+				+ " ix.seqno + 1 AS COLSEQ, CASE WHEN ix.\"desc\" THEN 'D' ELSE 'A' END AS COLORDER"
+				+ " FROM SYSCAT_TABLES t, pragma_index_list(t.TABNAME) il, pragma_index_xinfo(il.name) ix"
+				+ " WHERE il.origin <> 'pk' AND ix.key = 1"
+				+ " UNION SELECT TABSCHEMA, 'PK_' || TABNAME, COLNAME, COLSEQ, 'A' FROM SYSCAT_KEYCOLUSE",
+			"CREATE TEMP VIEW SYSCAT_KEYCOLUSE AS SELECT t.TABSCHEMA AS TABSCHEMA, t.TABNAME AS TABNAME, p.name AS COLNAME,"
+				+ " p.pk AS COLSEQ, 'PK_' || t.TABNAME AS CONSTNAME FROM SYSCAT_TABLES t, pragma_table_info(t.TABNAME) p WHERE p.pk > 0",
 			// The procedures the stand-in keeps (Procedures), in the user's schema.
 			"CREATE TEMP VIEW SYSCAT_PROCEDURES AS SELECT (SELECT NAME FROM STANDIN_USER) AS PROCSCHEMA, upper(NAME) AS PROCNAME,"
 				+ " 'SQL' AS LANGUAGE, BODY AS TEXT, NULL AS REMARKS FROM main.STANDIN_PROCEDURES",

@@ -16,7 +16,7 @@ namespace DB2.Tests
 			using (DB2Connection connection = StandIn.Open(port))
 			{
 				StandIn.Run(connection, "CREATE TABLE fruit (id INTEGER, name VARCHAR(20))");
-				StandIn.Run(connection, "CREATE TABLE other (x INTEGER)");
+				StandIn.Run(connection, "CREATE TABLE other (x INTEGER PRIMARY KEY, y INTEGER UNIQUE)");
 				DataTable collections = connection.GetSchema();
 				Assert.Contains(collections.Rows.Cast<DataRow>(), r => (string)r["CollectionName"] == "Tables");
 				Assert.Equal(1, connection.GetSchema("DataSourceInformation").Rows.Count);
@@ -27,6 +27,8 @@ namespace DB2.Tests
 				DataTable columns = connection.GetSchema("Columns", new[] { null, "fruit" });
 				Assert.Equal(new[] { "id", "name" }, columns.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
 				Assert.Equal("VARCHAR", columns.Rows[1]["NATIVE_DATA_TYPE"]);
+				Assert.Equal("x", Assert.Single(connection.GetSchema("PrimaryKeys", new[] { null, "other" }).Rows.Cast<DataRow>())["COLUMN_NAME"]);
+				Assert.Equal(new[] { "x", "y" }, connection.GetSchema("Indexes", new[] { null, "other" }).Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]).OrderBy(c => c));
 				StandIn.Run(connection, "CREATE VIEW cheap AS SELECT name FROM fruit");
 				StandIn.Run(connection, "CREATE PROCEDURE PICK (IN a INTEGER, OUT b INTEGER) LANGUAGE SQL BEGIN SET b = a; END");
 				Assert.Equal("cheap", connection.GetSchema("Views").Rows[0]["TABLE_NAME"]);
