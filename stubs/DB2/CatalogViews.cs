@@ -1,7 +1,7 @@
 // Part of the DB2 (DRDA) stand-in (see DrdaStandIn.cs): the DB2 catalog views the provider's
-// catalog queries read (SYSCAT.TABLES, COLUMNS, VIEWS, INDEXES, INDEXCOLUSE, KEYCOLUSE, TABAUTH,
-// DBAUTH, PROCEDURES, PROCPARMS, FUNCTIONS and SYSIBM.SYSDUMMY1), made as temporary SQLite views
-// over SQLite's own catalog (sqlite_master, pragma_table_info, pragma_index_list) and the
+// catalog queries read (SYSCAT.SCHEMATA, TABLES, COLUMNS, VIEWS, INDEXES, INDEXCOLUSE, KEYCOLUSE,
+// REFERENCES, TABAUTH, DBAUTH, PROCEDURES, PROCPARMS, FUNCTIONS and SYSIBM.SYSDUMMY1), made as
+// temporary SQLite views over SQLite's own catalog (sqlite_master and its pragmas) and the
 // stand-in's procedures (Procedures), and the DB2 forms of a statement SQLite doesn't know
 // turned into SQLite's: SYSCAT.X and SYSIBM.X become SYSCAT_X and SYSIBM_X, the CURRENT SQLID
 // register the session's user, CURRENT PATH the system schemas and the user's, VALUE(
@@ -66,9 +66,18 @@ namespace Stubs.DB2
 				+ " ix.seqno + 1 AS COLSEQ, CASE WHEN ix.\"desc\" THEN 'D' ELSE 'A' END AS COLORDER"
 				+ " FROM SYSCAT_TABLES t, pragma_index_list(t.TABNAME) il, pragma_index_xinfo(il.name) ix"
 				+ " WHERE il.origin <> 'pk' AND ix.key = 1"
-				+ " UNION SELECT TABSCHEMA, 'PK_' || TABNAME, COLNAME, COLSEQ, 'A' FROM SYSCAT_KEYCOLUSE",
+				+ " UNION SELECT TABSCHEMA, CONSTNAME, COLNAME, COLSEQ, 'A' FROM SYSCAT_KEYCOLUSE WHERE CONSTNAME = 'PK_' || TABNAME",
+			// The key columns: of each primary key, and of each foreign key (FK_<table>_<n>).
 			"CREATE TEMP VIEW SYSCAT_KEYCOLUSE AS SELECT t.TABSCHEMA AS TABSCHEMA, t.TABNAME AS TABNAME, p.name AS COLNAME,"
-				+ " p.pk AS COLSEQ, 'PK_' || t.TABNAME AS CONSTNAME FROM SYSCAT_TABLES t, pragma_table_info(t.TABNAME) p WHERE p.pk > 0",
+				+ " p.pk AS COLSEQ, 'PK_' || t.TABNAME AS CONSTNAME FROM SYSCAT_TABLES t, pragma_table_info(t.TABNAME) p WHERE p.pk > 0"
+				+ " UNION SELECT t.TABSCHEMA, t.TABNAME, f.\"from\", f.seq + 1, 'FK_' || t.TABNAME || '_' || f.id"
+				+ " FROM SYSCAT_TABLES t, pragma_foreign_key_list(t.TABNAME) f",
+			"CREATE TEMP VIEW SYSCAT_REFERENCES AS SELECT DISTINCT t.TABSCHEMA AS TABSCHEMA, t.TABNAME AS TABNAME,"
+				+ " 'FK_' || t.TABNAME || '_' || f.id AS CONSTNAME, t.TABSCHEMA AS REFTABSCHEMA, f.\"table\" AS REFTABNAME,"
+				+ " 'PK_' || f.\"table\" AS REFKEYNAME,"
+				+ " CASE f.on_delete WHEN 'CASCADE' THEN 'C' WHEN 'SET NULL' THEN 'N' ELSE 'A' END AS DELETERULE"
+				+ " FROM SYSCAT_TABLES t, pragma_foreign_key_list(t.TABNAME) f",
+			"CREATE TEMP VIEW SYSCAT_SCHEMATA AS SELECT NAME AS SCHEMANAME, NAME AS OWNER, NAME AS DEFINER FROM STANDIN_USER",
 			// The procedures the stand-in keeps (Procedures), in the user's schema.
 			"CREATE TEMP VIEW SYSCAT_PROCEDURES AS SELECT (SELECT NAME FROM STANDIN_USER) AS PROCSCHEMA, upper(NAME) AS PROCNAME,"
 				+ " 'SQL' AS LANGUAGE, BODY AS TEXT, NULL AS REMARKS FROM main.STANDIN_PROCEDURES",

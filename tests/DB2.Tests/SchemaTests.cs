@@ -17,13 +17,17 @@ namespace DB2.Tests
 			{
 				StandIn.Run(connection, "CREATE TABLE fruit (id INTEGER, name VARCHAR(20))");
 				StandIn.Run(connection, "CREATE TABLE other (x INTEGER PRIMARY KEY, y INTEGER UNIQUE)");
+				StandIn.Run(connection, "CREATE TABLE third (z INTEGER REFERENCES other ON DELETE CASCADE)");
 				DataTable collections = connection.GetSchema();
 				Assert.Contains(collections.Rows.Cast<DataRow>(), r => (string)r["CollectionName"] == "Tables");
 				Assert.Equal(1, connection.GetSchema("DataSourceInformation").Rows.Count);
 				Assert.Contains(connection.GetSchema("DataTypes").Rows.Cast<DataRow>(), r => (string)r["TypeName"] == "INTEGER");
 				Assert.Contains(connection.GetSchema("Restrictions").Rows.Cast<DataRow>(), r => (string)r["CollectionName"] == "Columns");
 				DataTable tables = connection.GetSchema("Tables", new[] { "TESTER", null, "TABLE" });
-				Assert.Equal(new[] { "fruit", "other" }, tables.Rows.Cast<DataRow>().Select(r => (string)r["TABLE_NAME"]));
+				Assert.Equal(new[] { "fruit", "other", "third" }, tables.Rows.Cast<DataRow>().Select(r => (string)r["TABLE_NAME"]));
+				Assert.Equal("TESTER", Assert.Single(connection.GetSchema("Schemata").Rows.Cast<DataRow>())["SCHEMA_NAME"]);
+				DataRow foreignKey = Assert.Single(connection.GetSchema("ForeignKeys").Rows.Cast<DataRow>());
+				Assert.Equal(new object[] { "other", "x", "third", "z", "CASCADE" }, new[] { "PK_TABLE_NAME", "PK_COLUMN_NAME", "FK_TABLE_NAME", "FK_COLUMN_NAME", "DELETE_RULE" }.Select(c => foreignKey[c]));
 				DataTable columns = connection.GetSchema("Columns", new[] { null, "fruit" });
 				Assert.Equal(new[] { "id", "name" }, columns.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
 				Assert.Equal("VARCHAR", columns.Rows[1]["NATIVE_DATA_TYPE"]);
