@@ -8,7 +8,7 @@ using Mono.Data.Sqlite;
 
 namespace Stubs.DB2
 {
-	sealed class DrdaServerSession : IStandInSession
+	sealed partial class DrdaServerSession : IStandInSession
 	{
 		// A DDM command of the chain, with its parameters and the objects sent after it.
 		sealed class Command
@@ -121,6 +121,9 @@ namespace Stubs.DB2
 				// CNTQRY: the next block of the open query's rows.
 				SendBlock(command);
 				return true;
+			case 0x1055:
+				SyncControl(command);
+				return true;
 			case 0x2005:
 				// CLSQRY: the rows not sent are dropped; a null SQLCARD.
 				pendingRows.Clear();
@@ -222,6 +225,7 @@ namespace Stubs.DB2
 			Directory.CreateDirectory(dataFolder);
 			db = new SqliteConnection("Data Source=" + Path.Combine(dataFolder, name + ".db") + ";Version=3;Default Timeout=30");
 			db.Open();
+			CatalogViews.Create(db, user);
 
 			reply.BeginDss(2, command.Correlation);
 			reply.Begin(0x2201);
@@ -315,6 +319,8 @@ namespace Stubs.DB2
 			try
 			{
 				preparedColumns = Describe(preparedSql);
+				CatalogViews.ApplyCasts(preparedSql, preparedColumns);
+				string[][] bases = CatalogViews.BaseColumns(Unbound(preparedSql), preparedColumns.Count);
 				{
 					reply.Begin(0x2411);
 					reply.Byte(0xFF);
@@ -331,7 +337,7 @@ namespace Stubs.DB2
 						reply.Bytes(BitConverter.GetBytes((short)type.SqlType));
 						reply.Short(type.Ccsid);
 						// SQLDOPTGRP: unnamed 0, the name and label in the mixed code page, no
-						// comments; no SQLUDTGRP or SQLDXGRP.
+						// comments; no SQLUDTGRP; the SQLDXGRP (CatalogViews).
 						reply.Byte(0);
 						reply.Short(0);
 						MixedString(type.Name);
@@ -339,7 +345,7 @@ namespace Stubs.DB2
 						reply.Short(0);
 						reply.Short(0);
 						reply.Byte(0xFF);
-						reply.Byte(0xFF);
+						CatalogViews.ExtendedDescription(reply, bases[i]);
 					}
 					reply.End();
 				}
@@ -703,7 +709,7 @@ namespace Stubs.DB2
 
 		// The SQL text of the SQLSTT object sent after the command: from SQLAM 7 a null byte, a
 		// 4-byte length and the text (UTF-8, the code page ACCRDBRM named) and a null indicator
-		// for the single-byte form.
+		// for the single-byte form. The DB2 catalog forms become SQLite's (CatalogViews).
 		static string Statement(Command command)
 		{
 			foreach (KeyValuePair<int, byte[]> item in command.Objects)
@@ -712,7 +718,7 @@ namespace Stubs.DB2
 					continue;
 				byte[] value = item.Value;
 				int length = value[1] << 24 | value[2] << 16 | value[3] << 8 | value[4];
-				return System.Text.Encoding.UTF8.GetString(value, 5, length);
+				return CatalogViews.Rewrite(System.Text.Encoding.UTF8.GetString(value, 5, length));
 			}
 			return "";
 		}

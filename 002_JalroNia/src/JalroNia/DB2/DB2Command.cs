@@ -1019,9 +1019,9 @@ namespace JalroNia.DB2
         /// </summary>
         /// <summary>
         /// The parameters of the named procedure from the server's catalog (as the older
-        /// doDeriveParameters): a one-part name is looked for in each schema on CURRENT PATH, a
-        /// two-part name in its schema; three parts are refused, and a name found in no schema
-        /// fails.
+        /// doDeriveParameters, moved here): a one-part name is looked for in each schema on
+        /// CURRENT PATH, a two-part name in its schema; three parts are refused, and a name found
+        /// in no schema fails.
         /// </summary>
         private List<ProcedureColumnInfo> GetProcedureColumns(DB2StoredProcedureInfo spInfo)
         {
@@ -1937,7 +1937,7 @@ namespace JalroNia.DB2
                 // Outside a transaction the work is committed: a statement's with an RDBCMM
                 // chained, a procedure's once it has returned no result set (its reader's close
                 // commits otherwise), as the older command did under auto-commit.
-                bool autoCommit = Session.Transaction == null;
+                bool autoCommit = Session.Transaction == null && Session.IsAutoCommit;
                 statement.Execute(autoCommit && SpInfo == null);
                 request = statement;
                 if (statement.Rows != null)
