@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Data.Common;
 using System.Globalization;
+using MiviTra.Common;
 
 namespace JalroNia.DB2
 {
@@ -65,6 +66,18 @@ namespace JalroNia.DB2
 		{
 			get { return GetString("password", String.Empty); }
 			set { this["password"] = value; }
+		}
+
+		[DisplayName("Persist Security Info")]
+		public bool PersistSecurityInfo
+		{
+			get
+			{
+				object value;
+				return TryGetValue(CommonConnectionOptions.KeyName.PersistSecurityInfo, out value)
+					? CommonUtility.ConvertToBoolean(value) : CommonConnectionOptions.Default.PersistSecurityInfo;
+			}
+			set { this[CommonConnectionOptions.KeyName.PersistSecurityInfo] = value; }
 		}
 	}
 }
