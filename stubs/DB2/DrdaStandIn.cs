@@ -12,7 +12,9 @@
 // by its first statement that isn't a query, committed or rolled back there; a query outside
 // it holds no lock, as under DB2's cursor stability) and a cancel (INTRRDBRQS on a connection
 // of its own, naming the session by the RDBINTTKN its ACCRDBRM gave: SQLite interrupts the
-// session's statement, which fails with SQLCODE -952). Database NAME is the SQLite file
+// session's statement, which fails with SQLCODE -952), XA (SYNCCTL, see XaSyncControl: the
+// session's SQLite transaction is the branch) and the SYSCAT/SYSIBM catalog views GetSchema
+// reads (CatalogViews, over SQLite's own catalog). Database NAME is the SQLite file
 // <dataFolder>/<NAME>.db, opened on ACCRDB.
 //   mono DrdaStandIn.exe <dataFolder> [port]
 using System;
