@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.IO;
 using JalroNia.DB2;
 using Stubs.DB2;
 using Xunit;
@@ -12,18 +11,10 @@ namespace DB2.Tests
 	{
 		static DB2Connection Open(DrdaStandIn server, string options = "")
 		{
-			DB2Connection connection = new DB2Connection("host=127.0.0.1;port=" + server.Port + ";database name=TESTDB;user id=tester;password=secret" + options);
+			DB2Connection connection = new DB2Connection(StandIn.ConnectionString(server.Port) + options);
 			connection.SkipLicCheck = true;
 			connection.Open();
 			return connection;
-		}
-
-		static DrdaStandIn StartServer()
-		{
-			string folder = Path.Combine(Path.GetTempPath(), "db2tests-" + Guid.NewGuid().ToString("N"));
-			DrdaStandIn server = new DrdaStandIn(folder);
-			server.Start();
-			return server;
 		}
 
 		static int Run(DB2Connection connection, DB2Transaction transaction, string sql)
@@ -44,7 +35,7 @@ namespace DB2.Tests
 		[Fact]
 		public void ParametersGoInAndRowsComeBackTyped()
 		{
-			using (DrdaStandIn server = StartServer())
+			using (DrdaStandIn server = StandIn.Start(out _))
 			using (DB2Connection connection = Open(server))
 			{
 				Run(connection, null, "CREATE TABLE t (id INTEGER, price DECIMAL(10,2), name VARCHAR(20), day DATE, at TIMESTAMP, data BLOB)");
@@ -93,7 +84,7 @@ namespace DB2.Tests
 		[Fact]
 		public void ProcedureGivesBackOutputParameters()
 		{
-			using (DrdaStandIn server = StartServer())
+			using (DrdaStandIn server = StandIn.Start(out _))
 			using (DB2Connection connection = Open(server))
 			{
 				Run(connection, null, "CREATE TABLE t (id INTEGER)");
@@ -121,7 +112,7 @@ namespace DB2.Tests
 		public void RowsOverSeveralBlocksAreAllRead()
 		{
 			// Blocks of 32 KB read through a socket buffer of 4 KB.
-			using (DrdaStandIn server = StartServer())
+			using (DrdaStandIn server = StandIn.Start(out _))
 			using (DB2Connection connection = Open(server, ";socket buffer size=4"))
 			{
 				// 1024 rows of about 50 bytes: more than one query block (32 KB).
@@ -139,7 +130,7 @@ namespace DB2.Tests
 		[Fact]
 		public void ServerWarningsReachInfoMessage()
 		{
-			using (DrdaStandIn server = StartServer())
+			using (DrdaStandIn server = StandIn.Start(out _))
 			using (DB2Connection connection = Open(server))
 			{
 				DB2InfoMessageEventArgs message = null;
@@ -156,7 +147,7 @@ namespace DB2.Tests
 		[Fact]
 		public void CancelStopsTheRunningStatement()
 		{
-			using (DrdaStandIn server = StartServer())
+			using (DrdaStandIn server = StandIn.Start(out _))
 			using (DB2Connection connection = Open(server))
 			{
 				Create1024Rows(connection, "name VARCHAR(1)", "'x'");
@@ -178,7 +169,7 @@ namespace DB2.Tests
 		[Fact]
 		public void CommitKeepsRowsAndRollbackUndoesThem()
 		{
-			using (DrdaStandIn server = StartServer())
+			using (DrdaStandIn server = StandIn.Start(out _))
 			using (DB2Connection connection = Open(server))
 			{
 				Run(connection, null, "CREATE TABLE t (id INTEGER)");

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.IO;
 using JalroNia.DB2;
 using Stubs.DB2;
 using Xunit;
@@ -10,28 +9,13 @@ namespace DB2.Tests
 	/// <summary>The connection against the DRDA stand-in: open and close behind the licence check, and the check's refusal.</summary>
 	public class ConnectionTests
 	{
-		static string ConnectionString(int port)
-		{
-			return "host=127.0.0.1;port=" + port + ";database name=TESTDB;user id=tester;password=secret";
-		}
-
-		static DrdaStandIn StartServer(out int port)
-		{
-			string folder = Path.Combine(Path.GetTempPath(), "db2tests-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
-			DrdaStandIn server = new DrdaStandIn(folder);
-			server.AddUser("tester", "secret");
-			port = server.Start();
-			return server;
-		}
-
 		[Fact]
 		public void OpensRunsAStatementAndCloses()
 		{
 			int port;
-			using (StartServer(out port))
+			using (StandIn.Start(out port))
 			{
-				DB2Connection connection = new DB2Connection(ConnectionString(port));
+				DB2Connection connection = new DB2Connection(StandIn.ConnectionString(port));
 				connection.SkipLicCheck = true;
 				connection.Open();
 				Assert.Equal(ConnectionState.Open, connection.State);
@@ -49,9 +33,9 @@ namespace DB2.Tests
 		public void QueryReadsItsRows()
 		{
 			int port;
-			using (StartServer(out port))
+			using (StandIn.Start(out port))
 			{
-				DB2Connection connection = new DB2Connection(ConnectionString(port));
+				DB2Connection connection = new DB2Connection(StandIn.ConnectionString(port));
 				connection.SkipLicCheck = true;
 				connection.Open();
 				DB2Command command = connection.CreateCommand();
@@ -86,9 +70,9 @@ namespace DB2.Tests
 		public void PoolReusesTheSessionAndRefusalsAreProviderErrors()
 		{
 			int port;
-			using (StartServer(out port))
+			using (StandIn.Start(out port))
 			{
-				DB2Connection connection = new DB2Connection(ConnectionString(port));
+				DB2Connection connection = new DB2Connection(StandIn.ConnectionString(port));
 				connection.SkipLicCheck = true;
 				connection.Open();
 				ConnectionSession first = connection.Session;
@@ -97,14 +81,14 @@ namespace DB2.Tests
 				Assert.Same(first, connection.Session);
 				connection.Close();
 
-				DB2Connection wrong = new DB2Connection(ConnectionString(port).Replace("secret", "wrong"));
+				DB2Connection wrong = new DB2Connection(StandIn.ConnectionString(port).Replace("secret", "wrong"));
 				wrong.SkipLicCheck = true;
 				Assert.Throws<DB2Exception>(() => wrong.Open());
 				Assert.Equal(ConnectionState.Closed, wrong.State);
 			}
 			// The port closed (another string: the first one's pool still holds its session): the
 			// provider's NO_SOCKET reason, which it raises as an InvalidOperationException.
-			DB2Connection closed = new DB2Connection(ConnectionString(port).Replace("TESTDB", "OTHERDB"));
+			DB2Connection closed = new DB2Connection(StandIn.ConnectionString(port).Replace("TESTDB", "OTHERDB"));
 			closed.SkipLicCheck = true;
 			Assert.Contains("NO_SOCKET", Assert.Throws<InvalidOperationException>(() => closed.Open()).Message);
 		}
@@ -113,9 +97,9 @@ namespace DB2.Tests
 		public void OpenWithoutLicenceIsRefused()
 		{
 			int port;
-			using (StartServer(out port))
+			using (StandIn.Start(out port))
 			{
-				DB2Connection connection = new DB2Connection(ConnectionString(port));
+				DB2Connection connection = new DB2Connection(StandIn.ConnectionString(port));
 				// The licence check's own error: no licence file.
 				Assert.Throws<InvalidOperationException>(() => connection.Open());
 				Assert.Equal(ConnectionState.Closed, connection.State);
