@@ -195,12 +195,16 @@ namespace Stubs.SqlServer
 					break;
 				case "sp_statistics":
 					// Each column of each index (4th argument: index names; 5th 'Y': unique ones
-					// only); SQLite's indexes are neither clustered nor hashed (type 3).
+					// only); SQLite's indexes are neither clustered nor hashed (type 3). The index of
+					// a primary key or UNIQUE constraint bears the constraint's name.
 					foreach (string t in named(0, 1))
-						foreach (object[] x in Query("SELECT l.name, l.\"unique\", k.seqno + 1, k.name, CASE WHEN k.\"desc\" THEN 'D' ELSE 'A' END"
-							+ " FROM pragma_index_list(@v0) l, pragma_index_xinfo(l.name) k WHERE k.key ORDER BY l.name, k.seqno", t))
-							if (like(x[0], arg(3)) && (Convert.ToInt64(x[1]) != 0 || !string.Equals(arg(4), "Y", StringComparison.OrdinalIgnoreCase)))
-								rows.Add(new object[] { database, "dbo", t, Convert.ToInt64(x[1]) != 0 ? 0 : 1, t, x[0], 3, x[2], x[3], x[4], null, null, null });
+						foreach (object[] x in Query("SELECT l.name, l.\"unique\", k.seqno + 1, k.name, CASE WHEN k.\"desc\" THEN 'D' ELSE 'A' END, l.origin,"
+							+ " (SELECT f.name FROM pragma_index_info(l.name) f WHERE f.seqno = 0) FROM pragma_index_list(@v0) l, pragma_index_xinfo(l.name) k WHERE k.key ORDER BY l.name, k.seqno", t))
+						{
+							object index = (string)x[5] == "pk" ? PrimaryKeyName(t) : (string)x[5] == "u" ? KeyName(t, (string)x[6], "UNIQUE") ?? x[0] : x[0];
+							if (like(index, arg(3)) && (Convert.ToInt64(x[1]) != 0 || !string.Equals(arg(4), "Y", StringComparison.OrdinalIgnoreCase)))
+								rows.Add(new object[] { database, "dbo", t, Convert.ToInt64(x[1]) != 0 ? 0 : 1, t, index, 3, x[2], x[3], x[4], null, null, null });
+						}
 					layout = "TABLE_QUALIFIER:nvarchar(128) TABLE_OWNER:nvarchar(128) TABLE_NAME:nvarchar(128) NON_UNIQUE:smallint INDEX_QUALIFIER:nvarchar(128)"
 						+ " INDEX_NAME:nvarchar(128) TYPE:smallint SEQ_IN_INDEX:smallint COLUMN_NAME:nvarchar(128) COLLATION:char(1) CARDINALITY:int PAGES:int FILTER_CONDITION:varchar(128)";
 					break;

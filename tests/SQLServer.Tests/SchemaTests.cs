@@ -89,8 +89,8 @@ namespace SQLServer.Tests
 		{
 			using (SQLServerConnection connection = server.Open("design"))
 			{
-				new SQLServerCommand("CREATE TABLE kinds (id int PRIMARY KEY, label nvarchar(12) NOT NULL)", connection).ExecuteNonQuery();
-				new SQLServerCommand("CREATE TABLE things (id int, kind int REFERENCES kinds (id))", connection).ExecuteNonQuery();
+				new SQLServerCommand("CREATE TABLE kinds (id int CONSTRAINT kinds_pk PRIMARY KEY, label nvarchar(12) NOT NULL, CONSTRAINT kinds_label UNIQUE (label))", connection).ExecuteNonQuery();
+				new SQLServerCommand("CREATE TABLE things (id int, kind int CONSTRAINT things_kind_fk REFERENCES kinds (id))", connection).ExecuteNonQuery();
 				new SQLServerCommand("CREATE INDEX things_kind ON things (kind)", connection).ExecuteNonQuery();
 				new SQLServerCommand("CREATE PROCEDURE rename @id int, @label nvarchar(12) AS UPDATE kinds SET label = @label WHERE id = @id", connection).ExecuteNonQuery();
 
@@ -103,6 +103,10 @@ namespace SQLServer.Tests
 				Assert.Equal(new object[] { "things_kind", false }, new[] { index["Name"], index["IsUnique"] });
 				DataRow foreign = Assert.Single(connection.GetSchema("VS.ForeignKeyColumns", new string[] { "dbo", "things" }).Rows.Cast<DataRow>());
 				Assert.Equal(new object[] { "kind", "id" }, new[] { foreign["Name"], foreign["ReferencedTableColumn"] });
+				DataTable keys = connection.GetSchema("VS.UniqueKeys", new string[] { "dbo", "kinds" });
+				Assert.Equal(new[] { "kinds_pk:True", "kinds_label:False" }, keys.Rows.Cast<DataRow>().Select(r => r["Name"] + ":" + r["IsPrimary"]));
+				foreign = Assert.Single(connection.GetSchema("VS.ForeignKeys", new string[] { "dbo", "things", null }).Rows.Cast<DataRow>());
+				Assert.Equal(new object[] { "things_kind_fk", "kinds", "kinds_pk" }, new[] { foreign["Name"], foreign["ReferencedTableName"], foreign["PrimaryKeyName"] });
 			}
 		}
 	}

@@ -860,6 +860,34 @@ namespace JalroNia.SQLServer
 			return restrictionDefault;
 		}
 
+		/// <summary>
+		/// One query a statement, each given restrictions 1 and 0 (the table's name and schema, a
+		/// missing one as null) as parameters, marked {0} and {1} in the statement, in that order:
+		/// @table and @schema by name, or ? by position unless the connection marks them by name.
+		/// The mapping picks the reader fields of the schema table's columns.
+		/// </summary>
+		protected void CreateTableQueries(int[] columnMapping, params string[] statements)
+		{
+			string[] names = { "@table", "@schema" };
+			bool byName = ((SQLServerConnection)m_connection).ParameterMode == CommonParameterMode.NativeByName;
+			m_queries = new CommonCollectionQuery[statements.Length];
+			for (int i = 0; i < statements.Length; i++)
+			{
+				m_queries[i] = new CommonCollectionQuery();
+				m_queries[i].ColumnMapping = columnMapping;
+				m_queries[i].Command = m_connection.CreateCommand();
+				m_queries[i].Command.CommandText = byName ? String.Format(statements[i], names) : String.Format(statements[i], "?", "?");
+				for (int restriction = 1; restriction >= 0; restriction--)
+				{
+					DbParameter parameter = m_queries[i].Command.CreateParameter();
+					parameter.ParameterName = names[1 - restriction];
+					parameter.DbType = System.Data.DbType.String;
+					parameter.Value = (object)GetRestriction(restriction) ?? DBNull.Value;
+					m_queries[i].Command.Parameters.Add(parameter);
+				}
+			}
+		}
+
 		internal static SQLServerDbType GetSQLServerTypeFromNativeTypeName(string nativeTypeName)
 		{
 			SQLServerDbType sqlServerType;

@@ -29,5 +29,7 @@ namespace JalroNia.SQLServer
         internal static readonly string VsParametersName            = "VS.Parameters";
         internal static readonly string VsForeignKeyColumnsName     = "VS.ForeignKeyColumns";
         internal static readonly string VsIndexesName               = "VS.Indexes";
+        internal static readonly string VsUniqueKeysName            = "VS.UniqueKeys";
+        internal static readonly string VsForeignKeysName           = "VS.ForeignKeys";
     }
 }

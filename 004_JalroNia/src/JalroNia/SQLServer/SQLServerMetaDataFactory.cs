@@ -81,6 +81,14 @@ namespace JalroNia.SQLServer
 			{
 				metaDataCollection = new SQLServerVsIndexesCollection();
 			}
+			else if (collectionName == SQLServerMetaDataCollectionNames.VsUniqueKeysName)
+			{
+				metaDataCollection = new SQLServerVsUniqueKeysCollection();
+			}
+			else if (collectionName == SQLServerMetaDataCollectionNames.VsForeignKeysName)
+			{
+				metaDataCollection = new SQLServerVsForeignKeysCollection();
+			}
 			else
 			{
 				// Unknown names fail here, so the try block below always has a collection to
