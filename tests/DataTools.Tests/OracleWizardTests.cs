@@ -30,6 +30,32 @@ namespace DataTools.Tests
 		}
 
 		/// <summary>
+		/// The Edit Table wizard's steps on a table of a not-null ID (the key) and BODY: BODY
+		/// made nullable, a nullable TEXT column of length 30 added, the primary key given up.
+		/// </summary>
+		internal static System.Action<Form> EditSteps(string textType)
+		{
+			return wizard =>
+			{
+				SybaseWizardTests.Next(wizard);
+				SybaseWizardTests.Next(wizard);
+				ListBox columns = Windows.Find<ListBox>(wizard, "listBoxColumn");
+				columns.SelectedIndex = columns.FindStringExact("BODY");
+				Windows.Find<CheckBox>(wizard, "checkBoxAllowNull").Checked = true;
+				columns.SelectedIndex = -1;
+				SybaseWizardTests.Select(Windows.Find<ComboBox>(wizard, "comboDataType"), textType);
+				Windows.Find<TextBox>(wizard, "textBoxLength").Text = "30";
+				SybaseWizardTests.AddColumn(wizard, "TEXT", textType, true);
+				SybaseWizardTests.Next(wizard);
+				Windows.Find<RadioButton>(wizard, "radioButtonNoPrimaryKey").Checked = true;
+				for (int step = 0; step < 4; step++)
+				{
+					SybaseWizardTests.Next(wizard);
+				}
+			};
+		}
+
+		/// <summary>
 		/// On an Oracle table's node (schema, table) the commands open their wizards, Copy
 		/// Definition creates the copy, and Drop (answered Yes) drops it.
 		/// </summary>
@@ -85,24 +111,7 @@ namespace DataTools.Tests
 		{
 			DataConnection connection = server.Open();
 			SybaseCommandTests.Query(connection, "CREATE TABLE NOTES (ID NUMBER(10) NOT NULL, BODY VARCHAR2(10) NOT NULL, CONSTRAINT NOTES_PK PRIMARY KEY (ID))");
-			using (new Windows(wizard =>
-			{
-				SybaseWizardTests.Next(wizard);
-				SybaseWizardTests.Next(wizard);
-				ListBox columns = Windows.Find<ListBox>(wizard, "listBoxColumn");
-				columns.SelectedIndex = columns.FindStringExact("BODY");
-				Windows.Find<CheckBox>(wizard, "checkBoxAllowNull").Checked = true;
-				columns.SelectedIndex = -1;
-				SybaseWizardTests.Select(Windows.Find<ComboBox>(wizard, "comboDataType"), "VarChar2");
-				Windows.Find<TextBox>(wizard, "textBoxLength").Text = "30";
-				SybaseWizardTests.AddColumn(wizard, "TEXT", "VarChar2", true);
-				SybaseWizardTests.Next(wizard);
-				Windows.Find<RadioButton>(wizard, "radioButtonNoPrimaryKey").Checked = true;
-				for (int step = 0; step < 4; step++)
-				{
-					SybaseWizardTests.Next(wizard);
-				}
-			}, Windows.Answer(DialogResult.Yes)))
+			using (new Windows(EditSteps("VarChar2"), Windows.Answer(DialogResult.Yes)))
 			{
 				Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "SCOTT", "NOTES" } } }), 1, CommonDataViewCommands.cmdidUpdateDefinition);
 			}

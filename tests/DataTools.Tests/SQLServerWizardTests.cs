@@ -27,22 +27,23 @@ namespace DataTools.Tests
 		public void TableCommandsReachTheirWizardsAndStatements()
 		{
 			DataConnection connection = server.Open();
-			SybaseCommandTests.Query(connection, "CREATE TABLE ORDERS (ID INT NOT NULL, CUSTOMER VARCHAR(40) NULL)");
-			CommonDataViewCommandHandler commands = SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "tools", "dbo", "ORDERS" } } });
+			SybaseCommandTests.Query(connection, "CREATE TABLE ORDERS (ID INT NOT NULL, CUSTOMER VARCHAR(40) NULL, CONSTRAINT ORDERS_PK PRIMARY KEY (ID))");
+			CommonDataViewCommandHandler commands = SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "tools", "dbo", "ORDERS" } }, { 2, new object[] { "tools", "dbo", "ORDERS_2" } } });
 			using (Windows windows = new Windows())
 			{
 				foreach (int command in new[] { CommonDataViewCommands.cmdidCreateTable, CommonDataViewCommands.cmdidOpenDefinition, CommonDataViewCommands.cmdidUpdateDefinition,
-					CommonDataViewCommands.cmdidAddNewView, CommonDataViewCommands.cmdidPerformanceTuning })
+					CommonDataViewCommands.cmdidAddNewView, CommonDataViewCommands.cmdidPerformanceTuning, CommonDataViewCommands.cmdidCopyDefinition })
 				{
 					OracleWizardTests.Execute(commands, 1, command);
 				}
 				Assert.Equal(new[] { "AddTableWizard", "AddTableWizard", "AddTableWizard", "AddViewWizard", "PerformanceTuningWizard" }, windows.Opened);
 			}
+			Assert.Equal(new[] { "ID", "CUSTOMER" }, OracleWizardTests.Columns(connection, "ORDERS_2"));
 			using (new Windows(Windows.Answer(DialogResult.Yes)))
 			{
-				OracleWizardTests.Execute(commands, 1, CommonDataViewCommands.cmdidDropTable);
+				OracleWizardTests.Execute(commands, 2, CommonDataViewCommands.cmdidDropTable);
 			}
-			Assert.Empty(OracleWizardTests.Columns(connection, "ORDERS"));
+			Assert.Empty(OracleWizardTests.Columns(connection, "ORDERS_2"));
 			connection.Close();
 		}
 
@@ -61,6 +62,26 @@ namespace DataTools.Tests
 			SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (1, NULL)");
 			Assert.Equal(new[] { "ID", "NAME" }, OracleWizardTests.Columns(connection, "CUSTOMERS"));
 			Assert.ThrowsAny<DbException>(() => SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (1, 'again')"));
+			connection.Close();
+		}
+
+		/// <summary>
+		/// Edit Table: on a table read from the catalog, a NOT NULL column made nullable, a column
+		/// added and the primary key given up give SQL Server's ALTER TABLE ... DROP CONSTRAINT,
+		/// ALTER COLUMN and ADD, which run.
+		/// </summary>
+		[Fact]
+		public void EditTableWizardAltersTheTable()
+		{
+			DataConnection connection = server.Open();
+			SybaseCommandTests.Query(connection, "CREATE TABLE NOTES (ID INT NOT NULL, BODY VARCHAR(10) NOT NULL, CONSTRAINT NOTES_PK PRIMARY KEY (ID))");
+			using (new Windows(OracleWizardTests.EditSteps("VarChar"), Windows.Answer(DialogResult.Yes)))
+			{
+				OracleWizardTests.Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "tools", "dbo", "NOTES" } } }), 1, CommonDataViewCommands.cmdidUpdateDefinition);
+			}
+			Assert.Equal(new[] { "ID", "BODY", "TEXT" }, OracleWizardTests.Columns(connection, "NOTES"));
+			SybaseCommandTests.Query(connection, "INSERT INTO NOTES (ID, BODY) VALUES (1, NULL)");
+			SybaseCommandTests.Query(connection, "INSERT INTO NOTES (ID, BODY) VALUES (1, 'again')");
 			connection.Close();
 		}
 
