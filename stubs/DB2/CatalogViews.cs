@@ -6,11 +6,11 @@
 // turned into SQLite's: SYSCAT.X and SYSIBM.X become SYSCAT_X and SYSIBM_X, the CURRENT SQLID
 // register the session's user, CURRENT PATH the system schemas and the user's, VALUE(
 // COALESCE(, CLOB(n) CLOB, C.DEFAULT a quoted column, and a trailing FOR READ ONLY / FOR FETCH
-// ONLY / WITH UR is dropped. The tables belong to the schema named after the user who opened
-// the database (DB2's default schema), who holds every privilege on them. A described column's
-// base table and column and whether it is a key (SQLite's column metadata) go in its SQLDXGRP;
-// a column the select list casts (CAST (... AS type) AS name) is described as that type, which
-// SQLite doesn't keep for an expression.
+// ONLY / WITH UR is dropped, as is the user's schema before a name. The tables belong to the
+// schema named after the user who opened the database (DB2's default schema), who holds every
+// privilege on them. A described column's base table and column and whether it is a key
+// (SQLite's column metadata) go in its SQLDXGRP; a column the select list casts (CAST (... AS
+// type) AS name) is described as that type, which SQLite doesn't keep for an expression.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -103,8 +103,11 @@ namespace Stubs.DB2
 			}
 		}
 
-		internal static string Rewrite(string sql)
+		internal static string Rewrite(string sql, string user)
 		{
+			// A name qualified by the user's schema (the only one there is) names a table of the database.
+			if (!String.IsNullOrEmpty(user))
+				sql = Regex.Replace(sql, "(\"" + Regex.Escape(user.ToUpperInvariant()) + "\"|\\b" + Regex.Escape(user) + ")\\s*\\.\\s*(?=[\"\\w])", "", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\b(SYSCAT|SYSIBM)\.(\w+)", "$1_$2", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\bCURRENT\s+SQLID\b", "(SELECT GRANTEE FROM SYSCAT_DBAUTH)", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\bCURRENT[_ ]PATH\b", "('\"SYSIBM\",\"SYSFUN\",\"SYSPROC\",\"' || (SELECT NAME FROM STANDIN_USER) || '\"')", RegexOptions.IgnoreCase);

@@ -710,7 +710,7 @@ namespace Stubs.DB2
 		// The SQL text of the SQLSTT object sent after the command: from SQLAM 7 a null byte, a
 		// 4-byte length and the text (UTF-8, the code page ACCRDBRM named) and a null indicator
 		// for the single-byte form. The DB2 catalog forms become SQLite's (CatalogViews).
-		static string Statement(Command command)
+		string Statement(Command command)
 		{
 			foreach (KeyValuePair<int, byte[]> item in command.Objects)
 			{
@@ -718,7 +718,7 @@ namespace Stubs.DB2
 					continue;
 				byte[] value = item.Value;
 				int length = value[1] << 24 | value[2] << 16 | value[3] << 8 | value[4];
-				return CatalogViews.Rewrite(System.Text.Encoding.UTF8.GetString(value, 5, length));
+				return CatalogViews.Rewrite(System.Text.Encoding.UTF8.GetString(value, 5, length), user);
 			}
 			return "";
 		}
