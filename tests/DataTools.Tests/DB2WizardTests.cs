@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using System.Data.Common;
+using System.Windows.Forms;
+using JalroNia.VisualStudio.DataTools.Common;
+using Microsoft.VisualStudio.Data;
+using Xunit;
+
+namespace DataTools.Tests
+{
+	[Collection("Display")]
+	public class DB2WizardTests : IClassFixture<DB2Server>
+	{
+		readonly DB2Server server;
+
+		public DB2WizardTests(DB2Server server)
+		{
+			this.server = server;
+		}
+
+		/// <summary>
+		/// On a DB2 table's node (schema, table) the commands open their wizards, and Drop
+		/// (answered Yes) drops the table.
+		/// </summary>
+		[Fact]
+		public void TableCommandsReachTheirWizardsAndStatements()
+		{
+			DataConnection connection = server.Open();
+			SybaseCommandTests.Query(connection, "CREATE TABLE ORDERS (ID INTEGER NOT NULL PRIMARY KEY, CUSTOMER VARCHAR(40))");
+			CommonDataViewCommandHandler commands = SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "TESTER", "ORDERS" } } });
+			using (Windows windows = new Windows())
+			{
+				foreach (int command in new[] { CommonDataViewCommands.cmdidCreateTable, CommonDataViewCommands.cmdidOpenDefinition, CommonDataViewCommands.cmdidUpdateDefinition,
+					CommonDataViewCommands.cmdidAddNewView, CommonDataViewCommands.cmdidPerformanceTuning })
+				{
+					OracleWizardTests.Execute(commands, 1, command);
+				}
+				Assert.Equal(new[] { "AddTableWizard", "AddTableWizard", "AddTableWizard", "AddViewWizard", "PerformanceTuningWizard" }, windows.Opened);
+			}
+			using (new Windows(Windows.Answer(DialogResult.Yes)))
+			{
+				OracleWizardTests.Execute(commands, 1, CommonDataViewCommands.cmdidDropTable);
+			}
+			Assert.Empty(OracleWizardTests.Columns(connection, "ORDERS"));
+			connection.Close();
+		}
+
+		/// <summary>
+		/// Create Table: schema, name and columns give DB2's CREATE TABLE on the schema-qualified
+		/// name, which runs; the NOT NULL column refuses a null.
+		/// </summary>
+		[Fact]
+		public void AddTableWizardCreatesTheTable()
+		{
+			DataConnection connection = server.Open();
+			using (new Windows(SybaseWizardTests.AddTableSteps("TESTER", "CUSTOMERS", "Integer", "VarChar", "40", false)))
+			{
+				OracleWizardTests.Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]>()), 0, CommonDataViewCommands.cmdidCreateTable);
+			}
+			SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (1, NULL)");
+			Assert.Equal(new[] { "ID", "NAME" }, OracleWizardTests.Columns(connection, "CUSTOMERS"));
+			Assert.ThrowsAny<DbException>(() => SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (NULL, 'none')"));
+			connection.Close();
+		}
+	}
+}
