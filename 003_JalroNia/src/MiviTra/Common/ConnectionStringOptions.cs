@@ -362,10 +362,10 @@ namespace MiviTra.Common
                         string name;
                         if ((name = parser.CurrentKey).Length != 0)
                         {
-                            // Names are looked up in the shared keyword map, so a synonym resolves
-                            // to its canonical keyword here and values are always stored under the
-                            // canonical name.
-                            string keyword = (string)keywordMap[name];
+                            // Names are looked up in the keyword maps (the shared keys, then the
+                            // provider's), so a synonym resolves to its canonical keyword here and
+                            // values are always stored under the canonical name.
+                            string keyword = (string)(keywordMap[name] ?? KeysOf(GetType().Assembly)[name]);
                             if (keyword == null)
                             {
                                 throw ExceptionFactory.CreateKeywordNotSupported(name);
@@ -674,7 +674,7 @@ namespace MiviTra.Common
             {
                 return null;
             }
-            return (string)keywordMap[keyword];
+            return (string)(keywordMap[keyword] ?? KeysOf(GetType().Assembly)[keyword]);
         }
 
         [SpecialName]
@@ -971,21 +971,40 @@ namespace MiviTra.Common
         }
 
         /// <summary>
-        /// Registration writes to a shared static map; registering the same name twice throws
-        /// because Hashtable.Add rejects duplicate keys.
+        /// Registration writes to a static map of the registering assembly (the providers share this
+        /// class, compiled once, and each registers its own keys); registering the same name twice
+        /// throws because Hashtable.Add rejects duplicate keys.
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected static void RegisterKeyword(string keyword)
         {
-            keywordMap.Add(keyword, keyword);
+            KeysOf(System.Reflection.Assembly.GetCallingAssembly()).Add(keyword, keyword);
         }
 
         /// <summary>
         /// A synonym must not equal any existing key, including canonical names, or Hashtable.Add
         /// throws.
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected static void RegisterSynonym(string synonym, string keyword)
         {
-            keywordMap.Add(synonym, keyword);
+            KeysOf(System.Reflection.Assembly.GetCallingAssembly()).Add(synonym, keyword);
+        }
+
+        private static Hashtable KeysOf(System.Reflection.Assembly provider)
+        {
+            if (provider == typeof(ConnectionStringOptions).Assembly)
+                return keywordMap;
+            lock (providerKeywordMaps)
+            {
+                Hashtable keys = (Hashtable)providerKeywordMaps[provider];
+                if (keys == null)
+                {
+                    keys = new Hashtable();
+                    providerKeywordMaps[provider] = keys;
+                }
+                return keys;
+            }
         }
 
         [Obsolete("Use correct spelled ValidateParameterMode", false)]
@@ -1143,6 +1162,9 @@ namespace MiviTra.Common
         }
 
         private static Hashtable keywordMap = new Hashtable();
+
+        // Each provider's own keys, by its assembly.
+        private static readonly Hashtable providerKeywordMaps = new Hashtable();
 
         /// <summary>
         /// Shared by every instance and every derived class; it changes how repeated keywords are
