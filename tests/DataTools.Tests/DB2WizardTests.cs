@@ -61,5 +61,23 @@ namespace DataTools.Tests
 			Assert.ThrowsAny<DbException>(() => SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (NULL, 'none')"));
 			connection.Close();
 		}
+
+		/// <summary>
+		/// Add View: the view's name and the table picked (its columns read through VS.Columns)
+		/// give DB2's CREATE VIEW, which runs.
+		/// </summary>
+		[Fact]
+		public void AddViewWizardCreatesTheView()
+		{
+			DataConnection connection = server.Open();
+			SybaseCommandTests.Query(connection, "CREATE TABLE ITEMS (ID INTEGER NOT NULL, TITLE VARCHAR(20))");
+			SybaseCommandTests.Query(connection, "INSERT INTO ITEMS VALUES (1, 'one')");
+			using (new Windows(SybaseWizardTests.AddViewSteps("TESTER", "ITEM_TITLES", "ITEMS")))
+			{
+				OracleWizardTests.Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]>()), 0, CommonDataViewCommands.cmdidAddNewView);
+			}
+			Assert.Equal("one", SybaseCommandTests.Query(connection, "SELECT TITLE FROM ITEM_TITLES").Rows[0][0]);
+			connection.Close();
+		}
 	}
 }
