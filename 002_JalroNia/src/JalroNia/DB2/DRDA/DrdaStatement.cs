@@ -108,8 +108,7 @@ namespace JalroNia.DB2.DRDA
 			}
 			Binder.Flush();
 			Buffer.StartChain();
-			ProcessReplyStream();
-			Buffer.Flush();
+			ProcessReply(commit);
 		}
 	}
 }

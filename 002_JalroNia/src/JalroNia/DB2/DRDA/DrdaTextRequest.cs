@@ -70,7 +70,25 @@ namespace JalroNia.DB2.DRDA
 			}
 			Binder.Flush();
 			Buffer.StartChain();
-			ProcessReplyStream();
+			ProcessReply(commit);
+		}
+		/// <summary>
+		/// Reads the reply to a statement, with a commit (RDBCMM) chained after it if asked: on the
+		/// statement's error the commit's reply (ENDUOWRM) still follows and is read too, or the
+		/// next request would read it as its own.
+		/// </summary>
+		protected void ProcessReply(bool commit)
+		{
+			try
+			{
+				ProcessReplyStream();
+			}
+			catch (DB2Exception) when (commit)
+			{
+				ProcessReplyStream();
+				Buffer.Flush();
+				throw;
+			}
 			Buffer.Flush();
 		}
 		/// <summary>
