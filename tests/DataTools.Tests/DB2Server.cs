@@ -10,9 +10,7 @@ namespace DataTools.Tests
 	/// <summary>
 	/// The DB2 stand-in on 127.0.0.1 over a temporary folder, with one user. The package's
 	/// connections open behind the provider's licence check (SkipLicCheck on the provider
-	/// connection the connection support made). Each connection has a session of its own
-	/// (Pooling=false): a pooled DB2 session that comes back to a later test has failed a catalog
-	/// query there (reuse of pooled DB2 sessions is still open in the DB2 issue).
+	/// connection the connection support made).
 	/// </summary>
 	public sealed class DB2Server : IDisposable
 	{
@@ -29,7 +27,7 @@ namespace DataTools.Tests
 
 		internal string ConnectionString
 		{
-			get { return "Host=127.0.0.1;Port=" + port + ";Database Name=TOOLS;User ID=tester;Password=secret;Pooling=false"; }
+			get { return "Host=127.0.0.1;Port=" + port + ";Database Name=TOOLS;User ID=tester;Password=secret"; }
 		}
 
 		internal DataConnection Open()

@@ -46,7 +46,7 @@ namespace DataTools.Tests
 
 		/// <summary>
 		/// Create Table: schema, name and columns give DB2's CREATE TABLE on the schema-qualified
-		/// name, which runs; the NOT NULL column refuses a null.
+		/// name, which runs; the NOT NULL column refuses a null, and the connection reads on.
 		/// </summary>
 		[Fact]
 		public void AddTableWizardCreatesTheTable()
@@ -57,8 +57,8 @@ namespace DataTools.Tests
 				OracleWizardTests.Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]>()), 0, CommonDataViewCommands.cmdidCreateTable);
 			}
 			SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (1, NULL)");
-			Assert.Equal(new[] { "ID", "NAME" }, OracleWizardTests.Columns(connection, "CUSTOMERS"));
 			Assert.ThrowsAny<DbException>(() => SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (NULL, 'none')"));
+			Assert.Equal(new[] { "ID", "NAME" }, OracleWizardTests.Columns(connection, "CUSTOMERS"));
 			connection.Close();
 		}
 
