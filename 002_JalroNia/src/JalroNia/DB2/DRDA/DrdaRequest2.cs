@@ -44,10 +44,10 @@ namespace JalroNia.DB2.DRDA
             DRDASecMec mechanism, bool enlist)
         {
             if (mechanism != DRDASecMec.USRIDONL && (pwd == null || pwd.Length == 0)) {
-                throw DB2Exception.CreateReasonException(DB2ExceptionReason.PWD_MISSING, new string[0]);
+                throw JalroNia.DB2.ExceptionFactory.CreatePasswordMissingException();
             }
             if (user == null || user.Length == 0) {
-                throw DB2Exception.CreateReasonException(DB2ExceptionReason.UID_MISSING, new string[0]);
+                throw JalroNia.DB2.ExceptionFactory.CreateUserIdMissingException();
             }
             this.ObjectName = database;
             this.userId = user;
