@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using JalroNia.DB2;
 using JalroNia.VisualStudio.DataTools.DB2;
 using Microsoft.VisualStudio.Data;
 using Xunit;
@@ -32,6 +33,19 @@ namespace DataTools.Tests
 			Assert.Contains("TESTER.DEPT", Read(objects.EnumerateObjects(connection, "Table", null), "TABLE_SCHEMA", "TABLE_NAME"));
 			Assert.Equal(new[] { "DEPT.DEPTNO", "DEPT.DNAME" }, Read(objects.EnumerateObjects(connection, "Column", new object[] { null, "DEPT" }), "TABLE_NAME", "COLUMN_NAME"));
 			connection.Close();
+		}
+
+		/// <summary>
+		/// Opened with a prompt, a login the provider refuses for its missing password (SQLSTATE
+		/// 28000) asks for the prompt dialog instead of failing.
+		/// </summary>
+		[Fact]
+		public void MissingPasswordAsksForThePrompt()
+		{
+			DataConnection connection = new DataConnection(new DB2DataProviderObjectFactory(), server.ConnectionString.Replace(";Password=secret", ";Authentication Method=EncryptedPassword"));
+			((DB2Connection)connection.ConnectionSupport.ProviderObject).SkipLicCheck = true;
+			Assert.False(connection.ConnectionSupport.Open(true));
+			Assert.Equal(DataConnectionState.Closed, connection.State);
 		}
 
 		static string[] Read(DataReader reader, string first, string second)
