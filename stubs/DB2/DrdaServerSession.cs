@@ -554,14 +554,16 @@ namespace Stubs.DB2
 			return new List<object>();
 		}
 
-		// EXCSQLIMM of a CREATE PROCEDURE: the procedure is kept (see Procedures), a null
-		// SQLCARD or SQLite's error answers. False for any other statement.
+		// EXCSQLIMM of a CREATE PROCEDURE: the procedure is kept (see Procedures); of an ALTER
+		// TABLE SQLite lacks: the table changed (see TableChanges); a null SQLCARD or SQLite's
+		// error answers. False for any other statement.
 		bool DefineProcedure(Command command)
 		{
 			SqliteException failure = null;
 			try
 			{
-				if (!Procedures.Define(db, Work(Statement(command)), Statement(command)))
+				if (!Procedures.Define(db, Work(Statement(command)), Statement(command))
+					&& !TableChanges.Apply(db, Work(Statement(command)), Statement(command)))
 					return false;
 			}
 			catch (SqliteException e)

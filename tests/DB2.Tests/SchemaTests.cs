@@ -33,6 +33,14 @@ namespace DB2.Tests
 				Assert.Equal("VARCHAR", columns.Rows[1]["NATIVE_DATA_TYPE"]);
 				Assert.Equal("x", Assert.Single(connection.GetSchema("PrimaryKeys", new[] { null, "other" }).Rows.Cast<DataRow>())["COLUMN_NAME"]);
 				Assert.Equal(new[] { "x", "y" }, connection.GetSchema("Indexes", new[] { null, "other" }).Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]).OrderBy(c => c));
+				// The VS.* collections: typed as their classes map them, restrictions bound as parameters.
+				DataTable vsColumns = connection.GetSchema("VS.Columns", new[] { "TESTER", "fruit", "name" });
+				Assert.Equal(new object[] { "name", true, "VARCHAR", 20, "System.String" }, new[] { "Name", "Nullable", "NativeDataType", "Length", "FrameworkDataType" }.Select(c => Assert.Single(vsColumns.Rows.Cast<DataRow>())[c]));
+				DataTable uniqueKeys = connection.GetSchema("VS.UniqueKeys", new[] { "TESTER", "other" });
+				Assert.Equal(new[] { false, true }, uniqueKeys.Rows.Cast<DataRow>().Select(r => (bool)r["IsPrimary"]).OrderBy(p => p));
+				DataRow vsForeignKey = Assert.Single(connection.GetSchema("VS.ForeignKeys", new[] { "TESTER", "third", null }).Rows.Cast<DataRow>());
+				Assert.Equal(new object[] { "third", "other", "PK_other" }, new[] { "Table", "ReferencedTableName", "PrimaryKeyName" }.Select(c => vsForeignKey[c]));
+				Assert.Empty(connection.GetSchema("VS.ForeignKeys", new[] { "TESTER", "other'--" }).Rows);
 				StandIn.Run(connection, "CREATE VIEW cheap AS SELECT name FROM fruit");
 				StandIn.Run(connection, "CREATE PROCEDURE PICK (IN a INTEGER, OUT b INTEGER) LANGUAGE SQL BEGIN SET b = a; END");
 				Assert.Equal("cheap", connection.GetSchema("Views").Rows[0]["TABLE_NAME"]);

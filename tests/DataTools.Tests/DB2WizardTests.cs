@@ -18,29 +18,31 @@ namespace DataTools.Tests
 		}
 
 		/// <summary>
-		/// On a DB2 table's node (schema, table) the commands open their wizards, and Drop
-		/// (answered Yes) drops the table.
+		/// On a DB2 table's node (schema, table) the commands open their wizards, Copy Definition
+		/// creates the copy (read through VS.Columns, PrimaryKeys, VS.UniqueKeys and
+		/// VS.ForeignKeys), and Drop (answered Yes) drops it.
 		/// </summary>
 		[Fact]
 		public void TableCommandsReachTheirWizardsAndStatements()
 		{
 			DataConnection connection = server.Open();
 			SybaseCommandTests.Query(connection, "CREATE TABLE ORDERS (ID INTEGER NOT NULL PRIMARY KEY, CUSTOMER VARCHAR(40))");
-			CommonDataViewCommandHandler commands = SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "TESTER", "ORDERS" } } });
+			CommonDataViewCommandHandler commands = SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "TESTER", "ORDERS" } }, { 2, new object[] { "TESTER", "ORDERS_2" } } });
 			using (Windows windows = new Windows())
 			{
 				foreach (int command in new[] { CommonDataViewCommands.cmdidCreateTable, CommonDataViewCommands.cmdidOpenDefinition, CommonDataViewCommands.cmdidUpdateDefinition,
-					CommonDataViewCommands.cmdidAddNewView, CommonDataViewCommands.cmdidPerformanceTuning })
+					CommonDataViewCommands.cmdidAddNewView, CommonDataViewCommands.cmdidPerformanceTuning, CommonDataViewCommands.cmdidCopyDefinition })
 				{
 					OracleWizardTests.Execute(commands, 1, command);
 				}
 				Assert.Equal(new[] { "AddTableWizard", "AddTableWizard", "AddTableWizard", "AddViewWizard", "PerformanceTuningWizard" }, windows.Opened);
 			}
+			Assert.Equal(new[] { "ID", "CUSTOMER" }, OracleWizardTests.Columns(connection, "ORDERS_2"));
 			using (new Windows(Windows.Answer(DialogResult.Yes)))
 			{
-				OracleWizardTests.Execute(commands, 1, CommonDataViewCommands.cmdidDropTable);
+				OracleWizardTests.Execute(commands, 2, CommonDataViewCommands.cmdidDropTable);
 			}
-			Assert.Empty(OracleWizardTests.Columns(connection, "ORDERS"));
+			Assert.Empty(OracleWizardTests.Columns(connection, "ORDERS_2"));
 			connection.Close();
 		}
 
@@ -59,6 +61,26 @@ namespace DataTools.Tests
 			SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (1, NULL)");
 			Assert.ThrowsAny<DbException>(() => SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (NULL, 'none')"));
 			Assert.Equal(new[] { "ID", "NAME" }, OracleWizardTests.Columns(connection, "CUSTOMERS"));
+			connection.Close();
+		}
+
+		/// <summary>
+		/// Edit Table: on a table read from the catalog, a column added and the primary key given
+		/// up give DB2's ALTER TABLE ... DROP CONSTRAINT, ALTER COLUMN ... SET DATA TYPE and ADD,
+		/// which run.
+		/// </summary>
+		[Fact]
+		public void EditTableWizardAltersTheTable()
+		{
+			DataConnection connection = server.Open();
+			SybaseCommandTests.Query(connection, "CREATE TABLE NOTES (ID INTEGER NOT NULL PRIMARY KEY, BODY VARCHAR(10) NOT NULL)");
+			using (new Windows(OracleWizardTests.EditSteps("VarChar"), Windows.Answer(DialogResult.Yes)))
+			{
+				OracleWizardTests.Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "TESTER", "NOTES" } } }), 1, CommonDataViewCommands.cmdidUpdateDefinition);
+			}
+			Assert.Equal(new[] { "ID", "BODY", "TEXT" }, OracleWizardTests.Columns(connection, "NOTES"));
+			SybaseCommandTests.Query(connection, "INSERT INTO NOTES (ID, BODY) VALUES (1, 'one')");
+			SybaseCommandTests.Query(connection, "INSERT INTO NOTES (ID, BODY) VALUES (1, 'again')");
 			connection.Close();
 		}
 

@@ -36,6 +36,7 @@ namespace JalroNia.DB2
         /// Column names longer than this are cut to this many characters by FixUpColumnName.
         /// </summary>
         private int m_maxColumnLength = 128;
+        private ConnectionSession m_connectionSession;
 
         internal DB2MetaDataCollection()
             : base()
@@ -55,10 +56,13 @@ namespace JalroNia.DB2
             string collectionName,
             String[] restrictions,
             DbConnection connection,
-            CommonSession session,
+            ConnectionSession session,
             DataTable restrictionTable)
         {
-            base.Initialize(collectionName,restrictions,connection,session);
+            // The connection's session is no CommonSession: it is kept here, and ExecuteQueries
+            // takes the schema collection timeout from its options.
+            base.Initialize(collectionName,restrictions,connection,null);
+            this.m_connectionSession = session;
             // When null, RestrictionTable fetches the table from the connection on first use.
             this.m_restrictionTable = restrictionTable;
         }
@@ -91,11 +95,11 @@ namespace JalroNia.DB2
             }
         }
 
-        protected DB2Session Session
+        protected ConnectionSession Session
         {
             get
             {
-                return (DB2Session)m_session;
+                return m_connectionSession;
             }
         }
 
@@ -142,6 +146,37 @@ namespace JalroNia.DB2
                     return m_queries[0];
                 }
                 return null;
+            }
+        }
+
+        /// <summary>
+        /// Runs each query with the session's schema collection timeout and adds its rows, as
+        /// kept (IncludeRow) and mapped (MapRowValues), to the schema table.
+        /// </summary>
+        protected override void ExecuteQueries()
+        {
+            if (m_queries == null)
+            {
+                return;
+            }
+            foreach (CommonCollectionQuery query in m_queries)
+            {
+                query.Command.CommandTimeout = Session.ConnectionOptions.GetSchemaCollectionTimeout();
+                using (m_dataReader = query.Command.ExecuteReader())
+                {
+                    object[] readerValues = new object[m_dataReader.FieldCount];
+                    object[] mappedValues = new object[m_schemaTable.Columns.Count];
+                    while (m_dataReader.Read())
+                    {
+                        m_dataReader.GetValues(readerValues);
+                        if (IncludeRow(readerValues, query))
+                        {
+                            MapRowValues(readerValues, mappedValues, query);
+                            m_schemaTable.Rows.Add(mappedValues);
+                        }
+                    }
+                }
+                m_dataReader = null;
             }
         }
 
@@ -196,7 +231,7 @@ namespace JalroNia.DB2
                     // the schema.
                     return "SYSIBM";
                 }
-                return Session.CatalogSchema;
+                return Session.ConnectionOptions.CatalogSchema;
             }
         }
 
@@ -256,7 +291,7 @@ namespace JalroNia.DB2
             CreateSingleQuery();
 
             //Create the command
-            ((DB2Command)Query.Command).ParameterMode = CommonParameterMode.ANSI;
+            ((DB2Command)Query.Command).ParameterMode = ParameterMarkerMode.Positional;
             Query.ColumnMapping = ColumnMapping;
             Query.Command.CommandText = CommandText;
             Query.Command.CommandType = CommandType;
@@ -608,9 +643,9 @@ namespace JalroNia.DB2
                     try
                     {
                         DbCommand command;
-                        // Runs on the session's owning connection; result is cached for the life
+                        // Runs on the collection's connection; result is cached for the life
                         // of this collection.
-                        command = Session.OwningConnection.CreateCommand();
+                        command = Connection.CreateCommand();
                         command.CommandText = 
                             "SELECT DISTINCT 'DBADM' FROM SYSCAT.DBAUTH DB " +
                             "WHERE DB.GRANTEE = CURRENT SQLID AND " + 
@@ -819,7 +854,7 @@ namespace JalroNia.DB2
             }
             else if (nativeDbType == DB2DbType.Xml)
             {
-                return DB2MetaType.GetMetaTypeForType(Session.XmlDescribeType).BaseType;
+                return DB2MetaType.GetMetaTypeForType(Session.ConnectionOptions.XmlDescribeType).BaseType;
             }
             return DB2MetaType.GetMetaTypeForType(nativeDbType).BaseType;
         }
@@ -965,7 +1000,7 @@ namespace JalroNia.DB2
         {
             get
             {
-                return Session.Options.CatalogIncludesSynonyms;
+                return Session.ConnectionOptions.CatalogIncludesSynonyms;
             }
         }
     }
