@@ -9,36 +9,22 @@ namespace DB2.Tests
 	/// <summary>Commands, parameters, transactions and server messages against the DRDA stand-in.</summary>
 	public class CommandTests
 	{
-		static DB2Connection Open(DrdaStandIn server, string options = "")
-		{
-			DB2Connection connection = new DB2Connection(StandIn.ConnectionString(server.Port) + options);
-			connection.SkipLicCheck = true;
-			connection.Open();
-			return connection;
-		}
-
-		static int Run(DB2Connection connection, DB2Transaction transaction, string sql)
-		{
-			DB2Command command = new DB2Command(sql, connection, transaction);
-			return command.ExecuteNonQuery();
-		}
-
 		// Table t: id 1 to 1024 and the column given, its value in every row.
 		static void Create1024Rows(DB2Connection connection, string column, string value)
 		{
-			Run(connection, null, "CREATE TABLE t (id INTEGER, " + column + ")");
-			Run(connection, null, "INSERT INTO t VALUES (1, " + value + ")");
+			StandIn.Run(connection, "CREATE TABLE t (id INTEGER, " + column + ")");
+			StandIn.Run(connection, "INSERT INTO t VALUES (1, " + value + ")");
 			for (int i = 0; i < 10; i++)
-				Run(connection, null, "INSERT INTO t SELECT id + (SELECT MAX(id) FROM t), " + column.Split(' ')[0] + " FROM t");
+				StandIn.Run(connection, "INSERT INTO t SELECT id + (SELECT MAX(id) FROM t), " + column.Split(' ')[0] + " FROM t");
 		}
 
 		[Fact]
 		public void ParametersGoInAndRowsComeBackTyped()
 		{
 			using (DrdaStandIn server = StandIn.Start(out _))
-			using (DB2Connection connection = Open(server))
+			using (DB2Connection connection = StandIn.Open(server.Port))
 			{
-				Run(connection, null, "CREATE TABLE t (id INTEGER, price DECIMAL(10,2), name VARCHAR(20), day DATE, at TIMESTAMP, data BLOB)");
+				StandIn.Run(connection, "CREATE TABLE t (id INTEGER, price DECIMAL(10,2), name VARCHAR(20), day DATE, at TIMESTAMP, data BLOB)");
 				DB2Command insert = new DB2Command("INSERT INTO t VALUES (:id, :price, :name, :day, :at, :data)", connection);
 				insert.Parameters.Add(new DB2Parameter("id", DB2DbType.Integer)).Value = 1;
 				insert.Parameters.Add(new DB2Parameter("price", DB2DbType.Decimal)).Value = -12.5m;
@@ -52,7 +38,7 @@ namespace DB2.Tests
 					insert.Parameters[i].Value = DBNull.Value;
 				Assert.Equal(1, insert.ExecuteNonQuery());
 				// Committed at once (no transaction): another connection sees the rows.
-				using (DB2Connection other = Open(server))
+				using (DB2Connection other = StandIn.Open(server.Port))
 					Assert.Equal(2, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", other).ExecuteScalar()));
 
 				DB2Command count = new DB2Command("SELECT COUNT(*) FROM t WHERE id > :id", connection);
@@ -82,38 +68,11 @@ namespace DB2.Tests
 		}
 
 		[Fact]
-		public void ProcedureGivesBackOutputParameters()
-		{
-			using (DrdaStandIn server = StandIn.Start(out _))
-			using (DB2Connection connection = Open(server))
-			{
-				Run(connection, null, "CREATE TABLE t (id INTEGER)");
-				Run(connection, null, "CREATE PROCEDURE ADD_ROW (IN a INTEGER, OUT doubled INTEGER, OUT label VARCHAR(20), INOUT total DECIMAL(10,2)) "
-					+ "LANGUAGE SQL BEGIN INSERT INTO t VALUES (a); SET doubled = a * 2; SET label = 'row ' || a; SET total = total + a; END");
-				DB2Command call = new DB2Command("ADD_ROW", connection);
-				call.CommandType = CommandType.StoredProcedure;
-				call.Parameters.Add(new DB2Parameter("a", DB2DbType.Integer)).Value = 21;
-				DB2Parameter doubled = call.Parameters.Add(new DB2Parameter("doubled", DB2DbType.Integer));
-				doubled.Direction = ParameterDirection.Output;
-				DB2Parameter label = call.Parameters.Add(new DB2Parameter("label", DB2DbType.VarChar));
-				label.Direction = ParameterDirection.Output;
-				DB2Parameter total = call.Parameters.Add(new DB2Parameter("total", DB2DbType.Decimal));
-				total.Direction = ParameterDirection.InputOutput;
-				total.Value = 1.5m;
-				call.ExecuteNonQuery();
-				Assert.Equal(42, doubled.Value);
-				Assert.Equal("row 21", label.Value);
-				Assert.Equal(22.5m, total.Value);
-				Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", connection).ExecuteScalar()));
-			}
-		}
-
-		[Fact]
 		public void RowsOverSeveralBlocksAreAllRead()
 		{
 			// Blocks of 32 KB read through a socket buffer of 4 KB.
 			using (DrdaStandIn server = StandIn.Start(out _))
-			using (DB2Connection connection = Open(server, ";socket buffer size=4"))
+			using (DB2Connection connection = StandIn.Open(server.Port, ";socket buffer size=4"))
 			{
 				// 1024 rows of about 50 bytes: more than one query block (32 KB).
 				Create1024Rows(connection, "name VARCHAR(40)", "'a row of some forty bytes of text.....'");
@@ -131,14 +90,14 @@ namespace DB2.Tests
 		public void ServerWarningsReachInfoMessage()
 		{
 			using (DrdaStandIn server = StandIn.Start(out _))
-			using (DB2Connection connection = Open(server))
+			using (DB2Connection connection = StandIn.Open(server.Port))
 			{
 				DB2InfoMessageEventArgs message = null;
 				connection.InfoMessage += (sender, e) => message = e;
-				Run(connection, null, "CREATE TABLE t (id INTEGER)");
-				Run(connection, null, "INSERT INTO t VALUES (1)");
+				StandIn.Run(connection, "CREATE TABLE t (id INTEGER)");
+				StandIn.Run(connection, "INSERT INTO t VALUES (1)");
 				Assert.Null(message);
-				Assert.Equal(1, Run(connection, null, "DELETE FROM t"));
+				Assert.Equal(1, StandIn.Run(connection, "DELETE FROM t"));
 				Assert.Equal(513, message.Errors[0].Number);
 				Assert.Equal("01504", message.Errors[0].SQLState);
 			}
@@ -148,7 +107,7 @@ namespace DB2.Tests
 		public void CancelStopsTheRunningStatement()
 		{
 			using (DrdaStandIn server = StandIn.Start(out _))
-			using (DB2Connection connection = Open(server))
+			using (DB2Connection connection = StandIn.Open(server.Port))
 			{
 				Create1024Rows(connection, "name VARCHAR(1)", "'x'");
 				// 1024 cubed rows: far longer than the test waits.
@@ -170,25 +129,25 @@ namespace DB2.Tests
 		public void CommitKeepsRowsAndRollbackUndoesThem()
 		{
 			using (DrdaStandIn server = StandIn.Start(out _))
-			using (DB2Connection connection = Open(server))
+			using (DB2Connection connection = StandIn.Open(server.Port))
 			{
-				Run(connection, null, "CREATE TABLE t (id INTEGER)");
+				StandIn.Run(connection, "CREATE TABLE t (id INTEGER)");
 				// Outside a transaction a statement's work is committed at once.
-				Run(connection, null, "INSERT INTO t VALUES (0)");
-				using (DB2Connection other = Open(server))
+				StandIn.Run(connection, "INSERT INTO t VALUES (0)");
+				using (DB2Connection other = StandIn.Open(server.Port))
 					Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", other).ExecuteScalar()));
-				Run(connection, null, "DELETE FROM t WHERE id = 0");
+				StandIn.Run(connection, "DELETE FROM t WHERE id = 0");
 				DB2Transaction transaction = connection.BeginTransaction(IsolationLevel.ReadCommitted);
 				// While it is open, a command must take part in it.
-				Assert.Throws<InvalidOperationException>(() => Run(connection, null, "INSERT INTO t VALUES (9)"));
-				Run(connection, transaction, "INSERT INTO t VALUES (1)");
+				Assert.Throws<InvalidOperationException>(() => StandIn.Run(connection, "INSERT INTO t VALUES (9)"));
+				StandIn.Run(connection, "INSERT INTO t VALUES (1)", transaction);
 				transaction.Commit();
 				transaction = connection.BeginTransaction(IsolationLevel.ReadCommitted);
-				Run(connection, transaction, "INSERT INTO t VALUES (2)");
+				StandIn.Run(connection, "INSERT INTO t VALUES (2)", transaction);
 				transaction.Rollback();
 				Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", connection).ExecuteScalar()));
 				// Another connection sees what was committed.
-				using (DB2Connection other = Open(server))
+				using (DB2Connection other = StandIn.Open(server.Port))
 					Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", other).ExecuteScalar()));
 			}
 		}

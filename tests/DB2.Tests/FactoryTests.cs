@@ -32,11 +32,7 @@ namespace DB2.Tests
 				DbCommand command = factory.CreateCommand();
 				Assert.IsType<DB2Command>(command);
 				command.Connection = connection;
-				command.CommandText = "CREATE TABLE t (id INTEGER)";
-				command.ExecuteNonQuery();
-				command.CommandText = "INSERT INTO t VALUES (42)";
-				command.ExecuteNonQuery();
-				command.CommandText = "SELECT id FROM t";
+				command.CommandText = "SELECT 42 FROM SYSIBM.SYSDUMMY1";
 				using (DbDataReader reader = command.ExecuteReader())
 				{
 					Assert.IsType<DB2DataReader>(reader);

@@ -22,18 +22,18 @@ namespace DB2.Tests
 			return "host=127.0.0.1;port=" + port + ";database name=TESTDB;user id=tester;password=secret";
 		}
 
-		internal static DB2Connection Open(int port)
+		internal static DB2Connection Open(int port, string options = "")
 		{
-			DB2Connection connection = new DB2Connection(ConnectionString(port));
+			DB2Connection connection = new DB2Connection(ConnectionString(port) + options);
 			connection.SkipLicCheck = true;
 			connection.Open();
 			return connection;
 		}
 
-		internal static void Run(DB2Connection connection, string sql)
+		internal static int Run(DB2Connection connection, string sql, DB2Transaction transaction = null)
 		{
-			using (DB2Command command = new DB2Command(sql, connection))
-				command.ExecuteNonQuery();
+			using (DB2Command command = new DB2Command(sql, connection, transaction))
+				return command.ExecuteNonQuery();
 		}
 	}
 }

@@ -7,8 +7,9 @@ using MiviTra.Common;
 namespace JalroNia.DB2 {
 // The copy itself: the rows of the data source go to the destination table a row at a time
 // through the prepared INSERT (DrdaRowWriter), a batch of BatchSize rows ending the internal
-// transaction; the other writers' halves (ArrayBindWriter as one array-bound INSERT per batch,
-// DrdaBatchWriter over a DRDA batch) copy the same way.
+// transaction. The other writers' halves (ArrayBindWriter as one array-bound INSERT per batch,
+// DrdaBatchWriter over a DRDA batch) are written the same way, but CopyRows doesn't choose them:
+// a server's multi-row input (array binding) is written by no code here.
 public sealed partial class DB2BulkCopy {
         // Rows of one batch when BatchSize is 0.
         private const int DefaultBatchRows = 1000;

@@ -5,10 +5,10 @@ namespace JalroNia.DB2.DRDA
 {
 	/// <summary>
 	/// A statement bound in one of the connection's package sections, run with EXCSQLSTT and its
-	/// input data (SQLDTA) without a command of its own (as the older
+	/// input data (SQLDTA), for a command or without one (as the older
 	/// DRDAExecuteStaticStatementRequest, which LobLocator's locator reads used). The reply is
-	/// read as a text request reads it; values that come back go to OutputParameters (the older
-	/// IntoParameters).
+	/// read as a text request reads it; values that come back go to the command's parameters
+	/// (ReturnsToParameters) or else to OutputParameters (the older IntoParameters).
 	/// </summary>
 	internal class DrdaStatement : DrdaTextRequest
 	{
@@ -39,8 +39,9 @@ namespace JalroNia.DB2.DRDA
 			}
 		}
 		/// <summary>
-		/// The values a statement returns go to parameters of its own (OutputParameters, the
-		/// older IntoParameters), one output parameter of the described type per entry.
+		/// The values a statement without a command returns go to parameters of its own
+		/// (OutputParameters, the older IntoParameters), one output parameter of the described
+		/// type per entry.
 		/// </summary>
 		protected override DB2Parameter DescribedParameter(int count, DescriptorType descriptor)
 		{
