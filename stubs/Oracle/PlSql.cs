@@ -430,7 +430,7 @@ namespace Stubs.Oracle
 		}
 
 		// Splits at a separator outside quotes and parentheses.
-		static List<string> SplitTopLevel(string text, char separator)
+		internal static List<string> SplitTopLevel(string text, char separator)
 		{
 			var parts = new List<string>();
 			var current = new StringBuilder();

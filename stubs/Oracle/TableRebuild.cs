@@ -342,28 +342,7 @@ namespace Stubs.Oracle
 		// The parts of a list apart at the commas outside brackets and quotes.
 		static List<string> Split(string list)
 		{
-			var items = new List<string>();
-			int depth = 0;
-			int start = 0;
-			for (int i = 0; i < list.Length; i++)
-			{
-				char c = list[i];
-				if (c == '\'' || c == '"')
-				{
-					int end = list.IndexOf(c, i + 1);
-					i = end < 0 ? list.Length - 1 : end;
-				}
-				else if (c == '(')
-					depth++;
-				else if (c == ')')
-					depth--;
-				else if (c == ',' && depth == 0)
-				{
-					items.Add(list.Substring(start, i - start).Trim());
-					start = i + 1;
-				}
-			}
-			items.Add(list.Substring(start).Trim());
+			List<string> items = PlSql.SplitTopLevel(list, ',').ConvertAll(item => item.Trim());
 			items.RemoveAll(item => item.Length == 0);
 			return items;
 		}
