@@ -187,6 +187,12 @@ internal sealed partial class ConnectionSession : PooledConnection
         return enlisted;
     }
 
+    /// <summary>The DRDA session with the server (its platform, version and what it supports).</summary>
+    internal DrdaSession Communication
+    {
+        get { return drdaConnection; }
+    }
+
     internal ServerEndpoint Server
     {
         get { return server; }

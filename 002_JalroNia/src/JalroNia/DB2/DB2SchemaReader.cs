@@ -7,8 +7,8 @@ namespace JalroNia.DB2
 	/// <summary>
 	/// The schema collections of a DB2 connection (GetSchema), read as JalroNia.Common's
 	/// SchemaReader reads them from the provider's embedded metadata,
-	/// JalroNia.DB2.DB2MetaData.xml. The VS.* collections whose rows need mapping are built by
-	/// their DB2VS*Collection classes.
+	/// JalroNia.DB2.DB2MetaData.xml: the static tables from it, the catalog collections
+	/// from the DB2 (Linux, UNIX and Windows) catalog by their DB2*Collection classes.
 	/// </summary>
 	internal sealed class DB2SchemaReader : SchemaReader
 	{
@@ -20,20 +20,45 @@ namespace JalroNia.DB2
 		protected override DataTable GetCustomSchema(string collectionName, string[] restrictions, DbConnection connection, PooledConnection pooledConnection)
 		{
 			DB2MetaDataCollection collection;
-			if (collectionName == "VS.Columns")
+			switch (collectionName)
 			{
+			case "Tables":
+				collection = new DB2TablesCollection();
+				break;
+			case "Columns":
+				collection = new DB2ColumnsCollection();
+				break;
+			case "Views":
+				collection = new DB2ViewsCollection();
+				break;
+			case "Procedures":
+				collection = new DB2ProceduresCollection();
+				break;
+			case "ProcedureParameters":
+				collection = new DB2ProcedureParametersCollection();
+				break;
+			case "Indexes":
+				collection = new DB2IndexesCollection();
+				break;
+			case "PrimaryKeys":
+				collection = new DB2PrimaryKeysCollection();
+				break;
+			case "Schemata":
+				collection = new DB2SchemataCollection();
+				break;
+			case "ForeignKeys":
+				collection = new DB2ForeignKeysCollection();
+				break;
+			case "VS.Columns":
 				collection = new DB2VSColumnsCollection();
-			}
-			else if (collectionName == "VS.UniqueKeys")
-			{
+				break;
+			case "VS.UniqueKeys":
 				collection = new DB2VSUniqueKeysCollection();
-			}
-			else if (collectionName == "VS.ForeignKeys")
-			{
+				break;
+			case "VS.ForeignKeys":
 				collection = new DB2VSForeignKeysCollection();
-			}
-			else
-			{
+				break;
+			default:
 				return base.GetCustomSchema(collectionName, restrictions, connection, pooledConnection);
 			}
 			try

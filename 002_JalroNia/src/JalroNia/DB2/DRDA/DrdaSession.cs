@@ -71,6 +71,9 @@ namespace JalroNia.DB2.DRDA
 		internal bool SupportsDescribeParam;
 		internal bool SupportsArrayBinding;
 		internal string CatalogSchema;
+		/// <summary>A DB2 for Linux, UNIX and Windows server before version 8 (the catalog
+		/// collections cast long text to LONG VARCHAR for it).</summary>
+		internal bool ServerIsOldUDB;
 
 		/// <summary>
 		/// Opens the socket to the server and makes the writer and reader that use it. Both start
@@ -287,6 +290,7 @@ namespace JalroNia.DB2.DRDA
 			if (!current)
 			{
 				SqlamLevel = Math.Min(SqlamLevel, 5);
+				ServerIsOldUDB = Platform != DRDAPlatform.LINUX390;
 			}
 		}
 
