@@ -41,11 +41,23 @@ namespace DB2.Tests
 				DataRow vsForeignKey = Assert.Single(connection.GetSchema("VS.ForeignKeys", new[] { "TESTER", "third", null }).Rows.Cast<DataRow>());
 				Assert.Equal(new object[] { "third", "other", "PK_other" }, new[] { "Table", "ReferencedTableName", "PrimaryKeyName" }.Select(c => vsForeignKey[c]));
 				Assert.Empty(connection.GetSchema("VS.ForeignKeys", new[] { "TESTER", "other'--" }).Rows);
+				Assert.Equal(new[] { "fruit", "other", "third" }, connection.GetSchema("VS.Tables", new[] { "TESTER", null, "USER" }).Rows.Cast<DataRow>().Select(r => (string)r["Name"]));
+				Assert.Equal(new[] { true, true }, connection.GetSchema("VS.Indexes", new[] { "TESTER", "other" }).Rows.Cast<DataRow>().Select(r => (bool)r["IsUnique"]));
+				Assert.Equal("y", Assert.Single(connection.GetSchema("VS.IndexColumns", new[] { "TESTER", "other" }).Rows.Cast<DataRow>(), r => (string)r["Index"] != "PK_other")["Name"]);
+				DataRow fkColumn = Assert.Single(connection.GetSchema("VS.ForeignKeyColumns", new[] { "TESTER", "third" }).Rows.Cast<DataRow>());
+				Assert.Equal(new object[] { "z", 1, "x" }, new[] { "Name", "Ordinal", "ReferencedTableColumn" }.Select(c => fkColumn[c]));
+				Assert.Equal(new[] { "DELETE", "INSERT", "REFERENCES", "SELECT", "UPDATE" }, connection.GetSchema("TablePrivileges", new[] { "TESTER", "fruit" }).Rows.Cast<DataRow>().Select(r => (string)r["PRIVILEGE_TYPE"]));
 				StandIn.Run(connection, "CREATE VIEW cheap AS SELECT name FROM fruit");
 				StandIn.Run(connection, "CREATE PROCEDURE PICK (IN a INTEGER, OUT b INTEGER) LANGUAGE SQL BEGIN SET b = a; END");
 				Assert.Equal("cheap", connection.GetSchema("Views").Rows[0]["TABLE_NAME"]);
 				Assert.Equal("PROCEDURE", Assert.Single(connection.GetSchema("Procedures", new[] { "TESTER", "PICK" }).Rows.Cast<DataRow>())["PROCEDURE_TYPE"]);
 				Assert.Equal(new[] { "INPUT", "OUTPUT" }, connection.GetSchema("ProcedureParameters").Rows.Cast<DataRow>().Select(r => (string)r["PARAMETER_TYPE"]));
+				Assert.Equal("cheap", Assert.Single(connection.GetSchema("VS.Views").Rows.Cast<DataRow>())["Name"]);
+				Assert.Equal("PICK", Assert.Single(connection.GetSchema("VS.Procedures", new[] { "TESTER", null, "USER" }).Rows.Cast<DataRow>())["Name"]);
+				Assert.Empty(connection.GetSchema("VS.Procedures", new[] { "TESTER", null, "SYSTEM" }).Rows);
+				DataTable vsParameters = connection.GetSchema("VS.Parameters", new[] { "TESTER", "PICK" });
+				Assert.Equal(new[] { "IN", "OUT" }, vsParameters.Rows.Cast<DataRow>().Select(r => (string)r["Direction"]));
+				Assert.Equal("System.Int32", vsParameters.Rows[0]["FrameworkDataType"]);
 				Assert.Throws<System.ArgumentException>(() => connection.GetSchema("Tables", new[] { "a", "b", "c", "d" }));
 			}
 		}

@@ -49,6 +49,33 @@ namespace JalroNia.DB2
 			case "ForeignKeys":
 				collection = new DB2ForeignKeysCollection();
 				break;
+			case "TablePrivileges":
+				collection = new DB2TablePrivilegesCollection();
+				break;
+			case "VS.Tables":
+				collection = new DB2VSTablesCollection();
+				break;
+			case "VS.Views":
+				collection = new DB2VSViewsCollection();
+				break;
+			case "VS.Procedures":
+				collection = new DB2VSProceduresCollection();
+				break;
+			case "VS.ScalarFunctions":
+				collection = new DB2VSScalarFunctionsCollection();
+				break;
+			case "VS.Parameters":
+				collection = new DB2VSParametersCollection();
+				break;
+			case "VS.Indexes":
+				collection = new DB2VSIndexesCollection();
+				break;
+			case "VS.IndexColumns":
+				collection = new DB2VSIndexColumnsCollection();
+				break;
+			case "VS.ForeignKeyColumns":
+				collection = new DB2VSForeignKeyColumnsCollection();
+				break;
 			case "VS.Columns":
 				collection = new DB2VSColumnsCollection();
 				break;
