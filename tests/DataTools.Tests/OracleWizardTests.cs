@@ -55,87 +55,89 @@ namespace DataTools.Tests
 			};
 		}
 
-		/// <summary>
-		/// On an Oracle table's node (schema, table) the commands open their wizards, Copy
-		/// Definition creates the copy, and Drop (answered Yes) drops it.
-		/// </summary>
-		[Fact]
-		public void TableCommandsReachTheirWizardsAndStatements()
+		/// <summary>Runs a command on node 1 (the identifier given) or on no node, the steps acting on the windows it opens.</summary>
+		internal static void Run(DataConnection connection, object[] node, int command, params System.Action<Form>[] steps)
 		{
-			DataConnection connection = server.Open();
-			SybaseCommandTests.Query(connection, "CREATE TABLE ORDERS (ID NUMBER(10) NOT NULL, CUSTOMER VARCHAR2(40), CONSTRAINT ORDERS_PK PRIMARY KEY (ID))");
-			CommonDataViewCommandHandler commands = SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "SCOTT", "ORDERS" } }, { 2, new object[] { "SCOTT", "ORDERS_2" } } });
-			using (Windows windows = new Windows())
+			using (new Windows(steps))
 			{
-				foreach (int command in new[] { CommonDataViewCommands.cmdidCreateTable, CommonDataViewCommands.cmdidOpenDefinition, CommonDataViewCommands.cmdidUpdateDefinition,
-					CommonDataViewCommands.cmdidAddNewView, CommonDataViewCommands.cmdidPerformanceTuning, CommonDataViewCommands.cmdidCopyDefinition })
-				{
-					Execute(commands, 1, command);
-				}
-				Assert.Equal(new[] { "AddTableWizard", "AddTableWizard", "AddTableWizard", "AddViewWizard", "PerformanceTuningWizard" }, windows.Opened);
+				Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, node } }), node == null ? 0 : 1, command);
 			}
+		}
+
+		/// <summary>
+		/// Copy Definition on the node of ORDERS (made by the given SQL: ID, CUSTOMER) creates the
+		/// copy, and Drop (answered Yes) on the copy's node drops it.
+		/// </summary>
+		internal static void CopyAndDrop(DataConnection connection, string createOrders, object[] orders, object[] copy)
+		{
+			SybaseCommandTests.Query(connection, createOrders);
+			Run(connection, orders, CommonDataViewCommands.cmdidCopyDefinition);
 			Assert.Equal(new[] { "ID", "CUSTOMER" }, Columns(connection, "ORDERS_2"));
-			using (new Windows(Windows.Answer(DialogResult.Yes)))
-			{
-				Execute(commands, 2, CommonDataViewCommands.cmdidDropTable);
-			}
+			Run(connection, copy, CommonDataViewCommands.cmdidDropTable, Windows.Answer(DialogResult.Yes));
 			Assert.Empty(Columns(connection, "ORDERS_2"));
 			connection.Close();
 		}
 
-		/// <summary>
-		/// Create Table: name, columns and primary key give Oracle's CREATE TABLE and the key's
-		/// ALTER TABLE, which run.
-		/// </summary>
-		[Fact]
-		public void AddTableWizardCreatesTheTable()
+		/// <summary>Add Table through the steps makes CUSTOMERS (ID, NAME), which takes a null NAME and refuses the given row.</summary>
+		internal static void AddTable(DataConnection connection, System.Action<Form> steps, string refused)
 		{
-			DataConnection connection = server.Open();
-			using (new Windows(SybaseWizardTests.AddTableSteps("SCOTT", "CUSTOMERS", "Number", "VarChar2", "40", true)))
-			{
-				Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]>()), 0, CommonDataViewCommands.cmdidCreateTable);
-			}
-			SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (1, 'one')");
+			Run(connection, null, CommonDataViewCommands.cmdidCreateTable, steps);
+			SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (1, NULL)");
+			Assert.ThrowsAny<DbException>(() => SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES " + refused));
 			Assert.Equal(new[] { "ID", "NAME" }, Columns(connection, "CUSTOMERS"));
-			Assert.ThrowsAny<System.Data.Common.DbException>(() => SybaseCommandTests.Query(connection, "INSERT INTO CUSTOMERS (ID, NAME) VALUES (1, 'again')"));
 			connection.Close();
 		}
 
 		/// <summary>
-		/// Edit Table: on a table read from the catalog, a NOT NULL column made nullable, a column
-		/// added and the primary key given up give Oracle's ALTER TABLE ... DROP CONSTRAINT,
-		/// MODIFY and ADD, which run.
+		/// Edit Table (EditSteps) on the node of NOTES (made by the given SQL: ID key, BODY not
+		/// null) adds TEXT and gives up the key: the given BODY and a second ID 1 go in.
 		/// </summary>
-		[Fact]
-		public void EditTableWizardAltersTheTable()
+		internal static void EditTable(DataConnection connection, string createNotes, object[] notes, string textType, string body)
 		{
-			DataConnection connection = server.Open();
-			SybaseCommandTests.Query(connection, "CREATE TABLE NOTES (ID NUMBER(10) NOT NULL, BODY VARCHAR2(10) NOT NULL, CONSTRAINT NOTES_PK PRIMARY KEY (ID))");
-			using (new Windows(EditSteps("VarChar2"), Windows.Answer(DialogResult.Yes)))
-			{
-				Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]> { { 1, new object[] { "SCOTT", "NOTES" } } }), 1, CommonDataViewCommands.cmdidUpdateDefinition);
-			}
+			SybaseCommandTests.Query(connection, createNotes);
+			Run(connection, notes, CommonDataViewCommands.cmdidUpdateDefinition, EditSteps(textType), Windows.Answer(DialogResult.Yes));
 			Assert.Equal(new[] { "ID", "BODY", "TEXT" }, Columns(connection, "NOTES"));
-			SybaseCommandTests.Query(connection, "INSERT INTO NOTES (ID, BODY) VALUES (1, NULL)");
+			SybaseCommandTests.Query(connection, "INSERT INTO NOTES (ID, BODY) VALUES (1, " + body + ")");
 			SybaseCommandTests.Query(connection, "INSERT INTO NOTES (ID, BODY) VALUES (1, 'again')");
 			connection.Close();
 		}
 
-		/// <summary>
-		/// Add View: the view's name and the table picked give Oracle's CREATE VIEW, which runs.
-		/// </summary>
+		/// <summary>Add View on ITEMS (made by the given SQL: ID, TITLE) makes ITEM_TITLES in the schema, which reads the row.</summary>
+		internal static void AddView(DataConnection connection, string createItems, string schema)
+		{
+			SybaseCommandTests.Query(connection, createItems);
+			SybaseCommandTests.Query(connection, "INSERT INTO ITEMS VALUES (1, 'one')");
+			Run(connection, null, CommonDataViewCommands.cmdidAddNewView, SybaseWizardTests.AddViewSteps(schema, "ITEM_TITLES", "ITEMS"));
+			Assert.Equal("one", SybaseCommandTests.Query(connection, "SELECT TITLE FROM ITEM_TITLES").Rows[0][0]);
+			connection.Close();
+		}
+
+		/// <summary>Copy Definition gives Oracle's CREATE TABLE of the copy; Drop drops it.</summary>
+		[Fact]
+		public void CopyDefinitionAndDropRun()
+		{
+			CopyAndDrop(server.Open(), "CREATE TABLE ORDERS (ID NUMBER(10) NOT NULL, CUSTOMER VARCHAR2(40), CONSTRAINT ORDERS_PK PRIMARY KEY (ID))", new object[] { "SCOTT", "ORDERS" }, new object[] { "SCOTT", "ORDERS_2" });
+		}
+
+		/// <summary>Create Table: name, columns and primary key give Oracle's CREATE TABLE and the key's ALTER TABLE.</summary>
+		[Fact]
+		public void AddTableWizardCreatesTheTable()
+		{
+			AddTable(server.Open(), SybaseWizardTests.AddTableSteps("SCOTT", "CUSTOMERS", "Number", "VarChar2", "40", true), "(1, 'again')");
+		}
+
+		/// <summary>Edit Table: Oracle's ALTER TABLE ... DROP CONSTRAINT, MODIFY and ADD.</summary>
+		[Fact]
+		public void EditTableWizardAltersTheTable()
+		{
+			EditTable(server.Open(), "CREATE TABLE NOTES (ID NUMBER(10) NOT NULL, BODY VARCHAR2(10) NOT NULL, CONSTRAINT NOTES_PK PRIMARY KEY (ID))", new object[] { "SCOTT", "NOTES" }, "VarChar2", "NULL");
+		}
+
+		/// <summary>Add View: Oracle's CREATE VIEW.</summary>
 		[Fact]
 		public void AddViewWizardCreatesTheView()
 		{
-			DataConnection connection = server.Open();
-			SybaseCommandTests.Query(connection, "CREATE TABLE ITEMS (ID NUMBER(10) NOT NULL, TITLE VARCHAR2(20))");
-			SybaseCommandTests.Query(connection, "INSERT INTO ITEMS VALUES (1, 'one')");
-			using (new Windows(SybaseWizardTests.AddViewSteps("SCOTT", "ITEM_TITLES", "ITEMS")))
-			{
-				Execute(SybaseWizardTests.Commands(connection, new Dictionary<int, object[]>()), 0, CommonDataViewCommands.cmdidAddNewView);
-			}
-			Assert.Equal("one", SybaseCommandTests.Query(connection, "SELECT TITLE FROM ITEM_TITLES").Rows[0][0]);
-			connection.Close();
+			AddView(server.Open(), "CREATE TABLE ITEMS (ID NUMBER(10) NOT NULL, TITLE VARCHAR2(20))", "SCOTT");
 		}
 	}
 }

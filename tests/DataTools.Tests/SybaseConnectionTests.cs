@@ -1,6 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Data.Common;
+using System.Linq;
 using JalroNia.VisualStudio.DataTools.Sybase;
 using Microsoft.VisualStudio.Data;
 using Xunit;
@@ -45,17 +45,28 @@ namespace DataTools.Tests
 			Assert.Equal(DataConnectionState.Closed, connection.State);
 		}
 
-		static List<string> Read(DataReader reader, string first, string second)
+		internal static string[] Read(DataReader reader, string first, string second)
 		{
-			List<string> items = new List<string>();
 			using (reader)
 			{
-				while (reader.Read())
-				{
-					items.Add(reader.GetItem(first) + "." + reader.GetItem(second));
-				}
+				return Enumerable.Range(0, int.MaxValue).TakeWhile(i => reader.Read()).Select(i => reader.GetItem(first) + "." + reader.GetItem(second)).ToArray();
 			}
-			return items;
+		}
+
+		/// <summary>
+		/// Refused without a licence; behind the check the connection support opens the provider
+		/// connection, and the object enumerator lists DEPT (made by the given SQL) in the schema and
+		/// its columns through GetSchema.
+		/// </summary>
+		internal static void Enumerate(DataConnection refused, Func<DataConnection> open, string createDept, string schema)
+		{
+			Assert.Throws<InvalidOperationException>(() => refused.Open());
+			DataConnection connection = open();
+			SybaseCommandTests.Query(connection, createDept);
+			DataObjectSupport objects = (DataObjectSupport)connection.GetService(typeof(DataObjectSupport));
+			Assert.Contains(schema + ".DEPT", Read(objects.EnumerateObjects(connection, "Table", null), "TABLE_SCHEMA", "TABLE_NAME"));
+			Assert.Equal(new[] { "DEPT.DEPTNO", "DEPT.DNAME" }, Read(objects.EnumerateObjects(connection, "Column", new object[] { null, "DEPT" }), "TABLE_NAME", "COLUMN_NAME"));
+			connection.Close();
 		}
 	}
 }

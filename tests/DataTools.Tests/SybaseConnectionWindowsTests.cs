@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using JalroNia.VisualStudio.DataTools.Sybase;
@@ -16,6 +17,39 @@ namespace DataTools.Tests
 			return (TextBox)window.Controls.Find(name, true).Single();
 		}
 
+		/// <summary>Shows the provider's Add Connection page on the given string; the action reads and edits it on screen.</summary>
+		internal static DataConnectionProperties Page(DataProviderObjectFactory factory, string given, Action<Control> onScreen)
+		{
+			DataConnectionUIControl page = (DataConnectionUIControl)factory.CreateObject(typeof(DataConnectionUIControl));
+			page.ConnectionProperties = (DataConnectionProperties)factory.CreateObject(typeof(DataConnectionProperties));
+			page.ConnectionProperties.Parse(given);
+			using (Form addConnection = new Form())
+			{
+				addConnection.Controls.Add(page);
+				page.LoadProperties();
+				addConnection.Show();
+				onScreen(page);
+			}
+			return page.ConnectionProperties;
+		}
+
+		/// <summary>Shows the prompt dialog of a connection on the given string; the action fills it, then OK. Gives the string it leaves.</summary>
+		internal static string Prompt(DataProviderObjectFactory factory, string given, Action<Form> fill)
+		{
+			DataConnection connection = new DataConnection(factory, given);
+			using (DataConnectionPromptDialog prompt = (DataConnectionPromptDialog)factory.CreateObject(typeof(DataConnectionPromptDialog)))
+			{
+				prompt.ConnectionSupport = connection.ConnectionSupport;
+				prompt.Shown += delegate
+				{
+					fill(prompt);
+					prompt.AcceptButton.PerformClick();
+				};
+				Assert.Equal(DialogResult.OK, prompt.ShowDialog());
+			}
+			return connection.ConnectionSupport.ConnectionString;
+		}
+
 		/// <summary>
 		/// The Add Connection page shows the connection string's settings, and an edit on the page
 		/// goes back into the connection properties.
@@ -23,22 +57,15 @@ namespace DataTools.Tests
 		[Fact]
 		public void ConnectionPageShowsAndWritesBackTheString()
 		{
-			SybaseDataProviderObjectFactory factory = new SybaseDataProviderObjectFactory();
-			DataConnectionUIControl page = (DataConnectionUIControl)factory.CreateObject(typeof(DataConnectionUIControl));
-			page.ConnectionProperties = (DataConnectionProperties)factory.CreateObject(typeof(DataConnectionProperties));
-			page.ConnectionProperties.Parse(Given);
-			using (Form addConnection = new Form())
+			DataConnectionProperties written = Page(new SybaseDataProviderObjectFactory(), Given, page =>
 			{
-				addConnection.Controls.Add(page);
-				page.LoadProperties();
-				addConnection.Show();
 				Assert.Equal("127.0.0.1", Box(page, "hostTextBox").Text);
 				Assert.Equal("5001", Box(page, "portTextBox").Text);
 				Assert.Equal("sales", Box(page, "databaseTextBox").Text);
 				Box(page, "portTextBox").Text = "5002";
-			}
-			Assert.Equal(5002, page.ConnectionProperties["Port"]);
-			Assert.Equal("127.0.0.1", page.ConnectionProperties["Host"]);
+			});
+			Assert.Equal(5002, written["Port"]);
+			Assert.Equal("127.0.0.1", written["Host"]);
 		}
 
 		/// <summary>
@@ -48,22 +75,13 @@ namespace DataTools.Tests
 		[Fact]
 		public void PromptDialogWritesThePasswordBack()
 		{
-			SybaseDataProviderObjectFactory factory = new SybaseDataProviderObjectFactory();
-			DataConnection connection = new DataConnection(factory, "Host=127.0.0.1;Port=5001;Database Name=sales;User ID=tester");
-			using (DataConnectionPromptDialog prompt = (DataConnectionPromptDialog)factory.CreateObject(typeof(DataConnectionPromptDialog)))
+			SybaseConnectionProperties written = new SybaseConnectionProperties(Prompt(new SybaseDataProviderObjectFactory(), "Host=127.0.0.1;Port=5001;Database Name=sales;User ID=tester", prompt =>
 			{
-				prompt.ConnectionSupport = connection.ConnectionSupport;
-				prompt.Shown += delegate
-				{
-					Assert.Equal("tester", Box(prompt, "userIDTextBox").Text);
-					Assert.True(Box(prompt, "userIDTextBox").ReadOnly);
-					Assert.Equal("5001", Box(prompt, "portTextBox").Text);
-					Box(prompt, "passwordTextBox").Text = "secret";
-					prompt.AcceptButton.PerformClick();
-				};
-				Assert.Equal(DialogResult.OK, prompt.ShowDialog());
-			}
-			SybaseConnectionProperties written = new SybaseConnectionProperties(connection.ConnectionSupport.ConnectionString);
+				Assert.Equal("tester", Box(prompt, "userIDTextBox").Text);
+				Assert.True(Box(prompt, "userIDTextBox").ReadOnly);
+				Assert.Equal("5001", Box(prompt, "portTextBox").Text);
+				Box(prompt, "passwordTextBox").Text = "secret";
+			}));
 			Assert.Equal("secret", written.Password);
 			Assert.Equal("sales", written.DatabaseName);
 			Assert.Equal("5001", written.Port);

@@ -13,7 +13,6 @@ namespace DataTools.Tests
 	[Collection("Display")]
 	public class SybaseWizardTests
 	{
-		static readonly Guid CommandSet = CommonDataViewCommands.guidVSPackageBasedProviderCmdSet;
 		readonly SybaseServer server;
 
 		public SybaseWizardTests(SybaseServer server)
@@ -114,11 +113,7 @@ namespace DataTools.Tests
 		public void AddTableWizardCreatesTheTable()
 		{
 			DataConnection connection = server.Open("addtable");
-			CommonDataViewCommandHandler commands = Commands(connection, new Dictionary<int, object[]>());
-			using (new Windows(AddTableSteps("dbo", "customers", "Int", "VarChar", null, true)))
-			{
-				commands.ExecuteCommand(0, new OleCommand(CommandSet, CommonDataViewCommands.cmdidCreateTable), OleCommandExecutionOption.DoDefault, null);
-			}
+			OracleWizardTests.Run(connection, null, CommonDataViewCommands.cmdidCreateTable, AddTableSteps("dbo", "customers", "Int", "VarChar", null, true));
 			SybaseCommandTests.Query(connection, "insert into customers (id, name) values (1, 'one')");
 			Assert.Equal(new[] { "ID", "NAME" }, SybaseCommandTests.Query(connection, "select * from customers").Columns.Cast<DataColumn>().Select(c => c.ColumnName));
 			Assert.ThrowsAny<System.Data.Common.DbException>(() => SybaseCommandTests.Query(connection, "insert into customers (id, name) values (1, 'again')"));
@@ -131,15 +126,7 @@ namespace DataTools.Tests
 		[Fact]
 		public void AddViewWizardCreatesTheView()
 		{
-			DataConnection connection = server.Open("addview");
-			SybaseCommandTests.Query(connection, "create table items (id int not null, title varchar(20) null)");
-			SybaseCommandTests.Query(connection, "insert into items values (1, 'one')");
-			using (new Windows(AddViewSteps("dbo", "item_titles", "items")))
-			{
-				Commands(connection, new Dictionary<int, object[]>()).ExecuteCommand(0, new OleCommand(CommandSet, CommonDataViewCommands.cmdidAddNewView), OleCommandExecutionOption.DoDefault, null);
-			}
-			Assert.Equal("one", SybaseCommandTests.Query(connection, "select title from item_titles").Rows[0][0]);
-			connection.Close();
+			OracleWizardTests.AddView(server.Open("addview"), "CREATE TABLE ITEMS (ID INT NOT NULL, TITLE VARCHAR(20) NULL)", "dbo");
 		}
 	}
 }
