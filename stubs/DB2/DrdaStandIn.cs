@@ -28,33 +28,23 @@ namespace Stubs.DB2
 	public sealed class DrdaStandIn : StandInListener
 	{
 		readonly string dataFolder;
-		readonly Dictionary<string, string> users = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
 		public DrdaStandIn(string dataFolder)
 		{
 			this.dataFolder = dataFolder;
 		}
 
-		// With no user added any user id and password are accepted; with some, only those.
-		public void AddUser(string user, string password)
-		{
-			lock (users)
-				users[user] = password;
-		}
-
 		// The security check code of DRDA's SECCHKCD: 0 accepted, 0x0F password invalid, 0x13 user
-		// id invalid.
+		// id invalid. With no login added any user id and password are accepted; with some, only
+		// those.
 		internal int CheckUser(string user, string password)
 		{
-			lock (users)
-			{
-				if (users.Count == 0)
-					return 0;
-				string expected;
-				if (user == null || !users.TryGetValue(user, out expected))
-					return 0x13;
-				return expected == password ? 0 : 0x0F;
-			}
+			if (AcceptsAnyLogin)
+				return 0;
+			string expected = PasswordOf(user);
+			if (expected == null)
+				return 0x13;
+			return expected == password ? 0 : 0x0F;
 		}
 
 		internal override IStandInSession Open(TcpClient client)

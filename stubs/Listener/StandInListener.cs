@@ -1,6 +1,6 @@
 // Shared by the server stand-ins in stubs/ (SQL Server, Sybase, Oracle, DB2): listens on
 // 127.0.0.1, serves each accepted connection with a session on a thread of its own, and on
-// Dispose stops listening and closes the sessions still open.
+// Dispose stops listening and closes the sessions still open; it keeps the logins they accept.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -17,9 +17,36 @@ namespace Stubs
 	public abstract class StandInListener : IDisposable
 	{
 		readonly List<IStandInSession> sessions = new List<IStandInSession>();
+		readonly Dictionary<string, string> logins = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		TcpListener listener;
 
 		public int Port { get; private set; }
+
+		// The logins the stand-in knows; with none added, any login is accepted.
+		public void AddLogin(string user, string password)
+		{
+			lock (logins)
+				logins[user] = password;
+		}
+
+		internal bool AcceptsAnyLogin
+		{
+			get
+			{
+				lock (logins)
+					return logins.Count == 0;
+			}
+		}
+
+		// A known login's password, or null.
+		internal string PasswordOf(string user)
+		{
+			lock (logins)
+			{
+				string password;
+				return user != null && logins.TryGetValue(user, out password) ? password : null;
+			}
+		}
 
 		public int Start()
 		{

@@ -15,7 +15,6 @@ namespace Stubs.Oracle
 	public sealed class OracleStandIn : StandInListener
 	{
 		readonly string dataFolder;
-		readonly Dictionary<string, string> logins = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		readonly HashSet<string> databases = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
 		public OracleStandIn(string dataFolder)
@@ -24,25 +23,10 @@ namespace Stubs.Oracle
 			Directory.CreateDirectory(dataFolder);
 		}
 
-		public void AddLogin(string user, string password)
-		{
-			lock (logins)
-				logins[user] = password;
-		}
-
 		public void AddDatabase(string name)
 		{
 			lock (databases)
 				databases.Add(name);
-		}
-
-		internal string PasswordOf(string user)
-		{
-			lock (logins)
-			{
-				string password;
-				return logins.TryGetValue(user, out password) ? password : null;
-			}
 		}
 
 		// The SQLite file of a served database, or null.

@@ -13,7 +13,6 @@ namespace Stubs.SqlServer
 	public sealed partial class SqlServerStandIn : StandInListener
 	{
 		readonly string dataFolder;
-		readonly Dictionary<string, string> logins = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
 		public SqlServerStandIn(string dataFolder)
 		{
@@ -21,19 +20,10 @@ namespace Stubs.SqlServer
 		}
 
 		// With no login added any SQL login is accepted; with some, only those.
-		public void AddLogin(string user, string password)
-		{
-			lock (logins)
-				logins[user] = password;
-		}
-
 		internal bool CheckLogin(string user, string password)
 		{
-			lock (logins)
-			{
-				string expected;
-				return logins.Count == 0 || (logins.TryGetValue(user, out expected) && expected == password);
-			}
+			string expected = PasswordOf(user);
+			return AcceptsAnyLogin || (expected != null && expected == password);
 		}
 
 		internal override IStandInSession Open(TcpClient client)

@@ -13,7 +13,6 @@ namespace Stubs.Sybase
 	public sealed class SybaseStandIn : StandInListener
 	{
 		readonly string dataFolder;
-		readonly Dictionary<string, string> logins = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
 		public SybaseStandIn(string dataFolder)
 		{
@@ -24,22 +23,13 @@ namespace Stubs.Sybase
 		public int LoginCount { get; private set; }
 
 		// With no login added any login is accepted; with some, only those.
-		public void AddLogin(string user, string password)
-		{
-			lock (logins)
-				logins[user] = password;
-		}
-
 		internal bool CheckLogin(string user, string password)
 		{
-			lock (logins)
-			{
-				string expected;
-				bool ok = logins.Count == 0 || (logins.TryGetValue(user, out expected) && expected == password);
-				if (ok)
-					LoginCount++;
-				return ok;
-			}
+			string expected = PasswordOf(user);
+			bool ok = AcceptsAnyLogin || (expected != null && expected == password);
+			if (ok)
+				LoginCount++;
+			return ok;
 		}
 
 		internal override IStandInSession Open(TcpClient client)

@@ -12,7 +12,7 @@ namespace DB2.Tests
 		{
 			string folder = Path.Combine(Path.GetTempPath(), "db2tests-" + Guid.NewGuid().ToString("N"));
 			DrdaStandIn server = new DrdaStandIn(folder);
-			server.AddUser("tester", "secret");
+			server.AddLogin("tester", "secret");
 			port = server.Start();
 			return server;
 		}

@@ -17,7 +17,7 @@ namespace DataTools.Tests
 		{
 			DrdaStandIn server = new DrdaStandIn(Folder);
 			StandIn = server;
-			server.AddUser("tester", "secret");
+			server.AddLogin("tester", "secret");
 			ConnectionString = "Host=127.0.0.1;Port=" + server.Start() + ";Database Name=TOOLS;User ID=tester;Password=secret";
 		}
 	}
