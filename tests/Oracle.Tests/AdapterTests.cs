@@ -87,7 +87,7 @@ namespace Oracle.Tests
 
 		/// <summary>
 		/// A procedure as the adapter's InsertCommand, batched: the rows' calls go as one
-		/// array-bound call of the procedure.
+		/// array-bound call of the procedure; a function as its UpdateCommand, as one PL/SQL block.
 		/// </summary>
 		[Fact]
 		public void BatchesProcedureCalls()
@@ -116,6 +116,21 @@ namespace Oracle.Tests
 
 				command.CommandText = "SELECT COUNT(*) || ':' || MAX(NAME) FROM ITEMS";
 				Assert.Equal("2:two", command.ExecuteScalar());
+
+				// A function as the UpdateCommand, its return value last of its parameters
+				command.CommandText = "CREATE FUNCTION SET_ITEM (I IN NUMBER, M IN VARCHAR2) RETURN NUMBER AS BEGIN UPDATE ITEMS SET NAME = M WHERE ID = I; RETURN I; END;";
+				command.ExecuteNonQuery();
+				adapter.UpdateCommand = new OracleCommand("SET_ITEM", connection);
+				adapter.UpdateCommand.CommandType = CommandType.StoredProcedure;
+				adapter.UpdateCommand.Parameters.Add("I", OracleDbType.Int32).SourceColumn = "ID";
+				adapter.UpdateCommand.Parameters.Add("M", OracleDbType.VarChar, 20).SourceColumn = "NAME";
+				adapter.UpdateCommand.Parameters.Add("R", OracleDbType.Int32).Direction = ParameterDirection.ReturnValue;
+				adapter.UpdateCommand.UpdatedRowSource = UpdateRowSource.None;
+				table.Rows[0]["NAME"] = "uno";
+				table.Rows[1]["NAME"] = "dos";
+				Assert.Equal(2, adapter.Update(table));
+				command.CommandText = "SELECT MIN(NAME) || ':' || MAX(NAME) FROM ITEMS";
+				Assert.Equal("dos:uno", command.ExecuteScalar());
 			}
 		}
 	}

@@ -529,7 +529,13 @@ namespace JalroNia.Oracle
           }
         }
         else {
-          m_parameters.AddRange(info.Parameters);
+          // A call's return value is bound first, as its call text (:Vn := NAME(...)) begins with it
+          NGOraParameter returnValue = info.IsProcedure ? Array.Find(info.Parameters, p => p.Direction == System.Data.ParameterDirection.ReturnValue) : null;
+          if (returnValue != null)
+            m_parameters.Add(returnValue);
+          foreach (NGOraParameter p in info.Parameters)
+            if (p != returnValue)
+              m_parameters.Add(p);
         }
       }
 

@@ -385,25 +385,27 @@ namespace JalroNia.Oracle
 		}
 
 		// The call as one statement of a batch, whose binds are the batch's parameters in order:
-		// this command's parameters follow the earlier commands' from currentIndex on, so each
-		// argument and the return value is written :V<currentIndex + its ordinal>, and
-		// currentIndex moves past this command's parameters.
+		// this command's parameters follow the earlier commands' from currentIndex on, the return
+		// value first (it leads the call text), so it is written :V<currentIndex> and the n-th
+		// argument :V<currentIndex + 1 + n> (+ n without a return value), and currentIndex
+		// moves past this command's parameters.
 		internal void GenerateNativeProcedureCall(StringBuilder batchText, ref int currentIndex)
 		{
+			OracleParameter returnValue = m_userParameters.ReturnValueParameter;
+			int first = currentIndex + (returnValue != null ? 1 : 0);
 			int userArgNumber = 0;
 			for (int argNumber = 0; argNumber < m_arguments.Count; argNumber++)
 			{
 				OracleArgument argument = getArgument(argNumber);
 				if (argument.Type != OracleArgumentType.USER_PARAMETER || argument.ExplicitDefault)
 					continue;
-				OracleParameter userParameter = m_userParameters.getNthNonReturnValueParameter(userArgNumber++);
+				OracleParameter userParameter = m_userParameters.getNthNonReturnValueParameter(userArgNumber);
 				if (userParameter == null)
 					throw OEM.ProcedureParameterCountMismatch();
-				argument.Text = ":V" + (currentIndex + m_userParameters.getParameterOrdinal(userParameter));
+				argument.Text = ":V" + (first + userArgNumber++);
 			}
-			OracleParameter returnValue = m_userParameters.ReturnValueParameter;
 			if (returnValue != null && m_returnValue != null)
-				m_returnValue = ":V" + (currentIndex + m_userParameters.getParameterOrdinal(returnValue));
+				m_returnValue = ":V" + currentIndex;
 			batchText.Append(GenerateNativeProcedureCall());
 			currentIndex += m_userParameters.Count;
 		}
