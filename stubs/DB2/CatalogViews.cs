@@ -1,6 +1,6 @@
 // Part of the DB2 (DRDA) stand-in (see DrdaStandIn.cs): the DB2 catalog views the provider's
 // catalog queries read (SYSCAT.SCHEMATA, TABLES, COLUMNS, VIEWS, INDEXES, INDEXCOLUSE, KEYCOLUSE,
-// REFERENCES, TABAUTH, DBAUTH, PROCEDURES, PROCPARMS, FUNCTIONS, FUNCPARMS and SYSIBM.SYSDUMMY1), made as
+// REFERENCES, TABAUTH, DBAUTH, PROCEDURES, PROCPARMS, FUNCTIONS, FUNCPARMS, TRIGGERS and SYSIBM.SYSDUMMY1), made as
 // temporary SQLite views over SQLite's own catalog (sqlite_master and its pragmas) and the
 // stand-in's procedures (Procedures), and the DB2 forms of a statement SQLite doesn't know
 // turned into SQLite's: SYSCAT.X and SYSIBM.X become SYSCAT_X and SYSIBM_X, the CURRENT SQLID
@@ -77,6 +77,15 @@ namespace Stubs.DB2
 				+ " 'PK_' || f.\"table\" AS REFKEYNAME,"
 				+ " CASE f.on_delete WHEN 'CASCADE' THEN 'C' WHEN 'SET NULL' THEN 'N' ELSE 'A' END AS DELETERULE"
 				+ " FROM SYSCAT_TABLES t, pragma_foreign_key_list(t.TABNAME) f",
+			// SQLite's triggers: time and event read from the statement's head (up to ON <table>),
+			// BEFORE when no time is given; SQLite has row triggers only.
+			"CREATE TEMP VIEW SYSCAT_TRIGGERS AS SELECT (SELECT NAME FROM STANDIN_USER) AS TABSCHEMA, t.tbl_name AS TABNAME,"
+				+ " (SELECT NAME FROM STANDIN_USER) AS TRIGSCHEMA, t.name AS TRIGNAME,"
+				+ " CASE WHEN t.head LIKE '% INSTEAD %' THEN 'I' WHEN t.head LIKE '% AFTER %' THEN 'A' ELSE 'B' END AS TRIGTIME,"
+				+ " CASE WHEN t.head LIKE '% INSERT %' THEN 'I' WHEN t.head LIKE '% DELETE %' THEN 'D' ELSE 'U' END AS TRIGEVENT,"
+				+ " 'R' AS GRANULARITY FROM (SELECT m.name, m.tbl_name, substr(m.flat, 1, instr(m.flat, ' ON ')) AS head"
+				+ " FROM (SELECT name, tbl_name, upper(replace(replace(replace(sql, char(9), ' '), char(10), ' '), char(13), ' ')) AS flat"
+				+ " FROM main.sqlite_master WHERE type = 'trigger') m) t",
 			"CREATE TEMP VIEW SYSCAT_SCHEMATA AS SELECT NAME AS SCHEMANAME, NAME AS OWNER, NAME AS DEFINER FROM STANDIN_USER",
 			// The procedures the stand-in keeps (Procedures), in the user's schema.
 			"CREATE TEMP VIEW SYSCAT_PROCEDURES AS SELECT (SELECT NAME FROM STANDIN_USER) AS PROCSCHEMA, upper(NAME) AS PROCNAME,"

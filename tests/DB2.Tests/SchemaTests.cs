@@ -47,6 +47,9 @@ namespace DB2.Tests
 				DataRow fkColumn = Assert.Single(connection.GetSchema("VS.ForeignKeyColumns", new[] { "TESTER", "third" }).Rows.Cast<DataRow>());
 				Assert.Equal(new object[] { "z", 1, "x" }, new[] { "Name", "Ordinal", "ReferencedTableColumn" }.Select(c => fkColumn[c]));
 				Assert.Equal(new[] { "DELETE", "INSERT", "REFERENCES", "SELECT", "UPDATE" }, connection.GetSchema("TablePrivileges", new[] { "TESTER", "fruit" }).Rows.Cast<DataRow>().Select(r => (string)r["PRIVILEGE_TYPE"]));
+				StandIn.Run(connection, "CREATE TRIGGER fruit_added AFTER INSERT ON fruit FOR EACH ROW BEGIN UPDATE other SET y = y + 1; END");
+				DataRow trigger = Assert.Single(connection.GetSchema("VS.Triggers", new[] { "TESTER", "fruit" }).Rows.Cast<DataRow>());
+				Assert.Equal(new object[] { "fruit", "fruit_added", "AFTER", "INSERT", "ROW" }, new[] { "Table", "Name", "TriggerTime", "TriggerEvent", "Granularity" }.Select(c => trigger[c]));
 				StandIn.Run(connection, "CREATE VIEW cheap AS SELECT name FROM fruit");
 				StandIn.Run(connection, "CREATE PROCEDURE PICK (IN a INTEGER, OUT b INTEGER) LANGUAGE SQL BEGIN SET b = a; END");
 				Assert.Equal("cheap", connection.GetSchema("Views").Rows[0]["TABLE_NAME"]);

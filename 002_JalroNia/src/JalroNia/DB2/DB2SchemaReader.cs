@@ -76,6 +76,9 @@ namespace JalroNia.DB2
 			case "VS.ForeignKeyColumns":
 				collection = new DB2VSForeignKeyColumnsCollection();
 				break;
+			case "VS.Triggers":
+				collection = new DB2VSTriggersCollection();
+				break;
 			case "VS.Columns":
 				collection = new DB2VSColumnsCollection();
 				break;
