@@ -2,7 +2,7 @@
 // is described and sent as, from the type SQLite declares for it (or, undeclared, the type of
 // its value): its nullable SQL type and length in the SQLDARD, its FD:OCA triplet in the QRYDSC,
 // and its value in a row of QRYDTA (numbers in the x86 order that ACCRDBRM named, lengths
-// big-endian, text in UTF-8).
+// big-endian, text in UTF-8; a BLOB's or CLOB's length, its data in an EXTDTA after the row).
 using System;
 using System.Globalization;
 using System.IO;
@@ -37,7 +37,7 @@ namespace Stubs.DB2
 				else if (valueType == typeof(double))
 					declared = "DOUBLE";
 				else if (valueType == typeof(byte[]))
-					declared = "BLOB";
+					declared = "VARBINARY";
 			}
 			if (declared.StartsWith("SMALLINT"))
 				type.Set(501, 2, 5, 0);
@@ -65,6 +65,13 @@ namespace Stubs.DB2
 				type.Set(389, 8, 0, 0);
 			else if (declared.StartsWith("TIMESTAMP"))
 				type.Set(393, 26, 0, 0);
+			else if (declared.StartsWith("BLOB") || declared.StartsWith("CLOB"))
+			{
+				// DB2's default LOB length is 1M.
+				bool binary = declared[0] == 'B';
+				type.Set(binary ? 405 : 409, 1048576, 0, 0);
+				type.Ccsid = binary ? 65535 : 1208;
+			}
 			else if (declared.Contains("BLOB") || declared.Contains("BINARY"))
 			{
 				type.Set(909, 32672, 0, 0);
@@ -96,6 +103,9 @@ namespace Stubs.DB2
 			case 389: reply.Byte(0x23); break;
 			case 393: reply.Byte(0x25); break;
 			case 909: reply.Byte(0x29); break;
+			// A LOB (nullable OB, OCS): a 4-byte length in the row (0x8004).
+			case 405: reply.Byte(0xC9); reply.Short(0x8004); return;
+			case 409: reply.Byte(0xCB); reply.Short(0x8004); return;
 			default: reply.Byte(0x33); break;
 			}
 			reply.Short((int)Length);
@@ -136,11 +146,28 @@ namespace Stubs.DB2
 			case 909:
 				value = Prefixed((byte[])data);
 				break;
+			case 405:
+			case 409:
+				int length = External(data).Length - 1;
+				value = new byte[] { (byte)(length >> 24), (byte)(length >> 16), (byte)(length >> 8), (byte)length };
+				break;
 			default:
 				value = Prefixed(Encoding.UTF8.GetBytes(Convert.ToString(data, CultureInfo.InvariantCulture)));
 				break;
 			}
 			row.Write(value, 0, value.Length);
+		}
+
+		// A LOB's EXTDTA: the null byte of a nullable type, then the bytes or the UTF-8 text; null
+		// for any other type.
+		internal byte[] External(object data)
+		{
+			if (SqlType != 405 && SqlType != 409)
+				return null;
+			byte[] bytes = data as byte[] ?? Encoding.UTF8.GetBytes(Convert.ToString(data, CultureInfo.InvariantCulture));
+			byte[] value = new byte[bytes.Length + 1];
+			Array.Copy(bytes, 0, value, 1, bytes.Length);
+			return value;
 		}
 
 		static byte[] Prefixed(byte[] data)

@@ -1,5 +1,7 @@
 // Part of the DB2 (DRDA) stand-in (see DrdaStandIn.cs): builds the reply DSSes of one chain,
-// each holding a DDM object with nested parameters whose lengths are filled in when they close.
+// each holding a DDM object with nested parameters whose lengths are filled in when they close;
+// a DSS over 32767 bytes goes in segments, each after the first with a 2-byte length of its own
+// (the high bit set while more follow), and an object over 32767 bytes takes the extended length.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,15 +31,21 @@ namespace Stubs.DB2
 		internal void EndDss()
 		{
 			byte[] body = current.ToArray();
-			byte[] dss = new byte[body.Length + 6];
-			dss[0] = (byte)(dss.Length >> 8);
-			dss[1] = (byte)dss.Length;
-			dss[2] = 0xD0;
-			dss[3] = (byte)format;
-			dss[4] = (byte)(correlations[correlations.Count - 1] >> 8);
-			dss[5] = (byte)correlations[correlations.Count - 1];
-			Array.Copy(body, 0, dss, 6, body.Length);
-			dsses.Add(dss);
+			var dss = new MemoryStream();
+			int first = Math.Min(body.Length, 32767 - 6);
+			int length = first + 6 | (first < body.Length ? 0x8000 : 0);
+			dss.Write(new byte[] { (byte)(length >> 8), (byte)length, 0xD0, (byte)format,
+				(byte)(correlations[correlations.Count - 1] >> 8), (byte)correlations[correlations.Count - 1] }, 0, 6);
+			dss.Write(body, 0, first);
+			for (int at = first; at < body.Length; at += 32765)
+			{
+				int piece = Math.Min(body.Length - at, 32765);
+				length = piece + 2 | (at + piece < body.Length ? 0x8000 : 0);
+				dss.WriteByte((byte)(length >> 8));
+				dss.WriteByte((byte)length);
+				dss.Write(body, at, piece);
+			}
+			dsses.Add(dss.ToArray());
 			current = null;
 		}
 
@@ -55,6 +63,25 @@ namespace Stubs.DB2
 			current.Position = start;
 			Short((int)(end - start));
 			current.Position = end;
+		}
+
+		// An object of the given data: over 32767 bytes its length is 0x8008 and the data's length
+		// follows the code point in 4 bytes.
+		internal void LargeObject(int codePoint, byte[] data)
+		{
+			if (data.Length + 4 <= 32767)
+			{
+				Short(data.Length + 4);
+				Short(codePoint);
+			}
+			else
+			{
+				Short(0x8008);
+				Short(codePoint);
+				Short(data.Length >> 16);
+				Short(data.Length);
+			}
+			Bytes(data);
 		}
 
 		internal void Short(int value)

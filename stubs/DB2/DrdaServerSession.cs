@@ -36,8 +36,8 @@ namespace Stubs.DB2
 		static readonly Dictionary<long, DrdaServerSession> interruptible = new Dictionary<long, DrdaServerSession>();
 		static long sessionCount;
 		readonly long interruptToken = System.Threading.Interlocked.Increment(ref sessionCount);
-		// The rows of the open query not sent yet.
-		readonly Queue<byte[]> pendingRows = new Queue<byte[]>();
+		// The rows of the open query not sent yet: each a row of QRYDTA, then its LOBs' EXTDTA.
+		readonly Queue<byte[][]> pendingRows = new Queue<byte[][]>();
 		long queryCount;
 
 		internal DrdaServerSession(DrdaStandIn server, TcpClient client, string dataFolder)
@@ -372,6 +372,7 @@ namespace Stubs.DB2
 					while (reader.Read())
 					{
 						var rows = new MemoryStream();
+						var row = new List<byte[]> { null };
 						rows.WriteByte(0xFF);
 						rows.WriteByte(0);
 						for (int i = 0; i < reader.FieldCount; i++)
@@ -383,8 +384,12 @@ namespace Stubs.DB2
 							}
 							rows.WriteByte(0);
 							preparedColumns[i].WriteValue(rows, reader, i);
+							byte[] external = preparedColumns[i].External(reader.GetValue(i));
+							if (external != null && external.Length > 1)
+								row.Add(external);
 						}
-						pendingRows.Enqueue(rows.ToArray());
+						row[0] = rows.ToArray();
+						pendingRows.Enqueue(row.ToArray());
 					}
 				}
 			}
@@ -424,7 +429,8 @@ namespace Stubs.DB2
 		// A QRYDTA of the rows left, as many as fit the block size the command asked for
 		// (QRYBLKSZ, with room for the end); when none are left, the end of the rows (an SQLCA of
 		// SQLCODE 100), then ENDQRYRM and a null SQLCARD. Otherwise the query stays open for
-		// CNTQRY.
+		// CNTQRY. A row with LOB data ends its QRYDTA: the data follows in EXTDTA objects, one a
+		// value, and the rest wait for CNTQRY.
 		void SendBlock(Command command)
 		{
 			byte[] size;
@@ -433,15 +439,23 @@ namespace Stubs.DB2
 			int room = Math.Min(blockSize, 32767) - 256;
 			reply.BeginDss(3, command.Correlation);
 			reply.Begin(0x241B);
-			for (bool first = true; pendingRows.Count > 0 && (first || room >= pendingRows.Peek().Length); first = false)
+			byte[][] row = null;
+			for (bool first = true; pendingRows.Count > 0 && (first || room >= pendingRows.Peek()[0].Length) && (row == null || row.Length == 1); first = false)
 			{
-				room -= pendingRows.Peek().Length;
-				reply.Bytes(pendingRows.Dequeue());
+				row = pendingRows.Dequeue();
+				room -= row[0].Length;
+				reply.Bytes(row[0]);
 			}
-			if (pendingRows.Count > 0)
+			if (pendingRows.Count > 0 || (row != null && row.Length > 1))
 			{
 				reply.End();
 				reply.EndDss();
+				for (int i = 1; row != null && i < row.Length; i++)
+				{
+					reply.BeginDss(3, command.Correlation);
+					reply.LargeObject(0x146C, row[i]);
+					reply.EndDss();
+				}
 				return;
 			}
 			SqlCa(100, "02000", "", 0);
@@ -543,13 +557,19 @@ namespace Stubs.DB2
 			return statement;
 		}
 
-		// The input values that came with the command (SQLDTA).
+		// The input values that came with the command (SQLDTA, and the LOBs' EXTDTA after it).
 		static List<object> Inputs(Command command)
 		{
+			var extdta = new Queue<byte[]>();
+			foreach (KeyValuePair<int, byte[]> item in command.Objects)
+			{
+				if (item.Key == 0x146C)
+					extdta.Enqueue(item.Value);
+			}
 			foreach (KeyValuePair<int, byte[]> item in command.Objects)
 			{
 				if (item.Key == 0x2412)
-					return InputData.Read(item.Value);
+					return InputData.Read(item.Value, extdta);
 			}
 			return new List<object>();
 		}

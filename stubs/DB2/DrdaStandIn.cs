@@ -7,7 +7,8 @@
 // (PRPSQLSTT, its columns in an SQLDARD) and run with its input values (EXCSQLSTT and SQLDTA,
 // see InputData; a CALL of a procedure kept by CREATE PROCEDURE, its parameters given back in
 // SQLDTARD, see Procedures), a query opened (OPNQRY, its QRYDSC and its rows in QRYDTA blocks
-// of the size asked for, the next one on CNTQRY; the types in ColumnType), its close (CLSQRY),
+// of the size asked for, the next one on CNTQRY; the types in ColumnType; a BLOB's or CLOB's
+// data in an EXTDTA after its row, as an input one's comes after the SQLDTA), its close (CLSQRY),
 // the end of a unit of work (RDBCMM, RDBRLLBCK: a session's work is a SQLite transaction begun
 // by its first statement that isn't a query, committed or rolled back there; a query outside
 // it holds no lock, as under DB2's cursor stability) and a cancel (INTRRDBRQS on a connection

@@ -2,7 +2,9 @@
 // JalroNia.DB2 sends them after EXCSQLSTT or OPNQRY: its descriptor (FDODSC: groups of FD:OCA
 // triplets, a type and, for a packed decimal, precision and scale, else a big-endian length;
 // then the row layout) and its data (FDODTA: a null byte, then for each value 0xFF when null, or
-// an indicator and the value in the client's x86 order; text in UTF-8 with a 2-byte length).
+// an indicator and the value in the client's x86 order; text in UTF-8 with a 2-byte length; a
+// LOB (BLOB, CLOB) its big-endian length, its data in an EXTDTA object sent after the SQLDTA:
+// a null byte for a nullable type, then the bytes or the UTF-8 text).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,7 +14,7 @@ namespace Stubs.DB2
 {
 	static class InputData
 	{
-		internal static List<object> Read(byte[] sqldta)
+		internal static List<object> Read(byte[] sqldta, Queue<byte[]> extdta)
 		{
 			var values = new List<object>();
 			if (sqldta == null)
@@ -45,16 +47,33 @@ namespace Stubs.DB2
 					values.Add(DBNull.Value);
 					continue;
 				}
-				values.Add(Value(triplet, data, ref at));
+				values.Add(Value(triplet, data, ref at, extdta));
 			}
 			return values;
 		}
 
-		static object Value(int[] triplet, byte[] data, ref int at)
+		static object Value(int[] triplet, byte[] data, ref int at, Queue<byte[]> extdta)
 		{
 			int start = at;
 			switch (triplet[0] & ~1)
 			{
+			case 0xC8:
+			case 0xCA:
+				// The length's bytes (4, or 9: a byte and 8) as the triplet's 0x80nn gives them.
+				at += (triplet[1] << 8 | triplet[2]) & 0x7FFF;
+				int size = data[at - 4] << 24 | data[at - 3] << 16 | data[at - 2] << 8 | data[at - 1];
+				// A nullable type's data starts with its null byte.
+				int skip = triplet[0] & 1;
+				byte[] lob = size == 0 ? new byte[skip] : extdta.Dequeue();
+				if (skip == 1 && lob[0] == 0xFF)
+					return DBNull.Value;
+				if ((triplet[0] & ~1) == 0xC8)
+				{
+					byte[] value = new byte[lob.Length - skip];
+					Array.Copy(lob, skip, value, 0, value.Length);
+					return value;
+				}
+				return Encoding.UTF8.GetString(lob, skip, lob.Length - skip);
 			case 0x02:
 				at += 4;
 				return BitConverter.ToInt32(data, start);

@@ -68,6 +68,36 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void LargeValuesGoInAndComeBack()
+		{
+			// Over 32672: the string goes as a CLOB and the bytes as a BLOB, both sent after the
+			// row (EXTDTA) and read back after it.
+			string text = new string('x', 99999) + "\u00e9";
+			byte[] data = new byte[100000];
+			for (int i = 0; i < data.Length; i++)
+				data[i] = (byte)i;
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				StandIn.Run(connection, "CREATE TABLE t (id INTEGER, text CLOB, data BLOB)");
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (1, :text, :data)", connection);
+				insert.Parameters.Add(new DB2Parameter("text", text));
+				insert.Parameters.Add(new DB2Parameter("data", data));
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				StandIn.Run(connection, "INSERT INTO t VALUES (2, NULL, NULL)");
+				using (DB2DataReader reader = new DB2Command("SELECT text, data FROM t ORDER BY id", connection).ExecuteReader())
+				{
+					Assert.True(reader.Read());
+					Assert.Equal(text, reader.GetString(0));
+					Assert.Equal(data, (byte[])reader.GetValue(1));
+					Assert.True(reader.Read());
+					Assert.True(reader.IsDBNull(0) && reader.IsDBNull(1));
+					Assert.False(reader.Read());
+				}
+			}
+		}
+
+		[Fact]
 		public void RowsOverSeveralBlocksAreAllRead()
 		{
 			// Blocks of 32 KB read through a socket buffer of 4 KB.

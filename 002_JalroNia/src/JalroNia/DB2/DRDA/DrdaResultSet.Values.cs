@@ -11,9 +11,19 @@ namespace JalroNia.DB2.DRDA
     /// </summary>
     internal partial class DrdaResultSet
     {
+        /// <summary> A large value the row left on the wire is read first (see SetColumn). </summary>
+        private void Resolve(Db2Parameter column)
+        {
+            if (column.IsSet && !column.IsFrozen)
+            {
+                SetColumn(Array.IndexOf(Columns, column), false);
+            }
+        }
+
         /// <summary> A character column's text in the column's encoding. </summary>
         internal string GetString(Db2Parameter column)
         {
+            Resolve(column);
             if (column.Converter != null)
             {
                 return column.Converter.ToText();
@@ -96,6 +106,7 @@ namespace JalroNia.DB2.DRDA
         /// </summary>
         internal long GetBytes(Db2Parameter column, long fieldOffset, byte[] buffer, int bufferOffset, int length)
         {
+            Resolve(column);
             if (column.Converter != null)
             {
                 return column.Converter.ReadBytes((int)fieldOffset, buffer, bufferOffset, length);
@@ -136,6 +147,7 @@ namespace JalroNia.DB2.DRDA
         /// <summary> The value as its CLR type (the column's ValueType); DBNull for a null. </summary>
         internal object GetValue(Db2Parameter column)
         {
+            Resolve(column);
             if (column.IsResolved)
             {
                 return DBNull.Value;

@@ -316,7 +316,8 @@ namespace JalroNia.DB2.DRDA
                     {
                         dataLength = length - 4;
                     }
-                    if (column.IsNullable && Session.SqlamLevel >= 7)
+                    // A nullable column (an odd SQL type: IsInput, as its row's null byte reads).
+                    if (column.IsInput && Session.SqlamLevel >= 7)
                     {
                         column.IsResolved = Buffer.ReadUnsignedByte() == 0xFF;
                         dataLength--;

@@ -164,7 +164,9 @@ namespace JalroNia.DB2.DRDA
 		}
 		/// <summary>
 		/// The input values chained after a command: SQLDTA with their descriptor (FDODSC) and
-		/// data (FDODTA).
+		/// data (FDODTA); a large value (ParameterIndexes, its length in FDODTA) follows as an
+		/// EXTDTA object of its own (as the older writeEXTDTA: from SQLAM 7 a null indicator for
+		/// a nullable type, then the data), each chained to the one before with its correlation.
 		/// </summary>
 		protected void WriteInputData(short chain = 0)
 		{
@@ -177,7 +179,25 @@ namespace JalroNia.DB2.DRDA
 			WriteParameterValues();
 			Binder.EndLongSection(valuesStart);
 			Binder.EndLongSection(dataStart);
+			if (ParameterIndexCount > 0)
+			{
+				Binder.Buffer[dssStart + 3] = (byte)(3 | 80);
+			}
 			Binder.FinishChainedLength(dssStart);
+			for (int i = 0; i < ParameterIndexCount; i++)
+			{
+				DB2Parameter parameter = Parameters[ParameterIndexes[i]];
+				dssStart = Binder.BeginDssHeader((short)3, i + 1 < ParameterIndexCount ? (short)80 : chain);
+				dataStart = Binder.BeginTypedSection((short)0x146C);
+				if (Session.SqlamLevel >= 7 && (short)parameter.TypeInfo.Descriptor % 2 != 0)
+				{
+					Binder.WriteTruncatedByte(0);
+				}
+				byte[] data = parameter.ValueInternal as byte[];
+				Binder.WriteBytes(data ?? parameter.EncodingInternal.GetBytes(parameter.ValueInternal.ToString()));
+				Binder.EndLongSection(dataStart);
+				Binder.FinishChainedLength(dssStart);
+			}
 		}
 		/// <summary> OPNQRYRM's parameters: the query instance id is kept, the rest passed over. </summary>
 		private void ReadOpenQueryReply(int length, ErrorContext section)
