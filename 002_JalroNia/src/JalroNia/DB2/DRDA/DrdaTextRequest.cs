@@ -63,10 +63,7 @@ namespace JalroNia.DB2.DRDA
 			Binder.FinishChainedLength(dssStart);
 			if (commit)
 			{
-				dssStart = Binder.BeginDssHeader((short)1, (short)0);
-				sectionStart = Binder.BeginTypedSection((short)0x200E);
-				Binder.EndLongSection(sectionStart);
-				Binder.FinishChainedLength(dssStart);
+				WriteChainedCommit();
 			}
 			Binder.Flush();
 			Buffer.StartChain();

@@ -149,6 +149,18 @@ namespace JalroNia.DB2.DRDA
 			return ReadResultCore(length);
 		}
 
+		/// <summary>
+		/// Chains a commit (RDBCMM) after the request the writer holds, which must have asked for
+		/// it to follow (chaining flag 64 in its last DSS header).
+		/// </summary>
+		protected void WriteChainedCommit()
+		{
+			int dssStart = Binder.BeginDssHeader((short)1, (short)0);
+			int sectionStart = Binder.BeginTypedSection((short)0x200E);
+			Binder.EndLongSection(sectionStart);
+			Binder.FinishChainedLength(dssStart);
+		}
+
 		/// <summary> Sends the request the writer holds. </summary>
 		private void BeginRead()
 		{
