@@ -767,25 +767,25 @@ namespace Stubs.DB2
 			var chain = new List<Command>();
 			while (true)
 			{
-				byte[] header = ReadExactly(6);
+				byte[] header = StandInListener.ReadExactly(stream, 6);
 				if (header == null)
 					return null;
 				int length = header[0] << 8 | header[1];
 				bool continued = (length & 0x8000) != 0;
 				length &= 0x7FFF;
 				var body = new MemoryStream();
-				byte[] piece = ReadExactly(length - 6);
+				byte[] piece = StandInListener.ReadExactly(stream, length - 6);
 				while (piece != null)
 				{
 					body.Write(piece, 0, piece.Length);
 					if (!continued)
 						break;
-					byte[] next = ReadExactly(2);
+					byte[] next = StandInListener.ReadExactly(stream, 2);
 					if (next == null)
 						return null;
 					int part = next[0] << 8 | next[1];
 					continued = (part & 0x8000) != 0;
-					piece = ReadExactly((part & 0x7FFF) - 2);
+					piece = StandInListener.ReadExactly(stream, (part & 0x7FFF) - 2);
 				}
 				if (piece == null)
 					return null;
@@ -841,20 +841,6 @@ namespace Stubs.DB2
 			Array.Copy(data, start, value, 0, size);
 			position = start + size;
 			return value;
-		}
-
-		byte[] ReadExactly(int count)
-		{
-			byte[] buffer = new byte[count];
-			int read = 0;
-			while (read < count)
-			{
-				int n = stream.Read(buffer, read, count - read);
-				if (n <= 0)
-					return null;
-				read += n;
-			}
-			return buffer;
 		}
 
 		// A cancel: the session the interrupt token names stops its statement.

@@ -3,6 +3,7 @@
 // Dispose stops listening and closes the sessions still open; it keeps the logins they accept.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -62,6 +63,16 @@ namespace Stubs
 			thread.IsBackground = true;
 			thread.Start();
 			return Port;
+		}
+
+		// The next count bytes a client sends, or null when it closes the connection first.
+		internal static byte[] ReadExactly(Stream stream, int count)
+		{
+			byte[] buffer = new byte[count];
+			for (int read = 0, n; read < count; read += n)
+				if ((n = stream.Read(buffer, read, count - read)) <= 0)
+					return null;
+			return buffer;
 		}
 
 		// The session that serves a connection just accepted.

@@ -98,31 +98,17 @@ namespace Stubs.Oracle
 
 		// ---- TNS ----------------------------------------------------------------------------
 
-		byte[] ReadFully(int count)
-		{
-			byte[] buffer = new byte[count];
-			int read = 0;
-			while (read < count)
-			{
-				int n = stream.Read(buffer, read, count - read);
-				if (n <= 0)
-					return null;
-				read += n;
-			}
-			return buffer;
-		}
-
 		// A packet: its type and the bytes after the 8-byte header.
 		bool ReadPacket(out int type, out byte[] body)
 		{
 			type = 0;
 			body = null;
-			byte[] header = ReadFully(8);
+			byte[] header = StandInListener.ReadExactly(stream, 8);
 			if (header == null)
 				return false;
 			int length = (header[0] << 8) | header[1];
 			type = header[4];
-			body = length > 8 ? ReadFully(length - 8) : new byte[0];
+			body = length > 8 ? StandInListener.ReadExactly(stream, length - 8) : new byte[0];
 			return body != null;
 		}
 

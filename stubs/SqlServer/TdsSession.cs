@@ -68,28 +68,20 @@ namespace Stubs.SqlServer
 		byte[] Read(out byte type)
 		{
 			var message = new MemoryStream();
-			var header = new byte[8];
 			type = 0;
 			while (true)
 			{
-				if (!Fill(header))
+				byte[] header = StandInListener.ReadExactly(stream, 8);
+				if (header == null)
 					return null;
 				type = header[0];
-				var payload = new byte[((header[2] << 8) | header[3]) - 8];
-				if (!Fill(payload))
+				byte[] payload = StandInListener.ReadExactly(stream, ((header[2] << 8) | header[3]) - 8);
+				if (payload == null)
 					return null;
 				message.Write(payload, 0, payload.Length);
 				if ((header[1] & 1) != 0)
 					return message.ToArray();
 			}
-		}
-
-		bool Fill(byte[] buffer)
-		{
-			for (int read = 0, n; read < buffer.Length; read += n)
-				if ((n = stream.Read(buffer, read, buffer.Length - read)) <= 0)
-					return false;
-			return true;
 		}
 
 		void Send(byte[] data)
@@ -297,8 +289,8 @@ namespace Stubs.SqlServer
 		{
 			if (client.Available < 8)
 				return false;
-			var header = new byte[8];
-			return Fill(header) && header[0] == Attention;
+			byte[] header = StandInListener.ReadExactly(stream, 8);
+			return header != null && header[0] == Attention;
 		}
 
 		// The reply to an attention: DONE with its attention flag.

@@ -102,14 +102,14 @@ namespace Stubs.Sybase
 			try
 			{
 				var body = new MemoryStream();
-				var header = new byte[8];
 				while (true)
 				{
-					if (!ReadFully(header, 8))
+					byte[] header = StandInListener.ReadExactly(stream, 8);
+					if (header == null)
 						break;
 					int size = (header[2] << 8) | header[3];
-					var data = new byte[size - 8];
-					if (!ReadFully(data, data.Length))
+					byte[] data = StandInListener.ReadExactly(stream, size - 8);
+					if (data == null)
 						break;
 					if (header[0] == 6)
 					{
@@ -137,19 +137,6 @@ namespace Stubs.Sybase
 			{
 			}
 			messages.CompleteAdding();
-		}
-
-		bool ReadFully(byte[] buffer, int count)
-		{
-			int done = 0;
-			while (done < count)
-			{
-				int read = stream.Read(buffer, done, count - done);
-				if (read == 0)
-					return false;
-				done += read;
-			}
-			return true;
 		}
 
 		// The login record: host, user, password, ...; answered with the environment, LOGINACK,
