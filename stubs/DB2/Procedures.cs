@@ -45,7 +45,7 @@ namespace Stubs.DB2
 			Run(db, transaction, "CREATE TABLE IF NOT EXISTS STANDIN_PROCEDURE_PARAMETERS (PROCEDURE TEXT, ORDINAL INTEGER, NAME TEXT, MODE TEXT, TYPE TEXT)", null);
 			Run(db, transaction, "INSERT INTO STANDIN_PROCEDURES VALUES (:p_NAME, :p_BODY)",
 				new Dictionary<string, object> { { "NAME", name }, { "BODY", match.Groups[3].Value } });
-			List<string> parameters = Split(match.Groups[2].Value, ',');
+			List<string> parameters = SqlText.SplitTopLevel(match.Groups[2].Value, ',');
 			for (int i = 0; i < parameters.Count; i++)
 			{
 				string[] words = parameters[i].Trim().Split(new char[] { ' ', '\t', '\r', '\n' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -86,7 +86,7 @@ namespace Stubs.DB2
 			}
 			if (body == null)
 				throw new SqliteException("no such procedure: " + name);
-			List<string> arguments = match.Groups[2].Success ? Split(match.Groups[2].Value, ',') : new List<string>();
+			List<string> arguments = match.Groups[2].Success ? SqlText.SplitTopLevel(match.Groups[2].Value, ',') : new List<string>();
 			var marked = new List<Parameter>();
 			int input = 0;
 			for (int i = 0; i < parameters.Count && i < arguments.Count; i++)
@@ -103,7 +103,7 @@ namespace Stubs.DB2
 					values[parameters[i].Name] = Evaluate(db, transaction, argument, values);
 				}
 			}
-			foreach (string statement in Split(body, ';'))
+			foreach (string statement in SqlText.SplitTopLevel(body, ';'))
 			{
 				string text = statement.Trim();
 				if (text.Length == 0)
@@ -160,32 +160,6 @@ namespace Stubs.DB2
 					values.ContainsKey(word.Value.ToUpperInvariant()) ? ":p_" + word.Value.ToUpperInvariant() : word.Value));
 			}
 			return text.ToString();
-		}
-
-		// The text split at each separator outside parentheses and quotes.
-		static List<string> Split(string text, char separator)
-		{
-			var pieces = new List<string>();
-			int depth = 0, start = 0;
-			bool quoted = false;
-			for (int i = 0; i < text.Length; i++)
-			{
-				char c = text[i];
-				if (c == '\'')
-					quoted = !quoted;
-				else if (!quoted && c == '(')
-					depth++;
-				else if (!quoted && c == ')')
-					depth--;
-				else if (!quoted && depth == 0 && c == separator)
-				{
-					pieces.Add(text.Substring(start, i - start));
-					start = i + 1;
-				}
-			}
-			if (text.Substring(start).Trim().Length > 0)
-				pieces.Add(text.Substring(start));
-			return pieces;
 		}
 	}
 }

@@ -80,7 +80,7 @@ namespace Stubs.Oracle
 			if (header.Groups[4].Success)
 				runner.ExecuteNumbered("INSERT INTO STANDIN_ARGUMENTS VALUES (:v0, 0, NULL, :v1, 'OUT')", new List<object> { name, header.Groups[4].Value.ToUpperInvariant() });
 			int position = 0;
-			foreach (string text in SplitTopLevel(header.Groups[3].Value, ','))
+			foreach (string text in SqlText.SplitTopLevel(header.Groups[3].Value, ','))
 			{
 				Match argument = Argument.Match(text);
 				if (!argument.Success)
@@ -101,7 +101,7 @@ namespace Stubs.Oracle
 			Match block = Body.Match(body);
 			if (!block.Success)
 				return false;
-			foreach (string statement in SplitTopLevel(block.Groups[1].Value, ';'))
+			foreach (string statement in SqlText.SplitTopLevel(block.Groups[1].Value, ';'))
 			{
 				string s = statement.Trim();
 				if (s.Length == 0 || s.Equals("NULL", StringComparison.OrdinalIgnoreCase) || Sql.IsMatch(s)
@@ -132,7 +132,7 @@ namespace Stubs.Oracle
 		void Declare(string declarations, List<object> binds)
 		{
 			var tableTypes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-			foreach (string declaration in SplitTopLevel(declarations, ';'))
+			foreach (string declaration in SqlText.SplitTopLevel(declarations, ';'))
 			{
 				Match type = TableType.Match(declaration);
 				Match variable = Variable.Match(declaration);
@@ -171,7 +171,7 @@ namespace Stubs.Oracle
 		{
 			var statements = new List<string>();
 			int depth = 0;
-			foreach (string part in SplitTopLevel(text, ';'))
+			foreach (string part in SqlText.SplitTopLevel(text, ';'))
 			{
 				string trimmed = part.Trim();
 				if (depth > 0)
@@ -238,7 +238,7 @@ namespace Stubs.Oracle
 				Match call = Call.Match(statement);
 				if (!call.Success)
 					throw new ServerError(6550, "PL/SQL: statement ignored: " + statement);
-				string[] arguments = call.Groups[2].Success ? SplitTopLevel(call.Groups[2].Value, ',').ToArray() : new string[0];
+				string[] arguments = call.Groups[2].Success ? SqlText.SplitTopLevel(call.Groups[2].Value, ',').ToArray() : new string[0];
 				if (call.Groups[1].Value.Equals("DBMS_UTILITY.NAME_RESOLVE", StringComparison.OrdinalIgnoreCase))
 					NameResolve(arguments, binds, assigned);
 				else if (call.Groups[1].Value.Equals("SYS.DBMS_DESCRIBE.DESCRIBE_PROCEDURE", StringComparison.OrdinalIgnoreCase)
@@ -269,7 +269,7 @@ namespace Stubs.Oracle
 			if (call.Success && call.Groups[2].Success && Lookup(call.Groups[1].Value) != null)
 			{
 				bool[] ignored = new bool[binds.Count];
-				return Invoke(call.Groups[1].Value, SplitTopLevel(call.Groups[2].Value, ',').ToArray(), binds, ignored, depth, "FUNCTION");
+				return Invoke(call.Groups[1].Value, SqlText.SplitTopLevel(call.Groups[2].Value, ',').ToArray(), binds, ignored, depth, "FUNCTION");
 			}
 			StatementResult value = runner.ExecuteNumbered("SELECT " + expression + " FROM DUAL", binds);
 			return value.Rows.Count > 0 ? value.Rows[0][0] : null;
@@ -299,7 +299,7 @@ namespace Stubs.Oracle
 				throw new ServerError(6575, "Package or function " + code[0] + " is in an invalid state");
 			Match header = Header.Match(code[3]);
 			List<string> parameters = new List<string>();
-			foreach (string text in SplitTopLevel(header.Groups[3].Value, ','))
+			foreach (string text in SqlText.SplitTopLevel(header.Groups[3].Value, ','))
 			{
 				Match argument = Argument.Match(text);
 				if (argument.Success)
@@ -427,34 +427,6 @@ namespace Stubs.Oracle
 		{
 			return Regex.Replace(text, @"'(?:[^']|'')*'|(?<![A-Za-z0-9_$#:.])" + Regex.Escape(name) + @"(?![A-Za-z0-9_$#])",
 				m => m.Value.StartsWith("'") ? m.Value : replacement, RegexOptions.IgnoreCase);
-		}
-
-		// Splits at a separator outside quotes and parentheses.
-		internal static List<string> SplitTopLevel(string text, char separator)
-		{
-			var parts = new List<string>();
-			var current = new StringBuilder();
-			int depth = 0;
-			bool quoted = false;
-			foreach (char c in text ?? "")
-			{
-				if (c == '\'')
-					quoted = !quoted;
-				else if (!quoted && c == '(')
-					depth++;
-				else if (!quoted && c == ')')
-					depth--;
-				if (c == separator && !quoted && depth == 0)
-				{
-					parts.Add(current.ToString());
-					current.Length = 0;
-				}
-				else
-					current.Append(c);
-			}
-			if (current.ToString().Trim().Length > 0)
-				parts.Add(current.ToString());
-			return parts;
 		}
 	}
 }

@@ -342,7 +342,7 @@ namespace Stubs.Oracle
 		// The parts of a list apart at the commas outside brackets and quotes.
 		static List<string> Split(string list)
 		{
-			List<string> items = PlSql.SplitTopLevel(list, ',').ConvertAll(item => item.Trim());
+			List<string> items = SqlText.SplitTopLevel(list, ',').ConvertAll(item => item.Trim());
 			items.RemoveAll(item => item.Length == 0);
 			return items;
 		}
