@@ -434,32 +434,7 @@ namespace Database.Common
 
 		internal static int TraceExit(string method, int returnValue, int traceId, params object[] args)
 		{
-			if (Level == 0)
-			{
-				return 0;
-			}
-			object syncObject = SyncRoot;
-			Monitor.Enter(syncObject);
-			try
-			{
-				TraceWriter.Write(traceId.ToString("00000000 "));
-				TraceWriter.Write(DateTime.Now.ToString("HH:mm:ss.fff "));
-				TraceWriter.Write(Thread.CurrentThread.Name + " ");
-				TraceWriter.Write(method + " ");
-				TraceWriter.WriteLine("EXIT");
-				for (int i = 0; i < args.Length; i++)
-				{
-					TraceWriter.WriteLine("    Out #{0}: {1}", i + 1, FormatValue(args[i]));
-				}
-				TraceWriter.WriteLine("    Return: " + FormatValue(returnValue));
-				TraceWriter.WriteLine();
-				TraceWriter.Flush();
-			}
-			finally
-			{
-				Monitor.Exit(syncObject);
-			}
-			return 0;
+			return Level == 0 ? 0 : WriteExit(method, null, returnValue, traceId, args);
 		}
 
 		/// <summary>
@@ -468,10 +443,12 @@ namespace Database.Common
 		/// </summary>
 		internal static int TraceExit(string method, object owner, object returnValue, int traceId, params object[] args)
 		{
-			if (Level == 0)
-			{
-				return 0;
-			}
+			return Level == 0 ? 0 : WriteExit(method, "    Object: " + FormatValue(owner), returnValue, traceId, args);
+		}
+
+		// An exit: the line naming its owner, if any, its out values and what it returns.
+		private static int WriteExit(string method, string ownerLine, object returnValue, int traceId, object[] args)
+		{
 			object syncObject = SyncRoot;
 			Monitor.Enter(syncObject);
 			try
@@ -481,7 +458,10 @@ namespace Database.Common
 				TraceWriter.Write(Thread.CurrentThread.Name + " ");
 				TraceWriter.Write(method + " ");
 				TraceWriter.WriteLine("EXIT");
-				TraceWriter.WriteLine("    Object: " + FormatValue(owner));
+				if (ownerLine != null)
+				{
+					TraceWriter.WriteLine(ownerLine);
+				}
 				for (int i = 0; i < args.Length; i++)
 				{
 					TraceWriter.WriteLine("    Out #{0}: {1}", i + 1, FormatValue(args[i]));
