@@ -162,12 +162,12 @@ namespace NORSAREL.Architecture.Logging
 
             // FindExistingBugs returns null, never an empty list, when nothing matches.
             var existing = FindExistingBugs(di);
-            // A new bug's priority is 4 minus severity, so Critical (4) becomes 0 and Information
-            // (1) becomes 3. The project ID is cast straight to KnownProject.
+            // A new bug's priority is 5 minus severity, so Critical (4) becomes Critical (1) and
+            // Information (1) becomes Planned (4). The project ID is cast straight to KnownProject.
             if (existing == null)
             {
                 // no bug exists yet, so create it
-                BugLogger.Write(KnownCategory.Dupe, (KnownPriority)(4 - di.Severity), (KnownProject)(di.ProjectID), di.Description, di.Detail,di.ID);
+                BugLogger.Write(KnownCategory.Dupe, (KnownPriority)(5 - di.Severity), (KnownProject)(di.ProjectID), di.Description, di.Detail,di.ID);
             }
             else
             {

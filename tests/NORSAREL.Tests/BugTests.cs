@@ -20,17 +20,17 @@ namespace NORSAREL.Tests
 		{
 			using (var logger = new Logger("kcarchitecture", Logger.DebugLevel.NoDetail))
 			{
-				int id = logger.Write("Disk full", "on the web server", Logger.Severity.Error, true);
-				Assert.Equal("Disk full", db.Scalar("SELECT Description FROM DebugInfos WHERE ID = @p0 AND ProjectID = 5 AND Severity = 3", id));
+				int id = logger.Write("Disk full", "on the web server", Logger.Severity.Critical, true);
+				Assert.Equal("Disk full", db.Scalar("SELECT Description FROM DebugInfos WHERE ID = @p0 AND ProjectID = 5 AND Severity = 4", id));
 
-				// Priority 4 - severity = 1, category Dupe, status New.
+				// A Critical entry opens a Critical bug (priority 1), category Dupe, status New.
 				var bug = db.Execute("SELECT ID, Detail, PriorityID, CategoryID, StatusID FROM Bugs WHERE ProjectID = 5").Rows;
 				Assert.Equal(1, bug.Count);
 				Assert.Equal("(DebugInfo ID = " + id + "): on the web server", bug[0]["Detail"]);
 				Assert.Equal(new object[] { 1, 3, 6 }, new[] { bug[0]["PriorityID"], bug[0]["CategoryID"], bug[0]["StatusID"] });
 
 				// The same description again updates the bug instead of opening another.
-				logger.Write("Disk full", "again", Logger.Severity.Error, true);
+				logger.Write("Disk full", "again", Logger.Severity.Critical, true);
 				Assert.Equal(1, Convert.ToInt32(db.Scalar("SELECT COUNT(*) FROM Bugs")));
 				Assert.Contains("Attempted to recreate another bug was avoided", (string)db.Scalar("SELECT Detail FROM Bugs"));
 
