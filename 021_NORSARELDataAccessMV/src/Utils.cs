@@ -170,7 +170,7 @@ order by ID desc";
                             break;
                         }
 
-            while (r.Rows.Count > 25) r.Rows.RemoveAt(24);
+            while (r.Rows.Count > 25) r.Rows.RemoveAt(25);
             return r;
         }
 

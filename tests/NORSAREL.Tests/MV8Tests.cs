@@ -122,6 +122,11 @@ namespace NORSAREL.Tests
 			// duplicates dropped.
 			Assert.Equal(new[] { "WWW.FRIEND.EXAMPLE/links", "www.friend.example/old", "homepage.example/x" },
 				Column(Utils.GetRecentReferrers()));
+
+			// 30 more referrers: the 25 newest are kept.
+			for (int i = 1; i <= 30; i++)
+				Insert(add, inside, "http://r" + i + ".example/", new DateTime(2020, 1, 4));
+			Assert.Equal(Enumerable.Range(6, 25).Reverse().Select(i => "r" + i + ".example/"), Column(Utils.GetRecentReferrers()));
 		}
 
 		[Fact]
