@@ -251,7 +251,7 @@ namespace Sybase.Client
 			broken.SetPendingRemoval(true);
 			m_session = null;
 			SybaseConnectionFactory.Instance.ReturnConnection(broken);
-			TdsConnection session = (TdsConnection)SybaseConnectionFactory.Instance.GetConnection(this, m_options, true);
+			TdsConnection session = (TdsConnection)SybaseConnectionFactory.Instance.GetConnection(this, m_options, SkipLicenseCheck);
 			session.OwnerConnection = this;
 			m_session = session;
 			return true;
