@@ -1,7 +1,7 @@
 // Stand-in for a SQL Server, serving TDS to the project's clients over SQLite.
 // Listens on 127.0.0.1; each connection is a TdsSession. Database NAME is the SQLite file
-// <dataFolder>/<NAME>.db, created on first use.
-//   mono SqlServerStandIn.exe <dataFolder> [port]
+// <dataFolder>/<NAME>.db, created on first use. Given an instance, it answers the SQL Server Browser for it.
+//   mono SqlServerStandIn.exe <dataFolder> [port [instance]]
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -41,11 +41,13 @@ namespace Stubs.SqlServer
 		{
 			if (args.Length < 1)
 			{
-				Console.Error.WriteLine("usage: mono SqlServerStandIn.exe <dataFolder> [port]");
+				Console.Error.WriteLine("usage: mono SqlServerStandIn.exe <dataFolder> [port [instance]]");
 				Environment.Exit(2);
 			}
 			var server = new SqlServerStandIn(args[0]);
 			int port = server.Start(args.Length > 1 ? int.Parse(args[1]) : 1433);
+			if (args.Length > 2)
+				server.AnswerInstance(args[2]);
 			Console.WriteLine("SQL Server stand-in on 127.0.0.1," + port + ", data in " + args[0]);
 			Thread.Sleep(Timeout.Infinite);
 		}
