@@ -1,6 +1,7 @@
 // Stand-in for an Oracle server: runs the SQL of one session on its SQLite database. The few
 // Oracle forms the provider sends are mapped (DUAL is a real one-row table, USER and SYSDATE
-// become values, SYS. and the session user's own schema prefix are dropped, a key added by ALTER
+// become values, SYS. and the session user's own schema prefix are dropped, a comma join with
+// (+) marks becomes LEFT JOINs, a key added by ALTER
 // TABLE becomes a unique index, ALTER TABLE ... MODIFY and DROP CONSTRAINT rebuild the table
 // (TableRebuild), ALTER SESSION is accepted and ignored); binds, numbered :v0,
 // :v1, ... in the order they first appear, go to SQLite as named parameters; stored code and
@@ -96,7 +97,7 @@ namespace Stubs.Oracle
 		}
 
 		// The dictionary views the provider queries, over this database's tables: objects,
-		// columns, primary keys (constraint PK_<table>), unique indexes and (no) synonyms.
+		// columns, primary keys (constraint PK_<table>), unique indexes, views and (no) synonyms.
 		void CreateCatalog()
 		{
 			string owner = "'" + user + "'";
@@ -127,6 +128,9 @@ namespace Stubs.Oracle
 			Run("CREATE TEMP VIEW ALL_IND_COLUMNS AS SELECT " + owner + " AS INDEX_OWNER, upper(i.name) AS INDEX_NAME, " + owner + " AS TABLE_OWNER, upper(m.name) AS TABLE_NAME, " +
 				"upper(c.name) AS COLUMN_NAME, c.seqno + 1 AS COLUMN_POSITION FROM sqlite_master m JOIN pragma_index_list(m.name) i JOIN pragma_index_info(i.name) c " +
 				"WHERE m.type = 'table' AND i.[unique]", null);
+			// A view's text is its query, after the AS of its CREATE VIEW.
+			Run("CREATE TEMP VIEW ALL_VIEWS AS SELECT " + owner + " AS OWNER, upper(m.name) AS VIEW_NAME, length(m.sql) - instr(upper(m.sql), ' AS ') - 3 AS TEXT_LENGTH, " +
+				"substr(m.sql, instr(upper(m.sql), ' AS ') + 4) AS TEXT FROM sqlite_master m WHERE m.type = 'view' AND m.name NOT LIKE 'sqlite%'", null);
 			Run("CREATE TEMP VIEW ALL_SYNONYMS AS SELECT NULL AS OWNER, NULL AS SYNONYM_NAME, NULL AS TABLE_OWNER, NULL AS TABLE_NAME, NULL AS DB_LINK WHERE 0", null);
 			Run("CREATE TABLE IF NOT EXISTS STANDIN_CODE (NAME VARCHAR2(128) PRIMARY KEY, KIND VARCHAR2(30), VALID NUMBER(1), TEXT CLOB)", null);
 			Run("CREATE TABLE IF NOT EXISTS STANDIN_ARGUMENTS (OBJECT_NAME VARCHAR2(128), POSITION NUMBER(10), ARGUMENT_NAME VARCHAR2(128), DATA_TYPE VARCHAR2(30), IN_OUT VARCHAR2(9))", null);
@@ -186,7 +190,7 @@ namespace Stubs.Oracle
 				transaction = db.BeginTransaction();
 			try
 			{
-				string translated = Translate(sql);
+				string translated = OuterJoins(Translate(sql));
 				if (TableRebuild.Run(db, transaction, translated))
 					return new StatementResult();
 				return Run(translated, binds);
@@ -263,6 +267,34 @@ namespace Stubs.Oracle
 			}
 			// SQLite adds no key to a table it holds: a key added later is its unique index.
 			return AddKey.Replace(sb.ToString(), "CREATE UNIQUE INDEX $2 ON $1 $3");
+		}
+
+		// Oracle's outer join of a comma join: a table whose columns the WHERE marks (+) is joined
+		// LEFT, on the conditions that mark it.
+		static readonly Regex CommaJoin = new Regex(@"\bFROM\s+((?:[\w$#.""]+(?:\s+\w+)?\s*,\s*)+[\w$#.""]+(?:\s+\w+)?)\s+WHERE\s+((?:[^()']|'(?:[^']|'')*'|\(\+\))+?)(?=\s*\)|\s*$|\s+(?:ORDER|GROUP)\s+BY\b)", RegexOptions.IgnoreCase);
+
+		static string OuterJoins(string sql)
+		{
+			return CommaJoin.Replace(sql, m =>
+			{
+				var conditions = new List<string>(Regex.Split(m.Groups[2].Value.Trim(), @"\s+AND\s+", RegexOptions.IgnoreCase));
+				var from = new List<string>();
+				var joins = new System.Text.StringBuilder();
+				foreach (string item in m.Groups[1].Value.Split(','))
+				{
+					string table = item.Trim();
+					string alias = Regex.Escape(table.Substring(table.LastIndexOf(' ') + 1));
+					List<string> on = conditions.FindAll(c => Regex.IsMatch(c, @"(?<![\w$#.])" + alias + @"\.[\w$#""]+\s*\(\+\)", RegexOptions.IgnoreCase));
+					if (on.Count == 0)
+						from.Add(table);
+					else
+						joins.Append(" LEFT JOIN ").Append(table).Append(" ON ").Append(Regex.Replace(string.Join(" AND ", on), @"\s*\(\+\)", ""));
+					conditions.RemoveAll(on.Contains);
+				}
+				if (joins.Length == 0)
+					return m.Value;
+				return "FROM " + string.Join(", ", from) + joins + " WHERE " + (conditions.Count > 0 ? string.Join(" AND ", conditions) : "1 = 1");
+			});
 		}
 
 		static readonly Regex AddKey = new Regex(@"^\s*ALTER\s+TABLE\s+(\S+)\s+ADD\s+CONSTRAINT\s+(\S+)\s+(?:PRIMARY\s+KEY|UNIQUE)\s*(\(.*\))\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);

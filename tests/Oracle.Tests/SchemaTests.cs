@@ -58,5 +58,23 @@ namespace Oracle.Tests
 				Assert.Equal("SCOTT", Assert.Single(connection.GetSchema("Schemata").Rows.Cast<DataRow>())["SCHEMA_NAME"]);
 			}
 		}
+
+		[Fact]
+		public void ViewsListTheUsersViews()
+		{
+			using (StandIn server = new StandIn())
+			using (OracleConnection connection = server.Open())
+			{
+				OracleCommand command = connection.CreateCommand();
+				command.CommandText = "CREATE TABLE BOOKS (ID NUMBER(10) PRIMARY KEY, TITLE VARCHAR2(40) NOT NULL)";
+				command.ExecuteNonQuery();
+				command.CommandText = "CREATE VIEW TITLES AS SELECT TITLE FROM BOOKS";
+				command.ExecuteNonQuery();
+
+				DataRow view = Assert.Single(connection.GetSchema("Views").Rows.Cast<DataRow>());
+				Assert.Equal(new object[] { "SCOTT", "TITLES", "SELECT TITLE FROM BOOKS" }, new object[] { view["TABLE_SCHEMA"], view["TABLE_NAME"], view["VIEW_DEFINITION"] });
+				Assert.Equal("TITLES", Assert.Single(connection.GetSchema("VS.Views", new string[] { "SCOTT", null, "USER" }).Rows.Cast<DataRow>())["Name"]);
+			}
+		}
 	}
 }
