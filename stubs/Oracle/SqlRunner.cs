@@ -97,7 +97,7 @@ namespace Stubs.Oracle
 		}
 
 		// The dictionary views the provider queries, over this database's tables: objects,
-		// columns, primary keys (constraint PK_<table>), unique indexes, views and (no) synonyms.
+		// columns, primary keys (constraint PK_<table>), indexes, views and (no) synonyms.
 		void CreateCatalog()
 		{
 			string owner = "'" + user + "'";
@@ -123,11 +123,13 @@ namespace Stubs.Oracle
 				"upper(p.name) AS COLUMN_NAME, p.pk AS POSITION FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND p.pk > 0 " +
 				"UNION ALL SELECT " + owner + ", 'FK_' || upper(m.name) || '_' || f.id, upper(m.name), upper(f.[from]), f.seq + 1 " +
 				"FROM sqlite_master m JOIN pragma_foreign_key_list(m.name) f WHERE m.type = 'table'", null);
-			Run("CREATE TEMP VIEW ALL_INDEXES AS SELECT " + owner + " AS OWNER, upper(i.name) AS INDEX_NAME, " + owner + " AS TABLE_OWNER, upper(m.name) AS TABLE_NAME, " +
+			// Every index; the primary key's is named as its key, PK_<table>.
+			string index = "CASE i.origin WHEN 'pk' THEN 'PK_' || upper(m.name) ELSE upper(i.name) END AS INDEX_NAME, ";
+			Run("CREATE TEMP VIEW ALL_INDEXES AS SELECT " + owner + " AS OWNER, " + index + owner + " AS TABLE_OWNER, upper(m.name) AS TABLE_NAME, " +
 				"CASE WHEN i.[unique] THEN 'UNIQUE' ELSE 'NONUNIQUE' END AS UNIQUENESS, NULL AS INITIAL_EXTENT FROM sqlite_master m JOIN pragma_index_list(m.name) i WHERE m.type = 'table'", null);
-			Run("CREATE TEMP VIEW ALL_IND_COLUMNS AS SELECT " + owner + " AS INDEX_OWNER, upper(i.name) AS INDEX_NAME, " + owner + " AS TABLE_OWNER, upper(m.name) AS TABLE_NAME, " +
+			Run("CREATE TEMP VIEW ALL_IND_COLUMNS AS SELECT " + owner + " AS INDEX_OWNER, " + index + owner + " AS TABLE_OWNER, upper(m.name) AS TABLE_NAME, " +
 				"upper(c.name) AS COLUMN_NAME, c.seqno + 1 AS COLUMN_POSITION FROM sqlite_master m JOIN pragma_index_list(m.name) i JOIN pragma_index_info(i.name) c " +
-				"WHERE m.type = 'table' AND i.[unique]", null);
+				"WHERE m.type = 'table'", null);
 			// A view's text is its query, after the AS of its CREATE VIEW.
 			Run("CREATE TEMP VIEW ALL_VIEWS AS SELECT " + owner + " AS OWNER, upper(m.name) AS VIEW_NAME, length(m.sql) - instr(upper(m.sql), ' AS ') - 3 AS TEXT_LENGTH, " +
 				"substr(m.sql, instr(upper(m.sql), ' AS ') + 4) AS TEXT FROM sqlite_master m WHERE m.type = 'view' AND m.name NOT LIKE 'sqlite%'", null);

@@ -76,5 +76,23 @@ namespace Oracle.Tests
 				Assert.Equal("TITLES", Assert.Single(connection.GetSchema("VS.Views", new string[] { "SCOTT", null, "USER" }).Rows.Cast<DataRow>())["Name"]);
 			}
 		}
+
+		// Every index of the table: the primary key's under the key's name, and a plain one.
+		[Fact]
+		public void IndexesListTheKeyAndPlainIndexes()
+		{
+			using (StandIn server = new StandIn())
+			using (OracleConnection connection = server.Open())
+			{
+				OracleCommand command = connection.CreateCommand();
+				command.CommandText = "CREATE TABLE BOOKS (ID NUMBER(10) PRIMARY KEY, TITLE VARCHAR2(40) NOT NULL)";
+				command.ExecuteNonQuery();
+				command.CommandText = "CREATE INDEX BOOKS_TITLE ON BOOKS (TITLE)";
+				command.ExecuteNonQuery();
+
+				DataTable indexes = connection.GetSchema("Indexes", new string[] { "SCOTT", null, "BOOKS" });
+				Assert.Equal(new[] { "BOOKS_TITLE TITLE False", "PK_BOOKS ID True" }, indexes.Rows.Cast<DataRow>().Select(r => r["INDEX_NAME"] + " " + r["COLUMN_NAME"] + " " + r["UNIQUE"]).ToArray());
+			}
+		}
 	}
 }
