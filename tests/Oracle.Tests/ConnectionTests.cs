@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Data;
 using System.IO;
 using JalroNia.Oracle;
@@ -85,6 +86,25 @@ namespace Oracle.Tests
 				connection.StatisticsEnabled = false;
 				new OracleCommand("SELECT COUNT(*) FROM DUAL", connection).ExecuteScalar();
 				Assert.Equal(sent, (long)connection.RetrieveStatistics()["BytesSent"]);
+			}
+		}
+
+		// The wire counters: each reply read is counted, with its size and packets.
+		[Fact]
+		public void StatisticsCountTheReplies()
+		{
+			using (StandIn server = new StandIn())
+			using (OracleConnection connection = server.Open())
+			{
+				connection.StatisticsEnabled = true;
+				OracleCommand command = new OracleCommand("SELECT COUNT(*) FROM DUAL", connection);
+				command.ExecuteScalar();
+				long replies = (long)connection.RetrieveStatistics()["ReplyCount"];
+				command.ExecuteScalar();
+				command.ExecuteScalar();
+				IDictionary statistics = connection.RetrieveStatistics();
+				Assert.True(replies > 0 && (long)statistics["ReplyCount"] >= replies + 2);
+				Assert.True((long)statistics["MaxReplyBytes"] > 0 && (long)statistics["MaxReplyPacketChainCount"] > 0);
 			}
 		}
 

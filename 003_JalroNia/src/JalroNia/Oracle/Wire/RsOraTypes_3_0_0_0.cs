@@ -467,6 +467,8 @@ namespace JalroNia.Oracle.Wire
         protected Encoding m_encoding;
         protected TcpClient m_tcpClient;
         protected Boolean m_idle = true;
+        private int m_replyBytes;
+        private int m_packetChainCount;
 
         internal abstract void receivePacket();
         protected abstract void readPacket();
@@ -580,7 +582,23 @@ namespace JalroNia.Oracle.Wire
             // The following two instructions effect the return of an empty buffer.
             m_numBytesInPacketBuffer = 0;
             m_numBytesProcessed = 0;
+            startReply();
             readPacket();
+        }
+
+        // A reply begins: it is counted, and the one before it gives its bytes and packets to
+        // the maximums.
+        protected void startReply()
+        {
+            OracleStatistics statistics = m_session.Statistics;
+            if (statistics != null)
+            {
+                statistics.IncrementReplyCount();
+                statistics.UpdateMaxReplyBytes(m_replyBytes);
+                statistics.UpdateMaxPacketChainCount(m_packetChainCount);
+                m_replyBytes = 0;
+                m_packetChainCount = 1;
+            }
         }
 
         internal Boolean IsIdle
@@ -595,6 +613,10 @@ namespace JalroNia.Oracle.Wire
         {
             do
             {
+                if (m_session.Statistics != null)
+                {
+                    m_packetChainCount++;
+                }
                 readPacket();
                 if (m_NSPacketType == 12)
                 {
@@ -652,6 +674,7 @@ namespace JalroNia.Oracle.Wire
                 statistics.IncrementBuffersReceived();
                 statistics.AddBytesReceived(bytesReceived);
                 statistics.UpdateMaxBytesPerBufferRecieved(bytesReceived);
+                m_replyBytes += bytesReceived;
             }
             m_session.SuccessfulSend = true;
             return bytesReceived;
@@ -1236,6 +1259,12 @@ namespace JalroNia.Oracle.Wire
                         (m_packetBuffer[m_numBytesProcessed + 1] & 0xFF);
                     if (nsPacketLength + m_numBytesProcessed > m_numBytesInPacketBuffer)
                     {
+                        OracleStatistics statistics = m_session.Statistics;
+                        if (statistics != null)
+                        {
+                            statistics.IncrementPartialPacketShifts();
+                            statistics.AddPartialPacketShiftBytes(leftover);
+                        }
                         Array.Copy(m_packetBuffer, m_numBytesProcessed, m_packetBuffer, 0, leftover);
                         m_numBytesInPacketBuffer = leftover;
                         readFirstPacketInBuffer();
@@ -1256,6 +1285,7 @@ namespace JalroNia.Oracle.Wire
 
         internal override void receivePacket()
         {
+            startReply();
             readPacket();
             return;
         }
