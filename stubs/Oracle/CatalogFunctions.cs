@@ -1,6 +1,6 @@
 // Stand-in for an Oracle server: the SQL functions of the catalog queries the provider sends
-// (DECODE, NVL, the character set name functions) and TYPE_PART, which the stand-in's own
-// catalog views use to split a declared type such as NUMBER(10,2).
+// (DECODE, NVL, the character set name functions), TO_DATE of the user's SQL, and TYPE_PART,
+// which the stand-in's own catalog views use to split a declared type such as NUMBER(10,2).
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
@@ -60,6 +60,27 @@ namespace Stubs.Oracle
 		public override object Invoke(object[] args)
 		{
 			return args[0];
+		}
+	}
+
+	// TO_DATE(text, format): the date in the form the stand-in stores dates; the format's
+	// elements (YYYY, MM, MON, DD, HH24, MI, SS, ...) take one or two digits as Oracle's do.
+	[SqliteFunction(Name = "TO_DATE", Arguments = 2, FuncType = FunctionType.Scalar)]
+	sealed class ToDateFunction : SqliteFunction
+	{
+		static readonly Regex Element = new Regex("YYYY|RRRR|YY|RR|MONTH|MON|MM|DD|HH24|HH12|HH|MI|SS|AM|PM", RegexOptions.IgnoreCase);
+		static readonly string[] Elements = { "YYYY", "yyyy", "RRRR", "yyyy", "YY", "yy", "RR", "yy", "MONTH", "MMMM", "MON", "MMM", "MM", "M", "DD", "d", "HH24", "H", "HH12", "h", "HH", "h", "MI", "m", "SS", "s", "AM", "tt", "PM", "tt" };
+
+		public override object Invoke(object[] args)
+		{
+			if (args[0] == null || args[0] == DBNull.Value)
+				return null;
+			string format = Element.Replace(Convert.ToString(args[1], CultureInfo.InvariantCulture), m => Elements[Array.IndexOf(Elements, m.Value.ToUpperInvariant()) + 1]);
+			DateTime date;
+			// An exception returned is the statement's error.
+			if (!DateTime.TryParseExact(Convert.ToString(args[0], CultureInfo.InvariantCulture), format, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out date))
+				return new FormatException("literal does not match format string");
+			return date.ToString(OracleValues.DateFormat, CultureInfo.InvariantCulture);
 		}
 	}
 

@@ -94,6 +94,7 @@ namespace Stubs.Oracle
 			SqliteFunction.RegisterFunction(typeof(CharsetIdFunction));
 			SqliteFunction.RegisterFunction(typeof(CharsetNameFunction));
 			SqliteFunction.RegisterFunction(typeof(TypePartFunction));
+			SqliteFunction.RegisterFunction(typeof(ToDateFunction));
 		}
 
 		// The dictionary views the provider queries, over this database's tables: objects,
@@ -303,7 +304,8 @@ namespace Stubs.Oracle
 
 		static readonly Regex Sized = new Regex(@"\(\s*(\d+)\s*(?:,\s*(-?\d+)\s*)?\)");
 
-		// The column's server type from its declared type, else from its values.
+		// The column's server type from its declared type, else from its values (text in the
+		// stand-in's date form is a DATE, as an expression over a DATE column gives).
 		static ResultColumn Describe(string name, string declared, List<object[]> rows, int ordinal)
 		{
 			var column = new ResultColumn();
@@ -314,6 +316,7 @@ namespace Stubs.Oracle
 			int second = size.Success && size.Groups[2].Success ? int.Parse(size.Groups[2].Value, CultureInfo.InvariantCulture) : 0;
 			if (type.Length == 0 || type == "INTEGER" && !size.Success)
 			{
+				DateTime date;
 				foreach (object[] row in rows)
 				{
 					object value = row[ordinal];
@@ -321,6 +324,8 @@ namespace Stubs.Oracle
 						type = "NUMBER";
 					else if (value is byte[])
 						type = "RAW";
+					else if (value is string && DateTime.TryParseExact((string)value, OracleValues.DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+						type = "DATE";
 					else if (value != null && value != DBNull.Value)
 						type = "VARCHAR2";
 					if (type.Length > 0)
@@ -371,6 +376,8 @@ namespace Stubs.Oracle
 				return new ServerError(1400, "cannot insert NULL");
 			if (message.Contains("already exists"))
 				return new ServerError(955, "name is already used by an existing object");
+			if (message.Contains("literal does not match format string"))
+				return new ServerError(1861, "literal does not match format string");
 			if (message.Contains("database is locked") || message.Contains("busy"))
 				return new ServerError(54, "resource busy");
 			if (message.Contains("interrupted"))

@@ -76,5 +76,24 @@ namespace Oracle.Tests
 				Assert.Equal("sum of 40", label.Value);
 			}
 		}
+
+		// Oracle's date forms: TO_DATE in an INSERT, and an expression over a DATE read as a DateTime.
+		[Fact]
+		public void ToDateInsertsDatesThatMaxReadsAsDateTime()
+		{
+			using (StandIn server = new StandIn())
+			using (OracleConnection connection = server.Open())
+			{
+				OracleCommand command = connection.CreateCommand();
+				command.CommandText = "CREATE TABLE EVENTS (ID NUMBER(10), WHEN_AT DATE)";
+				command.ExecuteNonQuery();
+				command.CommandText = "INSERT INTO EVENTS VALUES (1, TO_DATE('2024-03-01 08:30:00', 'YYYY-MM-DD HH24:MI:SS'))";
+				command.ExecuteNonQuery();
+				command.CommandText = "INSERT INTO EVENTS VALUES (2, TO_DATE('15.06.2023', 'DD.MM.YYYY'))";
+				command.ExecuteNonQuery();
+				command.CommandText = "SELECT MAX(WHEN_AT) FROM EVENTS";
+				Assert.Equal(new DateTime(2024, 3, 1, 8, 30, 0), command.ExecuteScalar());
+			}
+		}
 	}
 }
