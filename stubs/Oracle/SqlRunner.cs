@@ -1,6 +1,7 @@
 // Stand-in for an Oracle server: runs the SQL of one session on its SQLite database. The few
 // Oracle forms the provider sends are mapped (DUAL is a real one-row table, USER and SYSDATE
-// become values, SYS. and the session user's own schema prefix are dropped, a key added by ALTER
+// become values, SYS. and the session user's own schema prefix are dropped, a comma join with
+// (+) marks becomes LEFT JOINs, a key added by ALTER
 // TABLE becomes a unique index, ALTER TABLE ... MODIFY and DROP CONSTRAINT rebuild the table
 // (TableRebuild), ALTER SESSION is accepted and ignored); binds, numbered :v0,
 // :v1, ... in the order they first appear, go to SQLite as named parameters; stored code and
@@ -93,10 +94,11 @@ namespace Stubs.Oracle
 			SqliteFunction.RegisterFunction(typeof(CharsetIdFunction));
 			SqliteFunction.RegisterFunction(typeof(CharsetNameFunction));
 			SqliteFunction.RegisterFunction(typeof(TypePartFunction));
+			SqliteFunction.RegisterFunction(typeof(ToDateFunction));
 		}
 
 		// The dictionary views the provider queries, over this database's tables: objects,
-		// columns, primary keys (constraint PK_<table>), unique indexes and (no) synonyms.
+		// columns, primary keys (constraint PK_<table>), indexes, views and (no) synonyms.
 		void CreateCatalog()
 		{
 			string owner = "'" + user + "'";
@@ -122,11 +124,16 @@ namespace Stubs.Oracle
 				"upper(p.name) AS COLUMN_NAME, p.pk AS POSITION FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type = 'table' AND p.pk > 0 " +
 				"UNION ALL SELECT " + owner + ", 'FK_' || upper(m.name) || '_' || f.id, upper(m.name), upper(f.[from]), f.seq + 1 " +
 				"FROM sqlite_master m JOIN pragma_foreign_key_list(m.name) f WHERE m.type = 'table'", null);
-			Run("CREATE TEMP VIEW ALL_INDEXES AS SELECT " + owner + " AS OWNER, upper(i.name) AS INDEX_NAME, " + owner + " AS TABLE_OWNER, upper(m.name) AS TABLE_NAME, " +
+			// Every index; the primary key's is named as its key, PK_<table>.
+			string index = "CASE i.origin WHEN 'pk' THEN 'PK_' || upper(m.name) ELSE upper(i.name) END AS INDEX_NAME, ";
+			Run("CREATE TEMP VIEW ALL_INDEXES AS SELECT " + owner + " AS OWNER, " + index + owner + " AS TABLE_OWNER, upper(m.name) AS TABLE_NAME, " +
 				"CASE WHEN i.[unique] THEN 'UNIQUE' ELSE 'NONUNIQUE' END AS UNIQUENESS, NULL AS INITIAL_EXTENT FROM sqlite_master m JOIN pragma_index_list(m.name) i WHERE m.type = 'table'", null);
-			Run("CREATE TEMP VIEW ALL_IND_COLUMNS AS SELECT " + owner + " AS INDEX_OWNER, upper(i.name) AS INDEX_NAME, " + owner + " AS TABLE_OWNER, upper(m.name) AS TABLE_NAME, " +
+			Run("CREATE TEMP VIEW ALL_IND_COLUMNS AS SELECT " + owner + " AS INDEX_OWNER, " + index + owner + " AS TABLE_OWNER, upper(m.name) AS TABLE_NAME, " +
 				"upper(c.name) AS COLUMN_NAME, c.seqno + 1 AS COLUMN_POSITION FROM sqlite_master m JOIN pragma_index_list(m.name) i JOIN pragma_index_info(i.name) c " +
-				"WHERE m.type = 'table' AND i.[unique]", null);
+				"WHERE m.type = 'table'", null);
+			// A view's text is its query, after the AS of its CREATE VIEW.
+			Run("CREATE TEMP VIEW ALL_VIEWS AS SELECT " + owner + " AS OWNER, upper(m.name) AS VIEW_NAME, length(m.sql) - instr(upper(m.sql), ' AS ') - 3 AS TEXT_LENGTH, " +
+				"substr(m.sql, instr(upper(m.sql), ' AS ') + 4) AS TEXT FROM sqlite_master m WHERE m.type = 'view' AND m.name NOT LIKE 'sqlite%'", null);
 			Run("CREATE TEMP VIEW ALL_SYNONYMS AS SELECT NULL AS OWNER, NULL AS SYNONYM_NAME, NULL AS TABLE_OWNER, NULL AS TABLE_NAME, NULL AS DB_LINK WHERE 0", null);
 			Run("CREATE TABLE IF NOT EXISTS STANDIN_CODE (NAME VARCHAR2(128) PRIMARY KEY, KIND VARCHAR2(30), VALID NUMBER(1), TEXT CLOB)", null);
 			Run("CREATE TABLE IF NOT EXISTS STANDIN_ARGUMENTS (OBJECT_NAME VARCHAR2(128), POSITION NUMBER(10), ARGUMENT_NAME VARCHAR2(128), DATA_TYPE VARCHAR2(30), IN_OUT VARCHAR2(9))", null);
@@ -186,7 +193,7 @@ namespace Stubs.Oracle
 				transaction = db.BeginTransaction();
 			try
 			{
-				string translated = Translate(sql);
+				string translated = OuterJoins(Translate(sql));
 				if (TableRebuild.Run(db, transaction, translated))
 					return new StatementResult();
 				return Run(translated, binds);
@@ -265,11 +272,40 @@ namespace Stubs.Oracle
 			return AddKey.Replace(sb.ToString(), "CREATE UNIQUE INDEX $2 ON $1 $3");
 		}
 
+		// Oracle's outer join of a comma join: a table whose columns the WHERE marks (+) is joined
+		// LEFT, on the conditions that mark it.
+		static readonly Regex CommaJoin = new Regex(@"\bFROM\s+((?:[\w$#.""]+(?:\s+\w+)?\s*,\s*)+[\w$#.""]+(?:\s+\w+)?)\s+WHERE\s+((?:[^()']|'(?:[^']|'')*'|\(\+\))+?)(?=\s*\)|\s*$|\s+(?:ORDER|GROUP)\s+BY\b)", RegexOptions.IgnoreCase);
+
+		static string OuterJoins(string sql)
+		{
+			return CommaJoin.Replace(sql, m =>
+			{
+				var conditions = new List<string>(Regex.Split(m.Groups[2].Value.Trim(), @"\s+AND\s+", RegexOptions.IgnoreCase));
+				var from = new List<string>();
+				var joins = new System.Text.StringBuilder();
+				foreach (string item in m.Groups[1].Value.Split(','))
+				{
+					string table = item.Trim();
+					string alias = Regex.Escape(table.Substring(table.LastIndexOf(' ') + 1));
+					List<string> on = conditions.FindAll(c => Regex.IsMatch(c, @"(?<![\w$#.])" + alias + @"\.[\w$#""]+\s*\(\+\)", RegexOptions.IgnoreCase));
+					if (on.Count == 0)
+						from.Add(table);
+					else
+						joins.Append(" LEFT JOIN ").Append(table).Append(" ON ").Append(Regex.Replace(string.Join(" AND ", on), @"\s*\(\+\)", ""));
+					conditions.RemoveAll(on.Contains);
+				}
+				if (joins.Length == 0)
+					return m.Value;
+				return "FROM " + string.Join(", ", from) + joins + " WHERE " + (conditions.Count > 0 ? string.Join(" AND ", conditions) : "1 = 1");
+			});
+		}
+
 		static readonly Regex AddKey = new Regex(@"^\s*ALTER\s+TABLE\s+(\S+)\s+ADD\s+CONSTRAINT\s+(\S+)\s+(?:PRIMARY\s+KEY|UNIQUE)\s*(\(.*\))\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
 		static readonly Regex Sized = new Regex(@"\(\s*(\d+)\s*(?:,\s*(-?\d+)\s*)?\)");
 
-		// The column's server type from its declared type, else from its values.
+		// The column's server type from its declared type, else from its values (text in the
+		// stand-in's date form is a DATE, as an expression over a DATE column gives).
 		static ResultColumn Describe(string name, string declared, List<object[]> rows, int ordinal)
 		{
 			var column = new ResultColumn();
@@ -280,6 +316,7 @@ namespace Stubs.Oracle
 			int second = size.Success && size.Groups[2].Success ? int.Parse(size.Groups[2].Value, CultureInfo.InvariantCulture) : 0;
 			if (type.Length == 0 || type == "INTEGER" && !size.Success)
 			{
+				DateTime date;
 				foreach (object[] row in rows)
 				{
 					object value = row[ordinal];
@@ -287,6 +324,8 @@ namespace Stubs.Oracle
 						type = "NUMBER";
 					else if (value is byte[])
 						type = "RAW";
+					else if (value is string && DateTime.TryParseExact((string)value, OracleValues.DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+						type = "DATE";
 					else if (value != null && value != DBNull.Value)
 						type = "VARCHAR2";
 					if (type.Length > 0)
@@ -337,6 +376,8 @@ namespace Stubs.Oracle
 				return new ServerError(1400, "cannot insert NULL");
 			if (message.Contains("already exists"))
 				return new ServerError(955, "name is already used by an existing object");
+			if (message.Contains("literal does not match format string"))
+				return new ServerError(1861, "literal does not match format string");
 			if (message.Contains("database is locked") || message.Contains("busy"))
 				return new ServerError(54, "resource busy");
 			if (message.Contains("interrupted"))
