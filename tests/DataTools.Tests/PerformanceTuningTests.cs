@@ -1,14 +1,60 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using JalroNia.VisualStudio.DataTools.Common;
 using JalroNia.VisualStudio.DataTools.Wizards;
+using Microsoft.VisualStudio.Data;
 using Xunit;
 
 namespace DataTools.Tests
 {
 	[Collection("Display")]
-	public class PerformanceTuningTests
+	public class PerformanceTuningTests : IClassFixture<DB2Server>
 	{
+		readonly SybaseServer sybase;
+		readonly OracleServer oracle;
+		readonly SQLServerServer sqlServer;
+		readonly DB2Server db2;
+
+		public PerformanceTuningTests(SybaseServer sybase, OracleServer oracle, SQLServerServer sqlServer, DB2Server db2)
+		{
+			this.sybase = sybase;
+			this.oracle = oracle;
+			this.sqlServer = sqlServer;
+			this.db2 = db2;
+		}
+
+		/// <summary>
+		/// Performance Tuning from the connection's node, its first answers taken, ends with
+		/// "reconfigure the connection": the connection opens again with the options added.
+		/// </summary>
+		static void Tune(DataConnection connection)
+		{
+			string before = connection.DisplayConnectionString;
+			OracleWizardTests.Run(connection, null, CommonDataViewCommands.cmdidPerformanceTuning, form =>
+			{
+				PerformanceTuningWizard wizard = (PerformanceTuningWizard)form;
+				while (wizard.CurrentStep.Name != "ShowResult")
+				{
+					SybaseWizardTests.Next(wizard);
+				}
+				Windows.Find<RadioButton>(wizard, "radioButtonReconfigConn").Checked = true;
+				SybaseWizardTests.Next(wizard);
+			});
+			Assert.StartsWith(before + ";", connection.DisplayConnectionString);
+			Assert.Equal(DataConnectionState.Open, connection.State);
+			connection.Close();
+		}
+
+		[Fact]
+		public void EachProviderOpensTheTunedConnection()
+		{
+			Tune(sybase.Open("tuning"));
+			Tune(oracle.Open());
+			Tune(sqlServer.Open());
+			Tune(db2.Open());
+		}
+
 		/// <summary>
 		/// Walking the DB2 Performance Tuning wizard with its first answers ends on the result page
 		/// with the connection-string options those answers give.

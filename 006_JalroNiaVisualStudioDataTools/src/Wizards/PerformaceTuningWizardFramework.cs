@@ -819,7 +819,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards {
             AddFrame(   WizardFrameNames.OracleServerSettings2C,
                         WizardFrameNames.OraclePacketSize3A,
                         2,
-                        new object[] {"Dedicated", String.Empty},
+                        new object[] {"Dedicated", null},
                         null,
                         2,
                         "Server Type",

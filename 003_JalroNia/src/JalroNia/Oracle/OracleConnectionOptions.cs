@@ -27,6 +27,7 @@ namespace JalroNia.Oracle
 		private string				m_tnsnamesFile;
 		private string				m_initializationString;
 		private int					m_wireProtocolMode;
+		private int					m_sessionDataUnit;
 		private TnsDescriptionList	m_descriptionList;
 		private OracleBatchUpdateBehavior m_batchUpdateBehavior;
 		private string				m_newPassword;
@@ -47,6 +48,7 @@ namespace JalroNia.Oracle
 			AddKey(OracleConnectionOptions.KeyName.Port);
 			AddKey(OracleConnectionOptions.KeyName.ProcedureDescriptionCache);
 			AddKey(OracleConnectionOptions.KeyName.ServerType);
+			AddKey(OracleConnectionOptions.KeyName.SessionDataUnit);
 			AddKey(OracleConnectionOptions.KeyName.ServiceName);
 			AddKey(OracleConnectionOptions.KeyName.SID);
 			AddKey(OracleConnectionOptions.KeyName.TNSNamesFile);
@@ -55,6 +57,7 @@ namespace JalroNia.Oracle
 
 			// Create sorted list of synonym dictionaries.
 			AddSynonym("server name",   KeyName.DataSource);
+			AddSynonym("sdu",			KeyName.SessionDataUnit);
 		}
 
 		internal OracleConnectionOptions(string connectionString) : base(connectionString)
@@ -97,6 +100,7 @@ namespace JalroNia.Oracle
 
 			m_batchUpdateBehavior			= ConvertValueToBatchUpdateBehavior();
 			m_wireProtocolMode				= ConvertValueToInt32(KeyName.WireProtocolMode, Default.WireProtocolMode);
+			m_sessionDataUnit				= ConvertValueToInt32(KeyName.SessionDataUnit, Default.SessionDataUnit);
 			// Only the Thin and OCI values are accepted. Any other integer, including a valid
 			// number that is out of range, is rejected.
 			if ( m_wireProtocolMode != (int)JalroNia.Oracle.WireProtocolMode.Thin && m_wireProtocolMode != (int)JalroNia.Oracle.WireProtocolMode.OCI )
@@ -107,6 +111,8 @@ namespace JalroNia.Oracle
 				throw CEM.CreateInvalidConnectionOption(KeyName.FetchArraySize);
 			if ( m_packetBufferSize < 0)
 				throw CEM.CreateInvalidConnectionOption(KeyName.PacketBufferSize);
+			if ( m_sessionDataUnit < 512 || m_sessionDataUnit > 32767)
+				throw CEM.CreateInvalidConnectionOption(KeyName.SessionDataUnit);
 
 			// Create TnsConnectDescriptors
 			if ( dataSourceKeyword != null )
@@ -211,6 +217,10 @@ namespace JalroNia.Oracle
 		{
 			get { return m_wireProtocolMode; }
 		}
+		internal int SessionDataUnit
+		{
+			get { return m_sessionDataUnit; }
+		}
 		internal OracleBatchUpdateBehavior BatchUpdateBehavior
 		{
 			get { return m_batchUpdateBehavior; }
@@ -292,6 +302,7 @@ namespace JalroNia.Oracle
 			internal const int		Port					= 1521;
 			internal const bool		ProcedureDescriptionCache = true; 
 			internal const string	ServerType				= "";
+			internal const int		SessionDataUnit			= 8192;
 			internal const string	ServiceName				= "";
 			internal const string	SID						= "";
 			internal const string	TNSNamesFile			= "";
@@ -317,6 +328,7 @@ namespace JalroNia.Oracle
 			internal const string Port						= "port";
 			internal const string ProcedureDescriptionCache = "procedure description cache";
 			internal const string ServerType				= "server type";
+			internal const string SessionDataUnit			= "session data unit";
 			internal const string ServiceName				= "service name";
 			internal const string SID						= "sid";
 			internal const string TNSNamesFile				= "tnsnames file";

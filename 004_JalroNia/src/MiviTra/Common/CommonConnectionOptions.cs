@@ -93,6 +93,7 @@ namespace MiviTra.Common {
 		private string m_licensePath;
 		private int m_loadBalanceTimeout;
 		private int m_maxPoolSize;
+		private int m_maxStatementCacheSize;
 		private int m_minPoolSize;
 		private CommonParameterMode m_parameterMode;
 		private string m_password;
@@ -101,6 +102,7 @@ namespace MiviTra.Common {
 		protected bool m_reauthenticationEnabled;
 		private int m_schemaCollectionTimeout;
 		private bool m_showVSCollections;
+		private Database.Common.CommonStatementCacheMode m_statementCacheMode;
 		private bool m_tcpNoDelay;
 		private bool m_throttleCollectionsData;
 		private string m_traceFile;
@@ -143,6 +145,7 @@ namespace MiviTra.Common {
 			AddKey("load balance timeout");
 			AddKey("max number of pools");
 			AddKey("max pool size");
+			AddKey(ConnectionStringOptions.KeywordNames.MaxStatementCacheSizeKey);
 			AddKey("min pool size");
             AddKey("parameter mode");
 			AddKey("password");
@@ -151,6 +154,7 @@ namespace MiviTra.Common {
 			AddKey("reauthentication enabled");
 			AddKey("schema collection timeout");
 			AddKey("show vs collections");
+			AddKey(ConnectionStringOptions.KeywordNames.StatementCacheModeKey);
 			AddKey("tcp no delay");
 			AddKey("throttle collections data");
 			AddKey("trace file");
@@ -174,12 +178,15 @@ namespace MiviTra.Common {
 		    AddSynonym("licensepath", "license path");
 		    AddSynonym("loadbalancetimeout", "load balance timeout");
 		    AddSynonym("maxpoolsize", "max pool size");
+		    AddSynonym("maxstatementcachesize", ConnectionStringOptions.KeywordNames.MaxStatementCacheSizeKey);
+		    AddSynonym("maximum statement cache size", ConnectionStringOptions.KeywordNames.MaxStatementCacheSizeKey);
 		    AddSynonym("minpoolsize", "min pool size");
             AddSynonym("parametermode", "parameter mode");
 			AddSynonym("persistsecurityinfo", "persist security info");
 		    AddSynonym("reauthenticationenabled", "reauthentication enabled");
 		    AddSynonym("schemacollectiontimeout", "schema collection timeout");
 		    AddSynonym("showvscollections", "show vs collections");
+		    AddSynonym("statementcachemode", ConnectionStringOptions.KeywordNames.StatementCacheModeKey);
 		    AddSynonym("tcpnodelay", "tcp no delay");
 			AddSynonym("throttlecollectionsdata", "throttle collections data");
 			AddSynonym("userid", "user id");
@@ -322,6 +329,7 @@ namespace MiviTra.Common {
 			m_licensePath = ConvertValueToString(KeyName.LicensePath, Default.LicensePath);
 			m_loadBalanceTimeout = ConvertValueToInt32(KeyName.LoadBalanceTimeout, Default.LoadBalanceTimeout);
 			m_maxPoolSize = ConvertValueToInt32(KeyName.MaxPoolSize, Default.MaxPoolSize);
+			m_maxStatementCacheSize = ConvertValueToInt32(ConnectionStringOptions.KeywordNames.MaxStatementCacheSizeKey, ConnectionStringOptions.DefaultValues.DefaultMaxStatementCacheSize);
 			m_minPoolSize = ConvertValueToInt32(KeyName.MinPoolSize, Default.MinPoolSize);
             // The default "ANSI" goes through the same parsing as a supplied value.
             m_parameterMode = ValidateParameterMode(ConvertValueToString(KeyName.ParameterMode, Default.ParameterMode));
@@ -331,6 +339,7 @@ namespace MiviTra.Common {
 			m_reauthenticationEnabled = ConvertValueToBoolean(KeyName.ReauthenticationEnabled, Default.ReauthenticationEnabled);
 			m_schemaCollectionTimeout = ConvertValueToInt32(KeyName.SchemaCollectionTimeout, Default.SchemaCollectionTimeout);
 			m_showVSCollections = ConvertValueToBoolean(KeyName.ShowVSCollections, Default.ShowVSCollections);
+			m_statementCacheMode = ConnectionStringOptions.ParseStatementCacheMode(ConvertValueToString(ConnectionStringOptions.KeywordNames.StatementCacheModeKey, ConnectionStringOptions.DefaultValues.DefaultStatementCacheMode));
 			m_tcpNoDelay = ConvertValueToBoolean(KeyName.TCPNoDelay, Default.TCPNoDelay);
 			m_throttleCollectionsData = ConvertValueToBoolean(KeyName.ThrottleCollectionsData, Default.ThrottleCollectionsData);
 			m_traceFile = ConvertValueToString(KeyName.TraceFile, Default.TraceFile);
@@ -496,6 +505,10 @@ namespace MiviTra.Common {
 			get { return m_maxPoolSize; }
 		}
 
+		internal int MaxStatementCacheSize {
+			get { return m_maxStatementCacheSize; }
+		}
+
 		internal int MinPoolSize {
 			get { return m_minPoolSize; }
 		}
@@ -526,6 +539,10 @@ namespace MiviTra.Common {
 
 		internal bool ShowVSCollections {
 			get { return m_showVSCollections; }
+		}
+
+		internal Database.Common.CommonStatementCacheMode StatementCacheMode {
+			get { return m_statementCacheMode; }
 		}
 
 		internal bool TCPNoDelay {

@@ -18,6 +18,9 @@ namespace Sybase.Client
 		internal const String PacketSizeKey = "packet size";
 		internal const String TextSizeKey = "text size";
 		internal const String InitializationStringKey = "initialization string";
+		internal const String CloneConnectionIfNeededKey = "clone connection if needed";
+		internal const String FetchBufferSizeKey = "fetch buffer size";
+		internal const String SelectMethodKey = "select method";
 
 		private String m_host;
 		private Int32 m_port;
@@ -36,6 +39,9 @@ namespace Sybase.Client
 			RegisterKeyword(PacketSizeKey);
 			RegisterKeyword(TextSizeKey);
 			RegisterKeyword(InitializationStringKey);
+			RegisterKeyword(CloneConnectionIfNeededKey);
+			RegisterKeyword(FetchBufferSizeKey);
+			RegisterKeyword(SelectMethodKey);
 			RegisterSynonym("server", HostKey);
 			RegisterSynonym("data source", HostKey);
 			RegisterSynonym("database", DatabaseNameKey);
@@ -45,6 +51,9 @@ namespace Sybase.Client
 			RegisterSynonym("packetsize", PacketSizeKey);
 			RegisterSynonym("textsize", TextSizeKey);
 			RegisterSynonym("initializationstring", InitializationStringKey);
+			RegisterSynonym("cloneconnectionifneeded", CloneConnectionIfNeededKey);
+			RegisterSynonym("fetchbuffersize", FetchBufferSizeKey);
+			RegisterSynonym("selectmethod", SelectMethodKey);
 		}
 
 		internal SybaseConnectionStringOptions()
