@@ -121,6 +121,28 @@ namespace DataTools.Tests
 		}
 
 		/// <summary>
+		/// Add Table with an existing table's name: the wizard shows its error and stays on the name step.
+		/// </summary>
+		[Fact]
+		public void AddTableWizardRefusesAnExistingName()
+		{
+			DataConnection connection = server.Open("existing");
+			SybaseCommandTests.Query(connection, "create table customers (id int not null)");
+			string caption = null, step = null;
+			OracleWizardTests.Run(connection, null, CommonDataViewCommands.cmdidCreateTable, wizard =>
+			{
+				Next(wizard);
+				Select(Windows.Find<ComboBox>(wizard, "comboBoxTableSchema"), "dbo");
+				Windows.Find<TextBox>(wizard, "textBoxTableName").Text = "customers";
+				Next(wizard);
+				step = ((JalroNia.VisualStudio.DataTools.WizardFramework.BaseWizard)wizard).CurrentStep.Name;
+			}, box => caption = box.Text);
+			Assert.Equal(JalroNia.VisualStudio.DataTools.Resources.Error_title, caption);
+			Assert.Equal("TableName", step);
+			connection.Close();
+		}
+
+		/// <summary>
 		/// Add View: the view's name and the table picked in the tree give a CREATE VIEW, which runs.
 		/// </summary>
 		[Fact]

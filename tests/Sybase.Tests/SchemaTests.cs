@@ -33,7 +33,7 @@ namespace Sybase.Tests
 				Assert.Contains("varchar", connection.GetSchema(DbMetaDataCollectionNames.DataTypes).Rows.Cast<DataRow>().Select(r => (string)r["TypeName"]));
 				Assert.Equal(4, connection.GetSchema(DbMetaDataCollectionNames.Restrictions).Select("CollectionName = 'Columns'").Length);
 
-				DataTable tables = connection.GetSchema("Tables", new[] { null, null, "orders" });
+				DataTable tables = connection.GetSchema("Tables", new[] { null, "orders" });
 				Assert.Single(tables.Rows);
 				Assert.Equal("dbo", tables.Rows[0]["TABLE_SCHEMA"]);
 				Assert.Equal("TABLE", tables.Rows[0]["TABLE_TYPE"]);
@@ -45,7 +45,7 @@ namespace Sybase.Tests
 				Assert.Equal(2, columns.Rows[2]["NUMERIC_SCALE"]);
 				Assert.Equal((int)SybaseDbType.Decimal, columns.Rows[2]["PROVIDER_DEFINED_TYPE"]);
 
-				DataTable keys = connection.GetSchema("PrimaryKeys", new[] { null, null, "orders" });
+				DataTable keys = connection.GetSchema("PrimaryKeys", new[] { null, "orders" });
 				Assert.Equal("id", Assert.Single(keys.Rows.Cast<DataRow>())["COLUMN_NAME"]);
 				Assert.Equal("dbo", Assert.Single(connection.GetSchema("Schemata").Rows.Cast<DataRow>())[0]);
 				Assert.Equal("big_orders", Assert.Single(connection.GetSchema("Views").Rows.Cast<DataRow>())["TABLE_NAME"]);

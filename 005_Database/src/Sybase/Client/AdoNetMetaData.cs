@@ -281,11 +281,11 @@ namespace Sybase.Client
 		private const string JdbcMetadataStatement = "sp_jdbc_primarykey NULL, {1}, {0}";
 
 		/// <summary>
-		/// Restrictions: catalog, owner, table.
+		/// Restrictions: owner, table.
 		/// </summary>
 		protected override void PrepareCommand(CommandHolder holder)
 		{
-			holder.Command = CreateCommand(String.Format(ProcedureStatement, QuoteOrDefault(2, "NULL"), QuoteOrDefault(1, "NULL")));
+			holder.Command = CreateCommand(String.Format(ProcedureStatement, QuoteOrDefault(1, "NULL"), QuoteOrDefault(0, "NULL")));
 		}
 		protected override void DefineColumns()
 		{
@@ -515,19 +515,19 @@ namespace Sybase.Client
 		private String _tableVname;
 
 		/// <summary>
-		/// Restrictions: catalog, owner, table, table type. A name with a wildcard character is
+		/// Restrictions: owner, table, table type. A name with a wildcard character is
 		/// matched by the server as a pattern, so the rows are also compared with it exactly.
 		/// </summary>
 		protected override void PrepareCommand(CommandHolder holder)
 		{
 			bool ownerWild, tableWild;
-			string owner = QuoteStringWithWildcard((string)GetRestriction(1), out ownerWild);
-			string table = QuoteStringWithWildcard((string)GetRestriction(2), out tableWild);
+			string owner = QuoteStringWithWildcard((string)GetRestriction(0), out ownerWild);
+			string table = QuoteStringWithWildcard((string)GetRestriction(1), out tableWild);
 			this._strRestricted = ownerWild;
-			this._strUname = (string)GetRestriction(1);
+			this._strUname = (string)GetRestriction(0);
 			this._boolRestricted = tableWild;
-			this._tableVname = (string)GetRestriction(2);
-			string type = (string)GetRestriction(3);
+			this._tableVname = (string)GetRestriction(1);
+			string type = (string)GetRestriction(2);
 			string types = type == null ? "NULL" : "\"'" + type.Replace("'", "''").Replace("\"", "") + "'\"";
 			holder.Command = CreateCommand(String.Format(ProcedureStatement, table, owner, types));
 		}
