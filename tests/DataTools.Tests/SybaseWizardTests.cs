@@ -42,8 +42,8 @@ namespace DataTools.Tests
 		/// <summary>Adds a column on the Add Column step: Add, then its name, type and nullability.</summary>
 		internal static void AddColumn(Form wizard, string name, string type, bool allowNull)
 		{
-			Select(Windows.Find<ComboBox>(wizard, "comboDataType"), type);
 			Windows.Find<Button>(wizard, "btnAdd").PerformClick();
+			Select(Windows.Find<ComboBox>(wizard, "comboDataType"), type);
 			Windows.Find<TextBox>(wizard, "txtColName").Text = name;
 			Windows.Find<CheckBox>(wizard, "checkBoxAllowNull").Checked = allowNull;
 		}
@@ -61,12 +61,11 @@ namespace DataTools.Tests
 				Windows.Find<TextBox>(wizard, "textBoxTableName").Text = table;
 				Next(wizard);
 				AddColumn(wizard, "ID", idType, false);
+				AddColumn(wizard, "NAME", textType, true);
 				if (length != null)
 				{
-					Select(Windows.Find<ComboBox>(wizard, "comboDataType"), textType);
 					Windows.Find<TextBox>(wizard, "textBoxLength").Text = length;
 				}
-				AddColumn(wizard, "NAME", textType, true);
 				Next(wizard);
 				if (primaryKey)
 				{
