@@ -42,8 +42,8 @@ namespace DataTools.Tests
 		/// <summary>Adds a column on the Add Column step: Add, then its name, type and nullability.</summary>
 		internal static void AddColumn(Form wizard, string name, string type, bool allowNull)
 		{
-			Select(Windows.Find<ComboBox>(wizard, "comboDataType"), type);
 			Windows.Find<Button>(wizard, "btnAdd").PerformClick();
+			Select(Windows.Find<ComboBox>(wizard, "comboDataType"), type);
 			Windows.Find<TextBox>(wizard, "txtColName").Text = name;
 			Windows.Find<CheckBox>(wizard, "checkBoxAllowNull").Checked = allowNull;
 		}
@@ -61,12 +61,11 @@ namespace DataTools.Tests
 				Windows.Find<TextBox>(wizard, "textBoxTableName").Text = table;
 				Next(wizard);
 				AddColumn(wizard, "ID", idType, false);
+				AddColumn(wizard, "NAME", textType, true);
 				if (length != null)
 				{
-					Select(Windows.Find<ComboBox>(wizard, "comboDataType"), textType);
 					Windows.Find<TextBox>(wizard, "textBoxLength").Text = length;
 				}
-				AddColumn(wizard, "NAME", textType, true);
 				Next(wizard);
 				if (primaryKey)
 				{
@@ -117,6 +116,28 @@ namespace DataTools.Tests
 			SybaseCommandTests.Query(connection, "insert into customers (id, name) values (1, 'one')");
 			Assert.Equal(new[] { "ID", "NAME" }, SybaseCommandTests.Query(connection, "select * from customers").Columns.Cast<DataColumn>().Select(c => c.ColumnName));
 			Assert.ThrowsAny<System.Data.Common.DbException>(() => SybaseCommandTests.Query(connection, "insert into customers (id, name) values (1, 'again')"));
+			connection.Close();
+		}
+
+		/// <summary>
+		/// Add Table with an existing table's name: the wizard shows its error and stays on the name step.
+		/// </summary>
+		[Fact]
+		public void AddTableWizardRefusesAnExistingName()
+		{
+			DataConnection connection = server.Open("existing");
+			SybaseCommandTests.Query(connection, "create table customers (id int not null)");
+			string caption = null, step = null;
+			OracleWizardTests.Run(connection, null, CommonDataViewCommands.cmdidCreateTable, wizard =>
+			{
+				Next(wizard);
+				Select(Windows.Find<ComboBox>(wizard, "comboBoxTableSchema"), "dbo");
+				Windows.Find<TextBox>(wizard, "textBoxTableName").Text = "customers";
+				Next(wizard);
+				step = ((JalroNia.VisualStudio.DataTools.WizardFramework.BaseWizard)wizard).CurrentStep.Name;
+			}, box => caption = box.Text);
+			Assert.Equal(JalroNia.VisualStudio.DataTools.Resources.Error_title, caption);
+			Assert.Equal("TableName", step);
 			connection.Close();
 		}
 
