@@ -14,6 +14,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
@@ -125,6 +126,13 @@ namespace Stubs.DB2
 			sql = Regex.Replace(sql, @"\bVALUE\s*\(", "COALESCE(", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\bCLOB\s*\(\s*\d+\s*[KMG]?\s*\)", "CLOB", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\b(\w+)\.DEFAULT\b", "$1.\"DEFAULT\"", RegexOptions.IgnoreCase);
+			// DB2's timestamp literal as SQLite keeps a timestamp ('yyyy-MM-dd HH:mm:ss.FFFFFFF', as a parameter's is stored).
+			sql = Regex.Replace(sql, @"'(\d{4}-\d\d-\d\d-\d\d\.\d\d\.\d\d(\.\d{1,6})?)'", m =>
+			{
+				DateTime at;
+				return DateTime.TryParseExact(m.Groups[1].Value, "yyyy-MM-dd-HH.mm.ss.FFFFFF", CultureInfo.InvariantCulture, DateTimeStyles.None, out at)
+					? "'" + at.ToString("yyyy-MM-dd HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture) + "'" : m.Value;
+			});
 			return Regex.Replace(sql, @"\s+FOR\s+(READ|FETCH)\s+ONLY(\s+WITH\s+UR)?\s*$|\s+WITH\s+UR\s*$", "", RegexOptions.IgnoreCase);
 		}
 

@@ -63,11 +63,9 @@ namespace Stubs.DB2
 					reply.Flush(stream);
 				}
 			}
-			catch (IOException)
+			catch (Exception)
 			{
-			}
-			catch (ObjectDisposedException)
-			{
+				// The client gone, or what it sent unreadable: this session ends, the server goes on.
 			}
 			finally
 			{
@@ -98,7 +96,7 @@ namespace Stubs.DB2
 				return true;
 			case 0x200A:
 				if (!DefineProcedure(command))
-					Execute(command, new SqliteCommand(Statement(command), db, Work(Statement(command))));
+					Execute(command, () => new SqliteCommand(Statement(command), db, Work(Statement(command))));
 				return true;
 			case 0x200D:
 				Prepare(command);
@@ -110,7 +108,7 @@ namespace Stubs.DB2
 				if (Procedures.IsCall(preparedSql))
 					CallProcedure(command);
 				else
-					Execute(command, Bound(preparedSql, command));
+					Execute(command, () => Bound(preparedSql, command));
 				return true;
 			case 0x2003:
 				// INTRRDBRQS (on a connection of its own): the session the token names stops the
@@ -273,18 +271,21 @@ namespace Stubs.DB2
 
 		// EXCSQLIMM (the statement, SQLSTT) or EXCSQLSTT (the prepared statement with its input
 		// values) runs in SQLite; the SQLCARD tells the rows it changed (SQLERRD3), or the error
-		// SQLite gave.
-		void Execute(Command command, SqliteCommand statement)
+		// SQLite (or reading the values) gave.
+		void Execute(Command command, Func<SqliteCommand> statement)
 		{
 			int rows = 0;
-			SqliteException failure = null;
-			string sql = statement.CommandText;
+			Exception failure = null;
+			string sql = null;
 			try
 			{
-				using (statement)
-					rows = statement.ExecuteNonQuery();
+				using (SqliteCommand made = statement())
+				{
+					sql = made.CommandText;
+					rows = made.ExecuteNonQuery();
+				}
 			}
-			catch (SqliteException e)
+			catch (Exception e)
 			{
 				failure = e;
 			}
@@ -350,7 +351,7 @@ namespace Stubs.DB2
 					reply.End();
 				}
 			}
-			catch (SqliteException e)
+			catch (Exception e)
 			{
 				SqlCard(e, 0);
 			}
@@ -363,7 +364,7 @@ namespace Stubs.DB2
 		void OpenQuery(Command command)
 		{
 			pendingRows.Clear();
-			SqliteException failure = null;
+			Exception failure = null;
 			try
 			{
 				using (SqliteCommand statement = Bound(preparedSql, command))
@@ -393,7 +394,7 @@ namespace Stubs.DB2
 					}
 				}
 			}
-			catch (SqliteException e)
+			catch (Exception e)
 			{
 				failure = e;
 			}
@@ -579,14 +580,14 @@ namespace Stubs.DB2
 		// error answers. False for any other statement.
 		bool DefineProcedure(Command command)
 		{
-			SqliteException failure = null;
+			Exception failure = null;
 			try
 			{
 				if (!Procedures.Define(db, Work(Statement(command)), Statement(command))
 					&& !TableChanges.Apply(db, Work(Statement(command)), Statement(command)))
 					return false;
 			}
-			catch (SqliteException e)
+			catch (Exception e)
 			{
 				failure = e;
 			}
@@ -608,7 +609,7 @@ namespace Stubs.DB2
 			{
 				parameters = Procedures.Invoke(db, Work(preparedSql), preparedSql, Inputs(command));
 			}
-			catch (SqliteException e)
+			catch (Exception e)
 			{
 				SqlCard(e, 0);
 				reply.EndDss();
@@ -658,8 +659,8 @@ namespace Stubs.DB2
 		// SQLCARD: SQLCODE, SQLSTATE and, in SQLCAXGRP, SQLERRD (ints in the x86 byte order that
 		// ACCRDBRM named) and the message; no SQLDIAGGRP. SQLite's error gives the code: a
 		// missing table -204 (42704), a syntax error -104 (42601), a constraint -803 (23505),
-		// anything else -901 (58004).
-		void SqlCard(SqliteException failure, int rows)
+		// anything else (a value that can't be read or sent too) -901 (58004).
+		void SqlCard(Exception failure, int rows)
 		{
 			int code = 0;
 			string state = "00000";

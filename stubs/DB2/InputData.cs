@@ -97,7 +97,8 @@ namespace Stubs.DB2
 				return DateTime.ParseExact(Encoding.UTF8.GetString(data, start, 10), "yyyy-MM-dd", CultureInfo.InvariantCulture);
 			case 0x22:
 				at += 8;
-				return DateTime.ParseExact(Encoding.UTF8.GetString(data, start, 8), "HH.mm.ss", CultureInfo.InvariantCulture);
+				// DB2's HH.mm.ss, or hh:mm:ss as the provider sends it.
+				return DateTime.ParseExact(Encoding.UTF8.GetString(data, start, 8), new[] { "HH.mm.ss", "HH:mm:ss" }, CultureInfo.InvariantCulture, DateTimeStyles.None);
 			case 0x24:
 				at += 26;
 				return DateTime.ParseExact(Encoding.UTF8.GetString(data, start, 26), "yyyy-MM-dd-HH.mm.ss.ffffff", CultureInfo.InvariantCulture);

@@ -134,6 +134,28 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void FailingStatementGetsAnErrorAndTheServerGoesOn()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				// DB2's timestamp literal, and a TIME parameter (sent as hh:mm:ss).
+				StandIn.Run(connection, "CREATE TABLE t (id INTEGER, at TIMESTAMP, during TIME)");
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (5000000000, '2024-02-29-13.45.59.123000', :during)", connection);
+				insert.Parameters.Add(new DB2Parameter("during", DB2DbType.Time)).Value = new TimeSpan(13, 45, 59);
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				// An INTEGER beyond its range can't be sent: the server's error, and it goes on.
+				Assert.Throws<DB2Exception>(() => new DB2Command("SELECT id FROM t", connection).ExecuteScalar());
+				using (DB2DataReader reader = new DB2Command("SELECT at, during FROM t", connection).ExecuteReader())
+				{
+					Assert.True(reader.Read());
+					Assert.Equal(new DateTime(2024, 2, 29, 13, 45, 59, 123), reader.GetDateTime(0));
+					Assert.Equal(new TimeSpan(13, 45, 59), reader.GetValue(1));
+				}
+			}
+		}
+
+		[Fact]
 		public void CancelStopsTheRunningStatement()
 		{
 			using (DrdaStandIn server = StandIn.Start(out _))
