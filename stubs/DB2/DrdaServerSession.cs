@@ -321,7 +321,7 @@ namespace Stubs.DB2
 			{
 				preparedColumns = Describe(preparedSql);
 				CatalogViews.ApplyCasts(preparedSql, preparedColumns);
-				string[][] bases = CatalogViews.BaseColumns(Unbound(preparedSql), preparedColumns.Count);
+				string[][] bases = preparedColumns.Count == 0 ? new string[0][] : CatalogViews.BaseColumns(Unbound(preparedSql), preparedColumns.Count);
 				{
 					reply.Begin(0x2411);
 					reply.Byte(0xFF);
@@ -490,12 +490,12 @@ namespace Stubs.DB2
 		}
 
 		// The columns of a statement as ColumnType describes them; an undeclared one (an
-		// expression) by the type of its first value. SQLite runs a statement to describe it, so
-		// it runs in a savepoint that is rolled back.
+		// expression) by the type of its first value. A statement that isn't a query has none and
+		// is not run; a query is run to describe it, in a savepoint that is rolled back.
 		List<ColumnType> Describe(string sql)
 		{
 			var columns = new List<ColumnType>();
-			if (Procedures.IsCall(sql))
+			if (Procedures.IsCall(sql) || !IsQuery(sql))
 				return columns;
 			Work(sql);
 			Run("SAVEPOINT describe");
@@ -522,9 +522,14 @@ namespace Stubs.DB2
 		// stability holds none once its cursor closes).
 		SqliteTransaction Work(string sql)
 		{
-			if (transaction == null && !sql.TrimStart().StartsWith("SELECT", StringComparison.OrdinalIgnoreCase))
+			if (transaction == null && !IsQuery(sql))
 				transaction = db.BeginTransaction(true);
 			return transaction;
+		}
+
+		static bool IsQuery(string sql)
+		{
+			return System.Text.RegularExpressions.Regex.IsMatch(sql, @"^[\s(]*(SELECT|WITH|VALUES)\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 		}
 
 		void Run(string sql)

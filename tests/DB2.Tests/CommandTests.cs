@@ -68,6 +68,20 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void PreparedInsertIntoNotNullColumnsRuns()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				StandIn.Run(connection, "CREATE TABLE t (id INTEGER NOT NULL, name VARCHAR(20) NOT NULL)");
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (:id, :name)", connection);
+				insert.Parameters.Add(new DB2Parameter("id", DB2DbType.Integer)).Value = 1;
+				insert.Parameters.Add(new DB2Parameter("name", DB2DbType.VarChar)).Value = "one";
+				Assert.Equal(1, insert.ExecuteNonQuery());
+			}
+		}
+
+		[Fact]
 		public void LargeValuesGoInAndComeBack()
 		{
 			// Over 32672: the string goes as a CLOB and the bytes as a BLOB, both sent after the
