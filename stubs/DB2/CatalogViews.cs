@@ -136,8 +136,8 @@ namespace Stubs.DB2
 			return Regex.Replace(sql, @"\s+FOR\s+(READ|FETCH)\s+ONLY(\s+WITH\s+UR)?\s*$|\s+WITH\s+UR\s*$", "", RegexOptions.IgnoreCase);
 		}
 
-		// The base table, base column and key flag ("1") of each of the statement's first count
-		// columns; nulls for an expression, or where SQLite can't tell. Asking runs the statement
+		// The base table, base column, key flag ("1") and nullable flag ("1") of each of the
+		// statement's first count columns; nulls for an expression, or where SQLite can't tell. Asking runs the statement
 		// (SQLite steps it once), so it runs in a savepoint that is rolled back.
 		internal static string[][] BaseColumns(SqliteCommand statement, int count)
 		{
@@ -151,7 +151,7 @@ namespace Stubs.DB2
 					for (int i = 0; i < count && i < schema.Rows.Count; i++)
 					{
 						DataRow row = schema.Rows[i];
-						bases[i] = new[] { row["BaseTableName"] as string, row["BaseColumnName"] as string, true.Equals(row["IsKey"]) ? "1" : "0" };
+						bases[i] = new[] { row["BaseTableName"] as string, row["BaseColumnName"] as string, true.Equals(row["IsKey"]) ? "1" : "0", true.Equals(row["AllowDBNull"]) ? "1" : "0" };
 					}
 				}
 			}

@@ -1,6 +1,6 @@
 // Part of the DB2 (DRDA) stand-in (see DrdaStandIn.cs): the DB2 type a column of a SQLite result
 // is described and sent as, from the type SQLite declares for it (or, undeclared, the type of
-// its value): its nullable SQL type and length in the SQLDARD, its FD:OCA triplet in the QRYDSC,
+// its value): its SQL type (odd, nullable, unless its table's column takes no null) and length in the SQLDARD, its FD:OCA triplet in the QRYDSC,
 // and its value in a row of QRYDTA (numbers in the x86 order that ACCRDBRM named, lengths
 // big-endian, text in UTF-8; a BLOB's or CLOB's length, its data in an EXTDTA after the row).
 using System;
@@ -89,24 +89,25 @@ namespace Stubs.DB2
 			Ccsid = 0;
 		}
 
-		// The FD:OCA triplet of the QRYDSC: the nullable type, then precision and scale for a
-		// packed decimal, else the length.
+		// The FD:OCA triplet of the QRYDSC: the type (odd when nullable, as the SQL type), then
+		// precision and scale for a packed decimal, else the length.
 		internal void WriteTriplet(DdmWriter reply)
 		{
-			switch (SqlType)
+			int nullable = SqlType & 1;
+			switch (SqlType | 1)
 			{
-			case 497: reply.Byte(0x03); break;
-			case 501: reply.Byte(0x05); break;
-			case 485: reply.Byte(0x0F); reply.Byte(Precision); reply.Byte(Scale); return;
-			case 481: reply.Byte(0x0B); break;
-			case 385: reply.Byte(0x21); break;
-			case 389: reply.Byte(0x23); break;
-			case 393: reply.Byte(0x25); break;
-			case 909: reply.Byte(0x29); break;
-			// A LOB (nullable OB, OCS): a 4-byte length in the row (0x8004).
-			case 405: reply.Byte(0xC9); reply.Short(0x8004); return;
-			case 409: reply.Byte(0xCB); reply.Short(0x8004); return;
-			default: reply.Byte(0x33); break;
+			case 497: reply.Byte(0x02 | nullable); break;
+			case 501: reply.Byte(0x04 | nullable); break;
+			case 485: reply.Byte(0x0E | nullable); reply.Byte(Precision); reply.Byte(Scale); return;
+			case 481: reply.Byte(0x0A | nullable); break;
+			case 385: reply.Byte(0x20 | nullable); break;
+			case 389: reply.Byte(0x22 | nullable); break;
+			case 393: reply.Byte(0x24 | nullable); break;
+			case 909: reply.Byte(0x28 | nullable); break;
+			// A LOB (OB, OCS): a 4-byte length in the row (0x8004).
+			case 405: reply.Byte(0xC8 | nullable); reply.Short(0x8004); return;
+			case 409: reply.Byte(0xCA | nullable); reply.Short(0x8004); return;
+			default: reply.Byte(0x32 | nullable); break;
 			}
 			reply.Short((int)Length);
 		}
@@ -120,7 +121,7 @@ namespace Stubs.DB2
 		internal void WriteValue(Stream row, object data)
 		{
 			byte[] value;
-			switch (SqlType)
+			switch (SqlType | 1)
 			{
 			case 497:
 				value = BitConverter.GetBytes(Convert.ToInt32(data, CultureInfo.InvariantCulture));
@@ -148,7 +149,7 @@ namespace Stubs.DB2
 				break;
 			case 405:
 			case 409:
-				int length = External(data).Length - 1;
+				int length = External(data).Length - (SqlType & 1);
 				value = new byte[] { (byte)(length >> 24), (byte)(length >> 16), (byte)(length >> 8), (byte)length };
 				break;
 			default:
@@ -162,11 +163,11 @@ namespace Stubs.DB2
 		// for any other type.
 		internal byte[] External(object data)
 		{
-			if (SqlType != 405 && SqlType != 409)
+			if ((SqlType | 1) != 405 && (SqlType | 1) != 409)
 				return null;
 			byte[] bytes = data as byte[] ?? Encoding.UTF8.GetBytes(Convert.ToString(data, CultureInfo.InvariantCulture));
-			byte[] value = new byte[bytes.Length + 1];
-			Array.Copy(bytes, 0, value, 1, bytes.Length);
+			byte[] value = new byte[bytes.Length + (SqlType & 1)];
+			Array.Copy(bytes, 0, value, SqlType & 1, bytes.Length);
 			return value;
 		}
 

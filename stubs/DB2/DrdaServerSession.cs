@@ -330,7 +330,10 @@ namespace Stubs.DB2
 					for (int i = 0; i < preparedColumns.Count; i++)
 					{
 						ColumnType type = preparedColumns[i];
-						// SQLDAGRP: precision, scale, length, SQL type (nullable, see ColumnType)
+						// A column of a table that takes no null (SQLite's table info) has an even type.
+						if (bases[i] != null && bases[i][3] == "0")
+							type.SqlType &= ~1;
+						// SQLDAGRP: precision, scale, length, SQL type (odd when nullable)
 						// in the x86 order, the CCSID big-endian.
 						reply.Bytes(BitConverter.GetBytes((short)type.Precision));
 						reply.Bytes(BitConverter.GetBytes((short)type.Scale));
@@ -378,15 +381,17 @@ namespace Stubs.DB2
 						rows.WriteByte(0);
 						for (int i = 0; i < reader.FieldCount; i++)
 						{
+							// A nullable column's null indicator (a NOT NULL one has none).
 							if (reader.IsDBNull(i))
 							{
 								rows.WriteByte(0xFF);
 								continue;
 							}
-							rows.WriteByte(0);
+							if ((preparedColumns[i].SqlType & 1) != 0)
+								rows.WriteByte(0);
 							preparedColumns[i].WriteValue(rows, reader, i);
 							byte[] external = preparedColumns[i].External(reader.GetValue(i));
-							if (external != null && external.Length > 1)
+							if (external != null && external.Length > (preparedColumns[i].SqlType & 1))
 								row.Add(external);
 						}
 						row[0] = rows.ToArray();

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Linq;
 using JalroNia.DB2;
 using Xunit;
 
@@ -30,6 +31,21 @@ namespace DB2.Tests
 				Assert.Equal(2, check.Rows.Count);
 				Assert.Equal(new object[] { 1, "quince" }, check.Rows[0].ItemArray);
 				Assert.Equal(new object[] { 3, "plum" }, check.Rows[1].ItemArray);
+			}
+		}
+
+		[Fact]
+		public void FillSchemaFindsTheKeyAndTheNotNullColumns()
+		{
+			int port;
+			using (StandIn.Start(out port))
+			using (DB2Connection connection = StandIn.Open(port))
+			{
+				StandIn.Run(connection, "CREATE TABLE fruit (id INTEGER NOT NULL PRIMARY KEY, name VARCHAR(20) NOT NULL, note VARCHAR(20))");
+				var table = new DataTable();
+				new DB2DataAdapter(new DB2Command("SELECT id, name, note FROM fruit", connection)).FillSchema(table, SchemaType.Source);
+				Assert.Equal("id", Assert.Single(table.PrimaryKey).ColumnName);
+				Assert.Equal(new[] { false, false, true }, new[] { "id", "name", "note" }.Select(c => table.Columns[c].AllowDBNull));
 			}
 		}
 	}
