@@ -5,7 +5,7 @@
 // stand-in's procedures (Procedures), and the DB2 forms of a statement SQLite doesn't know
 // turned into SQLite's: SYSCAT.X and SYSIBM.X become SYSCAT_X and SYSIBM_X, the CURRENT SQLID
 // register the session's user, CURRENT PATH the system schemas and the user's, VALUE(
-// COALESCE(, CLOB(n) CLOB, C.DEFAULT a quoted column, and a trailing FOR READ ONLY / FOR FETCH
+// COALESCE(, CLOB(n) CLOB and BLOB(n) BLOB (n in bytes or with DB2's K, M, G), C.DEFAULT a quoted column, and a trailing FOR READ ONLY / FOR FETCH
 // ONLY / WITH UR is dropped, as is the user's schema before a name. The tables belong to the
 // schema named after the user who opened the database (DB2's default schema), who holds every
 // privilege on them. A described column's base table and column and whether it is a key
@@ -124,7 +124,7 @@ namespace Stubs.DB2
 			sql = Regex.Replace(sql, @"\bCURRENT\s+SQLID\b", "(SELECT GRANTEE FROM SYSCAT_DBAUTH)", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\bCURRENT[_ ]PATH\b", "('\"SYSIBM\",\"SYSFUN\",\"SYSPROC\",\"' || (SELECT NAME FROM STANDIN_USER) || '\"')", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\bVALUE\s*\(", "COALESCE(", RegexOptions.IgnoreCase);
-			sql = Regex.Replace(sql, @"\bCLOB\s*\(\s*\d+\s*[KMG]?\s*\)", "CLOB", RegexOptions.IgnoreCase);
+			sql = Regex.Replace(sql, @"\b([BC]LOB)\s*\(\s*\d+\s*[KMG]?\s*\)", "$1", RegexOptions.IgnoreCase);
 			sql = Regex.Replace(sql, @"\b(\w+)\.DEFAULT\b", "$1.\"DEFAULT\"", RegexOptions.IgnoreCase);
 			// DB2's timestamp literal as SQLite keeps a timestamp ('yyyy-MM-dd HH:mm:ss.FFFFFFF', as a parameter's is stored).
 			sql = Regex.Replace(sql, @"'(\d{4}-\d\d-\d\d-\d\d\.\d\d\.\d\d(\.\d{1,6})?)'", m =>

@@ -41,6 +41,8 @@ namespace Stubs.DB2
 			}
 			if (declared.StartsWith("SMALLINT"))
 				type.Set(501, 2, 5, 0);
+			else if (declared.StartsWith("BIGINT"))
+				type.Set(493, 8, 19, 0);
 			else if (declared.Contains("INT"))
 				type.Set(497, 4, 10, 0);
 			else if (declared.StartsWith("DEC") || declared.StartsWith("NUMERIC"))
@@ -98,6 +100,7 @@ namespace Stubs.DB2
 			{
 			case 497: reply.Byte(0x02 | nullable); break;
 			case 501: reply.Byte(0x04 | nullable); break;
+			case 493: reply.Byte(0x16 | nullable); break;
 			case 485: reply.Byte(0x0E | nullable); reply.Byte(Precision); reply.Byte(Scale); return;
 			case 481: reply.Byte(0x0A | nullable); break;
 			case 385: reply.Byte(0x20 | nullable); break;
@@ -128,6 +131,9 @@ namespace Stubs.DB2
 				break;
 			case 501:
 				value = BitConverter.GetBytes(Convert.ToInt16(data, CultureInfo.InvariantCulture));
+				break;
+			case 493:
+				value = BitConverter.GetBytes(Convert.ToInt64(data, CultureInfo.InvariantCulture));
 				break;
 			case 481:
 				value = BitConverter.GetBytes(Convert.ToDouble(data, CultureInfo.InvariantCulture));

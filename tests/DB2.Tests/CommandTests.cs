@@ -112,6 +112,20 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void BigIntAndLobLengthUnitsAreServed()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				StandIn.Run(connection, "CREATE TABLE t (big BIGINT, text CLOB(1M), data BLOB(2K))");
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (:big, 'x', NULL)", connection);
+				insert.Parameters.Add(new DB2Parameter("big", DB2DbType.BigInt)).Value = 5000000000L;
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				Assert.Equal(5000000000L, new DB2Command("SELECT big FROM t", connection).ExecuteScalar());
+			}
+		}
+
+		[Fact]
 		public void RowsOverSeveralBlocksAreAllRead()
 		{
 			// Blocks of 32 KB read through a socket buffer of 4 KB.
