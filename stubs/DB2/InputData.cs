@@ -94,7 +94,8 @@ namespace Stubs.DB2
 				return ColumnType.Unpacked(data, start, triplet[1], triplet[2]);
 			case 0x20:
 				at += 10;
-				return DateTime.ParseExact(Encoding.UTF8.GetString(data, start, 10), "yyyy-MM-dd", CultureInfo.InvariantCulture);
+				// Stored as its text (yyyy-MM-dd), as SQLite keeps a DATE literal.
+				return Encoding.UTF8.GetString(data, start, 10);
 			case 0x22:
 				at += 8;
 				// DB2's HH.mm.ss, or hh:mm:ss as the provider sends it.
