@@ -668,8 +668,8 @@ namespace Stubs.DB2
 
 		// SQLCARD: SQLCODE, SQLSTATE and, in SQLCAXGRP, SQLERRD (ints in the x86 byte order that
 		// ACCRDBRM named) and the message; no SQLDIAGGRP. SQLite's error gives the code: a
-		// missing table -204 (42704), a syntax error -104 (42601), a constraint -803 (23505),
-		// anything else (a value that can't be read or sent too) -901 (58004).
+		// missing table -204 (42704), a syntax error -104 (42601), a marker without a value -313
+		// (07001), a constraint -803 (23505), anything else (a value that can't be read or sent too) -901 (58004).
 		void SqlCard(Exception failure, int rows)
 		{
 			int code = 0;
@@ -698,6 +698,12 @@ namespace Stubs.DB2
 				{
 					code = -104;
 					state = "42601";
+				}
+				else if (message.IndexOf("insufficient parameters", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					// A "?" marker without a value.
+					code = -313;
+					state = "07001";
 				}
 				else if (message.IndexOf("constraint", StringComparison.OrdinalIgnoreCase) >= 0)
 				{

@@ -82,6 +82,19 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void MarkerWithoutValueIsRefused()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				StandIn.Run(connection, "CREATE TABLE t (id INTEGER, name VARCHAR(20))");
+				// Named binding (the default) leaves a "?" to the server, sent without a value.
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (1, ?)", connection);
+				Assert.Equal(-313, Assert.Throws<DB2Exception>(() => insert.ExecuteNonQuery()).Number);
+			}
+		}
+
+		[Fact]
 		public void LargeValuesGoInAndComeBack()
 		{
 			// Over 32672: the string goes as a CLOB and the bytes as a BLOB, both sent after the
