@@ -1,6 +1,7 @@
 // Part of the DB2 (DRDA) stand-in (see DrdaStandIn.cs): the ALTER TABLE forms of DB2's that
 // SQLite lacks: DROP CONSTRAINT of a table's primary key (named PK_<table>, as the catalog views
-// name it) and ALTER COLUMN column SET DATA TYPE type. SQLite changes neither in place, so the
+// name it), ADD CONSTRAINT name PRIMARY KEY (columns) (a key the views then name PK_<table>) and
+// ALTER COLUMN column SET DATA TYPE type. SQLite changes none in place, so the
 // table is made again as its own catalog (its pragmas) tells, with the change, its rows copied
 // over and its indexes made again.
 using System;
@@ -13,6 +14,7 @@ namespace Stubs.DB2
 	static class TableChanges
 	{
 		static readonly Regex Alter = new Regex(@"^\s*ALTER\s+TABLE\s+(?<table>""[^""]+""|\w+)\s+(?:DROP\s+CONSTRAINT\s+(?<constraint>""[^""]+""|\w+)"
+			+ @"|ADD\s+CONSTRAINT\s+(?:""[^""]+""|\w+)\s+PRIMARY\s+KEY\s*\((?<key>[^)]+)\)"
 			+ @"|ALTER\s+COLUMN\s+(?<column>""[^""]+""|\w+)\s+SET\s+DATA\s+TYPE\s+(?<type>.+?))\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
 		// Makes the change; false for any other statement (a constraint other than the primary
@@ -43,6 +45,8 @@ namespace Stubs.DB2
 				return false;
 			if (key.Count > 0 && !dropKey)
 				parts.Add("PRIMARY KEY (" + string.Join(", ", key.Values) + ")");
+			if (match.Groups["key"].Success)
+				parts.Add("PRIMARY KEY (" + match.Groups["key"].Value + ")");
 			foreach (object[] index in Rows(db, transaction, "SELECT name FROM pragma_index_list(@p) WHERE origin = 'u'", table))
 				parts.Add("UNIQUE (" + string.Join(", ", Rows(db, transaction, "SELECT name FROM pragma_index_info(@p) ORDER BY seqno", (string)index[0]).ConvertAll(r => Quote((string)r[0]))) + ")");
 			foreach (object[] row in Rows(db, transaction, "SELECT id, \"table\", group_concat('\"' || \"from\" || '\"', ', '), group_concat('\"' || \"to\" || '\"', ', '), on_delete"

@@ -23,11 +23,11 @@ namespace DataTools.Tests
 			OracleWizardTests.CopyAndDrop(server.Open(), "CREATE TABLE ORDERS (ID INTEGER NOT NULL PRIMARY KEY, CUSTOMER VARCHAR(40))", new object[] { "TESTER", "ORDERS" }, new object[] { "TESTER", "ORDERS_2" });
 		}
 
-		/// <summary>Create Table: DB2's CREATE TABLE on the schema-qualified name; the NOT NULL column refuses a null.</summary>
+		/// <summary>Create Table: DB2's CREATE TABLE on the schema-qualified name and the key's ALTER TABLE ... ADD CONSTRAINT; the key refuses a second ID.</summary>
 		[Fact]
 		public void AddTableWizardCreatesTheTable()
 		{
-			OracleWizardTests.AddTable(server.Open(), SybaseWizardTests.AddTableSteps("TESTER", "CUSTOMERS", "Integer", "VarChar", "40", false), "(NULL, 'none')");
+			OracleWizardTests.AddTable(server.Open(), SybaseWizardTests.AddTableSteps("TESTER", "CUSTOMERS", "Integer", "VarChar", "40", true), "(1, 'again')");
 		}
 
 		/// <summary>Edit Table: DB2's ALTER TABLE ... DROP CONSTRAINT, ALTER COLUMN ... SET DATA TYPE and ADD.</summary>
