@@ -1,9 +1,9 @@
 // Part of the DB2 (DRDA) stand-in (see DrdaStandIn.cs): the ALTER TABLE forms of DB2's that
 // SQLite lacks: DROP CONSTRAINT of a table's primary key (named PK_<table>, as the catalog views
 // name it), ADD CONSTRAINT name PRIMARY KEY (columns) (a key the views then name PK_<table>) and
-// ALTER COLUMN column SET DATA TYPE type. SQLite changes none in place, so the
-// table is made again as its own catalog (its pragmas) tells, with the change, its rows copied
-// over and its indexes made again.
+// ALTER COLUMN column SET DATA TYPE type, DROP NOT NULL or SET NOT NULL. SQLite changes none in
+// place, so the table is made again as its own catalog (its pragmas) tells, with the change, its
+// rows copied over and its indexes made again.
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -15,7 +15,7 @@ namespace Stubs.DB2
 	{
 		static readonly Regex Alter = new Regex(@"^\s*ALTER\s+TABLE\s+(?<table>""[^""]+""|\w+)\s+(?:DROP\s+CONSTRAINT\s+(?<constraint>""[^""]+""|\w+)"
 			+ @"|ADD\s+CONSTRAINT\s+(?:""[^""]+""|\w+)\s+PRIMARY\s+KEY\s*\((?<key>[^)]+)\)"
-			+ @"|ALTER\s+COLUMN\s+(?<column>""[^""]+""|\w+)\s+SET\s+DATA\s+TYPE\s+(?<type>.+?))\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+			+ @"|ALTER\s+COLUMN\s+(?<column>""[^""]+""|\w+)\s+(?:SET\s+DATA\s+TYPE\s+(?<type>.+?)|(?<nulls>DROP|SET)\s+NOT\s+NULL))\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
 		// Makes the change; false for any other statement (a constraint other than the primary
 		// key too: SQLite then gives its own error).
@@ -35,7 +35,8 @@ namespace Stubs.DB2
 			{
 				string name = Quote((string)row[0]);
 				bool changed = column != null && string.Equals((string)row[0], column, StringComparison.OrdinalIgnoreCase);
-				parts.Add(name + " " + (changed ? match.Groups["type"].Value : (string)row[1]) + (Convert.ToInt64(row[2]) != 0 ? " NOT NULL" : "")
+				bool notNull = changed && match.Groups["nulls"].Success ? match.Groups["nulls"].Value.ToUpperInvariant() == "SET" : Convert.ToInt64(row[2]) != 0;
+				parts.Add(name + " " + (changed && match.Groups["type"].Success ? match.Groups["type"].Value : (string)row[1]) + (notNull ? " NOT NULL" : "")
 					+ (row[3] is DBNull ? "" : " DEFAULT " + row[3]));
 				names.Add(name);
 				if (Convert.ToInt64(row[4]) > 0)

@@ -30,11 +30,11 @@ namespace DataTools.Tests
 			OracleWizardTests.AddTable(server.Open(), SybaseWizardTests.AddTableSteps("TESTER", "CUSTOMERS", "Integer", "VarChar", "40", true), "(1, 'again')");
 		}
 
-		/// <summary>Edit Table: DB2's ALTER TABLE ... DROP CONSTRAINT, ALTER COLUMN ... SET DATA TYPE and ADD.</summary>
+		/// <summary>Edit Table: DB2's ALTER TABLE ... DROP CONSTRAINT, ALTER COLUMN ... SET DATA TYPE, ALTER COLUMN ... DROP NOT NULL and ADD.</summary>
 		[Fact]
 		public void EditTableWizardAltersTheTable()
 		{
-			OracleWizardTests.EditTable(server.Open(), "CREATE TABLE NOTES (ID INTEGER NOT NULL PRIMARY KEY, BODY VARCHAR(10) NOT NULL)", new object[] { "TESTER", "NOTES" }, "VarChar", "'one'");
+			OracleWizardTests.EditTable(server.Open(), "CREATE TABLE NOTES (ID INTEGER NOT NULL PRIMARY KEY, BODY VARCHAR(10) NOT NULL)", new object[] { "TESTER", "NOTES" }, "VarChar", "NULL");
 		}
 
 		/// <summary>Add View: DB2's CREATE VIEW (the table's columns read through VS.Columns).</summary>

@@ -279,6 +279,10 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 					if (old == null || !old.Equals(column))
 					{
 						statements.Add(AlterTable(ModifyColumn(column)));
+						if (Info(SetDataType).Length > 0 && column.IsAllowNull != column.ExistingIsAllowNull)
+						{
+							statements.Add(AlterTable(Info(AlterColumn) + " " + Quote(column.ColumnName) + (column.IsAllowNull ? " DROP NOT NULL" : " SET NOT NULL")));
+						}
 					}
 				}
 			}
@@ -355,7 +359,8 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 		/// <summary>
 		/// ALTER COLUMN / MODIFY name [SET DATA TYPE] type. Where the product words a nullable
 		/// column with NULL (MODIFY), nullability is given only when it changed; with SET DATA
-		/// TYPE it is not given.
+		/// TYPE it is not given here: a change of it is an ALTER COLUMN ... DROP NOT NULL / SET
+		/// NOT NULL of its own (SqlForEdit).
 		/// </summary>
 		private string ModifyColumn(Column column)
 		{
