@@ -63,11 +63,9 @@ namespace Stubs.DB2
 					reply.Flush(stream);
 				}
 			}
-			catch (IOException)
+			catch (Exception)
 			{
-			}
-			catch (ObjectDisposedException)
-			{
+				// The client gone, or what it sent unreadable: this session ends, the server goes on.
 			}
 			finally
 			{
@@ -98,7 +96,7 @@ namespace Stubs.DB2
 				return true;
 			case 0x200A:
 				if (!DefineProcedure(command))
-					Execute(command, new SqliteCommand(Statement(command), db, Work(Statement(command))));
+					Execute(command, () => new SqliteCommand(Statement(command), db, Work(Statement(command))));
 				return true;
 			case 0x200D:
 				Prepare(command);
@@ -110,7 +108,7 @@ namespace Stubs.DB2
 				if (Procedures.IsCall(preparedSql))
 					CallProcedure(command);
 				else
-					Execute(command, Bound(preparedSql, command));
+					Execute(command, () => Bound(preparedSql, command));
 				return true;
 			case 0x2003:
 				// INTRRDBRQS (on a connection of its own): the session the token names stops the
@@ -273,18 +271,21 @@ namespace Stubs.DB2
 
 		// EXCSQLIMM (the statement, SQLSTT) or EXCSQLSTT (the prepared statement with its input
 		// values) runs in SQLite; the SQLCARD tells the rows it changed (SQLERRD3), or the error
-		// SQLite gave.
-		void Execute(Command command, SqliteCommand statement)
+		// SQLite (or reading the values) gave.
+		void Execute(Command command, Func<SqliteCommand> statement)
 		{
 			int rows = 0;
-			SqliteException failure = null;
-			string sql = statement.CommandText;
+			Exception failure = null;
+			string sql = null;
 			try
 			{
-				using (statement)
-					rows = statement.ExecuteNonQuery();
+				using (SqliteCommand made = statement())
+				{
+					sql = made.CommandText;
+					rows = made.ExecuteNonQuery();
+				}
 			}
-			catch (SqliteException e)
+			catch (Exception e)
 			{
 				failure = e;
 			}
@@ -320,7 +321,7 @@ namespace Stubs.DB2
 			{
 				preparedColumns = Describe(preparedSql);
 				CatalogViews.ApplyCasts(preparedSql, preparedColumns);
-				string[][] bases = CatalogViews.BaseColumns(Unbound(preparedSql), preparedColumns.Count);
+				string[][] bases = preparedColumns.Count == 0 ? new string[0][] : CatalogViews.BaseColumns(Unbound(preparedSql), preparedColumns.Count);
 				{
 					reply.Begin(0x2411);
 					reply.Byte(0xFF);
@@ -329,7 +330,10 @@ namespace Stubs.DB2
 					for (int i = 0; i < preparedColumns.Count; i++)
 					{
 						ColumnType type = preparedColumns[i];
-						// SQLDAGRP: precision, scale, length, SQL type (nullable, see ColumnType)
+						// A column of a table that takes no null (SQLite's table info) has an even type.
+						if (bases[i] != null && bases[i][3] == "0")
+							type.SqlType &= ~1;
+						// SQLDAGRP: precision, scale, length, SQL type (odd when nullable)
 						// in the x86 order, the CCSID big-endian.
 						reply.Bytes(BitConverter.GetBytes((short)type.Precision));
 						reply.Bytes(BitConverter.GetBytes((short)type.Scale));
@@ -350,7 +354,7 @@ namespace Stubs.DB2
 					reply.End();
 				}
 			}
-			catch (SqliteException e)
+			catch (Exception e)
 			{
 				SqlCard(e, 0);
 			}
@@ -363,7 +367,7 @@ namespace Stubs.DB2
 		void OpenQuery(Command command)
 		{
 			pendingRows.Clear();
-			SqliteException failure = null;
+			Exception failure = null;
 			try
 			{
 				using (SqliteCommand statement = Bound(preparedSql, command))
@@ -377,15 +381,17 @@ namespace Stubs.DB2
 						rows.WriteByte(0);
 						for (int i = 0; i < reader.FieldCount; i++)
 						{
+							// A nullable column's null indicator (a NOT NULL one has none).
 							if (reader.IsDBNull(i))
 							{
 								rows.WriteByte(0xFF);
 								continue;
 							}
-							rows.WriteByte(0);
+							if ((preparedColumns[i].SqlType & 1) != 0)
+								rows.WriteByte(0);
 							preparedColumns[i].WriteValue(rows, reader, i);
 							byte[] external = preparedColumns[i].External(reader.GetValue(i));
-							if (external != null && external.Length > 1)
+							if (external != null && external.Length > (preparedColumns[i].SqlType & 1))
 								row.Add(external);
 						}
 						row[0] = rows.ToArray();
@@ -393,7 +399,7 @@ namespace Stubs.DB2
 					}
 				}
 			}
-			catch (SqliteException e)
+			catch (Exception e)
 			{
 				failure = e;
 			}
@@ -489,12 +495,12 @@ namespace Stubs.DB2
 		}
 
 		// The columns of a statement as ColumnType describes them; an undeclared one (an
-		// expression) by the type of its first value. SQLite runs a statement to describe it, so
-		// it runs in a savepoint that is rolled back.
+		// expression) by the type of its first value. A statement that isn't a query has none and
+		// is not run; a query is run to describe it, in a savepoint that is rolled back.
 		List<ColumnType> Describe(string sql)
 		{
 			var columns = new List<ColumnType>();
-			if (Procedures.IsCall(sql))
+			if (Procedures.IsCall(sql) || !IsQuery(sql))
 				return columns;
 			Work(sql);
 			Run("SAVEPOINT describe");
@@ -521,9 +527,14 @@ namespace Stubs.DB2
 		// stability holds none once its cursor closes).
 		SqliteTransaction Work(string sql)
 		{
-			if (transaction == null && !sql.TrimStart().StartsWith("SELECT", StringComparison.OrdinalIgnoreCase))
+			if (transaction == null && !IsQuery(sql))
 				transaction = db.BeginTransaction(true);
 			return transaction;
+		}
+
+		static bool IsQuery(string sql)
+		{
+			return System.Text.RegularExpressions.Regex.IsMatch(sql, @"^[\s(]*(SELECT|WITH|VALUES)\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 		}
 
 		void Run(string sql)
@@ -579,14 +590,14 @@ namespace Stubs.DB2
 		// error answers. False for any other statement.
 		bool DefineProcedure(Command command)
 		{
-			SqliteException failure = null;
+			Exception failure = null;
 			try
 			{
 				if (!Procedures.Define(db, Work(Statement(command)), Statement(command))
 					&& !TableChanges.Apply(db, Work(Statement(command)), Statement(command)))
 					return false;
 			}
-			catch (SqliteException e)
+			catch (Exception e)
 			{
 				failure = e;
 			}
@@ -608,7 +619,7 @@ namespace Stubs.DB2
 			{
 				parameters = Procedures.Invoke(db, Work(preparedSql), preparedSql, Inputs(command));
 			}
-			catch (SqliteException e)
+			catch (Exception e)
 			{
 				SqlCard(e, 0);
 				reply.EndDss();
@@ -657,9 +668,9 @@ namespace Stubs.DB2
 
 		// SQLCARD: SQLCODE, SQLSTATE and, in SQLCAXGRP, SQLERRD (ints in the x86 byte order that
 		// ACCRDBRM named) and the message; no SQLDIAGGRP. SQLite's error gives the code: a
-		// missing table -204 (42704), a syntax error -104 (42601), a constraint -803 (23505),
-		// anything else -901 (58004).
-		void SqlCard(SqliteException failure, int rows)
+		// missing table -204 (42704), a syntax error -104 (42601), a marker without a value -313
+		// (07001), a constraint -803 (23505), anything else (a value that can't be read or sent too) -901 (58004).
+		void SqlCard(Exception failure, int rows)
 		{
 			int code = 0;
 			string state = "00000";
@@ -687,6 +698,12 @@ namespace Stubs.DB2
 				{
 					code = -104;
 					state = "42601";
+				}
+				else if (message.IndexOf("insufficient parameters", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					// A "?" marker without a value.
+					code = -313;
+					state = "07001";
 				}
 				else if (message.IndexOf("constraint", StringComparison.OrdinalIgnoreCase) >= 0)
 				{

@@ -94,10 +94,12 @@ namespace Stubs.DB2
 				return ColumnType.Unpacked(data, start, triplet[1], triplet[2]);
 			case 0x20:
 				at += 10;
-				return DateTime.ParseExact(Encoding.UTF8.GetString(data, start, 10), "yyyy-MM-dd", CultureInfo.InvariantCulture);
+				// Stored as its text (yyyy-MM-dd), as SQLite keeps a DATE literal.
+				return Encoding.UTF8.GetString(data, start, 10);
 			case 0x22:
 				at += 8;
-				return DateTime.ParseExact(Encoding.UTF8.GetString(data, start, 8), "HH.mm.ss", CultureInfo.InvariantCulture);
+				// DB2's HH.mm.ss, or hh:mm:ss as the provider sends it.
+				return DateTime.ParseExact(Encoding.UTF8.GetString(data, start, 8), new[] { "HH.mm.ss", "HH:mm:ss" }, CultureInfo.InvariantCulture, DateTimeStyles.None);
 			case 0x24:
 				at += 26;
 				return DateTime.ParseExact(Encoding.UTF8.GetString(data, start, 26), "yyyy-MM-dd-HH.mm.ss.ffffff", CultureInfo.InvariantCulture);

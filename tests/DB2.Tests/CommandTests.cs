@@ -68,6 +68,33 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void PreparedInsertIntoNotNullColumnsRuns()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				StandIn.Run(connection, "CREATE TABLE t (id INTEGER NOT NULL, name VARCHAR(20) NOT NULL)");
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (:id, :name)", connection);
+				insert.Parameters.Add(new DB2Parameter("id", DB2DbType.Integer)).Value = 1;
+				insert.Parameters.Add(new DB2Parameter("name", DB2DbType.VarChar)).Value = "one";
+				Assert.Equal(1, insert.ExecuteNonQuery());
+			}
+		}
+
+		[Fact]
+		public void MarkerWithoutValueIsRefused()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				StandIn.Run(connection, "CREATE TABLE t (id INTEGER, name VARCHAR(20))");
+				// Named binding (the default) leaves a "?" to the server, sent without a value.
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (1, ?)", connection);
+				Assert.Equal(-313, Assert.Throws<DB2Exception>(() => insert.ExecuteNonQuery()).Number);
+			}
+		}
+
+		[Fact]
 		public void LargeValuesGoInAndComeBack()
 		{
 			// Over 32672: the string goes as a CLOB and the bytes as a BLOB, both sent after the
@@ -94,6 +121,20 @@ namespace DB2.Tests
 					Assert.True(reader.IsDBNull(0) && reader.IsDBNull(1));
 					Assert.False(reader.Read());
 				}
+			}
+		}
+
+		[Fact]
+		public void BigIntAndLobLengthUnitsAreServed()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				StandIn.Run(connection, "CREATE TABLE t (big BIGINT, text CLOB(1M), data BLOB(2K))");
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (:big, 'x', NULL)", connection);
+				insert.Parameters.Add(new DB2Parameter("big", DB2DbType.BigInt)).Value = 5000000000L;
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				Assert.Equal(5000000000L, new DB2Command("SELECT big FROM t", connection).ExecuteScalar());
 			}
 		}
 
@@ -130,6 +171,28 @@ namespace DB2.Tests
 				Assert.Equal(1, StandIn.Run(connection, "DELETE FROM t"));
 				Assert.Equal(513, message.Errors[0].Number);
 				Assert.Equal("01504", message.Errors[0].SQLState);
+			}
+		}
+
+		[Fact]
+		public void FailingStatementGetsAnErrorAndTheServerGoesOn()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				// DB2's timestamp literal, and a TIME parameter (sent as hh:mm:ss).
+				StandIn.Run(connection, "CREATE TABLE t (id INTEGER, at TIMESTAMP, during TIME)");
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (5000000000, '2024-02-29-13.45.59.123000', :during)", connection);
+				insert.Parameters.Add(new DB2Parameter("during", DB2DbType.Time)).Value = new TimeSpan(13, 45, 59);
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				// An INTEGER beyond its range can't be sent: the server's error, and it goes on.
+				Assert.Throws<DB2Exception>(() => new DB2Command("SELECT id FROM t", connection).ExecuteScalar());
+				using (DB2DataReader reader = new DB2Command("SELECT at, during FROM t", connection).ExecuteReader())
+				{
+					Assert.True(reader.Read());
+					Assert.Equal(new DateTime(2024, 2, 29, 13, 45, 59, 123), reader.GetDateTime(0));
+					Assert.Equal(new TimeSpan(13, 45, 59), reader.GetValue(1));
+				}
 			}
 		}
 
