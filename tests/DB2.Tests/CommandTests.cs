@@ -68,6 +68,26 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void FloatingParametersGoInAsTheirValues()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				StandIn.Run(connection, "CREATE TABLE t (d DOUBLE, r DOUBLE)");
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (:d, :r)", connection);
+				insert.Parameters.Add(new DB2Parameter("d", DB2DbType.Double)).Value = -1.25E20;
+				insert.Parameters.Add(new DB2Parameter("r", DB2DbType.Real)).Value = 1.5f;
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				using (DB2DataReader reader = new DB2Command("SELECT d, r FROM t", connection).ExecuteReader())
+				{
+					Assert.True(reader.Read());
+					Assert.Equal(-1.25E20, reader.GetDouble(0));
+					Assert.Equal(1.5, reader.GetDouble(1));
+				}
+			}
+		}
+
+		[Fact]
 		public void LargeValuesGoInAndComeBack()
 		{
 			// Over 32672: the string goes as a CLOB and the bytes as a BLOB, both sent after the

@@ -274,6 +274,16 @@ public sealed class DB2Parameter : DbParameter, ICloneable
         return Convert.ToInt64(ValueInternal, CultureInfo.InvariantCulture);
     }
 
+    internal double GetDoubleValue()
+    {
+        return Convert.ToDouble(ValueInternal, CultureInfo.InvariantCulture);
+    }
+
+    internal float GetSingleValue()
+    {
+        return Convert.ToSingle(ValueInternal, CultureInfo.InvariantCulture);
+    }
+
     // A BIGINT bound from an unsigned or decimal value keeps its sign-checked 64-bit value.
     internal long GetBigIntValue()
     {

@@ -136,7 +136,7 @@ namespace JalroNia.DB2.DRDA
             {
                 parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
             }
-            // Describes a 4-byte integer with scale 0 that is not marked nullable.
+            // Describes a 4-byte IEEE float (FLOAT4) that is not marked nullable.
             typeInfo.Descriptor = DescriptorType.Type0D;
             typeInfo.Length = 4;
             typeInfo.Scale = 0;
@@ -145,7 +145,7 @@ namespace JalroNia.DB2.DRDA
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            request.Binder.WriteInt32(parameter.GetInt32Value());
+            request.Binder.WriteSingle(parameter.GetSingleValue());
         }
     }
 }

@@ -141,7 +141,7 @@ namespace JalroNia.DB2.DRDA
             {
                 parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
             }
-            // Describes an 8-byte integer with scale 0 that is not marked nullable.
+            // Describes an 8-byte IEEE float (FLOAT8) that is not marked nullable.
             typeInfo.Descriptor = DescriptorType.Type0B;
             typeInfo.Length = 8;
             typeInfo.Scale = 0;
@@ -150,7 +150,7 @@ namespace JalroNia.DB2.DRDA
 
         internal override void ReadParameter(DB2Parameter parameter, DrdaRequest request)
         {
-            request.Binder.WriteInt64(parameter.GetInt64Value());
+            request.Binder.WriteDouble(parameter.GetDoubleValue());
         }
     }
 }
