@@ -118,6 +118,20 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void ClobParameterTakesAString()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				StandIn.Run(connection, "CREATE TABLE t (text CLOB)");
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (:text)", connection);
+				insert.Parameters.Add(new DB2Parameter("text", DB2DbType.Clob)).Value = "caf\u00e9";
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				Assert.Equal("caf\u00e9", new DB2Command("SELECT text FROM t", connection).ExecuteScalar());
+			}
+		}
+
+		[Fact]
 		public void RowsOverSeveralBlocksAreAllRead()
 		{
 			// Blocks of 32 KB read through a socket buffer of 4 KB.

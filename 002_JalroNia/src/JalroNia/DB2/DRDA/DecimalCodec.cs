@@ -622,9 +622,9 @@ namespace JalroNia.DB2.DRDA
         }
 
         /// <summary>
-        /// Describes a LOB parameter: its DRDA type, the length of its length on the server's
-        /// platform (0x8009 selects the 64-bit form ReadParameter writes) and its data length, in
-        /// characters or encoded bytes as the type measures it.
+        /// Describes a LOB parameter: its text's encoding (the session's), its DRDA type, the length
+        /// of its length on the server's platform (0x8009 selects the 64-bit form ReadParameter
+        /// writes) and its data length, in characters or encoded bytes as the type measures it.
         /// </summary>
         internal override void WriteParameter(DB2Parameter parameter, DrdaRequest request)
         {
@@ -633,6 +633,7 @@ namespace JalroNia.DB2.DRDA
             {
                 parameter.TypeInfo = typeInfo = new ParamTypeInfo(parameter);
             }
+            parameter.EncodingInternal = typeInfo.IsCharacterLength ? request.Session.ClientDBCSEncoding : request.Session.ClientEncoding;
             object value = parameter.ValueInternal;
             int length = 0;
             if (value is byte[])
