@@ -151,6 +151,27 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void SecondCommandBesideAnOpenReader()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				Create1024Rows(connection, "name VARCHAR(40)", "'a row of some forty bytes of text.....'");
+				using (DB2DataReader reader = new DB2Command("SELECT id, name FROM t ORDER BY id", connection).ExecuteReader())
+				{
+					Assert.True(reader.Read());
+					// The reader's query still has blocks on the server: a second command is refused.
+					Assert.Throws<InvalidOperationException>(() => new DB2Command("SELECT COUNT(*) FROM t", connection).ExecuteScalar());
+					int count = 1;
+					while (reader.Read())
+						Assert.Equal(++count, reader.GetInt32(0));
+					Assert.Equal(1024, count);
+				}
+				Assert.Equal(1024, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", connection).ExecuteScalar()));
+			}
+		}
+
+		[Fact]
 		public void ServerWarningsReachInfoMessage()
 		{
 			using (DrdaStandIn server = StandIn.Start(out _))

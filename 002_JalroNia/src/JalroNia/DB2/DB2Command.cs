@@ -277,11 +277,12 @@ namespace JalroNia.DB2
         }
 
         /// <summary>
-        /// Throws an error if there is an open reader on our connection
+        /// Throws an error if there is an open reader on our connection (this command's, or
+        /// another's that the session tracks: its query's reply shares the session's wire)
         /// </summary>
         private void GuardOnOpenReader()
         {
-            if (OpenReader != null)
+            if (OpenReader != null || Session.CountTrackedReaders() > 0)
                 throw Database.Common.ExceptionFactory.CreateReaderOpen();
         }
 

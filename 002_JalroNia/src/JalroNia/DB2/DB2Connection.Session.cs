@@ -86,11 +86,14 @@ public sealed partial class DB2Connection
     }
 
     // A connection exception (SQLSTATE class 08) leaves the session unusable: it is handed back
-    // for removal and this connection is closed, as Close would leave it.
+    // for removal and this connection is closed, as Close would leave it. So does the provider's
+    // own error (no SQLCODE, HY000) from a reply it could not read: the rest of that reply is
+    // left on the wire, where the next request would read it as its own.
     internal void ProcessException(DB2Exception exception)
     {
         if (session != null && exception.SQLState != null &&
-            exception.SQLState.StartsWith("08", StringComparison.Ordinal))
+            (exception.SQLState.StartsWith("08", StringComparison.Ordinal) ||
+             (exception.Number == 0 && exception.SQLState == "HY000")))
         {
             session.SetPendingRemoval(true);
             try

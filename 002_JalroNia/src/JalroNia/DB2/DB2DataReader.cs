@@ -187,6 +187,12 @@ namespace JalroNia.DB2
 			{
 				command.OpenReader = null;
 			}
+			// The session no longer counts it as open (when the pool closes its readers, the pool
+			// lets go of them itself).
+			if (!session.IsClosingReaders())
+			{
+				session.UntrackReader(this);
+			}
 			conn = null;
 			if ((behavior & CommandBehavior.CloseConnection) == CommandBehavior.CloseConnection)
 			{
