@@ -18,6 +18,14 @@ namespace DB2.Tests
 				StandIn.Run(connection, "INSERT INTO t SELECT id + (SELECT MAX(id) FROM t), " + column.Split(' ')[0] + " FROM t");
 		}
 
+		// A count over t (1024 rows of one character) joined thrice: 1024 cubed rows, far longer
+		// than a test waits.
+		static DB2Command LongCount(DB2Connection connection)
+		{
+			Create1024Rows(connection, "name VARCHAR(1)", "'x'");
+			return new DB2Command("SELECT COUNT(*) FROM t a, t b, t c", connection);
+		}
+
 		[Fact]
 		public void ParametersGoInAndRowsComeBackTyped()
 		{
@@ -194,9 +202,7 @@ namespace DB2.Tests
 			using (DrdaStandIn server = StandIn.Start(out _))
 			using (DB2Connection connection = StandIn.Open(server.Port))
 			{
-				Create1024Rows(connection, "name VARCHAR(1)", "'x'");
-				// 1024 cubed rows: far longer than the test waits.
-				DB2Command command = new DB2Command("SELECT COUNT(*) FROM t a, t b, t c", connection);
+				DB2Command command = LongCount(connection);
 				var running = System.Threading.Tasks.Task.Run(() => command.ExecuteScalar());
 				// A cancel stops the statement the server is running (one sent before it runs
 				// stops nothing).
@@ -207,6 +213,23 @@ namespace DB2.Tests
 				}
 				var e = Assert.Throws<AggregateException>(() => running.Wait());
 				Assert.Equal(-952, ((DB2Exception)e.InnerException).Number);
+			}
+		}
+
+		[Fact]
+		public void CommandTimeoutStopsALongStatement()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				DB2Command command = LongCount(connection);
+				command.CommandTimeout = 1;
+				var watch = System.Diagnostics.Stopwatch.StartNew();
+				var e = Assert.Throws<DB2Exception>(() => command.ExecuteScalar());
+				Assert.Equal("HYT00", e.SQLState);
+				Assert.True(watch.Elapsed.TotalSeconds < 10);
+				// The session goes on.
+				Assert.Equal(1024, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", connection).ExecuteScalar()));
 			}
 		}
 

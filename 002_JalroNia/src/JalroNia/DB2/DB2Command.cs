@@ -1931,6 +1931,7 @@ namespace JalroNia.DB2
                 {
                     statement = new DrdaStatement(Session, Session.drdaConnection.Reader, textRequest.Context);
                     statement.ReturnsToParameters = true;
+                    statement.Command = this;
                 }
                 statement.ResetState();
                 statement.Parameters = parameters;

@@ -104,8 +104,7 @@ namespace JalroNia.DB2.DRDA
 			{
 				WriteChainedCommit();
 			}
-			Binder.Flush();
-			Buffer.StartChain();
+			ReadResult(CommandTimeout);
 			ProcessReply(commit);
 		}
 	}

@@ -40,6 +40,15 @@ namespace JalroNia.DB2.DRDA
 			base.ResetState();
 			CursorName = "";
 		}
+		// The command's timeout in seconds, handed to ReadResult as bulk copy hands its own (0, or
+		// no command: the link's own limit).
+		protected int CommandTimeout
+		{
+			get
+			{
+				return Command == null ? 0 : Command.CommandTimeout;
+			}
+		}
 		// Outside a transaction the statement's work is committed at once (RDBCMM chained, as the
 		// older request did under auto-commit).
 		internal void SendStatement(string statement)
@@ -65,8 +74,7 @@ namespace JalroNia.DB2.DRDA
 			{
 				WriteChainedCommit();
 			}
-			Binder.Flush();
-			Buffer.StartChain();
+			ReadResult(CommandTimeout);
 			ProcessReply(commit);
 		}
 		/// <summary>
@@ -106,8 +114,7 @@ namespace JalroNia.DB2.DRDA
 			dssStart = Binder.BeginDssHeader((short)3, (short)0);
 			Binder.WriteSqlString(sql);
 			Binder.FinishChainedLength(dssStart);
-			Binder.Flush();
-			Buffer.StartChain();
+			ReadResult(CommandTimeout);
 			ProcessReplyStream();
 			Buffer.Flush();
 		}
@@ -132,8 +139,7 @@ namespace JalroNia.DB2.DRDA
 			{
 				WriteInputData();
 			}
-			Binder.Flush();
-			Buffer.StartChain();
+			ReadResult(CommandTimeout);
 			while (true)
 			{
 				Buffer.IsBigEndian = true;

@@ -169,7 +169,9 @@ namespace JalroNia.DB2.DRDA
 
 		/// <summary>
 		/// Waits for the reply, at most the given seconds (0: the link's own limit), and starts
-		/// reading it; true once it has come.
+		/// reading it; true once it has come. A reply that has not come by then is the running
+		/// statement's: it is interrupted (as Cancel does) and its reply waited for, and the
+		/// interrupt's error that it brings is thrown as the time-out (ThrowPending).
 		/// </summary>
 		protected virtual bool ReadResultCore(int timeout)
 		{
@@ -180,6 +182,12 @@ namespace JalroNia.DB2.DRDA
 			}
 			try
 			{
+				Buffer.StartChain();
+			}
+			catch (System.IO.IOException) when (timeout > 0)
+			{
+				Buffer.ReceiveTimeout = savedTimeout;
+				IsCanceled = Owner.SendCancel();
 				Buffer.StartChain();
 			}
 			finally
@@ -770,6 +778,10 @@ namespace JalroNia.DB2.DRDA
 			// The exception is kept in PendingException before it is thrown so it stays visible
 			// after the stack unwinds.
 			PendingException = DB2Exception.CreateServerMessageException(Owner, MessageNumber, SqlState, MessageText);
+			if (IsCanceled)
+			{
+				PendingException = ExceptionFactory.CreateRequestTimedOutException((DB2Exception)PendingException);
+			}
 			throw PendingException;
 		}
 
