@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using JalroNia.DB2;
 using Xunit;
@@ -31,6 +32,26 @@ namespace DB2.Tests
 				call.ExecuteNonQuery();
 				Assert.Equal(42, call.Parameters[1].Value);
 				Assert.Equal("hi!", call.Parameters[2].Value);
+			}
+		}
+
+		[Fact]
+		public void FailedCallEndsItsUnitOfWork()
+		{
+			int port;
+			using (StandIn.Start(out port))
+			using (DB2Connection connection = StandIn.Open(port))
+			{
+				StandIn.Run(connection, "CREATE TABLE t (id INTEGER)");
+				StandIn.Run(connection, "CREATE PROCEDURE ADD_ROW (IN a INTEGER) "
+					+ "LANGUAGE SQL BEGIN INSERT INTO t VALUES (a); INSERT INTO missing VALUES (a); END");
+				var call = new DB2Command("ADD_ROW", connection);
+				call.CommandType = CommandType.StoredProcedure;
+				call.Parameters.Add(new DB2Parameter("a", DB2DbType.Integer)).Value = 1;
+				Assert.Equal(-204, Assert.Throws<DB2Exception>(() => call.ExecuteNonQuery()).Number);
+				// Outside a transaction the call's work has ended: another connection sees it.
+				using (DB2Connection other = StandIn.Open(port))
+					Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", other).ExecuteScalar()));
 			}
 		}
 	}

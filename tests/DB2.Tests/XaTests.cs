@@ -69,11 +69,12 @@ namespace DB2.Tests
 					DB2Trace.EnableTrace = 0;
 				}
 				IDictionary statistics = connection.RetrieveStatistics();
-				Assert.Equal(2L, statistics["ServerRoundTrips"]);
+				// The statement, the failed prepare and the commit that ends its unit of work.
+				Assert.Equal(3L, statistics["ServerRoundTrips"]);
 				Assert.True((long)statistics["PacketsSent"] > 0);
 				connection.StatisticsEnabled = false;
 				StandIn.Run(connection, "DROP TABLE traced");
-				Assert.Equal(2L, connection.RetrieveStatistics()["ServerRoundTrips"]);
+				Assert.Equal(3L, connection.RetrieveStatistics()["ServerRoundTrips"]);
 				using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
 					Assert.Contains("Command::ExecuteNonQuery", reader.ReadToEnd());
 			}

@@ -1937,10 +1937,18 @@ namespace JalroNia.DB2
                 statement.Parameters = parameters;
                 statement.PrepareStatement(NativeCommandText);
                 // Outside a transaction the work is committed: a statement's with an RDBCMM
-                // chained, a procedure's once it has returned no result set (its reader's close
-                // commits otherwise), as the older command did under auto-commit.
+                // chained, a procedure's once it has returned no result set or failed (its
+                // reader's close commits otherwise), as the older command did under auto-commit.
                 bool autoCommit = Session.Transaction == null && Session.IsAutoCommit;
-                statement.Execute(autoCommit && SpInfo == null);
+                try
+                {
+                    statement.Execute(autoCommit && SpInfo == null);
+                }
+                catch (DB2Exception) when (autoCommit && SpInfo != null)
+                {
+                    Session.Commit();
+                    throw;
+                }
                 request = statement;
                 if (statement.Rows != null)
                 {

@@ -115,7 +115,18 @@ namespace JalroNia.DB2.DRDA
 			Binder.WriteSqlString(sql);
 			Binder.FinishChainedLength(dssStart);
 			ReadResult(CommandTimeout);
-			ProcessReplyStream();
+			try
+			{
+				ProcessReplyStream();
+			}
+			catch (DB2Exception) when (Owner.Transaction == null && Owner.IsAutoCommit)
+			{
+				// Outside a transaction a failed prepare's unit of work ends too, as a failed
+				// statement's chained commit ends its own (ProcessReply).
+				Buffer.Flush();
+				Owner.Commit();
+				throw;
+			}
 			Buffer.Flush();
 		}
 		/// <summary>
