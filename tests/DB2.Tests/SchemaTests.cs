@@ -9,6 +9,19 @@ namespace DB2.Tests
 	public class SchemaTests
 	{
 		[Fact]
+		public void DataSourceInformationGivesTheServerVersion()
+		{
+			int port;
+			using (StandIn.Start(out port))
+			using (DB2Connection connection = StandIn.Open(port))
+			{
+				DataRow information = connection.GetSchema("DataSourceInformation").Rows[0];
+				// The version the server reported at login (ACCRDB's product id), not its host.
+				Assert.Equal(connection.ServerVersion, information["DataSourceProductVersion"]);
+			}
+		}
+
+		[Fact]
 		public void GetSchemaServesStaticAndCatalogCollections()
 		{
 			int port;

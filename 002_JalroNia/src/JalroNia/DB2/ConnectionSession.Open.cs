@@ -299,14 +299,16 @@ internal sealed partial class ConnectionSession
         return drdaConnection != null && drdaConnection.Socket.Available > 0;
     }
 
+    // The shared SchemaReader takes these two as DataSourceInformation's product version and its
+    // normalized form: the version the server reported at ACCRDB, already in two-digit parts.
     internal override string GetDataSource()
     {
-        return hostName;
+        return ServerVersion;
     }
 
     internal override string GetServerName()
     {
-        return hostName;
+        return ServerVersion;
     }
 
     internal override string GetServerVersion()
