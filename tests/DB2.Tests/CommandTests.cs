@@ -18,6 +18,14 @@ namespace DB2.Tests
 				StandIn.Run(connection, "INSERT INTO t SELECT id + (SELECT MAX(id) FROM t), " + column.Split(' ')[0] + " FROM t");
 		}
 
+		// A count over t (1024 rows of one character) joined thrice: 1024 cubed rows, far longer
+		// than a test waits.
+		static DB2Command LongCount(DB2Connection connection)
+		{
+			Create1024Rows(connection, "name VARCHAR(1)", "'x'");
+			return new DB2Command("SELECT COUNT(*) FROM t a, t b, t c", connection);
+		}
+
 		[Fact]
 		public void ParametersGoInAndRowsComeBackTyped()
 		{
@@ -95,6 +103,26 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void FloatingParametersGoInAsTheirValues()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				StandIn.Run(connection, "CREATE TABLE t (d DOUBLE, r DOUBLE)");
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (:d, :r)", connection);
+				insert.Parameters.Add(new DB2Parameter("d", DB2DbType.Double)).Value = -1.25E20;
+				insert.Parameters.Add(new DB2Parameter("r", DB2DbType.Real)).Value = 1.5f;
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				using (DB2DataReader reader = new DB2Command("SELECT d, r FROM t", connection).ExecuteReader())
+				{
+					Assert.True(reader.Read());
+					Assert.Equal(-1.25E20, reader.GetDouble(0));
+					Assert.Equal(1.5, reader.GetDouble(1));
+				}
+			}
+		}
+
+		[Fact]
 		public void LargeValuesGoInAndComeBack()
 		{
 			// Over 32672: the string goes as a CLOB and the bytes as a BLOB, both sent after the
@@ -139,6 +167,20 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void ClobParameterTakesAString()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				StandIn.Run(connection, "CREATE TABLE t (text CLOB)");
+				DB2Command insert = new DB2Command("INSERT INTO t VALUES (:text)", connection);
+				insert.Parameters.Add(new DB2Parameter("text", DB2DbType.Clob)).Value = "caf\u00e9";
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				Assert.Equal("caf\u00e9", new DB2Command("SELECT text FROM t", connection).ExecuteScalar());
+			}
+		}
+
+		[Fact]
 		public void RowsOverSeveralBlocksAreAllRead()
 		{
 			// Blocks of 32 KB read through a socket buffer of 4 KB.
@@ -154,6 +196,27 @@ namespace DB2.Tests
 						Assert.Equal(++count, reader.GetInt32(0));
 					Assert.Equal(1024, count);
 				}
+			}
+		}
+
+		[Fact]
+		public void SecondCommandBesideAnOpenReader()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				Create1024Rows(connection, "name VARCHAR(40)", "'a row of some forty bytes of text.....'");
+				using (DB2DataReader reader = new DB2Command("SELECT id, name FROM t ORDER BY id", connection).ExecuteReader())
+				{
+					Assert.True(reader.Read());
+					// The reader's query still has blocks on the server: a second command is refused.
+					Assert.Throws<InvalidOperationException>(() => new DB2Command("SELECT COUNT(*) FROM t", connection).ExecuteScalar());
+					int count = 1;
+					while (reader.Read())
+						Assert.Equal(++count, reader.GetInt32(0));
+					Assert.Equal(1024, count);
+				}
+				Assert.Equal(1024, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", connection).ExecuteScalar()));
 			}
 		}
 
@@ -202,9 +265,7 @@ namespace DB2.Tests
 			using (DrdaStandIn server = StandIn.Start(out _))
 			using (DB2Connection connection = StandIn.Open(server.Port))
 			{
-				Create1024Rows(connection, "name VARCHAR(1)", "'x'");
-				// 1024 cubed rows: far longer than the test waits.
-				DB2Command command = new DB2Command("SELECT COUNT(*) FROM t a, t b, t c", connection);
+				DB2Command command = LongCount(connection);
 				var running = System.Threading.Tasks.Task.Run(() => command.ExecuteScalar());
 				// A cancel stops the statement the server is running (one sent before it runs
 				// stops nothing).
@@ -215,6 +276,23 @@ namespace DB2.Tests
 				}
 				var e = Assert.Throws<AggregateException>(() => running.Wait());
 				Assert.Equal(-952, ((DB2Exception)e.InnerException).Number);
+			}
+		}
+
+		[Fact]
+		public void CommandTimeoutStopsALongStatement()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				DB2Command command = LongCount(connection);
+				command.CommandTimeout = 1;
+				var watch = System.Diagnostics.Stopwatch.StartNew();
+				var e = Assert.Throws<DB2Exception>(() => command.ExecuteScalar());
+				Assert.Equal("HYT00", e.SQLState);
+				Assert.True(watch.Elapsed.TotalSeconds < 10);
+				// The session goes on.
+				Assert.Equal(1024, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM t", connection).ExecuteScalar()));
 			}
 		}
 

@@ -277,11 +277,12 @@ namespace JalroNia.DB2
         }
 
         /// <summary>
-        /// Throws an error if there is an open reader on our connection
+        /// Throws an error if there is an open reader on our connection (this command's, or
+        /// another's that the session tracks: its query's reply shares the session's wire)
         /// </summary>
         private void GuardOnOpenReader()
         {
-            if (OpenReader != null)
+            if (OpenReader != null || Session.CountTrackedReaders() > 0)
                 throw Database.Common.ExceptionFactory.CreateReaderOpen();
         }
 
@@ -1930,15 +1931,24 @@ namespace JalroNia.DB2
                 {
                     statement = new DrdaStatement(Session, Session.drdaConnection.Reader, textRequest.Context);
                     statement.ReturnsToParameters = true;
+                    statement.Command = this;
                 }
                 statement.ResetState();
                 statement.Parameters = parameters;
                 statement.PrepareStatement(NativeCommandText);
                 // Outside a transaction the work is committed: a statement's with an RDBCMM
-                // chained, a procedure's once it has returned no result set (its reader's close
-                // commits otherwise), as the older command did under auto-commit.
+                // chained, a procedure's once it has returned no result set or failed (its
+                // reader's close commits otherwise), as the older command did under auto-commit.
                 bool autoCommit = Session.Transaction == null && Session.IsAutoCommit;
-                statement.Execute(autoCommit && SpInfo == null);
+                try
+                {
+                    statement.Execute(autoCommit && SpInfo == null);
+                }
+                catch (DB2Exception) when (autoCommit && SpInfo != null)
+                {
+                    Session.Commit();
+                    throw;
+                }
                 request = statement;
                 if (statement.Rows != null)
                 {
