@@ -1,5 +1,5 @@
-// Shared by the Oracle and DB2 stand-ins in stubs/: SQL text split at a separator outside quotes
-// and parentheses (parameter lists, a block's statements).
+// Shared by the Oracle, DB2 and Sybase (TableRebuild) stand-ins in stubs/: SQL text split at a
+// separator outside quotes and parentheses (parameter lists, a block's statements).
 using System.Collections.Generic;
 using System.Text;
 

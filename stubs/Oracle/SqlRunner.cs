@@ -370,6 +370,8 @@ namespace Stubs.Oracle
 				return new ServerError(942, "table or view does not exist");
 			if (message.Contains("no such column"))
 				return new ServerError(904, "invalid identifier");
+			if (message.Contains("no such constraint"))
+				return new ServerError(2443, "Cannot drop constraint  - nonexistent constraint");
 			if (message.Contains("UNIQUE constraint") || message.Contains("PRIMARY KEY"))
 				return new ServerError(1, "unique constraint violated");
 			if (message.Contains("NOT NULL constraint"))

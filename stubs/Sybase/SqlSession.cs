@@ -2,7 +2,8 @@
 // batch into statements (at ';', a "go" line or a line starting an insert, update or delete,
 // outside quotes), keeps variables and the client's
 // parameters, transactions and stored procedures (the table __procedures), answers print,
-// raiserror and waitfor, and hands every other statement to SQLite with its variables bound.
+// raiserror and waitfor, runs alter table ... modify and drop constraint by rebuilding the table
+// (TableRebuild), and hands every other statement to SQLite with its variables bound.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -345,7 +346,13 @@ namespace Stubs.Sybase
 			}
 			// db_name() is the database in use (its name is plain: Use checks it).
 			statement = Regex.Replace(statement, @"\bdb_name\(\)", "'" + database + "'", RegexOptions.IgnoreCase);
-			Query(Translate(statement), vars, r, doneToken, first == "insert" || first == "update" || first == "delete");
+			statement = Translate(statement);
+			if (TableRebuild.Run(db, null, statement))
+			{
+				r.Done(doneToken, 0, 0);
+				return null;
+			}
+			Query(statement, vars, r, doneToken, first == "insert" || first == "update" || first == "delete");
 			return null;
 		}
 
@@ -641,10 +648,11 @@ namespace Stubs.Sybase
 						TdsColumn.BulkType(column.Value, out code, out length, out precision, out scale);
 						string typeName = Regex.Match(column.Value.ToLowerInvariant(), @"^\w+").Value;
 						bool numeric = code != TdsColumn.VarChar && code != TdsColumn.Char && code != TdsColumn.Text && code != TdsColumn.VarBinary && code != TdsColumn.Binary && code != TdsColumn.Image;
+						long nullable = Convert.ToInt64(Scalar("SELECT \"notnull\" = 0 FROM pragma_table_info(@t) WHERE name = @c", new Dictionary<string, object> { { "@t", table }, { "@c", column.Key } }), CultureInfo.InvariantCulture);
 						rows.Add(new object[] { database, "dbo", table, column.Key, 0L, typeName,
 							numeric ? (object)(long)(precision != 0 ? precision : length) : DBNull.Value, (long)length,
-							numeric ? (object)(long)scale : DBNull.Value, numeric ? (object)10L : DBNull.Value, 1L, DBNull.Value,
-							(long)code, (long)position, DBNull.Value, 0L, DBNull.Value, (long)length, (long)position, "YES" });
+							numeric ? (object)(long)scale : DBNull.Value, numeric ? (object)10L : DBNull.Value, nullable, DBNull.Value,
+							(long)code, (long)position, DBNull.Value, 0L, DBNull.Value, (long)length, (long)position, nullable == 1 ? "YES" : "NO" });
 					}
 				}
 				string[] names = { "table_qualifier", "table_owner", "table_name", "column_name", "data_type", "type_name", "precision", "length", "scale", "radix",

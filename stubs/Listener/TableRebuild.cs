@@ -1,18 +1,21 @@
-// Stand-in for an Oracle server: the ALTER TABLE forms SQLite has no statement for, run by
-// rebuilding the table as SQLite's own procedure does it (a new table from the changed CREATE
-// TABLE, the rows copied, the old table dropped, the new one renamed, its indexes made again):
+// Shared by the Oracle and Sybase stand-ins in stubs/: the ALTER TABLE forms SQLite has no
+// statement for, run by rebuilding the table as SQLite's own procedure does it (a new table from
+// the changed CREATE TABLE, the rows copied, the old table dropped, the new one renamed, its
+// indexes made again):
 // - MODIFY col [type] [DEFAULT value] [NULL | NOT NULL], or MODIFY (col ..., col ...): only what is
 //   given changes, as on the server;
-// - DROP CONSTRAINT name: the key named so in the table's definition, or as the catalog views name
-//   it (PK_<table>, FK_<table>_<n>, a unique index's name); a key added by ALTER TABLE ... ADD
-//   CONSTRAINT is a unique index here, and is dropped as one.
+// - DROP CONSTRAINT name: the key named so in the table's definition, or as the stand-ins'
+//   catalogs name it (PK_<table>, FK_<table>_<n>, the name of the index that keeps a key); a key
+//   added by ALTER TABLE ... ADD CONSTRAINT is a unique index here, and is dropped as one.
+// A name may be quoted "so" or [so]. Faults are raised as SQLite's errors are (no such table,
+// column or constraint), and each stand-in gives them as its server's errors.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
-namespace Stubs.Oracle
+namespace Stubs
 {
 	sealed class TableRebuild
 	{
@@ -38,7 +41,7 @@ namespace Stubs.Oracle
 				using (SqliteDataReader reader = command.ExecuteReader())
 				{
 					if (!reader.Read())
-						throw new ServerError(942, "table or view does not exist");
+						throw new SqliteException("no such table: " + name);
 					table = reader.GetString(0);
 					sql = reader.GetString(1);
 				}
@@ -95,7 +98,7 @@ namespace Stubs.Oracle
 		{
 			int index = parts.FindIndex(part => !IsTableConstraint(part) && Same(Words(part)[0], change[0]));
 			if (index < 0)
-				throw new ServerError(904, "invalid identifier");
+				throw new SqliteException("no such column: " + change[0]);
 			List<string> words = Words(parts[index]);
 			List<List<string>> clauses = Clauses(words, out int typeEnd);
 			List<List<string>> changes = Clauses(change, out int changeTypeEnd);
@@ -163,7 +166,7 @@ namespace Stubs.Oracle
 				referenced = List("SELECT \"table\" FROM pragma_foreign_key_list(:name) WHERE id = " + int.Parse(id, CultureInfo.InvariantCulture), table).Find(t => true);
 			}
 			if (kind == null || columns.Count == 0)
-				throw new ServerError(2443, "Cannot drop constraint  - nonexistent constraint");
+				throw new SqliteException("no such constraint: " + name);
 			// A unique index over the primary key's columns is the key itself.
 			if (isIndex && SameColumns(columns, List("SELECT name FROM pragma_table_info(:name) WHERE pk > 0 ORDER BY pk", table)))
 				kind = "PRIMARY";
@@ -176,7 +179,7 @@ namespace Stubs.Oracle
 				if (index >= 0 && RemoveClause(index, clause => Same(Core(clause)[0], key) && (referenced == null || Same(Core(clause)[1], referenced))))
 					return true;
 			}
-			throw new ServerError(2443, "Cannot drop constraint  - nonexistent constraint");
+			throw new SqliteException("no such constraint: " + name);
 		}
 
 		bool RemoveColumnClause(Predicate<List<string>> match)
@@ -302,7 +305,7 @@ namespace Stubs.Oracle
 
 		static string Unquote(string name)
 		{
-			return name.Length > 1 && name[0] == '"' && name[name.Length - 1] == '"' ? name.Substring(1, name.Length - 2) : name;
+			return name.Length > 1 && (name[0] == '"' && name[name.Length - 1] == '"' || name[0] == '[' && name[name.Length - 1] == ']') ? name.Substring(1, name.Length - 2) : name;
 		}
 
 		// Words apart from white space; a quoted string or a bracketed group is one word.
