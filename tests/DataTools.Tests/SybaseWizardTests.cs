@@ -142,6 +142,22 @@ namespace DataTools.Tests
 		}
 
 		/// <summary>
+		/// Edit Table (OracleWizardTests.EditSteps) drops the key, makes BODY nullable and adds TEXT:
+		/// a null BODY and a second ID 1 go in.
+		/// </summary>
+		[Fact]
+		public void EditTableWizardAltersTheTable()
+		{
+			DataConnection connection = server.Open("edittable");
+			SybaseCommandTests.Query(connection, "CREATE TABLE NOTES (ID INT NOT NULL, BODY VARCHAR(10) NOT NULL, CONSTRAINT NOTES_PK PRIMARY KEY (ID))");
+			OracleWizardTests.Run(connection, new object[] { "edittable", "dbo", "NOTES" }, CommonDataViewCommands.cmdidUpdateDefinition, OracleWizardTests.EditSteps("VarChar"), Windows.Answer(DialogResult.Yes));
+			Assert.Equal(new[] { "ID", "BODY", "TEXT" }, SybaseCommandTests.Columns(connection, "NOTES"));
+			SybaseCommandTests.Query(connection, "INSERT INTO NOTES (ID, BODY) VALUES (1, NULL)");
+			SybaseCommandTests.Query(connection, "INSERT INTO NOTES (ID, BODY) VALUES (1, 'again')");
+			connection.Close();
+		}
+
+		/// <summary>
 		/// Add View: the view's name and the table picked in the tree give a CREATE VIEW, which runs.
 		/// </summary>
 		[Fact]

@@ -773,8 +773,8 @@ namespace Sybase.Client
 		}
 
 		/// <summary>
-		/// From the sp_columns row: the names, position, nullability, type, length, precision and
-		/// scale.
+		/// From the sp_columns row: the names, position, nullability, type (native and user type),
+		/// length, precision and scale.
 		/// </summary>
 		protected override void FillRow(object[] values, object[] row, CommandHolder index)
 		{
@@ -788,6 +788,7 @@ namespace Sybase.Client
 			string typeName = (string)values[5];
 			SybaseDbType type = ParseDbType(typeName);
 			row[columns.IndexOf(MetaDataNames.NativeDataType)] = typeName;
+			row[columns.IndexOf(MetaDataNames.UserDataType)] = typeName;
 			row[columns.IndexOf(MetaDataNames.Length)] = ValueConverter.ToNullableInt32(values[ColsizeIndex]);
 			row[columns.IndexOf(MetaDataNames.Precision)] = ValueConverter.ToNullableInt32(values[6]);
 			row[columns.IndexOf(MetaDataNames.Scale)] = ValueConverter.ToNullableInt32(values[ScaleIndex]);
