@@ -217,10 +217,6 @@ namespace JalroNia.Oracle
 		{
 			get { return m_wireProtocolMode; }
 		}
-		internal int SessionDataUnit
-		{
-			get { return m_sessionDataUnit; }
-		}
 		internal OracleBatchUpdateBehavior BatchUpdateBehavior
 		{
 			get { return m_batchUpdateBehavior; }

@@ -505,10 +505,6 @@ namespace MiviTra.Common {
 			get { return m_maxPoolSize; }
 		}
 
-		internal int MaxStatementCacheSize {
-			get { return m_maxStatementCacheSize; }
-		}
-
 		internal int MinPoolSize {
 			get { return m_minPoolSize; }
 		}
@@ -539,10 +535,6 @@ namespace MiviTra.Common {
 
 		internal bool ShowVSCollections {
 			get { return m_showVSCollections; }
-		}
-
-		internal Database.Common.CommonStatementCacheMode StatementCacheMode {
-			get { return m_statementCacheMode; }
 		}
 
 		internal bool TCPNoDelay {
