@@ -125,11 +125,7 @@ namespace Stubs.DB2
 			case 0x2005:
 				// CLSQRY: the rows not sent are dropped; a null SQLCARD.
 				pendingRows.Clear();
-				reply.BeginDss(3, command.Correlation);
-				reply.Begin(0x2408);
-				reply.Byte(0xFF);
-				reply.End();
-				reply.EndDss();
+				NullSqlCard(command);
 				return true;
 			default:
 				// CMDNSPRM: the command isn't supported.
@@ -262,6 +258,12 @@ namespace Stubs.DB2
 			reply.ByteParameter(0x2115, commit ? 1 : 2);
 			reply.End();
 			reply.EndDss();
+			NullSqlCard(command);
+		}
+
+		// A null SQLCARD in a DSS of its own: the request ended without error.
+		void NullSqlCard(Command command)
+		{
 			reply.BeginDss(3, command.Correlation);
 			reply.Begin(0x2408);
 			reply.Byte(0xFF);
@@ -473,11 +475,7 @@ namespace Stubs.DB2
 			reply.ShortParameter(0x1149, 4);
 			reply.End();
 			reply.EndDss();
-			reply.BeginDss(3, command.Correlation);
-			reply.Begin(0x2408);
-			reply.Byte(0xFF);
-			reply.End();
-			reply.EndDss();
+			NullSqlCard(command);
 		}
 
 		// A descriptor object (QRYDSC, FDODSC): a group of the values' FD:OCA triplets
