@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
 namespace Stubs.DB2
@@ -530,9 +531,11 @@ namespace Stubs.DB2
 			return transaction;
 		}
 
+		static readonly Regex Query = new Regex(@"^[\s(]*(SELECT|WITH|VALUES)\b", RegexOptions.IgnoreCase);
+
 		static bool IsQuery(string sql)
 		{
-			return System.Text.RegularExpressions.Regex.IsMatch(sql, @"^[\s(]*(SELECT|WITH|VALUES)\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+			return Query.IsMatch(sql);
 		}
 
 		void Run(string sql)
