@@ -35,6 +35,41 @@ namespace DB2.Tests
 			}
 		}
 
+		// UpdateBatchSize other than 1: the rows go as a batch, each row's count and error back to the adapter.
+		[Fact]
+		public void BatchedUpdateWritesEveryRow()
+		{
+			int port;
+			using (StandIn.Start(out port))
+			using (DB2Connection connection = StandIn.Open(port))
+			{
+				StandIn.Run(connection, "CREATE TABLE fruit (id INTEGER NOT NULL PRIMARY KEY, name VARCHAR(20))");
+				var adapter = new DB2DataAdapter(new DB2Command("SELECT id, name FROM fruit ORDER BY id", connection)) { UpdateBatchSize = 10 };
+				new DB2CommandBuilder(adapter);
+				var table = new DataTable();
+				adapter.Fill(table);
+				for (int id = 1; id <= 20; id++)
+					table.Rows.Add(id, "fruit " + id);
+				Assert.Equal(20, adapter.Update(table));
+				table.Rows[0]["name"] = "apple";
+				table.Rows[1].Delete();
+				table.Rows.Add(21, "plum");
+				Assert.Equal(3, adapter.Update(table));
+				// Committed: another connection reads the batch's work.
+				var check = new DataTable();
+				using (DB2Connection other = StandIn.Open(port))
+					new DB2DataAdapter(new DB2Command("SELECT id, name FROM fruit ORDER BY id", other)).Fill(check);
+				Assert.Equal(20, check.Rows.Count);
+				Assert.Equal(new object[] { 1, "apple" }, check.Rows[0].ItemArray);
+				Assert.Equal(new object[] { 3, "fruit 3" }, check.Rows[1].ItemArray);
+				Assert.Equal(new object[] { 21, "plum" }, check.Rows[19].ItemArray);
+				// A row changed meanwhile: the batched UPDATE finds nothing to change.
+				StandIn.Run(connection, "UPDATE fruit SET name = 'pear' WHERE id = 4");
+				table.Rows[2]["name"] = "quince";
+				Assert.Throws<DBConcurrencyException>(() => adapter.Update(table));
+			}
+		}
+
 		[Fact]
 		public void FillSchemaFindsTheKeyAndTheNotNullColumns()
 		{

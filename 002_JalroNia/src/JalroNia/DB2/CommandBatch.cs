@@ -96,6 +96,61 @@ namespace JalroNia.DB2
 		}
 
 		/**
+		 * Sends the stored entries in their order through one command of the batch's connection,
+		 * each with its own text and parameters (as ExecuteNonQuery sends the rows of an array the
+		 * server can't bind): each entry keeps its own count and error, and a failed entry doesn't
+		 * stop the others. Outside a transaction each entry's work is committed as a single
+		 * command's is.
+		 *
+		 * @return The rows the entries changed
+		 */
+		internal int ExecuteBatch()
+		{
+			int recordsAffected = 0;
+			tsCommand = pConnection.CreateCommand();
+			tsCommand.Transaction = pConnection.Transaction;
+			tsCommand.CommandTimeout = pCommandTimeout;
+			tsCommand.ParameterMode = ParameterMarkerMode.Positional;
+			foreach (CommandSource entry in pArray)
+			{
+				tsCommand.CommandText = (entry.Parser != null) ? entry.Parser.GetText() : entry.SpInfo.NativeProcedureCall;
+				tsCommand.Parameters.Clear();
+				foreach (DB2Parameter parameter in entry.boundParameters)
+				{
+					tsCommand.Parameters.Add(parameter);
+				}
+				try
+				{
+					entry.resultCount = tsCommand.ExecuteNonQuery();
+					entry.succeeded = true;
+					if (entry.resultCount > 0)
+					{
+						recordsAffected += entry.resultCount;
+					}
+				}
+				catch (DB2Exception e)
+				{
+					entry.failure = e;
+				}
+			}
+			tsCommand.Parameters.Clear();
+			return recordsAffected;
+		}
+
+		/**
+		 * The rows a sent entry changed and its error, as the data adapter asks for them.
+		 *
+		 * @param commandIdentifier The location AddBatchItem returned for the entry
+		 */
+		internal bool GetRecordsAffected(int commandIdentifier, out int recordsAffected, out Exception error)
+		{
+			CommandSource entry = pArray[commandIdentifier];
+			recordsAffected = entry.resultCount;
+			error = entry.failure;
+			return entry.succeeded || entry.failure != null;
+		}
+
+		/**
 		 * This method clears all of the underlying objets and attributes in the
 		 * info class.
 		 */

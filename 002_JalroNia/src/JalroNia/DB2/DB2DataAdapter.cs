@@ -138,6 +138,39 @@ public sealed class DB2DataAdapter : DbDataAdapter, IDbDataAdapter, IDataAdapter
 		}
 	}
 
+	protected override int AddToBatch(IDbCommand command)
+	{
+		int retval = 0;
+		int commandIdentifier = 0;
+		if (TraceLogger.Level > 0) retval = TraceLogger.TraceEnter("DataAdapter::AddToBatch", this, command);
+		try {
+			commandIdentifier	=	m_batchCommand.AddBatchItem((DB2Command) command);
+		}
+		finally {
+			if (retval != 0) TraceLogger.TraceExit("DataAdapter::AddToBatch", this, commandIdentifier, retval);
+		}
+		return commandIdentifier;
+	}
+
+	protected override int ExecuteBatch()
+	{
+		int retval = 0;
+		int recordsAffected = 0;
+		if (TraceLogger.Level > 0) retval = TraceLogger.TraceEnter("DataAdapter::ExecuteBatch", this);
+		try {
+			recordsAffected	=	m_batchCommand.ExecuteBatch();
+		}
+		finally {
+			if (retval != 0) TraceLogger.TraceExit("DataAdapter::ExecuteBatch", this, recordsAffected, retval);
+		}
+		return recordsAffected;
+	}
+
+	protected override bool GetBatchedRecordsAffected(int commandIdentifier, out int recordsAffected, out Exception error)
+	{
+		return m_batchCommand.GetRecordsAffected(commandIdentifier, out recordsAffected, out error);
+	}
+
 	protected override void ClearBatch()
 	{
 		int retval = 0;
