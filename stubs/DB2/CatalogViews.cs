@@ -133,6 +133,8 @@ namespace Stubs.DB2
 				return DateTime.TryParseExact(m.Groups[1].Value, "yyyy-MM-dd-HH.mm.ss.FFFFFF", CultureInfo.InvariantCulture, DateTimeStyles.None, out at)
 					? "'" + at.ToString("yyyy-MM-dd HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture) + "'" : m.Value;
 			});
+			// A table with a key keeps no rowid: SQLite would make an INTEGER key the rowid and number a NULL given for it.
+			sql = Regex.Replace(sql, @"^\s*CREATE\s+TABLE\b.*\bPRIMARY\s+KEY\b.*\)(?=\s*$)", "$0 WITHOUT ROWID", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 			return Regex.Replace(sql, @"\s+FOR\s+(READ|FETCH)\s+ONLY(\s+WITH\s+UR)?\s*$|\s+WITH\s+UR\s*$", "", RegexOptions.IgnoreCase);
 		}
 

@@ -115,12 +115,14 @@ namespace Stubs.DB2
 			reply.Short((int)Length);
 		}
 
-		// A value of the row, after its null indicator.
-		internal void WriteValue(Stream row, SqliteDataReader reader, int i)
+		// A value of the row as it goes: a TIME as its text (SQLite's reader would make it a
+		// DateTime, and can't read DB2's literal).
+		internal object Value(SqliteDataReader reader, int i)
 		{
-			WriteValue(row, reader.GetValue(i));
+			return (SqlType | 1) == 389 ? reader.GetString(i) : reader.GetValue(i);
 		}
 
+		// A value of the row, after its null indicator.
 		internal void WriteValue(Stream row, object data)
 		{
 			byte[] value;
@@ -145,7 +147,11 @@ namespace Stubs.DB2
 				value = Encoding.ASCII.GetBytes(Convert.ToDateTime(data, CultureInfo.InvariantCulture).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
 				break;
 			case 389:
-				value = Encoding.ASCII.GetBytes(Convert.ToDateTime(data, CultureInfo.InvariantCulture).ToString("HH.mm.ss", CultureInfo.InvariantCulture));
+				// A parameter's TIME is kept as a DateTime, DB2's literal as its own text (hh.mm.ss).
+				DateTime time;
+				if (!(data is string) || !DateTime.TryParseExact((string)data, "H.mm.ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out time))
+					time = Convert.ToDateTime(data, CultureInfo.InvariantCulture);
+				value = Encoding.ASCII.GetBytes(time.ToString("HH.mm.ss", CultureInfo.InvariantCulture));
 				break;
 			case 393:
 				value = Encoding.ASCII.GetBytes(Convert.ToDateTime(data, CultureInfo.InvariantCulture).ToString("yyyy-MM-dd-HH.mm.ss.ffffff", CultureInfo.InvariantCulture));

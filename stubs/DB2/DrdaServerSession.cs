@@ -392,8 +392,9 @@ namespace Stubs.DB2
 							}
 							if ((preparedColumns[i].SqlType & 1) != 0)
 								rows.WriteByte(0);
-							preparedColumns[i].WriteValue(rows, reader, i);
-							byte[] external = preparedColumns[i].External(reader.GetValue(i));
+							object value = preparedColumns[i].Value(reader, i);
+							preparedColumns[i].WriteValue(rows, value);
+							byte[] external = preparedColumns[i].External(value);
 							if (external != null && external.Length > (preparedColumns[i].SqlType & 1))
 								row.Add(external);
 						}
@@ -670,7 +671,7 @@ namespace Stubs.DB2
 		// SQLCARD: SQLCODE, SQLSTATE and, in SQLCAXGRP, SQLERRD (ints in the x86 byte order that
 		// ACCRDBRM named) and the message; no SQLDIAGGRP. SQLite's error gives the code: a
 		// missing table -204 (42704), a syntax error -104 (42601), a marker without a value -313
-		// (07001), a constraint -803 (23505), anything else (a value that can't be read or sent too) -901 (58004).
+		// (07001), a NULL in a NOT NULL column -407 (23502), another constraint -803 (23505), anything else (a value that can't be read or sent too) -901 (58004).
 		void SqlCard(Exception failure, int rows)
 		{
 			int code = 0;
@@ -705,6 +706,11 @@ namespace Stubs.DB2
 					// A "?" marker without a value.
 					code = -313;
 					state = "07001";
+				}
+				else if (message.IndexOf("NOT NULL constraint", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					code = -407;
+					state = "23502";
 				}
 				else if (message.IndexOf("constraint", StringComparison.OrdinalIgnoreCase) >= 0)
 				{

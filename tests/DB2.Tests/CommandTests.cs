@@ -90,6 +90,32 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void NullKeyOfTheAddTableWizardIsRefused()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				// The data tools' Add Table statements: the columns, then the key.
+				StandIn.Run(connection, "CREATE TABLE \"INVOICES\" (\"INV_NO\" Integer NOT NULL, \"CUSTOMER\" VarChar(20), \"AMOUNT\" Integer)");
+				StandIn.Run(connection, "ALTER TABLE \"INVOICES\" ADD CONSTRAINT \"INVOICES_PK\" PRIMARY KEY (\"INV_NO\")");
+				DB2Command insert = new DB2Command("INSERT INTO INVOICES (INV_NO, CUSTOMER, AMOUNT) VALUES (NULL, 'x', 4)", connection);
+				Assert.Equal(-407, Assert.Throws<DB2Exception>(() => insert.ExecuteNonQuery()).Number);
+			}
+		}
+
+		[Fact]
+		public void TimeLiteralReadsBack()
+		{
+			using (DrdaStandIn server = StandIn.Start(out _))
+			using (DB2Connection connection = StandIn.Open(server.Port))
+			{
+				StandIn.Run(connection, "CREATE TABLE t (t TIME)");
+				StandIn.Run(connection, "INSERT INTO t VALUES ('13.45.59')");
+				Assert.Equal(new TimeSpan(13, 45, 59), new DB2Command("SELECT t FROM t", connection).ExecuteScalar());
+			}
+		}
+
+		[Fact]
 		public void MarkerWithoutValueIsRefused()
 		{
 			using (DrdaStandIn server = StandIn.Start(out _))
