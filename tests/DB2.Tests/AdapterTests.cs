@@ -63,6 +63,13 @@ namespace DB2.Tests
 				Assert.Equal(new object[] { 1, "apple" }, check.Rows[0].ItemArray);
 				Assert.Equal(new object[] { 3, "fruit 3" }, check.Rows[1].ItemArray);
 				Assert.Equal(new object[] { 21, "plum" }, check.Rows[19].ItemArray);
+				// A row the server refuses (its key is there already): the error is that row's, the others are written.
+				table.Rows.Add(22, "fig");
+				table.Rows.Add(1, "again");
+				Assert.Equal(-803, Assert.Throws<DB2Exception>(() => adapter.Update(table)).Number);
+				Assert.Equal(DataRowState.Unchanged, table.Rows[20].RowState);
+				Assert.True(table.Rows[21].HasErrors);
+				table.Rows[21].Delete();
 				// A row changed meanwhile: the batched UPDATE finds nothing to change.
 				StandIn.Run(connection, "UPDATE fruit SET name = 'pear' WHERE id = 4");
 				table.Rows[2]["name"] = "quince";

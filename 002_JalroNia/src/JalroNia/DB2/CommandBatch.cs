@@ -99,14 +99,16 @@ namespace JalroNia.DB2
 		 * Sends the stored entries in their order through one command of the batch's connection,
 		 * each with its own text and parameters (as ExecuteNonQuery sends the rows of an array the
 		 * server can't bind): each entry keeps its own count and error, and a failed entry doesn't
-		 * stop the others. Outside a transaction each entry's work is committed as a single
-		 * command's is.
+		 * stop the others; the first failure is thrown once all have run, as the data adapter
+		 * takes a batch's errors. Outside a transaction each entry's work is committed as a
+		 * single command's is.
 		 *
 		 * @return The rows the entries changed
 		 */
 		internal int ExecuteBatch()
 		{
 			int recordsAffected = 0;
+			pexception = null;
 			tsCommand = pConnection.CreateCommand();
 			tsCommand.Transaction = pConnection.Transaction;
 			tsCommand.CommandTimeout = pCommandTimeout;
@@ -131,9 +133,17 @@ namespace JalroNia.DB2
 				catch (DB2Exception e)
 				{
 					entry.failure = e;
+					if (pexception == null)
+					{
+						pexception = e;
+					}
 				}
 			}
 			tsCommand.Parameters.Clear();
+			if (pexception != null)
+			{
+				throw pexception;
+			}
 			return recordsAffected;
 		}
 
