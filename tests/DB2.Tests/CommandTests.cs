@@ -96,8 +96,8 @@ namespace DB2.Tests
 			using (DB2Connection connection = StandIn.Open(server.Port))
 			{
 				// The data tools' Add Table statements: the columns, then the key.
-				StandIn.Run(connection, "CREATE TABLE \"INVOICES\" (\"INV_NO\" Integer NOT NULL, \"CUSTOMER\" VarChar(20), \"AMOUNT\" Integer)");
-				StandIn.Run(connection, "ALTER TABLE \"INVOICES\" ADD CONSTRAINT \"INVOICES_PK\" PRIMARY KEY (\"INV_NO\")");
+				StandIn.Run(connection, "CREATE TABLE \"TESTER\".\"INVOICES\" (\"INV_NO\" Integer NOT NULL, \"CUSTOMER\" VarChar(20), \"AMOUNT\" Integer)");
+				StandIn.Run(connection, "ALTER TABLE \"TESTER\".\"INVOICES\" ADD CONSTRAINT \"INVOICES_PK\" PRIMARY KEY (\"INV_NO\")");
 				DB2Command insert = new DB2Command("INSERT INTO INVOICES (INV_NO, CUSTOMER, AMOUNT) VALUES (NULL, 'x', 4)", connection);
 				Assert.Equal(-407, Assert.Throws<DB2Exception>(() => insert.ExecuteNonQuery()).Number);
 			}
