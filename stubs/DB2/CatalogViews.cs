@@ -133,8 +133,7 @@ namespace Stubs.DB2
 				return DateTime.TryParseExact(m.Groups[1].Value, "yyyy-MM-dd-HH.mm.ss.FFFFFF", CultureInfo.InvariantCulture, DateTimeStyles.None, out at)
 					? "'" + at.ToString("yyyy-MM-dd HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture) + "'" : m.Value;
 			});
-			// A table with a key keeps no rowid: SQLite would make an INTEGER key the rowid and number a NULL given for it.
-			sql = Regex.Replace(sql, @"^\s*CREATE\s+TABLE\b.*\bPRIMARY\s+KEY\b.*\)(?=\s*$)", "$0 WITHOUT ROWID", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+			sql = WithoutRowid(sql);
 			return Regex.Replace(sql, @"\s+FOR\s+(READ|FETCH)\s+ONLY(\s+WITH\s+UR)?\s*$|\s+WITH\s+UR\s*$", "", RegexOptions.IgnoreCase);
 		}
 
@@ -198,6 +197,15 @@ namespace Stubs.DB2
 				reply.Bytes(bytes);
 				reply.Short(0);
 			}
+		}
+
+		static readonly Regex KeyedTable = new Regex(@"^\s*CREATE\s+TABLE\b.*\bPRIMARY\s+KEY\b.*\)(?=\s*$)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+		// A CREATE TABLE with a key makes a table without a rowid: SQLite would make an INTEGER
+		// key the rowid and number a NULL given for it.
+		internal static string WithoutRowid(string sql)
+		{
+			return KeyedTable.Replace(sql, "$0 WITHOUT ROWID");
 		}
 
 		static readonly Regex Cast = new Regex(@"\bCAST\s*\((?:[^()]|\((?<d>)|\)(?<-d>))*?(?(d)(?!))\s+AS\s+(?<type>\w+)\s*(\([^()]*\))?\s*\)\s*AS\s+""?(?<name>\w+)""?",

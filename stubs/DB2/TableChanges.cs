@@ -4,7 +4,7 @@
 // ALTER COLUMN column SET DATA TYPE type, DROP NOT NULL or SET NOT NULL. SQLite changes none in
 // place, so the table is made again as its own catalog (its pragmas) tells, with the change, its
 // rows copied over and its indexes made again (a table with a key without a rowid, as
-// CatalogViews.Rewrite makes one).
+// CatalogViews.WithoutRowid makes one).
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -55,8 +55,7 @@ namespace Stubs.DB2
 				+ " FROM (SELECT * FROM pragma_foreign_key_list(@p) ORDER BY id, seq) GROUP BY id", table))
 				parts.Add("FOREIGN KEY (" + row[2] + ") REFERENCES " + Quote((string)row[1]) + (row[3] is DBNull ? "" : " (" + row[3] + ")") + " ON DELETE " + row[4]);
 			List<object[]> indexes = Rows(db, transaction, "SELECT sql FROM main.sqlite_master WHERE type = 'index' AND tbl_name = @p AND sql IS NOT NULL", table);
-			bool keyed = (key.Count > 0 && !dropKey) || match.Groups["key"].Success;
-			Run(db, transaction, "CREATE TABLE STANDIN_REBUILD (" + string.Join(", ", parts) + ")" + (keyed ? " WITHOUT ROWID" : ""));
+			Run(db, transaction, CatalogViews.WithoutRowid("CREATE TABLE STANDIN_REBUILD (" + string.Join(", ", parts) + ")"));
 			Run(db, transaction, "INSERT INTO STANDIN_REBUILD SELECT " + string.Join(", ", names) + " FROM " + Quote(table));
 			Run(db, transaction, "DROP TABLE " + Quote(table));
 			Run(db, transaction, "PRAGMA legacy_alter_table = ON");
