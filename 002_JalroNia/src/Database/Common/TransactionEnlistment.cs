@@ -25,6 +25,7 @@ namespace Database.Common
         {
             // The session is committed only in phase two; Prepare never checks it.
             this.db2Transaction.CommitSession(this.session);
+            enlistment.Done();
         }
 
         public void InDoubt(System.Transactions.Enlistment enlistment)
@@ -42,6 +43,7 @@ namespace Database.Common
         public void Rollback(System.Transactions.Enlistment enlistment)
         {
             this.db2Transaction.FinishRollback();
+            enlistment.Done();
             // A connection closed inside the transaction has left its session to it (the
             // connection's own rollback no longer reaches it): the session is rolled back here.
             if (this.session.Transaction != null)
