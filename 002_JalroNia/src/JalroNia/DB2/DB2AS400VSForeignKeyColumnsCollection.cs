@@ -36,16 +36,16 @@ namespace JalroNia.DB2
 					"   FKTABLE_SCHEM as \"Schema\", " +
 					"   FKTABLE_NAME as \"Table\", " +
 					"   FK_NAME as \"ForeignKey\", " +
-					"   PKCOLUMN_NAME as \"Name\", " +
+					"   FKCOLUMN_NAME as \"Name\", " +
 					"   KEY_SEQ as \"Ordinal\", " +
-					"   FKCOLUMN_NAME as \"ReferencedTableCol\" " +
+					"   PKCOLUMN_NAME as \"ReferencedTableCol\" " +
 					"FROM " +
 					"   SYSIBM.SQLFOREIGNKEYS" ;
 
 				// No WHERE clause precedes this, so the filter is appended in its default form.
 				query += BuildWhereClause( );		
 				// Sorted by key sequence within each foreign key, so columns pair up in key order.
-				query += "ORDER BY 1, 2, 3, 5";
+				query += " ORDER BY 1, 2, 3, 5";
 				return query;
 			}
 		}
