@@ -110,6 +110,9 @@ namespace JalroNia.DB2
 			if (!isInitialized)
 				readBlobData();
 
+			if (blobData == null)
+				return 0;
+
 			do 
 			{
 				// The last block shrinks to the remaining count, so the loop never asks for more
