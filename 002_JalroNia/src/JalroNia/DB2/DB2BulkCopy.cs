@@ -1080,9 +1080,20 @@ public sealed partial class DB2BulkCopy : IDisposable {
                                 insertCommand.Transaction = owner.connection.Transaction;
                                 insertCommand.ExecuteNonQuery();
                         }
+                        catch {
+                                if (owner.HasOption(DB2BulkCopyOptions.UseInternalTransaction) &&
+                                    transaction != null) {
+                                        try {
+                                                transaction.Rollback();
+                                        } finally {
+                                                transaction = null;
+                                        }
+                                }
+                                throw;
+                        }
                         finally {
                                 // The counter is cleared even if the insert throws; the internal
-                                // transaction is then left open.
+                                // transaction is then rolled back.
                                 batchRows = 0;
                         }
 
