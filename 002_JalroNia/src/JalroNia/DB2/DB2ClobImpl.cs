@@ -101,9 +101,13 @@ namespace JalroNia.DB2
 			if (!isInitialized)
 				readClobData();
 
+			if (clobData == null)
+				return 0;
+
             // A null column encoding falls back to the server encoding.
             if (encoding == null)
                 encoding = con.Communication.ServerEncoding;
+            Decoder decoder = encoding.GetDecoder();
 
 			do 
 			{
@@ -122,7 +126,7 @@ namespace JalroNia.DB2
                     totDataCount += dataBytes.Length;
 
                     // Convert the byte array into char array.
-                    restCharCount += encoding.GetChars(dataBytes, 0, dataBytes.Length, buffer, (bufferOffset + restCharCount));
+                    restCharCount += decoder.GetChars(dataBytes, 0, dataBytes.Length, buffer, (bufferOffset + restCharCount), isComplete);
 				}
 				else 
 					isComplete = true;
