@@ -1,6 +1,6 @@
 // Part of the DB2 (DRDA) stand-in (see DrdaStandIn.cs): the DB2 catalog views the provider's
 // catalog queries read (SYSCAT.SCHEMATA, TABLES, COLUMNS, VIEWS, INDEXES, INDEXCOLUSE, KEYCOLUSE,
-// REFERENCES, TABAUTH, DBAUTH, PROCEDURES, PROCPARMS, FUNCTIONS, FUNCPARMS, TRIGGERS and SYSIBM.SYSDUMMY1), made as
+// TABCONST, REFERENCES, TABAUTH, DBAUTH, PROCEDURES, PROCPARMS, FUNCTIONS, FUNCPARMS, TRIGGERS and SYSIBM.SYSDUMMY1), made as
 // temporary SQLite views over SQLite's own catalog (sqlite_master and its pragmas) and the
 // stand-in's procedures (Procedures), and the DB2 forms of a statement SQLite doesn't know
 // turned into SQLite's: SYSCAT.X and SYSIBM.X become SYSCAT_X and SYSIBM_X, the CURRENT SQLID
@@ -73,6 +73,8 @@ namespace Stubs.DB2
 				+ " p.pk AS COLSEQ, 'PK_' || t.TABNAME AS CONSTNAME FROM SYSCAT_TABLES t, pragma_table_info(t.TABNAME) p WHERE p.pk > 0"
 				+ " UNION SELECT t.TABSCHEMA, t.TABNAME, f.\"from\", f.seq + 1, 'FK_' || t.TABNAME || '_' || f.id"
 				+ " FROM SYSCAT_TABLES t, pragma_foreign_key_list(t.TABNAME) f",
+			"CREATE TEMP VIEW SYSCAT_TABCONST AS SELECT DISTINCT TABSCHEMA, TABNAME, CONSTNAME,"
+				+ " CASE WHEN CONSTNAME = 'PK_' || TABNAME THEN 'P' ELSE 'F' END AS TYPE FROM SYSCAT_KEYCOLUSE",
 			"CREATE TEMP VIEW SYSCAT_REFERENCES AS SELECT DISTINCT t.TABSCHEMA AS TABSCHEMA, t.TABNAME AS TABNAME,"
 				+ " 'FK_' || t.TABNAME || '_' || f.id AS CONSTNAME, t.TABSCHEMA AS REFTABSCHEMA, f.\"table\" AS REFTABNAME,"
 				+ " 'PK_' || f.\"table\" AS REFKEYNAME,"

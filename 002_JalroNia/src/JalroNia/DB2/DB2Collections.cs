@@ -595,8 +595,9 @@ namespace JalroNia.DB2
 		#region Protected Overridables
 
 		/// <summary>
-		/// Only the schema and table name join the indexes to the key columns, so the UNIQUERULE =
-		/// 'P' filter restricts the result to tables that have a primary key index. DISTINCT then
+		/// The schema and table name join the indexes to the key columns, and only columns of the
+		/// table's primary key constraint are kept; the UNIQUERULE = 'P' filter restricts the
+		/// result to tables that have a primary key index. DISTINCT then
 		/// folds the rows repeated by each index of such a table.
 		/// </summary>
 		protected override string CommandText {
@@ -615,7 +616,10 @@ namespace JalroNia.DB2
 					+ "  I.TABSCHEMA    = P.TABSCHEMA "
 					+ "  AND I.TABNAME      = P.TABNAME "
 					+ "WHERE  "
-					+ "  I.UNIQUERULE = 'P' ";
+					+ "  I.UNIQUERULE = 'P' "
+					+ "  AND EXISTS ( SELECT * FROM SYSCAT.TABCONST TC "
+					+ "    WHERE TC.TABSCHEMA = P.TABSCHEMA AND TC.TABNAME = P.TABNAME "
+					+ "    AND TC.CONSTNAME = P.CONSTNAME AND TC.TYPE = 'P' ) ";
 
 				// The inner query already has its own WHERE, so wrapping it first lets
 				// BuildWhereClause add the user filters without clashing with that WHERE.
