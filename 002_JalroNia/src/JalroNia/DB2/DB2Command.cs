@@ -813,8 +813,8 @@ namespace JalroNia.DB2
             string[] names = new string[2]; // first slot for table name, second for correlation name
             names[0] = inName;
 
-            // Both counters keep their values across target sections, so a later section can reuse
-            // the positions found in an earlier one.
+            // Both counters are reset for each target section, so positions are always taken from
+            // the section being read.
             int lastDotCnt = -1, asCnt = -1;
             string outName = null;
             string outCorr = null;
@@ -826,6 +826,9 @@ namespace JalroNia.DB2
                 if (flags[i].IsTarget())
                 {
                     ArrayList section = Parser.GetSectionTokens(i); // get the section tokens
+                    lastDotCnt = -1;
+                    asCnt = -1;
+                    outCorr = null;
                     // table name comes before 'AS' or [ID]
                     List<string> temp = new List<string>();
                     foreach (string s in section)
