@@ -183,8 +183,16 @@ public sealed class DB2CommandBuilder: DbCommandBuilder
         DB2DataAdapter inner_adapter = (DB2DataAdapter) dbAdapter;
         if(null != inner_adapter)
         {
-            this.del  = new DB2RowUpdatingEventHandler(this.RowUpdatingHandler);
-            inner_adapter.RowUpdating += this.del;
+            if((object)inner_adapter == (object)base.DataAdapter)
+            {
+                inner_adapter.RowUpdating -= this.del;
+                this.del = null;
+            }
+            else
+            {
+                this.del  = new DB2RowUpdatingEventHandler(this.RowUpdatingHandler);
+                inner_adapter.RowUpdating += this.del;
+            }
         }
     }
 
