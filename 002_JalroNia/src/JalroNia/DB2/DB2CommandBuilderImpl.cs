@@ -59,8 +59,8 @@ namespace JalroNia.DB2
 			if (null == DataAdapter)
 				return;
 
-			DataAdapter.RowUpdating += new DB2RowUpdatingEventHandler(this.OnRowUpdating);
-			DataAdapter.RowUpdated += new DB2RowUpdatedEventHandler(this.OnRowUpdated);
+			DataAdapter.RowUpdating += new DB2RowUpdatingEventHandler(OnRowUpdating);
+			DataAdapter.RowUpdated += new DB2RowUpdatedEventHandler(OnRowUpdated);
 			DataAdapter.CommandBuilder = this;
 		}
 
@@ -71,8 +71,8 @@ namespace JalroNia.DB2
 
 			// Detaches the builder before unhooking so the adapter no longer refers to it.
 			DataAdapter.CommandBuilder = null;
-			DataAdapter.RowUpdating -= new DB2RowUpdatingEventHandler(this.OnRowUpdating);
-			DataAdapter.RowUpdated -= new DB2RowUpdatedEventHandler(this.OnRowUpdated);
+			DataAdapter.RowUpdating -= new DB2RowUpdatingEventHandler(OnRowUpdating);
+			DataAdapter.RowUpdated -= new DB2RowUpdatedEventHandler(OnRowUpdated);
 		}
 
 		//
