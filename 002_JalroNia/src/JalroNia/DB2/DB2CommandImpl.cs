@@ -697,6 +697,8 @@ namespace JalroNia.DB2
 					return;
 
                 needsToBePrepared = true;
+                if (PackageConsistencyToken != null && ConnectionImpl != null)
+                    ConnectionImpl.freePackageSectionObject(PackageConsistencyToken);
     			PackageConsistencyToken = null;
 			}
 			m_previous_commandText = m_commandText;
@@ -723,7 +725,7 @@ namespace JalroNia.DB2
 
                 // A ReturnValue parameter is not part of the call's argument list, so it is
                 // excluded from the count.
-                if (parms.IndexOfRetVal() >= 0)
+                if (parms != null && parms.IndexOfRetVal() >= 0)
                     paramCount--;
                 m_spInfo = new DB2StoredProcedureInfo(m_commandText, paramCount, supportBlobClob);
                 m_spInfo.RowSetSize = RowSetSize;
