@@ -1388,7 +1388,7 @@ namespace JalroNia.DB2
 			if(m_grantee.Equals("PUBLIC")) 
 				granteeStr = " TO PUBLIC";
 			else
-				granteeStr = " TO '" + m_grantee.Trim().Replace("'", "''") + "'";
+				granteeStr = " TO \"" + m_grantee.Trim().Replace("\"", "\"\"") + "\"";
 
 			for(int i=0; i<packageSet.Length; i++)
 			{
