@@ -99,6 +99,7 @@ namespace JalroNia.DB2
 
 			if (encoding == null)
 				encoding = con.Communication.ServerDBCSEncoding;
+			Decoder decoder = encoding.GetDecoder();
 
 			do
 			{
@@ -119,7 +120,7 @@ namespace JalroNia.DB2
 					ioffset += b.Length;
 					// numchars is the total characters written into buffer; the length parameter
 					// does not limit it, so buffer must have room for the whole decoded value.
-					numchars += encoding.GetChars(b, 0, b.Length, buffer, bufferOffset + numchars);
+					numchars += decoder.GetChars(b, 0, b.Length, buffer, bufferOffset + numchars, flag);
 				}
 				else
 					flag = true;
