@@ -161,13 +161,13 @@ namespace JalroNia.DB2
 						"     JOIN" +
 						"   SYSIBM.SYSTABLES T" +
 						"     ON" +
-						"           S.TBCREATOR = T.TBCREATOR" +
-						"        AND  S.TBNAME    = T.TBNAME" +
+						"           S.TBCREATOR = T.CREATOR" +
+						"        AND  S.TBNAME    = T.NAME" +
 						"     JOIN" +
 						"   SYSIBM.SYSTABAUTH TA" +
 						"     ON" +
-						"             TA.TCREATOR = T.TBCREATOR" +
-						"        AND  TA.TTNAME   = T.TBNAME" +
+						"             TA.TCREATOR = T.CREATOR" +
+						"        AND  TA.TTNAME   = T.NAME" +
 						" WHERE" + 
 						"  ( EXISTS (" +
 						"      SELECT *" +
