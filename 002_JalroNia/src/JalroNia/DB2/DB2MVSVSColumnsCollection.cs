@@ -66,7 +66,7 @@ namespace JalroNia.DB2
 		           "       AS INTEGER )            AS \"Precision\"," +
 		           "    CAST (" +
 		           "	    CASE" +
-		           "	      WHEN C.COLTYPE ='TIMESTAMP'   THEN   6" +
+		           "	      WHEN C.COLTYPE ='TIMESTMP'    THEN   6" +
 		           "	      WHEN C.COLTYPE ='DECIMAL'     THEN   SCALE" +
 		           "	      ELSE 0" +
 		           "	    END" +
