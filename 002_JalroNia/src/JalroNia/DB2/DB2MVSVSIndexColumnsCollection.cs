@@ -52,8 +52,8 @@ namespace JalroNia.DB2
 
 		commandText = BuildWithSelect(commandText);
 		commandText += BuildWhereClause();
-		// Sorted by schema, table, column name and ordinal.
-		commandText += BuildOrderBy(new int[] { 0, 1, 3, 4 });
+		// Sorted by schema, table, index and ordinal.
+		commandText += BuildOrderBy(new int[] { 0, 1, 2, 4 });
 		commandText += "FOR READ ONLY WITH UR";
 
 		return commandText;
