@@ -8,8 +8,8 @@ namespace JalroNia.DB2
 	internal class DB2MVSViewsCollection : DB2ViewsCollection
 	{
 		/// <summary>
-		/// Lists views with their text and check option, joined through view dependencies to the
-		/// base tables.
+		/// Lists views with their text and check option, checked through view dependencies against
+		/// the base tables.
 		/// </summary>
 		internal DB2MVSViewsCollection() : base()
 		{
@@ -20,7 +20,7 @@ namespace JalroNia.DB2
 		{
 			get
 			{
-				// A view with several dependencies or text segments gives several rows; SEQNO is
+				// A view with several text segments gives several rows; SEQNO is
 				// kept so the text parts can be told apart. Visibility here checks SYSADM or a
 				// SELECT grant on the base table only, with no DBADM branch. DATE_MODIFIED is
 				// always the literal text 'DBNULL'.
@@ -43,20 +43,10 @@ namespace JalroNia.DB2
 					" FROM " +
 					"   SYSIBM.SYSVIEWS V" +
 					"     JOIN" +
-					"   SYSIBM.SYSVIEWDEP VD" +
-					"     ON" +
-					"             VD.DCREATOR = V.CREATOR" +
-					"        AND  VD.DNAME    = V.NAME" +
-					"     JOIN" +
 					"   SYSIBM.SYSTABLES T" +
 					"     ON" +
-					"             T.CREATOR = VD.BCREATOR" +
-					"        AND  T.NAME    = VD.BNAME" +
-					"     JOIN" +
-					"   SYSIBM.SYSTABAUTH TA" +
-					"     ON" +
-					"             TA.TCREATOR = T.CREATOR" +
-					"        AND  TA.TTNAME   = T.NAME " +
+					"             T.CREATOR = V.CREATOR" +
+					"        AND  T.NAME    = V.NAME " +
 					"WHERE" +
 					"  ( EXISTS (" +
 					"        SELECT *" +
@@ -64,12 +54,21 @@ namespace JalroNia.DB2
 					"        WHERE" +
 					"              UA.GRANTEE   = CURRENT SQLID" +
 					"        AND UA.SYSADMAUTH IN ('Y', 'G') )" +
-					"    OR ( (   " +
+					"    OR EXISTS (" +
+					"        SELECT *" +
+					"       FROM   SYSIBM.SYSVIEWDEP VD" +
+					"         JOIN SYSIBM.SYSTABAUTH TA" +
+					"           ON     TA.TCREATOR = VD.BCREATOR" +
+					"              AND TA.TTNAME   = VD.BNAME" +
+					"        WHERE" +
+					"              VD.DCREATOR = V.CREATOR" +
+					"        AND VD.DNAME    = V.NAME" +
+					"        AND ( (   " +
 					"           ( TA.GRANTEE   = CURRENT SQLID ) " +
 					"         OR " +
 					"           ( TA.GRANTEE   IN ('PUBLIC', 'PUBLIC*') ) ) " +
 					"      AND " +
-					"        TA.SELECTAUTH IN ('Y', 'G') ) ) ";
+					"        TA.SELECTAUTH IN ('Y', 'G') ) ) ) ";
 
 				string schemaFilter = BuildWithSelect( cmd );
 				schemaFilter += BuildWhereClause( );
