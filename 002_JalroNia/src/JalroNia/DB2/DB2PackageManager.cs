@@ -405,9 +405,9 @@ namespace JalroNia.DB2
 			    {
 				    for (int pkgIsolCnt=0; pkgIsolCnt < PackageIsolSets.Length; pkgIsolCnt++)
 				    {
-					    // The test does not depend on the loop variables, so for a given session
-					    // either all packages are granted or none are.
-					    if (!Communication.EnableRealStoredProcPrepare || Communication.EnableFullSizeLobs)
+					    // Packages A and B are always granted; package C is granted only when it
+					    // has statements bound for this session.
+					    if (PackageSets[pkgSetCnt] != "C" || !Communication.EnableRealStoredProcPrepare || Communication.EnableFullSizeLobs)
 					    {
 						    // for all DYNAMIC packages ...
 						    // create the package name
