@@ -99,7 +99,7 @@ namespace JalroNia.DB2
             "      OR (    (    ( TA.GRANTEE   = CURRENT SQLID AND TA.GRANTEETYPE = 'U' )" +
             "                OR ( TA.GRANTEE   = 'PUBLIC'       )" +
             "                OR ( TA.GRANTOR   = CURRENT SQLID ) )" +
-            "           AND  TA.SELECTAUTH IN ('Y', 'G') ) )";
+            "           AND  TA.SELECTAUTH IN ('Y', 'G') ) ) AND TA.SELECTAUTH IN ('Y', 'G')";
 
         // Each branch differs only in the authority column and in the PRIVILEGE_TYPE literal. All
         // branches must keep the same select list order.
@@ -136,7 +136,7 @@ namespace JalroNia.DB2
             "      OR (    (    ( TA.GRANTEE   = CURRENT SQLID AND TA.GRANTEETYPE = 'U' )" +
             "                OR ( TA.GRANTEE   = 'PUBLIC'       )" +
             "                OR ( TA.GRANTOR   = CURRENT SQLID ) )" +
-            "           AND  TA.DELETEAUTH IN ('Y', 'G') ) )";
+            "           AND  TA.DELETEAUTH IN ('Y', 'G') ) ) AND TA.DELETEAUTH IN ('Y', 'G')";
 
         s += " UNION " +
         // insert privilege
@@ -171,7 +171,7 @@ namespace JalroNia.DB2
             "      OR (    (    ( TA.GRANTEE   = CURRENT SQLID AND TA.GRANTEETYPE = 'U' )" +
             "                OR ( TA.GRANTEE   = 'PUBLIC'       )" +
             "                OR ( TA.GRANTOR   = CURRENT SQLID ) )" +
-            "           AND  TA.INSERTAUTH IN ('Y', 'G') ) )";
+            "           AND  TA.INSERTAUTH IN ('Y', 'G') ) ) AND TA.INSERTAUTH IN ('Y', 'G')";
 
         s += " UNION " +
         // update privilege
@@ -206,7 +206,7 @@ namespace JalroNia.DB2
             "      OR (    (    ( TA.GRANTEE   = CURRENT SQLID AND TA.GRANTEETYPE = 'U' )" +
             "                OR ( TA.GRANTEE   = 'PUBLIC'       )" +
             "                OR ( TA.GRANTOR   = CURRENT SQLID ) )" +
-            "           AND  TA.UPDATEAUTH IN ('Y', 'G') ) )";
+            "           AND  TA.UPDATEAUTH IN ('Y', 'G') ) ) AND TA.UPDATEAUTH IN ('Y', 'G')";
 
         s += " UNION " +
         // references privilege
@@ -241,7 +241,7 @@ namespace JalroNia.DB2
             "      OR (    (    ( TA.GRANTEE   = CURRENT SQLID AND TA.GRANTEETYPE = 'U' )" +
             "                OR ( TA.GRANTEE   = 'PUBLIC'       )" +
             "                OR ( TA.GRANTOR   = CURRENT SQLID ) )" +
-            "           AND  TA.REFAUTH IN ('Y', 'G') ) ) ";
+            "           AND  TA.REFAUTH IN ('Y', 'G') ) ) AND TA.REFAUTH IN ('Y', 'G') ";
         s = BuildWithSelect (s);
         s += BuildWhereClause ();
         // The result is sorted by schema, table, then privilege type.
