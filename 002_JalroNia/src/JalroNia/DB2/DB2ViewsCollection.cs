@@ -60,9 +60,10 @@ namespace JalroNia.DB2
         {
             s += "   V.TEXT                        AS \"VIEW_DEFINITION\", ";
         }
-        // The flags are reversed from the catalog: VIEWCHECK 'Y' gives CHECK_OPTION 0, and
+        // The flags are mapped from the catalog: VIEWCHECK 'L' or 'C' (a local or cascaded check
+        // option) gives CHECK_OPTION 1, 'N' 0, and
         // READONLY 'Y' gives IS_UPDATABLE 0. DATE_MODIFIED is always the literal text 'DBNULL'.
-        s += "   CAST (       CASE          WHEN V.VIEWCHECK ='Y' THEN 0          WHEN V.VIEWCHECK ='N' THEN 1       END          AS SMALLINT )           AS \"CHECK_OPTION\",    CAST (       CASE          WHEN V.READONLY ='Y' THEN 0          WHEN V.READONLY ='N' THEN 1       END          AS SMALLINT )           AS \"IS_UPDATABLE\",    T.REMARKS                     AS \"DESCRIPTION\",    CAST (T.CREATE_TIME AS VARCHAR(26))                                  AS \"DATE_CREATED\",    CAST ('DBNULL'      AS VARCHAR(26))                                  AS \"DATE_MODIFIED\"";
+        s += "   CAST (       CASE          WHEN V.VIEWCHECK IN ('L', 'C') THEN 1          WHEN V.VIEWCHECK ='N' THEN 0       END          AS SMALLINT )           AS \"CHECK_OPTION\",    CAST (       CASE          WHEN V.READONLY ='Y' THEN 0          WHEN V.READONLY ='N' THEN 1       END          AS SMALLINT )           AS \"IS_UPDATABLE\",    T.REMARKS                     AS \"DESCRIPTION\",    CAST (T.CREATE_TIME AS VARCHAR(26))                                  AS \"DATE_CREATED\",    CAST ('DBNULL'      AS VARCHAR(26))                                  AS \"DATE_MODIFIED\"";
 
         s += "  FROM" +
           "    SYSCAT.TABLES T" +
