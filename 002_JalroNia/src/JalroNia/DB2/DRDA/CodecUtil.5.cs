@@ -504,13 +504,14 @@ namespace JalroNia.DB2.DRDA
 		{
 			switch (typeCode)
 			{
-				case ProtocolCode.Code404:
-				case ProtocolCode.Code405:
-				case ProtocolCode.Code904:
-				case ProtocolCode.Code908:
-				case ProtocolCode.Code909:
-				case ProtocolCode.Code912:
-				case ProtocolCode.Code913:
+				case ProtocolCode.Code960:
+				case ProtocolCode.Code961:
+				case ProtocolCode.Code964:
+				case ProtocolCode.Code965:
+				case ProtocolCode.Code968:
+				case ProtocolCode.Code969:
+				case ProtocolCode.Code972:
+				case ProtocolCode.Code973:
 				case ProtocolCode.Code2436:
 				case ProtocolCode.Code2437:
 					return true;
