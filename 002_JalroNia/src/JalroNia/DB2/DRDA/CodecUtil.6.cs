@@ -190,7 +190,7 @@ namespace JalroNia.DB2.DRDA
 			{
 				x = (uint)(ebias << 23) | xarr;
 				result = BitConverter.GetBytes(x); 
-				result[0] |= sign[0];
+				result[BitConverter.IsLittleEndian ? 3 : 0] |= sign[0];
 			}
 
 			retVal = BitConverter.ToSingle( result, 0 );
@@ -349,8 +349,8 @@ namespace JalroNia.DB2.DRDA
 					if((carry & 0x8) == 0x8) 
 					{
 						dblence |= 0x0000000000000001;
-						carry <<= 1;
 					}
+					carry <<= 1;
 				}
 			}
 			dblence &= 0x000FFFFFFFFFFFFF; 
@@ -377,7 +377,7 @@ namespace JalroNia.DB2.DRDA
 			{ 
 				dblence = ((ulong) ebias << 52) | dblence; 
 				result = BitConverter.GetBytes ( dblence ); 
-				result[0] |= sign[0]; 
+				result[BitConverter.IsLittleEndian ? 7 : 0] |= sign[0]; 
 			} 
 
 			retVal = BitConverter.ToDouble( result, 0 );
@@ -622,10 +622,18 @@ namespace JalroNia.DB2.DRDA
 						int byte2Pos = 8 - byte1Shft;
 						tmpVal = ( ( buffer[ pos + start] & byte1Mask ) << byte1Pos
 							| ( ( (int)buffer[ byteleft + start] & 0xff ) ) >> byte2Pos );
+						if ( scale > ( ulong.MaxValue - 999 ) / 1000 )
+						{
+							// Remaining groups only raise the exponent
+							exponent += 3 * ( groupSize - i );
+							break;
+						}
 						scale *= 1000;
 						scale += UIntTableAb[ tmpVal ];
 						groupBits += 10;
 					}
+					if ( exponent > 308 )
+						return sign ? double.NegativeInfinity : double.PositiveInfinity;
 
 					// Scale is now ready to be combined with the exponent 
 					switch ( exponent )
@@ -1473,6 +1481,13 @@ namespace JalroNia.DB2.DRDA
 							}
 
 							a1 = ( a1 * 10 + z );
+							if( 0 != ( a1 >> 24 ) )
+							{
+								// Overflow
+								if ( !sign )
+									return new decimal( -1, -1, -1, false, 0 );
+								return new decimal( -1, -1, -1, true, 0 );
+							}
 						}
 						groupBits += 10;
 					}
