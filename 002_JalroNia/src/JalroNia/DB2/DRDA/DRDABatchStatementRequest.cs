@@ -118,8 +118,11 @@ namespace JalroNia.DB2.DRDA
                     commandInfo.ExpectedSqlCACount++;
                 }
                 else
+                {
                     writeEXCSQLIMM(commandInfo.CommandText,
                         (CurrentStatementIndex < (CommandInfoList.Count - 1)));
+                    commandInfo.ExpectedSqlCACount++;
+                }
 
                 CurrentStatementIndex++;
             }
