@@ -144,12 +144,11 @@ namespace JalroNia.DB2.DRDA
 
 			if(m_defaultQualifier != null)
 			{
-				// The fixed length of 22 assumes an 18-character value; the padding uses the
-				// database name length, so a longer qualifier or database name makes the written
-				// bytes disagree with this length.
-				writer.writeInt16( 22 );  
+				// The length is taken from the padded value so it matches the bytes written.
+				string qualifier = m_defaultQualifier.PadRight(Math.Max(18,DataBase.Length));
+				writer.writeInt16( qualifier.Length+4 );  
 				writer.writeInt16( CodePoint.QUALIFIER );
-				writer.writeString(m_defaultQualifier.PadRight(Math.Max(18,DataBase.Length)));
+				writer.writeString(qualifier);
 			}
 
 			// Isolation Level
@@ -325,9 +324,9 @@ namespace JalroNia.DB2.DRDA
 				int sqlstvrbOffset = writer.writePacketHeader(3,0);
 				int svbvrbOffset = writer.writeCodePoint(CodePoint.SQLSTTVRB);
 				writeSQLSTTVRB();
-				writer.writeCodePointLength(sqlstvrbOffset);
+				writer.writeCodePointLength(svbvrbOffset);
 				// Patch the length
-				writer.writePacketLength( svbvrbOffset );
+				writer.writePacketLength( sqlstvrbOffset );
 			}
 		}
 
