@@ -220,7 +220,7 @@ namespace JalroNia.DB2.DRDA
 
         internal void addBytesToCache(int len)
         {
-            readBytes(byteArray, byteArrayWritePosition, len);
+            byteArrayWritePosition += readBytes(byteArray, byteArrayWritePosition, len);
         }
 
         internal byte getByte()
@@ -1011,7 +1011,7 @@ namespace JalroNia.DB2.DRDA
             int minute;
             int second;
             string wholeTime = readEncodedString(8, enc);
-            if (wholeTime.Substring(5, 1).Equals("."))
+            if (wholeTime.Substring(5, 1).Equals(".") || wholeTime.Substring(5, 1).Equals(":"))
             {
                 hour = Convert.ToInt32(wholeTime.Substring(0, 2));
                 minute = Convert.ToInt32(wholeTime.Substring(3, 2));
@@ -1023,7 +1023,7 @@ namespace JalroNia.DB2.DRDA
                 minute = Convert.ToInt32(wholeTime.Substring(3, 2));
                 second = 0;
 
-                if ((hour == 12) && (minute == 0))
+                if (hour == 12)
                 {
                     if (wholeTime.Substring(6, 2).Equals("AM"))
                         hour = 0;
