@@ -180,7 +180,7 @@ namespace JalroNia.DB2.DRDA
 			// shift size.
 			if (numBytesPlacedInBuffer + numBytesToShift > requestBuffer.Length)
 			{
-				this.assureBufferSpace(numBytesToShift);
+				this.assureBufferSpace(numBytesPlacedInBuffer + numBytesToShift - currentBufferInsertPosition);
 			}
 
 			for (int index = this.numBytesPlacedInBuffer - 1; index >= startPos; index--)
@@ -743,9 +743,10 @@ namespace JalroNia.DB2.DRDA
 
 		internal void writePKGToken(DRDAPkgNamCsn pkgNamCsn)
 		{
-			// Cache hits compare only the package name. When the name matches, the bytes cached
-			// from the last write are sent again, even if the database or collection names differ.
-			if (lastPackageNameWritten != null && lastPackageNameWritten.Equals(pkgNamCsn.PackageName))
+			// Cache hits compare the database, collection and package names. When all match, the
+			// bytes cached from the last write are sent again.
+			string pkgCacheKey = pkgNamCsn.DatabaseName + "\0" + pkgNamCsn.CollectionId + "\0" + pkgNamCsn.PackageName;
+			if (lastPackageNameWritten != null && lastPackageNameWritten.Equals(pkgCacheKey))
 			{
 				writeBytes(pkgTokenCache);
 			}
@@ -759,8 +760,8 @@ namespace JalroNia.DB2.DRDA
 				if (comm.DDMAgentLevel > DRDAConstants.DDM_AGENT_LEVEL_6)
 				{
 					// Account for overhead for 2-byte length and 2-byte codepoint for each token
-					int pkgLength = Math.Min(18, pkgNamCsn.DatabaseName.Length) +
-						Math.Min(18, pkgNamCsn.CollectionId.Length) + Math.Min(18, pkgNamCsn.PackageName.Length) + 8;
+					int pkgLength = Math.Max(18, pkgNamCsn.DatabaseName.Length) +
+						Math.Max(18, pkgNamCsn.CollectionId.Length) + Math.Max(18, pkgNamCsn.PackageName.Length) + 8;
 					if (pkgLength > 62)
 					{
 						// Longer names are written each with a 16 bit length
@@ -788,7 +789,7 @@ namespace JalroNia.DB2.DRDA
 				pkgTokenCache = new byte[tokenCacheSize];
 				Array.Copy(requestBuffer, tokenCacheStartLocation, pkgTokenCache,
 					0, tokenCacheSize);
-				lastPackageNameWritten = pkgNamCsn.PackageName;
+				lastPackageNameWritten = pkgCacheKey;
 			}
 		} // writePKGToken
 
