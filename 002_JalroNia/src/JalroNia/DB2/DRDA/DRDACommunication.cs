@@ -92,9 +92,8 @@ namespace JalroNia.DB2.DRDA
                     m_serverDefaultEncoding = UtilTransliterator.GetEncoding(DRDAUtil.GetCodePageIANAName(ServerDefaultSBCS));
                 return m_serverDefaultEncoding;
             }
-            // This setter assigns m_serverEncoding, not the default-encoding field read by the
-            // getter.
-            set{m_serverEncoding=value;}
+            // This setter assigns the default-encoding field read by the getter.
+            set{m_serverDefaultEncoding=value;}
         }
         internal Encoding ServerMBCSEncoding
         {
@@ -114,7 +113,7 @@ namespace JalroNia.DB2.DRDA
                     m_serverDefaultMBCSEncoding = UtilTransliterator.GetEncoding(DRDAUtil.GetCodePageIANAName(ServerDefaultMBCS));
                 return m_serverDefaultMBCSEncoding;
             }
-            set{m_serverMBCSEncoding=value;}
+            set{m_serverDefaultMBCSEncoding=value;}
         }
         internal Encoding ServerDBCSEncoding
         {
@@ -135,7 +134,7 @@ namespace JalroNia.DB2.DRDA
                     m_serverDefaultDBCSEncoding = UtilTransliterator.GetEncoding(DRDAUtil.GetCodePageIANAName(ServerDefaultDBCS));
                 return m_serverDefaultDBCSEncoding;
             }
-            set{m_serverDBCSEncoding=value;}
+            set{m_serverDefaultDBCSEncoding=value;}
         }
 
         internal Encoding ServerBitDataEncoding
