@@ -430,7 +430,7 @@ namespace JalroNia.DB2.DRDA
 			int mult = (inputLen - inOff) / blockSize; // multiple of 2 blocks to be processed from input buffer
 			int inLen = mult * blockSize; // number of bytes to be processed from input buffer
 
-			if (inLen > 0)
+			if (inLen >= 0)
 			{
 				// assert inputLen - inLen - inOff >= 0  
 				this.m_extraBytesLength = inputLen - inOff - inLen;
@@ -444,7 +444,8 @@ namespace JalroNia.DB2.DRDA
 					System.Array.Copy (input, inputOffset + inputLen - this.m_extraBytesLength, this.m_extraBytes, 0, this.m_extraBytesLength);
 				}
 				// process multiple blocks out of from the input into the output
-				totNrBytesProcessed += this.Decryptor.TransformBlock(input, inputOffset + inOff, inLen, output, outputOffset + totNrBytesProcessed);
+				if (inLen > 0)
+					totNrBytesProcessed += this.Decryptor.TransformBlock(input, inputOffset + inOff, inLen, output, outputOffset + totNrBytesProcessed);
 			}
 			return totNrBytesProcessed;
 		}
@@ -499,10 +500,10 @@ namespace JalroNia.DB2.DRDA
  
 			// inLen is the number of bytes to process from the input minus the number of bytes already processed from left over from previous call. 
 			
-			// This will always be a multiple of 2 blocks
+			// This will be all the bytes remaining in the input
 
 			int mult = (inputLen - inOff) / blockSize; // multiple of 2 blocks to be processed from input buffer
-			int inLen = mult * blockSize; // number of bytes to be processed from input buffer
+			int inLen = inputLen - inOff; // all remaining bytes are processed in the final call
 
 			// process multiple blocks out of from the input into the output
 			if (inLen > 0)
