@@ -124,7 +124,7 @@ namespace JalroNia.DB2.DRDA
 						{
                             // The last row carries the chain flag only when a commit block will
                             // follow; otherwise it ends the chain.
-                            if(connImpl.AutoCommit && !connImpl.inGlobalTransaction && chainCommit)
+                            if(connImpl.AutoCommit && !connImpl.inGlobalTransaction && chainCommit && !isStoredProcedure)
 							    extendedDataPacketStart = writer.writePacketHeader(3, 0x40); //40 for continue on error query block
                             else
                                 extendedDataPacketStart = writer.writePacketHeader(3, 0);
