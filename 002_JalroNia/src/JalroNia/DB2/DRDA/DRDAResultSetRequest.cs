@@ -349,7 +349,7 @@ namespace JalroNia.DB2.DRDA
 		{
 			getColumnDataForRow(columnNum);
 
-            DB2Column col = Columns[columnNum];
+            DB2Column col = Columns[columnNum - 1];
             if (col.hasExtendedData && !col.readExtendedData)
             {
                 // if we accessed this column before - we can do this - but we can't
@@ -367,7 +367,7 @@ namespace JalroNia.DB2.DRDA
                 }
                 // Getting a column data object will get the extended data for this column, 
                 // plus the extended data for all of the columns before it.
-                for (int i = 1; i < columnNum + 1; ++i)
+                for (int i = 0; i < columnNum; ++i)
                 {
                     // Extended data arrives in column order. Every earlier lob column not yet read
                     // must be consumed before this column's data can be reached.
@@ -1071,7 +1071,7 @@ namespace JalroNia.DB2.DRDA
 					writeOUTOVRdesc();
 
 					writer.writeCodePointLength(codePoint);
-					writer.writeCodePointLength(OVRlength);
+					writer.writePacketLength(OVRlength);
 					alreadySentOUTOVRlob = true;
 				}
 
