@@ -61,7 +61,7 @@ namespace JalroNia.DB2.DRDA
 			set{m_parameterDescriptions = value;}
 		}
 
-		private String decpoint = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator;
+		private String decpoint = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
 		/////////////////////////////////////////////////////////////////////////
 		
@@ -254,6 +254,19 @@ namespace JalroNia.DB2.DRDA
 			}
 		}
 		/////////////////////////////////////////////////////////////////////////        
+		private static int readFully(Stream s, byte[] buf, int len)
+		{
+			int total = 0;
+			while (total < len)
+			{
+				int n = s.Read(buf, total, len - total);
+				if (n <= 0)
+					break;
+				total += n;
+			}
+			return total;
+		}
+
 		internal void streamBlobEXTDTA(DB2Parameter lobparm, bool lastExtdta)
 		{
 			int ddmlen_pos = 0;
@@ -295,7 +308,7 @@ namespace JalroNia.DB2.DRDA
 			writer.writeUInt16(0x8004);
 			writer.writeInt16(DRDAConstants.FDODTA_OBJ);
 			Stream lobStream = (Stream)lobparm.Value;
-			int readLen = lobStream.Read(ba, 0, ddmlen);
+			int readLen = readFully(lobStream, ba, ddmlen);
 			// A full read means more data may follow. Each full segment is sent at once, and each
 			// later segment carries a 2-byte continuation header, so it holds 2 bytes less.
 			while(readLen == ddmlen)
@@ -315,7 +328,7 @@ namespace JalroNia.DB2.DRDA
 				writer.send(false);
 				ddmlen = DRDAConstants.EXTDTA_MAX_WRITE_LENGTH - 2;//2 used up q-bytes
 				firstExtdta = false;   
-				readLen = lobStream.Read(ba, 0, ddmlen);
+				readLen = readFully(lobStream, ba, ddmlen);
 			}// while 
 			// When the whole stream fit in one read, the DSS length is patched with the real data
 			// length plus header and overhead, plus 1 for the null indicator when it is present.
@@ -642,7 +655,7 @@ namespace JalroNia.DB2.DRDA
 					parm.m_drdaParam = new DRDAParameter(parm,0,-1,0,
 						false,null);
 
-				int drdaLength = 0;
+				int drdaLength = -1;
 				int drdaScale = -1;
 				int drdaType = 0;
 				bool byteType = false;
@@ -1333,9 +1346,9 @@ namespace JalroNia.DB2.DRDA
 						extLen--;// one left for data Length
 					}
 
-					// When discarding, the LOB length from the row data is skipped, not extLen.
+					// When discarding, the LOB length from the row data, in bytes, is skipped, not extLen.
 					if (discardData)
-						reader.readAndDiscardBytes(totalLength);
+						reader.readAndDiscardBytes(nativeParam.db2Param.DB2DbType == DB2DbType.DbClob ? totalLength * 2 : totalLength);
 					else
 					{
 						int numBytesRead = 0;
