@@ -1619,6 +1619,10 @@ namespace JalroNia.DB2.DRDA {
             string toReturn;
 
             switch (iDrdaType) {
+                    case DRDAType.I8:
+                    case DRDAType.NI8:
+                        toReturn = "BIGINT";
+                        break;
                     case DRDAType.I4:
                     case DRDAType.NI4:
                         toReturn = "INTEGER";
@@ -2530,7 +2534,7 @@ namespace JalroNia.DB2.DRDA {
                         else {
                                 toReturn = DB2TYPE_MAX_DBCLOB_SIZE_UDB;
                         }
-                            toReturn *= 2;
+                            toReturn = (toReturn > int.MaxValue / 2) ? int.MaxValue : toReturn * 2;
                         break;
                     case DB2DbType.RowID:
                             toReturn = 40;
