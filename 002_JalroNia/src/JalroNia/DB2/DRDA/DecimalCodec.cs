@@ -1604,9 +1604,8 @@ namespace JalroNia.DB2.DRDA
 
         internal override void WriteValue(Db2Parameter column, DrdaResultSet resultSet)
         {
-            // The fast-path test compares against ByteCount, which only ReadValue sets (to 10),
-            // yet the skip is a hard-coded 10.
-            if (resultSet.BytesAvailable >= column.ByteCount)
+            // The fast-path test and the skip both use the fixed 10-byte width.
+            if (resultSet.BytesAvailable >= 10)
             {
                 resultSet.BytesAvailable -= 10;
                 resultSet.ReadOffset += 10;
@@ -1700,9 +1699,8 @@ namespace JalroNia.DB2.DRDA
             }
             else
             {
-                // The threshold is ByteCount + 1, which is 27 only if ReadValue has already set
-                // ByteCount to 26. The skip itself is always 27.
-                if (resultSet.BytesAvailable >= column.ByteCount + 1)
+                // The threshold and the skip are both 27: the indicator plus 26 data bytes.
+                if (resultSet.BytesAvailable >= 27)
                 {
                     resultSet.BytesAvailable -= 27;
                     resultSet.ReadOffset += 27;
