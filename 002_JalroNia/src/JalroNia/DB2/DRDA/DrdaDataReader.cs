@@ -671,8 +671,8 @@ namespace JalroNia.DB2.DRDA
 			int read = ReadFromNetwork(streamBuffer, 0, readBufferSize);
 			streamBufferLength = read;
 			// The loop keeps reading until at least `minimum` bytes are buffered, so the caller's
-			// second Array.Copy has enough data.
-			while (streamBufferLength < minimum)
+			// second Array.Copy has enough data, or until a read returns -1.
+			while (read != -1 && streamBufferLength < minimum)
 			{
 				read = ReadFromNetwork(streamBuffer, streamBufferLength, readBufferSize - streamBufferLength);
 				streamBufferLength += read;
@@ -805,7 +805,7 @@ namespace JalroNia.DB2.DRDA
 						ReadHeader(false);
 						if (currentMode != 1)
 						{
-							return ReadBytesInto(buffer, offset, count, handleHeaders);
+							return count - remaining + ReadBytesInto(buffer, offset, remaining, handleHeaders);
 						}
 					}
 					// Each pass copies no more than what remains in the current segment, so a
@@ -939,9 +939,9 @@ namespace JalroNia.DB2.DRDA
 						ReadHeader(false);
 						if (currentMode != 1)
 						{
-							// The mode changed after the header was read. The full original count
-							// is skipped again in the new mode.
-							Skip(count);
+							// The mode changed after the header was read. The remaining count is
+							// skipped in the new mode.
+							Skip(remaining);
 							return;
 						}
 					}
@@ -1324,6 +1324,10 @@ namespace JalroNia.DB2.DRDA
 		internal decimal ReadPackedDecimal(int length, int scale)
 		{
 			bool negative = false;
+			if (length > packedBuffer.Length)
+			{
+				packedBuffer = new byte[length];
+			}
 			ReadBytes(packedBuffer, 0, length);
 			byte sign = (byte)(packedBuffer[length - 1] & 15);
 			if (sign == 11 || sign == 13)
@@ -1437,9 +1441,9 @@ namespace JalroNia.DB2.DRDA
 			int hours2 = Convert.ToInt32(value.Substring(0, 2), CultureInfo.InvariantCulture);
 			int minutes2 = Convert.ToInt32(value.Substring(3, 2), CultureInfo.InvariantCulture);
 			int seconds2 = 0;
-			// Only 12:00 AM maps to hour 0. Any other time at hour 12, such as 12:30, keeps hour
-			// 12 regardless of AM or PM, and 12:00 PM stays 12.
-			if (hours2 == 12 && minutes2 == 0)
+			// Hour 12 AM maps to hour 0, so 12:30 AM is 00:30. Hour 12 PM stays 12, so 12:30 PM
+			// is 12:30.
+			if (hours2 == 12)
 			{
 				if (value.Substring(6, 2).Equals("AM"))
 				{
