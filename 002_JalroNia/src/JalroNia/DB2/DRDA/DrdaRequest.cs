@@ -183,7 +183,7 @@ namespace JalroNia.DB2.DRDA
 			// The return-value parameter is never described, so it is left out of the count.
 			int described = count - ((returnIndex == -1) ? 0 : 1);
 			int fullGroups = described / 84;
-			int partialGroups = (described % 84 != 0) ? 1 : 0;
+			int partialGroups = (described % 84 != 0 || described == 0) ? 1 : 0;
 			// Three bytes per parameter, three bytes of group header per group, plus six trailing
 			// bytes. For example, 90 parameters give 270 + 3 + 3 + 6 = 282 bytes.
 			descriptorLength = described * 3 + fullGroups * 3 + partialGroups * 3 + 6;
@@ -271,11 +271,8 @@ namespace JalroNia.DB2.DRDA
 				}
 				inGroup++;
 			}
-			// Closes the last group; with no described parameters nothing is back-filled.
-			if (inGroup > 0)
-			{
-				descriptorBuffer[groupStart] = (byte)(position - groupStart);
-			}
+			// Closes the last group; with no described parameters it is the empty group (3).
+			descriptorBuffer[groupStart] = (byte)(position - groupStart);
 			descriptorBuffer[position++] = 6;
 			descriptorBuffer[position++] = 113;
 			descriptorBuffer[position++] = 228;
