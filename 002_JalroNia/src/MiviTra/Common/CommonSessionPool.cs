@@ -132,7 +132,10 @@ namespace MiviTra.Common
          // An invalid session is dropped, not pooled, and no longer counts toward maxPoolSize.
          if (!session.isValid())
          {
-            --numSessionsCreated;
+            lock (this)
+            {
+               --numSessionsCreated;
+            }
             // non-pooled.  Caller must also decrement ACTIVE_SESSION
             return;
          }
