@@ -65,7 +65,17 @@ namespace MiviTra.Common
         }
       }
       if (m_traceLevel > 0)
-        openTraceFile();
+      {
+        try
+        {
+          openTraceFile();
+        }
+        catch
+        {
+          m_traceLevel = 0;
+          throw;
+        }
+      }
       return m_traceLevel;
     }
 
@@ -87,6 +97,8 @@ namespace MiviTra.Common
       // value into writeExit. The first traced call prints "00000001".
       int corr = Interlocked.Increment(ref m_correlation);
 
+      lock (m_writer)
+      {
       m_writer.Write(corr.ToString("00000000 "));
       m_writer.Write(DateTime.Now.ToString("HH:mm:ss.fff "));
       string thInfo = Thread.CurrentThread.Name;
@@ -106,6 +118,7 @@ namespace MiviTra.Common
         m_writer.WriteLine("    Arg #{0}: {1}", i+1, formatValue(args[i]));
       m_writer.WriteLine();
       m_writer.Flush();
+      }
       return corr;
     }
 
@@ -438,7 +451,7 @@ namespace MiviTra.Common
       // FileShare.ReadWrite lets other processes read, or also write, the log while it stays open.
       // The stream is never closed here; it lives as long as the static writer.
       FileStream s = File.Open(m_traceFile, mode, FileAccess.Write, FileShare.ReadWrite);
-      m_writer = new StreamWriter(s);
+      m_writer = TextWriter.Synchronized(new StreamWriter(s));
     }
 
     /// <summary>
