@@ -203,8 +203,9 @@ namespace MiviTra.Parser {
 
 			this.resultType();
 
-			// Counting is skipped without a '?', leaving parameterCount as it was; on a reused
-			// batch object that can be the previous statement's count.
+			// The count and nodes are reset for each statement; counting runs only with a '?'.
+			this.parameterCount = -1;
+			if (!this.hasParameter) this.parameterNodes = null;
 			if (this.hasParameter)
 			{
 				this.getParameterCount();
@@ -231,6 +232,7 @@ namespace MiviTra.Parser {
 				this.processSQL();
 
 				this.currentBatch++;
+				isMore = true;
 			} 
 
 			return isMore;
