@@ -87,12 +87,17 @@ namespace MiviTra.Parser {
 		{
 			bool hasStar=false;
 			bool hasMore=false;
+			bool lastEndsWithDot=false;
 				
 			for (int ind=0; ind<columnSpec.Count; ind++) 
 			{
 				string value = (string)columnSpec[ind];
 				if(value[0]=='*')
 				{
+					if(!lastEndsWithDot)
+					{
+						return false;
+					}
 					hasStar=true;
 				}
 				else if(value[0]=='(')
@@ -102,6 +107,7 @@ namespace MiviTra.Parser {
 				else if(!BaseSQLScanner.isWhiteSpace(value[0]))
 				{//should have non-white space character.
 					hasMore=true;
+					lastEndsWithDot = value[value.Length-1]=='.';
 				}
 
 			}
