@@ -53,6 +53,7 @@ namespace MiviTra.Parser {
         internal BaseSQLTreeNode parse(string SQL, char quotedIdentifierDelimitor) {
             BaseSQLTreeNode root=null;
       
+            tableInfo=null;
             scanner=new BaseSQLScanner();
             scanner.setup(SQL, '\'', quotedIdentifierDelimitor);
             tossLeadingWhiteSpace();
@@ -288,8 +289,10 @@ namespace MiviTra.Parser {
                         tableInfo=new ArrayList();
                         tableInfoTop=tableInfo;
                     }
-                    else
+                    else {
+                        tableInfoTop=tableInfo;
                         tableInfo=null;		// nested query: don't collect
+                    }
                 }
 
                 BaseSQLTreeNode nodeQuery=new BaseSQLTreeNode(1022);
@@ -318,8 +321,8 @@ namespace MiviTra.Parser {
                 }
             }
 
-            // On success the field is set back to the list this query created, or to null for a
-            // nested query. A failed query leaves the field as the failure left it.
+            // On success the field is set back to the list this query created, or to the enclosing
+            // query's list for a nested query. A failed query leaves the field as the failure left it.
             if (parsed)
                 tableInfo=tableInfoTop;
             else
