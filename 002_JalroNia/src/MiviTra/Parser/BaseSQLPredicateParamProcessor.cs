@@ -172,7 +172,7 @@ namespace MiviTra.Parser
 								{
 									predicate = save2.LeftMostChild; //first val_expr
 									if(predicate.RightSibling.equalsIgnoreCase("not"))
-										predicate = predicate.RightSibling;
+										predicate = predicate.RightSibling.RightSibling.RightSibling;
 									else
 										predicate = predicate.RightSibling.RightSibling;
 									// Starts after the opening parenthesis and stops before the
