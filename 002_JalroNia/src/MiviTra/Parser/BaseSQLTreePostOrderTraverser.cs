@@ -19,7 +19,7 @@ namespace MiviTra.Parser
                     for (root = root.leftMostChild(); (root != null) && (continueTraversal != false); root = root.getRightSibling())
                     {
                         continueTraversal = this.traverse(root);
-                        continueTraversal = base.visit(root, this.level);
+                        continueTraversal = continueTraversal && base.visit(root, this.level);
                     }
                 }
             }
