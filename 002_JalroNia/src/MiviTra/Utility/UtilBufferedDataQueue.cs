@@ -278,7 +278,7 @@ namespace MiviTra.Utility
 			}
 
 			// if more bytes requested than are available empty the queue.
-			if (numBytesToSkip > numBufferedBytes())
+			if (numBytesToSkip >= numBufferedBytes())
 			{
 				this.empty();
 				return;
