@@ -277,9 +277,8 @@ namespace Sql.Parser
 			if( mama.first == X )
 			{
 				mama.first = Z;
-				// Z takes this node's parent, not X's, so the method is expected to be called on a
-				// sibling of X.
-				Z._Parent = _Parent;
+				// Z takes X's parent.
+				Z._Parent = mama;
 			}
 			else
 			{
