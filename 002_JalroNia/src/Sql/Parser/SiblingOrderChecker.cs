@@ -22,7 +22,7 @@ namespace Sql.Parser
 					return true;
 				}	
 			}
-			his_nextBro = his_first.GetNextSibling();
+			his_nextBro = his_first;
 			while ( his_nextBro != null )
 			{
 				if ( his_nextBro == myself )
