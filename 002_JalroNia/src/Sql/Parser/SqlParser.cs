@@ -213,6 +213,7 @@ internal sealed partial class SqlParser {
 					ownCaptures = Captures;
 				}
 				else {
+					ownCaptures = Captures;
 					Captures = null;
 				}
 			}
@@ -240,9 +241,9 @@ internal sealed partial class SqlParser {
 			}
 		}
 		if (ok) {
-			// On success Captures is set back to the list this call created, or to null for a
-			// nested query. That leaves the outer list reachable only through the outermost call's
-			// own success.
+			// On success Captures is set back to the list this call created, or, for a nested
+			// query, to the outer list it cleared. That keeps the outer list available to the rest
+			// of the outer query.
 			Captures = ownCaptures;
 		}
 		else {
