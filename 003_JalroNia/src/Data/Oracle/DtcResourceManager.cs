@@ -25,6 +25,9 @@ sealed internal class DtcResourceManager
 	//dynamic type
 	private static Type tDtcResourceManaged;
 
+	//guards the one-time load of the assembly and type
+	private static readonly object xaLoadLock = new object();
+
     //dynamic object
 	private object objDtcResourceManaged;
 
@@ -47,11 +50,14 @@ sealed internal class DtcResourceManager
 
         // The assembly and type are static, so they load once per process. Each Enlist still makes
         // its own helper instance.
+        lock (xaLoadLock)
+        {
         if (xaassembly == null)
         {
         	xaassembly = SecurityInterop.LoadServiceAssembly();
 		tDtcResourceManaged = xaassembly.GetType ("JalroNia.OracleNativeHelper.OracleDTCResourceManaged");
 	}
+        }
     	objDtcResourceManaged = xaassembly.CreateInstance ("JalroNia.OracleNativeHelper.OracleDTCResourceManaged");
 
     	Type tDtcEventHandler = xaassembly.GetType ("JalroNia.OracleNativeHelper.OracleDTCEventHandler");
