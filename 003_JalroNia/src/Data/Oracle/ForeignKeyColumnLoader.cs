@@ -10,9 +10,8 @@ namespace JalroNia.Oracle
 	{
 		/// <summary>
 		/// Foreign and referenced columns are paired by POSITION, so a composite key yields one row
-		/// per column pair. FKCOLS and FKCON are joined on constraint name only, without owner, so
-		/// equal constraint names in different schemas can pair across owners. The referenced side
-		/// is joined on both name and owner.
+		/// per column pair. FKCOLS and FKCON are joined on both constraint name and owner. The
+		/// referenced side is joined on both name and owner.
 		/// </summary>
 		private const string Query = "SELECT * FROM (" +
 			                            " SELECT " +
@@ -29,6 +28,7 @@ namespace JalroNia.Oracle
 			                            " ALL_CONSTRAINTS PKCON" +
 			                            " WHERE " +
 			                            " FKCOLS.CONSTRAINT_NAME = FKCON.CONSTRAINT_NAME" +
+			                            " AND FKCOLS.OWNER = FKCON.OWNER" +
 			                            " AND FKCON.CONSTRAINT_TYPE = 'R'" +
 			                            " AND PKCON.CONSTRAINT_TYPE IN ('P', 'U')" +
 			                            " AND PKCON.CONSTRAINT_NAME = FKCON.R_CONSTRAINT_NAME" +
