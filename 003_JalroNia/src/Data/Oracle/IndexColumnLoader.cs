@@ -9,7 +9,7 @@ namespace JalroNia.Oracle
 	internal sealed class IndexColumnLoader : OracleSchemaCollectionBase
 	{
 		/// <summary>
-		/// DESCEND value 'DSC' becomes IsDescending 1; any other value becomes 0. Rows are ordered
+		/// DESCEND value 'DESC' becomes IsDescending 1; any other value becomes 0. Rows are ordered
 		/// by column position within each index.
 		/// </summary>
 		private const string Query = "SELECT * FROM (" +
@@ -19,7 +19,7 @@ namespace JalroNia.Oracle
 			                            " INDEX_NAME, " +
 		                              " COLUMN_NAME, " +
 			                            " COLUMN_POSITION ORDINAL_POSITION, " +
-			                            " DECODE(DESCEND, 'DSC', 1, 0) IS_DESCENDING " +
+			                            " DECODE(DESCEND, 'DESC', 1, 0) IS_DESCENDING " +
 			                            "FROM " +
 			                            " ALL_IND_COLUMNS)" +
 			                            " INDEXES " +
