@@ -787,7 +787,7 @@ namespace JalroNia.Oracle
                WriteChunk(locator, offset, length, position, bytesRead, buffer, 0, bytesRead, 0, timeout);
                position += bytesRead;
             }
-         } while(bytesRead == chunkSize);
+         } while(bytesRead != 0);
       }
 
       private static int GetInlineDataLength(byte[] locator, int offset, int length)
