@@ -407,15 +407,15 @@ namespace JalroNia.Oracle {
                         if (type == typeof(Guid)) {
                             return byDbType[9];
                         }
-                        // Tested on the instance, so any subclass of TextReader maps to Clob and
+                        // Tested on the resolved type, so any subclass of TextReader maps to Clob and
                         // any Stream to Blob.
-                        if (value is TextReader) {
+                        if (typeof(TextReader).IsAssignableFrom(type)) {
                             return byOracleType[5];
                         }
-                        if (value is Stream) {
+                        if (typeof(Stream).IsAssignableFrom(type)) {
                             return byOracleType[2];
                         }
-                        if (value is TimeSpan) {
+                        if (type == typeof(TimeSpan)) {
                             return byDbType[17];
                         }
                         break;
