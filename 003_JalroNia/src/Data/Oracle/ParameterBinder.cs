@@ -645,7 +645,7 @@ namespace JalroNia.Oracle
 					this.maxCharSize = 2; // UTF16/AL16UTF16  fixed
 					this.wireType = 1; // OCI_TYPECODE_VARCHAR2
 					// (V2.6.0) bulk copy/FetchSimple
-					if (typeInfo.method_6())
+					if (typeInfo.method_6() || bindMode == 3)
 						tempMaxSize = GetMaxStringSize(connection, bindMode, connection.method_77());
 					else
 						tempMaxSize = 4000;
