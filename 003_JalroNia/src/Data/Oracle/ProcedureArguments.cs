@@ -208,7 +208,7 @@ namespace JalroNia.Oracle
 			// The array sizes start at 50 and grow by 50 each time the server raises 6513. The
 			// call is then rerun until the output arrays are large enough.
 			int size = 50;
-			ParameterBatch batch;
+			ParameterBatch batch = null;
 			while (!done)
 			{
 				overload.Size = size;
