@@ -91,11 +91,11 @@ namespace JalroNia.Oracle
 			bool isTimestampWithTimeZone = false;
 			for( int i = 0 ; i < count ; ++i )
 			{
-				if( i != dataTypeOrdinal )
+				if( i != dataTypeOrdinal || values[ i ] is System.DBNull )
 					row[ i ] = values[ i ];
 				else
 				{
-					// The cast assumes DATA_TYPE is a string; a DBNull value here would throw.
+					// The cast assumes DATA_TYPE is a string; DBNull values are copied as they are above.
 					string typeName = ( string )values[ dataTypeOrdinal ];
 					typeName = OracleSchemaCollectionBase.NormalizeTypeName( typeName );
 					row[ i ] = ( object )typeName;
