@@ -41,13 +41,13 @@ namespace JalroNia.Oracle
         }
 
         /// <summary>
-        /// The hash comes from the name as written, yet Equals ignores case. Two names differing
-        /// only in case can be equal while their hashes differ, which matters when used as a
+        /// The hash ignores the case of the name, as Equals does, so two names differing only in
+        /// case hash alike, which matters when used as a
         /// dictionary key.
         /// </summary>
         public override int GetHashCode()
         {
-            return (this.objectName + this.objectType).GetHashCode();
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(this.objectName) ^ this.objectType.GetHashCode();
         }
 
         internal string ObjectName
