@@ -230,7 +230,7 @@ namespace JalroNia.Oracle.TNS
         /// </summary>
         internal void CollectDescriptors(int offset, ConnectData connectData, int index, ArrayList descriptors)
         {
-            if (!this.sourceRoute)
+            if (!this.sourceRoute && (this.addresses.Count != 0))
             {
                 int visited = 0;
                 int start = 0;
