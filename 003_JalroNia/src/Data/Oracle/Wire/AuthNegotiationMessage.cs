@@ -248,8 +248,8 @@ namespace JalroNia.Oracle.Wire
 			}
 			else
 			{
-				// Only the length is checked here. Index 4 is read further down, and this path
-				// already guarantees the array has more than 2 bytes.
+				// Only the length is checked here. Index 4 is read further down, where its own
+				// length check treats a missing byte as having no bits set.
 				byte[] array = serverHandshakeResponse.GetNationalCharset();
 
 				if (array.Length <= 2)
@@ -268,7 +268,7 @@ namespace JalroNia.Oracle.Wire
 					{
 						this.ResultCode = 10;
 					}
-					if ((array2[4] & 8) == 0)
+					if (array2 == null || array2.Length <= 4 || (array2[4] & 8) == 0)
 					{
 						this.ResultCode = 10;
 					}
@@ -309,7 +309,7 @@ namespace JalroNia.Oracle.Wire
 					if (this.ResultCode == 10)
 					{
 						this.capabilities[27] = 0;
-						if ((array2[4] & 8) == 0)
+						if (array2 == null || array2.Length <= 4 || (array2[4] & 8) == 0)
 						{
 							this.capabilities[4] = 0;
 						}
