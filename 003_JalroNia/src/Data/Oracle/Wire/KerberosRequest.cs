@@ -826,6 +826,7 @@ namespace JalroNia.Oracle.Wire
 							}
 							string serviceName = this.string_1.Substring(0, separatorIndex);
 							string hostName = this.string_1.Substring(separatorIndex + 1);
+							this.ticketTimes = new long[4];
 							this.serviceSessionKey = cache.method_1(serviceName, hostName, 1, this.ticketTimes);
 						}
 					}
