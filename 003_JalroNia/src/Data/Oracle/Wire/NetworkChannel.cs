@@ -49,7 +49,7 @@ namespace JalroNia.Oracle.Wire
 				X509Store certStore = connectionContext.CertStore;
 				try
 				{
-					sslStream.AuthenticateAsClient(targetHost, certStore.Certificates, SslProtocols.Default, false);
+					sslStream.AuthenticateAsClient(targetHost, certStore.Certificates, SslProtocols.Tls | SslProtocols.Tls11 | SslProtocols.Tls12, false);
 				}
 				catch (AuthenticationException inner)
 				{
