@@ -188,7 +188,7 @@ namespace JalroNia.Oracle
 
 		/// <summary>
 		/// Runs two round trips: the name is first resolved to an object number, then its level-0
-		/// arguments are read in position order. The executor is released after each step even when
+		/// arguments are read in overload and position order. The executor is released after each step even when
 		/// it fails.
 		/// </summary>
 		protected static ProcedureOverloads LoadArguments(string name, OracleParameterCollection parameters, ConnectionContext connection, int timeout)
@@ -221,7 +221,7 @@ namespace JalroNia.Oracle
 					builder.Append(procedureName == null ? null : procedureName.Replace("'", "''"));
 					builder.Append("'");
 				}
-				builder.Append(" ORDER BY POSITION");
+				builder.Append(" ORDER BY OVERLOAD, POSITION");
 				query = builder.ToString();
 			}
 			finally
