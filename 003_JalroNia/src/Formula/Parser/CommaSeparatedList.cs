@@ -52,7 +52,7 @@ namespace Formula.Parser {
                 if ( intoDepth == p1 )
                     testFlag = false;
                 else {
-                    if ( node.method_2() != null && groupCount != -1 ) {
+                    if ( node.method_2() != null && groupCount > 0 ) {
                         char tokenChar = node.method_2()[0];
                         if ( tokenChar == '(' )
                             parenDepth++;
