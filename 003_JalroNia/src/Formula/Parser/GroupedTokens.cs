@@ -75,8 +75,8 @@ namespace Formula.Parser {
                 TokenBuilder LanguageTokenAnalyzerClass = new TokenBuilder( null, SqlStatement.FlagOne, false, dialect );
                 LanguageTokenAnalyzerClass.method_0( null );
                 SqlToken syntaxNode = LanguageTokenAnalyzerClass.method_1( insertStr, '"' );
-                // Assumes a non-blank node was found. A group made only of blank tokens leaves
-                // firstNode null and throws.
+                // A group made only of blank tokens replaces just its last token.
+                if ( firstNode == null ) firstNode = lastNode;
                 firstNode.method_11().method_21( firstNode, lastNode, syntaxNode );
             }
         }
