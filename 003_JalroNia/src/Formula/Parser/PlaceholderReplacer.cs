@@ -40,6 +40,7 @@ namespace Formula.Parser
         private string FindTableSignature( SqlToken node )
         {
             // Any non-select node gives "", which ApplyTransform turns into a kind-1020 token.
+            expressionNode = null;
             if ( node.method_0() != 8208 ) return "";	// if non-SELECT statement, return
             bool testValue = true;
             string tableStr = null;
