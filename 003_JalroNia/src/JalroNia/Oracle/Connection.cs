@@ -149,7 +149,7 @@ namespace JalroNia.Oracle
             {
                 // Without a pending cancel the server has already sent its last rows, so asking
                 // again would find nothing.
-                if (!m_needsCancel)
+                if (m_fCursorVarsDefined && !m_needsCancel)
                 {
                     m_fAllRowsFetched = true;
                     return false;
