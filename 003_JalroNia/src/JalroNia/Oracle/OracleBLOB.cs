@@ -182,8 +182,7 @@ namespace JalroNia.Oracle
 
             do
             {
-                // The loop continues only while the stream fills the whole buffer; the first
-                // shorter read ends it.
+                // The loop continues until the stream reports end of data with a read of zero.
                 readLength = stream.Read (data, 0, MAX_LOB_CHUNK);
                 if (readLength != 0)
                 {
@@ -191,7 +190,7 @@ namespace JalroNia.Oracle
                     writeOffset += readLength;
                 }
             }
-            while (readLength == MAX_LOB_CHUNK);
+            while (readLength > 0);
         }
         internal void openBfile ()
         {
