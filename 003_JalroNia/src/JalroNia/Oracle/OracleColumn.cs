@@ -900,8 +900,13 @@ internal sealed class OracleColumn {
                         NativeDataLength);
                     break;
                 case OracleDbType.Double:
-                    cs = OracleVNU.convertVNUToString(NativeData, NativeDataOffset, 
-                        NativeDataLength);
+                    if (m_defineType == OracleUtility.NATIVE2_VNU) {
+                        cs = OracleVNU.convertVNUToString(NativeData, NativeDataOffset, 
+                            NativeDataLength);
+                    }
+                    else {
+                        cs = OracleUtility.ConvertBytesToDouble(NativeData, NativeDataOffset).ToString();
+                    }
                     break;
                 case OracleDbType.TimestampWithTZ:
                     cs = OracleUtility.ORATimestampWithTZ2String(NativeData, 
