@@ -181,7 +181,7 @@ namespace JalroNia.Oracle
                         //We have a Column - Now get a related dataset column
                         //We don't want to modify the schema
                         dataColumn = columnMapping.GetDataColumnBySchemaAction(
-                            row.Table, null, MissingSchemaAction.Error);
+                            row.Table, null, MissingSchemaAction.Ignore);
 
                         if ( dataColumn != null )
                             row[dataColumn] = Param.Value;    
