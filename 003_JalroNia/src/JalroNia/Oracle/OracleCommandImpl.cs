@@ -258,8 +258,8 @@ namespace JalroNia.Oracle
                         // schema.packageName.procedureName format and the command type
                         // will be CommandType.StoredProcedure.
                         spInfo = new OracleSPInfo(connectionImpl, oracleCursor);
-                        // When the procedure cannot be resolved, no native SQL is produced and the
-                        // later Trim call fails on null.
+                        // When the procedure cannot be resolved, no native SQL is produced, so an
+                        // error is raised before execution.
                         if (spInfo.initialize(m_commandText))
                         {
                             bindParams = spInfo.createInternalParameterCollection(
@@ -273,6 +273,8 @@ namespace JalroNia.Oracle
                                     refCursors[i] = -1;
                             }
                         }
+                        else
+                            throw OEM.ProcedureNotFound();
                     }
                     else
                     {
@@ -331,6 +333,8 @@ namespace JalroNia.Oracle
                                 // procedure call.
                                 commandType = CommandType.StoredProcedure;
                             }
+                            else
+                                throw OEM.ProcedureNotFound();
                         }
                         else
                         {
