@@ -431,7 +431,8 @@ namespace JalroNia.Oracle
         string versionString = m_serverVersionInfo;
         // Adding 8 skips past "Release " so the substring starts at the version digits. The
         // version ends at the next " -".
-        int releasePos = versionString.IndexOf("Release ") + 8;
+        int releasePos = versionString.IndexOf("Release ");
+        releasePos = (releasePos < 0) ? 0 : releasePos + 8;
         int endReleasePos = versionString.IndexOf(" -", releasePos);
 
         if (releasePos > 0 && endReleasePos > 0 && endReleasePos > releasePos)
