@@ -906,7 +906,7 @@ namespace JalroNia.Oracle
 
 			// The shared data buffer holds at least one row, and at least the session fetch size,
 			// and grows only when too small.
-			int maxSize = Math.Max(rowSize, m_session.FetchArraySize);
+			int maxSize = Math.Max(rowSize * m_arrayFetchSize, m_session.FetchArraySize);
 			if (m_data == null || m_data.Length < maxSize)
 				m_data = new Byte[maxSize];
 
@@ -931,7 +931,7 @@ namespace JalroNia.Oracle
 			int rowSize = m_columns.DefineSizes(null);
 			SetFetchArraySize(rowSize);
 
-			int maxSize = Math.Max(rowSize, m_session.FetchArraySize);
+			int maxSize = Math.Max(rowSize * m_arrayFetchSize, m_session.FetchArraySize);
 			if (m_data == null || m_data.Length < maxSize)
 				m_data = new Byte[maxSize];
 
