@@ -397,7 +397,7 @@ namespace JalroNia.Oracle {
 					sqlFunction = "user"; 
 					break;
 
-				// {fn CONVERT (arg0, "SQL_TYPE")} ==> convert (lower(SQL_TYPE), arg0)
+				// {fn CONVERT (arg0, "SQL_TYPE")} ==> cast (arg0 as lower(SQL_TYPE))
 				case (CommonFunctionEscape.CONVERT) :
 					
 					// The target type name is compared case-sensitively against the upper-case
@@ -410,14 +410,14 @@ namespace JalroNia.Oracle {
 					} else if (sqlType.Equals("DOUBLE")) {
 						sqlType = "float";
 					} else if (sqlType.Equals("LONGVARCHAR")) { //oracle SQL doesn't have typeName for LONGVARCHAR and LONGVARBINARY
-						sqlType = "text";
+						sqlType = "clob";
 					} else if (sqlType.Equals("LONGVARBINARY")) {
-						sqlType = "image";
+						sqlType = "blob";
 					}
 
-					// The type goes first and the value second, which is the reverse of the
-					// escape's argument order.
-					sqlFunction = "convert(" + sqlType.ToLower() + "," + esc.getParameter(1) + ")"; 
+					// The value goes first and the type second, matching the escape's argument
+					// order.
+					sqlFunction = "cast(" + esc.getParameter(1) + " as " + sqlType.ToLower() + ")"; 
 					break;
 
 				default:
