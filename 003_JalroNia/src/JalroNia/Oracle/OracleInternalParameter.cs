@@ -134,7 +134,7 @@ namespace JalroNia.Oracle
                 }
 
                 // PLAssocArray
-                if (m_bindMaxLength != int.MaxValue)
+                if (m_bindMaxLength != int.MaxValue && m_bindType != (byte) OracleBindType.esq_bind_ansi_long)
                     m_dataIn = new byte[m_bindMaxLength * rows];
 
                 m_dataInLength = new int[rows];
