@@ -120,7 +120,7 @@ namespace JalroNia.Oracle
 
         /// <summary>
         /// Resolves the name to an object id with dbms_utility.name_resolve, then reads the
-        /// top-level arguments (DATA_LEVEL=0) from SYS.ALL_ARGUMENTS ordered by position, and
+        /// top-level arguments (DATA_LEVEL=0) from SYS.ALL_ARGUMENTS ordered by overload and position, and
         /// groups them by overload number.
         /// </summary>
         private OracleProcedureInfo GatherProcedureParameterInfo (string fullProcedureName, OracleCursor cursor)
@@ -158,7 +158,7 @@ namespace JalroNia.Oracle
                 m_builder.Append(packageName);
                 m_builder.Append("'");
             }
-            m_builder.Append(" ORDER BY POSITION");
+            m_builder.Append(" ORDER BY OVERLOAD, POSITION");
             string query = m_builder.ToString();
             
             // Peek into the arguments
