@@ -307,11 +307,11 @@ namespace JalroNia.Oracle
 			string newIdentifier;
 			// A quoted identifier keeps its case and only loses the quotes. The length check keeps
 			// a lone "\"" or an empty "\"\"" from being substringed to nothing. Unquoted names are
-			// upper-cased with the current culture.
+			// upper-cased with the invariant culture.
 			if (identifier.StartsWith("\"") && identifier.EndsWith("\"") && identifier.Length > 2)
 				newIdentifier = identifier.Substring(1, identifier.Length-2);
 			else
-				newIdentifier = identifier.ToUpper();
+				newIdentifier = identifier.ToUpper(System.Globalization.CultureInfo.InvariantCulture);
 			m_identifiers.Add(newIdentifier);
 		}
 
