@@ -159,12 +159,17 @@ namespace JalroNia.Oracle
     }
 
     /// <summary>
-    /// Only the ASCII space counts as white space here.
+    /// Space, tab, line feed, vertical tab, form feed and carriage return count as white space here.
     /// </summary>
     internal static bool isWhiteSpace(char c)
     {
       if (
            c == (char)0x20 // SP  
+           || c == (char)0x09 // HT
+           || c == (char)0x0A // LF
+           || c == (char)0x0B // VT
+           || c == (char)0x0C // FF
+           || c == (char)0x0D // CR
           )
         return true;
       else
