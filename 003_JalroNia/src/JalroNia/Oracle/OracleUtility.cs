@@ -769,9 +769,9 @@ namespace JalroNia.Oracle
                                                         "yyyy-MM-dd HH:mm:ss.fffff",
                                                         "yyyy-MM-dd HH:mm:ss.ffffff",
                                                         "yyyy-MM-dd HH:mm:ss.fffffff",
-                                                        "yyyy-MM-dd HH:mm:ss.ffffffff",
-                                                        "yyyy-MM-dd HH:mm:ss.fffffffff",
-                                                        "yyyy-MM-dd HH:mm:ss.ffffffffff"
+                                                        "yyyy-MM-dd HH:mm:ss.fffffff'0'",
+                                                        "yyyy-MM-dd HH:mm:ss.fffffff'00'",
+                                                        "yyyy-MM-dd HH:mm:ss.fffffff'000'"
     };
   }
 }
