@@ -8,9 +8,9 @@ namespace JalroNia.Oracle
 	internal sealed class OracleVSForeignKeyColumnsCollection : OracleMetaDataCollection 
 	{
 		/// <summary>
-		/// FKCOLS is joined to FKCON on constraint name alone, and nothing pairs the rows by
-		/// POSITION. A composite key can therefore produce every combination of foreign and primary
-		/// key columns. ORDINAL comes from FKCOLS.POSITION.
+		/// FKCOLS is joined to FKCON on constraint name and owner, and the rows are paired by
+		/// POSITION. Each foreign key column therefore meets the primary key column at the same
+		/// position. ORDINAL comes from FKCOLS.POSITION.
 		/// </summary>
 		private const string c_sql = "SELECT * FROM ( SELECT " +
 			" FKCOLS.OWNER FK_TABLE_SCHEMA," +
@@ -26,11 +26,13 @@ namespace JalroNia.Oracle
 			" ALL_CONSTRAINTS PKCON" +
 			" WHERE " +
 			" FKCOLS.CONSTRAINT_NAME = FKCON.CONSTRAINT_NAME" +
+			" AND FKCOLS.OWNER = FKCON.OWNER" +
 			" AND FKCON.CONSTRAINT_TYPE = 'R'" +
 			" AND PKCON.CONSTRAINT_TYPE = 'P'" +
 			" AND PKCON.CONSTRAINT_NAME = FKCON.R_CONSTRAINT_NAME" +
 			" AND PKCON.OWNER = FKCON.R_OWNER" +
 			" AND PKCOLS.CONSTRAINT_NAME = PKCON.CONSTRAINT_NAME" +
+			" AND PKCOLS.POSITION = FKCOLS.POSITION" +
 			" AND PKCOLS.OWNER = PKCON.OWNER) FOREIGN_KEY_COLUMNS " +
 			" WHERE " +
 			" FK_TABLE_SCHEMA = {0} AND" +
