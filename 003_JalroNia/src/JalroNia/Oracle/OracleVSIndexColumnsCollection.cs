@@ -9,7 +9,7 @@ namespace JalroNia.Oracle
 	internal sealed class OracleVSIndexColumnsCollection : OracleMetaDataCollection 
 	{
 		/// <summary>
-		/// DESCEND is turned into a flag, with 'DSC' giving 1 and every other value giving 0. The
+		/// DESCEND is turned into a flag, with 'DESC' giving 1 and every other value giving 0. The
 		/// four placeholders map in order to schema, table, index and column restrictions.
 		/// </summary>
 		private const string c_sql = "SELECT * FROM ( SELECT " +
@@ -18,7 +18,7 @@ namespace JalroNia.Oracle
 			" INDEX_NAME," +
 			" COLUMN_NAME," +
 			" COLUMN_POSITION ORDINAL_POSITION," +
-			" DECODE(DESCEND, 'DSC', 1, 0) IS_DESCENDING" +
+			" DECODE(DESCEND, 'DESC', 1, 0) IS_DESCENDING" +
 			" FROM " +
 			" ALL_IND_COLUMNS) INDEXES" +
 			" WHERE " +
