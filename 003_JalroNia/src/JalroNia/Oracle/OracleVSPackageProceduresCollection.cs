@@ -10,9 +10,9 @@ namespace JalroNia.Oracle
 	internal sealed class OracleVSPackageProceduresCollection : OracleMetaDataCollection 
 	{
 		/// <summary>
-		/// ALL_ARGUMENTS is the source of package members. POSITION != 0 leaves out rows for
-		/// function return values, which gives procedures only, although a function with arguments
-		/// still has rows at other positions. Grouping reduces this to one row per member and
+		/// ALL_ARGUMENTS is the source of package members. A row at POSITION 0 is a function
+		/// return value, so HAVING MIN(POSITION) != 0 leaves out whole functions, which gives
+		/// procedures only. Grouping reduces this to one row per member and
 		/// overload, and MIN and MAX choose the dates. The outer filter IS_OVERLOADED = 0 keeps
 		/// only the members that are not overloaded.
 		/// </summary>
@@ -43,8 +43,6 @@ namespace JalroNia.Oracle
 			"ALL_OBJECTS OBJ," +
 			"ALL_ARGUMENTS ARG " +
 			"WHERE " +
-			"ARG.POSITION != 0 " +
-			"AND " +
 			"ARG.PACKAGE_NAME IS NOT NULL " +
 			"AND " +
 			"OBJ.OBJECT_TYPE = 'PACKAGE' " +
@@ -52,7 +50,8 @@ namespace JalroNia.Oracle
 			"ARG.OWNER = OBJ.OWNER " +
 			"AND " +
 			"ARG.OBJECT_ID = OBJ.OBJECT_ID " +
-			"GROUP BY ARG.OWNER, ARG.PACKAGE_NAME, ARG.OBJECT_NAME, ARG.OVERLOAD) PROCEDURES " +
+			"GROUP BY ARG.OWNER, ARG.PACKAGE_NAME, ARG.OBJECT_NAME, ARG.OVERLOAD " +
+			"HAVING MIN(ARG.POSITION) != 0) PROCEDURES " +
 			"WHERE " +
 			"PROCEDURE_SCHEMA = {0} " +
 			"AND " +
