@@ -175,10 +175,10 @@ namespace JalroNia.Oracle
                     if (xaRet == 1) {
                         ret = XA_OK;
                     } else {
-                        // Any other code is traced but still reported as XA_OK, because
-                        // VerifyReturnCode does not throw for prepare.
+                        // Any other code is traced and then thrown, because VerifyReturnCode
+                        // does not throw for prepare.
                         VerifyReturnCode("XaPrepare", xaRet);
-                        ret = XA_OK;
+                        throw new Exception("XaPrepare: Oracle XA Error Occurred. Native Error = " + xaRet);
                     }
                 }
             }
