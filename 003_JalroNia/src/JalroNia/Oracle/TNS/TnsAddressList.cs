@@ -90,7 +90,7 @@ namespace JalroNia.Oracle.TNS {
         /// </summary>
         internal void CollectConnectDescriptors(int seed, TnsConnectData connectData, ArrayList descriptors) {
             // A source-routed list contributes no descriptors.
-            if (m_sourceRoute) {
+            if (m_sourceRoute || m_addressList.Count==0) {
                 return;
             }
             int start=0;
