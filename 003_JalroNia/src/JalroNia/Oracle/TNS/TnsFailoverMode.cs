@@ -103,7 +103,7 @@ namespace JalroNia.Oracle.TNS
 				}
 				buffer.Append(")");
 			}
-			if (m_method != TnsFailoverMethod.None)
+			if (m_method != TnsFailoverMethod.Default)
 				buffer.AppendFormat("(METHOD={0})", (m_method == TnsFailoverMethod.Preconnect) ? "preconnect" : "basic");
 			if (m_backup != string.Empty)
 				buffer.AppendFormat("(BACKUP={0})", m_backup);
