@@ -851,7 +851,7 @@ internal abstract class CommonConnectionImpl
 			try
 			{
 				IPAddress address = IPAddress.Parse(host);
-				TcpClient client = new TcpClient();
+				TcpClient client = new TcpClient(address.AddressFamily);
 				client.Connect(address, port);
 				return client;
 			}
