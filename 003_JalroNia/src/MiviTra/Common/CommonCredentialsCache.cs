@@ -260,9 +260,9 @@ namespace MiviTra.Common
       if (lastModified > this.m_lastModified)
       {
         if (CommonTrace.EnableTrace > TraceKerberos) CommonTrace.WriteLine("Credential Cache File Size: {0} last: {1}", fileLen, this.m_fileLength);
-        // The buffer only ever grows. After the file shrinks, bytes past fileLen are left over
-        // from the earlier read, and CheckLength measures against the buffer, not the file.
-        if (null == this.m_buffer || fileLen > this.m_buffer.Length)
+        // The buffer is reallocated whenever the file size changes, so its length always matches
+        // the file and CheckLength measures against the current file contents.
+        if (null == this.m_buffer || fileLen != this.m_buffer.Length)
         {
           this.m_buffer = new Byte[fileLen];
         }
