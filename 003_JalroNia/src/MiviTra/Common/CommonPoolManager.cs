@@ -56,7 +56,17 @@ namespace MiviTra.Common
       // connection.
       CommonSessionPool pool = session.pool;
       if (pool == null)
-        pool = getMatchedPool(con);
+      {
+        try
+        {
+          pool = getMatchedPool(con);
+        }
+        catch
+        {
+          session.close();
+          throw;
+        }
+      }
       if (pool == null)
       {
         session.close();
