@@ -189,7 +189,7 @@ namespace MiviTra.Common
 
 			int corr = Interlocked.Increment(ref m_correlation);
 
-			if (!IsTracingSuppressed)
+			if (!IsTracingSuppressed) lock (m_writer)
 			{
 				m_writer.Write(corr.ToString("00000000 "));
 				m_writer.Write(System.DateTime.Now.ToString("HH:mm:ss.fff "));
@@ -232,7 +232,7 @@ namespace MiviTra.Common
 			if (!TraceEnabled())
 				return 0;
 
-			if (!IsTracingSuppressed)
+			if (!IsTracingSuppressed) lock (m_writer)
 			{
 				m_writer.Write(corr.ToString("00000000 "));
 				m_writer.Write(System.DateTime.Now.ToString("HH:mm:ss.fff "));
@@ -270,7 +270,7 @@ namespace MiviTra.Common
 			if (!TraceEnabled())
 				return;
 
-			if (!IsTracingSuppressed)
+			if (!IsTracingSuppressed) lock (m_writer)
 			{
 				m_writer.Write("00000000 ");
 				m_writer.Write(System.DateTime.Now.ToString("HH:mm:ss.fff "));
@@ -297,7 +297,7 @@ namespace MiviTra.Common
 			if (!TraceEnabled())
 				return;
 
-			if (!IsTracingSuppressed)
+			if (!IsTracingSuppressed) lock (m_writer)
 			{
 				m_writer.Write("00000000 ");
 				m_writer.Write(System.DateTime.Now.ToString("HH:mm:ss.fff "));
@@ -323,7 +323,7 @@ namespace MiviTra.Common
 			if (!TraceEnabled())
 				return;
 
-			if (!IsTracingSuppressed)
+			if (!IsTracingSuppressed) lock (m_writer)
 			{
 				String connstr = con.ConnectionString;
 
@@ -353,7 +353,7 @@ namespace MiviTra.Common
 			if (!TraceEnabled())
 				return;
 
-			if (!IsTracingSuppressed)
+			if (!IsTracingSuppressed) lock (m_writer)
 			{
 				m_writer.WriteLine("    CommandText:      {0}", cmd.CommandText);
 				m_writer.WriteLine("    CommandType:      {0}", cmd.CommandType);
@@ -387,7 +387,7 @@ namespace MiviTra.Common
 			if (!TraceEnabled())
 				return;
 
-			if (!IsTracingSuppressed)
+			if (!IsTracingSuppressed) lock (m_writer)
 			{
 				// Only available at the end or Close
 				if (reader != null)
@@ -407,7 +407,7 @@ namespace MiviTra.Common
 			if (!TraceEnabled())
 				return;
 
-			if (!IsTracingSuppressed)
+			if (!IsTracingSuppressed) lock (m_writer)
 			{
 				if (table == null)
 					return;
@@ -519,7 +519,17 @@ namespace MiviTra.Common
 				else
 				{
 					if (m_writer == null)
-						openTraceFile();
+					{
+						try
+						{
+							openTraceFile();
+						}
+						catch (Exception)
+						{
+							m_traceLevel = 0;
+							throw;
+						}
+					}
 				}
 			}
 		}
@@ -594,7 +604,7 @@ namespace MiviTra.Common
 			FileMode openmode = recreateTrace ? FileMode.Create : FileMode.Append;
 			FileStream fstr = System.IO.File.Open(traceFileName, openmode, FileAccess.Write, FileShare.ReadWrite);
 
-			m_writer = new StreamWriter(fstr);
+			m_writer = TextWriter.Synchronized(new StreamWriter(fstr));
 		}
 
 		internal static void Write(String value)
@@ -616,7 +626,7 @@ namespace MiviTra.Common
 		internal static void WriteException(Exception exception,
 		                                    TraceExceptionAction action)
 		{
-			if (TraceEnabled())
+			if (TraceEnabled()) lock (m_writer)
 			{
 				m_writer.WriteLine("{0}: {1}", action, exception.GetType());
 
