@@ -129,13 +129,16 @@ namespace MiviTra.Common
 			if (CommonTrace.EnableTrace > 0) index = CommonTrace.writeEnter
 				("Transaction::Dispose", this);
 
-			// Dispose locks on m_connectionImpl before the flag check, so disposing after Commit
-			// or Rollback (which null it) makes lock throw ArgumentNullException; a second Dispose
-			// fails the same way.
-			lock(m_connectionImpl)
-			{
+			// Dispose locks on the connection when one is still linked; after Commit, Rollback or
+			// an earlier Dispose (which null it) it runs without the lock.
+			CommonConnectionImpl connectionImpl = m_connectionImpl;
+			if (connectionImpl == null)
 				Dispose(true);
-			}
+			else
+				lock(connectionImpl)
+				{
+					Dispose(true);
+				}
 			GC.SuppressFinalize(this);
 			if (CommonTrace.EnableTrace > 0)
 				CommonTrace.writeExit("Transaction::Dispose", this, null,
@@ -153,9 +156,9 @@ namespace MiviTra.Common
 					// An active transaction is rolled back on dispose.
 					if (m_fActive)
 					{
-						// Unlike Rollback, this path leaves the connection's TransactionImpl link
-						// in place.
+						// Like Rollback, this path clears the connection's TransactionImpl link.
 						doRollback();
+						m_connectionImpl.TransactionImpl = null;
 						m_fActive = false;
 					}
 
