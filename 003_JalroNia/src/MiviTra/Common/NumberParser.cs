@@ -160,6 +160,14 @@ internal class NumberParser
 					if ((separatorCount > 4) && ((ch == 43) || (ch == 45)))
 						{
 						if (ch == 45) sign = -1;
+						// A sign right after a digit also ends that slot; after a space the space
+						// already did ("05.123 +05:30", the form the providers write).
+						char previous = buffer[offset + index - 1];
+						if ((previous >= 48) && (previous <= 57))
+							{
+							inFraction = false;
+							separatorCount++;
+							}
 						continue;
 						}
 					if ((((ch != 46) && (ch != 32)) && (ch != 58)) && ((ch != 45) && (ch != 47))) throw ExceptionFactory.CreateFormatError();
@@ -235,7 +243,7 @@ internal class NumberParser
 		if (exponentStart != -1) exponent = ParseInt32(buffer, offset + exponentStart, length - exponentStart);
 		// Each kept fraction digit lowers the exponent by one, and that becomes the decimal scale.
 		// For "12.5" the exponent is -1 and the integer is 125, giving 12.5.
-		if (separatorPos == -1) lastDigit = length - 1; else if (lastDigit > separatorPos) exponent -= lastDigit - separatorPos;
+		if (separatorPos == -1) lastDigit = (exponentMarker == -1 ? length : exponentMarker) - 1; else if (lastDigit > separatorPos) exponent -= lastDigit - separatorPos;
 		int padding = 0;
 		if (exponent < -28 || firstDigit == -1) return 0;
 		// A positive exponent is applied by feeding that many extra zero digits, and the result
@@ -362,9 +370,9 @@ internal class NumberParser
 			{
 			if (length - firstDigit > maxLongDigits)
 				{
-				if (lastDigit - firstDigit > maxLongDigits) lastDigit = firstDigit + maxLongDigits - 1;
-				value = ParseInt64(buffer, offset, lastDigit);
-				return value * (double) Math.Pow(10, (double) (length - lastDigit));
+				if (lastDigit - firstDigit >= maxLongDigits - 1) lastDigit = firstDigit + maxLongDigits - 2;
+				value = ParseInt64(buffer, offset, lastDigit + 1);
+				return value * (double) Math.Pow(10, (double) (length - lastDigit - 1));
 				}
 			else
 				return ParseInt64(buffer, offset, length);
@@ -378,10 +386,10 @@ internal class NumberParser
 		int maxDigits = 18;
 		if (digitCount >= maxDigits)
 			{
-			lastDigit = firstDigit + maxDigits;
+			lastDigit = firstDigit + maxDigits - 1;
 			// When the separator falls inside the kept span, lastDigit moves one further so the
 			// span still holds 18 digits.
-			if (separatorPos > firstDigit && separatorPos < lastDigit) lastDigit++;
+			if (separatorPos > firstDigit && separatorPos <= lastDigit) lastDigit++;
 			}
 		long mantissa;
 		if (separatorPos > firstDigit)
@@ -400,7 +408,6 @@ internal class NumberParser
 		if (lastDigit > separatorPos)
 			{
 			exponent -= lastDigit - separatorPos;
-			if (separatorPos < firstDigit) exponent++;
 			}
 		// Exponents above 308 or below -325 are rejected before any table lookup, so the ScaleUp
 		// and ScaleDown indexes stay inside this range.
@@ -538,12 +545,15 @@ internal class NumberParser
 		}
 
 	/// <summary>
-	/// Reads hex groups at fixed offsets 0, 9 and 14, stepping over the hyphens of the usual 8-4-4
-	/// layout. The length argument is not consulted.
+	/// Reads hex groups at fixed offsets 0, 9, 14, 19 and 24, stepping over the hyphens of the usual
+	/// 8-4-4-4-12 layout. The length argument is not consulted.
 	/// </summary>
 	internal static Guid ParseGuid(char[] buffer, int offset, int length)
 		{
-		return new Guid(ParseHexInt32(buffer, offset, 8), ParseHexInt16(buffer, offset + 9, 4), ParseHexInt16(buffer, offset + 14, 4), ParseHexBytes(buffer, offset + 19, 16));
+		byte[] tail = new byte[8];
+		ParseHexBytesInto(buffer, offset + 19, 4, tail, 0);
+		ParseHexBytesInto(buffer, offset + 24, 12, tail, 2);
+		return new Guid(ParseHexInt32(buffer, offset, 8), ParseHexInt16(buffer, offset + 9, 4), ParseHexInt16(buffer, offset + 14, 4), tail);
 		}
 
 	internal static ushort ParseUInt16(char[] buffer, int offset, int length)
