@@ -15,8 +15,8 @@ namespace MiviTra.Common
 	{
 		/// <summary>
 		/// Holds one GSS client object per client key, shared across calls. The wrapper is
-		/// synchronized, but the lookup followed by Add is not atomic, so two threads can race on
-		/// the same key and the second Add throws.
+		/// synchronized, and the Add is checked under its lock, so when two threads race on the
+		/// same key the client cached first is reused.
 		/// </summary>
 		private static readonly Hashtable gssClients = Hashtable.Synchronized(new Hashtable());
 
@@ -210,7 +210,18 @@ namespace MiviTra.Common
 				// The client is added to the cache only after Initialize succeeds, so a failed
 				// initialization is not cached and is retried on the next call.
 				InvokeMemberOrThrow(gssClientType, "Initialize", BindingFlags.Instance | BindingFlags.Public | BindingFlags.InvokeMethod, null, obj, null);
-				gssClients.Add(clientKey, obj);
+				lock (gssClients.SyncRoot)
+				{
+					object existing = gssClients[clientKey];
+					if (existing != null)
+					{
+						obj = existing;
+					}
+					else
+					{
+						gssClients.Add(clientKey, obj);
+					}
+				}
 			}
 			object obj2 = serviceAssembly.CreateInstance("MiviTra.Security.GssServices", false, BindingFlags.Instance | BindingFlags.Public, null, new object[1] { obj }, null, null);
 			// Converts the text with the system's default ANSI code page, so the bytes passed on
