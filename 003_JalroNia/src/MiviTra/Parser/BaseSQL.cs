@@ -198,6 +198,15 @@ namespace MiviTra.Parser
 
                     this.originalSQL = batchStatement.originalSQL;
                     this.processLevel = batchStatement.processLevel;
+                    this.parameterCount = -1;
+                    this.parameterNodes = null;
+                    this.updateTableRootNode = null;
+                    this.updateNamesRootNode = null;
+                    this.updateValuesRootNode = null;
+                    this.updateNameValuesRootNode = null;
+                    this.updateNames = null;
+                    this.updateValues = null;
+                    this.updateNameValues = null;
                     this.processSQL();
                     // The index advances only after processing, so when processSQL throws, the
                     // same entry is retried on the next call.
