@@ -30,7 +30,7 @@ namespace MiviTra.Parser
 			this.parenNestingLevel = -1;
 			// Reset per call so a second use of the same instance starts from a clean count and no
 			// stop level.
-			this.listElementCount = 0;
+			this.listElementCount = -1;
 			this.stopLevel = -1;
 			//
 			traverser.setVisitor(this);
@@ -45,13 +45,13 @@ namespace MiviTra.Parser
 			BaseSQLTreePreOrderTraverser traverser = new BaseSQLTreePreOrderTraverser();
 			//
 			this.parenNestingLevel = -1;
-			this.listElementCount = 0;
+			this.listElementCount = -1;
 			this.stopLevel = -1;
 			//
 			traverser.setVisitor(this);
 			traverser.traverse(root);
 			//
-			return listElementCount;
+			return Math.Max(listElementCount, 0);
 		}
 
 		//==================
