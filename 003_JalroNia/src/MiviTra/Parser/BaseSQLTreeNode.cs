@@ -297,7 +297,7 @@ namespace MiviTra.Parser
             if (parent.m_leftMostChild == firstElement) 
             {
                 parent.m_leftMostChild = rootReplacement;
-                rootReplacement.m_parent = m_parent;
+                rootReplacement.m_parent = parent;
             } 
             else 
             {
