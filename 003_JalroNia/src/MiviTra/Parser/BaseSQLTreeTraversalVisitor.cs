@@ -89,9 +89,9 @@ namespace MiviTra.Parser
             if (node != null)
             {
                 node = node.getRightSibling();
-                // The sibling after node 1008 is assumed to exist. When it is not a WHERE node
+                // The sibling after node 1008 may be missing. When it is not a WHERE node
                 // (1009), that sibling is still used as the WHERE text.
-                if (node.Type == 1009)
+                if (node != null && node.Type == 1009)
                 {
                     keepLooking = false;
                 }
@@ -378,6 +378,11 @@ namespace MiviTra.Parser
 
             if (element != null)
             {
+                if (firstChild == null)
+                {
+                    firstChild = element;
+                }
+
                 BaseSQLParser sp = new BaseSQLParser();
 
                 sp.setUp(null);
