@@ -61,8 +61,8 @@ namespace JalroNia.SQLServer
 
 
 		/// <summary>
-		/// These are ordinals into the sp_columns result set. Several share one source: octet
-		/// length reuses the maximum length column, and datetime precision reuses the scale column.
+		/// These are ordinals into the sp_columns result set. Several share one source: maximum
+		/// length reuses the precision column, and datetime precision reuses the scale column.
 		/// </summary>
 		private const int c_tableCatalog = 0;
 		private const int c_tableSchema = 1;
@@ -72,7 +72,7 @@ namespace JalroNia.SQLServer
 		private const int c_columnDefault = 12;
 		private const int c_isNullable = 17;
 		private const int c_nativeDataType = 5;
-		private const int c_characterMaximumLength = 15;
+		private const int c_characterMaximumLength = 6;
 		private const int c_characterOctetLength = 15;
 		private const int c_numericPrecision = 6;
 		private const int c_numericScale = 8;
@@ -107,8 +107,8 @@ namespace JalroNia.SQLServer
 			if (SQLServerTypeInfo == SQLServerDbType.Binary || SQLServerTypeInfo == SQLServerDbType.Bit || SQLServerTypeInfo == SQLServerDbType.Char || SQLServerTypeInfo == SQLServerDbType.Image ||
 				SQLServerTypeInfo == SQLServerDbType.NChar || SQLServerTypeInfo == SQLServerDbType.NVarChar || SQLServerTypeInfo == SQLServerDbType.Text || SQLServerTypeInfo == SQLServerDbType.VarBinary || SQLServerTypeInfo == SQLServerDbType.VarChar)
 			{
-				// For these types the maximum length and the octet length are both taken from the
-				// same result column.
+				// For these types the maximum length is taken from the precision column and the
+				// octet length from the octet length column.
 				mappedValues [m_schemaTable.Columns.IndexOf (CommonMetaDataColumnNames.CharacterMaximumLength)] = readerValues[c_characterMaximumLength];
 				mappedValues [m_schemaTable.Columns.IndexOf (CommonMetaDataColumnNames.CharacterOctetLength)] = readerValues[c_characterOctetLength];
 			}
