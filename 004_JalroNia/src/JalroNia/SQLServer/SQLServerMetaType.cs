@@ -211,9 +211,14 @@ namespace JalroNia.SQLServer
 					}
 					break;
 
-				// UniqueIdentifier, and Variant which has no case at all, keep the field defaults:
+				// Variant, which has no case at all, keeps the field defaults:
 				// null types, false flags and the zero DbType value.
 				case SQLServerDbType.UniqueIdentifier:
+					{
+						m_convertToType = typeof(Guid);
+						m_noConvertType = m_convertToType;
+						m_dbType = DbType.Guid;
+					}
 					break;
 			}
 		}
