@@ -468,7 +468,7 @@ namespace JalroNia.SQLServer {
 				//
 				// This call must come last, since reconnect activate uses the user name
 				// returned by this query
-				m_currentUser = (string) m_comm.executeScalar("SELECT SUSER_NAME()");
+				m_currentUser = (string) comm.executeScalar("SELECT SUSER_NAME()");
 			}
 
 			// Always execute initialization SQL statements.
