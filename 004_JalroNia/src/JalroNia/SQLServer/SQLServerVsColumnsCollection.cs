@@ -92,6 +92,7 @@ namespace JalroNia.SQLServer
 			case SQLServerDbType.Char:
 			case SQLServerDbType.Image:
 			case SQLServerDbType.NChar:
+			case SQLServerDbType.NText:
 			case SQLServerDbType.NVarChar:
 			case SQLServerDbType.Text:
 			case SQLServerDbType.VarBinary:
