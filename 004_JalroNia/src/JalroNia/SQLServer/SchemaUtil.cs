@@ -273,8 +273,7 @@ namespace JalroNia.SQLServer
 
         /// <summary>
         /// VIEW_DEFINITION is a scalar subquery over syscomments. When a view's text is stored in
-        /// more than one syscomments row, the subquery returns several rows, and SQL Server raises
-        /// an error for a scalar subquery that does that.
+        /// more than one syscomments row, the rows are joined in colid order into one value.
         /// </summary>
         private const string SQL_FOR_METADATA_COLLECTION_WITH_DEFINITION = "SELECT [Catalog] as [TABLE_CATALOG] , [Schema] AS [TABLE_SCHEMA] , [Name] AS [TABLE_NAME] , " +
                   "[CheckOption] AS [CHECK_OPTION] , [IsUpdatable] AS [IS_UPDATABLE] , [DateCreated] AS [DATE_CREATED] " +
@@ -283,7 +282,7 @@ namespace JalroNia.SQLServer
                   ",CASE WHEN EXISTS (select * FROM syscomments c where c.id = o.id AND CHARINDEX('WITH CHECK OPTION', upper(c.text)) > 0) then 'CASCADE' else 'NONE' end AS [CheckOption] " +
                   ",'NO' AS [IsUpdatable] " +
                   ",o.crdate AS [DateCreated] " +
-                  ",(select c.text FROM syscomments c where c.id = o.id) as [ViewDefinition] " +
+                  ",(select c.text AS [text()] FROM syscomments c where c.id = o.id ORDER BY c.colid FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)') as [ViewDefinition] " +
                   "FROM dbo.sysobjects AS o " +
                   "INNER JOIN sysusers AS u " +
                   "ON u.uid = o.uid " +
