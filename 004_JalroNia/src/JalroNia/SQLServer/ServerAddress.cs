@@ -121,8 +121,9 @@ namespace JalroNia.SQLServer
                 sendReceive.Send(sendBytes, sendBytes.Length, serverPart, 1434);
 
                 IPEndPoint anyIP = new IPEndPoint(IPAddress.Any, 0);
-                // Receive blocks with no timeout set on this client, so a host that never answers
-                // holds the caller here.
+                // Receive waits at most the timeout set on this client; a host that never answers
+                // raises a SocketException, which is wrapped by the catch below.
+                sendReceive.Client.ReceiveTimeout = 1000;
                 byte[] receivedata = sendReceive.Receive(ref anyIP);
 
                 if (receivedata != null)
