@@ -430,8 +430,7 @@ namespace JalroNia.SQLServer.Tds
 			// so the caller reads that token next.
 			bool row = false;
 			byte token;
-			// Only errors are cleared here; warnings stay and are raised again after every later
-			// call until something clears them.
+			// Only errors are cleared here; warnings are cleared once they have been raised.
 			errors = null; // every time we process a new batch, clear errors/warnings
 
 			try
@@ -483,6 +482,7 @@ namespace JalroNia.SQLServer.Tds
 				{
 					SQLServerInfoMessageEventArgs args =
 						new SQLServerInfoMessageEventArgs(warnings);
+					warnings = null;
 					m_session.SendInfoMessageEvent(args);
 				}
 			}
@@ -1061,6 +1061,7 @@ namespace JalroNia.SQLServer.Tds
 					{
 						SQLServerInfoMessageEventArgs args =
 							new SQLServerInfoMessageEventArgs(warnings);
+						warnings = null;
 						m_session.SendInfoMessageEvent(args);
 					}
 
