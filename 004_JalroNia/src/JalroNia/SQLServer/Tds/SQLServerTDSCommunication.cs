@@ -395,7 +395,7 @@ namespace JalroNia.SQLServer.Tds
 								throw;
 							}
 						}
-						else continue;
+						else { CommonTrace.TraceExceptionWithRethrow(ioe); throw; }
 					}
 					break;
 				}
