@@ -294,10 +294,10 @@ namespace JalroNia.SQLServer.Tds
                     
                 case TdsType.CHAR:
                 case TdsType.VARCHAR:
-                    // For the short char/binary types, a signed 1-byte read maps 0xFF onto
-                    // NullLength.
-                    m_length = reader.readInt8();
-                    if (m_length == NullLength)
+                    // For the short char types an unsigned 1-byte read is used, and 0xFF marks
+                    // NULL.
+                    m_length = reader.readUInt8();
+                    if (m_length == 0xFF)
                     {
                         // special short cut for NULL
                         return;
@@ -689,9 +689,8 @@ namespace JalroNia.SQLServer.Tds
                             int readData = reader.Read(charBuf, 0, charBuf.Length);
                             if (readData != 0)
                                 valueBuilder.Append(charBuf, 0, readData);
-                            // A short read is taken as end of data, so a reader that returns fewer
-                            // characters before its end would cut the value short.
-                            if (readData != charBuf.Length)
+                            // Reading continues until the reader returns no characters.
+                            if (readData == 0)
                                 break;
                         }
                         // The whole reader content is buffered into one string before sending,
@@ -901,9 +900,9 @@ namespace JalroNia.SQLServer.Tds
                                             writeBuf = tmpBuf;
                                         }
                                     }
-                                    // A chunk shorter than the buffer ends the loop, as with the
+                                    // A read that returns no bytes ends the loop, as with the
                                     // text reader above.
-                                    if (readData != readBuf.Length)
+                                    if (readData == 0)
                                     {
                                         break;
                                     }
@@ -2020,14 +2019,12 @@ namespace JalroNia.SQLServer.Tds
                     codepage = 1258;
                     break;
 
-                // Any LCID not listed throws, so reading the format of a char or text column with
-                // such a collation fails instead of falling back to code page 1252.
+                // Any LCID not listed falls back to code page 1252.
                 default:
-                    throw new Exception("Unexpected collation.");
+                    break;
             }
                 
-            // The code page comes from the table above; 1252 is only the initial value and is
-            // never returned for an unlisted LCID.
+            // The code page comes from the table above, or is 1252 for an unlisted LCID.
             return Encoding.GetEncoding(codepage);
         }
 
