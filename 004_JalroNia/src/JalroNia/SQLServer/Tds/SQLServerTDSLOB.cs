@@ -124,9 +124,11 @@ namespace JalroNia.SQLServer.Tds
 			m_streamReader = new StreamReader(m_fileStream, m_encoding);
 		  }
 		  // The reader's buffered data is discarded after seeking, or stale characters from an
-		  // earlier position would be returned. fieldOffset is a byte position in the file here.
+		  // earlier position would be returned. fieldOffset is a character position, so the value is
+		  // decoded from its start and the characters before fieldOffset are skipped.
 		  m_streamReader.DiscardBufferedData();
-		  m_fileStream.Position = (long)fieldOffset;
+		  m_fileStream.Position = 0L;
+		  skipChars(fieldOffset);
 		  result = m_streamReader.Read(buffer, bufferOffset, length);
 		}
 	  }
@@ -171,6 +173,24 @@ namespace JalroNia.SQLServer.Tds
 		// it.
 		new FileInfo(m_fileStream.Name).Delete();
 		m_fileStream = null;
+	  }
+	}
+
+	private void skipChars(int count)
+	{
+	  if (count <= 0)
+	  {
+		return;
+	  }
+	  char[] skipBuffer = new char[Math.Min(count, m_buffer.Length)];
+	  while (count > 0)
+	  {
+		int read = m_streamReader.Read(skipBuffer, 0, Math.Min(count, skipBuffer.Length));
+		if (read <= 0)
+		{
+		  break;
+		}
+		count -= read;
 	  }
 	}
 
