@@ -82,7 +82,7 @@ namespace JalroNia.SQLServer.Tds
 				}
 			}
 			
-			int result = m_networkStream.Read(buffer, offset, size);
+			int result = m_networkStream.Read(buffer, offset, (m_stripHeader && m_bytesInPacket > 0 && size > m_bytesInPacket) ? m_bytesInPacket : size);
 			
 			if (m_stripHeader)
 			{
