@@ -45,7 +45,7 @@ namespace JalroNia.SQLServer.Tds
 		int versionOffset = 21;
 		int encryptionOffset = versionOffset + 6;
 		int instanceOffset = encryptionOffset + 1;
-		int instanceLength = (m_instance == null) ? 1 : (m_instance.Length + 1);
+		int instanceLength = (m_instance == null) ? 1 : (System.Text.Encoding.Default.GetByteCount(m_instance) + 1);
 		int threadIdOffset = instanceOffset + instanceLength;
 		writer.writeInt8(0);
 		writer.writeBigEndianInt16(versionOffset);
@@ -63,9 +63,9 @@ namespace JalroNia.SQLServer.Tds
 		writer.writeBytes(UL_VERSION);
 		writer.writeBigEndianInt16(0);
 		writer.writeInt8(m_encryption);
-		// The instance string is written as UTF-16, which takes 2 bytes per character, yet the
-		// option length counts only one byte per character.
-		writer.writeString(m_instance);
+		// The instance is a null-terminated MBCS string, as the server reads it, so it is written
+		// in the default code page and the option length counts its bytes.
+		writer.writeString(m_instance, System.Text.Encoding.Default, 0);
 		writer.writeInt8(0);
 		try
 		{
