@@ -47,6 +47,9 @@ namespace JalroNia.SQLServer.Tds
                 networkStream.ReadByte();
             }
 
+            if (stripHeaders && remainingPacketBytes > 0 && size > remainingPacketBytes)
+                size = remainingPacketBytes;
+
             int bytesRead = networkStream.Read(buffer, offset, size);
 
             if (stripHeaders && remainingPacketBytes > 0)
