@@ -219,21 +219,25 @@ namespace MiviTra.Common
 
 			// One GssClient is cached per client name and shared by every GssServices instance
 			// built for that name.
-			object gssClient = s_gssClients[gssClientName];
-			if (gssClient == null)
+			object gssClient;
+			lock (s_gssClients.SyncRoot)
 			{
-				gssClient = s_helperAssembly.CreateInstance
-					("MiviTra.Security.GssClient", false,
-					 BindingFlags.Instance | BindingFlags.Public, null,
-					 new object[1] {gssClientName}, null, null);
-				// Failures in the helper's Initialize surface unwrapped through InvokeMember, and
-				// the client is then not cached.
-				InvokeMember(s_gssClientType, "Initialize"
-					,BindingFlags.Instance | BindingFlags.Public |
-					BindingFlags.InvokeMethod, null, gssClient, null);
-				// Two threads may both miss the lookup above, and the second Add then throws on
-				// the duplicate key.
-				s_gssClients.Add(gssClientName, gssClient);
+				gssClient = s_gssClients[gssClientName];
+				if (gssClient == null)
+				{
+					gssClient = s_helperAssembly.CreateInstance
+						("MiviTra.Security.GssClient", false,
+						 BindingFlags.Instance | BindingFlags.Public, null,
+						 new object[1] {gssClientName}, null, null);
+					// Failures in the helper's Initialize surface unwrapped through InvokeMember, and
+					// the client is then not cached.
+					InvokeMember(s_gssClientType, "Initialize"
+						,BindingFlags.Instance | BindingFlags.Public |
+						BindingFlags.InvokeMethod, null, gssClient, null);
+					// The lookup and the Add are done under the table's lock, so only one
+					// thread creates the client for a name.
+					s_gssClients.Add(gssClientName, gssClient);
+				}
 			}
 
 			object gss = s_helperAssembly.CreateInstance
