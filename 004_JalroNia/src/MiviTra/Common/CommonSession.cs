@@ -355,8 +355,11 @@ namespace MiviTra.Common
                     CommonTrace.WriteLine("Recieved transaction completed event");
                 }
 
-                System.Transactions.Transaction transaction = m_enlistedTransaction;
-                m_enlistedTransaction = null;
+                System.Transactions.Transaction transaction = e.Transaction;
+                if (null != m_enlistedTransaction && m_enlistedTransaction.Equals(transaction))
+                {
+                    m_enlistedTransaction = null;
+                }
 
                 // give the derived session an opportunity to cleanup
                 TransactionCompleted(transaction);
