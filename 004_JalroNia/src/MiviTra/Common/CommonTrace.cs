@@ -129,9 +129,9 @@ namespace MiviTra.Common
         /// </summary>
         internal static int checkTracing(CommonConnectionOptions options)
         {
-            // Fast path without the lock: any value of 0 or more means the setting is already
-            // resolved, so the options and environment are read only once per process.
-            if (EnableTrace >= 0) return EnableTrace;
+            // Fast path without the lock: 0, or a positive value once the writer is open, means the
+            // setting is already resolved, so the options and environment are read only once per process.
+            if (EnableTrace == 0 || (EnableTrace > 0 && m_writer != null)) return EnableTrace;
 
             lock (TraceLock)
             {
@@ -835,7 +835,17 @@ namespace MiviTra.Common
                 if (EnableTrace <= 0)
                     EnableTrace = 0;
                 else if (m_writer == null)
-                    openTraceFile();
+                {
+                    try
+                    {
+                        openTraceFile();
+                    }
+                    catch (Exception)
+                    {
+                        EnableTrace = 0;
+                        throw;
+                    }
+                }
             }
         }
 
