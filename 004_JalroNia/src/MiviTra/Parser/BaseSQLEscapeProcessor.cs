@@ -84,11 +84,14 @@ namespace MiviTra.Parser
       {
         node = node.getRightSibling();
 
-        // Throws if the matching ancestor has no right sibling. whereNode is set to that sibling
-        // even when it is not a WHERE expression.
-        if (node.Type == BaseSQLTreeNode.SQL_WHERE_EXP_7P0)
+        // The right sibling of the matching ancestor is used only when it is a WHERE expression.
+        if (node != null && node.Type == BaseSQLTreeNode.SQL_WHERE_EXP_7P0)
         {
           skippingZeroResults = false;
+        }
+        else
+        {
+          node = null;
         }
       }
 
