@@ -354,8 +354,8 @@ namespace MiviTra.Parser
             {
                 // Only the outermost SELECT owns a table list. On entry a null list means
                 // "outermost", so a new list is made and remembered in outsideTableInfo. A
-                // non-null list means this SELECT is nested, so tableInfo is set to null and inner
-                // FROM tables are not recorded.
+                // non-null list means this SELECT is nested, so the list is remembered in
+                // outsideTableInfo, tableInfo is set to null and inner FROM tables are not recorded.
                 if ((this.processLevel & SQLProcessLevels.CX_PROCESSLEVEL_FROM) != 0)
                 {
                     if (this.tableInfo == null)
@@ -364,7 +364,10 @@ namespace MiviTra.Parser
                         outsideTableInfo = this.tableInfo;
                     }
                     else
+                    {
+                        outsideTableInfo = this.tableInfo;
                         this.tableInfo = null;
+                    }
                 }
 
                 BaseSQLTreeNode newNode = new BaseSQLTreeNode(SQLNodeTypes.CX_NODETYPE_QUERY_EXP);
@@ -396,13 +399,13 @@ namespace MiviTra.Parser
                     }
                 }
             }
-            // On success tableInfo is set back to the outer query's list. For a nested query that
-            // value is null, because outsideTableInfo was never assigned. The enclosing query's
-            // own assignment then puts its list back after it finishes.
-            if (parsedOK)
-                this.tableInfo = outsideTableInfo;
-            else
+            // tableInfo is set back to the list remembered in outsideTableInfo. For a nested query
+            // that is the enclosing query's list, so its later FROM tables are still recorded.
+            // Where no SELECT matched, nothing was remembered and tableInfo is left as it was.
+            if (!parsedOK)
                 this.nodeSubParse = null;
+            if (parsedOK || outsideTableInfo != null)
+                this.tableInfo = outsideTableInfo;
             return parsedOK;
         }
 
@@ -1425,14 +1428,16 @@ namespace MiviTra.Parser
                         {
                             newNode.setNextChild(this.nodeSubParse);
                             this.nodeSubParse = newNode;
-                            this.sqlProcessor.hasForUpdate(true); // this tells about the for update
+                            if (this.sqlProcessor != null)
+                                this.sqlProcessor.hasForUpdate(true); // this tells about the for update
                             parsedOK = true;
                         }
                     }
                     else
                     {
                         this.nodeSubParse = newNode;
-                        this.sqlProcessor.hasForUpdate(true); // this tells about the for update
+                        if (this.sqlProcessor != null)
+                            this.sqlProcessor.hasForUpdate(true); // this tells about the for update
                         parsedOK = true;
                     }
                 }
@@ -1443,7 +1448,8 @@ namespace MiviTra.Parser
                     {
                         newNode.setNextChild(this.nodeSubParse);
                         this.nodeSubParse = newNode;
-                        this.sqlProcessor.hasForReadOnly(true); // this tells us about the for read only
+                        if (this.sqlProcessor != null)
+                            this.sqlProcessor.hasForReadOnly(true); // this tells us about the for read only
                         parsedOK = true;
                     }
                 }
