@@ -83,6 +83,7 @@ namespace MiviTra.Parser
 			BaseSQLTreePreOrderTraverser sqlTraverser = new BaseSQLTreePreOrderTraverser();
 			this.stringStream = stringStream;
 			this.encoding = encoding;
+			SQL = null;
 			sqlTraverser.setVisitor(this);
 			sqlTraverser.traverse(root);
 		}
@@ -101,9 +102,11 @@ namespace MiviTra.Parser
 		internal String generateSQLWhereZeroEqualOne(BaseSQLTreeNode root)
 		{
 			whereZeroEqualOne = true;
-			// The flag is set but never cleared here, so later calls on this instance keep
-			// replacing the where clause.
-			return generateSQL(root, false);
+			// The flag is cleared after this call, so later calls on this instance keep their
+			// where clause.
+			String result = generateSQL(root, false);
+			whereZeroEqualOne = false;
+			return result;
 		}
 
 		/// <summary>
