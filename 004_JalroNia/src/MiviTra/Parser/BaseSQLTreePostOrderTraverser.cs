@@ -32,9 +32,9 @@ namespace MiviTra.Parser
 					while (root != null && keepTraversing != false)
 					{
 						keepTraversing = traverse(root);
-						// The result of the recursive call is overwritten, so a stop request from
-						// inside a subtree is lost unless the visit also returns false.
-						keepTraversing = visit(root, level);
+						// A stop request from inside a subtree ends the traversal
+						// before this node is visited.
+						keepTraversing = keepTraversing && visit(root, level);
 						root = root.getRightSibling();
 					}
 				}
