@@ -434,7 +434,7 @@ namespace MiviTra.Utility
            
           // Pages stay allocated but lose their tag and dirty flag, so stale data is never spilled
           // to the file.
-          for (int i = 0; i < maxIndx; i++)
+          for (int i = 0; blocks != null && i < blocks.Length; i++)
           {
               BufferPage cb = blocks[i];
               if (cb != null) 
@@ -485,7 +485,7 @@ namespace MiviTra.Utility
 
           if (blocks != null)
           {
-              for (int i = 0; i < maxIndx; i++)
+              for (int i = 0; i < blocks.Length; i++)
               {
                   blocks[i] = null;
               }
