@@ -142,10 +142,9 @@ namespace Database.Common
 			internal static ParserState Instance = new UnquotedValueState();
 			internal override void Process(char c, ConnectionStringParser u)
 			{
-				// An '=' inside an unquoted value discards nothing so far appended but switches to
-				// ValueStartState.
+				// An '=' inside an unquoted value is kept as part of the value.
 				if (c == '=')
-					u.State = ValueStartState.Instance;
+					u.AppendValue(c);
 				else if (c == ';')
 				{
 					u.TrimValue();
