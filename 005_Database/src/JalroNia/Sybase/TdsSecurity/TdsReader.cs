@@ -253,8 +253,8 @@ namespace JalroNia.Sybase.TdsSecurity
 				else if (precision < 38)
 				{
 					bool highBytesUsed = false;
-					// If any of the first 16 bytes is nonzero, the full 32 bytes are treated as
-					// the value; otherwise only the first 16 are.
+					// If any of the first 16 bytes is nonzero, only the first 16 are treated as
+					// the value; otherwise the full 32 bytes are.
 					for (int index = 15; index >= 0; index--)
 					{
 						if (bytes[offset + index] != 0)
@@ -263,7 +263,7 @@ namespace JalroNia.Sybase.TdsSecurity
 							break;
 						}
 					}
-					end = highBytesUsed ? offset + 32 : offset + 16;
+					end = highBytesUsed ? offset + 16 : offset + 32;
 				}
 				else
 				{
