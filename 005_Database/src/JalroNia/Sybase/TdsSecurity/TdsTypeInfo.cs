@@ -40,7 +40,7 @@ namespace JalroNia.Sybase.TdsSecurity {
                 DescriptionText = value;
             }
             get {
-                return DescriptionValue;
+                return DescriptionText;
             }
         }
 
@@ -245,7 +245,7 @@ namespace JalroNia.Sybase.TdsSecurity {
                     size += 4;
                     break;
                 case 174:
-                    size += 3;
+                    size += 1;
                     break;
                 case 50:
                     break;
