@@ -271,6 +271,8 @@ namespace Sybase.Client
 			tdsCommand.Mode = TdsOption.Option0;
 			tdsCommand.CommandTimeout = commandTimeout;
 			
+			try
+			{
 			tdsCommand.Run();
 
 			// Errors for the whole group are gathered first and warnings after them, then thrown
@@ -318,8 +320,12 @@ namespace Sybase.Client
                     recordsAffected += affectedRecords;
                 }
             }
-			// Not reached when the collected errors are thrown above.
-			tdsCommand.Finish();
+			}
+			finally
+			{
+				// Also runs when the collected errors are thrown above or Run fails.
+				tdsCommand.Finish();
+			}
 			return recordsAffected;
 			
 		}
