@@ -204,12 +204,16 @@ namespace Sybase.Client
                     "and b.uid = user_id() and b.name = " + QuoteString(objectname);
                 String res = "";
 
-                DbCommand command = this._SybaseConnection.CreateCommand();
-                command.CommandText = sql;
-                DbDataReader rs = command.ExecuteReader(CommandBehavior.SingleResult);
-                while (rs.Read())
+                using (DbCommand command = this._SybaseConnection.CreateCommand())
                 {
-                    res += rs.GetString(0);
+                    command.CommandText = sql;
+                    using (DbDataReader rs = command.ExecuteReader(CommandBehavior.SingleResult))
+                    {
+                        while (rs.Read())
+                        {
+                            res += rs.GetString(0);
+                        }
+                    }
                 }
 
                 return res;
@@ -250,12 +254,16 @@ namespace Sybase.Client
                 String sql = "select a.text from syscomments a, sysobjects b where b.id = a.id " +
                     "and b.uid = user_id() and b.name = " + QuoteString(objectname) + " and a.number = " + number.ToString(CultureInfo.InvariantCulture);
                 String res = "";
-                DbCommand command = this._SybaseConnection.CreateCommand();
-                command.CommandText = sql;
-                DbDataReader rs = command.ExecuteReader(CommandBehavior.SingleResult);
-                while (rs.Read())
+                using (DbCommand command = this._SybaseConnection.CreateCommand())
                 {
-                    res += rs.GetString(0);
+                    command.CommandText = sql;
+                    using (DbDataReader rs = command.ExecuteReader(CommandBehavior.SingleResult))
+                    {
+                        while (rs.Read())
+                        {
+                            res += rs.GetString(0);
+                        }
+                    }
                 }
                 return res;
             }
@@ -344,8 +352,8 @@ namespace Sybase.Client
                         {
                             // The comparison is case-sensitive, so only upper-case OUT or OUTPUT
                             // is recognised.
-                            if (_objectDef.Substring(i, 6).CompareTo("OUTPUT") == 0 ||
-                                _objectDef.Substring(i, 3).CompareTo("OUT") == 0)
+                            if ((i + 6 <= _objectDef.Length && _objectDef.Substring(i, 6).CompareTo("OUTPUT") == 0) ||
+                                (i + 3 <= _objectDef.Length && _objectDef.Substring(i, 3).CompareTo("OUT") == 0))
                                 return ParameterDirectionKind.Output;
                         }
                         else if (ch == ',' && openParenCount == 0)
