@@ -96,9 +96,10 @@ namespace Sybase.Client
 				try {
 					Session.Commit();
 				} catch (SybaseException ex) {
-					// The exception is not rethrown here, so Commit returns normally when the
-					// server commit fails, unless CheckForTransientDisconnect throws on its own.
+					// The exception is rethrown after the disconnect check, so a failed server
+					// commit reaches the caller.
 					connection.CheckForTransientDisconnect(ex);
+					throw;
 				}
 			}
 			// Disposing detaches the connection, so later calls fail in CheckTransaction.
@@ -113,7 +114,7 @@ namespace Sybase.Client
 	    }
 
 		/// <summary>
-		/// Used with an explicitly given session and without CheckTransaction; unlike Commit, a
+		/// Used with an explicitly given session and without CheckTransaction; as in Commit, a
 		/// failed server commit is rethrown after the disconnect check.
 		/// </summary>
 		internal void Commit2 (TdsConnection session) {
