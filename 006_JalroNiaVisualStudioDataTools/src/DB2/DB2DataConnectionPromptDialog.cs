@@ -100,6 +100,10 @@ namespace JalroNia.VisualStudio.DataTools.DB2
 
     private void DB2DataConnectionPromptDialog_FormClosing(object sender, FormClosingEventArgs e)
     {
+      if (this.DialogResult == DialogResult.Cancel)
+      {
+        return;
+      }
       // Fields locked at load are not copied back, so a complete connection keeps its parsed host,
       // port, database, collection, user ID and method; only password and the save flag change.
       if (!this.m_isComplete)
@@ -123,7 +127,7 @@ namespace JalroNia.VisualStudio.DataTools.DB2
 
       this.ConnectionProperties.Password = this.passwordTextBox.Text;
       this.ConnectionProperties.PersistSecurityInfo = this.savePasswordCheckBox.Checked;
-      // This runs on OK and Cancel alike, so the connection string is always rewritten, after
+      // A cancelled dialog returns early above; otherwise the connection string is rewritten, after
       // every property is set.
       this.ConnectionSupport.ConnectionString = this.ConnectionProperties.ToFullString();
     }
