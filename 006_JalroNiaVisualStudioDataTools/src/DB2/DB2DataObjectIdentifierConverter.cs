@@ -110,19 +110,19 @@ namespace JalroNia.VisualStudio.DataTools.DB2
             if (s.Length == 0)
                 return false ; // not pretty, but necessary
 
-            // A part is quoted unless its first character is a letter; a leading digit, space or
-            // symbol forces quotes.
-            if (!Char.IsLetter(s[0]) ||
+            // A part is quoted unless its first character is a letter that is not lower case; a
+            // leading lower-case letter, digit, space or symbol forces quotes.
+            if (!Char.IsLetter(s[0]) || Char.IsLower(s[0]) ||
               (s[0] == '_') ||
               (s[0] == '@') ||
               (s[0] == '#'))
                 return true;
 
-            // Later characters may be letters, digits or one of @ $ # _; anything else forces
-            // quotes.
+            // Later characters may be letters that are not lower case, digits or one of @ $ # _;
+            // anything else forces quotes.
             for (int i = 1; i < s.Length; i++)
             {
-                if (!Char.IsLetterOrDigit(s[i]) &&
+                if (Char.IsLower(s[i]) || !Char.IsLetterOrDigit(s[i]) &&
                    (s[i] != '@') && (s[i] != '$') && (s[i] != '#') && (s[i] != '_'))
                     return true;
             }
