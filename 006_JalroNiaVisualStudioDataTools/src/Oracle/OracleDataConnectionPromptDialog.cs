@@ -152,6 +152,11 @@ namespace JalroNia.VisualStudio.DataTools.Oracle
 
         private void OracleDataConnectionPromptDialog_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (DialogResult != DialogResult.OK)
+            {
+                return;
+            }
+
             // When the parsed string was already complete, only the password and the save option
             // are written back.
             if (!m_isComplete)
@@ -182,7 +187,7 @@ namespace JalroNia.VisualStudio.DataTools.Oracle
 
             ConnectionProperties.Password = passwordTextBox.Text;
             ConnectionProperties.PersistSecurityInfo = savePasswordCheckBox.Checked;
-            // This runs on every close, through OK or Cancel, because DialogResult is not checked.
+            // This runs only when the dialog is closed through OK.
             ConnectionSupport.ConnectionString = ((DataConnectionProperties)ConnectionProperties).ToFullString();
         }
 
