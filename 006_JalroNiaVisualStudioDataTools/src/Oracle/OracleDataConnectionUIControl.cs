@@ -125,8 +125,8 @@ namespace JalroNia.VisualStudio.DataTools.Oracle
         }
 
         /// <summary>
-        /// Only selecting an entry raises this event, so only a chosen list item reaches DataSource
-        /// here.
+        /// Both selecting an entry and typing text raise this handler, so either value reaches
+        /// DataSource here.
         /// </summary>
         private void dataSourceComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
@@ -479,6 +479,7 @@ namespace JalroNia.VisualStudio.DataTools.Oracle
             this.dataSourceComboBox.Size = new System.Drawing.Size(137, 21);
             this.dataSourceComboBox.TabIndex = 4;
             this.dataSourceComboBox.SelectedIndexChanged += new System.EventHandler(this.dataSourceComboBox_SelectedIndexChanged);
+            this.dataSourceComboBox.TextChanged += new System.EventHandler(this.dataSourceComboBox_SelectedIndexChanged);
             // 
             // dataSourceLabel
             // 
