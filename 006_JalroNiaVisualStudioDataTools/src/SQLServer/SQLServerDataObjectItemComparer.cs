@@ -152,7 +152,8 @@ namespace JalroNia.VisualStudio.DataTools.SQLServer
 
                     DbCommand cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT CONVERT(bit, CHARINDEX(N'_CS_', CAST(DATABASEPROPERTYEX(N'" + sqlName + "', 'Collation') AS nvarchar(255))))";
-                    m_caseSensitivities[name] = (bool)cmd.ExecuteScalar();
+                    object scalar = cmd.ExecuteScalar();
+                    m_caseSensitivities[name] = scalar is bool && (bool)scalar;
                 }
                 else
                 {
