@@ -349,7 +349,8 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 			{
 				UniqueKey uniqueKey = (UniqueKey)this.comboBoxUniqueKeyNames.SelectedItem;
 
-				textBoxUniqueKeyName.Text = uniqueKey.UniqueKeyName;
+				if (!string.Equals(textBoxUniqueKeyName.Text.Trim(), uniqueKey.UniqueKeyName, StringComparison.Ordinal))
+					textBoxUniqueKeyName.Text = uniqueKey.UniqueKeyName;
 				
 				this.listBoxSelectedColumnsUK.Items.Clear();
 				
