@@ -444,14 +444,14 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
     }
 
     /// <summary>
-    /// Matching goes through Compare, which reads the current sortProperty from both the item and
-    /// key. Returns the first matching index, or -1.
+    /// Matching compares the given property's value on each item with key. Returns the first
+    /// matching index, or -1.
     /// </summary>
     public int Find(PropertyDescriptor property, Object key)
     {
       foreach (object o in this.list)
       {
-        if (this.Compare(o, key) == 0)
+        if (Object.Equals(property.GetValue(o), key))
           return this.list.IndexOf(o);
       }
       return -1;
