@@ -69,12 +69,13 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
                 "    ",
 				"SELECT "));
 
+			bool columnWritten = false;
 			for (int index = 0; index < SelectedTables.Count; index++)
 			{
-				// A comma is written only between tables, so a table with no selected columns
-				// still adds a separator.
-				if (index != 0)
+				// A comma is written only between tables that contribute selected columns.
+				if (columnWritten && SelectedTables[index].SelectedColumns.Count > 0)
 					sql.AppendFormat("{0}{1}", ",", " ");
+				columnWritten |= SelectedTables[index].SelectedColumns.Count > 0;
 				TableForView tableForView = (TableForView)SelectedTables[index];
 				for(int indexInner = 0; indexInner < tableForView.SelectedColumns.Count; indexInner ++)
 				{
