@@ -38,7 +38,7 @@ namespace NORSAREL.Architecture.Logging
                 throw new ArgumentOutOfRangeException("ProjectName", "ProjectName passed to logger does not exist in BuggerAll Database (" + ProjectName + ")");
 
             ProjectID = map.First().ID;
-            debugLevel = DebugLevel.NoDetail;
+            debugLevel = DebugLevel.RidiculousDetail;
         }
 
         public Logger(string ProjectName, DebugLevel lvl)
@@ -67,7 +67,7 @@ namespace NORSAREL.Architecture.Logging
                 throw new ArgumentOutOfRangeException("projectID", "Project ID passed to logger does not exist in BuggerAll Database");
 
             ProjectID = projectID;
-            debugLevel = DebugLevel.NoDetail;
+            debugLevel = DebugLevel.RidiculousDetail;
 
         }
 
@@ -112,10 +112,10 @@ namespace NORSAREL.Architecture.Logging
 
         public int Write(string Description, string Detail, Severity Sev)
         {
-            // The filter passes when 4 - severity >= debugLevel - 1. At NoDetail (1) every
-            // severity passes; at RidiculousDetail (4) only Invalid (0) and Information (1) pass.
+            // The filter passes when severity >= 5 - debugLevel. At NoDetail (1) only Critical (4)
+            // passes; at RidiculousDetail (4) every severity from Information (1) up passes.
             // A filtered message writes nothing and returns -1.
-            if (4 - (Int16)Sev >= (Int16)this.debugLevel-1)
+            if ((Int16)Sev >= 5 - (Int16)this.debugLevel)
                 return WriteInternal(Description ?? "(Null description)", Detail, Sev).ID;
 
             return -1;
@@ -145,7 +145,7 @@ namespace NORSAREL.Architecture.Logging
 
         public int Write(string Description, string Detail, Severity Sev, bool OpenBugAutomatically)
         {
-            if (4 - (Int16)Sev >= (Int16)this.debugLevel-1)
+            if ((Int16)Sev >= 5 - (Int16)this.debugLevel)
             {
                 var di = WriteInternal(Description ?? "(Null description)", Detail, Sev);
                 if (OpenBugAutomatically)
