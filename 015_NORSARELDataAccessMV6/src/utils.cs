@@ -34,7 +34,7 @@ namespace NORSAREL.DataAccess.MV6
             using (var dc = new MV6DataContext())
             {
                 /* Start: Delete all tags for this post as we're about to re-tag it */
-                dc.TagToPosts.DeleteAllOnSubmit(p.TagToPosts);
+                dc.TagToPosts.DeleteAllOnSubmit(dc.TagToPosts.Where(link => link.PID == p.ID));
                 // The old links are removed first, so each tag found again is inserted once rather
                 // than duplicated.
                 dc.SubmitChanges();
