@@ -64,6 +64,9 @@ namespace NORSAREL.DataAccess.Global
                         }
                         catch (SqlException ex)
                         {
+                            dt.Clear();
+                            if (i == 9)
+                                throw;
                             System.Threading.Thread.Sleep(1000);
                         }
                     }
