@@ -41,7 +41,7 @@ namespace NORSAREL.DataAccess.MV
             // Old links are deleted and submitted before any new ones are queued. Rematching a tag
             // the post already has then inserts a fresh row rather than colliding with the old
             // one.
-            dc.TagToPosts.DeleteAllOnSubmit(p.TagToPosts);
+            dc.TagToPosts.DeleteAllOnSubmit(dc.TagToPosts.Where(tp => tp.PID == p.ID));
             dc.SubmitChanges();
             var PostText = p.Body.ToLower();
             var Title = p.Title.ToLower();
@@ -89,9 +89,9 @@ namespace NORSAREL.DataAccess.MV
         public static void UpdateAllTags()
         {
             var dc = new MV8DataContext();
-            // Each post rewrites its tags through the shared context while the Posts query is
-            // being enumerated.
-            foreach (var p in dc.Posts) UpdateTags(p, ref dc);
+            // Each post rewrites its tags through the shared context after the Posts query has
+            // been read into a list.
+            foreach (var p in dc.Posts.ToList()) UpdateTags(p, ref dc);
             dc.Dispose();
         }
 
