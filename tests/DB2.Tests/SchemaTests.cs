@@ -75,6 +75,10 @@ namespace DB2.Tests
 				Assert.Equal(new[] { "IN", "OUT" }, vsParameters.Rows.Cast<DataRow>().Select(r => (string)r["Direction"]));
 				Assert.Equal("System.Int32", vsParameters.Rows[0]["FrameworkDataType"]);
 				Assert.Throws<System.ArgumentException>(() => connection.GetSchema("Tables", new[] { "a", "b", "c", "d" }));
+				// A foreign key's column is no primary key column; a view without a check option has none.
+				StandIn.Run(connection, "CREATE TABLE fourth (k INTEGER PRIMARY KEY, r INTEGER REFERENCES other)");
+				Assert.Equal("k", Assert.Single(connection.GetSchema("PrimaryKeys", new[] { null, "fourth" }).Rows.Cast<DataRow>())["COLUMN_NAME"]);
+				Assert.Equal(false, connection.GetSchema("Views").Rows[0]["CHECK_OPTION"]);
 			}
 		}
 	}
