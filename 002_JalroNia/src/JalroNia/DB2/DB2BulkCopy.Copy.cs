@@ -138,7 +138,15 @@ public sealed partial class DB2BulkCopy {
                         insertStatement = new DrdaInsertStatement(command, data, Array.FindAll(columnOrdinals, ordinal => ordinal != -1));
                         prepared = true;
                         rowCommand = command;
-                        owner.CopyAll(data, row => { BeginBatch(); AddRow(row); }, () => batchRows, ExecuteBatch);
+                        try {
+                                owner.CopyAll(data, row => { BeginBatch(); AddRow(row); }, () => batchRows, ExecuteBatch);
+                        } catch {
+                                // A failed row ends the batch's internal transaction rolled back.
+                                if (transaction != null) {
+                                        ExecuteBatch(true);
+                                }
+                                throw;
+                        }
                 }
 
                 private DB2Command rowCommand;
