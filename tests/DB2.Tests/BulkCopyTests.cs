@@ -44,6 +44,17 @@ namespace DB2.Tests
 				Assert.Equal(new object[] { 1, "apple" }, copied.Rows[0].ItemArray);
 				Assert.Equal(new object[] { 2, System.DBNull.Value }, copied.Rows[1].ItemArray);
 				Assert.Equal(new object[] { 4, "fig" }, copied.Rows[3].ItemArray);
+				// A row the server refuses: the batch's own transaction is rolled back, not left open.
+				StandIn.Run(connection, "CREATE TABLE kept (id INTEGER NOT NULL)");
+				var refused = new DB2BulkCopy(connection, DB2BulkCopyOptions.UseInternalTransaction, null);
+				refused.DestinationTableName = "kept";
+				var ids = new DataTable();
+				ids.Columns.Add("id", typeof(int));
+				ids.Rows.Add(5);
+				ids.Rows.Add(System.DBNull.Value);
+				Assert.ThrowsAny<System.Exception>(() => refused.WriteToServer(ids));
+				Assert.Null(connection.Transaction);
+				Assert.Equal(0, new DB2Command("SELECT COUNT(*) FROM kept", connection).ExecuteScalar());
 			}
 		}
 	}
