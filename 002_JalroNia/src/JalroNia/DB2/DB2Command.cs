@@ -1185,10 +1185,10 @@ namespace JalroNia.DB2
                             "                  WHEN SPP.DATA_TYPE = 'TIME' THEN 8 " + 
                             "                  WHEN SPP.DATA_TYPE = 'TIMESTAMP' THEN 26 " + 
                             "                  WHEN SPP.DATA_TYPE = 'DATALINK' THEN 254 ELSE SPP.CHARACTER_OCTET_LENGTH END AS INTEGER) AS SIZE, " +
-                            "       CAST (CASE WHEN SPP.DATA_TYPE = 'CHAR' AND SPP.CCSID = 0 THEN 'B' " +
-                            "                  WHEN SPP.DATA_TYPE = 'VARCHAR' AND SPP.CCSID = 0 THEN 'B' " +
-                            "                  WHEN SPP.DATA_TYPE = 'CHAR' AND SPP.CCSID IS NULL THEN 'B' " +
-                            "                  WHEN SPP.DATA_TYPE = 'VARCHAR' AND SPP.CCSID IS NULL THEN 'B' " +
+                            "       CAST (CASE WHEN SPP.DATA_TYPE = 'CHARACTER' AND SPP.CCSID = 0 THEN 'B' " +
+                            "                  WHEN SPP.DATA_TYPE = 'CHARACTER VARYING' AND SPP.CCSID = 0 THEN 'B' " +
+                            "                  WHEN SPP.DATA_TYPE = 'CHARACTER' AND SPP.CCSID IS NULL THEN 'B' " +
+                            "                  WHEN SPP.DATA_TYPE = 'CHARACTER VARYING' AND SPP.CCSID IS NULL THEN 'B' " +
                             "                  ELSE ' ' END AS CHAR(1))AS CHARTYPE, " +
                             "       SPP.DATA_TYPE AS TYPENAME " +
                             "FROM   QSYS2.SYSPARMS SPP " +
