@@ -5,6 +5,7 @@ namespace MiviTra.Common {
 	internal sealed class OracleEnlistment : IEnlistmentNotification {
 		public void Commit(Enlistment enlistment) {
 			Transaction.method_0(Connection);
+			enlistment.Done();
 		}
 		public void InDoubt(Enlistment enlistment) {
 			throw ExceptionFactory.CreateNotSupported();
@@ -14,6 +15,7 @@ namespace MiviTra.Common {
 		}
 		public void Rollback(Enlistment enlistment) {
 			Transaction.method_1();
+			enlistment.Done();
 		}
 		internal void Enlist(Transaction transaction, OracleTransaction oracleTransaction, ConnectionContext connection) {
 			Connection = connection;
