@@ -1266,8 +1266,10 @@ namespace JalroNia.DB2.DRDA
 		internal decimal ReadPackedDecimalLeadSign(int length, int scale)
 		{
 			bool negative = false;
-			// packedBuffer holds 9 bytes, so a length above 9 overflows it. The decimal branch for
-			// lengths over 19 cannot be reached with this buffer.
+			if (length > packedBuffer.Length)
+			{
+				packedBuffer = new byte[length];
+			}
 			ReadBytes(packedBuffer, 0, length);
 			byte sign = (byte)(packedBuffer[length - 1] >> 4);
 			if (sign == 11 || sign == 13)
