@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using JalroNia.DB2;
 using Xunit;
 
@@ -32,6 +33,15 @@ namespace DB2.Tests
 				call.ExecuteNonQuery();
 				Assert.Equal(42, call.Parameters[1].Value);
 				Assert.Equal("hi!", call.Parameters[2].Value);
+				// A procedure without parameters: its derived command holds the return value alone.
+				StandIn.Run(connection, "CREATE TABLE calls (id INTEGER)");
+				StandIn.Run(connection, "CREATE PROCEDURE NOTE_CALL () LANGUAGE SQL BEGIN INSERT INTO calls VALUES (1); END");
+				var bare = new DB2Command("NOTE_CALL", connection);
+				bare.CommandType = CommandType.StoredProcedure;
+				DB2CommandBuilder.DeriveParameters(bare);
+				Assert.Equal(ParameterDirection.ReturnValue, Assert.Single(bare.Parameters.Cast<DB2Parameter>()).Direction);
+				bare.ExecuteNonQuery();
+				Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM calls", connection).ExecuteScalar()));
 			}
 		}
 
