@@ -42,6 +42,14 @@ namespace DB2.Tests
 				Assert.Equal(ParameterDirection.ReturnValue, Assert.Single(bare.Parameters.Cast<DB2Parameter>()).Direction);
 				bare.ExecuteNonQuery();
 				Assert.Equal(1, Convert.ToInt32(new DB2Command("SELECT COUNT(*) FROM calls", connection).ExecuteScalar()));
+				// A wide decimal output (ten packed bytes and more).
+				StandIn.Run(connection, "CREATE PROCEDURE WIDE (OUT d DECIMAL(20,2)) LANGUAGE SQL BEGIN SET d = 12345.67; END");
+				var wide = new DB2Command("WIDE", connection);
+				wide.CommandType = CommandType.StoredProcedure;
+				DB2CommandBuilder.DeriveParameters(wide);
+				wide.Parameters.RemoveAt(0);
+				wide.ExecuteNonQuery();
+				Assert.Equal(12345.67m, wide.Parameters[0].Value);
 			}
 		}
 
