@@ -396,7 +396,7 @@ namespace JalroNia.DB2
 		    if (Session.Grantee.Equals("PUBLIC"))
 		        granteeStr = " TO PUBLIC";
 		    else
-		        granteeStr = " TO '" + Session.Grantee.Replace("'", "''") + "'";
+		        granteeStr = " TO \"" + Session.Grantee.Replace("\"", "\"\"") + "\"";
 		    
 			try
 			{
