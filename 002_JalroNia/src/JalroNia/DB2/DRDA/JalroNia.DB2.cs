@@ -1234,7 +1234,7 @@ namespace JalroNia.DB2.DRDA
             int length = 8;
             for (int i = 0; i < names.Length; i++) {
                 names[i] = (names[i] ?? System.String.Empty).PadRight(18);
-                length += System.Math.Min(18, names[i].Length);
+                length += System.Math.Max(18, names[i].Length);
             }
             for (int i = 0; i < names.Length; i++) {
                 if (this.Connection.AgentLevel > 6 && length > 62)
