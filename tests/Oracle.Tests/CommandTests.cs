@@ -57,6 +57,18 @@ namespace Oracle.Tests
 					Assert.False(reader.NextResult());
 				}
 
+				// SingleRow fetches two rows at once, here more than the fetch array size holds.
+				using (OracleConnection narrow = server.Open(";Fetch Array Size=50"))
+				{
+					OracleCommand single = narrow.CreateCommand();
+					single.CommandText = "SELECT ID, PRICE, NAME, MADE, CODE FROM ITEMS ORDER BY ID";
+					using (OracleDataReader reader = single.ExecuteReader(CommandBehavior.SingleRow))
+					{
+						Assert.True(reader.Read());
+						Assert.Equal("first", reader.GetString(2));
+					}
+				}
+
 				command.CommandText = "DELETE FROM ITEMS WHERE ID = :id";
 				command.Parameters.Add("id", OracleDbType.Int32).Value = 2;
 				Assert.Equal(1, command.ExecuteNonQuery());
