@@ -297,10 +297,10 @@ namespace JalroNia.Oracle
                     else if (type.Equals("DOUBLE"))
                         type = "float";
                     else if (type.Equals("LONGVARCHAR"))
-                        type = "text";
+                        type = "clob";
                     else if (type.Equals("LONGVARBINARY"))
-                        type = "image";
-                    return "convert(" + type.ToLower() + "," + function.GetItemText(1) + ")";
+                        type = "blob";
+                    return "cast(" + function.GetItemText(1) + " as " + type.ToLower() + ")";
                     
                 default:
                     // Function kinds with no rule here are returned in their original display
