@@ -178,7 +178,7 @@ namespace JalroNia.Oracle
 
     /// <summary>
     /// A name in double quotes keeps its case and loses its quotes. Any other name is upper-cased
-    /// with the current culture. The input "\"\"" is only two characters long, so it is upper-cased
+    /// with the invariant culture. The input "\"\"" is only two characters long, so it is upper-cased
     /// unchanged.
     /// </summary>
     internal static string normalizeIdentifier(string identifier)
@@ -191,7 +191,7 @@ namespace JalroNia.Oracle
       }
       else
       {
-        result = identifier.ToUpper();
+        result = identifier.ToUpper(System.Globalization.CultureInfo.InvariantCulture);
       }
       
       return result;
