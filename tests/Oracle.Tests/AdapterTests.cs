@@ -82,6 +82,20 @@ namespace Oracle.Tests
 					}
 					Assert.False(reader.Read());
 				}
+
+				// The key of a table named in lower case, in a culture that upper-cases i to İ.
+				System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+				System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("tr-TR");
+				try
+				{
+					command.CommandText = "SELECT ID, NAME FROM items";
+					using (OracleDataReader reader = command.ExecuteReader(CommandBehavior.KeyInfo))
+						Assert.Equal(true, reader.GetSchemaTable().Rows[0]["IsKey"]);
+				}
+				finally
+				{
+					System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+				}
 			}
 		}
 
