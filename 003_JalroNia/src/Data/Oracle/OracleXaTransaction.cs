@@ -171,10 +171,9 @@ sealed internal class OracleXaTransaction
             if (error == 1)
                 return 0;
             tracexa("XaPrepare", error);
+            // Any other code is traced and then thrown, because tracexa does not throw for prepare.
+            throw new Exception ("XaPrepare: Oracle XA Error Occurred. Native Error = " + error);
         }
-        // Any other code is traced and then still returned as 0, so a failed prepare goes on to
-        // commit.
-        return 0;   
     }
 
     // XA commit
