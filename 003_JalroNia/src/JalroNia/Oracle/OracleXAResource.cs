@@ -36,6 +36,8 @@ namespace JalroNia.Oracle
         /// </summary>
         private static Assembly s_dtcAssembly;
         private static Type s_dtcType;
+        // Guards the one-time load of the assembly and type.
+        private static readonly object s_dtcLoadLock = new object();
 
         private object m_dtc;
         private OracleXid m_xid;
@@ -54,6 +56,8 @@ namespace JalroNia.Oracle
 		    string unqVersion; 
 		    string unqAssembly;
             // enlist as dependent participant of DTC transaction with this resource
+            lock (s_dtcLoadLock)
+            {
             if(s_dtcAssembly == null) 
             {
                 // The helper is loaded by strong name with this assembly's own version, so both
@@ -67,6 +71,7 @@ namespace JalroNia.Oracle
                 }
                 CommonTrace.WriteLine("Oracle DTC: Loaded " + s_dtcAssembly.FullName + "\r\n");
                 s_dtcType = s_dtcAssembly.GetType("JalroNia.OracleNativeHelper.OracleDTCResourceManaged");
+            }
             }
 
             m_dtc = (Object) s_dtcAssembly.CreateInstance("JalroNia.OracleNativeHelper.OracleDTCResourceManaged");
