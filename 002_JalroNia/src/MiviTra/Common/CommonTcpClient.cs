@@ -21,6 +21,12 @@ namespace MiviTra.Common
             // a host name.
             if (IPAddress.TryParse(host, out ipAddress))
             {
+                // TcpClient() made an IPv4 socket; an IPv6 address needs a socket of its family.
+                if (ipAddress.AddressFamily != Client.AddressFamily)
+                {
+                    Client.Close();
+                    Client = new Socket(ipAddress.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+                }
                 Connect(ipAddress, port);
             }
             else
