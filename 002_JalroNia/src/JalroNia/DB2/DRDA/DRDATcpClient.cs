@@ -42,6 +42,12 @@ namespace JalroNia.DB2.DRDA
 				try
 				{
 					IPAddress ipaddr = IPAddress.Parse(hostname);
+					// TcpClient() made an IPv4 socket; an IPv6 address needs a socket of its family.
+					if (ipaddr.AddressFamily != Client.AddressFamily)
+					{
+						Client.Close();
+						Client = new Socket(ipaddr.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+					}
 					Connect(ipaddr, port);
 				}
 				catch(FormatException)
