@@ -27,8 +27,8 @@ namespace Database.Common
         private static Type gssClientType;
 
         /// <summary>
-        /// The synchronized wrapper makes each single call thread-safe, but the lookup-then-add in
-        /// CreateGssServices is not atomic as a pair.
+        /// The synchronized wrapper makes each single call thread-safe; CreateGssServices holds its
+        /// lock over the lookup-then-add.
         /// </summary>
         private static Hashtable gssClients = Hashtable.Synchronized(new Hashtable());
 
@@ -192,15 +192,19 @@ namespace Database.Common
                 gssClientType = securityAssembly.GetType("MiviTra.Security.GssClient");
             }
             // There is one GSS client per key, shared by every services object created later for
-            // that key. Two threads that both miss here may both create a client, and the second
-            // Add then throws ArgumentException for the duplicate key.
-            object client = gssClients[clientKey];
+            // that key. The lookup and the Add are done under the table's lock, so only one
+            // thread creates the client for a key.
+            object client;
+            lock (gssClients.SyncRoot)
+            {
+            client = gssClients[clientKey];
             if (client == null)
             {
                 client = securityAssembly.CreateInstance("MiviTra.Security.GssClient", false,
                     BindingFlags.Instance | BindingFlags.Public, null, new object[] { clientKey }, null, null);
                 InvokeMember(gssClientType, "Initialize", InstanceMethod, null, client, null);
                 gssClients.Add(clientKey, client);
+            }
             }
             object services = securityAssembly.CreateInstance("MiviTra.Security.GssServices", false,
                 BindingFlags.Instance | BindingFlags.Public, null, new object[] { client }, null, null);
