@@ -1286,10 +1286,10 @@ using JalroNia.Oracle.TNS;
 
             //Parse out the rdbms version from Oracle Database 10g Enterprise Edition Release 10.1.0.2.0 - Production
             string oracleInfo = m_serverVersionInfo;
-            // IndexOf returns -1 when "Release " is absent, which makes rdbmsStart 7. The
-            // rdbmsStart > 0 test therefore does not catch a missing marker, and only the
-            // end-position checks decide.
-            int rdbmsStart = oracleInfo.IndexOf("Release ") + 8;
+            // A missing "Release " leaves rdbmsStart 0, so the rdbmsStart > 0 test falls back to
+            // the default version.
+            int rdbmsStart = oracleInfo.IndexOf("Release ");
+            rdbmsStart = (rdbmsStart < 0) ? 0 : rdbmsStart + 8;
             int rdbmsEnd   = oracleInfo.IndexOf(" -", rdbmsStart);
             // The single '&' is a non-short-circuit boolean AND. With bool operands the result is
             // the same as '&&'.
