@@ -126,7 +126,7 @@ namespace JalroNia.Oracle.TNS {
         /// to nested lists. With LOAD_BALANCE, seed 5 over 2 entries starts at index 1.
         /// </summary>
         internal void CollectConnectDescriptors(int seed, ArrayList descriptors) {
-            if (m_sourceRoute) {
+            if (m_sourceRoute || m_addressList.Count==0) {
                 return;
             }
             int start=0;
