@@ -384,9 +384,7 @@ namespace MiviTra.Parser
 			if (parent.m_leftMostChild == firstElement)
 			{
 				parent.m_leftMostChild = rootReplacement;
-				// This sets the parent of this node rather than of firstElement, so the result is
-				// correct only when called on a child of that parent.
-				rootReplacement.m_parent = m_parent;
+				rootReplacement.m_parent = parent;
 			}
 			else
 			{
