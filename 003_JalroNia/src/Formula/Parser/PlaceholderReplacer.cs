@@ -51,9 +51,9 @@ namespace Formula.Parser
                 if ( node != null && node.method_0() == 1008 ) testValue = false;
             }
             if ( node != null ) {
-                // Assumes the 1008 node has a sibling; a null sibling throws on the next line.
+                // The 1008 node may have no sibling.
                 node = node.method_17(); // get beyond '('
-                if ( node.method_0() == 1009 ) testValue = false;
+                if ( node != null && node.method_0() == 1009 ) testValue = false;
             }
             if ( node != null ) {
                 expressionNode = node;
