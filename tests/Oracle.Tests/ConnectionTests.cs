@@ -2,6 +2,9 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using JalroNia.Oracle;
 using Xunit;
 
@@ -69,6 +72,33 @@ namespace Oracle.Tests
 				}
 				Open(server.ConnectionString.Replace("Password=tiger", "Password=lion"));
 				Assert.Equal(1017, Assert.Throws<OracleException>(() => Open(server.ConnectionString)).Number);
+			}
+		}
+
+		// An IPv6 address as Host: a relay on ::1 carries the session to the stand-in on 127.0.0.1.
+		[Fact]
+		public void OpensAtAnIPv6Address()
+		{
+			using (StandIn server = new StandIn())
+			{
+				TcpListener relay = new TcpListener(IPAddress.IPv6Loopback, 0);
+				try
+				{
+					relay.Start();
+				}
+				catch (SocketException)
+				{
+					return; // no IPv6 loopback on this machine
+				}
+				Task.Run(() =>
+				{
+					using (TcpClient inner = relay.AcceptTcpClient())
+					using (TcpClient outer = new TcpClient("127.0.0.1", server.Port))
+						Task.WaitAny(inner.GetStream().CopyToAsync(outer.GetStream()), outer.GetStream().CopyToAsync(inner.GetStream()));
+				});
+				int port = ((IPEndPoint)relay.LocalEndpoint).Port;
+				Open(server.ConnectionString.Replace("Host=127.0.0.1", "Host=::1").Replace("Port=" + server.Port, "Port=" + port));
+				relay.Stop();
 			}
 		}
 

@@ -20,6 +20,11 @@ namespace Oracle.Tests
 			server.Start();
 		}
 
+		public int Port
+		{
+			get { return server.Port; }
+		}
+
 		public string ConnectionString
 		{
 			get { return "Host=127.0.0.1;Port=" + server.Port + ";SID=ORCL;User ID=scott;Password=tiger"; }
