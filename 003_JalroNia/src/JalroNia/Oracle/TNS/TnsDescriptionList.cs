@@ -221,6 +221,9 @@ namespace JalroNia.Oracle.TNS
 			if (m_sourceRoute)
 				return;
 
+			// An empty list adds nothing, and the check at the end reports it.
+			if (m_descriptorList.Count != 0)
+			{
 			int descriptorIndex = 0;
 			int nhits = 0;
 
@@ -242,6 +245,7 @@ namespace JalroNia.Oracle.TNS
 					++index;
 				++nhits;
 			} while (nhits < m_descriptorList.Count);
+			}
 			// Throws only when no description added an address, counting what was in descriptors
 			// before the call.
 			if (descriptors.Count == 0)
