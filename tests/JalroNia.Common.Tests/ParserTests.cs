@@ -1,3 +1,4 @@
+using System.Linq;
 using MiviTra.Parser;
 using Xunit;
 
@@ -25,6 +26,16 @@ namespace JalroNia.Common.Tests
 			BaseSQL sqlServer = new BaseSQL("SELECT @@ROWCOUNT, x FROM t WHERE y = @y", BaseSQL.PROCESS_PARAMS, '\'', false, null, SQLDialect.SQLServer);
 			Assert.Equal(1, sqlServer.getParameterCount());
 			Assert.Equal("@y", sqlServer.getParameterName(0));
+		}
+
+		[Fact]
+		public void SelectTablesSurviveSubqueriesInTheSelectList()
+		{
+			foreach (string sql in new[] { "SELECT (SELECT b FROM u) FROM t", "SELECT (a + 1) FROM t" })
+			{
+				System.Collections.ArrayList tables = new BaseSQL(sql, BaseSQL.PROCESS_TABLES | BaseSQL.PROCESS_FULL, '\'', false, null, SQLDialect.SQLServer).getSelectTables();
+				Assert.Equal("t", Assert.Single(tables.Cast<BaseSQLTableReference>()).parts[0]);
+			}
 		}
 	}
 }
