@@ -314,8 +314,8 @@ namespace JalroNia.SQLServer.Tds
                     break;
                 case TdsType.BINARY:
                 case TdsType.VARBINARY:
-                    m_length = reader.readInt8();
-                    if (m_length == NullLength)
+                    m_length = reader.readUInt8();
+                    if (m_length == 0xFF)
                     {
                         // special short cut for NULL
                         return;
