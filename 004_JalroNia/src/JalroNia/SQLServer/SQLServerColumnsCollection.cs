@@ -105,7 +105,7 @@ namespace JalroNia.SQLServer
 
 			// calculate character octet length
 			if (SQLServerTypeInfo == SQLServerDbType.Binary || SQLServerTypeInfo == SQLServerDbType.Bit || SQLServerTypeInfo == SQLServerDbType.Char || SQLServerTypeInfo == SQLServerDbType.Image ||
-				SQLServerTypeInfo == SQLServerDbType.NChar || SQLServerTypeInfo == SQLServerDbType.NVarChar || SQLServerTypeInfo == SQLServerDbType.Text || SQLServerTypeInfo == SQLServerDbType.VarBinary || SQLServerTypeInfo == SQLServerDbType.VarChar)
+				SQLServerTypeInfo == SQLServerDbType.NChar || SQLServerTypeInfo == SQLServerDbType.NText || SQLServerTypeInfo == SQLServerDbType.NVarChar || SQLServerTypeInfo == SQLServerDbType.Text || SQLServerTypeInfo == SQLServerDbType.VarBinary || SQLServerTypeInfo == SQLServerDbType.VarChar)
 			{
 				// For these types the maximum length is taken from the precision column and the
 				// octet length from the octet length column.
