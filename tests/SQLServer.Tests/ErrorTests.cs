@@ -39,6 +39,24 @@ namespace SQLServer.Tests
 		}
 
 		[Fact]
+		public void EachMessageIsRaisedOnce()
+		{
+			using (SQLServerConnection connection = server.Open("messages"))
+			{
+				List<string> messages = new List<string>();
+				connection.InfoMessage += (sender, args) => messages.Add(args.Message);
+				using (SQLServerDataReader reader = new SQLServerCommand("PRINT 'one'; SELECT 1; PRINT 'two'; SELECT 2", connection).ExecuteReader())
+				{
+					while (reader.Read()) { }
+					Assert.True(reader.NextResult());
+					while (reader.Read()) { }
+				}
+				new SQLServerCommand("SELECT 3", connection).ExecuteScalar();
+				Assert.Equal(new[] { "one", "two" }, messages);
+			}
+		}
+
+		[Fact]
 		public void CancelStopsARunningCommand()
 		{
 			using (SQLServerConnection connection = server.Open("cancel"))
