@@ -163,8 +163,10 @@ namespace Stubs.SqlServer
 					layout = TablesLayout;
 					break;
 				case "sp_columns":
+					// LENGTH and CHAR_OCTET_LENGTH count bytes: two a character for nchar/nvarchar.
+					string octets = "CHARACTER_MAXIMUM_LENGTH * (CASE WHEN DATA_TYPE LIKE 'n%char' THEN 2 ELSE 1 END)";
 					rows = Query("SELECT TABLE_CATALOG, TABLE_SCHEMA, TABLE_NAME, COLUMN_NAME, 0, DATA_TYPE, ifnull(CHARACTER_MAXIMUM_LENGTH, NUMERIC_PRECISION),"
-						+ " CHARACTER_MAXIMUM_LENGTH, NUMERIC_SCALE, 10, IS_NULLABLE = 'YES', NULL, COLUMN_DEFAULT, 0, NULL, CHARACTER_MAXIMUM_LENGTH, ORDINAL_POSITION,"
+						+ " " + octets + ", NUMERIC_SCALE, 10, IS_NULLABLE = 'YES', NULL, COLUMN_DEFAULT, 0, NULL, " + octets + ", ORDINAL_POSITION,"
 						+ " IS_NULLABLE, 0 FROM \"INFORMATION_SCHEMA.COLUMNS\" ORDER BY TABLE_NAME, ORDINAL_POSITION")
 						.Where(r => like(r[2], arg(0)) && like(r[1], arg(1)) && like(r[3], arg(3))).ToList();
 					layout = "TABLE_QUALIFIER:nvarchar(128) TABLE_OWNER:nvarchar(128) TABLE_NAME:nvarchar(128) COLUMN_NAME:nvarchar(128) DATA_TYPE:smallint TYPE_NAME:nvarchar(128)"
