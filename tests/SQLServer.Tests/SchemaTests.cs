@@ -49,6 +49,9 @@ namespace SQLServer.Tests
 				Assert.Equal(new[] { "id", "label", "cost" }, columns.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
 				Assert.Equal(30, columns.Rows[1]["CHARACTER_MAXIMUM_LENGTH"]);
 				Assert.Equal(false, columns.Rows[0]["IS_NULLABLE"]);
+				new SQLServerCommand("CREATE TABLE labels (text nvarchar(12))", connection).ExecuteNonQuery();
+				DataRow text = Assert.Single(connection.GetSchema(SQLServerMetaDataCollectionNames.Columns, new string[] { null, "labels" }).Rows.Cast<DataRow>());
+				Assert.Equal(new object[] { 12, 24 }, new[] { text["CHARACTER_MAXIMUM_LENGTH"], text["CHARACTER_OCTET_LENGTH"] });
 				DataTable schemata = connection.GetSchema(SQLServerMetaDataCollectionNames.Schemata);
 				Assert.Equal(new[] { "dbo" }, schemata.Rows.Cast<DataRow>().Select(r => (string)r[0]));
 			}
