@@ -23,7 +23,7 @@ namespace MiviTra.Parser
 					while (root != null && keepGoing != false) 
 					{
 						keepGoing = traverse(root);
-						keepGoing = visit(root, level);
+						keepGoing = keepGoing && visit(root, level);
 						root = root.getRightSibling();
 					}
 				}
