@@ -45,7 +45,9 @@ namespace MiviTra.Parser
         internal string generateSQLWhereZeroEqualOne(BaseSQLTreeNode root)
         {
             this.whereZeroEqualOne = true;
-            return this.generateSQL(root, false);
+            string result = this.generateSQL(root, false);
+            this.whereZeroEqualOne = false;
+            return result;
         }
 
         internal override bool visit(BaseSQLTreeNode node, int level)
