@@ -317,9 +317,9 @@ namespace MiviTra.Common
                     gssClient, 
                     null);
 
-                // Two threads can both miss the cache for the same name. The second Add then
-                // throws ArgumentException for the duplicate key.
-                s_gssClients.Add(gssClientName,gssClient);
+                // Two threads can both miss the cache for the same name; the later one's client
+                // replaces the earlier one's instead of throwing on the duplicate key.
+                s_gssClients[gssClientName] = gssClient;
             }
 
             object gssInstance = s_helperAssembly.CreateInstance(

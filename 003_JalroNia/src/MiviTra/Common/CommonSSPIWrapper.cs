@@ -185,13 +185,13 @@ internal static class CommonSSPIWrapper {
       s_gssClientType = helperAssembly.GetType("MiviTra.Security.GssClient");
     }
 
-    // The check and the add are not atomic. Two threads with a new name can both create a client,
-    // and then the second Add throws on the duplicate key.
+    // The check and the store are not atomic. Two threads with a new name can both create a
+    // client; the second one's replaces the first's in the table.
     object gssClient = s_gssClients[gssClientName];
     if(gssClient == null) {
       gssClient = s_helperAssembly.CreateInstance("MiviTra.Security.GssClient", false, BindingFlags.Instance | BindingFlags.Public, null, new object[] { gssClientName }, null, null);
       InvokeMember(s_gssClientType, "Initialize", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, gssClient, null);
-      s_gssClients.Add(gssClientName, gssClient);
+      s_gssClients[gssClientName] = gssClient;
     }
 
     object gssInstance = s_helperAssembly.CreateInstance("MiviTra.Security.GssServices", false, BindingFlags.Instance | BindingFlags.Public, null, new object[] { gssClient }, null, null);
