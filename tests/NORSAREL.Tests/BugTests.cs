@@ -38,7 +38,7 @@ namespace NORSAREL.Tests
 				Assert.StartsWith("outer\r\nInnerException: inner\r\n", (string)db.Scalar("SELECT Detail FROM DebugInfos WHERE ID = @p0", exId));
 			}
 
-			using (var quiet = new Logger(1, Logger.DebugLevel.RidiculousDetail))
+			using (var quiet = new Logger(1, Logger.DebugLevel.NoDetail))
 				Assert.Equal(-1, quiet.Write("filtered", "", Logger.Severity.Error));
 			Assert.Throws<ArgumentOutOfRangeException>(() => new Logger("NoSuchProject"));
 			Assert.Throws<ArgumentOutOfRangeException>(() => new Logger(4));
