@@ -30,6 +30,9 @@ namespace NORSAREL.Tests
 			using (var dc = new MV6DataContext())
 				Assert.Equal(second, utils.UpdateTags(dc.Posts.Single(p => p.ID == second)).ID);
 			utils.UpdateAllTags();
+			// Re-tagging a post that has links, read through another context, replaces them.
+			using (var dc = new MV6DataContext())
+				Assert.Equal(second, utils.UpdateTags(dc.Posts.Single(p => p.ID == second)).ID);
 
 			// A tag that is also in the title is not linked.
 			DataTable links = db.Execute("SELECT PID, TID FROM TagToPosts ORDER BY PID, TID");
