@@ -98,7 +98,7 @@ namespace NORSAREL.DataAccess.MV6
         public static void UpdateAllTags()
         {
             var dc = new MV6DataContext();
-            foreach (var post in dc.Posts) //Re-tag every Post
+            foreach (var post in dc.Posts.ToList()) //Re-tag every Post
                 UpdateTags(post, ref dc);
             dc.Dispose();
         }
