@@ -124,6 +124,10 @@ namespace JalroNia.VisualStudio.DataTools.SQLServer
 
 		private void SQLServerDataConnectionPromptDialog_FormClosing(object sender, FormClosingEventArgs e)
 		{
+			if (DialogResult == DialogResult.Cancel)
+			{
+				return;
+			}
 			if (!m_isComplete)
 			{
 				if (standardConnectionRadioButton.Checked)
