@@ -132,6 +132,8 @@ namespace JalroNia.VisualStudio.DataTools.Sybase
 
         private void    SybaseDataConnectionPromptDialog_FormClosing(object sender, FormClosingEventArgs e)
 		{
+			if(DialogResult == DialogResult.Cancel)
+				return;
 			if(!m_isComplete)
 			{
 				ConnectionProperties.Host = hostTextBox.Text;
