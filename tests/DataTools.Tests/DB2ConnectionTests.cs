@@ -77,5 +77,25 @@ namespace DataTools.Tests
 			Assert.Equal("NULLID", written.PackageCollection);
 			Assert.Equal("50000", written.Port);
 		}
+
+		/// <summary>Cancel on the prompt dialog leaves the connection's string as it was.</summary>
+		[Fact]
+		public void PromptDialogCancelKeepsTheString()
+		{
+			const string given = "Host=127.0.0.1;Port=50000;Database Name=TOOLS;Package Collection=NULLID;User ID=tester";
+			DB2DataProviderObjectFactory factory = new DB2DataProviderObjectFactory();
+			DataConnection connection = new DataConnection(factory, given);
+			using (DataConnectionPromptDialog prompt = (DataConnectionPromptDialog)factory.CreateObject(typeof(DataConnectionPromptDialog)))
+			{
+				prompt.ConnectionSupport = connection.ConnectionSupport;
+				prompt.Shown += delegate
+				{
+					Windows.Find<TextBox>(prompt, "passwordTextBox").Text = "secret";
+					prompt.CancelButton.PerformClick();
+				};
+				Assert.Equal(DialogResult.Cancel, prompt.ShowDialog());
+			}
+			Assert.Equal(given, connection.ConnectionSupport.ConnectionString);
+		}
 	}
 }
