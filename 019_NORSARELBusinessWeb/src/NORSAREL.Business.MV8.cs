@@ -258,7 +258,7 @@ namespace NORSAREL.Business.Web
             var recalc = 0;
             // A post that fails is logged and skipped, so the return value counts only posts whose
             // tags were rebuilt.
-            foreach (var p in dataContext.Posts)
+            foreach (var p in dataContext.Posts.ToList())
             {
                 try
                 {
