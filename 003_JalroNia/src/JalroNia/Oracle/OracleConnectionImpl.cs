@@ -897,18 +897,18 @@ namespace JalroNia.Oracle
       ASCIIEncoding ascii = new ASCIIEncoding();
 
       // verifier computed from user name and password
-      C1 c1 = new C1();
-      byte[] verifier = c1.m(uid, pwd, isSun);
+      LogonPasswordCipher cipher = new LogonPasswordCipher();
+      byte[] verifier = cipher.DeriveUserKey(uid, pwd, isSun);
 
       // c2 = session key decrypted with the verifier
-      byte[] c2 = c1.j(verifier, key);
+      byte[] c2 = cipher.DecryptSessionKey(verifier, key);
 
       // c3 = padded password with fill = pad
       byte[] c3 = new byte[len + pad];
       System.Array.Copy(ascii.GetBytes(pwd), 0, c3, 0, len);
 
       // c4 = Encrypted binary form of c3
-      byte[] c4 = c1.c(c2, c3);
+      byte[] c4 = cipher.Encrypt(c2, c3);
 
       // Each encrypted byte becomes two hex characters, plus one trailing character for the pad
       // count. An 8-byte c3 gives a 17-byte result.

@@ -1064,16 +1064,16 @@ using JalroNia.Oracle.TNS;
             bool uid8bit = false;
 
             ASCIIEncoding e = new ASCIIEncoding();
-            C1 cipher = new C1();
-            byte[] fkey1 = cipher.m(uid, pwd, uid8bit);
-            byte[] rkey1 = cipher.j(fkey1, key);
+            LogonPasswordCipher cipher = new LogonPasswordCipher();
+            byte[] fkey1 = cipher.DeriveUserKey(uid, pwd, uid8bit);
+            byte[] rkey1 = cipher.DecryptSessionKey(fkey1, key);
             byte[] pwdBytesPad = new byte[pwdLength + padLength];
 
             // The ASCII encoding gives one byte per character, so pwdLength bytes fill the buffer.
             // The pad bytes stay zero.
             System.Array.Copy(e.GetBytes(text), 0, pwdBytesPad, 0, pwdLength);
 
-            byte[] encryptedPwd = cipher.c(rkey1, pwdBytesPad);
+            byte[] encryptedPwd = cipher.Encrypt(rkey1, pwdBytesPad);
 
             //Create a buffer for the hex conversion. Its max size is twice the size of the encrypted binary plus one for padding char.
             //Round odd length lengths if needed.

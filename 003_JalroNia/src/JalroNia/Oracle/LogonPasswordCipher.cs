@@ -6,16 +6,16 @@ namespace JalroNia.Oracle
 {
 	/// <summary>
 	/// The logon password cipher (OracleSession.encryptPassword), built on DES:
-	/// m gives the user's 8-byte key from the user name and password (upper case, as the server
-	/// keeps them); j recovers the session key that the server sent encrypted with that key;
-	/// c encrypts the padded password with the session key (CBC, zero IV, no padding added:
+	/// DeriveUserKey gives the user's 8-byte key from the user name and password (upper case, as the server
+	/// keeps them); DecryptSessionKey recovers the session key that the server sent encrypted with that key;
+	/// Encrypt encrypts the padded password with the session key (CBC, zero IV, no padding added:
 	/// the caller pads to a multiple of 8 bytes).
 	/// </summary>
-	internal sealed class C1
+	internal sealed class LogonPasswordCipher
 	{
 		private static readonly byte[] s_zeroIV = new byte[8];
 
-		internal byte[] m(string uid, string pwd, bool uid8bit)
+		internal byte[] DeriveUserKey(string uid, string pwd, bool uid8bit)
 		{
 			Encoding encoding = uid8bit ? (Encoding)Encoding.UTF8 : Encoding.ASCII;
 			byte[] text = encoding.GetBytes(uid.ToUpperInvariant() + pwd.ToUpperInvariant());
@@ -28,12 +28,12 @@ namespace JalroNia.Oracle
 			}
 		}
 
-		internal byte[] j(byte[] key, byte[] serverKey)
+		internal byte[] DecryptSessionKey(byte[] key, byte[] serverKey)
 		{
 			return transform(key, serverKey, false);
 		}
 
-		internal byte[] c(byte[] key, byte[] data)
+		internal byte[] Encrypt(byte[] key, byte[] data)
 		{
 			return transform(key, data, true);
 		}
