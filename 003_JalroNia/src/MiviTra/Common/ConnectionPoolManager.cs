@@ -55,7 +55,7 @@ namespace MiviTra.Common
         {
             ConnectionPool result;
             // A pool ordered by the configured behavior is used when workaround value 1 is set or
-            // reauthentication is off. Otherwise ConnectionPool2 is used and the behavior setting
+            // reauthentication is off. Otherwise ContextMatchingConnectionPool is used and the behavior setting
             // is ignored.
             if (options.GetCommonWorkArounds() == 1 || !options.GetReauthenticationEnabled())
             {
@@ -84,7 +84,7 @@ namespace MiviTra.Common
             }
             else
             {
-                result = new ConnectionPool2(options, userKey, this);
+                result = new ContextMatchingConnectionPool(options, userKey, this);
             }
             result.poolTag = this.GetPoolIdentity(options);
             return result;

@@ -7,11 +7,11 @@ namespace MiviTra.Common
 	/// Keeps idle connections sorted by expiry ticks and indexed by connection context. A context
 	/// can be matched first; after that, the oldest expired entry is taken.
 	/// </summary>
-	internal class ConnectionPool2 : ConnectionPool
+	internal class ContextMatchingConnectionPool : ConnectionPool
 	{
 		private readonly SortedList<long, PooledConnection> idleConnections;
 		private readonly Hashtable connectionsByContext;
-		internal ConnectionPool2(ConnectionStringOptions options, CommonIdentity userKey, ConnectionPoolManager manager) : base(options, userKey, manager)
+		internal ContextMatchingConnectionPool(ConnectionStringOptions options, CommonIdentity userKey, ConnectionPoolManager manager) : base(options, userKey, manager)
 		{
 			this.idleConnections = new SortedList<long, PooledConnection>(this.GetMaxPoolSize());
 			this.connectionsByContext = new Hashtable(this.GetMaxPoolSize());
