@@ -148,7 +148,7 @@ namespace MiviTra.Common
 		/// </summary>
 		private long GetExpiryTicks(int milliseconds)
 		{
-			return DateTime.Now.Ticks + (long)milliseconds * 10000L;
+			return DateTime.Now.Ticks + milliseconds * TimeSpan.TicksPerMillisecond;
 		}
 	}
 }
