@@ -388,34 +388,34 @@ namespace JalroNia.DB2.DRDA
 			// of ResultCode ever share a value, their labels here collide and the build fails.
 			switch (bf)
 			{
-				case ResultCode.Code7: return "The transaction branch has been heuristically committed.";
-				case ResultCode.Code8: return "The transaction branch may have been heuristically completed.";
-				case ResultCode.Code5: return "The transaction branch has been heuristically committed and rolled back.";
-				case ResultCode.Code6: return "The transaction branch has been heuristically rolled back.";
-				case ResultCode.Code108: return "Resources associated with this transaction branch cannot be suspended, therefore no dissociation occurred.";
-				case ResultCode.Code9: return "Resumption must occur where suspension occurred.";
+				case ResultCode.XA_HEURCOM: return "The transaction branch has been heuristically committed.";
+				case ResultCode.XA_HEURHAZ: return "The transaction branch may have been heuristically completed.";
+				case ResultCode.XA_HEURMIX: return "The transaction branch has been heuristically committed and rolled back.";
+				case ResultCode.XA_HEURRB: return "The transaction branch has been heuristically rolled back.";
+				case ResultCode.XA_NODISSOCIATE: return "Resources associated with this transaction branch cannot be suspended, therefore no dissociation occurred.";
+				case ResultCode.XA_NOMIGRATE: return "Resumption must occur where suspension occurred.";
 				// Ok also has a message, so this can be called on every result without first
 				// testing for success.
-				case ResultCode.Code0: return "Normal execution.";
-				case ResultCode.Code101: return "Rollback caused by a communication failure.";
-				case ResultCode.Code102: return "Rollback caused by a deadlock detection.";
-				case ResultCode.Code103: return "Rollback caused by an integrity violation.";
-				case ResultCode.Code100: return "The Resource Manager rolled back the transaction for an unspecified reason.";
-				case ResultCode.Code106: return "The work represented by this transaction branch took too long, rollback performed.";
-				case ResultCode.Code3: return "The transaction branch was read-only and has been committed.";
+				case ResultCode.XA_OK: return "Normal execution.";
+				case ResultCode.XA_RBCOMMFAIL: return "Rollback caused by a communication failure.";
+				case ResultCode.XA_RBDEADLOCK: return "Rollback caused by a deadlock detection.";
+				case ResultCode.XA_RBINTEGRITY: return "Rollback caused by an integrity violation.";
+				case ResultCode.XA_RBROLLBACK: return "The Resource Manager rolled back the transaction for an unspecified reason.";
+				case ResultCode.XA_RBTIMEOUT: return "The work represented by this transaction branch took too long, rollback performed.";
+				case ResultCode.XA_RDONLY: return "The transaction branch was read-only and has been committed.";
 				// The heuristic texts above report an outcome already reached on the branch. Among
 				// the results listed here, only this one says the call had no effect and may be
 				// issued again.
-				case ResultCode.Code4: return "The function returned with no effect and may be re-issued.";
-				case ResultCode.Code10: return "XA_Commit could not be completed due to a communication failure.";
-				case ResultCode.Code13: return "Use two-phase commit.";
-				case ResultCode.CodeMinus4: return "The specified XID is not known to the Resource Manager.";
-				case ResultCode.CodeMinus8: return "The specified XID already exists within the Resource Manager.";
-				case ResultCode.CodeMinus5: return "Invalid arguments were specified.";
-				case ResultCode.CodeMinus9: return "Resource Manager is doing work outside any global transaction.";
-				case ResultCode.CodeMinus6: return "Function was invoked in an improper context.";
-				case ResultCode.CodeMinus3: return "A Resource Manager error occurred in the transaction branch.";
-				case ResultCode.CodeMinus7: return "An error occurred that makes the Resource Manager unavailable.";
+				case ResultCode.XA_RETRY: return "The function returned with no effect and may be re-issued.";
+				case ResultCode.XA_RETRY_COMMFAIL: return "XA_Commit could not be completed due to a communication failure.";
+				case ResultCode.XA_TWOPHASE: return "Use two-phase commit.";
+				case ResultCode.XAER_NOTA: return "The specified XID is not known to the Resource Manager.";
+				case ResultCode.XAER_DUPID: return "The specified XID already exists within the Resource Manager.";
+				case ResultCode.XAER_INVAL: return "Invalid arguments were specified.";
+				case ResultCode.XAER_OUTSIDE: return "Resource Manager is doing work outside any global transaction.";
+				case ResultCode.XAER_PROTO: return "Function was invoked in an improper context.";
+				case ResultCode.XAER_RMERR: return "A Resource Manager error occurred in the transaction branch.";
+				case ResultCode.XAER_RMFAIL: return "An error occurred that makes the Resource Manager unavailable.";
 			}
 			// Fallback for values with no case. Unlike the texts above, it is not a plain sentence
 			// and does not include the numeric value. Log the value next to it when the exact code

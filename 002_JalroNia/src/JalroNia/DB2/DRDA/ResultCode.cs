@@ -6,36 +6,36 @@ namespace JalroNia.DB2.DRDA
 	/// </summary>
 	internal enum ResultCode
 	{
-		Code0 = 0,
-		Code3 = 3,
+		XA_OK = 0,
+		XA_RDONLY = 3,
 
-		Code4 = 4,
-		Code5 = 5,
-		Code6 = 6,
-		Code7 = 7,
-		Code8 = 8,
+		XA_RETRY = 4,
+		XA_HEURMIX = 5,
+		XA_HEURRB = 6,
+		XA_HEURCOM = 7,
+		XA_HEURHAZ = 8,
 
-		Code9 = 9,
-		Code10 = 10,
+		XA_NOMIGRATE = 9,
+		XA_RETRY_COMMFAIL = 10,
 
-		Code13 = 13,
+		XA_TWOPHASE = 13,
 
 
-		Code99 = 99,
-		Code100 = 100,
-		Code101 = 101,
-		Code102 = 102,
-		Code103 = 103,
+		XA_LCSNOTSUPP = 99,
+		XA_RBROLLBACK = 100,
+		XA_RBCOMMFAIL = 101,
+		XA_RBDEADLOCK = 102,
+		XA_RBINTEGRITY = 103,
 
-		Code106 = 106,
-		Code108 = 108,
+		XA_RBTIMEOUT = 106,
+		XA_NODISSOCIATE = 108,
 
-		CodeMinus3 = -3,
-		CodeMinus4 = -4,
-		CodeMinus5 = -5,
-		CodeMinus6 = -6,
-		CodeMinus7 = -7,
-		CodeMinus8 = -8,
-		CodeMinus9 = -9
+		XAER_RMERR = -3,
+		XAER_NOTA = -4,
+		XAER_INVAL = -5,
+		XAER_PROTO = -6,
+		XAER_RMFAIL = -7,
+		XAER_DUPID = -8,
+		XAER_OUTSIDE = -9
 	}
 }
