@@ -5,7 +5,7 @@ namespace JalroNia.DB2.DRDA
 	/// </summary>
 	internal enum AlgorithmId: short
 	{
-		Primary = (short)0x2417,
-		Secondary = (short)0x2418 
+		Primary = 0x2417,
+		Secondary = 0x2418 
 	}
 }

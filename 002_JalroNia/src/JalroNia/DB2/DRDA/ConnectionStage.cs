@@ -5,13 +5,13 @@ namespace JalroNia.DB2.DRDA
 	/// </summary>
 	internal enum ConnectionStage: short
 	{
-		Closed = (short)0x0000,
-		Opened = (short)0x0001,
+		Closed = 0x0000,
+		Opened = 0x0001,
 
-		Authenticated = (short)0x0002,
-		Bound = (short)0x0003,
-		Executing = (short)0x0004,
+		Authenticated = 0x0002,
+		Bound = 0x0003,
+		Executing = 0x0004,
 
-		Terminated = (short)0x0005
+		Terminated = 0x0005
 	}
 }

@@ -5,12 +5,12 @@ namespace JalroNia.DB2.DRDA
 	/// </summary>
 	internal enum CursorKind: short
 	{
-		Forward = (short)0x0003,
-		Backward = (short)0x0004,
-		Absolute = (short)0x0005,
-		Relative = (short)0x0006,
-		Dynamic = (short)0x0007,
-		Static = (short)0x0008,
+		Forward = 0x0003,
+		Backward = 0x0004,
+		Absolute = 0x0005,
+		Relative = 0x0006,
+		Dynamic = 0x0007,
+		Static = 0x0008,
 		/// <summary>
 		/// A locator's value read back as binary: the section of the older READ_BLOB statement
 		/// ("VALUES (:H) INTO :H :H"), the one LobLocator's binary parameter fits.

@@ -5,7 +5,7 @@ namespace JalroNia.DB2.DRDA
 	/// </summary>
 	internal enum EnableFlag: short
 	{
-		Disabled = (short)0x0000,
-		Enabled = (short)0x0001
+		Disabled = 0x0000,
+		Enabled = 0x0001
 	}
 }

@@ -5,7 +5,7 @@ namespace JalroNia.DB2.DRDA
 	/// </summary>
 	internal enum LockMode: short
 	{
-		Shared = (short)0x0001,
-		Exclusive = (short)0x0002
+		Shared = 0x0001,
+		Exclusive = 0x0002
 	}
 }

@@ -5,13 +5,13 @@ namespace JalroNia.DB2.DRDA
 	/// </summary>
 	internal enum ObjectType: short
 	{
-		None = (short)0x0000,
-		Package = (short)0x0070,
-		Statement = (short)0x0071,
-		Cursor = (short)0x0075,
-		Database = (short)0x0076,
-		Collection = (short)0x0078,
-		Table = (short)0x007E,
-		Column = (short)0x007F
+		None = 0x0000,
+		Package = 0x0070,
+		Statement = 0x0071,
+		Cursor = 0x0075,
+		Database = 0x0076,
+		Collection = 0x0078,
+		Table = 0x007E,
+		Column = 0x007F
 	}
 }

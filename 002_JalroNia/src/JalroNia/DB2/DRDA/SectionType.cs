@@ -6,9 +6,9 @@ namespace JalroNia.DB2.DRDA
 	/// </summary>
 	internal enum SectionType: short
 	{
-		Default = (short)0x0000,
-		Named = (short)0x0001,
-		Prepared = (short)0x0002,
-		Described = (short)0x0004
+		Default = 0x0000,
+		Named = 0x0001,
+		Prepared = 0x0002,
+		Described = 0x0004
 	}
 }

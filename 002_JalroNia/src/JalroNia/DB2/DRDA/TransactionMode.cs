@@ -5,9 +5,9 @@ namespace JalroNia.DB2.DRDA
 	/// </summary>
 	internal enum TransactionMode: short
 	{
-		AutoCommit = (short)0x0000,
-		Manual = (short)0x0001,
-		ReadOnly = (short)0x0002,
-		ReadWrite = (short)0x0003
+		AutoCommit = 0x0000,
+		Manual = 0x0001,
+		ReadOnly = 0x0002,
+		ReadWrite = 0x0003
 	}
 }

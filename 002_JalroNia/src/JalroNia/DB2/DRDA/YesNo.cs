@@ -5,7 +5,7 @@ namespace JalroNia.DB2.DRDA
 	/// </summary>
 	internal enum YesNo:byte
 	{
-		No = (byte)0xF0, 
-		Yes = (byte)0xF1
+		No = 0xF0, 
+		Yes = 0xF1
 	} 
 }
