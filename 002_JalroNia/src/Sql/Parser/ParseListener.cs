@@ -8,7 +8,8 @@ namespace Sql.Parser
 	/// <summary>
 	/// A command's SQL text and its parse tree (the SqlParser's form of JalroNia.Common's BaseSQL):
 	/// the parameter markers of a dialect, the select list's sections, the target objects, and the
-	/// text rendered back from the tree. The parser reports the parts it finds through c, d, b and bze.
+	/// text rendered back from the tree. The parser reports the parts it finds through AddTargetObject,
+	/// SetInsertColumns, SetInsertValues, SetUpdateAssignments, bze and b.
 	/// </summary>
 	internal sealed class ParseListener
 	{
@@ -44,19 +45,19 @@ namespace Sql.Parser
 		}
 
 		/// <summary>Transact-SQL style reads @name markers.</summary>
-		internal static bool b(DialectOptions options)
+		internal static bool IsTransactSql(DialectOptions options)
 		{
 			return options == DialectOptions.TSql;
 		}
 
 		/// <summary>DB2's dialect reads :name markers.</summary>
-		internal static bool bze(DialectOptions options)
+		internal static bool IsDb2(DialectOptions options)
 		{
 			return options == DialectOptions.Db2;
 		}
 
 		/// <summary>The target table of an insert or update.</summary>
-		internal void c(ParseNode tableNode)
+		internal void AddTargetObject(ParseNode tableNode)
 		{
 			TokenCollector target = new TokenCollector();
 			for (ParseNode part = tableNode.GetFirstChild(); part != null; part = part.GetNextSibling())
@@ -70,19 +71,19 @@ namespace Sql.Parser
 		}
 
 		/// <summary>The parenthesised column list of an insert.</summary>
-		internal void bze(ParseNode columnsNode)
+		internal void SetInsertColumns(ParseNode columnsNode)
 		{
 			namesNode = columnsNode;
 		}
 
 		/// <summary>The parenthesised values list of an insert.</summary>
-		internal void d(ParseNode node)
+		internal void SetInsertValues(ParseNode node)
 		{
 			valuesNode = node;
 		}
 
 		/// <summary>The name = value list of an update.</summary>
-		internal void b(ParseNode node)
+		internal void SetUpdateAssignments(ParseNode node)
 		{
 			nameValuesNode = node;
 		}

@@ -15,11 +15,11 @@ namespace Sql.Parser
 		/// </summary>
 		internal ResultCodeChooser( DialectOptions options )
 		{
-			if( ParseListener.b( options ) )
+			if( ParseListener.IsTransactSql( options ) )
 			{
 				_TypeName = ParseNode.Code1049;
 			}
-			else if( ParseListener.bze( options ) )
+			else if( ParseListener.IsDb2( options ) )
 			{
 				_TypeName = ParseNode.Code1050;
 			}

@@ -303,12 +303,12 @@ internal sealed partial class SqlParser {
 					// The listener sees the target table before the node is attached, and Listener
 					// may be null here.
 					if (Listener != null) {
-						Listener.c(current);
+						Listener.AddTargetObject(current);
 					}
 					statement.AddChild(current);
 					if (ParseOptionalColumnList()) {
 						if (Listener != null) {
-							Listener.bze(current);
+							Listener.SetInsertColumns(current);
 						}
 						statement.AddChild(current);
 						// Three insert forms are tried in order: VALUES with a list, a subquery,
@@ -318,7 +318,7 @@ internal sealed partial class SqlParser {
 							statement.AddChild(current);
 							if (ParseParenthesizedList()) {
 								if (Listener != null) {
-									Listener.d(current);
+									Listener.SetInsertValues(current);
 								}
 								statement.AddChild(current);
 								current = statement;
@@ -361,14 +361,14 @@ internal sealed partial class SqlParser {
 			statement.AddChild(current);
 			if (ParseTableName()) {
 				if (Listener != null) {
-					Listener.c(current);
+					Listener.AddTargetObject(current);
 				}
 				statement.AddChild(current);
 				if (MatchSet()) {
 					statement.AddChild(current);
 					if (ParseExpressionList()) {
 						if (Listener != null) {
-							Listener.b(current);
+							Listener.SetUpdateAssignments(current);
 						}
 						statement.AddChild(current);
 						if (ParseWhereClause()) {
