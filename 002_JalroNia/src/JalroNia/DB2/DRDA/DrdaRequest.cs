@@ -513,9 +513,9 @@ namespace JalroNia.DB2.DRDA
 			isNullIndicator = Buffer.ReadUnsignedByte() == 241;
 			return 1;
 		}
-		protected void SendPackage(ParamTypeInfo section, bool flag)
+		protected void ReadPendingExtendedData(ParamTypeInfo section, bool discard)
 		{
-			ReadExtendedData(section, flag);
+			ReadExtendedData(section, discard);
 		}
 		/// <summary>
 		/// Walks type-tagged blocks until exactly length bytes are consumed. A miscount skips past
@@ -738,7 +738,7 @@ namespace JalroNia.DB2.DRDA
 				case DB2DbType.DbClob:
 				case DB2DbType.Blob:
 					section.DataLength = (int)Buffer.ReadUInt32();
-					section.l = true;
+					section.HasExtendedData = true;
 					break;
 				case DB2DbType.BigInt:
 					Buffer.IsBigEndian = Session.IsBigEndian;
@@ -800,7 +800,7 @@ namespace JalroNia.DB2.DRDA
 		private void ReadExtendedData(ParamTypeInfo section, bool discard)
 		{
 			DB2Parameter parameter = DescribedParameter(DrdaEncodings.IndexOf(section), section.Descriptor);
-			section.m = true;
+			section.ExtendedDataRead = true;
 			if (section.DataLength == 0)
 			{
 				parameter.Value = DBNull.Value;

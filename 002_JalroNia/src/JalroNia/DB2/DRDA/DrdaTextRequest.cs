@@ -311,13 +311,14 @@ namespace JalroNia.DB2.DRDA
 				{
 					break;
 				}
-				// When no columns came back, packages that were flagged l but not m are sent now.
+				// When no columns came back, the extended data still unread (HasExtendedData but not
+				// ExtendedDataRead) is read now.
 				for (int index = 0; index < DrdaEncodings.Count; index++)
 				{
 					ParamTypeInfo section = DrdaEncodings[index];
-					if (section.l && !section.m)
+					if (section.HasExtendedData && !section.ExtendedDataRead)
 					{
-						SendPackage(section, false);
+						ReadPendingExtendedData(section, false);
 					}
 				}
 				break;

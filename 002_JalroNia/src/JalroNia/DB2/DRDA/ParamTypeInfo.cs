@@ -14,10 +14,10 @@ namespace JalroNia.DB2.DRDA
 		internal int DataLength;
 		internal bool IsVariableLength;
 		internal bool IsLocator;
-		// DrdaTextRequest sends the packages that have l set and m not set once a reply brings no
-		// columns.
-		internal bool l;
-		internal bool m;
+		// DrdaTextRequest reads the extended data of those that have HasExtendedData set and
+		// ExtendedDataRead not set once a reply brings no columns.
+		internal bool HasExtendedData;
+		internal bool ExtendedDataRead;
 		private object state;
 
 		/// <summary>
