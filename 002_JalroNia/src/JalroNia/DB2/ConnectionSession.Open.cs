@@ -18,7 +18,7 @@ internal sealed partial class ConnectionSession
     {
         this.target = new WeakReference(null);
         this.dead = true;
-        this.rwl1 = new ReaderWriterLock();
+        this.writerLock = new ReaderWriterLock();
         this.parameterCache = new Dictionary<Db2Parameter[], int>();
         this.statementCache = new ValueBufferPool();
     }

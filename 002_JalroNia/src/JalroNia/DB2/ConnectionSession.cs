@@ -46,7 +46,7 @@ internal sealed partial class ConnectionSession : PooledConnection
     internal bool isReadOnly;
     internal TransactionEnlistment stateFlags;
     private ReaderWriterLock spareLock;
-    private ReaderWriterLock rwl1;
+    private ReaderWriterLock writerLock;
     internal ValueBufferPool statementCache;
     private List<DB2InfoMessageEventArgs> pendingMessages;
     private X509Store certificateStore;
@@ -75,27 +75,27 @@ internal sealed partial class ConnectionSession : PooledConnection
     {
         get
         {
-            return rwl1 == null ||
-                   rwl1.IsWriterLockHeld;
+            return writerLock == null ||
+                   writerLock.IsWriterLockHeld;
         }
         set
         {
             if (value)
             {
-                if (rwl1 != null)
+                if (writerLock != null)
                 {
-                    rwl1.ReleaseLock();
-                    spareLock = rwl1;
-                    rwl1 = null;
+                    writerLock.ReleaseLock();
+                    spareLock = writerLock;
+                    writerLock = null;
                 }
             }
             else
             {
-                if (rwl1 == null)
+                if (writerLock == null)
                 {
-                    rwl1 = spareLock;
+                    writerLock = spareLock;
                 }
-                rwl1.AcquireWriterLock(-1);
+                writerLock.AcquireWriterLock(-1);
             }
         }
     }
