@@ -12,18 +12,18 @@ internal sealed class StoreLocationMapping : EnumMapping {
 	}
 }
 
-internal sealed class CsTypeMapping : EnumMapping {
-	public CsTypeMapping() : base(typeof(OutputMode)) {
+internal sealed class OutputModeMapping : EnumMapping {
+	public OutputModeMapping() : base(typeof(OutputMode)) {
 	}
 }
 
-internal sealed class B6TypeMapping : EnumMapping {
-	public B6TypeMapping() : base(typeof(EncryptionLevel)) {
+internal sealed class EncryptionLevelMapping : EnumMapping {
+	public EncryptionLevelMapping() : base(typeof(EncryptionLevel)) {
 	}
 }
 
-internal sealed class BuTypeMapping : EnumMapping {
-	public BuTypeMapping() : base(typeof(ColumnDataKind)) {
+internal sealed class ColumnDataKindMapping : EnumMapping {
+	public ColumnDataKindMapping() : base(typeof(ColumnDataKind)) {
 	}
 }
 
