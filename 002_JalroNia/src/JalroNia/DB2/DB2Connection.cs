@@ -172,12 +172,12 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
     public string CurrentUser
     {
         get {
-            if (cu == null)
+            if (currentUser == null)
             {
                 return String.Empty;
             } else
             {
-                return cu;
+                return currentUser;
             }
         }
     }
@@ -185,7 +185,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
     internal bool IsCurrentUserSet
     {
         get {
-            return (cu != null);
+            return (currentUser != null);
         }
     }
 
@@ -194,7 +194,7 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
     {
         get
         {
-            return (cs == null ? UserPlaceholder : cs);
+            return (currentSchema == null ? UserPlaceholder : currentSchema);
         }
     }
 
@@ -291,8 +291,8 @@ public sealed partial class DB2Connection : DbConnection, ICloneable
     }
 
     // ---- Instance fields ----------------------------------------
-    private string cu; //  curruser
-    private string cs; //  currschema
+    private string currentUser; //  curruser
+    private string currentSchema; //  currschema
     private string cfp; // currfunctionpath
     private int cuat;      // currusertimeout in seconds
     private bool enableStatistics_;
