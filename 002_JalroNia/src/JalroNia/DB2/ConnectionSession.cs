@@ -95,7 +95,7 @@ internal sealed partial class ConnectionSession : PooledConnection
                 {
                     writerLock = spareLock;
                 }
-                writerLock.AcquireWriterLock(-1);
+                writerLock.AcquireWriterLock(Timeout.Infinite);
             }
         }
     }
