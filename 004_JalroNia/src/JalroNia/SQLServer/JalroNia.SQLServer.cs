@@ -53,7 +53,7 @@ namespace JalroNia.SQLServer
 			commandTimeout = 30;
 			this.updatedRowSource = UpdateRowSource.Both;
 			instanceId = Interlocked.Increment(ref instanceCounter);
-			GC.SuppressFinalize((object)this);
+			GC.SuppressFinalize(this);
 		}
 		public SQLServerCommand(string commandText) : this()
 		{
@@ -102,7 +102,7 @@ namespace JalroNia.SQLServer
 					while (enumerator.MoveNext())
 					{
 						ICloneable cloneable = (ICloneable)enumerator.Current;
-						((DbParameterCollection)collection).Add(cloneable.Clone());
+						collection.Add(cloneable.Clone());
 					}
 				}
 				finally
@@ -129,7 +129,7 @@ namespace JalroNia.SQLServer
 				set
 				{
 					designTimeInvisible = !value;
-					TypeDescriptor.Refresh((object)this);
+					TypeDescriptor.Refresh(this);
 				}
 		}
 		public override string CommandText
@@ -280,7 +280,7 @@ namespace JalroNia.SQLServer
 			int traceId = 0;
 			if (CommonTrace.EnableTrace > 0)
 			{
-				traceId = CommonTrace.writeEnter("Command::Cancel", (object)this, new object[0]);
+				traceId = CommonTrace.writeEnter("Command::Cancel", this, new object[0]);
 			}
 			try
 			{
@@ -302,7 +302,7 @@ namespace JalroNia.SQLServer
 			{
 				if (CommonTrace.EnableTrace > 0)
 				{
-					CommonTrace.writeExit("Command::Cancel", (object)this, null, traceId, new object[0]);
+					CommonTrace.writeExit("Command::Cancel", this, null, traceId, new object[0]);
 				}
 			}
 		}
@@ -312,8 +312,8 @@ namespace JalroNia.SQLServer
 			int traceId = 0;
 			if (CommonTrace.EnableTrace > 0)
 			{
-				traceId = CommonTrace.writeEnter("Command::ExecuteNonQuery", (object)this, new object[0]);
-				CommonTrace.writeCommand((DbCommand)this);
+				traceId = CommonTrace.writeEnter("Command::ExecuteNonQuery", this, new object[0]);
+				CommonTrace.writeCommand(this);
 			}
 			try
 			{
@@ -368,7 +368,7 @@ namespace JalroNia.SQLServer
 				this.AllowApplicationCancel = false;
 				if (CommonTrace.EnableTrace > 0)
 				{
-					CommonTrace.writeExit("Command::ExecuteNonQuery", (object)this, (object)result, traceId, new object[0]);
+					CommonTrace.writeExit("Command::ExecuteNonQuery", this, result, traceId, new object[0]);
 				}
 			}
 			return result;
@@ -380,8 +380,8 @@ namespace JalroNia.SQLServer
 			int traceId = 0;
 			if (CommonTrace.EnableTrace > 0)
 			{
-				traceId = CommonTrace.writeEnter("Command::ExecuteScalar", (object)this, new object[0]);
-				CommonTrace.writeCommand((DbCommand)this);
+				traceId = CommonTrace.writeEnter("Command::ExecuteScalar", this, new object[0]);
+				CommonTrace.writeCommand(this);
 			}
 			try
 			{
@@ -445,7 +445,7 @@ namespace JalroNia.SQLServer
 			{
 				if (CommonTrace.EnableTrace > 0)
 				{
-					CommonTrace.writeExit("Command::ExecuteScalar", (object)this, result, traceId, new object[0]);
+					CommonTrace.writeExit("Command::ExecuteScalar", this, result, traceId, new object[0]);
 				}
 			}
 			return result;
@@ -455,8 +455,8 @@ namespace JalroNia.SQLServer
 			int traceId = 0;
 			if (CommonTrace.EnableTrace > 0)
 			{
-				traceId = CommonTrace.writeEnter("Command::Prepare", (object)this, new object[0]);
-				CommonTrace.writeCommand((DbCommand)this);
+				traceId = CommonTrace.writeEnter("Command::Prepare", this, new object[0]);
+				CommonTrace.writeCommand(this);
 			}
 			try
 			{
@@ -468,7 +468,7 @@ namespace JalroNia.SQLServer
 			{
 				if (CommonTrace.EnableTrace > 0)
 				{
-					CommonTrace.writeExit("Command::Prepare", (object)this, null, traceId, new object[0]);
+					CommonTrace.writeExit("Command::Prepare", this, null, traceId, new object[0]);
 				}
 			}
 		}
@@ -492,8 +492,8 @@ namespace JalroNia.SQLServer
 				SQLServerCommand traceTarget = this;
 				object[] traceArguments = new object[1];
 				traceArguments[0] = string.Concat("CommandBehavior.", behavior);
-				traceId = CommonTrace.writeEnter(traceName, (object)traceTarget, traceArguments);
-				CommonTrace.writeCommand((DbCommand)this);
+				traceId = CommonTrace.writeEnter(traceName, traceTarget, traceArguments);
+				CommonTrace.writeCommand(this);
 			}
 			try
 			{
@@ -542,8 +542,8 @@ namespace JalroNia.SQLServer
 			{
 				if (CommonTrace.EnableTrace > 0)
 				{
-					CommonTrace.writeExit("Command::ExecuteReader", (object)this, (object)reader, traceId, new object[0]);
-					CommonTrace.WriteReader((DbDataReader)reader);
+					CommonTrace.writeExit("Command::ExecuteReader", this, reader, traceId, new object[0]);
+					CommonTrace.WriteReader(reader);
 				}
 			}
 			return reader;
@@ -554,8 +554,8 @@ namespace JalroNia.SQLServer
 			int traceId = 0;
 			if (CommonTrace.EnableTrace > 0)
 			{
-				traceId = CommonTrace.writeEnter("Command::Clone", (object)this, new object[0]);
-				CommonTrace.writeCommand((DbCommand)this);
+				traceId = CommonTrace.writeEnter("Command::Clone", this, new object[0]);
+				CommonTrace.writeCommand(this);
 			}
 			try
 			{
@@ -565,7 +565,7 @@ namespace JalroNia.SQLServer
 			{
 				if (CommonTrace.EnableTrace > 0)
 				{
-					CommonTrace.writeExit("Command::Clone", (object)this, (object)clone, traceId, new object[0]);
+					CommonTrace.writeExit("Command::Clone", this, clone, traceId, new object[0]);
 				}
 			}
 			return clone;
@@ -636,7 +636,7 @@ namespace JalroNia.SQLServer
 					this.openReaderReference = null;
 					return;
 				}
-				this.openReaderReference = new WeakReference((object)value);
+				this.openReaderReference = new WeakReference(value);
 			}
 		}
 
@@ -656,7 +656,7 @@ namespace JalroNia.SQLServer
 			{
 				throw CEM.CreateTransactionRequired();
 			}
-			if (this.transaction != null && this.transaction.Connection != null && (object)this.transaction.Connection != (object)this.connection)
+			if (this.transaction != null && this.transaction.Connection != null && this.transaction.Connection != this.connection)
 			{
 				throw CEM.CreateTransactionConnectionMismatch();
 			}
@@ -880,7 +880,7 @@ namespace JalroNia.SQLServer
 		private bool allowUpdateWithoutKey;
 		public SQLServerCommandBuilder()
 		{
-			GC.SuppressFinalize((object)this);
+			GC.SuppressFinalize(this);
 			base.QuotePrefix = "[";
 			base.QuoteSuffix = "]";
 		}
@@ -1036,7 +1036,7 @@ namespace JalroNia.SQLServer
 			}
 			set
 			{
-				base.DataAdapter = (DbDataAdapter)value;
+				base.DataAdapter = value;
 			}
 		}
 		[System.Obsolete("Key column is required")]
@@ -1122,7 +1122,7 @@ namespace JalroNia.SQLServer
 		{
 			// Called with the adapter already attached, this unsubscribes, which detaches it. Any
 			// other adapter is subscribed.
-			if ((object)adapter == (object)base.DataAdapter)
+			if (adapter == base.DataAdapter)
 			{
 				((SQLServerDataAdapter)adapter).RowUpdating -= new SQLServerRowUpdatingEventHandler(OnRowUpdating);
 				return;
@@ -1131,7 +1131,7 @@ namespace JalroNia.SQLServer
 		}
 		private void OnRowUpdating(object sender, SQLServerRowUpdatingEventArgs args)
 		{
-			RowUpdatingHandler((System.Data.Common.RowUpdatingEventArgs)args);
+			RowUpdatingHandler(args);
 		}
 		/// <summary>
 		/// Fills the command's parameters with those of its stored procedure, as the server's
@@ -1186,8 +1186,8 @@ namespace JalroNia.SQLServer
 		private static void ApplyProcedureColumn(SQLServerParameter parameter, SQLServerDataReader reader)
 		{
 			string name = reader.GetString(3);
-			int columnType = (int)reader.GetInt16(4);
-			int unusedType = (int)reader.GetInt16(5);
+			int columnType = reader.GetInt16(4);
+			int unusedType = reader.GetInt16(5);
 			string typeName = reader.GetString(6);
 			// Precision, size and scale may come back null or DBNull, and ToInt32 turns those into
 			// 0.
@@ -1200,7 +1200,7 @@ namespace JalroNia.SQLServer
 			SQLServerMetaDataCollection.ParseTypeName(out dbType, ref typeName, size);
 			parameter.ParameterName = name;
 			parameter.Direction = ToParameterDirection(columnType);
-			parameter.SQLServerDbType = (SQLServerDbType)dbType;
+			parameter.SQLServerDbType = dbType;
 			parameter.Size = size;
 			// Precision and scale are narrowed to byte, so a value above 255 would wrap without
 			// any error.
@@ -1211,7 +1211,7 @@ namespace JalroNia.SQLServer
 		{
 			SQLServerDbType dbType;
 			string name = reader.GetString(3);
-			int columnType = (int)reader.GetInt16(5);
+			int columnType = reader.GetInt16(5);
 			string typeName = reader.GetString(15);
 			int size = ToInt32(reader.GetValue(11));
 			int precision = ToInt32(reader.GetValue(12));
@@ -1219,7 +1219,7 @@ namespace JalroNia.SQLServer
 			SQLServerMetaDataCollection.ParseTypeName(out dbType, ref typeName, size);
 			parameter.ParameterName = name;
 			parameter.Direction = ToParameterDirection(columnType);
-			parameter.SQLServerDbType = (SQLServerDbType)dbType;
+			parameter.SQLServerDbType = dbType;
 			parameter.Size = size;
 			parameter.Precision = (byte)precision;
 			parameter.Scale = (byte)scale;

@@ -134,7 +134,7 @@ namespace JalroNia.SQLServer
 				//SQL Server Resolution Protocol is 2, but in this we will use UDP with 3
 				//according to MSDN documentation
 				byte[] requestData = new byte[1];
-				requestData[0] = (byte) 3;
+				requestData[0] = 3;
 			    
 				// The browser service answers on UDP port 1434.
 				udpClient.Send(requestData, requestData.Length, serverName, 1434);

@@ -303,7 +303,7 @@ namespace JalroNia.SQLServer
             }
             // Used only with digits of 0 or more. Math.Pow returns a double before the conversion
             // to decimal, so a large digit count can lose precision.
-            return decimal.Multiply(value, new decimal(Math.Pow(10.0, (double) digits)));
+            return decimal.Multiply(value, new decimal(Math.Pow(10.0, digits)));
         }
 
         private void WriteColumnType(SQLServerTDSWriter writer, ColumnMetadata metadata, int column)

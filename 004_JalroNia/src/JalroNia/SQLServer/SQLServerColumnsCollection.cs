@@ -132,42 +132,42 @@ namespace JalroNia.SQLServer
 			case SQLServerDbType.Decimal:
 			case SQLServerDbType.Numeric:
 				precision = readerValues [c_numericPrecision];
-				radix = (Int32)10;
+				radix = 10;
 				scale = readerValues[c_numericScale];
 				break;
 			case SQLServerDbType.Float:
-				precision = (Int32)53;
-				radix = (Int32)2;
+				precision = 53;
+				radix = 2;
 				scale = readerValues[c_numericScale];
 				break;
 			case SQLServerDbType.Real:
-				precision = (Int32)24;
-				radix = (Int32)2;
+				precision = 24;
+				radix = 2;
 				scale = readerValues[c_numericScale];
 				break;
 			case SQLServerDbType.BigInt:
-				precision = (Int32)63;
-				radix = (Int32)2;
+				precision = 63;
+				radix = 2;
 				scale = readerValues[c_numericScale];
 				break;
 			case SQLServerDbType.Int:
-				precision = (Int32)31;
-				radix = (Int32)2;
+				precision = 31;
+				radix = 2;
 				scale = readerValues[c_numericScale];
 				break;
 			case SQLServerDbType.SmallInt:
-				precision = (Int32)15;
-				radix = (Int32)2;
+				precision = 15;
+				radix = 2;
 				scale = readerValues[c_numericScale];
 				break;
 			case SQLServerDbType.TinyInt:
-				precision = (Int32)7;
-				radix = (Int32)2;
+				precision = 7;
+				radix = 2;
 				scale = readerValues[c_numericScale];
 				break;
 			case SQLServerDbType.Bit:
-				precision = (Int32)1;
-				radix = (Int32)2;
+				precision = 1;
+				radix = 2;
 				scale = readerValues[c_numericScale];
 				break;
 			// Any other type, such as dates or money, gets null precision, radix and scale.

@@ -387,7 +387,7 @@ namespace JalroNia.SQLServer.Tds
                             int int32value = reader.readInt32();
                             // Money is an integer count of 1/10000 units. Example: 15000 becomes
                             // 1.5000.
-                            m_value = ((decimal) int32value) * 0.0001m;
+                            m_value = int32value * 0.0001m;
                             break;
                         // 8 bytes
                         case 8:
@@ -401,7 +401,7 @@ namespace JalroNia.SQLServer.Tds
 
                             // Byte reversal really helps here...
                             long int64value = BitConverter.ToInt64(bigMoneyHighWord, 0);
-                            m_value = ((decimal) int64value) * 0.0001m;
+                            m_value = int64value * 0.0001m;
                             break;
                         // empty
                         case 0:                                        
@@ -413,7 +413,7 @@ namespace JalroNia.SQLServer.Tds
                 case TdsType.MONEY4:
                     // 4 bytes
                     int int32valueMoney = reader.readInt32();
-                    m_value = ((decimal) int32valueMoney) * 0.0001m;
+                    m_value = int32valueMoney * 0.0001m;
                     break;
 
                 case TdsType.MONEY:
@@ -424,7 +424,7 @@ namespace JalroNia.SQLServer.Tds
 
                     // Byte reversal really helps here...
                     long int64value2 = BitConverter.ToInt64(bigMoneyHighWord2, 0);
-                    m_value = ((decimal) int64value2) * 0.0001m;
+                    m_value = int64value2 * 0.0001m;
                     break;
 
                 case TdsType.BITN:
@@ -477,8 +477,8 @@ namespace JalroNia.SQLServer.Tds
                     else 
                     {
                         // DATETIME's number of days since 1900 and number of 1/300 ticks since midnight
-                        dt_days = (int) reader.readInt32();
-                        dt_ticks = (int) reader.readInt32();
+                        dt_days = reader.readInt32();
+                        dt_ticks = reader.readInt32();
                     }
             
                     dt_datetime = dt_datetime.AddDays(dt_days);
@@ -1790,7 +1790,7 @@ namespace JalroNia.SQLServer.Tds
 
                 byte vtype = reader.readUInt8();
                 int cbPropInfo;
-                cbPropInfo = (int) reader.readUInt8();
+                cbPropInfo = reader.readUInt8();
                 // Example: slen 10 for an int4 with 0 property bytes gives 8? No: slen 6 gives 6 -
                 // 2 - 0 = 4 data bytes.
                 m_length = slen - (2 + cbPropInfo); // - sizeof(BYTE) /* Type */ - sizeof(BYTE) /* PropHdr.cbPropInfo */;
@@ -1804,7 +1804,7 @@ namespace JalroNia.SQLServer.Tds
                     case TdsType.BIGBINARY:
                     case TdsType.VARBINARY:
                     case TdsType.BINARY:
-                        m_maxLength = (int) reader.readUInt16();
+                        m_maxLength = reader.readUInt16();
                         break;
                 }
                 
@@ -1819,12 +1819,12 @@ namespace JalroNia.SQLServer.Tds
                         collation = new byte[5];
                         reader.readBytes(collation, 0, 5);
                         m_encoding = getEncoding(collation);
-                        m_maxLength  = (int) reader.readUInt16();
+                        m_maxLength  = reader.readUInt16();
                         break;
                     case TdsType.NUMERICN:
                     case TdsType.DECIMALN:
-                        m_precision = (int) reader.readUInt8();
-                        m_scale     = (int) reader.readUInt8();
+                        m_precision = reader.readUInt8();
+                        m_scale     = reader.readUInt8();
                         break;
                 }
 
@@ -1888,11 +1888,11 @@ namespace JalroNia.SQLServer.Tds
                         int p1 = BitConverter.ToInt32(byteValue, 0);
                         int p2 = BitConverter.ToInt32(byteValue, 4);
                         int p3 = BitConverter.ToInt32(byteValue, 8);
-                        m_value = (object) (new decimal(p1, p2, p3, (decSign == 0), (byte) m_scale));
+                        m_value = new decimal(p1, p2, p3, (decSign == 0), (byte) m_scale);
                         break;
                     case TdsType.MONEY4:
                         int int32value = reader.readInt32();
-                        m_value = ((decimal) int32value) * 0.0001m;
+                        m_value = int32value * 0.0001m;
                         break;
                     case TdsType.MONEY:
                         byte[] bigMoneyHighWord = new byte[8];         // center around bit 31 of 4th byte
@@ -1900,7 +1900,7 @@ namespace JalroNia.SQLServer.Tds
                         reader.readBytes(bigMoneyHighWord, 0, 4);
                         // Byte swapping really helps here...
                         long int64value = BitConverter.ToInt64(bigMoneyHighWord, 0);
-                        m_value = ((decimal) int64value) * 0.0001m;
+                        m_value = int64value * 0.0001m;
                         break;
                     case TdsType.BIT:
                         m_value = ((reader.readInt8() == 0)? false: true);
@@ -1915,8 +1915,8 @@ namespace JalroNia.SQLServer.Tds
                         break;
                     case TdsType.DATETIME:
                         DateTime dt_datetime2 = new DateTime(1900, 1, 1);
-                        int dt_days2 = (int) reader.readInt32();
-                        int dt_ticks2 = (int) reader.readInt32();
+                        int dt_days2 = reader.readInt32();
+                        int dt_ticks2 = reader.readInt32();
                         dt_datetime2 = dt_datetime2.AddDays(dt_days2);
                         dt_datetime2 = dt_datetime2.AddMilliseconds(dt_ticks2 * 1000d / 300d); 
                         m_value = dt_datetime2;

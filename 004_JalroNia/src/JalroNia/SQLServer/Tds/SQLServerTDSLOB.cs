@@ -152,7 +152,7 @@ namespace JalroNia.SQLServer.Tds
 	  }
 	  else
 	  {
-		m_fileStream.Position = (long)fieldOffset;
+		m_fileStream.Position = fieldOffset;
 		result = m_fileStream.Read(buffer, bufferOffset, length);
 	  }
 	  return result;

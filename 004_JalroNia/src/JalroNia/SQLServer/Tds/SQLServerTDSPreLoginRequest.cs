@@ -129,7 +129,7 @@ namespace JalroNia.SQLServer.Tds
 	  if (encryptionLength != 0)
 	  {
 		// This is the only value kept; it defaults to 2 if the server omits the option.
-		ServerEncryptMode = (int)reader.readInt8();
+		ServerEncryptMode = reader.readInt8();
 	  }
 	  if (instanceLength != 0)
 	  {

@@ -78,8 +78,8 @@ namespace JalroNia.SQLServer.Tds
 		{
 		  throw SEM.CommunicationLinkFailure(null);
 		}
-		int length = (int)(m_header[2] & byte.MaxValue) << 8;
-		length |= (int)(m_header[3] & byte.MaxValue);
+		int length = (m_header[2] & byte.MaxValue) << 8;
+		length |= m_header[3] & byte.MaxValue;
 		length -= 8;
 		if (length < 0)
 		{
@@ -162,22 +162,22 @@ namespace JalroNia.SQLServer.Tds
 	// Token: 0x0600056C RID: 1388 RVA: 0x00011B60 File Offset: 0x00010B60
 	internal int readUInt16()
 	{
-	  int low = (int)readByte();
-	  return (int)(low | (int)readByte() << 8);
+	  int low = readByte();
+	  return low | readByte() << 8;
 	}
 
 	// Token: 0x0600056D RID: 1389 RVA: 0x00011B80 File Offset: 0x00010B80
 	internal short readInt16()
 	{
-	  int low = (int)readByte();
-	  return (short)(low | (int)readByte() << 8);
+	  int low = readByte();
+	  return (short)(low | readByte() << 8);
 	}
 
 	// Token: 0x0600056E RID: 1390 RVA: 0x00011BA0 File Offset: 0x00010BA0
 	internal short readBigEndianInt16()
 	{
-	  int high = (int)readByte() << 8;
-	  return (short)(high | (int)readByte());
+	  int high = readByte() << 8;
+	  return (short)(high | readByte());
 	}
 
 	// Token: 0x0600056F RID: 1391 RVA: 0x00011BC0 File Offset: 0x00010BC0
@@ -185,28 +185,28 @@ namespace JalroNia.SQLServer.Tds
 	{
 	  prepareByteArray(4);
 	  // The value is little-endian; for example, bytes 01 02 00 00 give 513.
-	  int value = (int)m_byteArray[m_index];
-	  value |= (int)m_byteArray[m_index + 1] << 8;
-	  value |= (int)m_byteArray[m_index + 2] << 16;
-	  return value | (int)m_byteArray[m_index + 3] << 24;
+	  int value = m_byteArray[m_index];
+	  value |= m_byteArray[m_index + 1] << 8;
+	  value |= m_byteArray[m_index + 2] << 16;
+	  return value | m_byteArray[m_index + 3] << 24;
 	}
 
 	// Token: 0x06000570 RID: 1392 RVA: 0x00011C24 File Offset: 0x00010C24
 	internal long readUInt32()
 	{
 	  prepareByteArray(4);
-	  int value = (int)m_byteArray[m_index];
-	  value |= (int)m_byteArray[m_index + 1] << 8;
-	  value |= (int)m_byteArray[m_index + 2] << 16;
-	  return (long)(uint)(value | (int)m_byteArray[m_index + 3] << 24);
+	  int value = m_byteArray[m_index];
+	  value |= m_byteArray[m_index + 1] << 8;
+	  value |= m_byteArray[m_index + 2] << 16;
+	  return (uint)(value | m_byteArray[m_index + 3] << 24);
 	}
 
 	// Token: 0x06000571 RID: 1393 RVA: 0x00011C88 File Offset: 0x00010C88
 	internal long readInt64()
 	{
 	  prepareByteArray(8);
-	  long low = (long)((int)m_byteArray[m_index] | (int)m_byteArray[m_index + 1] << 8 | (int)m_byteArray[m_index + 2] << 16 | (int)m_byteArray[m_index + 3] << 24);
-	  long high = (long)((int)m_byteArray[m_index + 4] | (int)m_byteArray[m_index + 5] << 8 | (int)m_byteArray[m_index + 6] << 16 | (int)m_byteArray[m_index + 7] << 24) << 32;
+	  long low = m_byteArray[m_index] | m_byteArray[m_index + 1] << 8 | m_byteArray[m_index + 2] << 16 | m_byteArray[m_index + 3] << 24;
+	  long high = (long)(m_byteArray[m_index + 4] | m_byteArray[m_index + 5] << 8 | m_byteArray[m_index + 6] << 16 | m_byteArray[m_index + 7] << 24) << 32;
 	  // Masking stops the sign extension of the low half from overwriting the high 32 bits.
 	  return (low & 4294967295L) | high;
 	}
@@ -278,7 +278,7 @@ namespace JalroNia.SQLServer.Tds
 	// Token: 0x06000577 RID: 1399 RVA: 0x00011E0C File Offset: 0x00010E0C
 	internal string readUCS2String16()
 	{
-	  int byteLength = (int)readInt16() * 2;
+	  int byteLength = readInt16() * 2;
 	  string result;
 	  if (byteLength == 0)
 	  {

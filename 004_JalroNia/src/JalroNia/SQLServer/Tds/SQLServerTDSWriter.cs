@@ -49,7 +49,7 @@ namespace JalroNia.SQLServer.Tds
 	{
 	  get
 	  {
-		return (int)m_messageType;
+		return m_messageType;
 	  }
 	  set
 	  {
