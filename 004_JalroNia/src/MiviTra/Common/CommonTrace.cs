@@ -642,7 +642,7 @@ namespace MiviTra.Common
             {
                 // Each parameter line shows the name, direction, DbType, size, runtime type of the
                 // value, and the formatted value.
-                DbParameter par = (DbParameter)parameters[j];
+                DbParameter par = parameters[j];
                 string val;
                 val = formatValue(par.Value);
                 m_writer.WriteLine("    Par #{0}: {1}, {2}, {3}, {4}, {5}, {6}", j + 1, par.ParameterName, par.Direction, par.DbType, par.Size, getType(par.Value), val);

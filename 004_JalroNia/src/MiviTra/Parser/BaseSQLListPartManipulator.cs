@@ -59,7 +59,7 @@ internal class BaseSQLListPartManipulator : BaseSQLListManipulator {
 			} else {
 				// Nodes seen before any 1014 are stored under index -1.
 				listElements.Add((listElementCount-1));
-				listElements.Add((BaseSQLTreeNode)node);
+				listElements.Add(node);
 			}
 		}
 		return continueTraversing;

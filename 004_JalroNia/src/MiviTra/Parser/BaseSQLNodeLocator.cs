@@ -17,7 +17,7 @@ internal class BaseSQLNodeLocator : BaseSQLTreeTraversalVisitor {
 	override internal bool visit(BaseSQLTreeNode node, int level) {
 		bool continueTraversing = true;
 		// Reference comparison: a structurally equal but distinct node is not a match.
-		if (((object)node) == ((object)searchNode)) {
+		if (node == searchNode) {
 			searchNodeFound = true;
 			continueTraversing = false;			
 		}

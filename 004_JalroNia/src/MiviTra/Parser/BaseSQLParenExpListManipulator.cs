@@ -49,7 +49,7 @@ internal class BaseSQLParenExpListManipulator : BaseSQLListManipulator {
 			if (listElementCount > 0) {
 				if (addToList) {
 					listElements.Add((listElementCount-1));
-					listElements.Add((BaseSQLTreeNode)node);
+					listElements.Add(node);
 				}
 			}
 		}

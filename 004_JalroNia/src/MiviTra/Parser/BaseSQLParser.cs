@@ -3520,7 +3520,7 @@ namespace MiviTra.Parser
             BaseSQLToken token = this.scanner.getNextToken();
             if (token.Type == SQLTokenTypes.CX_SUBTOKENTYPE_EOF)
             {
-                this.nodeSubParse = new BaseSQLTreeNode(SQLNodeTypes.CX_NODETYPE_SQL_NODE, (string)null);   // not a great assumption, but close enough.  Often we need to look for the last thing in a string.
+                this.nodeSubParse = new BaseSQLTreeNode(SQLNodeTypes.CX_NODETYPE_SQL_NODE, null);   // not a great assumption, but close enough.  Often we need to look for the last thing in a string.
                 parsedOK = true;
             }
             if (!parsedOK)
