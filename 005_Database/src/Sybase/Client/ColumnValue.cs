@@ -822,7 +822,7 @@ namespace Sybase.Client
 				// Pads to the declared width in characters, at two bytes each. For example, Length
 				// 20 and the decoded "abc" become "abc" followed by 7 spaces, 10 characters in
 				// all. A value already that long is left as is.
-				int	newValue		=	((int)(dataColumn.Length / 2));
+				int	newValue		=	dataColumn.Length / 2;
 				if(strValue.Length < newValue)
 					strValue			=	strValue.PadRight(newValue, ' ');
 				dataColumn.strValue	=	strValue;

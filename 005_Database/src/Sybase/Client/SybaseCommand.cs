@@ -509,7 +509,7 @@ namespace Sybase.Client
             }
             else
             {
-                if (m_tran.Connection != null && (object)m_tran.Connection != (object)m_conn)
+                if (m_tran.Connection != null && m_tran.Connection != m_conn)
                     throw ExceptionFactory.CreateTransactionConnectionMismatch();
             }
         }

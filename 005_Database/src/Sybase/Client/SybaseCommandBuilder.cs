@@ -240,7 +240,7 @@ namespace Sybase.Client
            string rval;
             // Mode0 connections use positional ? markers; every other mode uses named markers such
             // as @P3. SelectCommand and its connection must already be set.
-            if (((SybaseCommand)(this.DataAdapter.SelectCommand)).Connection.ParameterMode == CommonSslMode.Mode0)
+            if (this.DataAdapter.SelectCommand.Connection.ParameterMode == CommonSslMode.Mode0)
             {
                 rval = "?";
             }
@@ -255,7 +255,7 @@ namespace Sybase.Client
         {
             // The base class calls this with its current adapter to detach it and with a new
             // adapter to attach it; comparing by reference decides which.
-            if( (object)adapter == (object)base.DataAdapter )
+            if( adapter == base.DataAdapter )
             {
                 ((SybaseDataAdapter)adapter).RowUpdating -= new SybaseRowUpdatingEventHandler(this.SybaseRowUpdatingHandler);
             }
@@ -267,7 +267,7 @@ namespace Sybase.Client
     
         private void     SybaseRowUpdatingHandler(Object sender, SybaseRowUpdatingEventArgs e)
         {
-            this.RowUpdatingHandler((RowUpdatingEventArgs)e);
+            this.RowUpdatingHandler(e);
         }
     
         /// <summary>

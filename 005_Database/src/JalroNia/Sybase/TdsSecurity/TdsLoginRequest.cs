@@ -94,7 +94,7 @@ namespace JalroNia.Sybase.TdsSecurity
 			Writer.WriteByte(1);
 			Writer.WriteByte(14);
 			byte[] requests = new byte[14];
-			requests[14 - 1 - 59 / 8] = (byte)(1 << (59 % 8));
+			requests[14 - 1 - 59 / 8] = 1 << (59 % 8);
 			Writer.WriteBytes(requests);
 			Writer.WriteByte(2);
 			Writer.WriteByte(14);

@@ -221,7 +221,7 @@ namespace JalroNia.Sybase.TdsSecurity
 			Fetch(size);
 			// A decimal of value zero with scale 1, so the flags and the 96-bit mantissa start
 			// cleared before the bytes are written.
-			value.DecimalValue = new decimal(0, 0, 0, false, (byte)1);
+			value.DecimalValue = new decimal(0, 0, 0, false, 1);
 			byte[] bytes = current;
 			int offset = currentOffset;
 			if (bytes[offset] == 1)

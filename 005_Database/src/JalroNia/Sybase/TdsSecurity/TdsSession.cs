@@ -332,7 +332,7 @@ namespace JalroNia.Sybase.TdsSecurity
 			if ((status & 1) != 0)
 			{
 				byte format = Reader.ReadByte();
-				TdsTypeInfo[] infos = ReadParameterFormats((short)format);
+				TdsTypeInfo[] infos = ReadParameterFormats(format);
 				Reader.ReadByte();
 				ReadParameterValues(infos);
 			}
@@ -480,7 +480,7 @@ namespace JalroNia.Sybase.TdsSecurity
 				totalLength += infos[i].GetParameterLength(fDetermine);
 			}
 
-			if (Connection.SupportsCapability((byte)59))
+			if (Connection.SupportsCapability(59))
 			{
 				tdsType = 32; // use our extended format if server supports it
 			}
@@ -504,7 +504,7 @@ namespace JalroNia.Sybase.TdsSecurity
 
 			for (int i=0; i<infos.Length; ++i)
 			{
-				infos[i].WriteParameter(Writer, (short)tdsType, fDetermine);
+				infos[i].WriteParameter(Writer, tdsType, fDetermine);
 			}
 		}
 

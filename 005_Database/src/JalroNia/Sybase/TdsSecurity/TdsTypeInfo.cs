@@ -108,7 +108,7 @@ namespace JalroNia.Sybase.TdsSecurity {
         /// </summary>
         internal static int GetDecimalByteCount (TdsReader.DecimalBytes val) {
             int lo, mid, hi;
-            if ((decimal) val.Part1 != new decimal(0)) {
+            if (val.Part1 != new decimal(0)) {
                 mid = 19;
                 lo = 19;
                 hi = 27;

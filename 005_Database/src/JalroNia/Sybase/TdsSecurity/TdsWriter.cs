@@ -88,7 +88,7 @@ namespace JalroNia.Sybase.TdsSecurity
 			{
 				// A full packet is closed with status 0, which is not final, before the byte is
 				// stored.
-				EndPacket((byte)0);
+				EndPacket(0);
 			}
 			buffer[position++] = value;
 		}
@@ -271,7 +271,7 @@ namespace JalroNia.Sybase.TdsSecurity
 				}
 				Array.Copy(data, offset, buffer, position, available);
 				position = packetEnd;
-				EndPacket((byte)0);
+				EndPacket(0);
 				count -= available;
 				offset += available;
 			}
@@ -345,7 +345,7 @@ namespace JalroNia.Sybase.TdsSecurity
 		/// </summary>
 		internal void EndMessage()
 		{
-			EndPacket((byte)1);
+			EndPacket(1);
 			connection.Flush();
 		}
 	}
