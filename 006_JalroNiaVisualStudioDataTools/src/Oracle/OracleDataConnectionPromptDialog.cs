@@ -75,7 +75,7 @@ namespace JalroNia.VisualStudio.DataTools.Oracle
         private void OracleDataConnectionPromptDialog_Load(object sender, EventArgs e)
         {
             var connectionString = ConnectionSupport.ConnectionString;
-            ((DataConnectionProperties)ConnectionProperties).Parse(connectionString);
+            ConnectionProperties.Parse(connectionString);
 
             // Get the various data source 
             // Try mapping the data sources to the TNSNames	
@@ -96,7 +96,7 @@ namespace JalroNia.VisualStudio.DataTools.Oracle
 
             // This must be set before the login radio buttons are checked below, because their
             // handler reads it in EnableUserIdPassword.
-            m_isComplete = ((DataConnectionProperties)ConnectionProperties).IsComplete;
+            m_isComplete = ConnectionProperties.IsComplete;
 
             // A set Data Source selects TNS mode even if Host, Port, SID or service name are also
             // present.

@@ -229,7 +229,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 
       Brush backBrush = new SolidBrush(DataGridTableStyle.BackColor);
       Brush foreBrush = new SolidBrush(DataGridTableStyle.ForeColor);
-      Rectangle rect = (Rectangle)bounds;
+      Rectangle rect = bounds;
 
       StringFormat format = new StringFormat();
       // Selected rows are painted with the table's selection colours.

@@ -105,7 +105,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 			sql.AppendFormat("{0}{1}{2}",Environment.NewLine,"    ", " FROM ");
 			for (int index = 0; index < SelectedTables.Count; index++)
 			{	
-				TableForView tableForView = (TableForView)SelectedTables[index];
+				TableForView tableForView = SelectedTables[index];
 				// All FROM tables are qualified with the view's schema, not their own.
 				sql.AppendFormat("{0}{1}{2}{3}{4}{5}{6}",
 					Constants.InfoTable[(int)Utilities.GetProviderType(providerName), OpenQuote], 
