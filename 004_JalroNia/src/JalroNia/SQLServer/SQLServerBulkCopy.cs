@@ -105,17 +105,17 @@ namespace JalroNia.SQLServer
 
         private bool OnRowsCopied(long rowsCopied)
         {
-            bool flag = false;
+            bool abort = false;
             // The handler is copied to a local before invocation, so removing it at the same
             // moment cannot cause a null call. Any subscriber can stop the copy by setting Abort.
-            SQLServerRowsCopiedEventHandler sQLServerRowsCopied = this.rowsCopiedHandler;
-            if (sQLServerRowsCopied != null)
+            SQLServerRowsCopiedEventHandler handler = this.rowsCopiedHandler;
+            if (handler != null)
             {
                 SQLServerRowsCopiedEventArgs e = new SQLServerRowsCopiedEventArgs(rowsCopied);
-                sQLServerRowsCopied(this, e);
-                flag = e.Abort;
+                handler(this, e);
+                abort = e.Abort;
             }
-            return flag;
+            return abort;
         }
 
         private bool HasOption(SQLServerBulkCopyOptions option)
@@ -143,7 +143,7 @@ namespace JalroNia.SQLServer
             // no quoting.
             builder.Append(this.destinationTableName);
             builder.Append('(');
-            bool flag = true;
+            bool firstColumn = true;
             for (int i = 0; i < metadata.ColumnCount; i++)
             {
                 // Columns with ordinal -1 have no source column. They are left out of the column
@@ -151,7 +151,7 @@ namespace JalroNia.SQLServer
                 // and the row data stay aligned.
                 if (metadata.GetOrdinal(i) != -1)
                 {
-                    if (!flag)
+                    if (!firstColumn)
                     {
                         builder.Append(", ");
                     }
@@ -195,7 +195,7 @@ namespace JalroNia.SQLServer
                         builder.Append(" COLLATE ");
                         builder.Append(metadata.GetCollationName(i));
                     }
-                    flag = false;
+                    firstColumn = false;
                 }
             }
             builder.Append(')');
@@ -203,34 +203,34 @@ namespace JalroNia.SQLServer
             // is preceded by a comma only when an earlier hint has already been written.
             if ((this.HasOption(SQLServerBulkCopyOptions.CheckConstraints) || this.HasOption(SQLServerBulkCopyOptions.TableLock)) || (this.HasOption(SQLServerBulkCopyOptions.KeepNulls) || this.HasOption(SQLServerBulkCopyOptions.FireTriggers)))
             {
-                bool flag2 = false;
+                bool hintWritten = false;
                 builder.Append(" with (");
                 if (this.HasOption(SQLServerBulkCopyOptions.CheckConstraints))
                 {
                     builder.Append("CHECK_CONSTRAINTS");
-                    flag2 = true;
+                    hintWritten = true;
                 }
                 if (this.HasOption(SQLServerBulkCopyOptions.TableLock))
                 {
-                    if (flag2)
+                    if (hintWritten)
                     {
                         builder.Append(", ");
                     }
                     builder.Append("TABLOCK");
-                    flag2 = true;
+                    hintWritten = true;
                 }
                 if (this.HasOption(SQLServerBulkCopyOptions.KeepNulls))
                 {
-                    if (flag2)
+                    if (hintWritten)
                     {
                         builder.Append(", ");
                     }
                     builder.Append("KEEP_NULLS");
-                    flag2 = true;
+                    hintWritten = true;
                 }
                 if (this.HasOption(SQLServerBulkCopyOptions.FireTriggers))
                 {
-                    if (flag2)
+                    if (hintWritten)
                     {
                         builder.Append(", ");
                     }
@@ -308,7 +308,7 @@ namespace JalroNia.SQLServer
 
         private void WriteColumnType(SQLServerTDSWriter writer, ColumnMetadata metadata, int column)
         {
-            int num = metadata.GetMaxLength(column);
+            int maxLength = metadata.GetMaxLength(column);
             switch (metadata.GetDbType(column))
             {
                 case SQLServerDbType.BigInt:
@@ -333,26 +333,26 @@ namespace JalroNia.SQLServer
 
                 case SQLServerDbType.Bit:
                     writer.writeByte(0x68);
-                    writer.writeInt8(num);
+                    writer.writeInt8(maxLength);
                     break;
 
                 case SQLServerDbType.Decimal:
                 case SQLServerDbType.Numeric:
                     writer.writeByte(0x6c);
-                    writer.writeInt8(num);
+                    writer.writeInt8(maxLength);
                     writer.writeInt8(metadata.GetPrecision(column));
                     writer.writeInt8(metadata.GetScale(column));
                     break;
 
                 case SQLServerDbType.Char:
                     writer.writeByte(0xaf);
-                    writer.writeInt16(num);
+                    writer.writeInt16(maxLength);
                     writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.VarChar:
                     writer.writeByte(0xa7);
-                    writer.writeInt16(num);
+                    writer.writeInt16(maxLength);
                     writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
@@ -360,37 +360,37 @@ namespace JalroNia.SQLServer
                     writer.writeByte(0xef);
                     // For NChar and NVarChar the metadata length is in characters. The wire length
                     // is in bytes, two per character, so 50 characters become 100.
-                    writer.writeInt16(num * 2);
+                    writer.writeInt16(maxLength * 2);
                     writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.NVarChar:
                     writer.writeByte(0xe7);
-                    writer.writeInt16(num * 2);
+                    writer.writeInt16(maxLength * 2);
                     writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.Real:
                 case SQLServerDbType.Float:
                     writer.writeByte(0x6d);
-                    writer.writeInt8(num);
+                    writer.writeInt8(maxLength);
                     break;
 
                 case SQLServerDbType.Money:
                 case SQLServerDbType.SmallMoney:
                     writer.writeByte(110);
-                    writer.writeInt8(num);
+                    writer.writeInt8(maxLength);
                     break;
 
                 case SQLServerDbType.SmallDateTime:
                 case SQLServerDbType.DateTime:
                     writer.writeByte(0x6f);
-                    writer.writeInt8(num);
+                    writer.writeInt8(maxLength);
                     break;
 
                 case SQLServerDbType.Image:
                     writer.writeByte(0x22);
-                    writer.writeInt32(num);
+                    writer.writeInt32(maxLength);
                     // Image, Text and NText types carry the table name. The length written is the
                     // name's character count.
                     writer.writeInt16(this.destinationTableName.Length);
@@ -399,7 +399,7 @@ namespace JalroNia.SQLServer
 
                 case SQLServerDbType.Text:
                     writer.writeByte(0x23);
-                    writer.writeInt32(num);
+                    writer.writeInt32(maxLength);
                     writer.writeBytes(metadata.GetCollationBytes(column));
                     writer.writeInt16(this.destinationTableName.Length);
                     writer.writeString(this.destinationTableName);
@@ -407,12 +407,12 @@ namespace JalroNia.SQLServer
 
                 case SQLServerDbType.Binary:
                     writer.writeByte(0xad);
-                    writer.writeInt16(num);
+                    writer.writeInt16(maxLength);
                     break;
 
                 case SQLServerDbType.VarBinary:
                     writer.writeByte(0xa5);
-                    writer.writeInt16(num);
+                    writer.writeInt16(maxLength);
                     break;
 
                 // Timestamp and Variant write no type information.
@@ -427,7 +427,7 @@ namespace JalroNia.SQLServer
 
                 case SQLServerDbType.NText:
                     writer.writeByte(0x63);
-                    writer.writeInt32(num);
+                    writer.writeInt32(maxLength);
                     writer.writeBytes(metadata.GetCollationBytes(column));
                     writer.writeInt16(this.destinationTableName.Length);
                     writer.writeString(this.destinationTableName);
@@ -523,8 +523,8 @@ namespace JalroNia.SQLServer
                     int[] bits = decimal.GetBits(d);
                     // Bits 16 to 23 of the fourth element of decimal.GetBits hold the scale. The
                     // mask 0x7f keeps the scale value and drops the sign bit.
-                    int num2 = (bits[3] >> 0x10) & 0x7f;
-                    int num3 = metadata.GetScale(column);
+                    int valueScale = (bits[3] >> 0x10) & 0x7f;
+                    int columnScale = metadata.GetScale(column);
                     // 0x11 (17) is the length that follows: one sign byte plus four 32-bit words.
                     writer.writeInt8(0x11);
                     // The sign byte is 0 for negative values and 1 otherwise. A negative zero is
@@ -541,13 +541,13 @@ namespace JalroNia.SQLServer
                     // rounds to 1.23, with midpoint values rounded away from zero. The value 1.2
                     // is multiplied by 10^1 to give 12.0, and GetBits is taken again on the
                     // result.
-                    if (num2 > num3)
+                    if (valueScale > columnScale)
                     {
-                        d = decimal.Round(d, num3, MidpointRounding.AwayFromZero);
+                        d = decimal.Round(d, columnScale, MidpointRounding.AwayFromZero);
                     }
                     else
                     {
-                        d = this.ScaleUp(d, num3 - num2);
+                        d = this.ScaleUp(d, columnScale - valueScale);
                     }
                     // Only the 96-bit integer part is sent, followed by a fourth zero word. The
                     // scale itself is not sent again because the column type already declares it.
@@ -656,14 +656,14 @@ namespace JalroNia.SQLServer
                         writer.writeInt8(0);
                         return;
                     }
-                    decimal num = (decimal) value;
-                    decimal num4 = decimal.Multiply(num, new decimal(0x2710));
-                    long num5 = decimal.ToInt64(num4);
+                    decimal amount = (decimal) value;
+                    decimal scaledAmount = decimal.Multiply(amount, new decimal(0x2710));
+                    long wireValue = decimal.ToInt64(scaledAmount);
                     writer.writeInt8(length);
                     // Money is a scaled int64, for example 1.5 becomes 15000. The high four bytes
                     // are written first and the low four second. This relies on BitConverter
                     // giving little-endian order.
-                    byte[] buffer = BitConverter.GetBytes(num5);
+                    byte[] buffer = BitConverter.GetBytes(wireValue);
                     writer.writeBytes(buffer, 4, 4);
                     writer.writeBytes(buffer, 0, 4);
                     return;
@@ -686,11 +686,11 @@ namespace JalroNia.SQLServer
                         return;
                     }
                     writer.writeInt8(4);
-                    ushort num6;
-                    ushort num7;
-                    SQLServerTDSData.ToTdsSmallDateTime((DateTime) value, out num6, out num7);
-                    writer.writeInt16(num6);
-                    writer.writeInt16(num7);
+                    ushort days;
+                    ushort minutes;
+                    SQLServerTDSData.ToTdsSmallDateTime((DateTime) value, out days, out minutes);
+                    writer.writeInt16(days);
+                    writer.writeInt16(minutes);
                     return;
                 }
                 case SQLServerDbType.DateTime:
@@ -701,11 +701,11 @@ namespace JalroNia.SQLServer
                         return;
                     }
                     writer.writeInt8(8);
-                    int num8;
-                    int num9;
-                    SQLServerTDSData.ToTdsDateTime((DateTime) value, out num8, out num9);
-                    writer.writeInt32(num8);
-                    writer.writeInt32(num9);
+                    int dayTicks;
+                    int timeTicks;
+                    SQLServerTDSData.ToTdsDateTime((DateTime) value, out dayTicks, out timeTicks);
+                    writer.writeInt32(dayTicks);
+                    writer.writeInt32(timeTicks);
                     return;
                 }
                 case SQLServerDbType.Image:
@@ -996,10 +996,10 @@ namespace JalroNia.SQLServer
 
         public void WriteToServer(IDataReader reader)
         {
-            int num = 0;
+            int traceId = 0;
             if (CommonTrace.EnableTrace > 0)
             {
-                num = CommonTrace.writeEnter("BulkCopy::WriteToServer", this, new object[] { reader });
+                traceId = CommonTrace.writeEnter("BulkCopy::WriteToServer", this, new object[] { reader });
             }
             try
             {
@@ -1048,19 +1048,19 @@ namespace JalroNia.SQLServer
             finally
             {
                 this.columnMappings.WritingToServer = false;
-                if (num != 0)
+                if (traceId != 0)
                 {
-                    CommonTrace.writeExit("BulkCopy::WriteToServer", this, null, num);
+                    CommonTrace.writeExit("BulkCopy::WriteToServer", this, null, traceId);
                 }
             }
         }
 
         public void WriteToServer(DataRow[] rows)
         {
-            int num2 = 0;
+            int traceId = 0;
             if (CommonTrace.EnableTrace > 0)
             {
-                num2 = CommonTrace.writeEnter("BulkCopy::WriteToServer", this, rows);
+                traceId = CommonTrace.writeEnter("BulkCopy::WriteToServer", this, rows);
             }
             try
             {
@@ -1107,9 +1107,9 @@ namespace JalroNia.SQLServer
             finally
             {
                 this.columnMappings.WritingToServer = false;
-                if (num2 != 0)
+                if (traceId != 0)
                 {
-                    CommonTrace.writeExit("BulkCopy::WriteToServer", this, null, num2);
+                    CommonTrace.writeExit("BulkCopy::WriteToServer", this, null, traceId);
                 }
             }
         }
@@ -1123,10 +1123,10 @@ namespace JalroNia.SQLServer
 
         public void WriteToServer(DataTable table, DataRowState rowState)
         {
-            int num = 0;
+            int traceId = 0;
             if (CommonTrace.EnableTrace > 0)
             {
-                num = CommonTrace.writeEnter("BulkCopy::WriteToServer", this, new object[] { table });
+                traceId = CommonTrace.writeEnter("BulkCopy::WriteToServer", this, new object[] { table });
             }
             try
             {
@@ -1169,9 +1169,9 @@ namespace JalroNia.SQLServer
             finally
             {
                 this.columnMappings.WritingToServer = false;
-                if (num != 0)
+                if (traceId != 0)
                 {
-                    CommonTrace.writeExit("BulkCopy::WriteToServer", this, null, num);
+                    CommonTrace.writeExit("BulkCopy::WriteToServer", this, null, traceId);
                 }
             }
         }
