@@ -312,52 +312,52 @@ namespace JalroNia.SQLServer
             switch (metadata.GetDbType(column))
             {
                 case SQLServerDbType.BigInt:
-                    writer.writeByte(0x26);
+                    writer.writeByte(SQLServerTDS.TDS_INTN);
                     writer.writeByte(8);
                     break;
 
                 case SQLServerDbType.Int:
-                    writer.writeByte(0x26);
+                    writer.writeByte(SQLServerTDS.TDS_INTN);
                     writer.writeByte(4);
                     break;
 
                 case SQLServerDbType.SmallInt:
-                    writer.writeByte(0x26);
+                    writer.writeByte(SQLServerTDS.TDS_INTN);
                     writer.writeByte(2);
                     break;
 
                 case SQLServerDbType.TinyInt:
-                    writer.writeByte(0x26);
+                    writer.writeByte(SQLServerTDS.TDS_INTN);
                     writer.writeByte(1);
                     break;
 
                 case SQLServerDbType.Bit:
-                    writer.writeByte(0x68);
+                    writer.writeByte(SQLServerTDS.TDS_BITN);
                     writer.writeInt8(maxLength);
                     break;
 
                 case SQLServerDbType.Decimal:
                 case SQLServerDbType.Numeric:
-                    writer.writeByte(0x6c);
+                    writer.writeByte(SQLServerTDS.TDS_NUMERICN);
                     writer.writeInt8(maxLength);
                     writer.writeInt8(metadata.GetPrecision(column));
                     writer.writeInt8(metadata.GetScale(column));
                     break;
 
                 case SQLServerDbType.Char:
-                    writer.writeByte(0xaf);
+                    writer.writeByte(SQLServerTDS.TDS_BIGCHAR);
                     writer.writeInt16(maxLength);
                     writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.VarChar:
-                    writer.writeByte(0xa7);
+                    writer.writeByte(SQLServerTDS.TDS_BIGVARCHAR);
                     writer.writeInt16(maxLength);
                     writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.NChar:
-                    writer.writeByte(0xef);
+                    writer.writeByte(SQLServerTDS.TDS_NCHAR);
                     // For NChar and NVarChar the metadata length is in characters. The wire length
                     // is in bytes, two per character, so 50 characters become 100.
                     writer.writeInt16(maxLength * 2);
@@ -365,31 +365,31 @@ namespace JalroNia.SQLServer
                     break;
 
                 case SQLServerDbType.NVarChar:
-                    writer.writeByte(0xe7);
+                    writer.writeByte(SQLServerTDS.TDS_NVARCHAR);
                     writer.writeInt16(maxLength * 2);
                     writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.Real:
                 case SQLServerDbType.Float:
-                    writer.writeByte(0x6d);
+                    writer.writeByte(SQLServerTDS.TDS_FLTN);
                     writer.writeInt8(maxLength);
                     break;
 
                 case SQLServerDbType.Money:
                 case SQLServerDbType.SmallMoney:
-                    writer.writeByte(110);
+                    writer.writeByte(SQLServerTDS.TDS_MONEYN);
                     writer.writeInt8(maxLength);
                     break;
 
                 case SQLServerDbType.SmallDateTime:
                 case SQLServerDbType.DateTime:
-                    writer.writeByte(0x6f);
+                    writer.writeByte(SQLServerTDS.TDS_DATETIMEN);
                     writer.writeInt8(maxLength);
                     break;
 
                 case SQLServerDbType.Image:
-                    writer.writeByte(0x22);
+                    writer.writeByte(SQLServerTDS.TDS_IMAGE);
                     writer.writeInt32(maxLength);
                     // Image, Text and NText types carry the table name. The length written is the
                     // name's character count.
@@ -398,7 +398,7 @@ namespace JalroNia.SQLServer
                     break;
 
                 case SQLServerDbType.Text:
-                    writer.writeByte(0x23);
+                    writer.writeByte(SQLServerTDS.TDS_TEXT);
                     writer.writeInt32(maxLength);
                     writer.writeBytes(metadata.GetCollationBytes(column));
                     writer.writeInt16(this.destinationTableName.Length);
@@ -406,12 +406,12 @@ namespace JalroNia.SQLServer
                     break;
 
                 case SQLServerDbType.Binary:
-                    writer.writeByte(0xad);
+                    writer.writeByte(SQLServerTDS.TDS_BIGBINARY);
                     writer.writeInt16(maxLength);
                     break;
 
                 case SQLServerDbType.VarBinary:
-                    writer.writeByte(0xa5);
+                    writer.writeByte(SQLServerTDS.TDS_BIGVARBINARY);
                     writer.writeInt16(maxLength);
                     break;
 
@@ -421,12 +421,12 @@ namespace JalroNia.SQLServer
                     break;
 
                 case SQLServerDbType.UniqueIdentifier:
-                    writer.writeByte(0x24);
+                    writer.writeByte(SQLServerTDS.TDS_UNIQUEID);
                     writer.writeInt8(0x10);
                     break;
 
                 case SQLServerDbType.NText:
-                    writer.writeByte(0x63);
+                    writer.writeByte(SQLServerTDS.TDS_NTEXT);
                     writer.writeInt32(maxLength);
                     writer.writeBytes(metadata.GetCollationBytes(column));
                     writer.writeInt16(this.destinationTableName.Length);
@@ -436,26 +436,26 @@ namespace JalroNia.SQLServer
                 case SQLServerDbType.Xml:
                     // Xml uses the NVarChar token with a length of -1 (MAX). It sends a zero int32
                     // and a zero byte in place of collation bytes.
-                    writer.writeByte(0xe7);
+                    writer.writeByte(SQLServerTDS.TDS_NVARCHAR);
                     writer.writeInt16(-1);
                     writer.writeInt32(0);
                     writer.writeByte(0);
                     break;
 
                 case SQLServerDbType.NVarCharMax:
-                    writer.writeByte(0xe7);
+                    writer.writeByte(SQLServerTDS.TDS_NVARCHAR);
                     writer.writeInt16(-1);
                     writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.VarCharMax:
-                    writer.writeByte(0xa7);
+                    writer.writeByte(SQLServerTDS.TDS_BIGVARCHAR);
                     writer.writeInt16(-1);
                     writer.writeBytes(metadata.GetCollationBytes(column));
                     break;
 
                 case SQLServerDbType.VarBinaryMax:
-                    writer.writeByte(0xa5);
+                    writer.writeByte(SQLServerTDS.TDS_BIGVARBINARY);
                     writer.writeInt16(-1);
                     break;
             }
