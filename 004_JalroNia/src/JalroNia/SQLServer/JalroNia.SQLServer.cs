@@ -488,11 +488,9 @@ namespace JalroNia.SQLServer
 			SQLServerSession session;
 			if (CommonTrace.EnableTrace > 0)
 			{
-				string traceName = "Command::ExecuteReader";
-				SQLServerCommand traceTarget = this;
 				object[] traceArguments = new object[1];
 				traceArguments[0] = string.Concat("CommandBehavior.", behavior);
-				traceId = CommonTrace.writeEnter(traceName, traceTarget, traceArguments);
+				traceId = CommonTrace.writeEnter("Command::ExecuteReader", this, traceArguments);
 				CommonTrace.writeCommand(this);
 			}
 			try
