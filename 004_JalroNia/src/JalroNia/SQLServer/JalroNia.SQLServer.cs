@@ -331,19 +331,19 @@ namespace JalroNia.SQLServer
 					{
 						// The session lock is held across both the first attempt and the retry, so
 						// no other command can use the session in between.
-						this.a(CommandBehavior.Default, false);
+						this.ExecuteCore(CommandBehavior.Default, false);
 					}
 					catch (SQLServerException firstError)
 					{
-						// Retries only when connection.b accepts the first error. If the retry
-						// also fails, its error is passed to connection.a before being rethrown.
+						// Retries only when connection.CheckCommunicationLinkWithRetry accepts the first error. If the retry
+						// also fails, its error is passed to connection.CheckCommunicationLink before being rethrown.
 						if (!this.connection.CheckCommunicationLinkWithRetry(firstError))
 						{
 							throw;
 						}
 						try
 						{
-							this.a(CommandBehavior.Default, false);
+							this.ExecuteCore(CommandBehavior.Default, false);
 						}
 						catch (SQLServerException retryError)
 						{
@@ -397,7 +397,7 @@ namespace JalroNia.SQLServer
 				{
 					try
 					{
-						this.a(CommandBehavior.SingleRow, true);
+						this.ExecuteCore(CommandBehavior.SingleRow, true);
 					}
 					catch (SQLServerException firstError)
 					{
@@ -407,7 +407,7 @@ namespace JalroNia.SQLServer
 						}
 						try
 						{
-							this.a(CommandBehavior.SingleRow, true);
+							this.ExecuteCore(CommandBehavior.SingleRow, true);
 						}
 						catch (SQLServerException retryError)
 						{
@@ -506,7 +506,7 @@ namespace JalroNia.SQLServer
 				{
 					try
 					{
-						this.a(behavior, true);
+						this.ExecuteCore(behavior, true);
 					}
 					catch (SQLServerException firstError)
 					{
@@ -519,7 +519,7 @@ namespace JalroNia.SQLServer
 						}
 						try
 						{
-							this.a(behavior, true);
+							this.ExecuteCore(behavior, true);
 						}
 						catch (SQLServerException retryError)
 						{

@@ -19,7 +19,7 @@ namespace JalroNia.SQLServer
 		/// Runs the command. For a reader the reply is left at the first result set; otherwise it
 		/// is read to its end and the request closed.
 		/// </summary>
-		internal void a(CommandBehavior behavior, bool forReader)
+		internal void ExecuteCore(CommandBehavior behavior, bool forReader)
 		{
 			SQLServerSession session = this.connection.Session;
 			BaseSQL parser;
