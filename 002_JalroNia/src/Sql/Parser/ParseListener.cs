@@ -9,7 +9,7 @@ namespace Sql.Parser
 	/// A command's SQL text and its parse tree (the SqlParser's form of JalroNia.Common's BaseSQL):
 	/// the parameter markers of a dialect, the select list's sections, the target objects, and the
 	/// text rendered back from the tree. The parser reports the parts it finds through AddTargetObject,
-	/// SetInsertColumns, SetInsertValues, SetUpdateAssignments, bze and b.
+	/// SetInsertColumns, SetInsertValues, SetUpdateAssignments, SetForUpdate and SetReadOnly.
 	/// </summary>
 	internal sealed class ParseListener
 	{
@@ -88,12 +88,12 @@ namespace Sql.Parser
 			nameValuesNode = node;
 		}
 
-		internal void bze(bool hasForUpdate)
+		internal void SetForUpdate(bool hasForUpdate)
 		{
 			forUpdate = hasForUpdate;
 		}
 
-		internal void b(bool hasReadOnly)
+		internal void SetReadOnly(bool hasReadOnly)
 		{
 			readOnly = hasReadOnly;
 		}

@@ -1040,13 +1040,13 @@ internal sealed partial class SqlParser {
 					if (ParseExpressionList()) {
 						clause.AddChild(current);
 						current = clause;
-						Listener.bze(true);
+						Listener.SetForUpdate(true);
 						ok = true;
 					}
 				}
 				else {
 					current = clause;
-					Listener.bze(true);
+					Listener.SetForUpdate(true);
 					ok = true;
 				}
 			}
@@ -1055,7 +1055,7 @@ internal sealed partial class SqlParser {
 				if (MatchOnly()) {
 					clause.AddChild(current);
 					current = clause;
-					Listener.b(true);
+					Listener.SetReadOnly(true);
 					ok = true;
 				}
 			}
