@@ -76,7 +76,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 				if (columnWritten && SelectedTables[index].SelectedColumns.Count > 0)
 					sql.AppendFormat("{0}{1}", ",", " ");
 				columnWritten |= SelectedTables[index].SelectedColumns.Count > 0;
-				TableForView tableForView = (TableForView)SelectedTables[index];
+				TableForView tableForView = SelectedTables[index];
 				for(int indexInner = 0; indexInner < tableForView.SelectedColumns.Count; indexInner ++)
 				{
 					sql.AppendFormat("{0}{1}{2}{3}{4}{5}{6}",

@@ -261,7 +261,7 @@ namespace JalroNia.SQLServer.Tds
 	internal string readUCS2String8()
 	{
 	  // The prefix counts characters, and byteLength is twice that count.
-	  int byteLength = (int)readUInt8() * 2;
+	  int byteLength = readUInt8() * 2;
 	  string result;
 	  if (byteLength == 0)
 	  {
