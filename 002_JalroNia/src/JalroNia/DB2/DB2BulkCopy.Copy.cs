@@ -142,9 +142,7 @@ public sealed partial class DB2BulkCopy {
                                 owner.CopyAll(data, row => { BeginBatch(); AddRow(row); }, () => batchRows, ExecuteBatch);
                         } catch {
                                 // A failed row ends the batch's internal transaction rolled back.
-                                if (transaction != null) {
-                                        ExecuteBatch(true);
-                                }
+                                ExecuteBatch(true);
                                 throw;
                         }
                 }
