@@ -72,11 +72,11 @@ namespace JalroNia.VisualStudio.DataTools.Wizards
 			bool columnWritten = false;
 			for (int index = 0; index < SelectedTables.Count; index++)
 			{
-				// A comma is written only between tables that contribute selected columns.
-				if (columnWritten && SelectedTables[index].SelectedColumns.Count > 0)
-					sql.AppendFormat("{0}{1}", ",", " ");
-				columnWritten |= SelectedTables[index].SelectedColumns.Count > 0;
 				TableForView tableForView = SelectedTables[index];
+				// A comma is written only between tables that contribute selected columns.
+				if (columnWritten && tableForView.SelectedColumns.Count > 0)
+					sql.AppendFormat("{0}{1}", ",", " ");
+				columnWritten |= tableForView.SelectedColumns.Count > 0;
 				for(int indexInner = 0; indexInner < tableForView.SelectedColumns.Count; indexInner ++)
 				{
 					sql.AppendFormat("{0}{1}{2}{3}{4}{5}{6}",
