@@ -197,14 +197,14 @@ namespace Database.Common
             object client;
             lock (gssClients.SyncRoot)
             {
-            client = gssClients[clientKey];
-            if (client == null)
-            {
-                client = securityAssembly.CreateInstance("MiviTra.Security.GssClient", false,
-                    BindingFlags.Instance | BindingFlags.Public, null, new object[] { clientKey }, null, null);
-                InvokeMember(gssClientType, "Initialize", InstanceMethod, null, client, null);
-                gssClients.Add(clientKey, client);
-            }
+                client = gssClients[clientKey];
+                if (client == null)
+                {
+                    client = securityAssembly.CreateInstance("MiviTra.Security.GssClient", false,
+                        BindingFlags.Instance | BindingFlags.Public, null, new object[] { clientKey }, null, null);
+                    InvokeMember(gssClientType, "Initialize", InstanceMethod, null, client, null);
+                    gssClients.Add(clientKey, client);
+                }
             }
             object services = securityAssembly.CreateInstance("MiviTra.Security.GssServices", false,
                 BindingFlags.Instance | BindingFlags.Public, null, new object[] { client }, null, null);
