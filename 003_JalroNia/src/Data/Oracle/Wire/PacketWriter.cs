@@ -294,22 +294,10 @@ namespace JalroNia.Oracle.Wire
 
 		internal void WriteInt32LittleEndian(int value)
 		{
-			byte[] array = this.buffer;
-			int num = this.position;
-			this.position = num + 1;
-			array[num] = (byte)(value & 255);
-			byte[] array2 = this.buffer;
-			num = this.position;
-			this.position = num + 1;
-			array2[num] = (byte)(value >> 8 & 255);
-			byte[] array3 = this.buffer;
-			num = this.position;
-			this.position = num + 1;
-			array3[num] = (byte)(value >> 16 & 255);
-			byte[] array4 = this.buffer;
-			num = this.position;
-			this.position = num + 1;
-			array4[num] = (byte)(value >> 24 & 255);
+			this.WriteByte((byte)(value & 255));
+			this.WriteByte((byte)(value >> 8 & 255));
+			this.WriteByte((byte)(value >> 16 & 255));
+			this.WriteByte((byte)(value >> 24 & 255));
 		}
 
 		internal void WriteString(string value)
