@@ -102,6 +102,8 @@ namespace SQLServer.Tests
 				Assert.Equal(new object[] { "design", "nvarchar", 12, false }, new[] { columns.Rows[1]["Catalog"], columns.Rows[1]["NativeDataType"], columns.Rows[1]["Length"], columns.Rows[1]["Nullable"] });
 				DataTable parameters = connection.GetSchema("VS.Parameters", new string[] { "dbo", "rename" });
 				Assert.Equal(new[] { "@id:IN", "@label:IN" }, parameters.Rows.Cast<DataRow>().Select(r => r["Name"] + ":" + r["Direction"]));
+				new SQLServerCommand("CREATE PROCEDURE flag @id int, @done bit AS UPDATE kinds SET id = @id WHERE @done = 1", connection).ExecuteNonQuery();
+				Assert.Equal(new object[] { 4, 1 }, connection.GetSchema("VS.Parameters", new string[] { "dbo", "flag" }).Rows.Cast<DataRow>().Select(r => r["Length"]));
 				DataRow index = Assert.Single(connection.GetSchema("VS.Indexes", new string[] { "dbo", "things" }).Rows.Cast<DataRow>());
 				Assert.Equal(new object[] { "things_kind", false }, new[] { index["Name"], index["IsUnique"] });
 				DataRow foreign = Assert.Single(connection.GetSchema("VS.ForeignKeyColumns", new string[] { "dbo", "things" }).Rows.Cast<DataRow>());

@@ -91,7 +91,6 @@ namespace JalroNia.SQLServer
 			switch (SQLServerTypeInfo)
 			{
 			case SQLServerDbType.Binary:
-			case SQLServerDbType.Bit:
 			case SQLServerDbType.Char:
 			case SQLServerDbType.Image:
 			case SQLServerDbType.NChar:
@@ -100,8 +99,6 @@ namespace JalroNia.SQLServer
 			case SQLServerDbType.VarBinary:
 			case SQLServerDbType.VarChar:
 			{
-				// Bit is grouped with the character types here, so its length comes from
-				// CHARACTER_MAXIMUM_LENGTH.
 				length = readerValues[7];
 			}
 			break;
@@ -132,6 +129,7 @@ namespace JalroNia.SQLServer
 			}
 			break;
 			case SQLServerDbType.TinyInt:
+			case SQLServerDbType.Bit:
 			{
 				length = 1;
 			}
