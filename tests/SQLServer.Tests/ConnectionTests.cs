@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Threading.Tasks;
 using JalroNia.SQLServer;
 using Xunit;
 
@@ -42,6 +43,16 @@ namespace SQLServer.Tests
 			connection = new SQLServerConnection("Host=127.0.0.1;Port=1;Database=opening;User ID=tester;Password=secret");
 			connection.SkipLicCheck = true;
 			Assert.Throws<SQLServerException>(() => connection.Open());
+		}
+
+		[Fact]
+		public void AnInstanceThatNoBrowserAnswersFailsWithinTheConnectionTimeout()
+		{
+			SQLServerConnection connection = new SQLServerConnection("Server=127.0.0.1\\NOSUCH;Database=opening;User ID=tester;Password=secret;Connection Timeout=2");
+			connection.SkipLicCheck = true;
+			Task open = Task.Run(() => connection.Open());
+			Assert.True(open.ContinueWith(t => { }).Wait(TimeSpan.FromSeconds(30)));
+			Assert.IsType<SQLServerException>(open.Exception.InnerException);
 		}
 
 		[Fact]

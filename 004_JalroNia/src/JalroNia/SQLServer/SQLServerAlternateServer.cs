@@ -23,6 +23,10 @@ namespace JalroNia.SQLServer
 		/// </summary>
 		private	int    m_port = 1433;
 		private String m_server = System.String.Empty;
+		/// <summary>
+		/// Seconds the instance lookup waits for the browser's answer (the connection timeout).
+		/// </summary>
+		private int m_timeout;
 		
 		/// <summary> Getter for property host.
 		/// </summary>
@@ -69,9 +73,10 @@ namespace JalroNia.SQLServer
 		
 		/// <summary>Constructor class.
 		/// </summary>
-		internal SQLServerAlternateServer (String server)
+		internal SQLServerAlternateServer (String server, int timeout)
 		{
 			m_server = server;
+			m_timeout = timeout;
 			// The port is looked up lazily on first access to Host or Port.
 			m_needInstanceInfo = true;
 		}
@@ -140,7 +145,8 @@ namespace JalroNia.SQLServer
 				udpClient.Send(requestData, requestData.Length, serverName, 1434);
 			
 				IPEndPoint ipEndPoint = new IPEndPoint(IPAddress.Any, 0);
-				// Blocks with no timeout until a datagram arrives.
+				// Waits up to the connection timeout (0 waits on) for a datagram.
+				udpClient.Client.ReceiveTimeout = m_timeout * 1000;
 				byte[] receiveBytes = udpClient.Receive(ref ipEndPoint);
 
 				if(receiveBytes != null)

@@ -214,7 +214,7 @@ namespace JalroNia.SQLServer
 				{
 					throw SEM.ConflictAddress();
 				}
-				m_alternateServers[0] = new SQLServerAlternateServer(server);
+				m_alternateServers[0] = new SQLServerAlternateServer(server, ConnectionTimeout);
 			}
 			else
 			{
@@ -273,7 +273,7 @@ namespace JalroNia.SQLServer
 					{
 						throw SEM.ConflictAddress();
 					}
-					m_alternateServers[i] = new SQLServerAlternateServer(server);
+					m_alternateServers[i] = new SQLServerAlternateServer(server, ConnectionTimeout);
 				}
 				else
 				{
