@@ -43,15 +43,15 @@ namespace JalroNia.SQLServer.Tds
 	  // Runs two round trips in order: the first fetches the coordinator address into the reply
 	  // columns, and the second reads that address from column 0 to build the export cookie, so
 	  // the second cannot run first.
+	  // Status is reset to 0 before both trips, so a -2 set while formulating the propagate request
+	  // reaches the caller.
+	  m_status = 0;
 	  m_requestType = SQLServerTDSDTCRequest.RequestType.GET_DTC_ADDRESS;
 	  submitRequest(cmd);
 	  processReply();
 	  m_requestType = SQLServerTDSDTCRequest.RequestType.PROPAGATE_XACT;
 	  submitRequest(cmd);
 	  processReply();
-	  // Status is reset to 0 after both trips, so a -2 set while formulating the propagate request
-	  // does not survive this method.
-	  m_status = 0;
 	}
 
 	// Token: 0x06000478 RID: 1144 RVA: 0x0000AECC File Offset: 0x00009ECC
