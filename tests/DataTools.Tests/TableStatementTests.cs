@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using JalroNia.VisualStudio.DataTools.Wizards;
 using Xunit;
 
@@ -111,6 +112,17 @@ namespace DataTools.Tests
 				"ALTER TABLE \"HR\".\"EMP\" ADD \"AGE\" Number DEFAULT '0' NOT NULL",
 				"ALTER TABLE \"HR\".\"EMP\" ADD CONSTRAINT \"EMP_PK2\" PRIMARY KEY (\"ID\", \"NAME\")",
 			}, table.SqlForEdit("Oracle", null));
+		}
+
+		/// <summary>
+		/// A product name that matches no provider gets no provider types:
+		/// editing gives only Unknown, creating an empty list.
+		/// </summary>
+		[Fact]
+		public void AnUnknownProductHasNoProviderTypes()
+		{
+			Assert.Equal(new[] { "Unknown" }, DataTypes.GetDataTypes("Adaptive Server Enterprise", WizardState.Edit).Select(t => t.DataTypeName));
+			Assert.Empty(DataTypes.GetDataTypes("Adaptive Server Enterprise", WizardState.Create));
 		}
 
 		/// <summary>

@@ -41,9 +41,9 @@ namespace JalroNia.VisualStudio.DataTools.Wizards {
                                                     WizardState state,
                                                     Microsoft.VisualStudio.Data.DataConnection dataConnection) {
             // Each call builds a new list, so a caller may add to or reorder the result without
-            // affecting any other caller. The list stays null unless providerName matches one of
+            // affecting any other caller. The list stays empty unless providerName matches one of
             // the case labels below. The comparison is exact and case-sensitive.
-            List<DataType> dataTypeList = null;
+            List<DataType> dataTypeList = new List<DataType>();
             // This variable is reused for every entry. Each block must begin with a new DataType.
             // Otherwise the setters that follow would change the entry already added, and the list
             // would hold the same object twice.
@@ -376,7 +376,7 @@ namespace JalroNia.VisualStudio.DataTools.Wizards {
             dataType.Description = Resources.Unknown_Datatype;
             // A design that is being edited may hold a column whose type is not in the provider
             // list, so Unknown gives that column an entry it can show. With Create, the list is
-            // returned as built, and it is null for an unmatched provider.
+            // returned as built, and it is empty for an unmatched provider.
             if (state != WizardState.Create) {
                 // The list is new on every call and no provider entry is named Unknown. Unknown is
                 // therefore appended once, as the last entry.
