@@ -152,7 +152,7 @@ namespace JalroNia.Sybase.TdsSecurity
 
         private byte SetBit(byte value, int position)
         {
-            return (byte)(value | 1 << 8 - position);
+            return (byte)(value & 1 << 8 - position);
         }
 
         private void EncryptBlock(byte[] source, int sourceOffset, byte[] seed, byte[] dest, int destOffset, int index)
