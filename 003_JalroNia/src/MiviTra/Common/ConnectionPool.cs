@@ -241,7 +241,7 @@ namespace MiviTra.Common
 
         /// <summary>
         /// Checked-out connections are only marked here, and they are destroyed when they come
-        /// back. Idle ones are copied out under the lock and destroyed after it is released.
+        /// back. Idle ones are copied out and destroyed under the lock, as Prune does.
         /// </summary>
         internal void ClearPool()
         {
@@ -254,12 +254,12 @@ namespace MiviTra.Common
                 }
                 num = this.CopyConnections( this.snapshot );
                 this.ClearConnections();
-            }
-            for (int i = 0; i < num; i++)
-            {
-                this.totalConnections--;
-                this.counters.PooledConnectionsCounter.Decrement();
-                this.snapshot[i].Destroy();
+                for (int i = 0; i < num; i++)
+                {
+                    this.totalConnections--;
+                    this.counters.PooledConnectionsCounter.Decrement();
+                    this.snapshot[i].Destroy();
+                }
             }
             this.ReclaimAbandonedConnections();
         }
