@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Transactions;
 using MiviTra.Common;
 using Xunit;
 
@@ -26,6 +27,25 @@ namespace JalroNia.Common.Tests
 
 			manager.ReturnConnection(second);
 			Assert.Same(first, manager.GetConnection(owner, options, true));
+			GC.KeepAlive(owner);
+		}
+
+		[Fact]
+		public void ATransactionReplacedOnTheConnectionLeavesTheNewOneWhenItCompletes()
+		{
+			TestPoolManager manager = new TestPoolManager();
+			object owner = new object();
+			PooledConnection connection = manager.GetConnection(owner, manager.GetPoolOptions(""), true);
+
+			using (CommittableTransaction first = new CommittableTransaction())
+			using (CommittableTransaction second = new CommittableTransaction())
+			{
+				connection.SetTransaction(first);
+				connection.SetTransaction(second);
+				first.Commit();
+
+				Assert.True(second.Equals(connection.GetTransaction()));
+			}
 			GC.KeepAlive(owner);
 		}
 	}

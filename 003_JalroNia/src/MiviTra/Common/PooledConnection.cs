@@ -258,8 +258,8 @@ namespace MiviTra.Common
         }
 
         /// <summary>
-        /// Stores its own clone of the transaction and disposes the previous clone. Nothing happens
-        /// when the same transaction is set again.
+        /// Stores its own clone of the transaction and disposes the previous clone, whose completed
+        /// handler is taken off first. Nothing happens when the same transaction is set again.
         /// </summary>
         internal void SetTransaction(Transaction transaction)
         {
@@ -277,6 +277,10 @@ namespace MiviTra.Common
                     lock (this)
                     {
                         previous = this.currentTransaction;
+                        if (previous != null)
+                        {
+                            previous.TransactionCompleted -= this.OnTransactionCompleted;
+                        }
                         this.currentTransaction = clone;
                         transaction = clone;
                         // clone is set to null after being stored so the finally block does not
