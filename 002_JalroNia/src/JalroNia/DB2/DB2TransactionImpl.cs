@@ -20,6 +20,11 @@ namespace JalroNia.DB2
             get { return m_transaction; }
         }
        
+        internal override IDbTransaction DbTransaction
+        {
+            get { return m_transaction; }
+        }
+
         internal DB2ConnectionImpl ConnectionImpl
         {
             get { return (DB2ConnectionImpl)base.ConnectionImpl; }

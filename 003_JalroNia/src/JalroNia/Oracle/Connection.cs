@@ -593,6 +593,11 @@ namespace JalroNia.Oracle
             get {return m_transaction;}
         }
 
+        internal override System.Data.IDbTransaction DbTransaction
+        {
+            get {return m_transaction;}
+        }
+
         internal OracleConnectionImpl ConnectionImpl
         {
             get { return (OracleConnectionImpl)base.ConnectionImpl; }

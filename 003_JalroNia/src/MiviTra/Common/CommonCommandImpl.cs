@@ -501,6 +501,8 @@ internal abstract class CommonCommandImpl
         command.CommandText = this.CommandText;
         command.CommandType = this.CommandType;
         command.CommandTimeout  = this.CommandTimeout;
+        if (m_transactionImpl != null)
+            command.Transaction = m_transactionImpl.DbTransaction;
         IDataParameterCollection paramsCollection = command.Parameters;
         foreach (ICloneable param in this.m_parameters)
             paramsCollection.Add(param.Clone());

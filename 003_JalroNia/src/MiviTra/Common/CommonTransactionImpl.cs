@@ -28,6 +28,9 @@ namespace MiviTra.Common
 		// must be overridden in the derived class.
 		abstract protected void doRollback();
 
+		// the provider's transaction object, which a command of the connection is given.
+		abstract internal IDbTransaction DbTransaction { get; }
+
 		#endregion PRIVATE AND PROTECTED MEMBERS
 
 		#region CONSTRUCTION
