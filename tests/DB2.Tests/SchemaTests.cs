@@ -22,6 +22,18 @@ namespace DB2.Tests
 		}
 
 		[Fact]
+		public void UseCurrentSchemaRestrictsTheCollectionsToTheUsersSchema()
+		{
+			int port;
+			using (StandIn.Start(out port))
+			using (DB2Connection connection = StandIn.Open(port, ";use current schema=true"))
+			{
+				StandIn.Run(connection, "CREATE TABLE fruit (id INTEGER)");
+				Assert.Equal("fruit", Assert.Single(connection.GetSchema("Tables").Rows.Cast<DataRow>())["TABLE_NAME"]);
+			}
+		}
+
+		[Fact]
 		public void GetSchemaServesStaticAndCatalogCollections()
 		{
 			int port;

@@ -311,9 +311,12 @@ internal sealed partial class ConnectionSession
         return ServerVersion;
     }
 
+    // The shared SchemaReader takes this one as the current schema ("use current schema"):
+    // the server's CURRENT SQLID, read as ReadCurrentPath reads CURRENT PATH.
     internal override string GetServerVersion()
     {
-        return ServerVersion;
+        DB2Command command = new DB2Command("SELECT CURRENT SQLID FROM SYSIBM.SYSDUMMY1 FOR FETCH ONLY", (DB2Connection)GetOwner());
+        return ((string)command.ExecuteScalar()).Trim();
     }
 }
 
