@@ -30,5 +30,15 @@ namespace DB2.Tests
 			Assert.True(flags[0].IsTarget());
 			Assert.False(flags[1].IsTarget());
 		}
+
+		[Fact]
+		public void DelimiterAfterATableNameEndsTheStatement()
+		{
+			// The next statement is parsed as its own: its target table is found.
+			ParseListener p = new ParseListener("DELETE FROM t;UPDATE u SET b = :b", 4, '"', false, null, DialectOptions.Db2);
+			Assert.Equal("u", ((TokenCollector)Assert.Single(p.GetTargetObjects())).GetText().Trim());
+			Assert.Equal(1, p.ParameterCount());
+			Assert.Equal("DELETE FROM t;UPDATE u SET b = :b", p.GetText());
+		}
 	}
 }

@@ -147,6 +147,15 @@ internal sealed partial class SqlParser {
 		return true;
 	}
 
+	// Whether the next token is a number (the scanner reads one as a name); nothing is taken.
+	private bool IsNumberAhead()
+	{
+		int position = Scanner.scanPosition;
+		BaseSQLToken token = Scanner.getNextToken();
+		Scanner.scanPosition = position;
+		return token.Type == BaseSQLToken.NAME && char.IsDigit(token.Value[0]);
+	}
+
 	// Takes whatever token comes next.
 	private void SkipToken()
 	{

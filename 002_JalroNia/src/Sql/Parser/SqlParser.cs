@@ -408,9 +408,11 @@ internal sealed partial class SqlParser {
 				name.AddChild(current);
 			}
 			if (complete) {
-				// A separator token after the name is taken along with the token that follows it,
-				// and both become part of the table name.
-				if (MatchSeparator()) {
+				// A separator token after the name is taken along with the number that follows it
+				// (a numbered procedure, name;1), and both become part of the table name. Any other
+				// separator is left to end the statement.
+				int position = Scanner.scanPosition;
+				if (MatchSeparator() && IsNumberAhead()) {
 					name.AddChild(current);
 					SkipToken();
 					name.AddChild(current);
@@ -418,6 +420,7 @@ internal sealed partial class SqlParser {
 					ok = true;
 				}
 				else {
+					Scanner.scanPosition = position;
 					current = name;
 					ok = true;
 				}
