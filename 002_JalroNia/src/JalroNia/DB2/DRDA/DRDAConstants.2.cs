@@ -1304,7 +1304,7 @@ namespace JalroNia.DB2.DRDA
         internal const short CPNT_PRCCNVRM = 0x1245;
         internal const short CPNT_PRMNSPRM = 0x1251;
         internal const short CPNT_QRYNOPRM = 0x2202;
-        internal const short CPNT_QRYPOPRM = 0x2213;
+        internal const short CPNT_QRYPOPRM = 0x220F;
         internal const short CPNT_RDBACCRM = 0x2207;
         internal const short CPNT_RDBAFLRM = 0x221A;
         internal const short CPNT_RDBATHRM = 0x2203;
@@ -1317,10 +1317,6 @@ namespace JalroNia.DB2.DRDA
         internal const short CPNT_RSCLMTRM = 0x1233;
         internal const short CPNT_RSLSETRM = 0x2219;
         internal const short CPNT_SECCHKRM = 0x1219;
-        /// <summary>
-        /// Has the same value as CPNT_QRYPOPRM, 0x2213. A reply dispatcher cannot distinguish the
-        /// two by code point alone.
-        /// </summary>
         internal const short CPNT_SQLERRRM = 0x2213;
         internal const short CPNT_SYNTAXRM = 0x124C;
         internal const short CPNT_TRGNSPRM = 0x125F;
