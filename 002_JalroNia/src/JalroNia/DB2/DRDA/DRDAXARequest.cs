@@ -293,6 +293,8 @@ namespace JalroNia.DB2.DRDA
                 remaining -= f1 + f2;
                 byte[] gtrid = new byte[(int)checked((uint)f1)];
                 byte[] bqual = new byte[(int)checked((uint)f2)];
+                reader.readBytes(gtrid, 0, f1);
+                reader.readBytes(bqual, 0, f2);
                 DB2Xid newXid = new DB2Xid(l, gtrid, bqual);
                 m_xidList.Add(newXid);
               }
