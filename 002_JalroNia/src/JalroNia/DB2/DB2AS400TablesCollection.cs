@@ -35,10 +35,9 @@ namespace JalroNia.DB2
 		{
 			// The TABLE_TYPE CASE appears three times: in the select list, in the type filter and
 			// in ORDER BY. All three must stay identical, or filtering and sorting will disagree
-			// with the returned type. The rule order matters: a name starting with SYS, or a
-			// schema starting with Q, is classed as system before the QGPL check. QGPL is reached
-			// only when the name doesn't start with SYS, and because it also starts with Q it
-			// never becomes 'TABLE' or 'VIEW'.
+			// with the returned type. The rule order matters: a name starting with SYS is classed
+			// as system first; then the general-purpose user library QGPL is a user library before
+			// any other schema starting with Q is classed as system.
 			string SQL = "SELECT "
                 + "  TABLE_SCHEM, "
                 + "  TABLE_NAME, "
@@ -46,16 +45,16 @@ namespace JalroNia.DB2
                 + "    WHEN TABLE_TYPE = 'BASE TABLE' THEN "
                 + "      (CASE "
                 + "        WHEN LEFT(TABLE_NAME, 3) = 'SYS' THEN 'SYSTEM TABLE' "
-                + "        WHEN LEFT(TABLE_SCHEM, 1) = 'Q' THEN 'SYSTEM TABLE' "
                 + "        WHEN TABLE_SCHEM = 'QGPL' THEN 'TABLE' "
+                + "        WHEN LEFT(TABLE_SCHEM, 1) = 'Q' THEN 'SYSTEM TABLE' "
                 + "        WHEN TABLE_SCHEM IN ('SYSCAT', 'SYSFUN', 'SYSIBM', 'SYSPROC', 'SYSSTAT', 'SYSTEM', 'SESSION') THEN 'SYSTEM TABLE' "
                 + "        ELSE 'TABLE' "
                 + "      END) "
                 + "    WHEN TABLE_TYPE = 'VIEW' THEN "
                 + "      (CASE "
                 + "        WHEN LEFT(TABLE_NAME, 3) = 'SYS' THEN 'SYSTEM VIEW' "
-                + "        WHEN LEFT(TABLE_SCHEM, 1) = 'Q' THEN 'SYSTEM VIEW' "
                 + "        WHEN TABLE_SCHEM = 'QGPL' THEN 'VIEW' "
+                + "        WHEN LEFT(TABLE_SCHEM, 1) = 'Q' THEN 'SYSTEM VIEW' "
                 + "        WHEN TABLE_SCHEM IN ('SYSCAT', 'SYSFUN', 'SYSIBM', 'SYSPROC', 'SYSSTAT', 'SYSTEM', 'SESSION') THEN 'SYSTEM VIEW' "
                 + "        ELSE 'VIEW' "
                 + "      END)"
@@ -78,16 +77,16 @@ namespace JalroNia.DB2
                        "     WHEN TABLE_TYPE = 'BASE TABLE' THEN " +
                        "       (CASE " +
                        "         WHEN LEFT(TABLE_NAME, 3) = 'SYS' THEN 'SYSTEM TABLE' " +
-                       "         WHEN LEFT(TABLE_SCHEM, 1) = 'Q' THEN 'SYSTEM TABLE' " +
                        "         WHEN TABLE_SCHEM = 'QGPL' THEN 'TABLE' " +
+                       "         WHEN LEFT(TABLE_SCHEM, 1) = 'Q' THEN 'SYSTEM TABLE' " +
                        "         WHEN TABLE_SCHEM IN ('SYSCAT', 'SYSFUN', 'SYSIBM', 'SYSPROC', 'SYSSTAT', 'SYSTEM', 'SESSION') THEN 'SYSTEM TABLE' " +
                        "         ELSE 'TABLE' " +
                        "       END) " +
                        "     WHEN TABLE_TYPE = 'VIEW' THEN " +
                        "       (CASE " +
                        "         WHEN LEFT(TABLE_NAME, 3) = 'SYS' THEN 'SYSTEM VIEW' " +
-                       "         WHEN LEFT(TABLE_SCHEM, 1) = 'Q' THEN 'SYSTEM VIEW' " +
                        "         WHEN TABLE_SCHEM = 'QGPL' THEN 'VIEW' " +
+                       "         WHEN LEFT(TABLE_SCHEM, 1) = 'Q' THEN 'SYSTEM VIEW' " +
                        "         WHEN TABLE_SCHEM IN ('SYSCAT', 'SYSFUN', 'SYSIBM', 'SYSPROC', 'SYSSTAT', 'SYSTEM', 'SESSION') THEN 'SYSTEM VIEW' " +
                        "         ELSE 'VIEW' " +
                        "       END)" +
@@ -116,16 +115,16 @@ namespace JalroNia.DB2
                 +  "    WHEN TABLE_TYPE = 'BASE TABLE' THEN"
                 +  "     (CASE" 
                 +  "       WHEN LEFT(TABLE_NAME, 3) = 'SYS' THEN 'SYSTEM TABLE'"
-                +  "       WHEN LEFT(TABLE_SCHEM, 1) = 'Q' THEN 'SYSTEM TABLE'"
                 +  "       WHEN TABLE_SCHEM = 'QGPL' THEN 'TABLE'"
+                +  "       WHEN LEFT(TABLE_SCHEM, 1) = 'Q' THEN 'SYSTEM TABLE'"
                 + "        WHEN TABLE_SCHEM IN ('SYSCAT', 'SYSFUN', 'SYSIBM', 'SYSPROC', 'SYSSTAT', 'SYSTEM', 'SESSION') THEN 'SYSTEM TABLE'" 
                 +  "       ELSE 'TABLE'"
                 +  "     END)" 
                 +  "    WHEN TABLE_TYPE = 'VIEW' THEN"
                 +  "     (CASE" 
                 +  "       WHEN LEFT(TABLE_NAME, 3) = 'SYS' THEN 'SYSTEM VIEW'" 
-                +  "       WHEN LEFT(TABLE_SCHEM, 1) = 'Q' THEN 'SYSTEM VIEW'"
                 +  "       WHEN TABLE_SCHEM = 'QGPL' THEN 'VIEW'"
+                +  "       WHEN LEFT(TABLE_SCHEM, 1) = 'Q' THEN 'SYSTEM VIEW'"
                 + "        WHEN TABLE_SCHEM IN ('SYSCAT', 'SYSFUN', 'SYSIBM', 'SYSPROC', 'SYSSTAT', 'SYSTEM', 'SESSION') THEN 'SYSTEM VIEW'" 
                 +  "       ELSE 'VIEW'"
                 +  "     END)"
