@@ -37,5 +37,14 @@ namespace JalroNia.Common.Tests
 				Assert.Equal("t", Assert.Single(tables.Cast<BaseSQLTableReference>()).parts[0]);
 			}
 		}
+
+		[Fact]
+		public void SemicolonAfterATableNameEndsTheStatement()
+		{
+			BaseSQL parsed = new BaseSQL("SELECT a FROM t;SELECT b FROM u", BaseSQL.PROCESS_TABLES | BaseSQL.PROCESS_FULL, '\'', false, null, SQLDialect.SQLServer);
+			BaseSQLTableReference table = Assert.Single(parsed.getSelectTables().Cast<BaseSQLTableReference>());
+			Assert.Equal(new object[] { "t" }, table.parts.ToArray());
+			Assert.Equal("", table.correlation);
+		}
 	}
 }

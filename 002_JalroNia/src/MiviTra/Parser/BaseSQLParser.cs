@@ -450,11 +450,12 @@ namespace MiviTra.Parser {
         }
 
         /// <summary>
-        /// A dot or colon must be followed by a name, or the whole name fails. After a semicolon,
-        /// exactly one more token of any kind is taken into the name, and the name then ends.
+        /// A dot or colon must be followed by a name, or the whole name fails. A semicolon followed
+        /// by a number (a numbered procedure, name;1) is taken into the name with the number, and
+        /// the name then ends; any other semicolon is left to end the statement.
         /// </summary>
         private bool parseQualifiedName() {
-            // QUALIFIED-NAME: IDENTIFIER ( ( . | : ) IDENTIFIER )* ( ; any-token )?
+            // QUALIFIED-NAME: IDENTIFIER ( ( . | : ) IDENTIFIER )* ( ; number )?
 
             bool parsed=false;
 
@@ -475,7 +476,7 @@ namespace MiviTra.Parser {
                             break;
                         }
                     }
-                    else if (matchSemicolonTerminal()) {
+                    else if (isSemicolonAndNumberAhead() && matchSemicolonTerminal()) {
                         nodeQualifiedName.setNextChild(nodeSubParse);
                         matchAnyToken();
                         nodeQualifiedName.setNextChild(nodeSubParse);
@@ -2728,6 +2729,19 @@ namespace MiviTra.Parser {
                 scanner.scanPosition=currentMark;
             }
             return parsed;
+        }
+
+        /// <summary>
+        /// Whether a semicolon and then a number (the scanner reads one as a name) come next;
+        /// nothing is taken.
+        /// </summary>
+        private bool isSemicolonAndNumberAhead() {
+            int mark=scanner.scanPosition;
+            bool semicolon=scanner.getNextToken().Type==15;
+            matchWhiteSpaceOrComment();
+            BaseSQLToken token=scanner.getNextToken();
+            scanner.scanPosition=mark;
+            return semicolon && token.Type==9 && Char.IsDigit(token.Value[0]);
         }
 
         /// <summary>

@@ -597,7 +597,7 @@ namespace MiviTra.Parser
 
         /// <summary>
         /// Accepts name(.name)*. Runs of dots such as "a..b" are accepted, because empty parts are
-        /// skipped. A semicolon right after the name is taken together with the one token after it.
+        /// skipped. A semicolon right after the name is taken together with the number after it.
         /// </summary>
         private bool parseQualifiedName()
         {
@@ -631,10 +631,12 @@ namespace MiviTra.Parser
                     {
                         // this capture is here to check for a semicolon at the end of the "name" that could happen if a table statement
                         // was parsed (such as with an order by clause)
-                        if (matchSemicolonTerminal())
+                        int semicolonPos = this.scanner.scanPosition;
+                        if (matchSemicolonTerminal() && isNumberAhead())
                         {
                             newNode.setNextChild(this.nodeSubParse);
-                            // The token after the semicolon is taken without any check.
+                            // The number after the semicolon (a numbered procedure, name;1) is
+                            // taken; any other semicolon is left to end the statement.
                             matchAnyToken();  // need to get the rest of the table expression
                             newNode.setNextChild(this.nodeSubParse);
                             this.nodeSubParse = newNode;
@@ -642,6 +644,7 @@ namespace MiviTra.Parser
                         }
                         else
                         {
+                            this.scanner.scanPosition = semicolonPos;
                             this.nodeSubParse = newNode;
                             parsedOK = true;
                         }
@@ -3529,6 +3532,17 @@ namespace MiviTra.Parser
                 this.scanner.scanPosition = beginPos;
             }
             return parsedOK;
+        }
+
+        /// <summary>
+        /// Whether the next token is a number (the scanner reads one as a name); nothing is taken.
+        /// </summary>
+        private bool isNumberAhead()
+        {
+            int beginPos = this.scanner.scanPosition;
+            BaseSQLToken token = this.scanner.getNextToken();
+            this.scanner.scanPosition = beginPos;
+            return token.Type == BaseSQLToken.NAME && Char.IsDigit(token.Value[0]);
         }
 
         /// <summary>
