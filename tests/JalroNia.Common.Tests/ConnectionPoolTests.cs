@@ -48,5 +48,25 @@ namespace JalroNia.Common.Tests
 			}
 			GC.KeepAlive(owner);
 		}
+
+		[Fact]
+		public void ClearPoolDestroysAndUncountsEveryIdleConnectionWhenADestroyThrows()
+		{
+			TestPoolManager manager = new TestPoolManager();
+			ConnectionStringOptions options = manager.GetPoolOptions("Max Pool Size=2;Connection Timeout=1");
+			object owner = new object();
+			TestPooledConnection first = (TestPooledConnection)manager.GetConnection(owner, options, true);
+			TestPooledConnection second = (TestPooledConnection)manager.GetConnection(owner, options, true);
+			manager.ReturnConnection(first);
+			manager.ReturnConnection(second);
+			first.failClose = true;
+			second.failClose = true;
+
+			manager.ClearPool(options);
+
+			manager.GetConnection(owner, options, true);
+			manager.GetConnection(owner, options, true);
+			GC.KeepAlive(owner);
+		}
 	}
 }

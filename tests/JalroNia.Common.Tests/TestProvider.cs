@@ -1,3 +1,4 @@
+using System;
 using System.Security;
 using System.Security.Permissions;
 using System.Transactions;
@@ -116,6 +117,8 @@ namespace JalroNia.Common.Tests
 
 	internal sealed class TestPooledConnection : PooledConnection
 	{
+		internal bool failClose;
+
 		internal TestPooledConnection(ConnectionPoolManager manager, ConnectionStringOptions options, int id) : base(manager, options, id)
 		{
 		}
@@ -134,6 +137,10 @@ namespace JalroNia.Common.Tests
 
 		protected override void CloseCore()
 		{
+			if (failClose)
+			{
+				throw new InvalidOperationException("close failed");
+			}
 		}
 
 		internal override string GetDataSource()

@@ -258,7 +258,13 @@ namespace MiviTra.Common
                 {
                     this.totalConnections--;
                     this.counters.PooledConnectionsCounter.Decrement();
-                    this.snapshot[i].Destroy();
+                    try
+                    {
+                        this.snapshot[i].Destroy();
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             }
             this.ReclaimAbandonedConnections();
