@@ -68,5 +68,21 @@ namespace JalroNia.Common.Tests
 			manager.GetConnection(owner, options, true);
 			GC.KeepAlive(owner);
 		}
+
+		[Fact]
+		public void AMarkedConnectionWhoseDestroyThrowsIsCountedOffWhenReturned()
+		{
+			TestPoolManager manager = new TestPoolManager();
+			ConnectionStringOptions options = manager.GetPoolOptions("Max Pool Size=1;Connection Timeout=1");
+			object owner = new object();
+			TestPooledConnection broken = (TestPooledConnection)manager.GetConnection(owner, options, true);
+			broken.SetPendingRemoval(true);
+			broken.failClose = true;
+
+			Assert.Throws<InvalidOperationException>(() => manager.ReturnConnection(broken));
+
+			manager.GetConnection(owner, options, true);
+			GC.KeepAlive(owner);
+		}
 	}
 }

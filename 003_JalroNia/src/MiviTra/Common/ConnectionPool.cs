@@ -349,8 +349,8 @@ namespace MiviTra.Common
             {
                 if (connection.IsPendingRemoval() || this.GetConnectionCount() >= this.GetMaxPoolSize())
                 {
-                    connection.Destroy();
                     this.totalConnections--;
+                    connection.Destroy();
                     if (!connection.IsRecyclable() || this.totalConnections >= this.GetMinPoolSize())
                     {
                         return false;
@@ -423,8 +423,8 @@ namespace MiviTra.Common
             this.counters.PooledConnectionsCounter.Decrement();
             if (connection.IsPendingRemoval())
             {
-                connection.Destroy();
                 this.totalConnections--;
+                connection.Destroy();
                 return false;
             }
             return true;
