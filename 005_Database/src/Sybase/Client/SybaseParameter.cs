@@ -556,7 +556,7 @@ namespace Sybase.Client
 			get
 			{
 				// Real TDS parameter name is longer than just '@' sign
-				if (((_parameterName.Length > 1) && (_parameterName[0] == '@')))
+				if (((ParameterName.Length > 1) && (ParameterName[0] == '@')))
 				{
 					return true;
 				}
