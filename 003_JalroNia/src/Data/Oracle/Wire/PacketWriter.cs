@@ -274,14 +274,8 @@ namespace JalroNia.Oracle.Wire
 
 		internal void WriteInt16LittleEndian(int value)
 		{
-			byte[] array = this.buffer;
-			int num = this.position;
-			this.position = num + 1;
-			array[num] = (byte)(value & 255);
-			byte[] array2 = this.buffer;
-			num = this.position;
-			this.position = num + 1;
-			array2[num] = (byte)(value >> 8 & 255);
+			this.WriteByte((byte)(value & 255));
+			this.WriteByte((byte)(value >> 8 & 255));
 		}
 
 		internal void WriteInt32BigEndian(int value)
