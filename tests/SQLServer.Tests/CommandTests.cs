@@ -100,6 +100,19 @@ namespace SQLServer.Tests
 		}
 
 		[Fact]
+		public void AStringParameterKeepsCharactersOutsideTheAnsiCodePage()
+		{
+			using (SQLServerConnection connection = server.Open("unicode"))
+			{
+				new SQLServerCommand("CREATE TABLE u (id int, name nvarchar(20))", connection).ExecuteNonQuery();
+				SQLServerCommand insert = new SQLServerCommand("INSERT INTO u VALUES (1, ?)", connection);
+				insert.Parameters.Add(new SQLServerParameter("name", "Καλημέρα 世界"));
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				Assert.Equal("Καλημέρα 世界", new SQLServerCommand("SELECT name FROM u", connection).ExecuteScalar());
+			}
+		}
+
+		[Fact]
 		public void ReadsThroughAServerCursor()
 		{
 			using (SQLServerConnection connection = server.Open("cursors", ";Select Method=cursor"))

@@ -359,10 +359,10 @@ namespace JalroNia.SQLServer
 						return s_dbTypeMetaType[(int)DbType.Decimal];
 					case TypeCode.DateTime:
 						return s_dbTypeMetaType[(int)DbType.DateTime];
-					// Plain strings map to the generic VarChar (ANSI) entry, while the string[]
-					// branch below maps to the generic NVarChar entry.
+					// Plain strings map to the generic NVarChar entry, as the string[] branch
+					// below does.
 					case TypeCode.String:
-						return s_dbTypeMetaType[(int)DbType.AnsiString];
+						return s_dbTypeMetaType[(int)DbType.String];
 					// Exact type checks come first. Only after them are readers and streams
 					// matched by subclass, with TextReader checked before Stream.
 					case TypeCode.Object:

@@ -508,7 +508,7 @@ namespace JalroNia.SQLServer
 					case TypeCode.DateTime:
 						return dbTypeMap[6];
 					case TypeCode.String:
-						return dbTypeMap[0];
+						return dbTypeMap[16];
 					case TypeCode.Object:
 						if (valueType == typeof(char[]))
 						{
@@ -543,8 +543,8 @@ namespace JalroNia.SQLServer
 				// ends in the exception.
 				if (valueType == typeof(String[]))
 				{
-					// A string array maps to NVarChar with the long flag, while a single string
-					// maps to VarChar.
+					// A string array maps to NVarChar with the long flag, as a single string
+					// does.
 					return dbTypeMap[16];
 				}
 				if (valueType == typeof(SByte[]))
