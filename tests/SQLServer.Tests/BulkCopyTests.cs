@@ -65,5 +65,25 @@ namespace SQLServer.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void CopiesIntoAUniqueIdentifierColumn()
+		{
+			using (SQLServerConnection connection = server.Open("bulkguid"))
+			{
+				new SQLServerCommand("CREATE TABLE g (id int, code uniqueidentifier)", connection).ExecuteNonQuery();
+				Guid code = new Guid("0f8fad5b-d9cb-469f-a165-70867728950e");
+				DataTable table = new DataTable();
+				table.Columns.Add("id", typeof(int));
+				table.Columns.Add("code", typeof(Guid));
+				table.Rows.Add(1, code);
+				using (SQLServerBulkCopy copy = new SQLServerBulkCopy(connection))
+				{
+					copy.DestinationTableName = "g";
+					copy.WriteToServer(table);
+				}
+				Assert.Equal(code, new SQLServerCommand("SELECT code FROM g WHERE id = 1", connection).ExecuteScalar());
+			}
+		}
 	}
 }
