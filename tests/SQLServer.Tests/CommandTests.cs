@@ -100,7 +100,7 @@ namespace SQLServer.Tests
 		}
 
 		[Fact]
-		public void AStringParameterKeepsCharactersOutsideTheAnsiCodePage()
+		public void AStringOrCharArrayParameterKeepsItsCharacters()
 		{
 			using (SQLServerConnection connection = server.Open("unicode"))
 			{
@@ -109,6 +109,10 @@ namespace SQLServer.Tests
 				insert.Parameters.Add(new SQLServerParameter("name", "Καλημέρα 世界"));
 				Assert.Equal(1, insert.ExecuteNonQuery());
 				Assert.Equal("Καλημέρα 世界", new SQLServerCommand("SELECT name FROM u", connection).ExecuteScalar());
+				insert = new SQLServerCommand("INSERT INTO u VALUES (2, ?)", connection);
+				insert.Parameters.Add(new SQLServerParameter("name", "abc".ToCharArray()));
+				Assert.Equal(1, insert.ExecuteNonQuery());
+				Assert.Equal("abc", new SQLServerCommand("SELECT name FROM u WHERE id = 2", connection).ExecuteScalar());
 			}
 		}
 

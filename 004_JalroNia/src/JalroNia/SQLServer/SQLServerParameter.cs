@@ -197,6 +197,10 @@ namespace JalroNia.SQLServer
 			get
 			{
 				object value = BoundArray == null ? m_value : BoundArray.GetValue(m_bindRow);
+				if (value is char[])
+				{
+					value = new string((char[])value);
+				}
 				if (value == null || value == DBNull.Value || m_metaType == null)
 				{
 					return value;
